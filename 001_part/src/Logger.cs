@@ -1,0 +1,8 @@
+using System.Diagnostics;
+
+internal class Logger
+{
+	internal static void Log(System.Diagnostics.TraceLevel traceLevel, string explanation )
+	{
+	}
+}

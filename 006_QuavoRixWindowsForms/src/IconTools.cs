@@ -1,0 +1,19 @@
+using System.Drawing;
+using System.IO;
+
+namespace QuavoRix.Windows.Forms
+{
+    public class IconTools
+    {
+        /// <summary>
+        /// The stream is disposed on return, so the Icon must have finished reading the bytes by
+        /// then.
+        /// </summary>
+        public static Icon FromBytes(byte[] bytes)
+        {
+            using var stream = new MemoryStream(bytes);
+            var icon = new Icon(stream);
+            return icon;
+        }
+    }
+}

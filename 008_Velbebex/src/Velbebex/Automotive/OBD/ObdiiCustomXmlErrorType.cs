@@ -1,0 +1,14 @@
+namespace Velbebex.Automotive.OBD
+{
+    /// <summary>
+    /// NoError is 0, so an unset value reads as NoError.
+    /// </summary>
+    public enum ObdiiCustomXmlErrorType
+    {
+        NoError = 0,
+        PidValueInvalid = 1,
+        PidOutOfRange = 2,
+        MissingData = 3,
+        InvalidFormula = 4,
+    }
+}

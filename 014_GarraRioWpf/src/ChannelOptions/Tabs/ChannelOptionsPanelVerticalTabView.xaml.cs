@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GarraRio.Wpf.ChannelOptions.Tabs
+{
+    /// <summary>
+    /// Interaction logic for ChannelOptionsPanelVerticalTabView.xaml
+    /// </summary>
+    internal sealed partial class ChannelOptionsPanelVerticalTabView : UserControl
+    {
+        /// <summary>
+        /// The XAML declares no content, so this view renders empty until elements are added to its
+        /// markup.
+        /// </summary>
+        public ChannelOptionsPanelVerticalTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace GarraRio.Wpf.Controls
+{
+    /// <summary>
+    /// Needs exactly five values, only the first four read: two flags, then the normal and
+    /// collapsed heights.
+    /// </summary>
+    internal sealed class CollapseToHeightConverter : IMultiValueConverter
+    {
+        public object Convert(
+            object[] values,
+            Type targetType,
+            object parameter,
+            CultureInfo culture)
+        {
+            // Wrong count gives boxed int 0, not a double.
+            if (values.Length != 5)
+                return (object) 0;
+            bool valueOrDefault = (values[0] as bool?).GetValueOrDefault();
+            bool? nullable = values[1] as bool?;
+            double? num1 = values[2] as double?;
+            double? num2 = values[3] as double?;
+            // Collapsed height only when both flags are true; a missing height becomes 0.
+            return !valueOrDefault || !nullable.GetValueOrDefault() ? (object) num1.GetValueOrDefault() : (object) num2.GetValueOrDefault();
+        }
+
+        public object[] ConvertBack(
+            object value,
+            Type[] targetTypes,
+            object parameter,
+            CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

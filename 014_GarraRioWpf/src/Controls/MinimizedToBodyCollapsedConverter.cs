@@ -1,0 +1,36 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+
+namespace GarraRio.Wpf.Controls
+{
+    /// <summary>
+    /// True hides the body; false or any non-bool keeps it visible.
+    /// </summary>
+    internal sealed class MinimizedToBodyCollapsedConverter : IValueConverter
+    {
+        public object Convert(
+            object value,
+            Type targetType,
+            object parameter,
+            CultureInfo culture)
+        {
+            if (value is not bool flag || !flag)
+                return (object) Visibility.Visible;
+            return (object) Visibility.Collapsed;
+        }
+
+        public object ConvertBack(
+            object value,
+            Type targetType,
+            object parameter,
+            CultureInfo culture)
+        {
+            // Both Hidden and Collapsed map back to true.
+            if (value is Visibility)
+                return (object)((Visibility) value > Visibility.Visible);
+            return (object) false;
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Documents;
+using GarraRio.Wpf.Controls.Buttons;
+using Velbebex.ViewModels.Base;
+using Velbebex.ViewModels;
+using System.Reactive.Disposables;
+using Velbebex.MVVM.Design;
+using Velbebex.MVVM.Extensions;
+using Velbebex.MVVM.Base;
+
+namespace GarraRio.Wpf.Controls.MultiState
+{
+	internal sealed class SynchronizedChoiceWrappingMultiStateControl : WrappingMultiStateControl
+	{
+		/// <summary>
+		/// Holds one IsEnabled subscription per item; emptied on every rebuild and on Unloaded.
+		/// </summary>
+		private readonly CompositeDisposable _subscription = new CompositeDisposable();
+
+		public static readonly DependencyProperty GroupEnabledProperty =
+			DependencyProperty.Register(
+				ExpressionExtensions.GetPropertyNameFromTypedExpression<SynchronizedChoiceWrappingMultiStateControl>(o => o.GroupEnabled),
+				typeof(bool),
+				typeof(SynchronizedChoiceWrappingMultiStateControl), new PropertyMetadata(false));
+
+		private List<SynchronizedChoiceItemViewModelBase> _itemsSourceCache;
+
+		readonly Style _itemButtonStyle =
+			(Style) Application.Current.TryFindResource(typeof(ChoiceElementButton).Name);
+
+		public SynchronizedChoiceWrappingMultiStateControl()
+		{
+			IsEnabledChanged += OnIsEnabledChanged;
+
+			this.Unloaded += (sender, args) =>
+			{
+				// After unloading, the item subscriptions stay empty until RefreshState runs
+				// again.
+				_subscription.Clear();
+			};
+		}
+
+		public override void RefreshState(bool forced = true)
+		{
+			List<SynchronizedChoiceItemViewModelBase> previousItems =
+				_itemsSourceCache ?? new List<SynchronizedChoiceItemViewModelBase>();
+			_itemsSourceCache = new List<SynchronizedChoiceItemViewModelBase>();
+			// An ItemsSource of any other type leaves the cache empty, so no buttons are built.
+			if (ItemsSource is IEnumerable<SynchronizedChoiceItemViewModelBase> enumerable)
+				_itemsSourceCache = enumerable.ToList();
+			// A non-forced refresh skips the rebuild when the items have the same Guids in the
+			// same order.
+			if (!forced && ItemsListIsEqual(previousItems, _itemsSourceCache))
+				return;
+			_subscription.Clear();
+			ClearItems();
+			int num = 0;
+			foreach (SynchronizedChoiceItemViewModelBase item in _itemsSourceCache)
+			{
+				// Buttons from the second row on are one pixel shorter: with Columns 3 and
+				// ButtonHeight 30, items 0–2 get 30 and the rest get 29.
+				double num2 = ((num < Columns) ? 0 : (-1));
+				// Any item's IsEnabled change recomputes GroupEnabled.
+				_subscription.Add(
+					item.AttachMethodUp(() => item.IsEnabled,
+						_ => SetGroupEnabled()));
+				double num3 = ButtonHeight + num2;
+				ChoiceElementButton choiceElementButton = new ChoiceElementButton(num++)
+				{
+					Height = num3,
+					Style = _itemButtonStyle,
+					DataContext = item
+				};
+				choiceElementButton.Attach(item);
+				AddChild(choiceElementButton);
+			}
+
+			SetGroupEnabled();
+		}
+
+		private bool ItemsListIsEqual(List<SynchronizedChoiceItemViewModelBase> a, List<SynchronizedChoiceItemViewModelBase> b)
+		{
+			if (a.Count != b.Count)
+				return false;
+
+			return a.Select(x => x.Guid).SequenceEqual(b.Select(x => x.Guid));
+		}
+
+		private void OnIsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+		{
+			SetGroupEnabled();
+		}
+
+		public bool GroupEnabled
+		{
+			get => (bool)GetValue(GroupEnabledProperty);
+			set => SetValue(GroupEnabledProperty, value);
+		}
+
+		private void SetGroupEnabled()
+		{
+			// True only when the control is enabled and every item is enabled; with no items, All
+			// yields true.
+			GroupEnabled = IsEnabled && (ItemsSource as IEnumerable<SynchronizedChoiceItemViewModelBase>)
+				.All(x => x.IsEnabled);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace GarraRio.Wpf.Helpers.Converters
+{
+    /// <summary>
+    /// Format converter, which takes a value, and a format string (converter param)
+    /// and returns a formatted string, this is useful as the "{0:F3}" on the binding
+    /// leaves the text box empty when empty, but the string format overlay keeps
+    /// that in really nicely.
+    /// </summary>
+    internal sealed class FormatConverter : IValueConverter
+    {
+        /// <inheritdoc />
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+
+            // Only string values are formatted; a number bound here is treated as null and the
+            // format string itself is shown.
+            var val = value as string;
+            var format = parameter as string;
+
+            if (val == null && format == null)
+                return string.Empty;
+
+            if (val == null)
+                return format;
+
+            if (format == null)
+                return val;
+                
+            // The format is applied to the string, so numeric specifiers such as F3 have no effect
+            // on it.
+            return string.Format(format, val);
+        }
+
+        /// <inheritdoc />
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

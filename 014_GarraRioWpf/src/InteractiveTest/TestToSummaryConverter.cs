@@ -1,0 +1,49 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Velbebex.Common.Types.SetupWizard;
+using Velbebex.Resources;
+
+namespace GarraRio.Wpf.InteractiveTest
+{
+    /// <summary>
+    /// Test to summary converter.
+    /// </summary>
+    internal sealed class TestToSummaryConverter
+        : IValueConverter
+    {
+        #region Methods
+
+        public object Convert(
+            object value,
+            Type targetType,
+            object parameter,
+            CultureInfo culture)
+        {
+            // Any non-TestType input, including null, yields an empty key.
+            if (!(value is TestType val))
+            {
+                return string.Empty;
+            }
+
+            var ctxStr = Enum.GetName(typeof(ResourceBundles), ResourceBundles.RBInteractiveTestView);
+            // Enum.GetName returns null for an undefined value, which interpolates as empty,
+            // leaving an empty middle segment.
+            var testTypeStr = Enum.GetName(typeof(TestType), val);
+            var summaryStr = Enum.GetName(typeof(TestItemType), TestItemType.Summary);
+            // Built as bundle::test type::Summary item name, joined with "::".
+            return $"{ctxStr}::{testTypeStr}::{summaryStr}";
+        }
+
+        public object ConvertBack(
+            object value,
+            Type targetType,
+            object parameter,
+            CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion Methods
+    }
+}

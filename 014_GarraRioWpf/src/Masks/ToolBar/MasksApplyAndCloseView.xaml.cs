@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace GarraRio.Wpf.Masks.ToolBar
+{
+    internal sealed partial class MasksApplyAndCloseView
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML; the view has no logic here.
+        /// </summary>
+        public MasksApplyAndCloseView() => this.InitializeComponent();
+    }
+}

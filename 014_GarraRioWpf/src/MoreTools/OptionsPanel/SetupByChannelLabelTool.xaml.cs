@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GarraRio.Wpf.MoreTools.OptionsPanel
+{
+    internal sealed partial class SetupByChannelLabelToolView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML-defined tile; it holds no logic of its own.
+        /// </summary>
+        public SetupByChannelLabelToolView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows.Controls;
+
+namespace GarraRio.Wpf.SerialDecoding.Table.Controls.Filter
+{
+    /// <summary>
+    /// Interaction logic for SerialDecodingTableFilterOperatorSetupView.xaml
+    /// </summary>
+    internal sealed partial class SerialDecodingTableFilterOperatorSetupView : UserControl
+    {
+        #region Constructors
+        /// <summary>
+        /// Layout and bindings come entirely from the XAML; there is no code-behind logic.
+        /// </summary>
+        public SerialDecodingTableFilterOperatorSetupView()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

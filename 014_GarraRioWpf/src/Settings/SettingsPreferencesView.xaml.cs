@@ -1,0 +1,39 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace GarraRio.Wpf.Settings
+{
+	internal sealed class SettingsPreferencesView : UserControl, IComponentConnector
+	{
+		private bool _contentLoaded;
+
+		public SettingsPreferencesView()
+		{
+			InitializeComponent();
+		}
+
+		[GeneratedCode("PresentationBuildTasks", "7.0.11.0")]
+		public void InitializeComponent()
+		{
+			bool contentLoaded = _contentLoaded;
+			if (contentLoaded)
+			{
+				return;
+			}
+			_contentLoaded = true;
+			Uri resourceLocator = new("/Velbebex.GarraRio.Wpf;component/settings/settingspreferencesview.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[GeneratedCode("PresentationBuildTasks", "7.0.11.0")]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			_contentLoaded = true;
+		}
+	}
+}

@@ -1,0 +1,54 @@
+namespace GarraRio.Wpf.Spectrum.Options
+{
+    using System.Globalization;
+    using System.Windows;
+    using System.Windows.Data;
+
+    /// <summary>
+    /// Defines the <see cref="DbmUpDownControlVisibilityConverter" />.
+    /// </summary>
+    internal sealed class DbmUpDownControlVisibilityConverter : IMultiValueConverter
+    {
+        /// <summary>
+        /// The Convert.
+        /// </summary>
+        /// <param name="values">The values<see cref="object[]"/>.</param>
+        /// <param name="targetType">The targetType<see cref="System.Type"/>.</param>
+        /// <param name="parameter">The parameter<see cref="object"/>.</param>
+        /// <param name="culture">The culture<see cref="CultureInfo"/>.</param>
+        /// <returns>The <see cref="object"/>.</returns>
+        public object Convert(object[] values, System.Type targetType, object parameter, CultureInfo culture)
+        {
+            // If fewer than three bound values arrive, the field is collapsed. The casts expect
+            // boxed bools in the order dBm visible, frequency axis scale, logarithmic vertical
+            // scale. Any other type throws InvalidCastException.
+            if (values.Length < 3)
+            {
+                return Visibility.Collapsed;
+            }
+
+            bool dbmControlIsVisible = (bool)values[0];
+            bool hasFrequencyAxisScale = (bool)values[1];
+            bool isLogarithmicVerticalScaleEnabled = (bool)values[2];
+
+            // The field is visible only when all three inputs are true, for example (true, true,
+            // true). A single false, such as (true, false, true), collapses it.
+            return dbmControlIsVisible && hasFrequencyAxisScale && isLogarithmicVerticalScaleEnabled
+                ? Visibility.Visible
+                : Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// The ConvertBack.
+        /// </summary>
+        /// <param name="value">The value<see cref="object"/>.</param>
+        /// <param name="targetTypes">The targetTypes<see cref="System.Type[]"/>.</param>
+        /// <param name="parameter">The parameter<see cref="object"/>.</param>
+        /// <param name="culture">The culture<see cref="CultureInfo"/>.</param>
+        /// <returns>The <see cref="object[]"/>.</returns>
+        public object[] ConvertBack(object value, System.Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GarraRio.Wpf.Timebase;
+
+internal sealed partial class TimebaseStreamingTransitionView
+{
+	public TimebaseStreamingTransitionView()
+	{
+		// Loads the XAML and sets ResEnhanceToolTipButton.
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,10 @@
+namespace GarraRio.Wpf.Triggers.Properties.LogicTrigger;
+
+internal sealed partial class LogicTriggerThresholdModeView
+{
+    public LogicTriggerThresholdModeView()
+    {
+        // Code-behind only loads the XAML; behaviour lives in markup.
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Velbebex.Devices
+{
+    /// <summary>
+    /// Numeric values may be stored or exchanged, so keep them stable.
+    /// </summary>
+    public enum CaptureModes
+    {
+        Single = 0,
+        Block = 1,
+        Streaming = 2
+    }
+}

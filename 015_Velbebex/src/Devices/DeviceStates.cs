@@ -1,0 +1,15 @@
+namespace Velbebex.Devices
+{
+    /// <summary>
+    /// Open and Idle share the value 2, so they cannot be told apart at runtime.
+    /// </summary>
+    public enum DeviceStates
+    {
+        Closed = 0,
+        Opening = 1,
+        Open = 2,
+        Idle = 2,
+        Running = 3,
+        Disconnected = 4
+    }
+}

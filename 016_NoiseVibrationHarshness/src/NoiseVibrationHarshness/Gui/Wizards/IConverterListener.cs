@@ -1,0 +1,8 @@
+namespace NoiseVibrationHarshness.Gui.Wizards
+{
+	public interface IConverterListener
+	{
+		void DeviceConnected();
+		void DeviceDisconnected();
+	}
+}

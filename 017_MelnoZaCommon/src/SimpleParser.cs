@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace MelnoZa.Common {
+	public class SimpleParser {
+		private readonly Dictionary<string, string> d;
+
+		public SimpleParser(Dictionary<string, string> d) {
+			this.d = d;
+		}
+
+		/// <summary>
+		/// Keys are replaced one after another in dictionary order, so a replacement text
+		/// containing a later key is replaced again.
+		/// </summary>
+		public string Parse(string str) {
+			var s = (string)str.Clone();
+			foreach (var key in d.Keys) {
+				s = s.Replace(key, d[key]);
+			}
+			return s;
+		}
+	}
+}

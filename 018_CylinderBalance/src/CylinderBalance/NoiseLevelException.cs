@@ -1,0 +1,12 @@
+namespace CylinderBalance
+{
+    /// <summary>
+    /// Carries only a message and adds no data to CylinderBalanceException.
+    /// </summary>
+    public class NoiseLevelException : CylinderBalanceException
+    {
+        public NoiseLevelException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,337 @@
+using System;
+using System.Runtime.InteropServices;
+using Velbebex.Automotive.Iso22900;
+
+using Types = Velbebex.Automotive.Iso22900.Types;
+
+/// <summary>
+/// Read-only view of a command, count and pointer triple as the driver fills it. Count gives the
+/// number of elements behind Pointer.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal readonly struct ReadOnlyCountPointer : ICommandProvider
+{
+    private readonly IoControlCommand _command;
+    private readonly uint _count;
+    private readonly IntPtr _pointer;
+
+    /// <inheritdoc />
+    public IoControlCommand Command
+    {
+        get
+        {
+            return this._command;
+        }
+    }
+
+    internal uint Count
+    {
+        get
+        {
+            return this._count;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        get
+        {
+            return this._pointer;
+        }
+    }
+}
+
+/// <summary>
+/// Native layout is command, byte size, data type, parameter class, then a pointer to the value
+/// buffer. The field order must match the driver.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct PduParameterValue : ICommandProvider
+{
+    private readonly IoControlCommand _command;
+
+    private uint _size;
+
+    private ParameterDataType _dataType;
+
+    private Types.PduParameterClass _parameterClass;
+
+    /// <summary>
+    /// Size should describe the bytes at ValuePointer. The struct does not keep the two consistent;
+    /// callers must.
+    /// </summary>
+    private IntPtr _valuePointer;
+
+    public PduParameterValue()
+    {
+        this._size = 0;
+        this._dataType = default(ParameterDataType);
+        this._parameterClass = default(Types.PduParameterClass);
+        this._valuePointer = IntPtr.Zero;
+        this._command = IoControlCommand.Command8;
+    }
+
+    /// <inheritdoc />
+    public readonly IoControlCommand Command
+    {
+        get
+        {
+            return this._command;
+        }
+    }
+
+    internal uint Size
+    {
+        readonly get
+        {
+            return this._size;
+        }
+
+        set
+        {
+            this._size = value;
+        }
+    }
+
+    internal ParameterDataType DataType
+    {
+        readonly get
+        {
+            return this._dataType;
+        }
+
+        set
+        {
+            this._dataType = value;
+        }
+    }
+
+    internal Types.PduParameterClass ParameterClass
+    {
+        readonly get
+        {
+            return this._parameterClass;
+        }
+
+        set
+        {
+            this._parameterClass = value;
+        }
+    }
+
+    internal IntPtr ValuePointer
+    {
+        readonly get
+        {
+            return this._valuePointer;
+        }
+
+        set
+        {
+            this._valuePointer = value;
+        }
+    }
+}
+
+/// <summary>
+/// Holder for an array of IdPair records, tagged with its own command.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct PairArrayHolder : ICommandProvider
+{
+    private readonly IoControlCommand _command;
+
+    private uint _count;
+
+    private IntPtr _pairs;
+
+    public PairArrayHolder()
+    {
+        this._count = 0;
+        this._pairs = IntPtr.Zero;
+        this._command = IoControlCommand.Command14;
+    }
+
+    /// <inheritdoc />
+    public readonly IoControlCommand Command
+    {
+        get
+        {
+            return this._command;
+        }
+    }
+
+    internal readonly uint Count
+    {
+        get
+        {
+            return this._count;
+        }
+    }
+
+    internal IdPair[] Pairs
+    {
+        readonly get
+        {
+            // Reads Count records starting at the stored pointer. When the pointer is zero, Count
+            // is expected to be 0.
+            return QuavoRix.IntPtrTools.ToArray<IdPair>(this._pairs, this.Count);
+        }
+
+        set
+        {
+            this._pairs = QuavoRix.IntPtrTools.ToPtr<IdPair>(value, 0);
+            this._count = (uint)value.Length;
+        }
+    }
+}
+
+/// <summary>
+/// Holder for an array of MarshalBlock records passed to or from the driver.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct ResponseArrayHolder : ICommandProvider
+{
+    private readonly IoControlCommand _command;
+    private uint _count;
+    private IntPtr _blocks;
+
+    public ResponseArrayHolder()
+    {
+        this._count = 0;
+        this._blocks = IntPtr.Zero;
+        this._command = IoControlCommand.Command16;
+    }
+
+    /// <inheritdoc />
+    public readonly IoControlCommand Command
+    {
+        get
+        {
+            return this._command;
+        }
+    }
+
+    internal readonly uint Count
+    {
+        get
+        {
+            return this._count;
+        }
+    }
+
+    internal MarshalBlock[] Blocks
+    {
+        readonly get
+        {
+            return QuavoRix.IntPtrTools.ToArray<MarshalBlock>(this._blocks, this.Count);
+        }
+
+        set
+        {
+            this._blocks = QuavoRix.IntPtrTools.ToPtr<MarshalBlock>(value, 0);
+            this._count = (uint)value.Length;
+        }
+    }
+}
+
+/// <summary>
+/// One record per module in the array behind ItemArrayParameter. The string fields are marshalled
+/// as pointers to ANSI strings.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct ModuleInfoNative
+{
+    private uint _deviceId;
+
+    private uint _deviceAvailable;
+
+    /// <summary>
+    /// LPStr means the native field holds a char pointer; the managed string is a copy made when
+    /// marshalling.
+    /// </summary>
+    [MarshalAs(UnmanagedType.LPStr)]
+    private readonly string _devicePartNumber;
+
+    [MarshalAs(UnmanagedType.LPStr)]
+    private readonly string _deviceSerial;
+
+    private readonly Types.PduStatus _deviceStatus;
+
+    internal uint DeviceId
+    {
+        readonly get
+        {
+            return this._deviceId;
+        }
+
+        set
+        {
+            this._deviceId = value;
+        }
+    }
+
+    internal uint DeviceAvailable
+    {
+        readonly get
+        {
+            return this._deviceAvailable;
+        }
+
+        set
+        {
+            this._deviceAvailable = value;
+        }
+    }
+
+    internal readonly string DevicePartNumber
+    {
+        get
+        {
+            return this._devicePartNumber;
+        }
+    }
+
+    internal readonly string DeviceSerial
+    {
+        get
+        {
+            return this._deviceSerial;
+        }
+    }
+
+    internal readonly Types.PduStatus DeviceStatus
+    {
+        get
+        {
+            return this._deviceStatus;
+        }
+    }
+}
+
+/// <summary>
+/// Pair of identifier and length, read from native memory.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal readonly struct IdPair
+{
+    private readonly uint _id;
+
+    private readonly uint _length;
+
+    internal uint Id
+    {
+        get
+        {
+            return this._id;
+        }
+    }
+
+    internal uint Length
+    {
+        get
+        {
+            return this._length;
+        }
+    }
+}

@@ -1,0 +1,604 @@
+using System;
+using System.Runtime.InteropServices;
+using Velbebex.Automotive.Iso22900;
+
+/// <summary>
+/// Length, flags and pointer to a buffer. Length is in bytes of the memory at Pointer.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct ResponseBlock
+{
+    private uint _length;
+
+    private uint _flags;
+
+    private IntPtr _pointer;
+
+    internal uint Length
+    {
+        readonly get
+        {
+            return this._length;
+        }
+
+        set
+        {
+            this._length = value;
+        }
+    }
+
+    internal uint Flags
+    {
+        readonly get
+        {
+            return this._flags;
+        }
+
+        set
+        {
+            this._flags = value;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        readonly get
+        {
+            return this._pointer;
+        }
+
+        set
+        {
+            this._pointer = value;
+        }
+    }
+}
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct ConfigBlock
+{
+    private uint _length;
+    private uint _flags;
+    private IntPtr _pointer;
+
+    internal uint Length
+    {
+        readonly get
+        {
+            return this._length;
+        }
+
+        set
+        {
+            this._length = value;
+        }
+    }
+
+    internal uint Flags
+    {
+        readonly get
+        {
+            return this._flags;
+        }
+
+        set
+        {
+            this._flags = value;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        readonly get
+        {
+            return this._pointer;
+        }
+
+        set
+        {
+            this._pointer = value;
+        }
+    }
+}
+
+/// <summary>
+/// Read-only id, length and pointer triple filled by native code.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal readonly struct ReadOnlyHandle
+{
+    private readonly uint _id;
+    private readonly uint _length;
+    private readonly IntPtr _pointer;
+
+    internal uint Id
+    {
+        get
+        {
+            return this._id;
+        }
+    }
+
+    internal uint Length
+    {
+        get
+        {
+            return this._length;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        get
+        {
+            return this._pointer;
+        }
+    }
+}
+
+/// <summary>
+/// Unpacks version numbers and dates stored as four bytes in one uint. The lowest byte is ignored
+/// by both methods.
+/// </summary>
+internal static class VersionCodec
+{
+    /// <summary>
+    /// Highest byte is major, then minor, then patch. For example 0x02050100 gives 2.5.1.
+    /// </summary>
+    internal static Version FromPackedVersion(uint numericVersion)
+    {
+        uint major = (numericVersion >> 24);
+        int minor = (int)((numericVersion >> 16) & 0xFF);
+        int patch = (int)((numericVersion >> 8) & 0xFF);
+        return new Version((int)major, minor, patch);
+    }
+
+    /// <summary>
+    /// Top byte is years since 1970, then month, then day. For example 0x320C1F00 gives 50 + 1970 =
+    /// 2020-12-31. A zero month or day makes the DateTime constructor throw.
+    /// </summary>
+    internal static DateTime FromPackedDate(uint date)
+    {
+        uint year = 1970 + (date >> 24);
+        int month = (int)((date >> 16) & 0xFF);
+        int day = (int)((date >> 8) & 0xFF);
+        return new DateTime((int)year, month, day);
+    }
+}
+
+/// <summary>
+/// Request layout handed to the driver. It owns the unmanaged header and expected-response buffers
+/// and releases both in Dispose.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct NativeRequest : IDisposable
+{
+    private uint _identifier;
+    private int _mode;
+    private int _priority;
+    private uint _options;
+    private IntPtr _header;
+    private uint _responseCount;
+    private IntPtr _expectedResponses;
+
+    internal uint Identifier
+    {
+        readonly get
+        {
+            return this._identifier;
+        }
+
+        set
+        {
+            this._identifier = value;
+        }
+    }
+
+    internal int Mode
+    {
+        readonly get
+        {
+            return this._mode;
+        }
+
+        set
+        {
+            this._mode = value;
+        }
+    }
+
+    internal int Priority
+    {
+        readonly get
+        {
+            return this._priority;
+        }
+
+        set
+        {
+            this._priority = value;
+        }
+    }
+
+    internal uint Options
+    {
+        readonly get
+        {
+            return this._options;
+        }
+
+        set
+        {
+            this._options = value;
+        }
+    }
+
+    internal UInt32Marshal Header
+    {
+        readonly get
+        {
+            return QuavoRix.IntPtrTools.ToStruct<UInt32Marshal>(this._header);
+        }
+
+        set
+        {
+            // Releases the earlier header before allocating the new one, so repeated assignment
+            // does not leak.
+            if (this._header != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(this._header);
+            }
+
+            // The header is copied into newly allocated unmanaged memory, so later changes to the
+            // value passed in do not reach the driver.
+            this._header = QuavoRix.IntPtrTools.ToPtr<UInt32Marshal>(value);
+        }
+    }
+
+    internal readonly uint ResponseCount
+    {
+        get
+        {
+            return this._responseCount;
+        }
+    }
+
+    internal ExpectedResponseData[] ExpectedResponses
+    {
+        readonly get
+        {
+            return QuavoRix.IntPtrTools.ToArray<ExpectedResponseData>(this._expectedResponses, this._responseCount);
+        }
+
+        set
+        {
+            if (this._expectedResponses != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(this._expectedResponses);
+            }
+
+            // The pointer and count are updated together so the native reader walks exactly
+            // value.Length entries.
+            this._expectedResponses = QuavoRix.IntPtrTools.ToPtr<ExpectedResponseData>(value, 0);
+            this._responseCount = (uint)value.Length;
+        }
+    }
+
+    /// <summary>
+    /// Frees both buffers without clearing the fields, so a copy of this struct still holds the
+    /// freed pointers. Call Dispose once.
+    /// </summary>
+    public readonly void Dispose()
+    {
+        Marshal.FreeHGlobal(this._expectedResponses);
+        Marshal.FreeHGlobal(this._header);
+    }
+}
+
+/// <summary>
+/// One buffer descriptor in the array held by ResponseArrayHolder.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct MarshalBlock
+{
+    private uint _length;
+    private uint _flags;
+    private IntPtr _pointer;
+
+    internal uint Length
+    {
+        readonly get
+        {
+            return this._length;
+        }
+
+        set
+        {
+            this._length = value;
+        }
+    }
+
+    internal uint Flags
+    {
+        readonly get
+        {
+            return this._flags;
+        }
+
+        set
+        {
+            this._flags = value;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        readonly get
+        {
+            return this._pointer;
+        }
+
+        set
+        {
+            this._pointer = value;
+        }
+    }
+}
+
+/// <summary>
+/// Error kind with a numeric code, as reported in an event.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal readonly struct ErrorEvent
+{
+    private readonly EventError _error;
+    private readonly uint _code;
+
+    internal EventError Error
+    {
+        get
+        {
+            return this._error;
+        }
+    }
+
+    internal uint Code
+    {
+        get
+        {
+            return this._code;
+        }
+    }
+}
+
+/// <summary>
+/// A size word followed by four inline bytes, so it matches a native length-prefixed 4-byte value.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct UInt32Marshal
+{
+    private uint _size;
+
+    /// <summary>
+    /// ByValArray with SizeConst 4 lays out exactly four bytes inline, not a pointer.
+    /// </summary>
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.U1)]
+    private byte[] _bytes;
+
+    internal uint Value
+    {
+        readonly get
+        {
+            // The bytes use the machine's byte order, the same order the setter wrote them in.
+            return BitConverter.ToUInt32(this._bytes, 0);
+        }
+
+        set
+        {
+            this._bytes = BitConverter.GetBytes(value);
+            // Size is set to 4 on every write, so a value written through this setter always has a
+            // consistent length prefix.
+            this._size = 4;
+        }
+    }
+}
+
+[StructLayout(LayoutKind.Sequential)]
+internal readonly struct PinRecord
+{
+    private readonly ParamDataType _record;
+    private readonly uint _number;
+
+    internal ParamDataType Record
+    {
+        get
+        {
+            return this._record;
+        }
+    }
+
+    internal uint Number
+    {
+        get
+        {
+            return this._number;
+        }
+    }
+}
+
+/// <summary>
+/// Flags, byte length, element count and pointer, in the order the native side expects.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct ExtendedBuffer
+{
+    private uint _flags;
+    private uint _length;
+    private uint _count;
+    private IntPtr _pointer;
+
+    internal uint Flags
+    {
+        readonly get
+        {
+            return this._flags;
+        }
+
+        set
+        {
+            this._flags = value;
+        }
+    }
+
+    internal uint Length
+    {
+        readonly get
+        {
+            return this._length;
+        }
+
+        set
+        {
+            this._length = value;
+        }
+    }
+
+    internal uint Count
+    {
+        readonly get
+        {
+            return this._count;
+        }
+
+        set
+        {
+            this._count = value;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        readonly get
+        {
+            return this._pointer;
+        }
+
+        set
+        {
+            this._pointer = value;
+        }
+    }
+}
+
+/// <summary>
+/// Index and value pair followed by a third word that the managed side only reads. The trailing
+/// field keeps the record at three words.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct ParameterEntry
+{
+    private uint _index;
+    private uint _value;
+    private readonly uint _reserved;
+
+    internal uint Index
+    {
+        readonly get
+        {
+            return this._index;
+        }
+
+        set
+        {
+            this._index = value;
+        }
+    }
+
+    internal uint Value
+    {
+        readonly get
+        {
+            return this._value;
+        }
+
+        set
+        {
+            this._value = value;
+        }
+    }
+
+    internal readonly uint Reserved
+    {
+        get
+        {
+            return this._reserved;
+        }
+    }
+}
+
+/// <summary>
+/// Same shape as ExtendedBuffer, except the first word is an OptionKind rather than raw flags.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct NestedBuffer
+{
+    private OptionKind _detail;
+
+    private uint _length;
+
+    private uint _count;
+
+    private IntPtr _pointer;
+
+    internal OptionKind Detail
+    {
+        readonly get
+        {
+            return this._detail;
+        }
+
+        set
+        {
+            this._detail = value;
+        }
+    }
+
+    internal uint Length
+    {
+        readonly get
+        {
+            return this._length;
+        }
+
+        set
+        {
+            this._length = value;
+        }
+    }
+
+    internal uint Count
+    {
+        readonly get
+        {
+            return this._count;
+        }
+
+        set
+        {
+            this._count = value;
+        }
+    }
+
+    internal IntPtr Pointer
+    {
+        readonly get
+        {
+            return this._pointer;
+        }
+
+        set
+        {
+            this._pointer = value;
+        }
+    }
+}

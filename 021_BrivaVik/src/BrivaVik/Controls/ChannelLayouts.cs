@@ -1,0 +1,23 @@
+#region Using Directives
+
+
+#endregion Using Directives
+
+
+namespace BrivaVik.Controls
+{
+	/// <summary> Indicates how the SignalViewCtrl arranges its Channels. </summary>
+	public enum ChannelLayouts
+	{
+		/// <summary> Draw all Channels on a single plot. </summary>
+		Overlay,
+		
+		/// <summary> Draw all Channels below each other. </summary>
+		Stack,
+		
+		/// <summary>
+		/// Channels are arranged by settings other than Overlay or Stack.
+		/// </summary>
+		Custom
+	}
+}

@@ -1,0 +1,211 @@
+using System;
+using Velbebex;
+using BrivaVik.Ranges;
+using BrivaVik.Signals;
+using NorleFen.Performance;
+using Converters;
+
+namespace BrivaVik.Filters
+{
+    /// <summary>
+    /// Represents a time domain FIR filter.
+    /// Internally it uses an array of doubles to do the complete filtering
+    /// operation in double precision.
+    /// This is the slowest FIR filter provided, but it is reasonably stable
+    /// and provides the best precision. For applications where speed is
+    /// more important, use FilterF instead.
+    /// </summary>
+    public class FilterD
+    {
+        /// <summary>
+        /// Native double-precision state; it is released only in the finalizer.
+        /// </summary>
+        protected IFIR64State pState;
+
+        protected int tapCount;
+        protected WindowType windowType;
+
+        /// <summary>
+        /// Generates a standard low pass filter.
+        /// </summary>
+        /// <param name="CornerFrequency">Corner frequency.</param>
+        /// <param name="SamplingFrequency">Sampling frequency.</param>
+        public static FilterD LowPass(double CornerFrequency,
+            double SamplingFrequency)
+        {
+            // Tap count is half the ratio of sampling to corner frequency, at least 7.
+            return new FilterD(Phase2.Initial, CornerFrequency / SamplingFrequency,
+                               Math.Max((int)(SamplingFrequency / CornerFrequency / 2), 7),
+                               WindowTypes.Blackman, true);
+        }
+
+        /// <summary>
+        /// Generates a standard high pass filter.
+        /// </summary>
+        /// <param name="CornerFrequency">Corner frequency.</param>
+        /// <param name="SamplingFrequency">Sampling frequency.</param>
+        public static FilterD HighPass(double CornerFrequency,
+            double SamplingFrequency)
+        {
+            return new FilterD(Phase2.Header, CornerFrequency / SamplingFrequency,
+                               28, WindowTypes.Blackman, true);
+        }
+
+        /// <summary>
+        /// Generates a standard band pass filter.
+        /// </summary>
+        /// <param name="Band">Frequency band.</param>
+        /// <param name="SamplingFrequency">Sampling frequency.</param>
+        public static FilterD BandPass(RangeD Band, double SamplingFrequency)
+        {
+            RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
+            return new FilterD(Phase2.Body, relativeBand, 28, WindowTypes.Blackman, true);
+        }
+
+        /// <summary>
+        /// Generates a band stop filter.
+        /// </summary>
+        /// <param name="Band">Frequency band.</param>
+        /// <param name="SamplingFrequency">Sampling frequency.</param>
+        public static FilterD BandStop(RangeD Band, double SamplingFrequency)
+        {
+            RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
+            return new FilterD(Phase2.Trailer, relativeBand,
+                               28,
+                               WindowTypes.Blackman, true);
+        }
+
+        /// <summary>
+        /// Creates an arbitrary FIR filter from explicitly given parameters.
+        /// This method should only be used when no higher order method is
+        /// provided or would be applicable.
+        /// </summary>
+        /// <param name="type">Filter type.</param>
+        /// <param name="rFreq">Relative frequency of the filter. (0 .. 0.5)</param>
+        /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
+        /// <param name="windowType">Window type.</param>
+        /// <param name="normalise">Normalisation.</param>
+        public FilterD(Phase2 type, double rFreq, int tapCount,
+            WindowTypes windowType, bool normalise)
+        {
+            // Relative frequency must lie strictly between 0 and 0.5.
+            if (rFreq <= 0)
+                throw new ArgumentOutOfRangeException("rFreq", "has to be greater than 0");
+            if (rFreq >= 0.5)
+                throw new ArgumentOutOfRangeException("rFreq", "has to be smaller than 0.5");
+            if (tapCount < 3)
+                throw new ArgumentOutOfRangeException("tabCount", "has to be at least 3");
+
+            this.tapCount = tapCount;
+            this.windowType = Filter.ConvertWindowType(windowType);
+            double[] h = new double[tapCount];
+            // This constructor only builds low and high pass.
+            switch (type)
+            {
+                case Phase2.Initial:
+                    SimpleIoC.Current.Resolve<IFilters>().FIRGenLowpass(rFreq, h,
+                        this.windowType, normalise);
+                    break;
+
+                case Phase2.Header:
+                    SimpleIoC.Current.Resolve<IFilters>().FIRGenHighpass(rFreq, h,
+                        this.windowType, normalise);
+                    break;
+
+                default:
+                    throw new NotSupportedException("Filter type " + type + " is not supported");
+            }
+
+            pState = SimpleIoC.Current.Resolve<IFIR64State>();
+            pState.Alloc(h);
+        }
+
+        /// <summary>
+        /// Creates an arbitrary FIR filter from explicitly given parameters.
+        /// This method should only be used when no higher order method is
+        /// provided or would be applicable.
+        /// </summary>
+        /// <param name="type">Filter type.</param>
+        /// <param name="rRange">Relative frequency range of the filter. (0 .. 0.5)</param>
+        /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
+        /// <param name="windowType">Window type.</param>
+        /// <param name="normalise">Normalisation.</param>
+        public FilterD(Phase2 type, RangeD rRange, int tapCount,
+            WindowTypes windowType, bool normalise)
+        {
+            // Only Low's lower bound and High's upper bound are checked.
+            if (rRange.Low <= 0)
+                throw new ArgumentOutOfRangeException("rRegion", "Low has to be greater than 0");
+            if (rRange.High >= 0.5)
+                throw new ArgumentOutOfRangeException("rRegion", "High has to be smaller than 0.5");
+            if (tapCount < 3)
+                throw new ArgumentOutOfRangeException("tabCount", "has to be at least 3");
+
+            this.tapCount = tapCount;
+            this.windowType = Filter.ConvertWindowType(windowType);
+
+            double[] h = new double[tapCount];
+            // This constructor only builds band pass and band stop.
+            switch (type)
+            {
+                case Phase2.Body:
+                    SimpleIoC.Current.Resolve<IFilters>().FIRGenBandpass(rRange.Low,
+                        rRange.High, h, this.windowType, normalise);
+                    break;
+
+                case Phase2.Trailer:
+                    SimpleIoC.Current.Resolve<IFilters>().FIRGenBandstop(rRange.Low,
+                        rRange.High, h, this.windowType, normalise);
+                    break;
+
+                default:
+                    throw new NotSupportedException("Filter type " + type + " is not supported");
+            }
+
+            pState = SimpleIoC.Current.Resolve<IFIR64State>();
+            pState.Alloc(h);
+        }
+
+        ~FilterD()
+        {
+            if (pState != null)
+                ((IDisposable)pState).Dispose();
+        }
+
+        /// <summary>
+        /// Applies the filter to the given signal.
+        /// </summary>
+        /// <param name="signal">Signal to filter.</param>
+        public SignalD Run(SignalD signal)
+        {
+            SignalD result = signal.CloneEmpty();
+            result.Data = new double[signal.Data.Length];
+            // The output has the same length as the input, and the delay line persists between
+            // calls.
+            pState.Run(signal.Data, result.Data);
+            result.Invalidate();
+            // Shifts the X origin by half the taps to offset the group delay.
+            result.OffsetX -= tapCount / 2 * result.ScaleX;
+            return result;
+        }
+
+        /// <summary>
+        /// Clears the filter's delay line by setting all values to 0.
+        /// </summary>
+        public void ClearDelayLine()
+        {
+            ClearDelayLine(0);
+        }
+
+        /// <summary>
+        /// Clears the filter's delay line by setting all values to the given value.
+        /// </summary>
+        /// <param name="value">Value to set in the delay line.</param>
+        public void ClearDelayLine(double value)
+        {
+            double[] zero = new double[tapCount];
+            ArrayTools.SetValue(zero, value);
+            pState.SetDelayLine(zero);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+#region Using Directives
+#endregion Using Directives
+
+namespace BrivaVik.Measurements
+{
+	/// <summary> Declares who turning point type it is. </summary>
+	public enum TurningPointType
+	{
+		/// <summary>The TurningPoint is a minimum.</summary>
+		Min,
+
+		/// <summary>The TurningPoint is a maximum.</summary>
+		Max
+	}
+}

@@ -1,0 +1,38 @@
+using System.Text;
+
+namespace Velbebex.GarraRio.ProtocolDecoderPlugins
+{
+    #region Protocol Bit Encoding
+    /// <summary>
+    /// The Protocol Bit Encoding
+    /// </summary>
+    public interface IProtocolBitEncoding
+    {
+        /// <summary>
+        /// The bit encoding of the protocol
+        /// </summary>
+        SerialBitEncoding BitEncoding { get;}
+    }
+
+    /// <summary>
+    /// Data structure for Serial Bit Encoding
+    /// </summary>
+    public enum SerialBitEncoding : byte
+    {
+        /// <summary> High is a 1, low is a 0 </summary>
+        NRZLevel,
+        /// <summary> If high changes to low requires a pulse, then it is a 1, else it is a zero </summary>
+        NRZMark,
+        /// <summary> If low changes to high requires a pulse, then it is a 1, else it is a zero </summary>
+        NRZSpace,
+        /// <summary> LevelLow becomes a 1, LevelHigh becomes a 0 </summary>
+        NRZInverse,
+        /// <summary> LevelLow becomes a 0, LevelHigh becomes a 1 </summary>
+        NRZInverted,
+        /// <summary> Pulse width modulated value (use period -> 75% or 25%) </summary>
+        PulseWidthModulated,
+        /// <summary> Pulse is always 50%, a pulse could be 50% or 100%-50% </summary>
+        RZ,
+    }
+    #endregion
+}

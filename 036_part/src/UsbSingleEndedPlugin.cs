@@ -1,0 +1,448 @@
+using System;
+using System.Collections.Generic;
+using Velbebex.GarraRio.ProtocolDecoderPlugins;
+
+
+/// <summary>
+/// This class describes single-ended USB to the decoder base: rate, bit order, encoding, channel,
+/// start pattern, packet layouts and table columns.
+/// </summary>
+public class UsbSingleEndedPlugin : BaseProtocolPlugin
+{
+
+		public override string Protocol
+		{
+			get
+			{
+			
+				return "USB(Single Ended)";
+			}
+		
+		}
+		
+		public override IProtocolBaudRate BaudRate 
+		{
+			get
+			{
+				// The fixed rate is 12,000,000 bit/s, which gives one bit every 1/12e6 s, about
+				// 83.3 ns.
+				return new ProtocolBaudRate(0, 12000000f, true);
+			}
+		}
+		
+		public override IProtocolBusBitOrder BusBitOrder
+		{
+			get
+			{
+				// Bits are taken least significant first, so the first bit seen on the wire is bit
+				// 0 of each field.
+				return new ProtocolBusBitOrder(SerialBitOrder.LsbFirst, "SerialDecoding.Tag_BusBitOrder");
+			}
+		
+		}
+		
+		public override IProtocolBitEncoding BitEncoding
+		{
+			get
+			{
+			
+				// The encoding is NRZ, with the first bit starting low.
+				return new ProtocolBitEncoding(SerialBitEncoding.NRZFirstBitLow);
+			}
+		}
+		
+		public override Dictionary<int, IProtocolChannelDefinition> ChannelDetails
+		{
+			get
+			{
+				var uz = new Dictionary<int, IProtocolChannelDefinition>();
+
+					// A single channel at index 0 carries the data line. The two NaN values set no
+					// fixed thresholds for it.
+					uz.Add(0, new ProtocolChannelDefinition("D", false, float.NaN, float.NaN));
+					return uz;
+				
+			
+			}
+		}
+		
+		public override Dictionary<int, IPacketCondition> PacketStartConditions
+		{
+			get
+			{
+				var uz = new Dictionary<int, IPacketCondition>();
+				// The pattern is 8 bits long, matching the 8-bit Sync field that opens every
+				// layout in GetPacketFields.
+				var va = new PacketSignalPatternCondition("00000001", true, null);
+				uz.Add(0, va);
+				return uz;
+
+			}
+		}
+		
+		/// <summary>
+		/// Each name here must have a matching branch in GetPacketFields, or its layout comes back
+		/// empty.
+		/// </summary>
+		public override List<string> PacketTypes
+		{
+			get
+			{
+				var uz = new List<string>();
+				uz.Add("Token OUT");
+				uz.Add("Token IN");
+				uz.Add("Token SOF");
+				uz.Add("Token SETUP");
+				uz.Add("DATA0");
+				uz.Add("DATA 1");
+				uz.Add("DATA 2");
+				uz.Add("MDATA");
+				uz.Add("Handshake ACK");
+				uz.Add("Handshake NAK");
+				uz.Add("Handshake STALL");
+				uz.Add("Handshake NYET");
+				uz.Add("Special PRE");
+				uz.Add("Special ERR");
+				uz.Add("Special Start SPLIT");
+				uz.Add("Special Complete SPLIT");
+				uz.Add("Special PING");
+				uz.Add("Special Reserved");
+				return uz;
+			}
+		}
+		
+		/// <summary>
+		/// This holds the same names in the same order as PacketTypes. Every packet kind may
+		/// directly follow the start pattern, so a name added to one list is normally added to the
+		/// other.
+		/// </summary>
+		public override List<string> PacketsFollowingStartCondition
+		{
+			get
+			{
+				var uz = new List<string>();
+				uz.Add("Token OUT");
+				uz.Add("Token IN");
+				uz.Add("Token SOF");
+				uz.Add("Token SETUP");
+				uz.Add("DATA0");
+				uz.Add("DATA 1");
+				uz.Add("DATA 2");
+				uz.Add("MDATA");
+				uz.Add("Handshake ACK");
+				uz.Add("Handshake NAK");
+				uz.Add("Handshake STALL");
+				uz.Add("Handshake NYET");
+				uz.Add("Special PRE");
+				uz.Add("Special ERR");
+				uz.Add("Special Start SPLIT");
+				uz.Add("Special Complete SPLIT");
+				uz.Add("Special PING");
+				uz.Add("Special Reserved");
+				return uz;
+			}
+		}
+		
+		/// <summary>
+		/// Keys name the fields shown as table columns and should match the field names used in
+		/// GetPacketFields. PIDInverse, SC, Port and the other split fields have no column here.
+		/// Dictionary.Add throws on a duplicate key.
+		/// </summary>
+		public override Dictionary<string, IProtocolTableColumn> TableColumns
+		{
+			get
+			{
+				var uz = new Dictionary<string, IProtocolTableColumn>();
+
+				uz.Add("Sync", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
+				uz.Add("Packet ID", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
+				uz.Add("Frame Number", new ProtocolTableColumn(SerialDisplayFormat.Decimal, true));
+				uz.Add("Address", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				uz.Add("EndPoint", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				uz.Add("Data", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				uz.Add("CRC", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				uz.Add("EOP", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
+				return uz;
+			
+			}
+		}
+		
+		/// <summary>
+		/// Each packet name maps to its field layout, read in wire order. A name must match an
+		/// entry in PacketTypes exactly, since comparison is case-sensitive and space-sensitive
+		/// ("DATA0" has no space but "DATA 1" does). An unknown name gets an empty list rather than
+		/// null.
+		/// </summary>
+		public override List<IProtocolPacketField> GetPacketFields(string packetName)
+		{
+			if (packetName == "Token OUT")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				// The Packet ID carries a fixed pattern, and that pattern is what picks this
+				// layout after the Sync. This token totals 8+4+4+8+4+5+3 = 36 bits.
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1000"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 8, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Token IN")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1001"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 8, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Token SOF")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1010"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				// SOF carries an 11-bit frame number in place of Address and EndPoint, giving
+				// 8+4+4+11+5+3 = 35 bits.
+				vb.Add(new ProtocolPacketField("Frame Number", 11, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Token SETUP")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1011"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 8, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "DATA0")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1100"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				// The width is -1 instead of a bit count, so this field has no fixed length. The
+				// 16-bit CRC and 3-bit EOP that follow close the packet, so the total is 35 bits
+				// plus the data bits.
+				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "DATA 1")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1101"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "DATA 2")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1110"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "MDATA")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1111"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Handshake ACK")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				// Handshakes carry no payload or CRC, only Sync, PID, its inverse and EOP, for
+				// 8+4+4+3 = 19 bits.
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0100"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Handshake NAK")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0101"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Handshake STALL")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0111"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Handshake NYET")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0110"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Special PRE")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0011"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Special ERR")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0011"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Special Start SPLIT")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				// Start and Complete SPLIT share Packet ID "0001". The SC bit, fixed to "0" here
+				// and "1" in the complete form, is the only fixed value that tells the two apart.
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				// Address is 7 bits here, unlike the 8-bit Address in the token layouts. The whole
+				// layout totals 8+4+4+7+1+7+1+1+2+5+3 = 43 bits.
+				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "0"}, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Port", 7, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("S", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("E", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Endpoint Type", 2, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Special Complete SPLIT")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "1"}, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Port", 7, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("S", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("U", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Endpoint Type", 2, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Special PING")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0010"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+
+			}
+			if (packetName == "Special Reserved")
+			{
+				var vb = new List<IProtocolPacketField>();
+				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0000"}, null, null, null, true, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return vb;
+			}
+			return new List<IProtocolPacketField>();
+
+		}
+	
+
+		
+		
+		/// <summary>
+		/// The stored level characters are swapped when the signal is inverted, so a logical 0 is
+		/// read as '1' and a logical 1 as '0'.
+		/// </summary>
+		public override void UpdateSettings(bool bitsInverted) 
+		{
+
+			// This is kept so the current polarity setting is remembered along with the swapped
+			// characters.
+			this.bitsInverted = bitsInverted;
+			if (this.bitsInverted)
+			{
+				zeroBit = '1';
+				oneBit = '0';
+			}
+			else
+			{
+				zeroBit = '0';
+				oneBit = '1';
+			}
+		}
+
+		/// <summary>
+		/// Decoded fields are returned unchanged, so no packet is filtered or altered at this
+		/// stage.
+		/// </summary>
+		public override Dictionary<string, IProtocolDecodedField> IsValid(string packetId, string errorId, 
+			Dictionary<string, IProtocolDecodedField> bytes)
+		{
+			return bytes;
+		}
+		
+		private bool bitsInverted;
+		/// <summary>
+		/// These default to normal polarity until UpdateSettings is called.
+		/// </summary>
+		private char zeroBit = '0';
+		private char oneBit = '1';
+		
+}
