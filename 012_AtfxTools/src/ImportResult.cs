@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AtfxTools.AtfxElements;
 
 /// <summary>
 /// Pairs imported channels with their entries. Both lists are held by reference, not copied.

@@ -49,7 +49,7 @@ internal class NvhTestElement : ElementBase
 			ElementBase.GetApplicationAttribute(ElementName, dm, ac, "Id", "id"),
 			ElementBase.GetApplicationAttribute(ElementName, dm, ac, "Name", "name"),
 			ElementBase.GetApplicationAttribute(ElementName, dm, ac, "MimeType", "mime_type"),
-			ElementBase.GetApplicationAttribute(ElementName, dm, ac, "Notes", optionalStatus: ObligatoryStatus.Optional, odsDataType: OdsDataType.String),
+			ElementBase.GetApplicationAttribute(ElementName, dm, ac, "Notes", obligatory: ObligatoryStatus.Optional, dataType: OdsDataType.String),
 			ElementBase.GetRelationAttribute("Measurements", "Measurement", "children", 1, "Many", ElementName, ElementName, ac),
 			ElementBase.GetRelationAttribute("CustomerDetails", "CustomerDetails", null, 1, "1", ElementName, ElementName, ac));
 	}

@@ -42,7 +42,7 @@ internal readonly struct ReadOnlyCountPointer : ICommandProvider
 }
 
 /// <summary>
-/// Native layout is command, byte size, data type, parameter class, then a pointer to the value
+/// Native layout is command, parameter id, data type, parameter class, then a pointer to the value
 /// buffer. The field order must match the driver.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
@@ -50,21 +50,20 @@ internal struct PduParameterValue : ICommandProvider
 {
     private readonly IoControlCommand _command;
 
-    private uint _size;
+    private uint _id;
 
     private ParameterDataType _dataType;
 
     private Types.PduParameterClass _parameterClass;
 
     /// <summary>
-    /// Size should describe the bytes at ValuePointer. The struct does not keep the two consistent;
-    /// callers must.
+    /// The value buffer, laid out as DataType says.
     /// </summary>
     private IntPtr _valuePointer;
 
     public PduParameterValue()
     {
-        this._size = 0;
+        this._id = 0;
         this._dataType = default(ParameterDataType);
         this._parameterClass = default(Types.PduParameterClass);
         this._valuePointer = IntPtr.Zero;
@@ -80,16 +79,16 @@ internal struct PduParameterValue : ICommandProvider
         }
     }
 
-    internal uint Size
+    internal uint Id
     {
         readonly get
         {
-            return this._size;
+            return this._id;
         }
 
         set
         {
-            this._size = value;
+            this._id = value;
         }
     }
 
@@ -119,7 +118,17 @@ internal struct PduParameterValue : ICommandProvider
         }
     }
 
-    internal IntPtr ValuePointer
+    /// <summary>
+    /// The parameter class under the name ComParameter reads it by.
+    /// </summary>
+    internal readonly Types.PduParameterClass Type => this._parameterClass;
+
+    /// <summary>
+    /// The value pointer under its D-PDU API name, as ComParameter reads it.
+    /// </summary>
+    internal readonly IntPtr pData => this._valuePointer;
+
+    internal IntPtr Data
     {
         readonly get
         {
@@ -187,7 +196,8 @@ internal struct PairArrayHolder : ICommandProvider
 }
 
 /// <summary>
-/// Holder for an array of MarshalBlock records passed to or from the driver.
+/// The unique response identifier table (item 0x1700): an array of MarshalBlock entries, one per
+/// ECU response identifier.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 internal struct ResponseArrayHolder : ICommandProvider
@@ -220,7 +230,7 @@ internal struct ResponseArrayHolder : ICommandProvider
         }
     }
 
-    internal MarshalBlock[] Blocks
+    internal MarshalBlock[] Entries
     {
         readonly get
         {
@@ -258,7 +268,7 @@ internal struct ModuleInfoNative
 
     private readonly Types.PduStatus _deviceStatus;
 
-    internal uint DeviceId
+    internal uint ModuleTypeId
     {
         readonly get
         {
@@ -271,7 +281,10 @@ internal struct ModuleInfoNative
         }
     }
 
-    internal uint DeviceAvailable
+    /// <summary>
+    /// The module handle.
+    /// </summary>
+    internal uint VModuleId
     {
         readonly get
         {
@@ -284,7 +297,7 @@ internal struct ModuleInfoNative
         }
     }
 
-    internal readonly string DevicePartNumber
+    internal readonly string PVendorModuleName
     {
         get
         {
@@ -292,7 +305,7 @@ internal struct ModuleInfoNative
         }
     }
 
-    internal readonly string DeviceSerial
+    internal readonly string PVendorAdditionalInfo
     {
         get
         {

@@ -62,6 +62,13 @@ internal readonly struct DualBufferInfo : ICommandProvider
             return this._secondPointer;
         }
     }
+
+    /// <summary>
+    /// Command and SecondPointer under the event item names the link's event handler reads.
+    /// </summary>
+    internal IoControlCommand EventType => this._command;
+
+    internal IntPtr EventData => this._secondPointer;
 }
 
 /// <summary>

@@ -181,7 +181,10 @@ internal struct NativeRequest : IDisposable
     private uint _responseCount;
     private IntPtr _expectedResponses;
 
-    internal uint Identifier
+    /// <summary>
+    /// The cycle time between sends.
+    /// </summary>
+    internal uint SendFrequency
     {
         readonly get
         {
@@ -194,7 +197,7 @@ internal struct NativeRequest : IDisposable
         }
     }
 
-    internal int Mode
+    internal int SendNumber
     {
         readonly get
         {
@@ -207,7 +210,7 @@ internal struct NativeRequest : IDisposable
         }
     }
 
-    internal int Priority
+    internal int ReceiveNumber
     {
         readonly get
         {
@@ -220,7 +223,7 @@ internal struct NativeRequest : IDisposable
         }
     }
 
-    internal uint Options
+    internal uint TemporaryParameterUpdate
     {
         readonly get
         {
@@ -233,7 +236,10 @@ internal struct NativeRequest : IDisposable
         }
     }
 
-    internal UInt32Marshal Header
+    /// <summary>
+    /// The transmit flags.
+    /// </summary>
+    internal UInt32Marshal Flags
     {
         readonly get
         {
@@ -296,7 +302,8 @@ internal struct NativeRequest : IDisposable
 }
 
 /// <summary>
-/// One buffer descriptor in the array held by ResponseArrayHolder.
+/// One entry of the unique response identifier table (ResponseArrayHolder): the response id, the
+/// number of com parameters and a pointer to them.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 internal struct MarshalBlock
@@ -305,7 +312,7 @@ internal struct MarshalBlock
     private uint _flags;
     private IntPtr _pointer;
 
-    internal uint Length
+    internal uint UniqueRespId
     {
         readonly get
         {
@@ -318,7 +325,7 @@ internal struct MarshalBlock
         }
     }
 
-    internal uint Flags
+    internal uint NumParams
     {
         readonly get
         {
@@ -331,7 +338,7 @@ internal struct MarshalBlock
         }
     }
 
-    internal IntPtr Pointer
+    internal IntPtr Parameters
     {
         readonly get
         {
@@ -354,7 +361,7 @@ internal readonly struct ErrorEvent
     private readonly EventError _error;
     private readonly uint _code;
 
-    internal EventError Error
+    internal EventError ErrorCode
     {
         get
         {
@@ -362,7 +369,7 @@ internal readonly struct ErrorEvent
         }
     }
 
-    internal uint Code
+    internal uint ExtraInfo
     {
         get
         {
@@ -401,6 +408,15 @@ internal struct UInt32Marshal
             this._size = 4;
         }
     }
+
+    /// <summary>
+    /// The value under the name the link code sets transmit flags by.
+    /// </summary>
+    internal uint TxFlags
+    {
+        readonly get => this.Value;
+        set => this.Value = value;
+    }
 }
 
 [StructLayout(LayoutKind.Sequential)]
@@ -416,6 +432,13 @@ internal readonly struct PinRecord
             return this._record;
         }
     }
+
+    /// <summary>
+    /// Record under the names the link's and the API's event handlers read it by.
+    /// </summary>
+    internal ParamDataType ResStatus => this._record;
+
+    internal ParamDataType Change => this._record;
 
     internal uint Number
     {

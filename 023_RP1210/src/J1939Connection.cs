@@ -335,13 +335,12 @@ namespace RP1210
 				{
 					if (pgn == VehicleIdentificationParameterGroupNumber)
 					{
-						// The text is a plain string literal, so "{pgn}" is written as is.
-						Tracer.WriteLine(TraceLevel.Info, "J1939 PGN {pgn} request sent (VIN).", true);
+						Tracer.WriteLine(TraceLevel.Info, $"J1939 PGN {pgn} request sent (VIN).", true);
 					}
 
 					if (pgn == ProductIdentificationParameterGroupNumber)
 					{
-						Tracer.WriteLine(TraceLevel.Info, "J1939 PGN {pgn} request sent (PIN).", true);
+						Tracer.WriteLine(TraceLevel.Info, $"J1939 PGN {pgn} request sent (PIN).", true);
 					}
 				}
 				return requestSendErrorCode;

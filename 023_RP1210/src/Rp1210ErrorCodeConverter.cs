@@ -12,7 +12,7 @@ namespace RP1210
             // error". Several entries return just the code's name instead of a sentence.
             switch (errorCode)
             {
-                case Rp1210ErrorCode.NoErrorOccurred:
+                case Rp1210ErrorCode.NoErrors:
                 return "No error occurred";
                 case Rp1210ErrorCode.CommandTimedOut:
                 return "CommandTimedOut";

@@ -15,6 +15,7 @@ namespace QuavoRix.Windows.Forms.RadioButtonHandling
     {
         private readonly List<RadioButton> _radioButtons = new List<RadioButton>();
         private readonly Dictionary<RadioButton, T> _associatedValues = new Dictionary<RadioButton, T>();
+        private static readonly bool RunningOnMono = Type.GetType("Mono.Runtime") != null;
 
         private bool _checkChangeBeingProcessed;
         private RadioButton? _checkChangeOldCheckedRadioButton;
@@ -133,6 +134,11 @@ namespace QuavoRix.Windows.Forms.RadioButtonHandling
 
         private void RadioButtonOnClickEvent(object? sender, EventArgs e)
         {
+            // Mono's RadioButton toggles Checked before it raises Click even with AutoCheck off
+            // (.NET leaves it alone); the toggle is undone so the change goes through SetToChecked.
+            if (RunningOnMono && sender is RadioButton clickedRadioButton)
+                clickedRadioButton.Checked = !clickedRadioButton.Checked;
+
             this.SetToChecked(sender as RadioButton, ValueChangeSource.UserInterface);
         }
 

@@ -6,9 +6,6 @@ namespace AtfxTools.RelationsAndAttributes
     using System.Text;
     using System.Xml.Linq;
 
-    using AtfxTools.FromOds.ModelNode;
-    using AtfxTools.ToOds.ModelElement;
-
     /// <summary>
     /// Collects relation and attribute declarations during parsing and checks them together later,
     /// so each relation can be checked against the full set of declarations, including the inverse

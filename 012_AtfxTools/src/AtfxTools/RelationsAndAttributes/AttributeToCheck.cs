@@ -1,8 +1,5 @@
 namespace AtfxTools.RelationsAndAttributes
 {
-    using AtfxTools.FromOds.ModelNode;
-    using AtfxTools.ToOds.ModelElement;
-
     using System;
     using System.Linq;
 

@@ -85,11 +85,12 @@ namespace SysMon
 
         /// <summary>
         /// This method is called when the XML Log is created, meaning
-        /// the 'ApplicationStarted' entry is the first thing filed.
+        /// the 'ApplicationStarted' entry is the first thing filed. The version is the program's
+        /// (the entry assembly's); 0.0.0.0 when there is no entry assembly.
         /// </summary>
         private void RetrieveObserverInformation(string oemId, string installId)
         {
-            System.Version appVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
+            System.Version appVersion = System.Reflection.Assembly.GetEntryAssembly()?.GetName().Version
                                         ?? new Version(0, 0, 0, 0);
             _log.Add(new ApplicationStartedLogEntry(appVersion.ToString(), oemId, installId));
         }

@@ -179,8 +179,8 @@ namespace RP1210.J1939Messages.Transmitted
             // Bit 7 of byte 3 selects the transport. Bits 3 to 6 are dropped here, so a round trip
             // through ToArray clears them.
             returnValue.HowToSendLargerMessages = (value[3] & 0x80) != 0
-                ? J1939TransportType.AutomaticallyRoute
-                : J1939TransportType.ForceTp;
+                ? J1939TransportType.BroadcastAnnouncementMessage
+                : J1939TransportType.ConnectionManagement;
             returnValue.MessagePriority = value[3] & 0x7;
             // A source byte of 0xFF makes the setter throw, so an array sent to the global address
             // as its source cannot be parsed.
@@ -208,7 +208,7 @@ namespace RP1210.J1939Messages.Transmitted
             returnValue[2] = (byte)((ParameterGroupNumber >> 16) & 0xFF);
 
             //Change the priority and transport method back into it's byte format.
-            var howToSendLargerMessageValue = HowToSendLargerMessages == J1939TransportType.AutomaticallyRoute ? 0x80 : 0;
+            var howToSendLargerMessageValue = HowToSendLargerMessages == J1939TransportType.BroadcastAnnouncementMessage ? 0x80 : 0;
             // The setter already limits the value to 0 to 7; the mask keeps byte 3 from ever
             // touching the transport bit.
             var messagePriorityValue = MessagePriority & 0x7;

@@ -250,7 +250,7 @@ namespace Velbebex.Automotive.Iso22900
                 // moduleInfo was taken is reported as not found.
                 foreach (ModuleInfoNative module in moduleIdTable.Items)
                 {
-                    if (module.ModuleId == moduleInfo.Handle)
+                    if (module.VModuleId == moduleInfo.Handle)
                     {
                         return new Module(moduleInfo, this);
                     }

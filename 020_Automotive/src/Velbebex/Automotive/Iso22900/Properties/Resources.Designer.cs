@@ -118,7 +118,7 @@ namespace Velbebex.Automotive.Iso22900.Properties {
         
         internal static string Iso15031_5OnSae15765_4 {
             get {
-                return ResourceManager.GetString("ISO_15031_5_on_SAE_15765_4", resourceCulture);
+                return ResourceManager.GetString("ISO_15031_5_on_ISO_15765_4", resourceCulture);
             }
         }
         

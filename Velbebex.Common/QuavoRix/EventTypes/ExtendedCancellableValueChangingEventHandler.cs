@@ -1,0 +1,4 @@
+namespace QuavoRix.EventTypes
+{
+    public delegate void ExtendedCancellableValueChangingEventHandler<T>(object sender, ExtendedCancellableValueChangingEventArgs<T> e);
+}

@@ -1,0 +1,4 @@
+namespace QuavoRix.EventTypes
+{
+    public delegate void ExtendedValueChangedEventHandler<T>(object sender, ExtendedValueChangedEventArgs<T> e);
+}

@@ -1,0 +1,4 @@
+namespace QuavoRix.EventTypes
+{
+    public delegate void ValueChangedEventHandler<T>(object sender, ValueChangedEventArgs<T> e);
+}
