@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.InteropServices;
+using static Velbebex.Common.DalDefinitions.Definitions;
 
 public static class TriggerSources
 {

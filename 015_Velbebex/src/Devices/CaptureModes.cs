@@ -7,6 +7,11 @@ namespace Velbebex.Devices
     {
         Single = 0,
         Block = 1,
-        Streaming = 2
+        Streaming = 2,
+
+        // Names the callers use: rapid captures are blocks, continuous and finite streams stream.
+        Rapid = Block,
+        ContinuousCapture = Streaming,
+        StreamingFiniteSamples = Streaming
     }
 }

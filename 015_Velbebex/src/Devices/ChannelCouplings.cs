@@ -7,6 +7,12 @@ namespace Velbebex.Devices
     public enum ChannelCouplings
     {
         AC = 0,
-        DC = 1
+        DC = 1,
+
+        // Names the callers use for the two couplings.
+        ACCoupling = AC,
+        AcCoupling = AC,
+        DcCoupling = DC,
+        DcVolts = DC
     }
 }

@@ -10,6 +10,14 @@ namespace Velbebex.Devices
         Open = 2,
         Idle = 2,
         Running = 3,
-        Disconnected = 4
+        Disconnected = 4,
+
+        // Names the callers use for the states above.
+        NotFound = Closed,
+        Opened = Open,
+        OpenedState = Open,
+        Capturing = Running,
+        Streaming = Running,
+        WaitingForTrigger = Running
     }
 }

@@ -1,9 +1,7 @@
 using Velbebex.Common;
 using Velbebex.Common.Dal;
 using Velbebex.Drivers;
-using NorleFen.DalDefinitions.Global;
 using BrivaVik.Signals;
-using BrivaVik.Units.Measurements;
 using System;
 using System.Collections.Generic;
 
@@ -34,7 +32,7 @@ namespace Velbebex.Devices
             // IsLessThanThreeChannels is true for any count under 3.
             for (int i = 0; i < noChannels; i++)
             {
-                _channel.Add(PS4000A.CreateChannel(this, i));
+                _channel.Add(PS4000A.CreateChannel(this, i, 0f));
             }
         }
         public override VelbebexDeviceInformation Information

@@ -12,6 +12,16 @@ namespace Velbebex.Devices
         SelrozoRst = 10,
         SelrozoTmc = 15,
         SelrozoTms = 17,
-        TorlaRia = 19
+        TorlaRia = 19,
+
+        // The variants the plug-ins name; nothing in the tree ties them to the values above, so
+        // they take their own.
+        ATech = 20,
+        CAT = 21,
+        DortaTro = 22,
+        GM = 23,
+        Png = 24,
+        VE_NvhStatic = 25,
+        ValvivelVersion = 26
     }
 }

@@ -200,12 +200,12 @@ namespace Velbebex.Devices {
 
     #region IConverter members
 
-    private VelbebexDeviceInformation deviceInfo = null;
+    private VelbebexDeviceInformation deviceInfo = default;
     public override VelbebexDeviceInformation Information {
       get { return deviceInfo; }
     }
 
-    private VelbebexDeviceCapabilities capabilities = null;
+    private VelbebexDeviceCapabilities capabilities = default;
 
     #region State
 
@@ -416,7 +416,7 @@ namespace Velbebex.Devices {
         throw new InvalidOperationException("Result is not completed.");
       }
 
-      switch (result.state) {
+      switch (result.State) {
         case AsyncOpenResult<PS3000>.States.Failed:
           State = DeviceStates.Closed;
           break;
@@ -618,12 +618,12 @@ namespace Velbebex.Devices {
         // Expresses the interval as an integer in the next smaller unit. For example, 1 / 2.5 MHz
         // = 0.4 µs becomes 400 with the NanoSeconds unit chosen below. Prefixes outside Kilo
         // through Nano are rejected.
-        uint sampleInterval = (uint)Math.Round(interval.Value * interval.Prefix.InvScale * 1000d);
+        uint sampleInterval = (uint)Math.Round(interval.Value / interval.Prefix.InvScale * 1000d);
         Definitions.ReportedTimeUnits timeUnits;
         if (interval.Prefix == SIPrefix.Micro) {
           timeUnits = Definitions.ReportedTimeUnits.NanoSeconds;
         } else if (interval.Prefix == SIPrefix.Nano) {
-          timeUnits = Definitions.ReportedTimeUnits.FemtoSeconds;
+          timeUnits = Definitions.ReportedTimeUnits.PicoSeconds;
         } else if (interval.Prefix == SIPrefix.Milli) {
           timeUnits = Definitions.ReportedTimeUnits.MicroSeconds;
         } else if (interval.Prefix == SIPrefix.NoPrefix) {
@@ -1376,7 +1376,7 @@ namespace Velbebex.Devices {
       }
 
       public RangeD Range {
-        get { return ChannelRanges.ToRange(voltRange); }
+        get { return ChannelRangeConverter.ToRange(voltRange); }
         set { voltRange = ToChannelRange(value); }
       }
 
@@ -1421,9 +1421,9 @@ namespace Velbebex.Devices {
           // Requests are clipped to the widest hardware range before being mapped to a driver
           // range. With a probe, the range is first converted back to the voltage at the scope
           // input.
-          return ChannelRanges.FromRange(availableRanges[availableRanges.Length - 1].Intersection(range));
+          return ChannelRangeConverter.FromRange(availableRanges[availableRanges.Length - 1].Intersection(range));
         }
-        return ChannelRanges.FromProbedRange(availableRanges[availableRanges.Length - 1].Intersection(probe.InvConvert(range)));
+        return ChannelRangeConverter.FromProbeRange(availableRanges[availableRanges.Length - 1].Intersection(probe.InvConvert(range)));
       }
 
       private void OnProbeChanged() {

@@ -10,6 +10,7 @@ using System.Threading;
 using Velbebex;
 using Velbebex.Common;
 using Velbebex.Common.DalDefinitions;
+using Velbebex.Drivers;
 using NorleFen.DalDefinitions;
 
 namespace Velbebex.Devices
@@ -117,7 +118,7 @@ namespace Velbebex.Devices
 
       try {
         @event =
-          new VelbebexEvent( DeviceSeries.GarraRio4000 );
+          new VelbebexEvent( new[] { DeviceSeries.GarraRio4000 } );
         @event.Connect +=
           new System.EventHandler<VelbebexEventData>( onConnection );
         @event.Remove +=
@@ -322,7 +323,7 @@ namespace Velbebex.Devices
         throw new InvalidOperationException( "Result is not completed." );
 
       // States other than these three leave State unchanged.
-      switch( result._state ) {
+      switch( result.State ) {
         case Velbebex.Devices.AsyncOpenResult<PS4000>.States.DriverError:
         case Velbebex.Devices.AsyncOpenResult<PS4000>.States.Failed:
           State = DeviceStates.Closed;
@@ -450,21 +451,21 @@ namespace Velbebex.Devices
         }
 
         // The sample period is expressed in its SI prefix and then multiplied by 1000. The unit
-        // picked for the driver must agree with that scaling.
+        // picked for the driver must agree with that scaling: the one below the prefix.
         BrivaVik.Units.SIUnit timeIntervalUnit = new BrivaVik.Units.SIUnit( 1.0 / timeBase.Rate );
-        uint timeInterval = (uint)Math.Round( ( (BrivaVik.Units.Unit)timeIntervalUnit ).Value * timeIntervalUnit.Prefix.InvScale * 1000.0 );
+        uint timeInterval = (uint)Math.Round( ( (BrivaVik.Units.Unit)timeIntervalUnit ).Value / timeIntervalUnit.Prefix.InvScale * 1000.0 );
         Definitions.ReportedTimeUnits timeUnits;
         // Periods outside the second-to-kilo span throw, naming the requested rate.
         if( timeIntervalUnit.Prefix==BrivaVik.Units.SIPrefix.Micro )
-          timeUnits = Definitions.ReportedTimeUnits.PS4000_US;
-        else if( timeIntervalUnit.Prefix==BrivaVik.Units.SIPrefix.Nano )
           timeUnits = Definitions.ReportedTimeUnits.PS4000_NS;
+        else if( timeIntervalUnit.Prefix==BrivaVik.Units.SIPrefix.Nano )
+          timeUnits = Definitions.ReportedTimeUnits.PS4000_PS;
         else if( timeIntervalUnit.Prefix==BrivaVik.Units.SIPrefix.Milli )
-          timeUnits = Definitions.ReportedTimeUnits.PS4000_MS;
+          timeUnits = Definitions.ReportedTimeUnits.PS4000_US;
         else if( timeIntervalUnit.Prefix==BrivaVik.Units.SIPrefix.NoPrefix )
-          timeUnits = Definitions.ReportedTimeUnits.PS4000_S;
+          timeUnits = Definitions.ReportedTimeUnits.PS4000_MS;
         else if( timeIntervalUnit.Prefix==BrivaVik.Units.SIPrefix.Kilo )
-          timeUnits = Definitions.ReportedTimeUnits.PS4000_MIN;
+          timeUnits = Definitions.ReportedTimeUnits.PS4000_S;
         else
           throw new ConverterException( "Sampling rate (" + new BrivaVik.Units.Frequency( timeBase.Rate ).ToString() + ") is out of range" );
 

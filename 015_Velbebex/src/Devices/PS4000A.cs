@@ -24,7 +24,7 @@ namespace Velbebex.Devices
 	/// <summary>
 	/// Device for the GarraRio 4225A & 4425A.
 	/// </summary>
-	public sealed class PS4000A : BaseDevice, IDeviceDriverAccess, IProbeInteractionDevice
+	public sealed class PS4000A : BaseDevice, IDriverStatusChecker, IProbeInteractionDevice
 	{
 		private float analogueOffset = 0;
 
@@ -317,7 +317,7 @@ namespace Velbebex.Devices
 		private DeviceProbeModel probeModel;
 		private IDeviceProbeStatus[] c_dataConverterBackupList;
 		private IDisposable runningConnectionDisposable;
-		private readonly DeviceHandle probeDeviceHandle = new ProbeDeviceHandle();
+		private readonly DeviceHandle probeDeviceHandle = new PS4000ADriver();
 		#endregion
 
 		#endregion
@@ -516,7 +516,7 @@ namespace Velbebex.Devices
 		else if (!result.IsCompleted)
 			throw new InvalidOperationException("Result is not completed.");
 
-		switch (result.Status)
+		switch (result.State)
 		{
 			case Velbebex.Devices.AsyncOpenResult<PS4000A>.States.Failed:
 			case Velbebex.Devices.AsyncOpenResult<PS4000A>.States.DriverError:
@@ -707,23 +707,25 @@ namespace Velbebex.Devices
 			}
 
 			SIUnit t = new SIUnit(1/time.Rate);
-			// The interval is given to the driver in thousandths of the prefixed unit. Example: 1
+			// The interval is given to the driver in thousandths of the prefixed unit (InvScale holds
+			// the prefix's scale, e.g. 1e-6 for micro). Example: 1
 			// MS/s gives 1 µs, so the value sent is 1000.
-			uint sampleInterval = (uint)(Math.Round(t.Value * t.Prefix.InvScale * 1000));
+			uint sampleInterval = (uint)(Math.Round(t.Value / t.Prefix.InvScale * 1000));
 
 			ReportedTimeUnits units;
-			// The unit sent to the driver has to match the prefix chosen for the interval. Rates
-			// whose interval falls outside the handled prefixes are rejected.
+			// The value is in thousandths of the prefixed unit, so the unit sent to the driver is the
+			// one below the interval's prefix (1 µs is sent as 1000 ns). Rates whose interval falls
+			// outside the handled prefixes are rejected.
 			if (t.Prefix == SIPrefix.Micro)
-				units = ReportedTimeUnits.MicroSeconds;
-			else if (t.Prefix == SIPrefix.Nano)
 				units = ReportedTimeUnits.NanoSeconds;
+			else if (t.Prefix == SIPrefix.Nano)
+				units = ReportedTimeUnits.PicoSeconds;
 			else if (t.Prefix == SIPrefix.Milli)
-				units = ReportedTimeUnits.MilliSeconds;
+				units = ReportedTimeUnits.MicroSeconds;
 			else if (t.Prefix == SIPrefix.NoPrefix)
-				units = ReportedTimeUnits.Seconds;
+				units = ReportedTimeUnits.MilliSeconds;
 			else if (t.Prefix == SIPrefix.Kilo)
-				units = ReportedTimeUnits.OverTwoMinutes;
+				units = ReportedTimeUnits.Seconds;
 			else
 				throw new ConverterException("Sampling rate (" + new Frequency(time.Rate).ToString() + ") is out of range");
 
@@ -1527,7 +1529,8 @@ namespace Velbebex.Devices
 				{
 					if (channel[c].Enabled)
 					{
-						error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.SetChannel(this.handle, (DriverChannel)c, (BOOL)true, (short)(channel[c].AC ? 1 : 0), channel[c].DriverRange, analogueOffset));
+						// The driver's dc argument is 1 for DC coupling, so an AC channel sends 0.
+						error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.SetChannel(this.handle, (DriverChannel)c, (BOOL)true, (short)(channel[c].AC ? 0 : 1), channel[c].DriverRange, analogueOffset));
 					} else
 					{
 						// Disabled channels are still set explicitly, with DC coupling and the

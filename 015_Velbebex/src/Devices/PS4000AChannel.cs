@@ -239,6 +239,18 @@ namespace Velbebex.Devices
         /// </summary>
         internal UInt16 driverThreshold { get { return (UInt16)GetDriverThreshold(threshold); } }
 
+        /// <summary>
+        /// The names PS4000A reads. Its trigger properties pass (UpperThresholdCounts,
+        /// UpperHysteresis, autoTrigger + 1000) where PS4000 passes (upper threshold, lower
+        /// threshold, hysteresis + 1000), so they are the same three driver values.
+        /// </summary>
+        internal int ChannelIndex { get { return Index; } }
+        internal ChannelRange DriverRange { get { return deviceChannelRange; } }
+        internal bool AC { get { return !dcCoupled; } }
+        internal Int16 UpperThresholdCounts { get { return driverUpperThreshold; } }
+        internal Int16 UpperHysteresis { get { return driverLowerThreshold; } }
+        internal UInt16 autoTrigger { get { return driverThreshold; } }
+
         #endregion
         #region Constructors
 
@@ -311,14 +323,14 @@ namespace Velbebex.Devices
                     probe = value;
                     // A previous probe that is not an AProbe is treated as no probe, so the offset
                     // logic sees only AProbes.
-                    if (!(oldProbe is PS4000.PS4000Channel.AProbe))
+                    if (!(oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe))
                         oldProbe = null;
 
-                    if ((oldProbe == null) && (probe is PS4000.PS4000Channel.AProbe) && (((PS4000.PS4000Channel.AProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
+                    if ((oldProbe == null) && (probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
                     {
                         deviceChannelRange = (ChannelRange)((int)deviceChannelRange + VIBRATION_SENSOR_RANGE_OFFSET);
                     }
-                    else if ((probe == null) && (oldProbe is PS4000.PS4000Channel.AProbe) && (((PS4000.PS4000Channel.AProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
+                    else if ((probe == null) && (oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
                     {
                         deviceChannelRange = (ChannelRange)((int)deviceChannelRange - VIBRATION_SENSOR_RANGE_OFFSET);
                     }
@@ -373,7 +385,7 @@ namespace Velbebex.Devices
 
             if (enabled)
                 d.CheckDriverStatus(
-                    PS4000A.SetChannel(
+                    Velbebex.Drivers.PS4000A.SetChannel(
                         Device.Handle,
                         (Definitions.Channel)Index,
                         (BOOL)true,
@@ -382,7 +394,7 @@ namespace Velbebex.Devices
                         analogueOffset));
             else
                 d.CheckDriverStatus(
-                    PS4000A.SetChannel(
+                    Velbebex.Drivers.PS4000A.SetChannel(
                         Device.Handle,
                         (Definitions.Channel)Index,
                         (BOOL)false,

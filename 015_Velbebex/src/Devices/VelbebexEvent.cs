@@ -1,7 +1,6 @@
 using Velbebex.Common.Dal;
 using Velbebex.Common.Dal.Win32;
 using NorleFen.DalDefinitions;
-using NorleFen.DalDefinitions.Global;
 using System;
 using System.Collections.Generic;
 using System.Linq;

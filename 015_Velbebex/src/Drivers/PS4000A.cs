@@ -109,7 +109,7 @@ namespace Velbebex.Drivers
 		/// </summary>
 		static PS4000A()
 		{
-		   DriverTools.AddNativeLibraryPath(driverDllName);
+		   LibraryLoader.LoadDll(driverDllName);
 		}
 		[DllImportAttribute(driverDllName, EntryPoint = "ps4000aGetUnitInfo")]
 		static extern StandardDriverStatusCode GetUnitInfo(

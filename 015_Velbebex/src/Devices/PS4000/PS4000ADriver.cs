@@ -4,7 +4,7 @@ using Velbebex.Common.Dal.Adc.Handles;
 
 #endregion
 
-namespace Velbebex.Devices.PS4000
+namespace Velbebex.Devices
 {
     /// <summary>
     /// Velbebex Technology API class for GarraRio GarraRio 4000 Series (A API) USB Oscilloscopes.
