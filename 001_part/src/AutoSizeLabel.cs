@@ -3,16 +3,19 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
+using Velbebex.Common.Drawing;
 
-public class AutoSizeLabel : Label, ITextControl, IEnableableControl, IVisibleControl
+namespace Velbebex.Common.Controls.Skinned;
+
+public class Label : System.Windows.Forms.Label, ITextControl, IEnableableControl, IVisibleControl
 {
-	public AutoSizeLabel()
+	public Label()
 	{
 		SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
 		SetStyle(ControlStyles.StandardDoubleClick, false);
 		AutoSize = false;
 		Padding = Margin = Padding.Empty;
-		Font = AppFonts.CreateDefaultFont();
+		Font = Fonts.StandardFont();
 		BackColor = Palette.PanelBackground;
 	}
 
@@ -144,17 +147,17 @@ public class AutoSizeLabel : Label, ITextControl, IEnableableControl, IVisibleCo
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public override Font Font {
 		get { return base.Font; }
-		set { base.Font = value ?? AppFonts.CreateDefaultFont(); }
+		set { base.Font = value ?? Fonts.StandardFont(); }
 	}
 
 	private bool ShouldSerializeFont()
 	{
-		return (Font != AppFonts.CreateDefaultFont());
+		return (Font != Fonts.StandardFont());
 	}
 
 	private void ResetFont()
 	{
-		Font = AppFonts.CreateDefaultFont();
+		Font = Fonts.StandardFont();
 	}
 
 	public override Color BackColor {

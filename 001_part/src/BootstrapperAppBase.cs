@@ -70,8 +70,24 @@ internal partial class WinTrustData
 	private UInt32 cbStruct;
 	private IntPtr pPolicyCallbackData;
 	private IntPtr pSIPClientData;
+	private UInt32 dwUIChoice = 2; // WTD_UI_NONE
+	private UInt32 fdwRevocationChecks = 0; // WTD_REVOKE_NONE
+	private UInt32 dwUnionChoice = 1; // WTD_CHOICE_FILE
 	private IntPtr pFileInfo;
+	private UInt32 dwStateAction = 0; // WTD_STATEACTION_IGNORE
 	private IntPtr hWVTStateData;
+	private IntPtr pwszURLReference = IntPtr.Zero;
+	private UInt32 dwProvFlags = 0x100; // WTD_SAFER_FLAG
+	private UInt32 dwUIContext = 0; // WTD_UICONTEXT_EXECUTE
+
+	public WinTrustData(string fileName)
+	{
+		cbStruct = (uint)Marshal.SizeOf(typeof(WinTrustData));
+		WintrustFile = fileName;
+		WinTrustFileInfo fileInfo = new WinTrustFileInfo(fileName);
+		pFileInfo = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(WinTrustFileInfo)));
+		Marshal.StructureToPtr(fileInfo, pFileInfo, false);
+	}
 
 	~WinTrustData()
 	{

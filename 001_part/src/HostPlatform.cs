@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-public static class HostPlatform
+namespace Velbebex.Common.Platform;
+
+public static class HostOS
 {
 	public enum HostEnviroment
 	{
@@ -45,11 +47,11 @@ public static class HostPlatform
 		return result;
 	}
 
-	public static readonly HostEnviroment Current = FindOperatingSystem();
+	public static readonly HostEnviroment HostOperatingSystem = FindOperatingSystem();
 
 	public static string GetOsVersion()
 	{
-		if (Current == HostEnviroment.MacOSX)
+		if (HostOperatingSystem == HostEnviroment.MacOSX)
 			return GetMacOsVersion() ?? Environment.OSVersion.VersionString;
 		else
 			return Environment.OSVersion.VersionString;

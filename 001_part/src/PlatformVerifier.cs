@@ -1,8 +1,21 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
+using Velbebex.Common.Platform;
 
-public static class PlatformVerifier
+namespace Velbebex.Common.Crypto;
+
+public static class DigitalSignature
 {
+	/// <summary>
+	/// True only when the module (a file name in <paramref name="folder"/>, or in the program's
+	/// folder when that is empty) is there and passes <see cref="VerifyModuleTrust"/>.
+	/// </summary>
+	public static bool IsModuleValid(string moduleName, string folder)
+	{
+		string modulePath = System.IO.Path.Combine(string.IsNullOrEmpty(folder) ? Velbebex.Common.Preferences.ApplicationPaths.ExecutableDirectory : folder, moduleName);
+		return System.IO.File.Exists(modulePath) && VerifyModuleTrust(modulePath, null);
+	}
+
 	public static bool ContainsMatchingModule(String modulePath, ModuleEntry[] modules)
 	{
 		if (modules == null)
@@ -14,15 +27,15 @@ public static class PlatformVerifier
 				continue;
 
 			bool platformMatches;
-			switch (HostPlatform.Current)
+			switch (HostOS.HostOperatingSystem)
 			{
-				case HostPlatform.HostEnviroment.Windows:
+				case HostOS.HostEnviroment.Windows:
 					platformMatches = true;
 					break;
-				case HostPlatform.HostEnviroment.Linux:
+				case HostOS.HostEnviroment.Linux:
 					platformMatches = module.GetPlatform().Equals(Environment.Is64BitProcess ? "x86_64" : "i386");
 					break;
-				case HostPlatform.HostEnviroment.MacOSX:
+				case HostOS.HostEnviroment.MacOSX:
 					platformMatches = module.GetPlatform().Equals("universal");
 					break;
 				default:

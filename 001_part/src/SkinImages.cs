@@ -31,8 +31,8 @@ public static class SkinImages
 		if (!_dicImages.ContainsKey(key)) {
 			Stream velbebexControlsSkinStream = typeof(SkinImages).Assembly.GetManifestResourceStream("Velbebex.Common.Controls." + @namespace + "." + name);
 			if (velbebexControlsSkinStream == null) {
-				Assembly entry = Assembly.GetExecutingAssembly();
-				if (entry.EntryPoint.DeclaringType != null) {
+				Assembly entry = Assembly.GetEntryAssembly();
+				if (entry?.EntryPoint?.DeclaringType != null) {
 					string entryNamespace = entry.EntryPoint.DeclaringType.Namespace;
 					velbebexControlsSkinStream = typeof(SkinImages).Assembly.GetManifestResourceStream(string.Format("{0}.Resources.{1}", entryNamespace, name));
 				}

@@ -83,8 +83,6 @@ static class UpdaterProgram
 			trace.WriteLogLine(ex.ToString());
 			handleError.Set();
 			return false;
-		} finally {
-			handleError.Set();
 		}
 	}
 

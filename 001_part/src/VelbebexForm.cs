@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
+using Velbebex.Common.Platform;
 
-public static class AppFonts
+namespace Velbebex.Common.Drawing;
+
+public static class Fonts
 {
 	private static void InvalidFont(string id)
 	{
@@ -11,10 +14,10 @@ public static class AppFonts
 		_hasReported = true;
 	}
 
-	public static readonly string FontFamilyName = HostPlatform.Current == HostPlatform.HostEnviroment.MacOSX ? "Lucida Grande" : System.Drawing.SystemFonts.MessageBoxFont.FontFamily.Name;
+	public static readonly string FontFamilyName = HostOS.HostOperatingSystem == HostOS.HostEnviroment.MacOSX ? "Lucida Grande" : System.Drawing.SystemFonts.MessageBoxFont.FontFamily.Name;
 	private static bool _hasReported = false;
 
-	public static System.Drawing.Font CreateSizedFont(float emSize)
+	public static System.Drawing.Font StandardFont(float emSize)
 	{
 		try {
 			return new System.Drawing.Font(FontFamilyName, emSize);
@@ -23,17 +26,17 @@ public static class AppFonts
 			return System.Drawing.SystemFonts.DefaultFont;
 		}
 	}
-	public static System.Drawing.Font CreateDefaultFont()
+	public static System.Drawing.Font StandardFont()
 	{
-		return CreateSizedFont(8.25f);
+		return StandardFont(8.25f);
 	}
 
 	public static System.Drawing.Font CreateStyledFont(System.Drawing.FontStyle style)
 	{
-		return CreateSizedStyledFont(8.25f, style);
+		return StandardFont(8.25f, style);
 	}
 
-	public static System.Drawing.Font CreateSizedStyledFont(float emSize, System.Drawing.FontStyle style)
+	public static System.Drawing.Font StandardFont(float emSize, System.Drawing.FontStyle style)
 	{
 		try {
 			return new System.Drawing.Font(FontFamilyName, emSize, style);
@@ -43,9 +46,9 @@ public static class AppFonts
 		}
 	}
 
-	public static System.Drawing.Font CreateBoldFont()
+	public static System.Drawing.Font TitleFont()
 	{
-		return CreateSizedStyledFont(9.5f, System.Drawing.FontStyle.Bold);
+		return StandardFont(9.5f, System.Drawing.FontStyle.Bold);
 	}
 
 	public static System.Drawing.Font CreateMenuFont()

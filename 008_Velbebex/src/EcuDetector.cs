@@ -1,5 +1,4 @@
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
-using Velbebex.Automotive.AdvancedConfiguration.Iso15765.Uds;
 using Velbebex.Automotive.OBD.J2534;
 using Velbebex.Automotive.OBD.J2534.Protocols;
 using Velbebex.Automotive.OBD.J2534.WwhObd;

@@ -130,7 +130,7 @@ class Iso9141Protocol : J2534Protocol
         {
             return error;
         }
-        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
         maskMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, 0xFF, 0x00 } };
         patternMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, 0xF1, 0x00 } };
@@ -140,7 +140,7 @@ class Iso9141Protocol : J2534Protocol
         {
             return error;
         }
-        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
         maskMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, 0x00, 0xFF } };
         patternMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, 0x00, 0xF1 } };
@@ -150,7 +150,7 @@ class Iso9141Protocol : J2534Protocol
         {
             return error;
         }
-        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
         // Anything received during init or filter setup is drained, so the first request reads
         // only its own reply.

@@ -125,7 +125,7 @@ class J1850PwmProtocol : J2534Protocol
         {
             return error;
         }
-        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
         // This filter passes frames whose second byte is 0xF1.
         maskMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, 0xFF, 0x00 } };
@@ -136,7 +136,7 @@ class J1850PwmProtocol : J2534Protocol
         {
             return error;
         }
-        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+        ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
         ClearIncomingMessageQueue();
         return error;

@@ -573,7 +573,7 @@ internal class J2534ObdiiDevice
 
 		// Any other standard is confirmed by asking which service 01 PIDs are supported, starting
 		// at 0x00.
-		var obdServicedataRequest = new ObdiiPidsSupportedRequest(0x00);
+		var obdServicedataRequest = new ObdiiPidsSupportedRequest((byte)0x00);
 
 		return CheckForStandardObdiiPidViaProtocolConnection(obdServicedataRequest, protocolConnection, standardName);
 	}
@@ -1119,7 +1119,7 @@ internal class J2534ObdiiDevice
 
 		if(availableRequests.ConfirmVehicleConnectionByCheckingService01PidSupport)
 		{
-			obdiiPidsRequests.Add(new ObdiiPidsSupportedRequest(0x00));
+			obdiiPidsRequests.Add(new ObdiiPidsSupportedRequest((byte)0x00));
 		}
 
 		foreach(var request in requests)

@@ -5,7 +5,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 
 using Velbebex.Automotive;
-using Velbebex.Automotive.Iso22900.PduApi;
 
 internal sealed class NativeFunctionLibrary : IVciFunctionLibrary, IDisposable
 {

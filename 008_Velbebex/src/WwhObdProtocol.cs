@@ -5,7 +5,6 @@ using Velbebex.Automotive.OBD.J2534.Protocols;
 using Velbebex.Automotive.OBD.J2534.UnifiedDiagnosticServices;
 using Velbebex.Automotive.OBD.J2534.WwhObd;
 using Velbebex.Common;
-using Velbebex.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -90,7 +89,7 @@ internal class WwhObdProtocol : Iso15765Base
                 var udsReadVinRequest = CreateWwhObdVinRequest(ecuLogicalAddress);
                 Tracer.WriteLine(TraceLevel.Info, "Sending WWH-OBD-based VIN request");
                 // Each read waits up to 500 ms; a timeout moves on to the next unit.
-                var rxMessageReader = this.SendMessage(udsReadVinRequest, 500, 500);
+                var rxMessageReader = this.SendMessage(udsReadVinRequest, 500, 500, logCommunications: true);
 
                 // Keeps reading past unrelated frames until one yields a VIN or a read times out.
                 do
@@ -185,7 +184,7 @@ internal class WwhObdProtocol : Iso15765Base
             var readDataByIdentifierRequest = CreateUdsReadDataByIdentifierRequest(ecuLogicalAddress, dataIdentifier.DataIdentifier);
             // Other units may answer too, so frames are matched against this unit's incoming CAN
             // ID below.
-            var rxMessageReader = this.InternalSendMessage(readDataByIdentifierRequest, 150, 150, queryPidsUsingSingleFilterIfPossible, true, alsoExpectMessagesSentByOtherEcus: true);
+            var rxMessageReader = this.InternalSendMessage(readDataByIdentifierRequest, 150, 150, queryPidsUsingSingleFilterIfPossible, true, obtainMessageReader: true);
             PassThruMessage? readMessageNullable;
 
             while ((readMessageNullable = rxMessageReader.ReadMessage()) != null)

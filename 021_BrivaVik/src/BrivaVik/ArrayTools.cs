@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Text;
 using BrivaVik.Ranges;
+using ZF = BrivaVik.Signals.ComplexFloat;
+using ZD = BrivaVik.Signals.ComplexDouble;
 
 namespace BrivaVik
 {
@@ -2416,6 +2418,15 @@ namespace BrivaVik
 					return (average(a, x0, mid) * (mid - x0 + 1) + average(a, mid + 1, x1) * (x1 - (mid + 1) + 1)) / (x1 - x0 + 1);
 				}
 			}
+			protected virtual double average(long[] a, int x0, int x1)
+			{
+				int count = x1 - x0 + 1;
+				if (count == 1) return a[x0];
+				// The sum is taken in double, which holds the sum of long samples without overflow.
+				double sum = 0.0D;
+				for (int i = x0; i <= x1; i++) sum += a[i];
+				return sum / count;
+			}
 			//
 			public virtual long Average(long[] a)
 			{
@@ -3846,6 +3857,44 @@ namespace BrivaVik
 			#endregion
 
 			#region InRange
+			public virtual RangeI[] InRange(sbyte[] a, RangeSB range)
+			{
+				List<RangeI> rgs = new List<RangeI>();
+				int start = -1;
+				for (int i = 0; i < a.Length; i++)
+				{
+					if (start < 0 && range.Includes(a[i]))
+						start = i;
+					else if (start >= 0)
+						if (range.Excludes(a[i]))
+						{
+							rgs.Add(new RangeI(start, i));
+							start = -1;
+						}
+				}
+				if (start >= 0)
+					rgs.Add(new RangeI(start, a.Length));
+				return rgs.ToArray();
+			}
+			public virtual RangeI[] InRange(byte[] a, RangeB range)
+			{
+				List<RangeI> rgs = new List<RangeI>();
+				int start = -1;
+				for (int i = 0; i < a.Length; i++)
+				{
+					if (start < 0 && range.Includes(a[i]))
+						start = i;
+					else if (start >= 0)
+						if (range.Excludes(a[i]))
+						{
+							rgs.Add(new RangeI(start, i));
+							start = -1;
+						}
+				}
+				if (start >= 0)
+					rgs.Add(new RangeI(start, a.Length));
+				return rgs.ToArray();
+			}
 			public virtual RangeI[] InRange(short[] a, RangeS range)
 			{
 				List<RangeI> rgs = new List<RangeI>();
@@ -3993,6 +4042,63 @@ namespace BrivaVik
 			#endregion
 
 			#region OutRange
+			public virtual RangeI[] OutRange(short[] a, RangeS range)
+			{
+				List<RangeI> rgs = new List<RangeI>();
+				int start = -1;
+				for (int i = 0; i < a.Length; i++)
+				{
+					if (start < 0 && range.Excludes(a[i]))
+						start = i;
+					else if (start >= 0)
+						if (range.Includes(a[i]))
+						{
+							rgs.Add(new RangeI(start, i));
+							start = -1;
+						}
+				}
+				if (start >= 0)
+					rgs.Add(new RangeI(start, a.Length));
+				return rgs.ToArray();
+			}
+			public virtual RangeI[] OutRange(int[] a, RangeI range)
+			{
+				List<RangeI> rgs = new List<RangeI>();
+				int start = -1;
+				for (int i = 0; i < a.Length; i++)
+				{
+					if (start < 0 && range.Excludes(a[i]))
+						start = i;
+					else if (start >= 0)
+						if (range.Includes(a[i]))
+						{
+							rgs.Add(new RangeI(start, i));
+							start = -1;
+						}
+				}
+				if (start >= 0)
+					rgs.Add(new RangeI(start, a.Length));
+				return rgs.ToArray();
+			}
+			public virtual RangeI[] OutRange(double[] a, RangeD range)
+			{
+				List<RangeI> rgs = new List<RangeI>();
+				int start = -1;
+				for (int i = 0; i < a.Length; i++)
+				{
+					if (start < 0 && range.Excludes(a[i]))
+						start = i;
+					else if (start >= 0)
+						if (range.Includes(a[i]))
+						{
+							rgs.Add(new RangeI(start, i));
+							start = -1;
+						}
+				}
+				if (start >= 0)
+					rgs.Add(new RangeI(start, a.Length));
+				return rgs.ToArray();
+			}
 			public virtual RangeI[] OutRange(float[] a, RangeF range)
 			{
 				List<RangeI> rgs = new List<RangeI>();

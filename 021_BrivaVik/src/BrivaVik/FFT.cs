@@ -492,3 +492,160 @@ namespace BrivaVik
 }
 
 #endregion
+
+namespace BrivaVik
+{
+    /// <summary>
+    /// Real-to-complex transform in single precision, the float partner of RDFTD: fixed length
+    /// 2^order, chosen at construction. Owns pSpec and releases it on Dispose or finalization.
+    /// </summary>
+    public class RDFTF : IDisposable
+    {
+        protected IFFT32State pSpec;
+
+        protected int order;
+
+        public int Length
+        {
+            get { return (int)Math.Pow(2.0, order); }
+        }
+
+        public RDFTF(int numSamples)
+        {
+            order = (int)Math.Log(numSamples, 2);
+
+            if (Math.Pow(2, order) != numSamples)
+                throw new ArgumentException("Number of input data samples for RDFTF must be a power of 2.",
+                    "numSamples");
+
+            pSpec = SimpleIoC.Current.Resolve<IFFT32State>();
+            pSpec.Alloc(order);
+        }
+
+        ~RDFTF()
+        {
+            TearDown();
+        }
+
+        public void Dispose()
+        {
+            TearDown();
+            GC.SuppressFinalize(this);
+        }
+
+        bool disposed;
+
+        private void TearDown()
+        {
+            if (disposed) return;
+            disposed = true;
+            pSpec.Dispose();
+        }
+
+        /// <summary>
+        /// Returns N/2 magnitudes for N samples, in the time signal's units; ScaleX becomes the
+        /// frequency bin width, and a time X axis becomes a frequency axis.
+        /// </summary>
+        public SignalF Run(SignalF s)
+        {
+            return Run(s, BrivaVik.Units.StaticUnits.Frequency);
+        }
+
+        /// <summary>
+        /// As Run(SignalF), with the X axis of the result in the given frequency unit
+        /// (Hz, RPM or CPM; the bin width is converted from Hz).
+        /// </summary>
+        public SignalF Run(SignalF s, BrivaVik.Units.UnitBase frequencyUnits)
+        {
+            if (s.Data.Length != Length)
+                throw new ArgumentException("RDFTF.Run(...) : signal length does not match number of samples specified in constructor");
+
+            SignalF r = new SignalF(s.Data.Length / 2);
+            Ipp32fc[] fft = new Ipp32fc[s.Data.Length / 2 + 2];
+            pSpec.Forward(s.Data, fft);
+            IMathsComplex imath = (IMathsComplex)SimpleIoC.Current.Resolve<IMaths>();
+            imath.Magnitude(fft, r.Data, r.Data.Length);
+            r.ScaleX = 0.5 / (s.ScaleX * r.Data.Length);
+            r.UnitY = s.UnitY;
+            if (s.UnitX.GetType() == BrivaVik.Units.StaticUnits.Time.GetType())
+            {
+                r.ScaleX = BrivaVik.Units.FrequencyUnitConverter.HzToRpm(r.ScaleX, frequencyUnits);
+                r.UnitX = frequencyUnits;
+            }
+            r.Invalidate();
+            return r;
+        }
+
+        /// <summary>
+        /// The complex spectrum as N/2 + 2 values (the layout Inverse reads); ScaleX is the bin
+        /// width.
+        /// </summary>
+        public ZignalF Forward(SignalF s)
+        {
+            if (s.Data.Length != Length)
+                throw new ArgumentException("RDFTF.Forward(SignalF): signal length does not match number of samples specified in constructor");
+
+            ComplexFloat[] data = new ComplexFloat[s.Data.Length / 2 + 2];
+            Ipp32fc[] fft = new Ipp32fc[data.Length];
+            pSpec.Forward(s.Data, fft);
+            for (int i = 0; i < fft.Length; i++)
+                data[i] = new ComplexFloat(fft[i].re, fft[i].im);
+            ZignalF z = new ZignalF(data);
+            z.ScaleX = 1.0 / (s.ScaleX * s.Data.Length);
+            return z;
+        }
+
+        /// <summary> N real samples from the N/2 + 2 complex values Forward gives. </summary>
+        public SignalF Inverse(ZignalF s)
+        {
+            if (s == null)
+                throw new ArgumentNullException("Inverse(ZignalF) : s cannot be null");
+            if (s.Data.Length != Length / 2 + 2)
+                throw new ArgumentException("Inverse(ZignalF): input data (ZignalF) length does not match number of samples specified in constructor");
+
+            SignalF outs = new SignalF(Length);
+            GCHandle pinned = GCHandle.Alloc(s.Data, GCHandleType.Pinned);
+            try
+            {
+                pSpec.Inverse(pinned.AddrOfPinnedObject(), outs.Data);
+            }
+            finally
+            {
+                pinned.Free();
+            }
+            outs.ScaleX = 1.0 / (s.ScaleX * Length);
+            return outs;
+        }
+    }
+
+    /// <summary> Helpers shared by the transforms. </summary>
+    public static class FFT
+    {
+        /// <summary>
+        /// The power of two nearest to n (the larger one on a tie), e.g. 1000 gives 1024 and
+        /// 2000 gives 2048; at least 1.
+        /// </summary>
+        public static int GetNearestPow2(int n)
+        {
+            if (n <= 1) return 1;
+            int upper = 1;
+            while (upper < n) upper <<= 1;
+            int lower = upper >> 1;
+            return (n - lower < upper - n) ? lower : upper;
+        }
+
+        /// <summary>
+        /// The signal in decibels relative to reference: 20 * log10(|x| / reference) per sample,
+        /// so a sample equal to the reference is 0 dB. The result is dimensionless.
+        /// </summary>
+        public static SignalF ToDecibel(SignalF s, float reference)
+        {
+            SignalF r = s.Clone();
+            for (int i = 0; i < r.Data.Length; i++)
+                r.Data[i] = (float)(20.0 * Math.Log10(Math.Abs(r.Data[i]) / reference));
+            r.UnitY = BrivaVik.Units.StaticUnits.Unit;
+            r.Invalidate();
+            return r;
+        }
+    }
+}

@@ -1,4 +1,5 @@
 using System;
+using PointF = BrivaVik.Geometry.PointF;
 
 namespace BrivaVik
 {

@@ -9,12 +9,16 @@ namespace BrivaVik
         {
             Normal,
             OverlappingBins,
+            // The name SquareWave uses for the normal (equal-width) bins.
+            EquidistantValue = Normal,
         }
         public enum OutputScaling
         {
             Real,
             PercentageOfTotal,
             PercentageOfRange,
+            // The name SquareWave uses for the plain counts.
+            RawCounts = Real,
         }
 
         public static Signals.Signal Calculate(Signals.Signal s, OutputScaling scaling)

@@ -23,21 +23,21 @@ namespace Converters
 
 		private uint _level;
 
-		public M Mode
+		public Matlab4Machine Mode
 		{
 			get
 			{
 				// The difference of two remainders, divided by the smaller modulus, isolates one
 				// digit group of the packed word.
-				return (M)((_packedType % ArrayCache.GetInt32(18) - _packedType % ArrayCache.GetInt32(87)) / ArrayCache.GetInt32(87));
+				return (Matlab4Machine)((_packedType % ArrayCache.GetInt32(18) - _packedType % ArrayCache.GetInt32(87)) / ArrayCache.GetInt32(87));
 			}
 		}
 
-		public P Phase
+		public Matlab4Precision Phase
 		{
 			get
 			{
-				return (P)((_packedType % ArrayCache.GetInt32(71) - _packedType % ArrayCache.GetInt32(25)) / ArrayCache.GetInt32(25));
+				return (Matlab4Precision)((_packedType % ArrayCache.GetInt32(71) - _packedType % ArrayCache.GetInt32(25)) / ArrayCache.GetInt32(25));
 			}
 		}
 

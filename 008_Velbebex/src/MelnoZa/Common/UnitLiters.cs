@@ -1,5 +1,4 @@
 using BrivaVik.Units;
-using BrivaVik.Utilities;
 using System;
 
 namespace MelnoZa.Common
@@ -50,9 +49,9 @@ namespace MelnoZa.Common
         private class LitersBase : SIDerivedUnitBase
         {
             /// <summary>
-            /// Uses SiPrefix.One, so values are stored in whole litres with no scaling.
+            /// Saved under its own id, 'ᅄ', which no other unit uses; values are whole litres.
             /// </summary>
-            public LitersBase() : base(SiPrefix.One, "Litres", "L", "l's")
+            public LitersBase() : base('ᅄ', "Litres", "L", "l's")
             {
             }
             public override Unit Create()

@@ -206,11 +206,11 @@ namespace Velbebex.Automotive
       {
         // Any entry that is out of range or missing throws, so every built order is a full
         // permutation of 0 to n-1.
-        throw new Exception(Resources.FIRING_ORDER_NULL);
+        throw new Exception(Resources.OrderNull);
       }
       if (order.Length == 0)
       {
-        throw new Exception(Resources.FIRING_ORDER_EMPTY);
+        throw new Exception(Resources.OrderLengthZero);
       }
       bool[] array = new bool[order.Length];
       for (int i = 0; i < order.Length; i++)

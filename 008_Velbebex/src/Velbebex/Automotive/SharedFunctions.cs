@@ -1,9 +1,6 @@
 using Velbebex.Common.Dsp;
-using BrivaVik.Mathematics;
 using BrivaVik.Measurements;
-using BrivaVik.Mathematics.Filters;
 using BrivaVik.Signals;
-using BrivaVik.Utilities;
 
 
 

@@ -2,7 +2,6 @@ using Velbebex.Automotive.DSP;
 using System;
 
 using BrivaVik.Signals;
-using BrivaVik.Utilities;
 
 namespace Velbebex.Automotive
 {

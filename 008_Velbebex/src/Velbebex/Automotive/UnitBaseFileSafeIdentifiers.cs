@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using BrivaVik.Units;
 using Velbebex.Automotive.Exceptions;
 using Velbebex.Automotive.DSP;
-using Velbebex.Automotive.DSP.Decibel;
-using Velbebex.Automotive.DSP.Order;
-using Velbebex.Automotive.DSP.UnitRate;
+using static Velbebex.Automotive.DSP.Decibel;
+using static Velbebex.Automotive.DSP.Order;
+using static Velbebex.Automotive.DSP.UnitRate;
 
 namespace Velbebex.Automotive
 {
@@ -115,9 +115,20 @@ namespace Velbebex.Automotive
             }
 
             // The acquirer is called once here to check it. A null result or an instance of a
-            // derived type fails the exact type comparison and throws.
-            var acquiredUnitInstance = instanceAcquirer();
-            if (acquiredUnitInstance?.GetType() != type)
+            // derived type fails the exact type comparison and throws. A unit built from values
+            // this source does not hold (HiddenValueException) is registered unchecked, so only
+            // acquiring that unit fails, not the whole table.
+            UnitBase acquiredUnitInstance = null;
+            bool builtFromHiddenValues = false;
+            try
+            {
+                acquiredUnitInstance = instanceAcquirer();
+            }
+            catch (Converters.HiddenValueException)
+            {
+                builtFromHiddenValues = true;
+            }
+            if (!builtFromHiddenValues && acquiredUnitInstance?.GetType() != type)
             {
                 throw new UnitBaseInstanceAcquirerInvalidException("Unit acquirer failed - must return an instance of the registered type.");
             }

@@ -1,7 +1,7 @@
 using Velbebex.Automotive.DSP;
-using Velbebex.Automotive.DSP.Decibel;
-using Velbebex.Automotive.DSP.Order;
-using Velbebex.Automotive.DSP.UnitRate;
+using static Velbebex.Automotive.DSP.Decibel;
+using static Velbebex.Automotive.DSP.Order;
+using static Velbebex.Automotive.DSP.UnitRate;
 using BrivaVik.Units;
 using System.Collections.Generic;
 

@@ -948,7 +948,9 @@ namespace BrivaVik.Controls
         public enum AxisOrientation
         {
             Horizontal = 0,
-            Vertical
+            Vertical,
+            // The name a caller uses for a value axis beside a bar graph.
+            RightPointing = Vertical
         }
 
         #endregion

@@ -14,7 +14,13 @@ namespace BrivaVik.Controls
 		None,
 
 		/// <summary> Mouse movements will move the axis. </summary>
-		Pan
+		Pan,
+
+		// The names the view uses for the same mode.
+		/// <summary> Mouse movements will move the axis (same as Pan). </summary>
+		Translate = Pan,
+		/// <summary> Dragging moves the axis range (same as Pan). </summary>
+		DragRange = Pan
 	}
 
 }

@@ -18,6 +18,14 @@ namespace BrivaVik.Controls
 		/// <summary>
 		/// Channels are arranged by settings other than Overlay or Stack.
 		/// </summary>
-		Custom
+		Custom,
+
+		// The names the callers use for the same layouts.
+		/// <summary> All Channels on one plot (same as Overlay). </summary>
+		Single = Overlay,
+		/// <summary> All Channels on one plot, axes left and right (same as Overlay). </summary>
+		LeftRight = Overlay,
+		/// <summary> Channels below each other (same as Stack). </summary>
+		Stacked = Stack
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using BrivaVik.Ranges;
-using POL.Controls;
 
 namespace BrivaVik.Controls {
 	#region class Line
@@ -124,7 +123,7 @@ namespace BrivaVik.Controls {
 					// and the text is placed directly above it.
 					int y				= (point1.Y==point2.Y) ? 
 											screen.FromSignalY(point1.Y) : screen.FromSignalY((point1.Y+point2.Y)/Lookup.IntConstants.GetDouble(1));
-					g.DrawString(text, font, new SolidBrush(foreColor), new PointF(x.Low + (x.Length/Lookup.IntConstants.GetSingle(4) - size.Width/Lookup.IntConstants.GetSingle(4)), y-size.Height));
+					g.DrawString(text, font, new SolidBrush(foreColor), new System.Drawing.PointF(x.Low + (x.Length/Lookup.IntConstants.GetSingle(4) - size.Width/Lookup.IntConstants.GetSingle(4)), y-size.Height));
 							g.DrawLine(new Pen(foreColor), x.Low, y, x.High, y);
 							// Each end gets two short diagonal strokes that form the arrow head,
 							// pointing outward from the shaft.

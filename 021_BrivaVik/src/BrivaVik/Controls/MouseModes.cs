@@ -19,6 +19,19 @@ namespace BrivaVik.Controls
 
 		/// <summary> User is holding down a mouse-button and moves the mouse,
 		/// user is responsible to handle this! </summary>
-		User
+		User,
+
+		// The names the view and its callers use for the same modes.
+		/// <summary> Markers are being moved (same as Cursor). </summary>
+		Marker = Cursor,
+		/// <summary> Zooming; the direction comes from MouseZooming (same as Zoom). </summary>
+		zoom = Zoom,
+		Zooming = Zoom,
+		MouseToZoomX = Zoom,
+		ZoomShiftX = Zoom,
+		ZoomVertical = Zoom,
+		/// <summary> The caller handles the mouse itself (same as User). </summary>
+		Custom = User,
+		PointInspection = User
 	}
 }

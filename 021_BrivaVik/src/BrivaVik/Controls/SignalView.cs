@@ -69,7 +69,7 @@ namespace BrivaVik.Controls
 			this.xAxis.axis.Name = "newXAxis";
 			this.xAxis.Font = new Font(this.Font.FontFamily, 8);
 			this.xAxis.TextAlign = ContentAlignment.TopCenter;
-			this.xAxis.axis.Orientation = Axis.AxisOrientation.HORIZONTAL;
+			this.xAxis.axis.Orientation = Axis.AxisOrientation.Horizontal;
 			this.xAxis.axis.ValuesChanged += new EventHandler(xAxis_ControlValuesChanged);
 			this.xAxis.axis.VisibleChange += this.xAxis_ControlVisibleChanged;
 			
@@ -1198,7 +1198,7 @@ namespace BrivaVik.Controls
 				
 				for (int i = 0; i < yAxis.Count; i++)
 				{
-					if (this.yAxis[i].position == ChannelDeterminedTypes.LEFT)
+					if (this.yAxis[i].position == LeftRightAlignment.Left)
 					{
 						if (yAxis[i].axis.Visible)
 						{

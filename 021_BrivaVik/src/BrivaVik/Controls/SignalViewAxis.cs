@@ -188,7 +188,7 @@ namespace BrivaVik.Controls
          get
          {
             // An axis maps only its own direction; the other direction is fixed at [-1, 1].
-            if (axis.Orientation != Orientation.Horizontal)// for X axis return range of channels, for Y return constant [-1, 1]
+            if (axis.Orientation != Axis.AxisOrientation.Horizontal)// for X axis return range of channels, for Y return constant [-1, 1]
                return new RangeD(-1, 1);
             else
                return axis.Range;
@@ -199,7 +199,7 @@ namespace BrivaVik.Controls
       {
          get
          {
-            if (axis.Orientation != Orientation.Vertical) // for Y axis return range of channels, for X return constant [-1, 1]
+            if (axis.Orientation != Axis.AxisOrientation.Vertical) // for Y axis return range of channels, for X return constant [-1, 1]
                return new RangeD(-1, 1);
             else
                return axis.Range;
@@ -259,7 +259,7 @@ namespace BrivaVik.Controls
 
          Point p1 = SignalToScreen(new PointD(rangeX.Low, rangeY.Low));
          Point p2 = SignalToScreen(new PointD(rangeX.High, rangeY.High));
-         if (axis.Orientation == Orientation.Horizontal)
+         if (axis.Orientation == Axis.AxisOrientation.Horizontal)
             return new Rectangle(
                Math.Min(p1.X, p2.X),
                   r.Top,

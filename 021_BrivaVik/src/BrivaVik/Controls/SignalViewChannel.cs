@@ -9,58 +9,7 @@ using BrivaVik.Ranges;
 
 namespace BrivaVik.Controls
 {
-    /// <summary>
-    /// Interface for drawing and positioning markers.
-    /// Provides means for <see cref="Marker"/> objects
-    /// to convert coordinates.
-    /// </summary>
-    public interface IMarkerCanvas
-    {
-        /// <summary>
-        /// Returns the rectangle that may be drawn.
-        /// </summary>
-        Rectangle DisplayRectangle { get; }
-
-        /// <summary>
-        /// Converts an x-coordinate from signal to screen coordinate system.
-        /// </summary>
-        int SignalToScreenX(double x);
-
-        /// <summary>
-        /// Converts an y-coordinate from signal to screen coordinate system.
-        /// </summary>
-        int SignalToScreenY(double y);
-
-        /// <summary>
-        /// Converts a range on the x-axis from signal to screen coordinate system.
-        /// </summary>
-        RangeI SignalToScreenX(RangeD rangeX);
-
-        /// <summary>
-        /// Converts a range on the y-axis from signal to screen coordinate system.
-        /// </summary>
-        RangeI SignalToScreenY(RangeD rangeY);
-
-        /// <summary>
-        /// Converts an x-coordinate from screen to signal coordinate system.
-        /// </summary>
-        double ScreenToSignalX(int x);
-
-        /// <summary>
-        /// Converts an y-coordinate from screen to signal coordinate system.
-        /// </summary>
-        double ScreenToSignalY(int y);
-
-        /// <summary>
-        /// Converts a range on the x-axis from screen to signal coordinate system.
-        /// </summary>
-        RangeD ScreenToSignalX(RangeI rangeX);
-
-        /// <summary>
-        /// Converts a range on the y-axis from screen to signal coordinate system.
-        /// </summary>
-        RangeD ScreenToSignalY(RangeI rangeY);
-    }
+    // IMarkerCanvas is declared once, in IMarkerCanvas.cs.
 
     /// <summary>
     /// A channel that contains a signal.

@@ -7,9 +7,9 @@ namespace BrivaVik.Measurements
 	public enum TurningPointType
 	{
 		/// <summary>The TurningPoint is a minimum.</summary>
-		Min,
+		Minimum,
 
 		/// <summary>The TurningPoint is a maximum.</summary>
-		Max
+		Maximum
 	}
 }

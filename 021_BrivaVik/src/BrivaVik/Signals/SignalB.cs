@@ -1,4 +1,5 @@
 using System;
+using BrivaVik.Data.Files;
 
 
 using System.Text;
@@ -405,6 +406,32 @@ namespace BrivaVik.Signals
         }
 
 
+
+        /// <summary>
+        /// Maps the SignalSB sample range onto bytes by adding 128 to each raw sample, and moves the
+        /// Y offset down by 128 scale steps so the physical values stay the same.
+        /// </summary>
+        public SignalB(SignalSB s) : base(s)
+        {
+            y.Offset = s.OffsetY - 128 * s.ScaleY;
+            dataArray = data = new byte[s.Data.Length];
+            for (int i = 0; i < s.Data.Length; i += 1)
+                data[i] = (byte)(s.Data[i] + 128);
+            updated = false;
+        }
+
+        /// <summary>
+        /// Keeps only the top 8 bits of each 16-bit sample, so the Y scale is multiplied by 2^8
+        /// (256) to keep the physical units.
+        /// </summary>
+        public SignalB(SignalUS s) : base(s)
+        {
+            y.Scale = s.ScaleY * 256;
+            dataArray = data = new byte[s.Data.Length];
+            for (int i = 0; i < s.Data.Length; i += 1)
+                data[i] = (byte)(s.Data[i] >> 8);
+            updated = false;
+        }
 
         /// <summary>
         /// Keeps only the top 8 bits of each 32-bit sample, so the Y scale is multiplied by 2^24
@@ -1159,6 +1186,7 @@ namespace BrivaVik.Signals
 
 
         public override void Scale(double scale) { y.Scale *= scale; }
+        public override void Stretch(double scale, double center) { throw new NotImplementedException(); }
 
 
 

@@ -1,4 +1,5 @@
 using System;
+using BrivaVik.Data.Files;
 using System.IO;
 using System.Drawing;
 using System.Xml;
@@ -412,6 +413,16 @@ namespace BrivaVik.Signals
 			// clears updated.
 			max*=scale;
 			min*=scale;
+		}
+
+		/// <summary>
+		/// Stretches the values relative to center: each sample moves to center + (sample - center)
+		/// * scale. Same as Scale(double) if center == 0.
+		/// </summary>
+		public override void Stretch(double scale, double center)
+		{
+			for(int i=0;i<data.Length;i++) data[i]=center+(data[i]-center)*scale;
+			updated=false;
 		}
 		#endregion
 		#region resampling

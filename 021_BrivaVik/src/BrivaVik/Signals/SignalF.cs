@@ -277,6 +277,20 @@ namespace BrivaVik.Signals
 		}
 
 		/// <summary>
+		/// Adds a differential to the samples of the Signal
+		/// </summary>
+		public static SignalF Add(SignalF s, float f)
+		{
+			SignalF r = new SignalF(s, false);
+			r.data = new float[s.data.Length];
+
+			for(int i=0; i < r.data.Length; i++)
+				r.data[i] = s.data[i] + f;
+
+			return r;
+		}
+
+		/// <summary>
 		/// Subtracts a differential from the samples of the Signal
 		/// </summary>
 		public static SignalF Subtract(float f, SignalF s)
@@ -365,6 +379,22 @@ namespace BrivaVik.Signals
 		public static RangeD Range(SignalF s, double start, double end)
 		{
 			return (RangeD)ArrayTools.Range(s.Data, s.ConvertX(start), s.ConvertX(end));
+		}
+
+		/// <summary>
+		/// Returns the average of the signal within rangeX (the instance form of Average(SignalF, RangeD))
+		/// </summary>
+		public override double Average(RangeD rangeX)
+		{
+			return Average(this, rangeX);
+		}
+
+		/// <summary>
+		/// Returns the range of the signal within rangeX (the instance form of Range(SignalF, RangeD))
+		/// </summary>
+		public RangeD Range(RangeD rangeX)
+		{
+			return Range(this, rangeX);
 		}
 
 		public static SignalF Concatenate(SignalF a, SignalF b)
@@ -603,6 +633,14 @@ namespace BrivaVik.Signals
 			dataArray = data = new float[length];
 
 			System.Array.Copy(s.data, start, data, 0, length);
+		}
+
+		/// <summary>
+		/// Sub-signal of a signal of any type, converted to float first.
+		/// </summary>
+		/// <remarks>start and end are positions on the X axis starting at 0!</remarks>
+		public SignalF(Signal s, double start, double end) : this(Convert(s), start, end)
+		{
 		}
 
 		/// <remarks>start and end are positions on the X axis starting at 0!</remarks>
@@ -990,6 +1028,16 @@ namespace BrivaVik.Signals
 		}
 
 		/// <summary>
+		/// Stretches the values relative to center: each sample moves to center + (sample - center)
+		/// * scale. Same as Scale(double) if center == 0.
+		/// </summary>
+		public override void Stretch(double scale, double center)
+		{
+			for (int i = 0; i < data.Length; i++) data[i] = (float)(center + (data[i] - center) * scale);
+			updated = false;
+		}
+
+		/// <summary>
 		/// Sets the number of points where all points will be equally spaced in the new range.
 		/// </summary>
 		public SignalF Resample(int numSamples)
@@ -1018,14 +1066,15 @@ namespace BrivaVik.Signals
 				{
 					int start = 0;
 
-					// Linear interpolation
+					// Linear interpolation: input sample i + 1 lands on output sample (i + 1) / window,
+					// and the output samples between are spaced window input samples apart.
 					for(int i=0; i < data.Length - 1; i++)
 					{
 						int prev = start;
-						start = (int)(window * (i + 1));
+						start = (int)((i + 1) / window);
 
-						for(int j=prev; j <= start && j < data.Length; j++)
-							s.data[j] = (float)(data[i] + (data[i+1] - data[i]) * (j - prev) / window);
+						for(int j=prev; j <= start && j < numSamples; j++)
+							s.data[j] = (float)(data[i] + (data[i+1] - data[i]) * (j - prev) * window);
 					}
 				}
 			}

@@ -5,7 +5,6 @@ namespace BrivaVik.Signals
     using System.IO;
     using System.Runtime.Serialization;
     using ICSharpCode.SharpZipLib.GZip;
-    using BrivaVik.ErrorE;
     using BrivaVik.Ranges;
 
     /// <summary>
@@ -861,6 +860,11 @@ namespace BrivaVik.Signals
             // Scaling changes only the Y scale factor; raw samples are untouched, so the cost does
             // not depend on signal length.
             y.Scale *= scale;
+        }
+
+        public override void Stretch(double scale, double center)
+        {
+            throw new NotImplementedException();
         }
 
         public SignalI Resample(int newNs)

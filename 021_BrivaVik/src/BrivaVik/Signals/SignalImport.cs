@@ -1,4 +1,5 @@
 using System;
+using BrivaVik.Data.Files;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,5 @@
 using System;
+using BrivaVik.Data.Files;
 using System.Runtime.Serialization;
 using System.IO;
 

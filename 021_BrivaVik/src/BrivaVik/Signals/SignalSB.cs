@@ -1,4 +1,5 @@
 using System;
+using BrivaVik.Data.Files;
 using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;

@@ -1,4 +1,5 @@
 using System;
+using BrivaVik.Data.Files;
 using QuavoRix;
 using System.Runtime.Serialization;
 using System.Drawing;

@@ -8,5 +8,7 @@ namespace BrivaVik.Signals
 		SineWave,
 		TriangularWave,
 		SquareWave,
+		// The name SignalD uses for the sine wave.
+		Sinusoid = SineWave,
 	}
 }

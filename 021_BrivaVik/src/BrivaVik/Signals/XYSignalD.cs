@@ -355,6 +355,12 @@ namespace BrivaVik.Signals
         {
             throw new Exception("XYSignalD.Stretch(): not implemented yet.");
         }
+        /// <summary>Multiplies the Y value of every point by scale.</summary>
+        public override void Scale(double scale)
+        {
+            for (int i = 0; i < data.Length; i++) data[i].Y *= scale;
+            updated = false;
+        }
         public override void ExtendLeft(int numSamples, double value)
         {
             throw new Exception("XYSignalD.ExtendLeft(): not implemented yet.");

@@ -181,6 +181,18 @@ namespace BrivaVik.Signals
         {
             throw new Exception("ZignalD.Stretch(): not implemented yet.");
         }
+        /// <summary>Multiplies every sample (real and imaginary part) by scale.</summary>
+        public override void Scale(double scale)
+        {
+            for (int index = 0; index < this.data.Length; index++)
+                this.data[index] = new ComplexDouble(this.data[index].Re * scale, this.data[index].Im * scale);
+            this.updated = false;
+        }
+        /// <summary>Reading this always throws, as for ZignalF; use ScaleX.</summary>
+        public override BrivaVik.Ranges.RangeD RangeY
+        {
+            get { throw new Exception("Signals of the type ZignalD do not have units for X-axis. Use ScaleX property to set non-unit value for individual samples."); }
+        }
         public override void ExtendLeft(int numSamples, double value)
         {
             throw new Exception("ZignalD.ExtendLeft(): not implemented yet.");

@@ -323,6 +323,16 @@ namespace BrivaVik.Signals
       }
 
       /// <summary>
+      /// Multiplies every sample (real and imaginary part) by scale
+      /// </summary>
+      public override void Scale(double scale)
+      {
+         for (int i = 0; i < data.Length; i++)
+            data[i] = new ComplexFloat((float)(data[i].Re * scale), (float)(data[i].Im * scale));
+         updated = false;
+      }
+
+      /// <summary>
       /// Perform left extention by number of samples with some value
       /// </summary>
       /// <param name="numSamples"></param>

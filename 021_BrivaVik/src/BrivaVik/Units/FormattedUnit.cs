@@ -1,4 +1,3 @@
-using BrivaVik.Serialization;
 
 namespace BrivaVik.Units
 {

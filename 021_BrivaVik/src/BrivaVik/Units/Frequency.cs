@@ -1,4 +1,3 @@
-using BrivaVik.Serialization;
 
 namespace BrivaVik.Units
 {
@@ -75,7 +74,7 @@ namespace BrivaVik.Units
 		}
 
 		public Frequency(Frequency unit)
-			: base(unit)
+			: base((SIDerivedUnit)unit)
 		{
 			b = unit.b;
 		}

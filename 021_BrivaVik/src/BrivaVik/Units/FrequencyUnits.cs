@@ -93,11 +93,11 @@ namespace BrivaVik.Units
 		/// </summary>
 		public static UnitBase Create(char saveId)
 		{
-			if(saveId == FrequencyRpm.Instance.SaveId)
+			if(saveId == FrequencyRpm.Instance.SaveID)
 				return FrequencyRpm.Instance;
-			else if(saveId == FrequencyCpm.Instance.SaveId)
+			else if(saveId == FrequencyCpm.Instance.SaveID)
 				return FrequencyCpm.Instance;
-			else if(saveId == FrequencyBase.Instance.SaveId)
+			else if(saveId == FrequencyBase.Instance.SaveID)
 				return FrequencyBase.Instance;
 			else
 				return new UnitBase();

@@ -111,29 +111,30 @@ namespace BrivaVik.Units
 
         static SIPrefix()
         {
-            // Unchecked is needed because negative constants are cast to char, which would
-            // otherwise be a compile-time overflow error.
+            // Each prefix covers log10 values from its exponent up to the next prefix's, e.g. milli
+            // covers [-3, 0). (The endpoint types were written as numbers cast to char, which
+            // IntervalF rejects; they are the closed '[' and open ')' ends.)
             unchecked
             {
-                Yocto = new SIPrefix(new IntervalF((char)-24, -21.0f, -24.0f, (char)-23.0f), "y", "yocto", 0.000000000000000000000001f);
-                Zepto = new SIPrefix(new IntervalF((char)-23.0f, -20.0f, -21.0f, (char)-20.0f), "z", "zepto", 0.000000000000000000001f);
-                Atto = new SIPrefix(new IntervalF((char)-20.0f, -19.0f, -18.0f, (char)-17.0f), "a", "atto", 0.000000000000000001f);
-                Femto = new SIPrefix(new IntervalF((char)-17.0f, -16.0f, -15.0f, (char)-14), "f", "femto", 0.000000000000001f);
-                Velbebex = new SIPrefix(new IntervalF((char)-14.0f, -13.0f, -12.0f, (char)-11.0f), "p", "velbebex", 0.000000000001f);
-                Nano = new SIPrefix(new IntervalF((char)-11, -10.0f, -9.0f, (char)-8), "n", "nano", 0.000000001);
-                Micro = new SIPrefix(new IntervalF((char)-08, -7.0f, -6.0f, (char)-5), MICRO_CHAR.ToString(), "micro", 0.000001);
-                Milli = new SIPrefix(new IntervalF((char)-05, -4.0f, -3.0f, (char)-2.0f), "m", "milli", 0.001);
+                Yocto = new SIPrefix(new IntervalF('[', -24.0f, -21.0f, ')'), "y", "yocto", 0.000000000000000000000001f);
+                Zepto = new SIPrefix(new IntervalF('[', -21.0f, -18.0f, ')'), "z", "zepto", 0.000000000000000000001f);
+                Atto = new SIPrefix(new IntervalF('[', -18.0f, -15.0f, ')'), "a", "atto", 0.000000000000000001f);
+                Femto = new SIPrefix(new IntervalF('[', -15.0f, -12.0f, ')'), "f", "femto", 0.000000000000001f);
+                Velbebex = new SIPrefix(new IntervalF('[', -12.0f, -9.0f, ')'), "p", "velbebex", 0.000000000001f);
+                Nano = new SIPrefix(new IntervalF('[', -9.0f, -6.0f, ')'), "n", "nano", 0.000000001);
+                Micro = new SIPrefix(new IntervalF('[', -6.0f, -3.0f, ')'), MICRO_CHAR.ToString(), "micro", 0.000001);
+                Milli = new SIPrefix(new IntervalF('[', -3.0f, 0.0f, ')'), "m", "milli", 0.001);
 
-                NoPrefix = new SIPrefix(new IntervalF((char)-2.0f, -1.0f, 0.0f, (char)1.0f), "", "", 1.0);
+                NoPrefix = new SIPrefix(new IntervalF('[', 0.0f, 3.0f, ')'), "", "", 1.0);
 
-                Kilo = new SIPrefix(new IntervalF((char)1, 2.0f, 3.0f, (char)4.0f), "k", "kilo", 1000.0);
-                Mega = new SIPrefix(new IntervalF((char)4.0f, 5.0f, 6.0f, (char)7.0f), "M", "mega", 1000000.0);
-                Giga = new SIPrefix(new IntervalF((char)7, 8.0f, 9.0f, (char)10), "G", "giga", 1000000000.0);
-                Tera = new SIPrefix(new IntervalF((char)10, 11, 12, (char)13), "T", "tera", 1000000000000.0);
-                Peta = new SIPrefix(new IntervalF((char)13, 14, 15, (char)16), "P", "peta", 1000000000000000.0);
-                Exa = new SIPrefix(new IntervalF((char)16, 17, 18, (char)19), "E", "exa", 1000000000000000000.0);
-                Zetta = new SIPrefix(new IntervalF((char)19, 20, 21, (char)22), "Z", "zetta", 1000000000000000000000.0);
-                Yotta = new SIPrefix(new IntervalF((char)22, 23, 24, (char)25), "Y", "yotta", 1000000000000000000000000.0);
+                Kilo = new SIPrefix(new IntervalF('[', 3.0f, 6.0f, ')'), "k", "kilo", 1000.0);
+                Mega = new SIPrefix(new IntervalF('[', 6.0f, 9.0f, ')'), "M", "mega", 1000000.0);
+                Giga = new SIPrefix(new IntervalF('[', 9.0f, 12.0f, ')'), "G", "giga", 1000000000.0);
+                Tera = new SIPrefix(new IntervalF('[', 12.0f, 15.0f, ')'), "T", "tera", 1000000000000.0);
+                Peta = new SIPrefix(new IntervalF('[', 15.0f, 18.0f, ')'), "P", "peta", 1000000000000000.0);
+                Exa = new SIPrefix(new IntervalF('[', 18.0f, 21.0f, ')'), "E", "exa", 1000000000000000000.0);
+                Zetta = new SIPrefix(new IntervalF('[', 21.0f, 24.0f, ')'), "Z", "zetta", 1000000000000000000000.0);
+                Yotta = new SIPrefix(new IntervalF('[', 24.0f, 27.0f, ')'), "Y", "yotta", 1000000000000000000000000.0);
             }
 
             // NoPrefix comes first, and the others alternate outward from it. Lookups return the

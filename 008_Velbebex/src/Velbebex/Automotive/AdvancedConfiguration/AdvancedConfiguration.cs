@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
-using Velbebex.Automotive.AdvancedConfiguration.Iso15765.JsonSerializable;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765.Services;
 using System;
 using System.Collections.Generic;
@@ -111,7 +110,7 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 CanIdSizeForConnection = CanIdSize.ElevenBit,
                 UseForInternalCombustionEngines = true,
                 UseForElectricVehicles = false,
-                DefaultBroadcastAddress = new CanAddress(id_size: CanIdSize.ElevenBit, can_id: 2015),
+                DefaultBroadcastAddress = new CanAddress(idSize: CanIdSize.ElevenBit, address: 2015),
                 BaudRates = new List<uint> { 500000, 250000 },
                 ConfirmVehicleConnectionByCheckingService01PidSupport = true,
                 MaximumEcuDetectionCount = 0,
@@ -119,14 +118,14 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 Comments = string.Empty,
                 AcceptedMessages = new List<AcceptedMessagesFilter>
                 {
-                    new AcceptedMessagesFilter(mask: 0x7E8, pattern: 0x7E0, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7E9, pattern: 0x7E1, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7EA, pattern: 0x7E2, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7EB, pattern: 0x7E3, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7EC, pattern: 0x7E4, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7ED, pattern: 0x7E5, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7EE, pattern: 0x7E6, id_size: CanIdSize.ElevenBit),
-                    new AcceptedMessagesFilter(mask: 0x7EF, pattern: 0x7E7, id_size: CanIdSize.ElevenBit)
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7E8, flowControlAddress: 0x7E0, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7E9, flowControlAddress: 0x7E1, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7EA, flowControlAddress: 0x7E2, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7EB, flowControlAddress: 0x7E3, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7EC, flowControlAddress: 0x7E4, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7ED, flowControlAddress: 0x7E5, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7EE, flowControlAddress: 0x7E6, idSize: CanIdSize.ElevenBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x7EF, flowControlAddress: 0x7E7, idSize: CanIdSize.ElevenBit)
                 }
             };
 
@@ -137,7 +136,7 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 CanIdSizeForConnection = CanIdSize.TwentyNineBit,
                 UseForInternalCombustionEngines = true,
                 UseForElectricVehicles = false,
-                DefaultBroadcastAddress = new CanAddress(id_size: CanIdSize.TwentyNineBit, can_id: BroadcastAddress_29Bit),
+                DefaultBroadcastAddress = new CanAddress(idSize: CanIdSize.TwentyNineBit, address: BroadcastAddress_29Bit),
                 BaudRates = new List<uint> { 500000, 250000 },
                 ConfirmVehicleConnectionByCheckingService01PidSupport = true,
                 MaximumEcuDetectionCount = 0,
@@ -145,14 +144,14 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 Comments = string.Empty,
                 AcceptedMessages = new List<AcceptedMessagesFilter>
                 {
-                    new AcceptedMessagesFilter(mask: 0x18DAF110, pattern: 0x18DA10F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF111, pattern: 0x18DA11F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF112, pattern: 0x18DA12F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF113, pattern: 0x18DA13F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF114, pattern: 0x18DA14F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF115, pattern: 0x18DA15F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF116, pattern: 0x18DA16F1, id_size: CanIdSize.TwentyNineBit),
-                    new AcceptedMessagesFilter(mask: 0x18DAF117, pattern: 0x18DA17F1, id_size: CanIdSize.TwentyNineBit)
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF110, flowControlAddress: 0x18DA10F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF111, flowControlAddress: 0x18DA11F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF112, flowControlAddress: 0x18DA12F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF113, flowControlAddress: 0x18DA13F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF114, flowControlAddress: 0x18DA14F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF115, flowControlAddress: 0x18DA15F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF116, flowControlAddress: 0x18DA16F1, idSize: CanIdSize.TwentyNineBit),
+                    new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF117, flowControlAddress: 0x18DA17F1, idSize: CanIdSize.TwentyNineBit)
                 }
             };
 
@@ -163,7 +162,7 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 CanIdSizeForConnection = CanIdSize.ElevenBit,
                 UseForInternalCombustionEngines = true,
                 UseForElectricVehicles = false,
-                DefaultBroadcastAddress = new CanAddress(id_size: CanIdSize.ElevenBit, can_id: 2015),
+                DefaultBroadcastAddress = new CanAddress(idSize: CanIdSize.ElevenBit, address: 2015),
                 MaximumEcuDetectionCount = 1,
                 BaudRates = new List<uint> { 500000, 250000 },
                 EcuDetectionRanges = new List<FlowControlFilterRange> { new FlowControlFilterRange("0x7E(8 to F)", "0x7E(0 to 7)", CanIdSize.ElevenBit) },
@@ -201,7 +200,7 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 CanIdSizeForConnection = CanIdSize.TwentyNineBit,
                 UseForInternalCombustionEngines = true,
                 UseForElectricVehicles = false,
-                DefaultBroadcastAddress = new CanAddress(id_size: CanIdSize.TwentyNineBit, can_id: BroadcastAddress_29Bit),
+                DefaultBroadcastAddress = new CanAddress(idSize: CanIdSize.TwentyNineBit, address: BroadcastAddress_29Bit),
                 MaximumEcuDetectionCount = 1,
                 BaudRates = new List<uint> { 500000, 250000 },
                 EcuDetectionRanges = new List<FlowControlFilterRange>
@@ -326,8 +325,8 @@ namespace Velbebex.Automotive.AdvancedConfiguration
             foundConfig = result.Iso15765Configurations.First((config) => config.CanIdSizeForConnection == CanIdSize.TwentyNineBit);
             foundConfig.Name = "29-bit (extended)";
 
-            var acceptedMessage1 = new AcceptedMessagesFilter(mask: 0x18DAF15A, pattern: 0x18DA5AF1, id_size: CanIdSize.TwentyNineBit);
-            var acceptedMessage2 = new AcceptedMessagesFilter(mask: 0x18DAF158, pattern: 0x18DA58F1, id_size: CanIdSize.TwentyNineBit);
+            var acceptedMessage1 = new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF15A, flowControlAddress: 0x18DA5AF1, idSize: CanIdSize.TwentyNineBit);
+            var acceptedMessage2 = new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF158, flowControlAddress: 0x18DA58F1, idSize: CanIdSize.TwentyNineBit);
 
             foundConfig.AcceptedMessages.Add(acceptedMessage1);
             foundConfig.AcceptedMessages.Add(acceptedMessage2);
@@ -372,16 +371,16 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 evConfig.UseForElectricVehicles = true;
                 evConfig.UseForInternalCombustionEngines = false;
                 evConfig.DefaultBroadcastAddress = new CanAddress(
-                    id_size: config.CanIdSizeForConnection,
-                    can_id: (evConfig.CanIdSizeForConnection == CanIdSize.ElevenBit) ? electricVehicle11bitBroadcastAddress : BroadcastAddress_29Bit);
+                    idSize: config.CanIdSizeForConnection,
+                    address: (evConfig.CanIdSizeForConnection == CanIdSize.ElevenBit) ? electricVehicle11bitBroadcastAddress : BroadcastAddress_29Bit);
                 // The extra accepted-message filters go only on the 29-bit variant. The 11-bit EV
                 // variant keeps the filters it was cloned with and only changes its broadcast
                 // address.
                 if (config.CanIdSizeForConnection == CanIdSize.TwentyNineBit)
                 {
-                    var newFilter1 = new AcceptedMessagesFilter(mask: 0x18DAF105, pattern: 0x18DA05F1, id_size: CanIdSize.TwentyNineBit);
-                    var newFilter2 = new AcceptedMessagesFilter(mask: 0x18DAF106, pattern: 0x18DA06F1, id_size: CanIdSize.TwentyNineBit);
-                    var newFilter3 = new AcceptedMessagesFilter(mask: 0x18DAF101, pattern: 0x18DA01F1, id_size: CanIdSize.TwentyNineBit);
+                    var newFilter1 = new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF105, flowControlAddress: 0x18DA05F1, idSize: CanIdSize.TwentyNineBit);
+                    var newFilter2 = new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF106, flowControlAddress: 0x18DA06F1, idSize: CanIdSize.TwentyNineBit);
+                    var newFilter3 = new AcceptedMessagesFilter(acceptedResponseAddress: 0x18DAF101, flowControlAddress: 0x18DA01F1, idSize: CanIdSize.TwentyNineBit);
                     evConfig.AcceptedMessages.Add(newFilter1);
                     evConfig.AcceptedMessages.Add(newFilter2);
                     evConfig.AcceptedMessages.Add(newFilter3);

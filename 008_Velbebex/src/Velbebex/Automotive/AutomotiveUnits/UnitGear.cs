@@ -24,7 +24,7 @@ namespace Velbebex.Automotive.AutomotiveUnits
         /// <summary>
         /// The displayed unit label of a gear.
         /// </summary>
-        public static readonly string DisplayUnit = Resources.AutomotiveUnitLabel;
+        public static readonly string DisplayUnit = Resources.UnitGear;
 
         #endregion
 

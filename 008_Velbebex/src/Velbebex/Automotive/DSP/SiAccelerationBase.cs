@@ -11,8 +11,10 @@ namespace Velbebex.Automotive.DSP
     {
         /// <returns> A SiAccelerationBase instance with value
         /// 1.0.</returns>
+        /// <remarks>Saved as 'ᅅ': 'ᅃ' is Decibel (C)'s id, and a saved id loads back as the
+        /// first unit made with it.</remarks>
         private SiAccelerationBase()
-            : base('ᅃ', "Acceleration (m/s²)", "m/s²", "m/s²")
+            : base('ᅅ', "Acceleration (m/s²)", "m/s²", "m/s²")
         {
         }
 

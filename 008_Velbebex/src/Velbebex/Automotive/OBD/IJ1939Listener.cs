@@ -7,6 +7,6 @@ namespace Velbebex.Automotive.OBD
     {
         void VehicleIdentificationNumberChanged(string vin);
         void VciDeviceNameChanged(string name);
-        void J1939MessageUpdate(RP1210.J1939Messages.Received.ReceivedJ1939Message receivedJ1939Message);
+        void J1939MessageUpdate(global::RP1210.J1939Messages.Received.ReceivedJ1939Message receivedJ1939Message);
     }
 }

@@ -10,5 +10,10 @@ namespace Velbebex.Automotive.OBD
         PidOutOfRange = 2,
         MissingData = 3,
         InvalidFormula = 4,
+
+        // The names 016's PID importer uses for the same errors.
+        MissingNameOrValue = PidValueInvalid,
+        ValueOutOfRange = PidOutOfRange,
+        MissingPidValue = MissingData,
     }
 }

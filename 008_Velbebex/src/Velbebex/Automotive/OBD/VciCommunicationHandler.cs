@@ -208,15 +208,15 @@ namespace Velbebex.Automotive.OBD
                         returnMessage = errorMessage;
                         break;
                     case ObdiiCustomResultState.TooFewBytesInResponse:
-                        returnMessage = Resources.ObdAdapterResponsePidRequestTooFewPropertyBytes;
+                        returnMessage = Resources.TooFewBytesReturned;
                         break;
                     case ObdiiCustomResultState.PidNotSupportedByDevice:
-                        returnMessage = Resources.ObdAdapterPidRequestPidNotSupportedByDevice;
+                        returnMessage = Resources.PidIsNotSupported;
                         break;
                     case ObdiiCustomResultState.ValueRetrievedSuccessfully:
                         if (!ignoreSuccess)
                         {
-                            returnMessage = Resources.ObdAdapterResponsePidRequestValueRetrievedSuccessfully;
+                            returnMessage = Resources.ObdiiDecoderSuccessMessage;
                         }
                         break;
                     default:

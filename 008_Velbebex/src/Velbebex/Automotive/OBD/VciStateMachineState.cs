@@ -19,5 +19,15 @@ namespace Velbebex.Automotive.OBD
         UpdateRoadSpeedUnits,
         DetectingAvailableEcus,
         DetectingAvailablePids,
+
+        // The names 016's connection screens use for the same states.
+        Searching = ConnectingToVehicleCommunicationInterface,
+        DeviceConnected = ConnectingToVehicle,
+        DetectingEcus = DetectingAvailableEcus,
+        DetectingPids = DetectingAvailablePids,
+        AcquiringVin = AcquireVin,
+        ExecutingNominal = Connected,
+        Disconnecting = VehicleDisconnected,
+        Deinitializing = VehicleCommunicationInterfaceDisconnected,
     }
 }

@@ -346,5 +346,23 @@ namespace Velbebex.Automotive.Properties {
                 return ResourceManagerInstance.GetString("UnitGear", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is missing.
+        /// </summary>
+        internal static string E_MISSING_CYLINDER {
+            get {
+                return ResourceManagerInstance.GetString("E_MISSING_CYLINDER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to retrieve data.
+        /// </summary>
+        internal static string UnableToRetrieveData {
+            get {
+                return ResourceManagerInstance.GetString("UnableToRetrieveData", resourceCulture);
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace Velbebex.Automotive.Properties {
         
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
         
-        public static Settings Instance {
+        public static Settings Default {
             get {
                 return defaultInstance;
             }

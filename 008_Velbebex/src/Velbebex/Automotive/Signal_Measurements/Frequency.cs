@@ -90,5 +90,18 @@ namespace Velbebex.Automotive.Signal_Measurements
         {
             Result = Measurement(signal);
         }
+
+        /// <summary>
+        /// Orders measurements by their result.
+        /// </summary>
+        public int CompareTo(IMeasurement other)
+        {
+            return other == null ? 1 : Result.CompareTo(other.Result);
+        }
+
+        public object Clone()
+        {
+            return this.MemberwiseClone();
+        }
     }
 }

@@ -28,6 +28,13 @@ namespace Velbebex.Automotive.DSP.FilterController
         /// <summary>
         ///  Band-pass filter.
         /// </summary>
-        BandPass = 4
+        BandPass = 4,
+
+        // The names 016's filter settings use for the same filters.
+        NoFilter = None,
+        Lowpass = LowPass,
+        Highpass = HighPass,
+        Bandstop = BandReject,
+        Bandpass = BandPass
     }
 }

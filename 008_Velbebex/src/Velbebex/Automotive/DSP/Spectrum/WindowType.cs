@@ -8,5 +8,8 @@ namespace Velbebex.Automotive.DSP.Spectrum
         Hann = 0,
         Rectangle = 1,
         FlatTop = 2,
+
+        // The name 016's settings use for the rectangular (all ones) window.
+        NoWindow = Rectangle,
     }
 }

@@ -478,7 +478,7 @@ namespace Velbebex.Automotive.OBD.Commands
                 // itself passes through.
                 if (Double.IsPositiveInfinity(result) || Double.IsNegativeInfinity(result))
                 {
-                    throw new ArithmeticException(Resources.ag);
+                    throw new ArithmeticException(Resources.UnableToEvaluateExpressionInCurrentForm);
                 }
 
                 Result = result;

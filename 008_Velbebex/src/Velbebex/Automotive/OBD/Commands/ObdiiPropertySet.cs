@@ -10,6 +10,13 @@ namespace Velbebex.Automotive.OBD.Commands
         /// </summary>
         ApplicationSettings,
         ImportAndExport,
-        PddataFile
+        PddataFile,
+        All,
+
+        // The names 016 uses for the same sets: a PID library exported and imported, and the
+        // definition saved with recorded data.
+        Library = ImportAndExport,
+        Definition = ImportAndExport,
+        PrimaryDefinition = PddataFile
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using BrivaVik.Protocol;
 
 namespace Velbebex.Automotive.OBD.Commands
 {
@@ -59,10 +58,11 @@ namespace Velbebex.Automotive.OBD.Commands
         {
             switch (_protocol)
             {
-                case ObdiiProtocol.J1708:
-                case ObdiiProtocol.J1939:
-                case ObdiiProtocol.SCP:
-                case ObdiiProtocol.PWM:
+                // The non-CAN protocols answer 09 02 in seven-byte frames (49 02 0N + 4 bytes).
+                case ObdiiProtocol.SAEJ1850PWM:
+                case ObdiiProtocol.SAEJ1850VPW:
+                case ObdiiProtocol.ISO9141:
+                case ObdiiProtocol.ISO14230:
                     {
                         // Responses must be 15 bytes plus a multiple of 4, otherwise Result is
                         // left unchanged.

@@ -123,7 +123,7 @@ namespace Velbebex.Automotive.OBD.ELM327
                     this.SendElmRequest(autoProtocolSelectRequest, TimeoutForNormalRequests);
 
                     // Here to capture supported service codes and pids must be done.
-                    var initialiseRequest = new ObdiiPidsSupportedRequest(0);
+                    var initialiseRequest = new ObdiiPidsSupportedRequest((byte)0);
                     // Sent before the protocol is described, since with automatic selection the
                     // protocol is only settled after the first vehicle request.
                     this.SendPidRequest(initialiseRequest);
@@ -483,7 +483,7 @@ namespace Velbebex.Automotive.OBD.ELM327
                     try
                     {
                         ObdiiVin obdiiVin = new ObdiiVin();
-                        obdiiVin.SetParameters(this.obdiiProtocol);
+                        obdiiVin.SetParameters(new object[] { this.obdiiProtocol });
                         byte[] response = this.SendPidRequest(obdiiVin);
                         if (response != null)
                         {
@@ -682,7 +682,7 @@ namespace Velbebex.Automotive.OBD.ELM327
             try
             {
                 ObdiiDeviceName = null;
-                Velbebex.Automotive.VehicleCommunicationInterfaceDetection.Global.DisposeAndNull(ref this.serialPort);
+                QuavoRix.Global.DisposeAndNull(ref this.serialPort);
             }
             catch (Exception ex)
             {

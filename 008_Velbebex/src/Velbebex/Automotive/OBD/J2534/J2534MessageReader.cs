@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using Velbebex.Automotive.OBD.J2534.Protocols;
 
 namespace Velbebex.Automotive.OBD.J2534
 {

@@ -116,7 +116,7 @@ namespace Velbebex.Automotive.OBD.J2534
                 case PassThruError.NoError:
                     break;
                 case PassThruError.InvalidChannelID:
-                case PassThruError.ErrFailed:
+                case PassThruError.Failed:
                 case PassThruError.DeviceNotConnected:
                 case PassThruError.DeviceInUse:
                     throw new CommunicationInterfaceException(error);

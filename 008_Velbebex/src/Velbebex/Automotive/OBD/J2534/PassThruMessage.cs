@@ -7,10 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 
-using Velbebex.Automotive.Interfaces.ObdMessages;
 using Velbebex.Common;
-using Velbebex.Automotive.OBD.SAE_J1979;
-using Velbebex.Automotive.AdvancedConfiguration.Iso15765.Uds;
 using Velbebex.Automotive.OBD.J2534.UnifiedDiagnosticServices;
 
 namespace Velbebex.Automotive.OBD.J2534

@@ -82,7 +82,7 @@ namespace Velbebex.Automotive.VehicleTypeDefinitions.UnifiedDiagnosticServices
 			WhenToSendDidRequest result = WhenToSendDidRequest.Never;
 
 			if (whenToSendRequestsAsString != null)
-				foreach (var currentPart in whenToSendRequestsAsString.ToUpperInvariant().Split(Separators, StringSplitOptions.None))
+				foreach (var currentPart in whenToSendRequestsAsString.ToUpperInvariant().Split(Separators.ToArray(), StringSplitOptions.None))
 				{
 					// Drops every character outside A to Z, so "To Confirm Vehicle Connection"
 					// still matches.

@@ -1,6 +1,5 @@
 using Velbebex.Automotive.AdvancedConfiguration;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
-using Velbebex.J2534Wrapper.Common;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using AcceptedMessagesFilter = Velbebex.Automotive.AdvancedConfiguration.Iso15765.AcceptedMessagesFilter;
 
 namespace Velbebex.Automotive.OBD.J2534.Protocols;
 
@@ -39,7 +40,7 @@ public abstract class Iso15765Base : J2534Protocol
     {
         Iso15765ProtocolConnection protocolConnection = null;
 
-        GeneralIso15765 protocol = new GeneralIso15765(passThruApi: passThruApi, channelId: channelId, advancedConfiguration: iso15765AdvancedConfiguration, electricVehicleTachInputSelected: electricVehicleTachInputSelected, messageSendingThrottle: messageSendingThrottle);
+        GeneralIso15765 protocol = new GeneralIso15765(passThruApi, channelId, iso15765AdvancedConfiguration, electricVehicleTachInputSelected, messageSendingThrottle);
         try
         {
             // If filter setup throws a ConnectionException, protocolConnection stays null, so the
@@ -93,7 +94,7 @@ public abstract class Iso15765Base : J2534Protocol
 
                 // The CAN identifier size enum value is passed straight through as the
                 // PassThruConnect flags.
-                var result = passThruApi.Connect(deviceId: deviceId, protocolId: Iso15765Id, flags: (uint)firstCanIdSizeToTry, baudRate: baudRate, out uint channelId);
+                var result = passThruApi.Connect(deviceID: deviceId, protocolId: Iso15765Id, flags: (uint)firstCanIdSizeToTry, baudRate: baudRate, out uint channelId);
 
                 if (result == PassThruError.NoError)
                 {
@@ -140,6 +141,8 @@ public abstract class Iso15765Base : J2534Protocol
 
         return null;
     }
+
+    public bool EquivalentFilterAlreadyActive(AcceptedMessagesFilter filter) => GetActiveFilterId(filter) != null;
 
     public PassThruError? StartFilter(AcceptedMessagesFilter filter)
     {
@@ -342,7 +345,7 @@ public abstract class Iso15765Base : J2534Protocol
 
             try
             {
-                protocol = new UdsIso15765(passThruApi: passThruApi, channelId: passThruChannelId, advancedConfiguration: udsIso15765AdvancedConfiguration, electricVehicleTachInputSelected: electricVehicleTachInputSelected, messageSendingThrottle: messageSendingThrottle);
+                protocol = new UdsIso15765(passThruApi, passThruChannelId, udsIso15765AdvancedConfiguration, electricVehicleTachInputSelected, messageSendingThrottle);
 
                 PassThruError passThruError = protocol.StartFilters();
 

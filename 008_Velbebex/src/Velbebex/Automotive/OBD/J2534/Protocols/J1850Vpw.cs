@@ -108,7 +108,7 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols
             {
                 return error;
             }
-            ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+            ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
             maskMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, 0xFF, 0x00 } };
             patternMessage = new PassThruMessage(ProtocolId) { Data = new byte[] { 0x00, TesterNodeId, 0x00 } };
@@ -118,7 +118,7 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols
             {
                 return error;
             }
-            ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, flowControlMessage: null));
+            ActiveMessageFilters.Add(new ActiveJ2534MessageFilter(filterId, filterParameters: null));
 
             // Replies that arrived before the filters were in place are discarded.
             ClearIncomingMessageQueue();

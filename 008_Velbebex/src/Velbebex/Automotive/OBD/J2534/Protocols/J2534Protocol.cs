@@ -118,17 +118,18 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols
             return null;
         }
 
-        public byte[] SendPidRequest(IObdiiPidLowerRequest pidRequest, uint timeout, bool logCommunications, bool allowRedirection)
+        public byte[] SendPidRequest(IObdiiPidLowerRequest pidRequest, uint timeout, bool logCommunications, bool clearMessagesFromReceiveQueueBeforeSending)
         {
             // Null is returned when no request message can be built or when no reply matches
-            // before the reader gives up.
+            // before the reader gives up. The configured PID redirections always apply.
             byte[] response = null;
             MessageContext messageContext = GetObdiiPidRequestMessageForTransmissionWithRedirectionDetails(
-                (byte)pidRequest.TestMode, pidRequest.Pid, allowRedirection, null);
+                (byte)pidRequest.TestMode, pidRequest.Pid, true, null);
             if (messageContext != null)
             {
                 PassThruMessage message = messageContext.Message;
-                J2534MessageReader messageReader = SendMessage(message, timeout, timeout, logCommunications);
+                J2534MessageReader messageReader = InternalSendMessage(message, timeout, timeout, logCommunications,
+                    clearMessagesFromReceiveQueueBeforeSending, true);
                 response = ReadPidRequestResponses(messageReader, messageContext);
             }
             return response;
@@ -139,12 +140,12 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols
             return null;
         }
 
-        public virtual string AcquireCnhiPinViaUds()
+        public virtual string AcquireValvivelPinViaUds()
         {
             return null;
         }
 
-        public virtual string AcquireCnhiPinViaKwp2000()
+        public virtual string AcquireValvivelPinViaKwp2000()
         {
             return null;
         }

@@ -84,7 +84,6 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols {
     using Velbebex.Automotive.AdvancedConfiguration;
     using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
     using Velbebex.Automotive.OBD.Commands;
-    using Velbebex.Automotive.OBD.J2534.PassThru;
     using Velbebex.Automotive.OBD.J2534.UnifiedDiagnosticServices;
     using Velbebex.Automotive.Vin;
     using Velbebex.Automotive.VehicleTypeDefinitions.PassThru;
@@ -249,7 +248,7 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols {
 
                 PassThruMessage msgToSend = CreateUdsReadDataByIdentifierRequest(outPut, definition.DidValue);
 
-                J2534MessageReader reader = InternalSendMessage(msgToSend, 150, 150, logCommunications);
+                J2534MessageReader reader = InternalSendMessage(msgToSend, 150, 150, logCommunications, true, true);
                 PassThruMessage? tmpMsg;
                 UdsDidResponseData udsDidResponse = null;
                 // Reads until the reply for the requested DID arrives; physical requests also

@@ -1,5 +1,4 @@
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
-using Velbebex.Automotive.AdvancedConfiguration.Iso15765.Uds;
 using QuavoRix;
 
 using System;

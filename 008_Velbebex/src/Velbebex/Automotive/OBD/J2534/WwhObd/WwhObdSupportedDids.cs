@@ -274,7 +274,7 @@ namespace Velbebex.Automotive.OBD.J2534.WwhObd
                         PassThruMessage requestMessage = _wwhObdIso15765.CreateUdsReadDataByIdentifierRequest(destination, didSupportDid, null);
                         try
                         {
-                            _wwhObdIso15765.SendMessage(requestMessage, 1000, logCommunications: logCommunications);
+                            _wwhObdIso15765.SendMessage(requestMessage, 1000, logCommunications: logCommunications, clearIncomingMessageQueueBeforeSending: false);
                             ecusToQuery.RemoveAt(lastInListIndex);
                             ecusMessaged.Add(ecu);
                        }

@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using BrivaVik.Ranges;
+using BrivaVik.Signals;
+using BrivaVik.Units;
+using Xunit;
+
+namespace BrivaVik.Tests
+{
+	/// <summary> Signal containers: arithmetic, sub-signals, resampling, save/load and CSV export. </summary>
+	public class SignalTests
+	{
+		private static SignalF Ramp(int n, double scaleX)
+		{
+			var data = new float[n];
+			for (int i = 0; i < n; i++) data[i] = i;
+			return new SignalF(data) { ScaleX = scaleX, UnitX = StaticUnits.Time, UnitY = StaticUnits.Current };
+		}
+
+		[Fact]
+		public void Arithmetic_AddsScalesAndOffsetsSampleBySample()
+		{
+			SignalF a = Ramp(8, 0.001);
+			SignalF b = new SignalF(new float[] { 1, 1, 1, 1, 2, 2, 2, 2 }) { ScaleX = 0.001 };
+
+			SignalF sum = a + b;
+			SignalF scaled = a * 2.0;
+			SignalF shifted = a + 0.5;
+			SignalF diff = a - a;
+
+			Assert.Equal(new float[] { 1, 2, 3, 4, 6, 7, 8, 9 }, sum.Data);
+			Assert.Equal(new float[] { 0, 2, 4, 6, 8, 10, 12, 14 }, scaled.Data);
+			Assert.Equal(new float[] { 0.5f, 1.5f, 2.5f, 3.5f, 4.5f, 5.5f, 6.5f, 7.5f }, shifted.Data);
+			Assert.All(diff.Data, v => Assert.Equal(0f, v));
+			// The operands are left as they were.
+			Assert.Equal(7f, a.Data[7]);
+		}
+
+		[Fact]
+		public void Stretch_MovesValuesRelativeToTheCentre()
+		{
+			SignalF a = Ramp(5, 1);
+			a.Stretch(2, 2);
+			Assert.Equal(new float[] { -2, 0, 2, 4, 6 }, a.Data);
+		}
+
+		[Fact]
+		public void SubSignal_ByIndexAndByTime_KeepsTheSamplesAndTheAxis()
+		{
+			SignalF a = Ramp(10, 0.5);
+			a.OffsetX = 1.0;
+
+			var byIndex = new SignalF(a, 2, 6);
+			var byTime = new SignalF(a, 2.0, 4.0);
+
+			Assert.Equal(new float[] { 2, 3, 4, 5 }, byIndex.Data);
+			Assert.Equal(new float[] { 2, 3, 4, 5 }, byTime.Data);
+			Assert.Equal(2.0, byTime.OffsetX);
+			Assert.Equal(0.5, byTime.ScaleX);
+			Assert.Same(StaticUnits.Time, byTime.UnitX);
+			Assert.Throws<ArgumentOutOfRangeException>(() => new SignalF(a, 2, 10));
+
+			// Any signal type: converted to float, then cut by X position.
+			Signal scope = new SignalS(new short[] { 0, 10, 20, 30, 40 }) { ScaleX = 1, ScaleY = 0.5 };
+			var fromShort = new SignalF(scope, 1.0, 3.0);
+			Assert.Equal(new float[] { 5, 10 }, fromShort.Data);
+			Assert.Equal(7.5, fromShort.Average(new RangeD(1.0, 2.0)), 6);
+			Assert.Equal(new RangeD(5, 10), fromShort.Range(new RangeD(1.0, 2.0)));
+		}
+
+		[Fact]
+		public void Resample_AveragesWhenShrinking_InterpolatesWhenGrowing()
+		{
+			SignalF a = Ramp(8, 1);
+
+			SignalF down = a.Resample(4);
+			SignalF up = new SignalF(new float[] { 0, 2, 4, 6 }) { ScaleX = 1 }.Resample(8);
+
+			Assert.Equal(4, down.Data.Length);
+			Assert.Equal(7.0 / 4, down.ScaleX, 9);
+			// Each output sample averages its window of two input samples and the first of the next.
+			Assert.Equal(new float[] { 1, 3, 5, 6.5f }, down.Data);
+			Assert.Equal(new float[] { 0, 1, 2, 3, 4, 5, 6 }, new ArraySegment<float>(up.Data, 0, 7));
+			Assert.Throws<ArgumentOutOfRangeException>(() => a.Resample(0));
+		}
+
+		[Fact]
+		public void SaveAndLoad_BinaryWithGZip_GivesTheSameSignal()
+		{
+			SignalF f = Ramp(1000, 0.0001);
+			f.OffsetX = -0.05;
+			f.Text = "battery current";
+			var d = new SignalD(new double[] { 1.5, -2.25, 3e-9, 4e6 }) { ScaleX = 0.25, UnitX = StaticUnits.Time, UnitY = StaticUnits.Temperature };
+			var scope = new SignalS(new short[] { -32768, -1, 0, 1, 32767, 1200 }) { ScaleX = 1e-6, ScaleY = 0.0005, OffsetY = 0.1, UnitX = StaticUnits.Time };
+
+			var ms = new MemoryStream();
+			var bw = new BinaryWriter(ms);
+			f.Save(bw);
+			d.Save(bw);
+			scope.Save(bw);
+			bw.Flush();
+			long written = ms.Length;
+			ms.Position = 0;
+			var br = new BinaryReader(ms);
+			var f2 = new SignalF(br);
+			var d2 = new SignalD(br);
+			var scope2 = new SignalS(br);
+
+			// 1000 ramp samples compress well below their 4000 raw bytes.
+			Assert.True(written < 2000, "written " + written);
+			Assert.Equal(f.Data, f2.Data);
+			Assert.Equal(f.OffsetX, f2.OffsetX);
+			Assert.Equal(f.ScaleX, f2.ScaleX);
+			Assert.Equal("battery current", f2.Text);
+			Assert.Same(StaticUnits.Time, f2.UnitX);
+			Assert.Same(StaticUnits.Current, f2.UnitY);
+			Assert.Equal(d.Data, d2.Data);
+			Assert.Same(StaticUnits.Temperature, d2.UnitY);
+			Assert.Equal(scope.Data, scope2.Data);
+			Assert.Equal(0.0005, scope2.ScaleY);
+			Assert.Equal(0.1, scope2.OffsetY);
+			Assert.Equal(ms.Length, ms.Position);
+		}
+
+		[Fact]
+		public void Load_TruncatedCompressedData_Throws()
+		{
+			var ms = new MemoryStream();
+			var bw = new BinaryWriter(ms);
+			Ramp(1000, 1).Save(bw);
+			bw.Flush();
+			var cut = new MemoryStream(ms.ToArray(), 0, (int)ms.Length - 100);
+
+			var ex = Assert.ThrowsAny<Exception>(() => new SignalF(new BinaryReader(cut)));
+			Assert.Contains("could not be loaded", ex.Message);
+		}
+
+		[Fact]
+		public void CsvExport_WritesTitlesAndOneRowPerSample()
+		{
+			var s = new SignalS(new short[] { 10, 20, -5 }) { ScaleX = 0.5, OffsetX = 2, ScaleY = 0.1, OffsetY = 1 };
+			string file = Path.GetTempFileName();
+			try
+			{
+				SignalExport.ToCSV(file, "Time", "Volts", s);
+				string[] lines = File.ReadAllLines(file);
+
+				Assert.Equal(4, lines.Length);
+				Assert.Equal("\"Time\",\"Volts\"", lines[0]);
+				Assert.Equal(new[] { 2.0, 2.0 }, Parse(lines[1]));
+				Assert.Equal(new[] { 2.5, 3.0 }, Parse(lines[2]));
+				Assert.Equal(new[] { 3.0, 0.5 }, Parse(lines[3]));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		private static double[] Parse(string line)
+		{
+			string[] parts = line.Split(',');
+			return new[] { Math.Round(double.Parse(parts[0]), 9), Math.Round(double.Parse(parts[1]), 9) };
+		}
+	}
+}
