@@ -212,9 +212,10 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
         get
         {
             List<string> list = new List<string>();
+            // Remote is tried first: its IDE and RTR recognisers are the narrower match.
+            list.Add("Remote");
             list.Add("Data");
             list.Add("Extended Data");
-            list.Add("Remote");
             return list;
         }
     }
@@ -270,9 +271,9 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
             fields.Add(new ProtocolPacketField("RTR", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
             List<string> validIDE = new List<string>();
             validIDE.Add("1");
-            // The accepted IDE value is compared as a raw character. Data frames accept "1", while
-            // Extended Data and Remote frames accept "0", so which frame type a given IDE bit
-            // selects depends on the polarity setting.
+            // The accepted IDE value is compared as a raw wire character (CAN_H high, dominant, is
+            // "1"). Data and Remote frames accept "1", Extended Data frames "0"; Remote also needs
+            // a recessive RTR.
             fields.Add(new ProtocolPacketField("IDE", 1, null, true, false, validIDE, null, null, null, false, null, null, null, null, null));
             fields.Add(new ProtocolPacketField("R0", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
             fields.Add(new ProtocolPacketField("DLC", 4, null, true, true, null, null, null, null, false, null, null, null, null, null));
@@ -317,9 +318,11 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
             List<IProtocolPacketField> fields = new List<IProtocolPacketField>();
             fields.Add(new ProtocolPacketField("SOF", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
             fields.Add(new ProtocolPacketField("ID", 11, null, true, true, null, null, null, null, true, null, null, null, null, null));
-            fields.Add(new ProtocolPacketField("RTR", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+            // A standard remote frame has a recessive RTR ("0" on the wire) and, like a data frame,
+            // a dominant IDE ("1" on the wire).
+            fields.Add(new ProtocolPacketField("RTR", 1, null, true, false, new List<string>() { "0" }, null, null, null, false, null, null, null, null, null));
             List<string> validIDE = new List<string>();
-            validIDE.Add("0");
+            validIDE.Add("1");
             fields.Add(new ProtocolPacketField("IDE", 1, null, true, false, validIDE, null, null, null, false, null, null, null, null, null));
             fields.Add(new ProtocolPacketField("R0", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
             // A remote frame carries a DLC but has no Data bytes field, so the CRC follows the DLC
@@ -394,18 +397,19 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
     {
         // This rebuilds every polarity-dependent value. IsValid, GetCRC and GetPacketFieldLength
         // all compare against one, zero and the dlc strings, so they follow whatever polarity was
-        // set here last.
+        // set here last. The bits arrive as line levels: inverted (CAN_H, dominant high) a logical
+        // one is '0', as the field initialisers above have it; not inverted it is '1'.
         this.inverted = bitsInverted;
 
         if (inverted)
         {
-            one = '1';
-            zero = '0';
+            one = '0';
+            zero = '1';
         }
         else
         {
-            one = '0';
-            zero = '1';
+            one = '1';
+            zero = '0';
         }
 
         // The patterns are written most significant bit first in the current polarity. When one is
@@ -435,8 +439,8 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
         Dictionary<string, IProtocolDecodedField> bytes)
     {
         // The decoded fields are concatenated here in the fixed order SOF, ID, RTR, SRR, IDE, R0,
-        // R1, DLC, ID EXT, Data bytes. GetCRC runs over exactly this string, so reordering these
-        // blocks changes every computed CRC. Fields that are absent or empty add nothing.
+        // R1, DLC, ID EXT, Data bytes. That is the wire order of standard frames only, so GetCRC
+        // runs over the fields in the order of the frame's own field list (see below).
         StringBuilder lastDeStuffedPacket = new StringBuilder();
         if (bytes.ContainsKey("SOF") && !string.IsNullOrEmpty(bytes["SOF"].Changed))
         {
@@ -510,6 +514,16 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
         if (bytes.ContainsKey("CRC Sequence") && !string.IsNullOrEmpty(bytes["CRC Sequence"].Changed))
         {
             string sentCrc = bytes["CRC Sequence"].Changed;
+            // The CRC covers SOF up to the Data bytes in wire order, which for an extended frame
+            // is SOF ID SRR IDE ID-EXT RTR R1 R0 DLC Data; absent or empty fields add nothing.
+            lastDeStuffedPacket.Clear();
+            foreach (IProtocolPacketField field in GetPacketFields(bytes.ContainsKey("ID EXT") ? "Extended Data" : "Data"))
+            {
+                if (field.FieldName == "CRC Sequence")
+                    break;
+                if (bytes.ContainsKey(field.FieldName) && !string.IsNullOrEmpty(bytes[field.FieldName].Changed))
+                    lastDeStuffedPacket.Append(bytes[field.FieldName].Changed);
+            }
             // Calculate the CRC value from the de-stuffed packet
             string calcCrc = GetCRC(lastDeStuffedPacket.ToString());
             // This is a plain string comparison, so the sent field must use the same polarity
@@ -581,7 +595,7 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
     // input with 0s if required). 
     //
     // E.G:
-    // "00000001111111" -> "111000011010101" (example given by Bosch)
+    // "00000001111111" -> "010001010000110"
     string GetCRC(string inString)
     {
         // An empty input returns the empty string rather than the CRC of an all-zero register.
@@ -612,10 +626,10 @@ public class CanHighProtocolPlugin : BaseProtocolPlugin
             if (c == one)
             {
                 // crcSequence[j] is XORed into register position j. The polynomial string
-                // therefore lists its bits from the lowest position upward, and the characters '1'
-                // and '0' in it are compared against the current polarity characters by XOR.
+                // therefore lists its bits from the lowest position upward; its '1' and '0' are
+                // first turned into the current polarity characters, so the XOR holds either way.
                 for (int j = 0; j < packetSize; j++)
-                    tmpPacket[j] = XOR(tmpPacket[j], crcSequence[j], one);
+                    tmpPacket[j] = XOR(tmpPacket[j], crcSequence[j] == '1' ? one : zero, one);
             }
         }
         // Convert the CRC packet to a string.

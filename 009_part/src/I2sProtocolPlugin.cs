@@ -31,16 +31,16 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
     }
 
     /// <summary>
-    /// Declared virtual, not override, so this only takes effect if the base class reads this
-    /// member by name; channel 1 is the clock, matching the key used in BitValidConditions.
+    /// Overrides the base member, so the host sees it through IProtocolPlugin; channel 1 is the
+    /// clock, matching the key used in BitValidConditions.
     /// </summary>
-    public virtual IProtocolReferenceChannelDefinition ReferenceChannelDefinition { get { return new ProtocolReferenceChannelDefinition(1, true); } }
+    public override IProtocolReferenceChannelDefinition ReferenceChannelDefinition { get { return new ProtocolReferenceChannelDefinition(1, true); } }
 
     /// <summary>
-    /// Also virtual rather than override. Keyed by channel index: bits are taken only on falling
+    /// Also an override. Keyed by channel index: bits are taken only on falling
     /// edges of channel 1 (clock), while channel 0 supplies the bit value.
     /// </summary>
-    public virtual Dictionary<int, IPacketCondition> BitValidConditions
+    public override Dictionary<int, IPacketCondition> BitValidConditions
     {
         get
         {

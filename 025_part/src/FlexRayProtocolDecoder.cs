@@ -303,8 +303,9 @@ public class FlexRayProtocolDecoder : BaseProtocolPlugin
 
         if (bytes.ContainsKey("Frame ID") && !string.IsNullOrEmpty(bytes["Frame ID"].Changed))
         {
+            // Frame ID 0 is invalid: the error is set only when the ID holds no '1' at all.
             int maxSection = bytes["Frame ID"].Changed.IndexOf('1');
-            if (maxSection != -1)
+            if (maxSection == -1)
             {
                 if (bytes.ContainsKey(errorId))
                 {

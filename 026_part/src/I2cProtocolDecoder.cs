@@ -76,7 +76,7 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
 
     /// <summary>
     /// The dictionary keys are channel indices from ChannelDetails: 0 is Data and 1 is CLK. A
-    /// packet starts on a falling Data edge while CLK is low.
+    /// packet starts on a falling Data edge while CLK is high (the I2C START condition).
     /// </summary>
     public override Dictionary<int, IPacketCondition> PacketStartConditions
     {
@@ -84,8 +84,8 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
         {
             var startConditions = new Dictionary<int, IPacketCondition>();
 
-            PacketSignalLevelCondition clockMustBeAtLowAtStartOfPacket = new PacketSignalLevelCondition(SignalLevel.Low);
-            startConditions.Add(1, clockMustBeAtLowAtStartOfPacket);
+            PacketSignalLevelCondition clockMustBeAtHighAtStartOfPacket = new PacketSignalLevelCondition(SignalLevel.High);
+            startConditions.Add(1, clockMustBeAtHighAtStartOfPacket);
 
             PacketSignalEdgeCondition DataMustFallAtStartOfPacket = new PacketSignalEdgeCondition(SignalEdge.Falling);
             startConditions.Add(0, DataMustFallAtStartOfPacket);
@@ -96,7 +96,7 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
 
 
     /// <summary>
-    /// A packet ends on a rising Data edge while CLK is low, using the same channel keys as the
+    /// A packet ends on a rising Data edge while CLK is high (the I2C STOP condition), using the same channel keys as the
     /// start condition.
     /// </summary>
     public override Dictionary<int, IPacketCondition> PacketEndConditions
@@ -105,8 +105,8 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
         {
             var endConditions = new Dictionary<int, IPacketCondition>();
 
-            PacketSignalLevelCondition clockMustBeAtLowAtEndOfPacket = new PacketSignalLevelCondition(SignalLevel.Low);
-            endConditions.Add(1, clockMustBeAtLowAtEndOfPacket);
+            PacketSignalLevelCondition clockMustBeAtHighAtEndOfPacket = new PacketSignalLevelCondition(SignalLevel.High);
+            endConditions.Add(1, clockMustBeAtHighAtEndOfPacket);
 
             PacketSignalEdgeCondition dataMustRiseAtEndOfPacket = new PacketSignalEdgeCondition(SignalEdge.Rising);
             endConditions.Add(0, dataMustRiseAtEndOfPacket);
@@ -223,7 +223,9 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
         {
             var fields = new List<IProtocolPacketField>();
 
-            fields.Add(new ProtocolPacketField("Address", 10, null, false, true, new List<string>() { "1111000", "1111001", "1111010", "1111011" }, null, null, null, true, null, null, null, null, null));
+            // The first byte of a 10-bit address: 7 bits 11110xx (the top two address bits), then
+            // R/W and ACK; the low eight address bits follow as "Address(Byte)".
+            fields.Add(new ProtocolPacketField("Address", 7, null, false, true, new List<string>() { "1111000", "1111001", "1111010", "1111011" }, null, null, null, true, null, null, null, null, null));
             fields.Add(new ProtocolPacketField("R/W~", 1, null, false, true, null, null, new List<string>() { "Read/Write" }, null, false, null, null, null, null, null));
             fields.Add(new ProtocolPacketField("ACK", 1, null, false, true, null, null, new List<string>() { "Acknowledge" }, null, false, null, null, null, null, null));
 
@@ -373,20 +375,13 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
     }
 
     /// <summary>
-    /// The order of steps matters. The address is combined with R/W first, then compared against
-    /// the stored patterns. The general-call branch reads R/W~ as a raw bit, so R/W~ can only be
-    /// rewritten to "Read" or "Write" after these checks.
+    /// The order of steps matters. The 7-bit address is compared against the stored 7-character
+    /// patterns first, then combined with R/W. The general-call branch and the combining read R/W~
+    /// as a raw bit, so R/W~ can only be rewritten to "Read" or "Write" after these steps.
     /// </summary>
     public override Dictionary<string, IProtocolDecodedField> IsValid(string packetId, string errorId, Dictionary<string, IProtocolDecodedField> bytes)
     {
         string additionalDescription = string.Empty;
-
-        if (bytes.ContainsKey("Address") && bytes.ContainsKey("R/W~"))
-        {
-            // This runs only when both fields are present, so Address(Byte) and Data packets are
-            // never combined.
-            bytes["Address"].Changed = combine7BitAndRWBits(bytes["Address"].Changed, bytes["R/W~"].Changed);
-        }
 
         if (bytes.ContainsKey("Address"))
         {
@@ -428,6 +423,13 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
             {
                 additionalDescription = "10-bit Address";
             }
+        }
+
+        if (bytes.ContainsKey("Address") && bytes.ContainsKey("R/W~"))
+        {
+            // This runs only when both fields are present, so Address(Byte) and Data packets are
+            // never combined.
+            bytes["Address"].Changed = combine7BitAndRWBits(bytes["Address"].Changed, bytes["R/W~"].Changed);
         }
 
         // Any value other than bit1, including an empty one, is shown as "Write".

@@ -470,9 +470,8 @@ public class LinDecoder : BaseProtocolPlugin
     private bool ValidateID(out string parityError, string id, string parity)
     {
         parityError = string.Empty;
-        // The check is skipped only when both lengths are wrong. If just one is wrong, the
-        // indexing below can still run out of range.
-        if (id.Length != 6 && parity.Length != 2)
+        // The check is skipped when either length is wrong, so the indexing below stays in range.
+        if (id.Length != 6 || parity.Length != 2)
         {
             return false;
         }

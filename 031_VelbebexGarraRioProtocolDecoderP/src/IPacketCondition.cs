@@ -35,7 +35,9 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins
         /// <summary> clock must contain this edge type </summary>
         Rising = 1,
         /// <summary> clock must contain this edge type </summary>
-        Falling = 2
+        Falling = 2,
+        // Other spellings the decoder plug-ins use.
+        RisingEdge = Rising, Descending = Falling
     }
 
     /// <summary>
@@ -48,7 +50,9 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins
         /// <summary> signal is high </summary>
         High = 1,
         /// <summary> signal is low </summary>
-        Low = 2
+        Low = 2,
+        // Other spelling a decoder plug-in uses.
+        LevelLow = Low
     }
     #endregion
 }

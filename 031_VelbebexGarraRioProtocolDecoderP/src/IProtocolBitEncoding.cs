@@ -33,6 +33,12 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins
         PulseWidthModulated,
         /// <summary> Pulse is always 50%, a pulse could be 50% or 100%-50% </summary>
         RZ,
+        // Other spellings the decoder plug-ins use: level NRZ; NRZ-S (USB NRZI, a 0 is a change);
+        // pulse-width bits (both plug-ins define BitTransformations); bipolar return-to-zero.
+        AsyncNRZ = NRZLevel, NRZ = NRZLevel, Nrz = NRZLevel, HighIsOne = NRZLevel, Binary = NRZLevel, Uart = NRZLevel, Bit1Rep0 = NRZLevel,
+        NRZFirstBitLow = NRZSpace,
+        ManchesterAtSampleClockFrequency = PulseWidthModulated, OpenDrain = PulseWidthModulated,
+        StandardUART_Output_AsserHigh = RZ,
     }
     #endregion
 }

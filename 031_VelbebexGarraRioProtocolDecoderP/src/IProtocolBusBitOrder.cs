@@ -25,7 +25,10 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins
         /// <summary> Least significant bit comes first in a bus </summary>
         LSB,
         /// <summary> Most significant bit comes first in a bus</summary>
-        MSB
+        MSB,
+        // Other spellings the decoder plug-ins use for the same two orders.
+        MsbFirst = MSB, MSBFirst = MSB,
+        LsbFirst = LSB, LSBFirst = LSB, LsBitFirst = LSB, LeastSignificantBitFirst = LSB, Lsb = LSB
     }
     #endregion
 }

@@ -33,7 +33,9 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins
         /// <summary> Display in Decimal format </summary>
         Decimal,
         /// <summary> Display as entered, without any formatting</summary>
-        None
+        None,
+        // Other spellings the decoder plug-ins use.
+        Hexadecimal = Hex, Hexx = Hex, Unsigned = Decimal
     }
     #endregion
 }

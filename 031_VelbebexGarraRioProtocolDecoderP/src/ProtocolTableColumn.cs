@@ -17,6 +17,9 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins
         /// </summary>
         public bool ShowByDefault { get; private set; }
 
+        /// <summary>Create a protocol table column shown by default in hexadecimal</summary>
+        public ProtocolTableColumn() : this(SerialDisplayFormat.Hex, true) { }
+
         /// <summary>Create a protocol table column</summary>
         /// <param name="displayFormat">The enumeration for how to present data (digits or ascii etc)</param>
         /// <param name="showByDefault">Whether to show the column by default</param>

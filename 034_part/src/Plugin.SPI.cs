@@ -24,9 +24,9 @@ public class SpiProtocolPlugin : BaseProtocolPlugin
 	public override IProtocolReferenceChannelDefinition ReferenceChannelDefinition { get { return new ProtocolReferenceChannelDefinition(1, true); } }
 	/// <summary>
 	/// Bits are valid only on a rising clock edge while chip select is low, so a clock edge with
-	/// chip select high yields no bit.
+	/// chip select high yields no bit. The chip select level has no duration bounds (NaN).
 	/// </summary>
-	public override Dictionary<int,IPacketCondition> BitValidConditions { get {Dictionary<int,IPacketCondition> validityConditions = new Dictionary<int,IPacketCondition>();PacketSignalEdgeCondition clockEdgeCondition = new PacketSignalEdgeCondition(SignalEdge.RisingEdge, "SerialDecoding.Tag_ClockSamplingEdge");validityConditions.Add(1, clockEdgeCondition);PacketSignalLevelCondition chipSelLevelCondition = new PacketSignalLevelCondition(SignalLevel.LevelLow, 0, 0, "SerialDecoding.Tag_ChipSelectLevel");validityConditions.Add(2, chipSelLevelCondition);return validityConditions; } }
+	public override Dictionary<int,IPacketCondition> BitValidConditions { get {Dictionary<int,IPacketCondition> validityConditions = new Dictionary<int,IPacketCondition>();PacketSignalEdgeCondition clockEdgeCondition = new PacketSignalEdgeCondition(SignalEdge.RisingEdge, "SerialDecoding.Tag_ClockSamplingEdge");validityConditions.Add(1, clockEdgeCondition);PacketSignalLevelCondition chipSelLevelCondition = new PacketSignalLevelCondition(SignalLevel.LevelLow, showInAdvancedSettings: "SerialDecoding.Tag_ChipSelectLevel");validityConditions.Add(2, chipSelLevelCondition);return validityConditions; } }
 	/// <summary>
 	/// With no start or end conditions, framing comes only from chip select and the fixed 8-bit
 	/// length, so every run of 8 valid bits forms one word.

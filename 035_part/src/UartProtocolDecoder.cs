@@ -17,7 +17,7 @@ public class UartProtocolDecoder : BaseProtocolPlugin
     {
         get 
         {
-            return new ProtocolBaudRate(SerialBaudRates.Baud057600, 57600, true);
+            return new ProtocolBaudRate(0, 57600, true);
         }
     }
 
@@ -122,11 +122,11 @@ public class UartProtocolDecoder : BaseProtocolPlugin
             var packetFields = new List<IProtocolPacketField>();
             packetFields.Add(new ProtocolPacketField("Start Bit", 1));
             // The data field is 8 bits wide. Bit order comes from BusBitOrder, which is LSB first.
-            packetFields.Add(new ProtocolPacketField("Data bytes", 8, null, false, true, null, null, null, null, true, displayFieldTag: "SerialDecoding.Tag_DataBits"));
+            packetFields.Add(new ProtocolPacketField("Data bytes", 8, null, false, true, null, null, null, null, true, showInAdvancedSettings: "SerialDecoding.Tag_DataBits"));
             // Parity is declared with zero bits. CheckForParity uses this width to decide whether
             // a missing parity field is an error.
-            packetFields.Add(new ProtocolPacketField("Parity Bits", 0, displayFieldTag: "SerialDecoding.Tag_ParityBits"));
-            packetFields.Add(new ProtocolPacketField("Stop Bits", 1, displayFieldTag: "SerialDecoding.Tag_StopBits"));
+            packetFields.Add(new ProtocolPacketField("Parity Bits", 0, showInAdvancedSettings: "SerialDecoding.Tag_ParityBits"));
+            packetFields.Add(new ProtocolPacketField("Stop Bits", 1, showInAdvancedSettings: "SerialDecoding.Tag_StopBits"));
 
             return packetFields;
         }
@@ -153,17 +153,19 @@ public class UartProtocolDecoder : BaseProtocolPlugin
     public override void UpdateSettings(bool bitsInverted)
     {
         _bitsInverted = bitsInverted;
-        // The characters treated as one and zero swap with the inversion flag. Every count in
-        // CheckForParity depends on this mapping being set before IsValid runs.
+        // The characters treated as one and zero swap with the inversion flag: the bits arrive as
+        // line levels, so a one is '1' (high) normally and '0' when inverted (RS232 line levels), as
+        // the field initialisers below have it. Every count in CheckForParity depends on this
+        // mapping being set before IsValid runs.
         if (_bitsInverted)
-        {
-            _1 = '1';
-            _0 = '0';
-        }
-        else
         {
             _1 = '0';
             _0 = '1';
+        }
+        else
+        {
+            _1 = '1';
+            _0 = '0';
         }
     }
 
@@ -254,9 +256,9 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         {
             if(!string.IsNullOrEmpty(bytes["Stop Bits"].Changed))
             {
-                // The "In Stop Bit" error is reported only when the stop and start entries are the
-                // same object. This lookup assumes "Start Bit" is present.
-                if (Object.ReferenceEquals(bytes["Stop Bits"], bytes["Start Bit"]))
+                // Every stop bit must read as a logical one; any other character is an "In Stop Bit"
+                // error.
+                if (bytes["Stop Bits"].Changed.Trim(_1).Length != 0)
                 {
                     if (bytes.ContainsKey(errorId))
                     {
@@ -281,9 +283,8 @@ public class UartProtocolDecoder : BaseProtocolPlugin
 
     #region Private Methods
     /// <summary>
-    /// Returns an empty string when the frame passes, otherwise the first error found. The later
-    /// counting reads bytes["Parity Bits"] and bytes["Data bytes"] directly, so both keys are
-    /// expected to be present by then.
+    /// Returns an empty string when the frame passes, otherwise the first error found. A missing
+    /// "Parity Bits" or "Data bytes" entry counts as an empty field.
     /// </summary>
     private string CheckForParity(Dictionary<string, IProtocolDecodedField> bytes)
     {
@@ -309,7 +310,11 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         int zeroOneCoumt = 0;
         int zeroZeroCount = 0;
 
-        foreach (var ch in bytes["Data bytes"].Changed)
+        IProtocolDecodedField dataField, parityField;
+        string dataBits = bytes.TryGetValue("Data bytes", out dataField) ? dataField.Changed ?? string.Empty : string.Empty;
+        string parityBits = bytes.TryGetValue("Parity Bits", out parityField) ? parityField.Changed ?? string.Empty : string.Empty;
+
+        foreach (var ch in dataBits)
         {
             // _1 follows the inversion setting from UpdateSettings, so these are logical ones, not
             // raw characters.
@@ -319,7 +324,7 @@ public class UartProtocolDecoder : BaseProtocolPlugin
             }
         }
 
-        foreach(var ch in bytes["Parity Bits"].Changed)
+        foreach(var ch in parityBits)
         {
             if(ch == _1)
             {
@@ -354,7 +359,7 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         {
             // Mark requires every parity character to be a logical one. An empty parity string
             // passes because 0 == 0.
-            if(zeroOneCoumt != bytes["Parity Bits"].Changed.Length)
+            if(zeroOneCoumt != parityBits.Length)
             {
                 return "Error: Mark Parity";
             }
@@ -363,7 +368,7 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         {
             // Space requires every parity character to be a logical zero. A character that is
             // neither _1 nor _0 fails this check.
-            if(zeroZeroCount != bytes["Parity Bits"].Changed.Length)
+            if(zeroZeroCount != parityBits.Length)
             {
                 return "Error: Space Parity";
             }

@@ -41,6 +41,15 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		
 		}
 		
+		/// <summary>
+		/// USB stuffs a 0 after six consecutive 1s (a run of six bits without a line change), so
+		/// one bit is removed after every run of six.
+		/// </summary>
+		public override IProtocolBitStuffingDefinition BitStuffing
+		{
+			get { return new ProtocolBitStuffingDefinition(6, 1, true); }
+		}
+
 		public override IProtocolBitEncoding BitEncoding
 		{
 			get
