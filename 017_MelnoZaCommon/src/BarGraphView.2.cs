@@ -18,6 +18,7 @@ using SimpleControls;
 
 using MelnoZa.Common.Controls;
 using TorleLia.SimpleControls;
+using PointF = System.Drawing.PointF;
 
 namespace MelnoZa.Common
 {
@@ -587,10 +588,8 @@ namespace MelnoZa.Common
                 // The plot area starts right after both axes. The caption row and the X label are
                 // aligned to it.
                 labelXBounds.X = dataBounds.X = (plotArea.X = accelAxisBounds.Right + micAxisBounds.Width);
-                // The width is taken from clientArea.Width minus an absolute Left, so the left
-                // padding is counted twice and the plot stops short of the right edge by that
-                // much.
-                labelXBounds.Width = (dataBounds.Width = (plotArea.Width = clientArea.Width - plotArea.Left));
+                // The width runs from the plot's absolute Left to the client area's right edge.
+                labelXBounds.Width = (dataBounds.Width = (plotArea.Width = clientArea.Right - plotArea.Left));
                 titleLabel.Location = titleBounds.Location;
                 titleLabel.Size = titleBounds.Size;
                 labelX.Location = labelXBounds.Location;
@@ -834,8 +833,8 @@ namespace MelnoZa.Common
 
         protected override void OnPaint(PaintEventArgs args)
         {
+            // PaintAll ends with base.OnPaint, so the Paint event is raised once.
             PaintAll(args);
-            base.OnPaint(args);
         }
 
         protected virtual void PaintBars(PaintEventArgs args, Rectangle area)
@@ -1104,9 +1103,37 @@ namespace MelnoZa.Common
                     PaintErrorMessage(args.Graphics, plotArea);
                 }
             }
-            // This calls base.OnPaint from here as well, so OnPaint raises the Paint event twice
-            // per paint.
+            // base.OnPaint is called here only, so OnPaint and printing raise the Paint event once.
             base.OnPaint(args);
+        }
+
+        /// <summary>
+        /// Draws a key above each Y axis when both are shown: one dot in each bar's colour, stepping
+        /// right, above the microphone axis for microphone bars and above the accelerometer axis
+        /// for the others.
+        /// </summary>
+        protected virtual void PaintKeys(PaintEventArgs args)
+        {
+            const int keySize = 10;
+            int accelKeyOffset = 0;
+            int micKeyOffset = 0;
+            foreach (BarGraphData<T> data in Data)
+            {
+                Axis axis = data.IsMic ? MicAxisY : AccelAxisY;
+                int offset = data.IsMic ? micKeyOffset : accelKeyOffset;
+                using (var brush = new SolidBrush(data.Color))
+                {
+                    args.Graphics.FillEllipse(brush, new Rectangle(axis.Location.X + offset, axis.Location.Y - keySize, keySize, keySize));
+                }
+                if (data.IsMic)
+                {
+                    micKeyOffset += keySize;
+                }
+                else
+                {
+                    accelKeyOffset += keySize;
+                }
+            }
         }
 
         private void PaintBackground(PaintEventArgs a)

@@ -87,7 +87,7 @@ namespace MelnoZa.Common
             // Check for manual exception test mode launch mode
             // /CRASHUI for regular UI thread crash
             // /CRASHTHREAD the crash handler does not capture it. UI remains alive
-            if (argument.StartsWith("crash", StringComparison.OrdinalIgnoreCase))
+            if (argument.StartsWith("/crash", StringComparison.OrdinalIgnoreCase))
             {
                 if (argument.EndsWith("ui", StringComparison.OrdinalIgnoreCase))
                 {

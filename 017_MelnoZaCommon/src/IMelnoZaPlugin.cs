@@ -10,6 +10,8 @@ namespace MelnoZa.Common
 {
     /// <summary>
     /// Any tool developed using MelnoZa Framework must implement MelnoZaPlugin class, which in turn implements the IMelnoZaPlugin interface.
+    /// The contract every plugin fulfils. The Supported flags tell the host which of the members
+    /// below it may call.
     /// </summary>
     public interface IMelnoZaPlugin
     {
@@ -19,9 +21,16 @@ namespace MelnoZa.Common
         bool InitMethod();
         event MessageDelegate Message;
         void Abort();
+        /// <summary>
+        /// Only meaningful when ImportSupported is true.
+        /// </summary>
         void Import(Signal[] l);
         RawFileSupport ImportRawFileData(string filename);
         Signal[] ExportSignal();
+        /// <summary>
+        /// Read exactly what SaveToBinaryWriter wrote, in the same order. fileVersion lets one
+        /// reader handle older layouts.
+        /// </summary>
         void LoadFromBinaryReader(BinaryReader br, Version fileVersion, AppendedFileDataReader appendedFileDataReader, string filename, LoadingProgressWindowsRequirements loadingProgressWindowsRequirements);
         void LoadingComplete(CommandLineParser commandLineParser, AppendedFileDataReader appendedFileDataReader);
         IMelnoZaPluginDescriptor Descriptor{ get; }
@@ -37,6 +46,8 @@ namespace MelnoZa.Common
         /// <summary>
         /// Write-only; a plugin receives the converter and only uses it when ConverterSupported is
         /// true.
+        /// Write-only: the plugin receives its converter but never hands it back through this
+        /// property.
         /// </summary>
         IConverter Converter {set; }
         bool SignalSupported { get; }
@@ -46,6 +57,8 @@ namespace MelnoZa.Common
         bool LoadSaveSupported { get; }
         bool PrintingSupported { get; }
         bool HasData { get; }
+        // this points to the print and print preview functions, so it is
+        // a bit misleading, as we are also supporting clipboard copying
         MelnoZaPrintDocument PrintDocument { get; }
         bool CopyToClipboardSupported { get; }
         /// <summary>
@@ -55,6 +68,9 @@ namespace MelnoZa.Common
         bool HasCopyData { get;}
 
         bool IsDataFromFile { get; }
+        /// <summary>
+        /// A Cancelled result means nothing was saved.
+        /// </summary>
         SavePdDataFileResult SaveToBinaryWriter(BinaryWriter binaryWriter, System.Collections.Generic.Dictionary<string, byte[]> filesToEmbed);
         void CopyToClipboard();
         void PostSetupFinalize();

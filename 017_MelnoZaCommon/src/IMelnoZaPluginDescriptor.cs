@@ -17,6 +17,8 @@ namespace MelnoZa.Common
         /// <summary>
         /// Only needed for multi instance windows where we need to remember the settings that were active when a specific secondary window opened
         /// but not apply them to the other secondary window also opened at the same time.
+        /// Returns a separate descriptor, so StartupParameters can be set on each copy
+        /// independently.
         /// </summary>
         IMelnoZaPluginDescriptor Copy();
         CommandLineParser StartupParameters { get; set; }

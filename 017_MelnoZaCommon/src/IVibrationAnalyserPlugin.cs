@@ -1,5 +1,4 @@
 using System;
-using Velbebex.Devices.OpenDevice.CVI;
 
 namespace MelnoZa.Common
 {

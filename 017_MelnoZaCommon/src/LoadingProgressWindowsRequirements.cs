@@ -6,6 +6,11 @@ namespace MelnoZa.Common
 	public enum LoadingProgressWindowsRequirements
 	{
 		DoNotDisplay,
-		DisplayWhereAvailable
+		DisplayWhereAvailable,
+
+		// The names the host and the plugins use for the same two values.
+		NoProgressWindow = DoNotDisplay,
+		DoNotRequireProgressWindows = DoNotDisplay,
+		ShowProgressWindow = DisplayWhereAvailable
 	}
 }

@@ -29,5 +29,14 @@ namespace MelnoZa.Common
         Body = 1001,
         Chassis = 1002,
         Suspension = 1003,
+
+        // The names the NVH plugin uses for the same locations.
+        Engine = EngineCompartment,
+        Cabin = PassengerCompartment,
+        HiddenFromSpirit = AdvancedLocationsStart,
+        RearPassengerSideAxle = Drivetrain,
+        RearDriverSideAxle = Body,
+        RearPassengerSideWheel = Chassis,
+        RearDriverSideWheel = Suspension,
     }
 }

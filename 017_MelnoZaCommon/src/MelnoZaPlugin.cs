@@ -11,7 +11,6 @@ using Velbebex.Common.Dal.DeviceProbes;
 using Velbebex.Devices;
 using NorleFen.DalDefinitions.Probes;
 using NorleFen.Resources;
-using Velbebex.Usage;
 using BrivaVik.Signals;
 using MessageBox = Velbebex.Common.Controls.Skinned.MessageBox;
 

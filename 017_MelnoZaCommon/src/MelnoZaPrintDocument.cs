@@ -276,7 +276,7 @@ namespace MelnoZa.Common
                 Name = MelnoZa.Common.Properties.Resources.MelnoZaPrintDocument_contentLayout
             };
 
-            SimpleControl footerLeft = new SimpleImage(AppResources.GetImage("poweredby")){Name = AppResources.GetString("PoweredByVelbebex"), ImageLayout = SimpleImage.ImageLayouts.Zoom, Size = new Size(114,50)};
+            SimpleControl footerLeft = new SimpleImage(AppResources.GetImage("poweredby")){Name = AppResources.GetString("PoweredByVelbebex"), ImageLayout = SimpleImage.ImageLayouts.Stretch, Size = new Size(114,50)};
             SimpleControl footerCenter = new SimpleLabel(m_parser.Parse(m_companyInfo), m_companyInfoFont){Name = MelnoZa.Common.Properties.Resources.MelnoZaPrintDocument_footerCenter, TextAlign = ContentAlignment.TopCenter};
             SimpleControl footerRight = new SimpleLabel(m_parser.Parse(FooterRightText), m_companyInfoFont){Name = MelnoZa.Common.Properties.Resources.MelnoZaPrintDocument_footerRight, TextAlign = ContentAlignment.TopRight};
 

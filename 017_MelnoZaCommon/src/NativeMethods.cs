@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Permissions;
@@ -33,7 +34,8 @@ internal static class NativeMethods
 
     /// <summary>
     /// Reading control.Handle creates the window handle if needed. When the unmanaged-code demand
-    /// fails, the exception is swallowed and the control appears without animation.
+    /// fails, or the platform has no user32 AnimateWindow (Mono on Linux), the exception is
+    /// swallowed and the control appears without animation.
     /// </summary>
     internal static void AnimateWindow(Control control, int time, AnimationFlags flags)
     {
@@ -47,6 +49,12 @@ internal static class NativeMethods
         catch (SecurityException)
         {
         }
+        catch (DllNotFoundException)
+        {
+        }
+        catch (EntryPointNotFoundException)
+        {
+        }
     }
 
     /// <summary>
@@ -57,6 +65,7 @@ internal static class NativeMethods
     internal enum AnimationFlags
     {
         Roll = 0,
+        None = 0,
         HorizontalPositive = 1,
         HorizontalNegative = 2,
         VerticalPositive = 4,

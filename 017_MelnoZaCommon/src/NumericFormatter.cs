@@ -1,6 +1,6 @@
 using System;
 using Velbebex.Automotive.DSP;
-using Velbebex.Automotive.DSP.Order;
+using static Velbebex.Automotive.DSP.Order;
 using NorleFen.Formatting;
 using BrivaVik.Units;
 

@@ -1,6 +1,5 @@
 using Velbebex.Common;
 using Velbebex.Common.Preferences;
-using BrivaVik.Core;
 using BrivaVik.Units;
 using System;
 using System.Collections.Concurrent;
@@ -11,7 +10,6 @@ using System.Xml;
 using System.Configuration;
 using MelnoZa.Common.Interfaces;
 using Velbebex;
-using TorleLia.Common.Core;
 using TorleLia.BrivaVik.Core.Units;
 
 namespace MelnoZa.Common {
@@ -132,7 +130,9 @@ namespace MelnoZa.Common {
 				(object)StaticUnits.Temperature : StaticUnits.TemperatureF;
 
 			string pressureUnit = GetValue("unit.pressure", "pa");
-			// Unknown pressure strings fall through to bar.
+			// Unknown pressure strings fall through to bar. (No option when the pressure units are
+			// hidden values, BUILD.md decision 1.)
+			if (dal.Contains("unit.pressure"))
 			dal.Option("unit.pressure").Value = pressureUnit == "pa" ? (object)StaticUnits.Pressure :
 				pressureUnit == "psi" ? (object)StaticUnits.PressurePsi : StaticUnits.PressureBar;
 
@@ -254,7 +254,7 @@ namespace MelnoZa.Common {
 			// Temperature
 			var options = SimpleIoC.Current.Resolve<ICommonOptions>();
 			var unitTemp = options.Option("unit.temperature").Value is TemperatureF ? "F" : "C";
-			var unitPressure = (options.Option("unit.pressure").Value is PressurePsi) ? "psi" : ((options.Option("unit.pressure").Value is PressureBar) ? "bar" : "pa");
+			var unitPressure = !options.Contains("unit.pressure") ? GetValue("unit.pressure", "pa") : (options.Option("unit.pressure").Value is PressurePsi) ? "psi" : ((options.Option("unit.pressure").Value is PressureBar) ? "bar" : "pa");
 			// Casts to Unit, so the road speed option must hold a Unit or this throws.
 			var unitSpeed = ((Unit)options.Option("unit.roadspeed").Value).Base == RoadSpeedUnits.Mph ? "mph" : "km/h";
 

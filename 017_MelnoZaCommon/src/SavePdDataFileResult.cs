@@ -6,6 +6,15 @@ namespace MelnoZa.Common
 	public enum SavePdDataFileResult
 	{
 		Saved,
-		Cancelled
+		Cancelled,
+
+		// The names the plugins and the host use for the same two results.
+		OperationCompleted = Saved,
+		OperationCompleteSuccessfully = Saved,
+		SavedSucceeded = Saved,
+		Succeeded = Saved,
+		Success = Saved,
+		OperationCancelled = Cancelled,
+		UserCancelled = Cancelled
 	}
 }

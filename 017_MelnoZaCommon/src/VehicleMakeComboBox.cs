@@ -1,4 +1,4 @@
-using Velbebex.Common.VehicleLibrary;
+using static Velbebex.Common.VehicleLibrary;
 using System.Windows.Forms;
 using System;
 

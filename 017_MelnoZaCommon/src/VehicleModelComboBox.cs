@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using System;
-using Velbebex.Common.VehicleLibrary;
+using static Velbebex.Common.VehicleLibrary;
 
 namespace MelnoZa.Common
 {

@@ -58,6 +58,11 @@ namespace MelnoZa.Common.Audio
             {
                 return false;
             }
+            catch (DllNotFoundException)
+            {
+                // No winmm (Mono on Linux): playback fails quietly, as for a device error.
+                return false;
+            }
         }
 
         /// <summary>
@@ -76,6 +81,11 @@ namespace MelnoZa.Common.Audio
             }
             catch (MmException)
             {
+                return false;
+            }
+            catch (DllNotFoundException)
+            {
+                // No winmm (Mono on Linux): playback fails quietly, as for a device error.
                 return false;
             }
             return true;
@@ -148,6 +158,11 @@ namespace MelnoZa.Common.Audio
             }
             catch (MmException)
             {
+                return false;
+            }
+            catch (DllNotFoundException)
+            {
+                // No winmm (Mono on Linux): playback fails quietly, as for a device error.
                 return false;
             }
         }

@@ -1,9 +1,7 @@
 using System;
 using BrivaVik.Signals;
 using System.Windows.Forms;
-using BrivaVik.Types;
 
-using BrivaVik.Analysis.Digital;
 
 namespace MelnoZa.Common.Capture
 {

@@ -41,7 +41,17 @@ namespace MelnoZa.Common.Capture
             /// <summary>
             /// The capture will do nothing.
             /// </summary>
-            None
+            None,
+            /// <summary>
+            /// The capture controller streams into the <see cref="TimeSignalLoops"/>, raising
+            /// <see cref="BlockModeUpdateEvent"/> as the data arrives and <see cref="BufferingComplete"/>
+            /// once the capture time is filled.
+            /// </summary>
+            BlockCaptureStart,
+            /// <summary>
+            /// The newest block of data is read each time, as in <see cref="Block"/>.
+            /// </summary>
+            LatestData = Block
         }
 
         /// <summary>
@@ -470,6 +480,7 @@ namespace MelnoZa.Common.Capture
                 _converter.Close();
                 _converter = null;
             }
+            DeviceDisconnected?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -11,7 +11,8 @@ namespace MelnoZa.Common.Controls
         public enum TypeMatching
         {
             MatchExactTypeOnly,
-            MatchExactAndInherited
+            MatchExactAndInherited,
+            Inherited = MatchExactAndInherited
         }
 
         public enum SearchDepth

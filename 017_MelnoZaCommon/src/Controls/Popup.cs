@@ -174,7 +174,7 @@ namespace MelnoZa.Common.Controls {
                 return;
             }
 
-            AnimateWindow.AnimateBits dwFlags = Visible ? AnimateWindow.AnimateBits.None : AnimateWindow.AnimateBits.Hide;
+            NativeMethods.AnimationFlags dwFlags = Visible ? NativeMethods.AnimationFlags.None : NativeMethods.AnimationFlags.Hide;
             var effectivePopupAnimation = Visible ? animateIn : animateOut;
 
             if (effectivePopupAnimation == PopupAnimations.SystemDefault) {
@@ -225,8 +225,8 @@ namespace MelnoZa.Common.Controls {
                 }
             }
             // Only the low 20 bits are passed on as animation flags.
-            dwFlags |= (AnimateWindow.AnimateBits)((int)effectivePopupAnimation & 0xfffff);
-            AnimateWindow.Animate(this, animationDuration, dwFlags);
+            dwFlags |= (NativeMethods.AnimationFlags)((int)effectivePopupAnimation & 0xfffff);
+            NativeMethods.AnimateWindow(this, animationDuration, dwFlags);
         }
 
         [UIPermission(SecurityAction.LinkDemand, Window = UIPermissionWindow.AllWindows)]

@@ -4,6 +4,7 @@ namespace MelnoZa.Common.ErrorMessageHandling
     {
         SuccessfulExecution = 0,
         GeneralError = 1,
+        ApplicationError = GeneralError,
         UnknownFileExtension = 2,
         AtfxConversionNotSupportedForSourceFile = 3,
         AtfxDestinationUnavailable = 4,

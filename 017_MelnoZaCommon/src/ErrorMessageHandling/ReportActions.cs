@@ -21,5 +21,10 @@ namespace MelnoZa.Common.ErrorMessageHandling
         ExitApplicationIfGuiErrorDisplayIsSuppressed = 0x0020,
 
         Auto = 0x0040,
+
+        // The names the host uses for the same actions.
+        ShowErrorMessageMsgBox = ShowMessageBox,
+        WriteToLogFile = WriteToTracer,
+        ReportToUser = Auto,
     }
 }

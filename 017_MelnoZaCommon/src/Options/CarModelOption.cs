@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Velbebex.Common.VehicleLibrary;
+using static Velbebex.Common.VehicleLibrary;
 
 namespace MelnoZa.Common.Options
 {

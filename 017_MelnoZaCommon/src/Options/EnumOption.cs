@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 using Velbebex.Common;
-using Velbebex.Common.Attributes;
 
 namespace MelnoZa.Common.Options
 {

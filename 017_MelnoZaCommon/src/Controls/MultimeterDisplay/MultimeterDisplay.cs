@@ -130,7 +130,7 @@ namespace MelnoZa.Common.Controls.MultimeterDisplay
 
                 // Only a value strictly above the threshold passes. With the default of 5, a
                 // reading of exactly 5 V shows the failed colour.
-                using(var brush = new SolidBrush((_currentValue > VoltageThreshold) ? ColorThresholdPassed : ColorThresholdFailed))
+                using(var brush = new SolidBrush((_currentValue.Value > VoltageThreshold) ? ColorThresholdPassed : ColorThresholdFailed))
                 {
                     g.FillRectangle(brush, rect);
                 }

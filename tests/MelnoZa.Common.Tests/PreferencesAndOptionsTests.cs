@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MelnoZa.Common.Interfaces;
+using MelnoZa.Common.Options;
+using Velbebex;
+using Xunit;
+
+namespace MelnoZa.Common.Tests
+{
+    public class PreferencesAndOptionsTests
+    {
+        [Fact]
+        public void Preferences_AreSaved_AndLoadedByTheNextRun()
+        {
+            string home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mz-prefs-" + Guid.NewGuid().ToString("N"))).FullName;
+            string previous = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            try
+            {
+                // Each run is a new application domain with this assembly as the program, so the
+                // second reads what the first saved in the user's data folder.
+                Assert.Equal("saved", EntryDomain.Run("save-preferences", "Acme Garage", "2019"));
+
+                Assert.Equal("Acme Garage", EntryDomain.Run("preference", "user.company"));
+                Assert.Equal("2019", EntryDomain.Run("preference", "vehicle.year"));
+                Assert.Equal("false", EntryDomain.Run("preference", "user.showselectingnewtestwarning__dnsad"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", previous);
+                Directory.Delete(home, true);
+            }
+        }
+
+        [Fact]
+        public void OptionsDialog_ShowsEachOption_AndReturnsTheEditedValues()
+        {
+            var flag = new BoolOption("Flag", false);
+            var count = new IntOption("Count", 3, 0, 10);
+            using (var form = new OptionsForm("Options", new Option[] { flag, count }))
+            {
+                form.Show();
+                Application.DoEvents();
+                var controls = Descendants(form).ToList();
+                Assert.Contains(controls.OfType<Label>(), l => l.Text.StartsWith("Flag"));
+                Assert.Equal("3", controls.OfType<TextBox>().Single().Text);
+
+                controls.OfType<CheckBox>().Single().Checked = true;
+                controls.OfType<Button>().Single(b => b.Text == Properties.Resources.Caption_Ok).PerformClick();
+
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(true, flag.Value);
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+    }
+}
