@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Drawing;
 using System.Windows.Forms;
-using NorleFen.DAL;
 using MelnoZa.Common;
 using BrivaVik.Controls;
 using BatteryTest;

@@ -32,6 +32,13 @@ internal interface IStepWithComment : IStepReport, IProcessingStep
 	string Comment { get; }
 }
 
+/// <summary>
+/// Marks a step whose value is one member of an enum (condition, charging status).
+/// </summary>
+internal interface IEnumValueHolder
+{
+}
+
 internal interface IEnumStep<T> : IEnumValueHolder, IStepReport, IProcessingStep
 {
 	T EnumValue { get; }

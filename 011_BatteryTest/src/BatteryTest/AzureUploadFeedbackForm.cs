@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Velbebex.Common.Controls.Skinned;
-using Velbebex.Common.Plugin;
 
 namespace BatteryTest
 {

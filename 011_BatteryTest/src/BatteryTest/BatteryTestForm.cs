@@ -1001,6 +1001,35 @@ namespace BatteryTest
                     && !result.Errors.Any(a => a is NotEnoughDataException))
             {
                 this._batteryDataHasBeenCapturedAndNotUploaded = false;
+                this.UploadBatteryData();
+            }
+        }
+
+        /// <summary>
+        /// Uploads the test as the host saves it (the .pddata bytes, which the uploader gzips into a
+        /// .batterydata.gz blob) on a worker thread, reporting to the feedback form when it is open.
+        /// The server is the preference user.batteryuploadapiurl.
+        /// </summary>
+        private void UploadBatteryData()
+        {
+            if (this._fileSavable == null)
+            {
+                return;
+            }
+
+            using (MemoryStream stream = new MemoryStream())
+            {
+                if (this._fileSavable.SavePdDataFile(stream) != SavePdDataFileResult.Saved)
+                {
+                    return;
+                }
+
+                BatteryDataUploader uploader = new BatteryDataUploader(this._analyticsFeedbackForm, this.GetNextUniqueUploadId())
+                {
+                    Data = stream.ToArray()
+                };
+                string serial = (this._converter?.Information.Serial ?? "file") + "_" + this._batteryTestArgs.CaptureTime.ToString("yyyyMMddHHmmss");
+                new Thread(() => uploader.UploadData(serial)) { IsBackground = true }.Start();
             }
         }
 

@@ -23,7 +23,7 @@ namespace BatteryTest.Analyser
 
         private bool currentTemperatureIsInDegreesFahrenheit;
         private SystemVoltage batterySystemVoltage;
-        private Battery batteryType;
+        private Batteries.Battery batteryType;
         private double currentTemperature;
         private int referenceCCA;
         private BatteryRatingUnits batteryRatingUnit;
@@ -145,7 +145,7 @@ namespace BatteryTest.Analyser
             }
         }
 
-        public Battery BatteryType
+        public Batteries.Battery BatteryType
         {
             get
             {

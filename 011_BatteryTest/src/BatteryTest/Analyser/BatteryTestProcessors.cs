@@ -1,7 +1,6 @@
 using System;
 using MelnoZa.Common;
 using BrivaVik;
-using BrivaVik.Factories;
 using BrivaVik.Filters;
 using BrivaVik.Measurements;
 using BrivaVik.Ranges;

@@ -2,7 +2,6 @@ using BatteryTest.Interfaces;
 using MelnoZa.Common;
 using Velbebex.Common;
 using BrivaVik;
-using BrivaVik.Factories;
 using BrivaVik.Filters;
 using BrivaVik.Measurements;
 using BrivaVik.Ranges;

@@ -7,7 +7,6 @@ using BrivaVik.Signals;
 using Convert = System.Convert;
 using System;
 using EngineeringNumber = Velbebex.Common.EngineeringNumber;
-using UnitData = Velbebex.Common.UnitData;
 using static Velbebex.Common.EngineeringUnit;
 
 
