@@ -84,9 +84,9 @@ namespace RP1210
 			bool success = false;
 			try
 			{
-				// A 64-bit process goes through the COM wrapper, and a 32-bit process loads the
-				// DLL directly.
-				result._rp1210Library = Environment.Is64BitProcess ? (IRp1210Library)new Rp1210ComLibrary() : new Rp1210Library();
+				// A 64-bit process on Windows goes through the COM wrapper; a 32-bit process, or one
+				// where COM does not exist, loads the DLL directly.
+				result._rp1210Library = Environment.Is64BitProcess && Environment.OSVersion.Platform == PlatformID.Win32NT ? (IRp1210Library)new Rp1210ComLibrary() : new Rp1210Library();
 				result._connectionTimer = new Stopwatch();
 				result._connectionTimer.Reset();
 

@@ -17,7 +17,7 @@ namespace Velbebex.Automotive
     /// end is exclusive. OffsetX is moved to the time of start so the x values stay the same as in
     /// the source.
     /// </summary>
-    public static SignalF SubSignal(SignalF signal, int start, int end)
+    public static SignalF SubSignal(this SignalF signal, int start, int end)
     {
       int length = end - start;
       SignalF newSignal = (SignalF)signal.CloneEmpty(length);
@@ -28,7 +28,7 @@ namespace Velbebex.Automotive
       return newSignal;
     }
 
-    public static SignalS SubSignal(SignalS signal, int start, int end)
+    public static SignalS SubSignal(this SignalS signal, int start, int end)
     {
       int length = end - start;
       SignalS newSignal = (SignalS)signal.CloneEmpty(length);
@@ -50,7 +50,7 @@ namespace Velbebex.Automotive
     /// replaced by resampleMethod(start, end, fraction), where fraction goes from 0 up to but not
     /// including 1. If there is no later positive value, the last sample is used as the end.
     /// </summary>
-    public static SignalF FillSections(SignalF signal, SignalExtensions.ResampleDelegate resampleMethod)
+    public static SignalF FillSections(this SignalF signal, SignalExtensions.ResampleDelegate resampleMethod)
     {
       var xCopy = CopySignal(signal);
       var data = xCopy.Data;

@@ -340,7 +340,7 @@ namespace Velbebex.Automotive.Iso22900
                 // Passing a null callback unregisters the event callback before the module is
                 // closed.
                 PduApiException.ThrowIfError(api.FunctionLibrary.GetDelegate<Iso22900Api.PDURegisterEventCallback>()(Information.Handle, uint.MaxValue, null));
-                PduApiException.ThrowIfError(api.FunctionLibrary.GetDelegate<Iso22900Api.PDUModuleConnect>()(Information.Handle));
+                PduApiException.ThrowIfError(api.FunctionLibrary.GetDelegate<Iso22900Api.PDUModuleDisconnect>()(Information.Handle));
                 IsConnected = false;
             }
         }
