@@ -914,7 +914,7 @@ internal sealed class CylinderAnalyzer
         #region noise level warning
         // Ripple below 500 µV sets an error but processing continues, so later steps still fill
         // diagnostic fields.
-        if (siganlAnalysisResult.RippleAmplitude == null || siganlAnalysisResult.RippleAmplitude < 500E-6)
+        if (siganlAnalysisResult.RippleAmplitude == null || siganlAnalysisResult.RippleAmplitude.Value < 500E-6)
         {
             siganlAnalysisResult.Exception = new RippleDetectionException(Resources.ExceptionMessageNoDetectRipple);
         }

@@ -35,7 +35,7 @@ class CylinderBalancePrintDocument : MelnoZaPrintDocument
 		Graphics g = e.Graphics;
 		SimpleLabel label1 = new SimpleLabel(CylinderBalance.Properties.Resources.PluginTitle, this.HeadingFont);
 		// A missing data set prints as a fail.
-		SimpleLabel label2 = new SimpleLabel(string.Format(CylinderBalance.Properties.Resources.CaptionResult, _dataSet != null && _dataSet.Passed ? CylinderBalance.Properties.Resources.MessagePass : CylinderBalance.Properties.Resources.MessageFail), this.HeadingFont);
+		SimpleLabel label2 = new SimpleLabel(string.Format(CylinderBalance.Properties.Resources.CaptionResult, _dataSet != null && _dataSet.IsNormal ? CylinderBalance.Properties.Resources.MessagePass : CylinderBalance.Properties.Resources.MessageFail), this.HeadingFont);
 		RootControl rootControl = new RootControl(g, e.ContentBounds);
 		DividingLayout dividingLayout = new DividingLayout(rootControl, Orientation.Vertical, "*,300,*,30", new SimpleControl[4]
 		{

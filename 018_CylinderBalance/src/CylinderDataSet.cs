@@ -95,6 +95,11 @@ internal class CylinderDataSet
 
     private CylinderReading[] _snapshots;
 
+    /// <summary>
+    /// How the bar graph labels the cylinders: numbered from 1, or lettered from 'A'.
+    /// </summary>
+    public CylinderBalance.FiringOrderStyles FiringOrderStyle { get; set; }
+
     public Velbebex.Automotive.TriggerTypes TriggerType
     {
         get
@@ -194,13 +199,22 @@ internal class CylinderDataSet
     /// Trigger, rpm, score, warning and misfire index are refreshed on every call, even when the
     /// cylinder data is then dropped. StatusMessage is read after these fields are set, so it
     /// reflects this result. History is appended only when Cylinder is present and either force is
-    /// set or there is no status message.
+    /// set or there is no status message. A null result (no analysis ran) clears rpm, score and
+    /// warning.
     /// </summary>
     public void Update(CylinderBalance.CylinderBalanceAnalyzeResult e, bool force)
     {
         object errorLock = this._errorLock;
         lock (errorLock)
         {
+            if (e == null)
+            {
+                // No analysis ran: the summary is built from nothing, so it reports no signal.
+                this.rpm = 0;
+                this.engineSpeed = 0;
+                this._warning = null;
+                return;
+            }
             this.triggerType = e.TriggerType;
             this.rpm = (int)e.Rpm;
             this.engineSpeed = CylinderMetrics.CalculateScore(e);

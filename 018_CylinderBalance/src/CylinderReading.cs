@@ -1,7 +1,7 @@
 using CylinderBalance;
 
 /// <summary>
-/// Snapshot of one cylinder's entry from a data set; an empty set, where a_ is 0, yields all zeros
+/// Snapshot of one cylinder's entry from a data set; an empty set yields all zeros
 /// and a default cylinder.
 /// </summary>
 internal readonly struct CylinderReading
@@ -14,14 +14,15 @@ internal readonly struct CylinderReading
 
     private readonly float magnitude;
 
-    internal CylinderReading(CylinderDataSet.er data, int index)
+    internal CylinderReading(CylinderDataSet.CylinderChannelHistory data, int index)
     {
-        // The index is read only when a_ is non-zero, so an out-of-range index on an empty set
-        // does not throw.
-        this.offset = ((data.a_ == 0) ? 0 : data.f[index]);
-        this.sequence = ((data.a_ == 0) ? 0 : data.e[index]);
-        this.magnitude = ((data.a_ == 0) ? 0f : data.c(index));
-        this.cylinder = ((data.a_ != 0) ? data.g[index] : default(Cylinder));
+        // The index is read only when the history is non-empty, so an out-of-range index on an
+        // empty set does not throw. Offset and Sequence are the running misfire and cycle totals
+        // (the bar graph's counter over its total).
+        this.offset = ((data.Count == 0) ? 0 : data.Misfires[index]);
+        this.sequence = ((data.Count == 0) ? 0 : data.Times[index]);
+        this.magnitude = ((data.Count == 0) ? 0f : data.GetAverage(index));
+        this.cylinder = ((data.Count != 0) ? data.Cylinders[index] : default(Cylinder));
     }
 
     public Cylinder Cylinder

@@ -8,7 +8,6 @@ using MelnoZa.Common.Capture;
 using Velbebex.Automotive;
 using Velbebex.Automotive.Signal_Measurements;
 using Velbebex.Common;
-using BrivaVik.Definitions;
 using TSWizards;
 
 internal class IntroductionStage : BaseStep

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using CylinderBalance;
 using CylinderBalance.Properties;
 using MelnoZa.Common.Capture;
-using BrivaVik.Definitions;
 using Velbebex.Common;
 using TSWizards;
 
@@ -111,12 +110,12 @@ internal sealed class RippleStage : BaseStep
 
         try
         {
-            CylinderAnalyzer cylinderBalanceElectricityPowerChecker = new CylinderAnalyzer(InputSignal.BatteryAcRipple, AnalysisOptions.Default);
+            CylinderAnalyzer cylinderBalanceElectricityPowerChecker = new CylinderAnalyzer(InputSignal.BatteryAcRipple, AnalysisOptions.CylinderCount);
             // The second channel is optional, and the analysis gets null when only one channel is
             // configured.
             var signalS = _captureController.NumberOfChannels > 1 ? signals[1] : null;
             var dataSignal = signalS;
-            CylinderBalanceAnalyzeArgs cylinderBalanceAnalyzeArgs = new CylinderBalanceAnalyzeArgs(signals[0], dataSignal, Velbebex.Automotive.TriggerTypes.None, AnalysisOptions.Default);
+            CylinderBalanceAnalyzeArgs cylinderBalanceAnalyzeArgs = new CylinderBalanceAnalyzeArgs(signals[0], dataSignal, Velbebex.Automotive.TriggerTypes.None, AnalysisOptions.CylinderCount);
             var cylinderBalanceResults = cylinderBalanceElectricityPowerChecker.Analyze(cylinderBalanceAnalyzeArgs);
 
             ResultConverter.AnalysisResult data = ResultConverter.ConvertToProperResultType(cylinderBalanceResults);

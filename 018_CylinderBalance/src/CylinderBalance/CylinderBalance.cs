@@ -21,7 +21,6 @@ using BrivaVik.Controls;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
-using Velbebex.SimpleIoC;
 
 namespace CylinderBalance
 {
@@ -216,7 +215,7 @@ namespace CylinderBalance
                     _captureControllerStart.Start();
                     _captureController.UpdateInterval = CaptureUpdateInterval;
 
-                    _setupPanel.SetVelbebexHighSpeedDevice(_velbebex);
+                    _setupPanel.SetConverter(_velbebex);
 
                     DeviceConnected = true;
                 }
@@ -230,7 +229,7 @@ namespace CylinderBalance
 
         public override bool HasData
         {
-            get { return _resultData.Data != null; }
+            get { return _resultData.Snapshots != null; }
         }
 
         /// <summary>
@@ -469,7 +468,7 @@ namespace CylinderBalance
         /// </summary>
         protected override void OnOptionsChange(EventArgs args)
         {
-            ICommonOptions options = Current.Resolve<ICommonOptions>();
+            ICommonOptions options = SimpleIoC.Current.Resolve<ICommonOptions>();
             if (options != null)
             {
                 if (options.Contains("vehicle.engine.cylindercount"))
@@ -740,7 +739,7 @@ namespace CylinderBalance
         private void OnOption()
         {
             Tracer.WriteLine(TraceLevel.Info, "CylinderBalance.OnOptionChange()");
-            ICommonOptions options = Current.Resolve<ICommonOptions>();
+            ICommonOptions options = SimpleIoC.Current.Resolve<ICommonOptions>();
             if (options != null)
             {
                 if (options.Contains("vehicle.engine.cylindercount"))
@@ -1163,7 +1162,7 @@ namespace CylinderBalance
             if (_setupPanel == null)
             {
                 _setupPanel = new CylinderBalanceWizard(this, _cylOptions, _captureController, CylinderSelector.CylinderCount);
-                _setupPanel.UpdateTriggerDelegate += UpdateTriggering;
+                _setupPanel.Completed += UpdateTriggering;
             }
         }
 
@@ -1178,7 +1177,7 @@ namespace CylinderBalance
                 return;
             }
 
-            _setupPanel.SetVelbebexHighSpeedDevice(_velbebex);
+            _setupPanel.SetConverter(_velbebex);
 
             if (_setupPanel.ShowDialog(this) == DialogResult.OK)
             {
@@ -1215,7 +1214,7 @@ namespace CylinderBalance
                 reader.ReadDouble();
                 reader.ReadDouble();
 
-                ICommonOptions options = Current.Resolve<ICommonOptions>();
+                ICommonOptions options = SimpleIoC.Current.Resolve<ICommonOptions>();
                 string notes = reader.ReadString();
                 // Notes are copied into the shared options only when they are non-empty and the
                 // option exists. The four doubles before them are read only to advance the stream.
@@ -1297,7 +1296,7 @@ namespace CylinderBalance
 
         private void LoadVersion3(BinaryReader reader, Version version)
         {
-            _resultData = CylinderDataSet.Load(reader, version);
+            _resultData = CylinderDataSet.Read(reader, version);
         }
 
         /// <summary>
@@ -1307,7 +1306,7 @@ namespace CylinderBalance
         private void SaveVersion3(BinaryWriter writer)
         {
             SaveVersion2Dot3(writer);
-            _resultData.Save(writer);
+            _resultData.Write(writer);
         }
 
         /// <summary>
@@ -1617,9 +1616,9 @@ namespace CylinderBalance
         /// </summary>
         private void PlayForwardData()
         {
-            _resultData.Iterate = -1; // start at the beginning of the data
+            _resultData.CycleIndex = -1; // start at the beginning of the data
 
-            while (_resultData.Next())
+            while (_resultData.BuildSnapshots())
             {
                 RedrawGraph();
                 Thread.Sleep(500); // update gui : forward playback speed
@@ -1719,7 +1718,7 @@ namespace CylinderBalance
                                 double cycleTimeToCapture = binaryReader.ReadDouble();
                                 _cycleTimeToCapture = cycleTimeToCapture;
 
-                                IntToEnumTriggerTypes(binaryReader.ReadInt32());
+                                _triggerType = IntToEnumTriggerTypes(binaryReader.ReadInt32());
 
                                 binaryReader.ReadInt32(); // Future use
                                 binaryReader.ReadInt32();
@@ -1739,7 +1738,7 @@ namespace CylinderBalance
                                 double cycleTimeToCapture = binaryReader.ReadDouble();
                                 _cycleTimeToCapture = cycleTimeToCapture;
 
-                                IntToEnumTriggerTypes(binaryReader.ReadInt32());
+                                _triggerType = IntToEnumTriggerTypes(binaryReader.ReadInt32());
 
                                 binaryReader.ReadInt32(); // Future use
                                 binaryReader.ReadInt32(); // Future use
@@ -2188,12 +2187,12 @@ namespace CylinderBalance
             _bargraphView.ShowStats = true;
             _bargraphView.Data.Clear();
 
-            CylinderReading[] results = _resultData.Data;
+            CylinderReading[] results = _resultData.Snapshots;
             if (results != null)
             {
                 // While loading, results are drawn even when the summary carries an error message.
                 // Otherwise an error message causes the "cannot process" text to be shown instead.
-                if (string.IsNullOrEmpty(_resultData.ErrorMessage) || _isLoadingFromFile)
+                if (string.IsNullOrEmpty(_resultData.StatusMessage) || _isLoadingFromFile)
                 {
                     this._bargraphView.Title.Text = string.Format(Resources.CylinderBalanceCylinderEngine,
                                                                   Descriptor.Title, results.Length);
@@ -2250,8 +2249,8 @@ namespace CylinderBalance
                         for (int t = 0; t < results.Length; t++)
                         {
                             string s1 = _resultData.FiringOrderStyle == FiringOrderStyles.Letters
-                                            ? String.Format("{0} {1}", Resources.MessagePartCylinder, (char)(65 + t))
-                                            : String.Format("{0} {1}", Resources.MessagePartCylinder, (t + 1));
+                                            ? String.Format(Resources.MessagePartCylinder, (char)(65 + t))
+                                            : String.Format(Resources.MessagePartCylinder, (t + 1));
 
                             RangeD range = _minMax.CheckAndUpdate(t, results[t].Cylinder.Average);
 
@@ -2280,9 +2279,9 @@ namespace CylinderBalance
                 }
             }
 
-            _cylinderSelector.RPMValue = _resultData.EngineSpeed;
-            _cylinderSelector.SignalQualityMeter = _resultData.SignalQualityMeter;
-            _cylinderSelector.Message = _resultData.ErrorMessage;
+            _cylinderSelector.RPMValue = _resultData.Rpm;
+            _cylinderSelector.SignalQualityMeter = _resultData.EngineSpeed;
+            _cylinderSelector.Message = _resultData.StatusMessage;
             _cylinderSelector.Refresh();
 
             // The error state is set whenever no bars were added: no results, a summary error
@@ -2302,7 +2301,7 @@ namespace CylinderBalance
         {
             _rippleAnalysis = rippleResult;
             _crankAnalysis = crankResult;
-            _resultData.CreateSummary(rippleResult ?? crankResult, _isLoadingFromFile);
+            _resultData.Update(rippleResult ?? crankResult, _isLoadingFromFile);
             if (update)
             {
                 RedrawGraph();
@@ -2335,7 +2334,7 @@ namespace CylinderBalance
                     this._signalView.AxesY.Add(false, LeftRightAlignment.Right, SystemFonts.DefaultFont, Color.Black,
                                                ContentAlignment.MiddleLeft);
 
-                    CylinderReading[] readings = _resultData.Data;
+                    CylinderReading[] readings = _resultData.Snapshots;
                     Signal[] signals = new Signal[readings.Length];
                     for (int t = 0; t < readings.Length; t++)
                     {

@@ -231,9 +231,9 @@ namespace CylinderBalance
 			this.buttonCylinder12.BackColor = ((CylinderCount == 12) ? this.selectedBackColor : this.defaultBackColor);
 		}
 
-		public void ButtonStartStopUpdate(Modes mode, IConverter converter)
+		public void ButtonStartStopUpdate(CylinderBalance.Modes mode, IConverter converter)
 		{
-			this.buttonStartStop.Text = ((mode == Modes.Stopped) ? Resources.CaptionStart : Resources.CaptionStop);
+			this.buttonStartStop.Text = ((mode == CylinderBalance.Modes.Idle) ? Resources.CaptionStart : Resources.CaptionStop);
 			// Start/stop stays disabled while no converter is attached, whatever the mode.
 			this.buttonStartStop.Enabled = (converter != null);
 		}

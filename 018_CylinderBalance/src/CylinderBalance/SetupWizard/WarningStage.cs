@@ -26,7 +26,7 @@ namespace CylinderBalance.SetupWizard
             CylinderBalanceWizard wiz = this.Wizard as CylinderBalanceWizard;
             if (wiz != null)
             {
-                ready = wiz.ConverterHelper.DeviceConnected;
+                ready = wiz.Balance.DeviceConnected;
             }
 
             return ready;
