@@ -215,7 +215,7 @@ internal class CaptureController
             catch (ConverterDisconnectedException)
             {
                 _converter.Close();
-                MessageBox.Show(AppResources.GetString("Message_ConverterDiscinnected", true));
+                MessageBox.Show(AppResources.GetString("Message_ConverterDisconnected", true));
                 return;
             }
         }

@@ -18,6 +18,6 @@ namespace Velbebex.Devices
         OpenedState = Open,
         Capturing = Running,
         Streaming = Running,
-        WaitingForTrigger = Running
+        WaitingForTrigger = Open
     }
 }

@@ -4,7 +4,9 @@ namespace StarterTest
 {
     public class StarterTestPluginDescriptor : MelnoZaPluginDescriptor
     {
-        public override string Name => DefaultTitle;
+        // The name files are saved under (StarterTestSerializer's stream id); the host matches a
+        // file's first string against it when the file is opened.
+        public override string Name => "StarterTest";
 
         protected override string DefaultTitle => "BRATAVIK Starter Test";
 

@@ -545,9 +545,13 @@ public abstract class Signal : BrivaVik.IChangeable
 		return cloneEmpty(capacity);
 	}
 
+	/// <summary>
+	/// Marks the cached minimum and maximum as stale after the data changed, so RangeY recomputes
+	/// them, and raises Changed.
+	/// </summary>
 	public void Invalidate()
 	{
-		updated = true;
+		updated = false;
 		OnChanged(this,null);
 	}
 

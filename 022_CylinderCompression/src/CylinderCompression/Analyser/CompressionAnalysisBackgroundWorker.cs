@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using BrivaVik.Signals;
-using BrivaVik.Signals.Profiles;
 
 using MelnoZa.Common.Controls;
-using MelnoZa.Common.VelbebexPlugins;
 
 namespace CylinderCompression.Analyser
 {

@@ -283,7 +283,7 @@ namespace CylinderCompression.Analyser
 			result.TurningPoints = list.ToArray();
 
 			Tracer.WriteLine(TraceLevel.Info, "Analyze: Calc RPM.", true);
-			var cylDiffs = result.Times.Diff();     // Calculates a diff array of time value
+			var cylDiffs = ArrayTools.Diff(result.Times);     // Calculates a diff array of time value
 			result.AverageCylinderTime = cylDiffs.Average();
 			// With 4 cylinders and 0.1 s per event, 120/0.1/4 gives 300 rpm; each cylinder fires
 			// once every two turns.
@@ -408,20 +408,20 @@ namespace CylinderCompression.Analyser
 			{
 				for (int engineCycleCounter = 0; engineCycleCounter < tempCylinderRel.Length; engineCycleCounter++)
 					tempCylinderRel[engineCycleCounter] = result.Cylinder[cylinderEventNumber].Events[engineCycleCounter].VoltageDiff.Value;
-				var tempMedian = tempCylinderRel.Median();
+				var tempMedian = ArrayTools.Median(tempCylinderRel);
 				var tempMean = tempCylinderRel.Average();
 				// Weighted mean of mean and median
 				absoluteCylinderValue[cylinderEventNumber] = 0.6 * tempMean + 0.4 * tempMedian;
 			}
 			// Sort to weight against idle misses, otherwise the values will change as the idle misses cause other values
 			// to get higher
-			var absHi = absoluteCylinderValue.Sort(CompareSorter);
+			var absHi = ArrayTools.Sort<double>(absoluteCylinderValue, CompareSorter);
 			// After the descending sort, index 0 (the strongest cylinder) is skipped and the next
 			// ones up to 70% of the count are averaged. For 6 cylinders this is (1, 4), which on
 			// the assumed (start, end) meaning averages the 2nd to 4th. One unusually strong
 			// cylinder then cannot pull every relative value down.
-			var absLargestButAFew = absHi.Average(1, (int)(absHi.Length * 0.7));
-			absoluteCylinderValue.MultiplyI(1.0 / absLargestButAFew);
+			var absLargestButAFew = ArrayTools.Average(absHi, 1, (int)(absHi.Length * 0.7));
+			ArrayTools.MultiplyI(absoluteCylinderValue, 1.0 / absLargestButAFew);
 			result.RelativeCylinderValues = new double[arguments.CylinderCount];
 			for (int n = 0; n < arguments.CylinderCount; n++)
 			{
@@ -619,8 +619,8 @@ namespace CylinderCompression.Analyser
 			// Entry n is the sum of squared differences between events n apart. Entry 0 is always
 			// zero and is left out of the mean and the minimum search, and so are the last
 			// entries, whose sums cover few terms.
-			var mean = countPeriodicSimilarities.Average(1, countPeriodicSimilarities.Length - 2);
-			countPeriodicSimilarities.Min(1, countPeriodicSimilarities.Length - 2, out var indexWithMinimumDifference);
+			var mean = ArrayTools.Average(countPeriodicSimilarities, 1, countPeriodicSimilarities.Length - 2);
+			ArrayTools.Min(countPeriodicSimilarities, 1, countPeriodicSimilarities.Length - 2, out var indexWithMinimumDifference);
 			if (countPeriodicSimilarities[indexWithMinimumDifference] < mean * 0.5)
 			{
 				// A lag of twice the true period also matches well, so the half lag is taken when
@@ -684,7 +684,7 @@ namespace CylinderCompression.Analyser
 				if (peaksOrValleys.Count == 6)
 					peaksOrValleys.Dequeue();
 				peaksOrValleys.Enqueue(delta);
-				var meanPeakTimes = peaksOrValleys.ToArray().Median();
+				var meanPeakTimes = ArrayTools.Median(peaksOrValleys.ToArray());
 				var nextDelta = peaksOnly[index2 + 1].X - peaksOnly[index2].X;
 				var lastToNextError = Math.Abs(nextDelta / meanPeakTimes - 1.0);
 				var lastToAfterNextDelta = peaksOnly[index2+2].X - peaksOnly[index2].X;

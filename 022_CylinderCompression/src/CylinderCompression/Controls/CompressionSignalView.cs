@@ -158,7 +158,7 @@ namespace CylinderCompression.Controls
                     // and the X range set here is kept.
                     return;
                 }
-                else if (CurrentView == SignalViews.CrankProfile)
+                else if (CurrentView == SignalViews.RawSignal)
                 {
                     this.Title.Text = Properties.Resources.CaptionRawVoltage;
                     this.LabelX.Text = Properties.Resources.CaptionTime;

@@ -50,8 +50,10 @@ namespace CylinderCompression.Device
 
             this.mConverter.DisableAllChannels();
 
-            // channel A = signal triggering channel and the source of waveform channel A on signal analyser
-            this.mConverter.Channel[0].Set(new RangeD(-20, 20), ChannelCouplings.ACCoupling);
+            // channel A = signal triggering channel and the source of waveform channel A on signal analyser.
+            // DC coupled: CompressionMonitor and the analyser judge the battery's own level (8 V, 11 V,
+            // 5 V), which AC coupling would take away.
+            this.mConverter.Channel[0].Set(new RangeD(-20, 20), ChannelCouplings.DC);
             this.mConverter.Channel[0].Enable();
 
             // channel B = signal on waveform channel B and when triggering

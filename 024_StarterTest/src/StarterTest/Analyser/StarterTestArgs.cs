@@ -31,8 +31,8 @@ namespace StarterTest.Analyser
         public DateTime CaptureTime { get; set; }
 
         /// <summary>
-        /// Fills an array only when it is null or empty; an array already set is kept, even after
-        /// SetSignals. When filling, the matching signal must not be null.
+        /// Fills an array only when it is null or empty; an array already set is kept until
+        /// SetSignals clears it. When filling, the matching signal must not be null.
         /// </summary>
         public void Prepare()
         {
@@ -52,6 +52,9 @@ namespace StarterTest.Analyser
             this.CaptureTime = DateTime.Now;
             this.BatteryVoltage = voltage;
             this.BatteryCurrent = current;
+            // The arrays of the previous capture are dropped, so Prepare takes the new signals.
+            this.Voltage = null;
+            this.Current = null;
         }
     }
 }
