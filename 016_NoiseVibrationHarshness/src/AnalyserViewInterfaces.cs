@@ -22,6 +22,7 @@ internal interface IAnalyserViewPage : IPrintable, IUsageStatsTrackable
 	RangeD ViewRange { get; set; }
 	RangeD ZoomRange { get; set; }
 	RangeD SelectionRange { get; set; }
+	RangeD FrequencyRange { get; set; }
 
 	void Reset();
 	/// <summary>

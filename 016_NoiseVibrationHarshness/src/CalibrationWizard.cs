@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using MelnoZa.Common;
 using MelnoZa.Common.WizardSteps;
-using Velbebex.Automotive.VehicleTypeDefinitions.VGM;
 using NoiseVibrationHarshness.CaptureController;
 using NoiseVibrationHarshness.Gui.Wizards;
 using NoiseVibrationHarshness.Gui.Wizards.Stages;
@@ -65,7 +64,7 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
     {
         var channeLayoutList = vibrationSettings.ChannelConfig.ConfigurationBehaviour.GetCurrentConfiguration().ToArray();
 
-        if (vibrationSettings.NvhHardwareConfiguration.SensorSetup == HardwareConfiguration.SensorSetup.ThreeAxis && channeLayoutList[1].Enabled)
+        if (vibrationSettings.NvhHardwareConfiguration.SensorSetup == NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.SensorSetup.ThreeAxis && channeLayoutList[1].Enabled)
             ChannelLetter = channeLayoutList[1].Tag;
         else
             ChannelLetter = channeLayoutList.FirstOrDefault(static item => item.Enabled).Tag;
@@ -120,9 +119,9 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
     private void StartPositiveXAxisPathCalibration()
     {
         calibrationProcessor = new CalibrationProcessor(captureController, vibrationSettings, ChannelLetter);
-        calibrationProcessor.SetProgress += this.accelerometerPosXAxisStage.CalibrationProgressBarStageHandler;
-        calibrationProcessor.Completed += this.accelerometerPosXAxisStage.OnCalibrationCompleteHandler;
-        calibrationProcessor.MovementDetected += this.accelerometerPosXAxisStage.OnCalibrationMovementDetectedHandler;
+        calibrationProcessor.SetProgress += this.accelerometerPosXAxisStage.SetProgress;
+        calibrationProcessor.Completed += this.accelerometerPosXAxisStage.ShowCompleted;
+        calibrationProcessor.MovementDetected += this.accelerometerPosXAxisStage.ShowMovementDetected;
 
         // The first pass has no reference plane and no error threshold, so both are zero.
         calibrationProcessor.Start(0, 0);
@@ -140,7 +139,7 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
 
             if (calibrationProcessor.HasCalibratedValue)
             {
-                if (!this.accelerometerPosXAxisStage.CalibrationIncorrect)
+                if (!this.accelerometerPosXAxisStage.IsDefaultCalibration)
                 {
                     posXAxisPlane = calibrationProcessor.GetCalibratedValue();
                 }
@@ -196,8 +195,8 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
 
     private void OnConfigurationChanged()
     {
-        accelerometerPosXAxisStage?.InitializeStagingAid(vibrationSettings.NvhHardwareConfiguration);
-        _accelerometerNegXAxisStage?.InitializeStagingAid(vibrationSettings.NvhHardwareConfiguration);
+        accelerometerPosXAxisStage?.SetHardwareConfiguration(vibrationSettings.NvhHardwareConfiguration);
+        _accelerometerNegXAxisStage?.SetHardwareConfiguration(vibrationSettings.NvhHardwareConfiguration);
     }
 
     private void OnLoadSteps(object sender, EventArgs e)
@@ -205,21 +204,21 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
         var channel = vibrationSettings.ChannelConfig.GetChannelLetter(ChannelLetter);
 
         this.accelerometerPosXAxisStage = new AccelerometerAxisStage(channel) {Name = "_accelerometerPosXAxisStage"};
-        this.accelerometerPosXAxisStage.CalibrationRequested += StartPositiveXAxisPathCalibration;
-        this.accelerometerPosXAxisStage.CalibrationCompleted += EndPositiveXAxisPathCalibration;
-        this.accelerometerPosXAxisStage.ForwardMovementForceOverridden += AccelerometerStage_ForwardMovementForceOverridden;
+        this.accelerometerPosXAxisStage.StartRequested += StartPositiveXAxisPathCalibration;
+        this.accelerometerPosXAxisStage.StopRequested += EndPositiveXAxisPathCalibration;
+        this.accelerometerPosXAxisStage.DefaultCalibrationChanged += AccelerometerStage_ForwardMovementForceOverridden;
         // A failed calibration raises Finished right away, just as closing does after a run.
-        this.accelerometerPosXAxisStage.CalibrationFailed += RaiseFinished;
-        this.accelerometerPosXAxisStage.InitializeStagingAid(vibrationSettings.NvhHardwareConfiguration);
-        this.accelerometerPosXAxisStage.SetForwardDirection(HardwareConfiguration.Axes.Axis.Y, AxisOrientation.Pos);
+        this.accelerometerPosXAxisStage.StepLeaving += RaiseFinished;
+        this.accelerometerPosXAxisStage.SetHardwareConfiguration(vibrationSettings.NvhHardwareConfiguration);
+        this.accelerometerPosXAxisStage.SetAxis(NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes.Axis.Y, AxisOrientation.Pos);
 
         this._accelerometerNegXAxisStage = new AccelerometerAxisStage(channel) {Name = "_accelerometerNegXAxisStage"};
-        this._accelerometerNegXAxisStage.CalibrationRequested += StartNegativeXAxisPathCalibration;
-        this._accelerometerNegXAxisStage.CalibrationCompleted += EndNegativeXAxisPathCalibration;
-        this._accelerometerNegXAxisStage.ForwardMovementForceOverridden += AccelerometerStage_ForwardMovementForceOverridden;
-        this._accelerometerNegXAxisStage.CalibrationFailed += RaiseFinished;
-        this._accelerometerNegXAxisStage.InitializeStagingAid(vibrationSettings.NvhHardwareConfiguration);
-        this._accelerometerNegXAxisStage.SetForwardDirection(HardwareConfiguration.Axes.Axis.Y, AxisOrientation.Neg);
+        this._accelerometerNegXAxisStage.StartRequested += StartNegativeXAxisPathCalibration;
+        this._accelerometerNegXAxisStage.StopRequested += EndNegativeXAxisPathCalibration;
+        this._accelerometerNegXAxisStage.DefaultCalibrationChanged += AccelerometerStage_ForwardMovementForceOverridden;
+        this._accelerometerNegXAxisStage.StepLeaving += RaiseFinished;
+        this._accelerometerNegXAxisStage.SetHardwareConfiguration(vibrationSettings.NvhHardwareConfiguration);
+        this._accelerometerNegXAxisStage.SetAxis(NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes.Axis.Y, AxisOrientation.Neg);
 
         var steps = new List<BaseStep>();
         steps.AddRange(new BaseStep[]
@@ -235,16 +234,16 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
         forwardMovementForceOverridden = overridden;
         // The negative-axis stage is told about the override so it can change its own behaviour to
         // match.
-        _accelerometerNegXAxisStage.NegativeXAxisCalibrationOverridden = overridden;
+        _accelerometerNegXAxisStage.IsDefaultCalibration = overridden;
     }
 
     private void StartNegativeXAxisPathCalibration()
     {
         calibrationProcessor = new CalibrationProcessor(captureController, vibrationSettings, ChannelLetter);
-        calibrationProcessor.SetProgress += this._accelerometerNegXAxisStage.CalibrationProgressBarStageHandler;
-        calibrationProcessor.Completed += this._accelerometerNegXAxisStage.OnCalibrationCompleteHandler;
-        calibrationProcessor.MovementDetected += this._accelerometerNegXAxisStage.OnCalibrationMovementDetectedHandler;
-        calibrationProcessor.IncorrectSensorDirection += this._accelerometerNegXAxisStage.OnIncorrectSensorDirection;
+        calibrationProcessor.SetProgress += this._accelerometerNegXAxisStage.SetProgress;
+        calibrationProcessor.Completed += this._accelerometerNegXAxisStage.ShowCompleted;
+        calibrationProcessor.MovementDetected += this._accelerometerNegXAxisStage.ShowMovementDetected;
+        calibrationProcessor.IncorrectSensorDirection += this._accelerometerNegXAxisStage.ShowIncorrectSensorDirection;
 
         // The threshold depends on the hardware output count: 0.195 with three outputs, 0.065
         // otherwise.
@@ -264,7 +263,7 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
             {
                 // An incorrect sensor direction reported by the processor can mark this stage
                 // incorrect, and then the backward reading is discarded.
-                if (!this._accelerometerNegXAxisStage.CalibrationIncorrect)
+                if (!this._accelerometerNegXAxisStage.IsDefaultCalibration)
                 {
                     negXAxisPlane = calibrationProcessor.GetCalibratedValue();
                 }

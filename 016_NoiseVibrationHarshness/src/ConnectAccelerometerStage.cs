@@ -9,7 +9,6 @@ using NoiseVibrationHarshness.Gui;
 using NoiseVibrationHarshness.VibrationSettings;
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration;
 using Velbebex.Common;
-using Velbebex.Common.VelbebexSignals2.Hardware;
 using BrivaVik.Ranges;
 using TSWizards;
 using Resources = MelnoZa.Common.Properties.Resources;

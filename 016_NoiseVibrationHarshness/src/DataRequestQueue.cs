@@ -1,4 +1,4 @@
-using NoiseVibrationHarshness.VibrationAnalyser;
+using static NoiseVibrationHarshness.VibrationAnalyser;
 using System;
 using System.Collections.Generic;
 using System.Threading;

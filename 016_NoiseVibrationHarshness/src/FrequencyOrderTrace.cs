@@ -14,8 +14,9 @@ using BrivaVik.Signals;
 using BrivaVik.Units;
 using global::Velbebex.Automotive;
 using global::Velbebex.Automotive.DSP;
-using global::Velbebex.Automotive.DSP.Order;
+using static global::Velbebex.Automotive.DSP.Order;
 using global::Velbebex.Automotive.DSP.Resample;
+using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 using NVH =
     NoiseVibrationHarshness.AnalyserUnit.VibrationAnalyserResultsHelpers;
 

@@ -1,6 +1,6 @@
 using QuavoRix;
 using NoiseVibrationHarshness.AnalyserUnit;
-using NoiseVibrationHarshness.VibrationAnalyser;
+using static NoiseVibrationHarshness.VibrationAnalyser;
 using Velbebex.Automotive.DSP;
 using BrivaVik.Ranges;
 using BrivaVik.Units;
@@ -52,7 +52,7 @@ internal class FrequencySpectrogramControl : TrackerItemBase
         spectrograph1.Print(g, bounds);
     }
 
-    public override void AddResults(VibrationAnalyserAllChannelResults results, Request request)
+    public void AddResults(VibrationAnalyserAllChannelResults results, Request request)
     {
         lock (ResultsLock)
             try

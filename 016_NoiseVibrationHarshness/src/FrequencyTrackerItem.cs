@@ -11,6 +11,7 @@ using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
 using FftLineGraph = NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph.FftLineGraph;
+using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 
 /// <summary>
 /// An item holding the graph and controls for the Frequency Tracker graph.
@@ -137,7 +138,7 @@ internal class FrequencyTrackerItem : FrequencyTrackerPanel2
 	/// <summary>
 	/// Create a menu item for the acceleration reference waveform
 	/// </summary>
-	public new ToolStripMenuItem RefreshBusyPanel()
+	public ToolStripMenuItem CreateReferenceMenu()
 	{
 		return _lineGraph.CreateReferenceWaveformsMenuItem();
 	}

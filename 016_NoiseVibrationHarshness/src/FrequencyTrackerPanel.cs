@@ -74,6 +74,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     private FrequencyOrderTrace _rpmOrderGraph;
     private FrequencyOrderTrace _roadSpeedGraph;
     private FrequencySpectrogramControl _spectrogramGraph;
+    private TimeDomainGraph2 timeDomainGraph;
     private Label _debugLabel;
     private ContextMenuStrip _contextMenu;
     private ToolStripMenuItem autoScaleToolStripMenuItem;
@@ -135,10 +136,10 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
 
         initialising = false;
         vibrationSelector = new ResetAccelerationRange();
-        vibrationSelector.ShowAllVibrationsChanged += OnShowAllVibrationsChanged;
-        vibrationSelector.UnknownEnabledChanged += OnUnknownEnabledChanged;
+        vibrationSelector.AnyEnabledChanged += OnShowAllVibrationsChanged;
+        vibrationSelector.Modified += OnUnknownEnabledChanged;
         // Unknown vibrations are shown unless the HideUnknownVibrationBars feature is set.
-        vibrationSelector.UnknownEnabled = !FeaturesLookup.GetInstance().GetFeatureBool(
+        vibrationSelector.DisplayUnknownVibrations = !FeaturesLookup.GetInstance().GetFeatureBool(
             "HideUnknownVibrationBars",
             false);
         btnCustomerDetails.Text = MelnoZa.Common.Properties.Resources.Caption_Details;
@@ -279,6 +280,18 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
                 }
             }
         }
+    }
+
+    internal IAnalyserViewPage RpmOrderGraph => _rpmOrderGraph;
+
+    internal IAnalyserViewPage RoadSpeedGraph => _roadSpeedGraph;
+
+    /// <summary>
+    ///     Shows a line of diagnostic text (capture and display rates) in the button panel.
+    /// </summary>
+    internal void ShowDebugText(string text)
+    {
+        _debugLabel.Text = text;
     }
 
     internal IAnalyserViewPage CurrentView
@@ -456,7 +469,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
         _rpmOrderGraph.SetVibrationController(controller);
         _roadSpeedGraph.SetVibrationController(controller);
         _diagramGraph.SetVibrationController(controller);
-        vibrationSelector.SetVibrationController(controller);
+        vibrationSelector.SetController(controller);
         controller.Changed += VibrationControllerChanged;
     }
 
@@ -602,6 +615,16 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
         _frequencyGraph.LoadXml(node.SelectSingleNode(FrequencyElement));
         _rpmOrderGraph.LoadState(node.SelectSingleNode(EngineOrderElement));
         _roadSpeedGraph.LoadState(node.SelectSingleNode(RoadSpeedElement));
+    }
+
+    /// <summary>
+    ///     The folder the user last saved to or loaded from.
+    /// </summary>
+    internal string LastDirectory { get; private set; }
+
+    internal void SetDirectory(string directory)
+    {
+        LastDirectory = directory;
     }
 
     public void UpdateReferenceWaveformsUnits(SIUnitBase ro, SIUnitBase rp)
@@ -836,7 +859,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
 
     private void OnShowAllVibrationsChanged(bool co)
     {
-        _barGraph.ShowAllVibrations = co;
+        _barGraph.KnownEnabled = co;
     }
 
 
@@ -897,7 +920,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
 
     private void OnUnknownEnabledChanged()
     {
-        _barGraph.UnknownEnabled = vibrationSelector.UnknownEnabled;
+        _barGraph.UnknownEnabled = vibrationSelector.DisplayUnknownVibrations;
     }
 
     private void GraphButtonCheckedChanged(object sender, EventArgs e)

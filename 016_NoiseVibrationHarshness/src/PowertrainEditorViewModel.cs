@@ -104,8 +104,8 @@ internal sealed partial class PowertrainEditorViewModel : ObservableObject, IDis
 		{
 			// Longitudinal engines use the final drive ratio unless the car is front-wheel drive;
 			// other layouts use it unless it is rear-wheel drive.
-			return (EnginePosition == EnginePosition.Longitudinal && TransmissionDriveType != TransmissionDriveType.FrontWheelDrive)
-				|| (EnginePosition != EnginePosition.Longitudinal && TransmissionDriveType != TransmissionDriveType.RearWheelDrive);
+			return (EnginePosition == EnginePosition.Front && TransmissionDriveType != TransmissionDriveType.FrontWheelDrive)
+				|| (EnginePosition != EnginePosition.Front && TransmissionDriveType != TransmissionDriveType.RearWheelDrive);
 		}
 	}
 

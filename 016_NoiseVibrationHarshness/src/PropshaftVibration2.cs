@@ -52,7 +52,7 @@ internal class PropshaftVibration2 : Vibration
 	{
 		// A propshaft exists only when drive reaches the axle at the opposite end from the engine:
 		// front engine with driven rears, or other positions with driven fronts.
-		get { return (VibrationController.Powertrain.Engine.Position == EnginePosition.FrontOfVehicle && VibrationController.Powertrain.Transmission.DriveType.RearWheelsAreDriven()) || (VibrationController.Powertrain.Engine.Position != EnginePosition.FrontOfVehicle && VibrationController.Powertrain.Transmission.DriveType.FrontWheelsAreDriven()); }
+		get { return (VibrationController.Powertrain.Engine.Position == EnginePosition.Front && VibrationController.Powertrain.Transmission.DriveType.RearWheelsAreDriven()) || (VibrationController.Powertrain.Engine.Position != EnginePosition.Front && VibrationController.Powertrain.Transmission.DriveType.FrontWheelsAreDriven()); }
 	}
 
 	public override string Tag
@@ -106,8 +106,8 @@ internal class PropshaftVibration2 : Vibration
 	{
 		// A differential ratio near zero, below 0.001, gives -1 before the order is applied.
 		// Layouts without a propshaft give 0.
-		return (enginePosition == EnginePosition.FrontOfVehicle && driveType.RearWheelsAreDriven()) ||
-			   (enginePosition != EnginePosition.FrontOfVehicle && driveType.FrontWheelsAreDriven())
+		return (enginePosition == EnginePosition.Front && driveType.RearWheelsAreDriven()) ||
+			   (enginePosition != EnginePosition.Front && driveType.FrontWheelsAreDriven())
 			? (Math.Abs(ratio) < 0.001 ? -1d : wheelFrequency * ratio)
 			: 0d;
 	}

@@ -29,7 +29,7 @@ using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
 
-internal class SignalView2 : UserControl, ITachControllerListener
+internal partial class SignalView2 : UserControl, ITachControllerListener
 {
 	public const string GraphViewsElement = "GraphViews";
 
@@ -71,20 +71,20 @@ internal class SignalView2 : UserControl, ITachControllerListener
 
 	public void SetVibrationController(VibrationController vC)
 	{
-		_freqTrackerPanel.ReceiveVibrationController(vC);
+		_freqTrackerPanel.SetVibrationController(vC);
 		_timeSignalUserControl.SetVibrationController(vC);
 	}
 
 	public void ApplySettings(IVibrationSettings newSettings)
 	{
 		_signalControlToolbar.SetVibrationSettings(newSettings);
-		_freqTrackerPanel.DisplayChannels(newSettings);
+		_freqTrackerPanel.SetVibrationSettings(newSettings);
 		_timeSignalUserControl.ApplySettings(newSettings);
 	}
 
 	public void DiscardFrequencyMasks()
 	{
-		foreach (FftLineGraph item in this.FindChildControlsOfType<FftLineGraph>())
+		foreach (FftLineGraph item in ControlSearching.FindChildControlsOfType<FftLineGraph>(this))
 		{
 			item.DiscardFrequencyMask();
 		}
@@ -92,7 +92,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 
 	public void ResetAllUserMarkers()
 	{
-		foreach (FftLineGraph item in (this).FindChildControlsOfType<FftLineGraph>())
+		foreach (FftLineGraph item in ControlSearching.FindChildControlsOfType<FftLineGraph>(this))
 		{
 			item.ResetUserMarkers();
 		}
@@ -100,7 +100,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 
 	public void SetHarmonicMarkerCount(int newCount)
 	{
-		foreach (FftLineGraph item in (this).FindChildControlsOfType<FftLineGraph>())
+		foreach (FftLineGraph item in ControlSearching.FindChildControlsOfType<FftLineGraph>(this))
 		{
 			item.HarmonicMarkerCount = newCount;
 		}
@@ -116,7 +116,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 		_vibrationAnalyser = analyser;
 		_timeSignalUserControl.AttachInterfaceManager(interfaceManager);
 		_timeSignalUserControl.LabelRequested += analyser.GetLastDirectory;
-		_freqTrackerPanel.SetVibrationAnalyser(analyser);
+		_freqTrackerPanel.AttachAnalyser(analyser);
 		_freqTrackerPanel.SetInterfaceManager(_interfaceManager);
 		_channelInfoForm = new ChannelInfoForm(_interfaceManager);
 		_channelInfoPopup = new Popup(_channelInfoForm, false);
@@ -164,7 +164,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 		WriteDisplayRangeToXml(_freqTrackerPanel.VibrationRange, xmlWriter, "MicDisplayRange");
 		WriteDisplayRangeToXml(_freqTrackerPanel.ViewRange, xmlWriter, "AccelDisplayRange");
 		xmlWriter.WriteEndElement();
-		_freqTrackerPanel.SaveToXml(xmlWriter, destination);
+		_freqTrackerPanel.WriteXml(xmlWriter, destination);
 	}
 
 	/// <summary>
@@ -186,7 +186,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 			LoadSignals(reader, settings, repeat: true, appendedFileReader);
 			ReadSelectionRangeBinary(reader);
 			ReadViewRangeBinary(reader, nvhFileVersion);
-			_freqTrackerPanel.LoadZoomState(reader);
+			_freqTrackerPanel.LoadObject(reader, appendedFileReader);
 			LoadPlaybackLocation(reader);
 			break;
 		case "SaveSignalHistory":
@@ -430,7 +430,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 		XmlNode xmlNode2 = node.SelectSingleNode("GraphViews");
 		if (xmlNode2 != null)
 		{
-			_freqTrackerPanel.LoadZoomsFromXml(xmlNode2, onlyReadLinkedZoom);
+			_freqTrackerPanel.ReadXml(xmlNode2, onlyReadLinkedZoom);
 		}
 	}
 
@@ -450,7 +450,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 
 	public void ResetFrequencyView()
 	{
-		_freqTrackerPanel.ResetAll();
+		_freqTrackerPanel.ResetView();
 		_freqTrackerPanel.ClearGraphTimeDomain();
 	}
 
@@ -471,7 +471,7 @@ internal class SignalView2 : UserControl, ITachControllerListener
 
 	internal void SetAxisUnits(SIUnitBase speedUnit, SIUnitBase accelUnit)
 	{
-		_freqTrackerPanel.SetConversionRate(speedUnit, accelUnit);
+		_freqTrackerPanel.UpdateReferenceWaveformsUnits(speedUnit, accelUnit);
 	}
 
 	internal void SetContinuousGearMode(TransmissionGearType transmissionGearType)

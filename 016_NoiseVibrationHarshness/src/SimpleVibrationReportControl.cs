@@ -18,6 +18,7 @@ using BrivaVik.Ranges;
 using BrivaVik.Units;
 using Resources = NoiseVibrationHarshness.Properties.Resources;
 using ToolTip = MelnoZa.Common.Controls.ToolTip.ToolTip;
+using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 
 internal class SimpleVibrationReportControl : FrequencyTrackerPanel2
 {

@@ -24,6 +24,7 @@ using BrivaVik.Controls;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
+using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 
 internal class TimeDomainGraph2 : FrequencyTrackerPanel2, ITimeDomainGraph
 {

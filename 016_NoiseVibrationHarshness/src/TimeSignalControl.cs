@@ -10,10 +10,8 @@ using System.Windows.Forms;
 using MelnoZa.Common.Controls;
 using MelnoZa.Common.Interfaces;
 using NoiseVibrationHarshness;
-using NoiseVibrationHarshness.Controls;
 using NoiseVibrationHarshness.Gui;
 using NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers;
-using NoiseVibrationHarshness.Instrument;
 using NoiseVibrationHarshness.Properties;
 using NoiseVibrationHarshness.SignalHistory;
 using NoiseVibrationHarshness.Tach;
@@ -28,6 +26,7 @@ using BrivaVik.Controls;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
+using NoiseVibrationHarshness.Gui.TimeSignal;
 
 internal class TimeSignalControl : UserControl, IPrintable
 {
@@ -62,6 +61,8 @@ internal class TimeSignalControl : UserControl, IPrintable
     private TimeSignalContextMenu contextMenu;
 
     private readonly RangeD selection = new RangeD();
+
+    private bool selectionFixed;
 
     private System.ComponentModel.IContainer components;
 
@@ -235,8 +236,23 @@ internal class TimeSignalControl : UserControl, IPrintable
         }
     }
 
+    /// <summary>
+    /// The selected time region of the recording.
+    /// </summary>
+    public RangeD SelectedRange => selection;
+
+    /// <summary>
+    /// While prevented, the selected region stays fixed: <see cref="SetSelection"/> leaves it as it is.
+    /// </summary>
+    public void RetractAndPreventRangeChangeEventsFromHaving(bool prevent)
+    {
+        selectionFixed = prevent;
+    }
+
     public void SetSelection(double low, double high)
     {
+        if (selectionFixed)
+            return;
         selection.Low = low;
         selection.High = high;
         FixedLineMarker lineMarker = GetLineMarker();
@@ -272,10 +288,10 @@ internal class TimeSignalControl : UserControl, IPrintable
         try
         {
             VisibleRange = new RangeD(low, high);
-            playbackMarker.Range = VisibleRange;
-            playbackMarker.SpeedUnit = roadSpeedUnit;
+            playbackMarker.ValueRange = VisibleRange;
+            playbackMarker.Unit = roadSpeedUnit;
             playbackMarker.Rpm = 0u;
-            playbackMarker.RoadSpeed = 0u;
+            playbackMarker.Value = 0u;
             if (signalHistory.RpmSignal.RangeX.Includes(low))
             {
                 // Reads the sample after the one ConvertX returns. If that runs past the data, the
@@ -290,11 +306,11 @@ internal class TimeSignalControl : UserControl, IPrintable
             if (signalHistory.RoadSpeedSignal.RangeX.Includes(low))
             {
                 int index2 = signalHistory.RoadSpeedSignal.ConvertX(low) + 1;
-                playbackMarker.RoadSpeed = (uint)signalHistory.RoadSpeedSignal.Data[index2].Y;
+                playbackMarker.Value = (uint)signalHistory.RoadSpeedSignal.Data[index2].Y;
             }
             else if (low < signalHistory.RoadSpeedSignal.RangeX.Low)
             {
-                playbackMarker.RoadSpeed = (uint)signalHistory.RoadSpeedSignal.Data.FirstOrDefault().Y;
+                playbackMarker.Value = (uint)signalHistory.RoadSpeedSignal.Data.FirstOrDefault().Y;
             }
         }
         catch (ArgumentOutOfRangeException)
@@ -393,9 +409,9 @@ internal class TimeSignalControl : UserControl, IPrintable
     private void InitializeContextMenu(Action<Func<ISignalHistorySavable>> saveHandler)
     {
         contextMenu = new TimeSignalContextMenu(saveHandler);
-        contextMenu.ContextMenuToggled += new System.Action<bool>(OnContextMenuToggled);
-        contextMenu.InvokeRequested += new Action<Action>(InvokeOnUiThread);
-        contextMenu.LabelRequested += new Func<string>(OnLabelRequested);
+        contextMenu.EndExport += new System.Action<bool>(OnContextMenuToggled);
+        contextMenu.StartExport += new Action<Action>(InvokeOnUiThread);
+        contextMenu.GetLastValidSaveDirectory += new Func<string>(OnLabelRequested);
         contextMenu.Opening += new CancelEventHandler(OnContextMenuOpening);
         signalView.ContextMenuStrip = contextMenu;
     }

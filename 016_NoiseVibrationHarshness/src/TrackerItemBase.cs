@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
-using NoiseVibrationHarshness.VibrationAnalyser;
+using static NoiseVibrationHarshness.VibrationAnalyser;
 using BrivaVik.Ranges;
 using Velbebex.UsageStats.Trackable;
 using BrivaVik;

@@ -2,7 +2,7 @@ using MelnoZa.Common;
 using NoiseVibrationHarshness.AnalyserUnit;
 using NoiseVibrationHarshness.SignalHistory;
 using NoiseVibrationHarshness.Tach;
-using NoiseVibrationHarshness.VibrationAnalyser;
+using static NoiseVibrationHarshness.VibrationAnalyser;
 using NoiseVibrationHarshness.Vibrations;
 using NoiseVibrationHarshness.VibrationSettings;
 using Velbebex.Automotive.DSP.Spectrum;

@@ -8,13 +8,11 @@ using MelnoZa.Common;
 using MelnoZa.Common.Controls;
 using MelnoZa.Common.Properties;
 using MelnoZa.Common.WizardSteps;
-using NoiseVibrationHarshness.Reporting.SignalAnalysis;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.VibrationSettings;
 using NoiseVibrationHarshness.Views.PowertrainEditor;
 using Velbebex;
 using Velbebex.Common;
-using Velbebex.Automotive.Dal;
 using Velbebex.Automotive.OBD;
 using Velbebex.Automotive.VehicleTypeDefinitions;
 using Velbebex.Automotive.VehicleTypeDefinitions.General;
@@ -27,7 +25,6 @@ using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Sensor;
 using NoiseVibrationHarshness;
 using NoiseVibrationHarshness.Gui;
 using NoiseVibrationHarshness.Gui.ChannelSetup;
-using NoiseVibrationHarshness.Gui.Wizardry;
 
 /// <summary>Launch the NVH Setup Wizard GUI</summary>
 internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
@@ -68,7 +65,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     {
         this.vibrationSettings = args.VibrationSettings;
         this.powertrainEditor = args.PowertrainEditor;
-        this.getInitialTachInputTypeFromConfiguration = args.GetInitialTachInputTypes;
+        this.getInitialTachInputTypeFromConfiguration = args.TachInputSource;
         this.vibrationAnalyserThing = args.VibrationAnalyser;
         this.vehicleTypes = args.VehicleTypes;
     }
@@ -505,10 +502,10 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     /// </summary>
     private List<NVHBox> getNvhBoxes()
     {
-        var nvhBox = this.vibrationAnalyserThing.FindChildControlOfType<NVHBoxContainer>(ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited);
+        var nvhBox = ControlSearching.FindChildControlOfType<NVHBoxContainer>(this.vibrationAnalyserThing, ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited);
         if (nvhBox != null)
         {
-            return nvhBox.FindChildControlsOfType<NVHBox>(ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited, null);
+            return ControlSearching.FindChildControlsOfType<NVHBox>(nvhBox, ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited, null);
         }
         return new List<NVHBox>();
     }

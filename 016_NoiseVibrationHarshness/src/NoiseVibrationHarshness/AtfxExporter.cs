@@ -16,7 +16,9 @@ using NoiseVibrationHarshness.Vibrations;
 using Velbebex;
 using Velbebex.Common;
 using Velbebex.Common.Controls.Skinned;
-using Velbebex.Common.VehicleLibrary;
+using static Velbebex.Common.VehicleLibrary;
+using AtfxEnums = AtfxTools.AtfxEnums;
+using Model = Velbebex.Common.VehicleLibrary.Model;
 
 namespace NoiseVibrationHarshness
 {

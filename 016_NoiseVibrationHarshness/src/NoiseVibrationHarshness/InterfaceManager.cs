@@ -191,7 +191,7 @@ namespace NoiseVibrationHarshness
                 // only told about real marks.
                 if( mark != null )
                 {
-                    signalView.r.f( mark );
+                    signalView.TimeSignal.AddMarker( mark );
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace NoiseVibrationHarshness
             var sample = signalHistory.RecordMarker( time );
             if( sample != null )
             {
-                signalView.r.f( sample );
+                signalView.TimeSignal.AddMarker( sample );
             }
         }
 
@@ -218,7 +218,7 @@ namespace NoiseVibrationHarshness
             var removedMarker = signalHistory.RemoveMarker( time );
             if( removedMarker != null )
             {
-                signalView.r.g( removedMarker );
+                signalView.TimeSignal.RemoveMarker( removedMarker );
             }
         }
 
@@ -230,7 +230,7 @@ namespace NoiseVibrationHarshness
             // Unlike the time-based overload, the view is told to remove the mark even if the
             // history did not hold it.
             signalHistory.RemoveMarker( signalMarker );
-            signalView.r.g( signalMarker );
+            signalView.TimeSignal.RemoveMarker( signalMarker );
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace NoiseVibrationHarshness
             // "nothing further to scroll".
             try
             {
-                signalView.g();
+                signalView.ScrollToBackMarker();
             }
             catch( ArgumentOutOfRangeException )
             {
@@ -256,7 +256,7 @@ namespace NoiseVibrationHarshness
         {
             try
             {
-                signalView.h();
+                signalView.ScrollToNextMarker();
             }
             catch( ArgumentOutOfRangeException )
             {
@@ -469,7 +469,7 @@ namespace NoiseVibrationHarshness
         /// </summary>
         private void OnPlaybackUpdate( object sender, SignalHistoryPlaybackEventArgs e )
         {
-            signalView.r.j( e.Time, e.Time + e.Duration );
+            signalView.TimeSignal.SetSelection( e.Time, e.Time + e.Duration );
 
             SignalHistoryPlaybackEvent?.Invoke( sender, e );
         }

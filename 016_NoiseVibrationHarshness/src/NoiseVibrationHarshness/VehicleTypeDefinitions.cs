@@ -12,6 +12,7 @@ using Velbebex.Common;
 using Velbebex.Common.Preferences;
 
 using Linq = System.Linq;
+using Velbebex.Common.ExtensionMethods;
 
 namespace NoiseVibrationHarshness
 {
@@ -263,7 +264,7 @@ namespace NoiseVibrationHarshness
                     var cr = zipFile.GetEntry( cf );
                     // An entry that is not encrypted to the required standard is refused and only
                     // a warning code is traced.
-                    if( ExtensionMethods.IsEncryptedToASufficientStandard( cr ) )
+                    if( cr.IsEncryptedToASufficientStandard() )
                     {
                         zipFile.Password = EncryptedResourcePasswordGenerator.Generate();
                         cq = zipFile.GetInputStream( cr );

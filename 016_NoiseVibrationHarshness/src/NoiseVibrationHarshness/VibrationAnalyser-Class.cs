@@ -270,8 +270,8 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         ChannelOptionsPanel.ClearData += ResetButton;
         ChannelOptionsPanel.TachSelector.VehicleCommunicationInterfaceStatusChanged += UpdateVehicleCommunicationInterfaceStatus;
 
-        _signalView.ConfigureVibrationSettings(_vibrationSettings);
-        _signalView.SetEditRegionHandler(OnMnuEditClick);
+        _signalView.ApplySettings(_vibrationSettings);
+        _signalView.AddMarkerListener(OnMnuEditClick);
 
         _converterController =
             new CaptureControl(OnDataSectionComplete);
@@ -293,7 +293,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             _signalView,
             _vibrationSettings);
 
-        _signalView.SetInterfaceManager(InterfaceManager, this);
+        _signalView.Initialize(InterfaceManager, this);
         InterfaceManager.SignalHistoryPlaybackEvent += OnPlaySignalHistoryEvent;
 
         // This needs InterfaceManager, so it has to come after the interface manager is
@@ -310,7 +310,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         _signalView.SetTachController(ChannelOptionsPanel.TachSelector.TachController);
         // The viewport's upper bound is the smaller of the user's frequency of interest and the
         // sensor's frequency response. The view never extends past what the sensor can deliver.
-        _signalView.SetViewportRangeInRpm(new RangeD(0,
+        _signalView.SetSavedRange(new RangeD(0,
             Math.Min(_vibrationSettings.AdvancedOptions.MaxFrequencyOfInterest.Frequency, _vibrationSettings.NvhHardwareConfiguration.MaxSensorFrequencyResponse)));
 
         _signalView.ApplyRoadSpeedUnitsSettingToAnalyzer();
@@ -543,7 +543,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             {
                 _disconnectedConverter = _vibrationSettings.Converter;
 
-                _converterController.Converter.OverRange -= _signalView.DetectConverterOverRange;
+                _converterController.Converter.OverRange -= _signalView.HandleOverVoltage;
                 _converterController.Converter.Disconnected -= EnsureStopOnConverterDisconnect;
             }
 
@@ -581,7 +581,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
                 {
                     EnsureStopOnConverterConnected();
                     _converterController.Converter.Disconnected += EnsureStopOnConverterDisconnect;
-                    _converterController.Converter.OverRange += _signalView.DetectConverterOverRange;
+                    _converterController.Converter.OverRange += _signalView.HandleOverVoltage;
                     // The saved settings file or the defaults are loaded only when the device
                     // differs from the one last disconnected. Reconnecting the same scope keeps
                     // the user's current configuration.
@@ -892,7 +892,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
             _enableGui?.Invoke(false);
 
-            _signalView.ResetRevCounterView();
+            _signalView.ResetFrequencyView();
             ResetButton();
 
             var cancelled = false;
@@ -1183,7 +1183,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         InterfaceManager.SignalHistoryPlaybackEvent -= OnPlaySignalHistoryEvent;
 
         _converterController.Dispose();
-        _signalView.ReleaseResources();
+        _signalView.RemoveTachListener();
         ChannelOptionsPanel.TachSelector.TachController.RemoveVciCommunicationHandlerChangedListener(this);
         ChannelOptionsPanel.TachSelector.TachController.Dispose();
 
@@ -1218,7 +1218,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         // The RPM range is reset after the history reset, so the ranges are rebuilt for empty
         // data.
         ActiveVibrationController.RpmRangeReset();
-        _signalView.ResetChannelBufferData();
+        _signalView.ClearRangeState();
         Refresh();
     }
 
@@ -1383,11 +1383,11 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         // whatever the input type.
         if (!_vibrationSettings.CalculateRoadSpeed)
         {
-            _signalView.ConfigureTachModel(tachInputType.UsesVehicleCommunicationInterface());
+            _signalView.SetToolbarState(tachInputType.UsesVehicleCommunicationInterface());
         }
         else
         {
-            _signalView.ConfigureTachModel(false);
+            _signalView.SetToolbarState(false);
         }
 
         UpdateWizardWithDataFromGui();
@@ -1674,7 +1674,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             }
 
             // Send the request!
-            _signalView.ConfigureViewData(new RangeD(startTime, startTime + duration), advancedOptions.ScanTime, false, ReturnData);
+            _signalView.RequestData(new RangeD(startTime, startTime + duration), advancedOptions.ScanTime, false, ReturnData);
         }
     }
 
@@ -1735,7 +1735,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
     private void OnPowerTrainChanged(object sender, EventArgs e)
     {
-        _signalView.GearChangeFilter(_basePowertrain.Transmission.GearType);
+        _signalView.SetContinuousGearMode(_basePowertrain.Transmission.GearType);
     }
 
     private void SetupForCapture()
@@ -1815,7 +1815,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         _tabControl.SelectTab(_tabPageAnalyze);
         UpdateGui();
 
-        _signalView.InvokeRedrawMethod();
+        _signalView.UpdateTimeSignal();
     }
 
     private byte[] GetCustomSettings()
@@ -1929,7 +1929,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
             // The saved view data is read last, after all the header fields above, following the
             // order in the stream.
-            _signalView.LoadSavedData(binaryReader, _vibrationSettings, nvhFileVersion, appendedFileDataReader);
+            _signalView.LoadState(binaryReader, _vibrationSettings, nvhFileVersion, appendedFileDataReader);
         }
         catch (PowertrainNotFoundException powertrainNotFoundException)
         {
@@ -2169,7 +2169,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
             if (advancedOptions.GScaleChanged)
             {
-                _signalView.ViewDataUpdated();
+                _signalView.ResetView();
             }
 
             // The change flags are cleared after handling, so the same change is not processed
@@ -2196,7 +2196,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
         _signalView.SetHarmonicMarkerCount(advancedOptions.HarmonicMarkerCount);
 
-        _signalView.SetViewportRangeInRpm(
+        _signalView.SetSavedRange(
             new RangeD(
                 0,
                 FrequencyUnitConverter.HzToRpm(fileLoaderMaxFrequency, advancedOptions.MaxFrequencyOfInterest.Units)));
@@ -2267,7 +2267,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
     private void OnCalculateRoadSpeedChanged(object sender, EventArgs e)
     {
-        _signalView.ConfigureTachModel(!_vibrationSettings.CalculateRoadSpeed);
+        _signalView.SetToolbarState(!_vibrationSettings.CalculateRoadSpeed);
     }
 
     /// <summary>
@@ -2279,11 +2279,11 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         {
             WizardArguments wizardArguments = new()
             {
-                Settings = _vibrationSettings,
+                VibrationSettings = _vibrationSettings,
                 PowertrainEditor = _basePowertrainEditor,
-                SelectedRpmInput = ChannelOptionsPanel.TachSelector.GetSelectedRpmInput,
-                Analyser = this,
-                VehicleTypesDefinitions = VehicleTypeDefinitions.VehicleTypesDefinitions
+                TachInputSource = ChannelOptionsPanel.TachSelector.GetSelectedRpmInput,
+                VibrationAnalyser = this,
+                VehicleTypes = VehicleTypeDefinitions.VehicleTypesDefinitions
             };
 
             _wizard = new VibrationWizard(wizardArguments);
@@ -2522,7 +2522,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
         EnableOrDisableBasedOnGuiStates(converterConnected);
 
-        _signalView.EnableOrDisableBasedOnGuiStates(converterConnected, isCapturing, recordedDataIsAvailableForDisplay, _resetRequired);
+        _signalView.UpdatePlaybackButtons(converterConnected, isCapturing, recordedDataIsAvailableForDisplay, _resetRequired);
 
         ChannelOptionsPanel.EnableGui(converterConnected && !isCapturing);
     }
@@ -2614,6 +2614,25 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         vibrationOptions.ResetScalingViews -= ResetScalingViewsAndUnitDisplays;
     }
 
+    /// <summary>
+    ///     After the converter changed: the sensor setups offered depend on the converter (without one, every
+    ///     setup a file may hold is offered), so the channel panel's list and ranges are refreshed for saving
+    ///     and loading files.
+    /// </summary>
+    private void MinimalActionsForSaveLoadProcess()
+    {
+        ChannelOptionsPanel.ResetSensorModeList();
+        ChannelOptionsPanel.UpdateRanges();
+    }
+
+    /// <summary>
+    ///     The road speed unit option changed: the views show speeds in the new unit.
+    /// </summary>
+    private void UnitChanged(object sender, EventArgs e)
+    {
+        ResetScalingViewsAndUnitDisplays();
+    }
+
     private void ResetScalingViewsAndUnitDisplays()
     {
         _signalView.ApplyRoadSpeedUnitsSettingToAnalyzer();
@@ -2622,7 +2641,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     private bool LoadVibrationSettingsFromFileIfItExists()
     {
         // A missing or empty file means there are no saved settings.
-        if (!File.Exists(NVHDatabase.UserPath.CustomSettingsFilename) || File.ReadAllBytes(NVHDatabase.UserPath.CustomSettingsFilename).Length == 0)
+        if (!File.Exists(Gui.NVHDatabase.UserPath.CustomSettingsFilename) || File.ReadAllBytes(Gui.NVHDatabase.UserPath.CustomSettingsFilename).Length == 0)
         {
             return false;
         }
@@ -2631,7 +2650,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         {
             XmlDocument settingsInFile = new();
 
-            settingsInFile.Load(NVHDatabase.UserPath.CustomSettingsFilename);
+            settingsInFile.Load(Gui.NVHDatabase.UserPath.CustomSettingsFilename);
             LoadVibrationSettingsFromXmlContent(settingsInFile, false, _vibrationSettings.CreateNvhFileVersion(new Version("0.0.0.0")));
         }
         catch (Exception)
@@ -2663,7 +2682,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         _vibrationSettings.AdvancedOptions.LoadXml(node);
         _basePowertrainEditor.LoadXml(node);
         ActiveVibrationController.LoadXml(node);
-        _signalView.LoadXml(node, loadingFromFile);
+        _signalView.ReadViewXml(node, loadingFromFile);
 
         ActionAdvancedOptionsValueChanged(_vibrationSettings.AdvancedOptions);
         // The culture is not restored if loading throws.
@@ -2674,7 +2693,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     {
         try
         {
-            using var writer = XmlWriter.Create(NVHDatabase.UserPath.CustomSettingsFilename);
+            using var writer = XmlWriter.Create(Gui.NVHDatabase.UserPath.CustomSettingsFilename);
             writer.WriteStartDocument();
             SaveVibrationSettingsSeparateFromSavablePdDataFile(writer, FileSavingDestination.SavingToCustomSettingsFile, postSaveMethod);
             writer.WriteEndDocument();
@@ -2709,7 +2728,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             ChannelOptionsPanel.SaveXml(xmlWriter, destination);
             _basePowertrainEditor.SaveXml(xmlWriter);
             VibrationController.SaveXml(ActiveVibrationController, xmlWriter);
-            _signalView.SaveXml(xmlWriter, destination);
+            _signalView.WriteViewXml(xmlWriter, destination);
             xmlWriter.WriteEndElement();
         }
         finally
@@ -2796,7 +2815,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     /// </summary>
     private void OnPlaySignalHistoryEvent(object sender, SignalHistoryPlaybackEventArgs speed)
     {
-        _signalView.ConfigureViewData(new RangeD(speed.Time, speed.Time + speed.Duration), _vibrationSettings.AdvancedOptions.ScanTime, false, ReturnData);
+        _signalView.RequestData(new RangeD(speed.Time, speed.Time + speed.Duration), _vibrationSettings.AdvancedOptions.ScanTime, false, ReturnData);
     }
 
     /// <summary>
@@ -2808,7 +2827,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         {
             var signalHistoryRange = InterfaceManager.SignalHistory.Range;
 
-            var requestToProceed = _signalView.ConfigureViewData(signalHistoryRange, _vibrationSettings.AdvancedOptions.ScanTime, true, ReturnData);
+            var requestToProceed = _signalView.RequestData(signalHistoryRange, _vibrationSettings.AdvancedOptions.ScanTime, true, ReturnData);
 
             if (requestToProceed)
             {
@@ -2986,7 +3005,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
         _signalView.Name = "_frequencyTrackerUserInterface";
         _signalView.Size = new Size(973, 814);
         _signalView.TabIndex = 0;
-        _signalView.ProcessDialogActivation += UpdateGui;
+        _signalView.ActiveChanged += UpdateGui;
 
         _toolStrip.Location = new Point(0, 0);
         _toolStrip.Name = "_toolStrip";

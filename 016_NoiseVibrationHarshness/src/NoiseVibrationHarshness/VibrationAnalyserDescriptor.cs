@@ -38,7 +38,7 @@ namespace NoiseVibrationHarshness
             {
                 // Yields exactly one file, the custom settings file, read lazily each time the
                 // sequence is enumerated.
-                var result = NVHDatabase.UserPath.CustomSettingsFilename;
+                var result = Gui.NVHDatabase.UserPath.CustomSettingsFilename;
                 yield return result;
             }
         }

@@ -5,7 +5,6 @@ using NoiseVibrationHarshness.VibrationSettings;
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration;
 using Velbebex.Automotive.DSP;
 using NoiseVibrationHarshness.DataTypes;
-using BrivaVik.DSP;
 
 namespace NoiseVibrationHarshness.AnalyserUnit;
 

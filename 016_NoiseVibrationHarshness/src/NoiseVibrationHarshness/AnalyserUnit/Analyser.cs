@@ -5,7 +5,7 @@ namespace NoiseVibrationHarshness.AnalyserUnit
     using System.Linq;
     using Velbebex.Automotive.DSP;
     using BrivaVik.Signals;
-    using VibrationSettings.VibrationAnalyser;
+    using static NoiseVibrationHarshness.VibrationAnalyser;
     using MelnoZa.Common.Properties;
     using NoiseVibrationHarshness.Vibrations;
 

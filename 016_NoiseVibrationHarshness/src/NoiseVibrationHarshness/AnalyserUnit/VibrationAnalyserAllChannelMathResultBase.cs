@@ -59,7 +59,7 @@ namespace NoiseVibrationHarshness.AnalyserUnit
             {
                 // The flag is true when the sensor setup is Multiple, and in that case no notes
                 // are shown.
-                var isSingleBox = VibrationSettings.NvhHardwareConfiguration.SensorSetup == HardwareConfiguration.SensorSetup.Multiple;
+                var isSingleBox = VibrationSettings.NvhHardwareConfiguration.SensorSetup == NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.SensorSetup.Multiple;
                 var behaviour = VibrationSettings.ChannelConfig.ConfigurationBehaviour;
                 return isSingleBox ? string.Empty : behaviour.GetNotes(ChannelIndex, VibrationSettings.CurrentDisplayMode);
             }

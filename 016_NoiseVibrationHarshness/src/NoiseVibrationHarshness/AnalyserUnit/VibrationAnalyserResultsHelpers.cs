@@ -1,6 +1,7 @@
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration;
 using NoiseVibrationHarshness.VibrationSettings;
 using Velbebex.Automotive.DSP;
+using System.Linq;
 
 namespace NoiseVibrationHarshness.AnalyserUnit;
 
@@ -35,7 +36,7 @@ public static class VibrationAnalyserResultsHelpers
 		// This check is required as advanced channel setup can allow users to select a scenario
 		// where just a microphone is being used, but without that check the data will be 
 		// incorrectly indexed with the microphone being seen as an accelerometer.
-		if (vibrationSettings.NvhHardwareConfiguration.SensorSetup == SensorConfigType.MicOnly)
+		if (vibrationSettings.NvhHardwareConfiguration.NvhBoxConfigurations.All(box => box.Sensor.IsMicrophone))
 		{
 			// With a microphone only, every result index maps to channel 1, so all results read
 			// the same box.

@@ -6,7 +6,6 @@ using AtfxTools.AtfxEnums;
 using AtfxTools.RepeatingValues;
 using AtfxTools.WriterInput;
 using MelnoZa.Common;
-using NoiseVibrationHarshness.Misc;
 using NoiseVibrationHarshness.SignalHistory;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.VibrationSettings;
@@ -16,6 +15,7 @@ using Velbebex.Automotive.DSP;
 using TorleLia.BrivaVik.Core.Units;
 using Unit = BrivaVik.Units.Unit;
 using UnitType = AtfxTools.AtfxEnums.UnitType;
+using QuavoRix;
 
 namespace NoiseVibrationHarshness.AtfxExport
 {
@@ -51,12 +51,12 @@ namespace NoiseVibrationHarshness.AtfxExport
 
             var result = new NvhData(customerDetails, string.Empty, vehicle, string.Empty, recordedDataSets, GetTachInputType(vibrationSettings.TachInputType),
                 vibrationSettings.TachInputType.UsesVehicleCommunicationInterface() ? tachControllerName : string.Empty,
-                customConversionUnits: customConversionUnit,
-                microphoneConversionUnits: new UnitInfo("Pa", 1.0, 0.0),
-                accelerationConversionUnits: new UnitInfo("g", 1.0, 0.0),
-                rpmConversionUnits: new UnitInfo("RPM", 1.0, 0.0),
-                timeBaseConversionUnits: new UnitInfo("s", 1.0, 0.0),
-                gearConversionUnits: new UnitInfo("gear", 1.0, 0.0));
+                speedUnitInfo: customConversionUnit,
+                soundPressureUnitInfo: new UnitInfo("Pa", 1.0, 0.0),
+                accelerationUnitInfo: new UnitInfo("g", 1.0, 0.0),
+                rpmUnitInfo: new UnitInfo("RPM", 1.0, 0.0),
+                timeUnitInfo: new UnitInfo("s", 1.0, 0.0),
+                gearUnitInfo: new UnitInfo("gear", 1.0, 0.0));
             return result;
 
         }
@@ -127,13 +127,13 @@ namespace NoiseVibrationHarshness.AtfxExport
             switch (vibrationSettingsTachInputType)
             {
                 case TachInputTypes.OBDScan:
-                    return TachInputType.ObdInput;
+                    return TachInputType.ScanTool;
                 case TachInputTypes.ElectricVehicleViaObd:
-                    return TachInputType.ElectricVehicleInput;
+                    return TachInputType.ElectricVehicle;
                 case TachInputTypes.Square:
-                    return TachInputType.SquareWaveInput;
+                    return TachInputType.SquareWave;
                 case TachInputTypes.Static:
-                    return TachInputType.ConstantInput;
+                    return TachInputType.Static;
                 default:
                     throw new ArgumentOutOfRangeException("vibrationSettingsTachInputType", vibrationSettingsTachInputType, null);
             }
@@ -169,23 +169,23 @@ namespace NoiseVibrationHarshness.AtfxExport
         {
             // The time axis is stored as a start value plus an increment rather than as explicit
             // samples.
-            var componentData = ComponentData.Create<double>("Time", null, true,
-                baseValue: sampleTimeInformation.TimeOfFirstSampleInSeconds,
-                increment: sampleTimeInformation.TimeBetweenSamplesInSeconds);
+            var componentData = ComponentData.Create("Time", (IEnumerable<double>)null, true,
+                startValue: sampleTimeInformation.TimeOfFirstSampleInSeconds,
+                difference: sampleTimeInformation.TimeBetweenSamplesInSeconds);
 
             return new RecordedDataSet(
-                componentDataEnumerable: componentData.AsSingleItemEnumerable().ToList(),
+                componentData: componentData.AsSingleItemEnumerable<IComponentData>().ToList(),
                 quantityName: "Time",
                 quantityDescription: "The time intervals of the data collection",
                 unitType: UnitType.Time,
                 nvhBoxName: null,
                 interfaceName: null,
                 sensorName: null,
-                nvhBoxNotes: null,
-                location: null,
+                nvhNotes: null,
+                nvhLocation: null,
                 orientation: null,
-                isTimeBaseRecordedDataSet: true,
-                axisType: AxisType.StandardAxis);
+                independentFlag: true,
+                axisType: AxisType.XAxis);
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace NoiseVibrationHarshness.AtfxExport
             if (microphones.Length != 0)
             {
                 var firstMicrophone = microphones[0];
-                var microphoneDataSet = GetCollatedRecordedDataSet(microphones.Select(v => v.ComponentData).ToList(), firstMicrophone);
+                var microphoneDataSet = GetCollatedRecordedDataSet(microphones.Select(v => (IComponentData)v.ComponentData).ToList(), firstMicrophone);
                 result.Add(microphoneDataSet);
             }
 
@@ -225,24 +225,24 @@ namespace NoiseVibrationHarshness.AtfxExport
         /// </summary>
         private static RecordedDataSet GetRecordedDataSet(IComponentData componentData, UngroupedChannelData ungroupedChannelData)
         {
-            return GetCollatedRecordedDataSet(componentData.AsSingleItemEnumerable().ToList(), ungroupedChannelData);
+            return GetCollatedRecordedDataSet(componentData.AsSingleItemEnumerable<IComponentData>().ToList(), ungroupedChannelData);
         }
 
         private static RecordedDataSet GetCollatedRecordedDataSet(List<IComponentData> componentDataEnumerable, UngroupedChannelData ungroupedChannelData)
         {
             return new RecordedDataSet(
-                componentDataEnumerable: componentDataEnumerable,
+                componentData: componentDataEnumerable,
                 quantityName: ungroupedChannelData.QuantityName,
                 quantityDescription: ungroupedChannelData.QuantityDescription,
                 unitType: ungroupedChannelData.UnitType,
                 nvhBoxName: ungroupedChannelData.NvhBoxName,
                 interfaceName: ungroupedChannelData.InterfaceName,
                 sensorName: ungroupedChannelData.SensorName,
-                nvhBoxNotes: ungroupedChannelData.NvhBoxNotes,
-                location: ungroupedChannelData.Location,
+                nvhNotes: ungroupedChannelData.NvhBoxNotes,
+                nvhLocation: ungroupedChannelData.Location,
                 orientation: ungroupedChannelData.Orientation,
-                isTimeBaseRecordedDataSet: false,
-                axisType: AxisType.StandardAxisSplitSignedAxis);
+                independentFlag: false,
+                axisType: AxisType.YAxis);
         }
 
         private static UngroupedChannelData[] GetMicrophonesWhereNvhBoxIsInThreeAxisMode(UngroupedChannelData[] ungroupedChannelDatas)
@@ -255,14 +255,14 @@ namespace NoiseVibrationHarshness.AtfxExport
         private static UngroupedChannelData[] GetMicrophonesWhereNvhBoxIsInUngroupedMode(UngroupedChannelData[] ungroupedChannelDatas)
         {
             return ungroupedChannelDatas
-                .Where(v => v.NvhBoxNvhBoxMode == NvhBoxMode.Ungrouped && !v.SensorIsAMicrophone)
+                .Where(v => v.NvhBoxNvhBoxMode == NvhBoxMode.Single && !v.SensorIsAMicrophone)
                 .ToArray();
         }
 
         private static UngroupedChannelData[] GetMicrophonesWhereNvhBoxIsInUngroupedModeWhichAreConnectedToMicrophones(UngroupedChannelData[] ungroupedChannelDatas)
         {
             return ungroupedChannelDatas
-                .Where(v => v.NvhBoxNvhBoxMode == NvhBoxMode.Ungrouped && v.SensorIsAMicrophone)
+                .Where(v => v.NvhBoxNvhBoxMode == NvhBoxMode.Single && v.SensorIsAMicrophone)
                 .ToArray();
         }
 
@@ -291,7 +291,7 @@ namespace NoiseVibrationHarshness.AtfxExport
                 // channel must map to an existing entry in NvhBoxConfigurations.
                 var nvhBoxConfigurationIndex = channelConfiguration.ConfigurationBehaviour.GetInterfaceIndex(channelIndex);
                 var nvhBoxConfiguration = vibrationSettings.NvhHardwareConfiguration.NvhBoxConfigurations[nvhBoxConfigurationIndex];
-                var conversionUnits = vibrationSettings.GetConversionUnits(signalChannelIndexes[channelConfigurationIndex], isTimeDomain: true);
+                var conversionUnits = vibrationSettings.GetConversionUnits(signalChannelIndexes[channelConfigurationIndex], forTimeDomain: true);
                 var voltageValues = signal.Data.Length;
                 var channelDataAsVoltages = new List<double>(voltageValues);
                 for (var index = 0; index < voltageValues; index++)
@@ -325,22 +325,22 @@ namespace NoiseVibrationHarshness.AtfxExport
                 // The PID number is added to the description so that PIDs which share a name stay
                 // distinguishable.
                 var pidName = $"{obdiiCustom.Name} (OBD-II PID: {obdiiCustom.Pid})";
-                var componentData = ComponentData.Create(obdiiCustom.Name, channelValues, isOrderContinuous: false,
-                    pid: obdiiCustom.Pid, description: pidName, equation: obdiiCustom.Formula, units: obdiiCustom.Units.Symbol);
+                var componentData = ComponentData.Create(obdiiCustom.Name, channelValues, isTimeData: false,
+                    obdiiPid: obdiiCustom.Pid, pidDescription: pidName, pidFormula: obdiiCustom.Formula, unitsSymbol: obdiiCustom.Units.Symbol);
 
                 var recordedDataSet = new RecordedDataSet(
-                    componentDataEnumerable: componentData.AsSingleItemEnumerable().ToList(),
+                    componentData: componentData.AsSingleItemEnumerable<IComponentData>().ToList(),
                     quantityName: obdiiCustom.Name,
                     quantityDescription: obdiiCustom.Name,
-                    unitType: UnitType.General,
+                    unitType: UnitType.ObdiiPid,
                     nvhBoxName: null,
                     interfaceName: null,
                     sensorName: null,
-                    nvhBoxNotes: null,
-                    location: null,
+                    nvhNotes: null,
+                    nvhLocation: null,
                     orientation: null,
-                    isTimeBaseRecordedDataSet: false,
-                    axisType: AxisType.StandardAxisSplitSignedAxis);
+                    independentFlag: false,
+                    axisType: AxisType.YAxis);
                 result.Add(recordedDataSet);
             }
             return result.ToArray();
@@ -354,22 +354,22 @@ namespace NoiseVibrationHarshness.AtfxExport
                 sampleTimeInformation, 0.0);
             // The PID number, description and equation are fixed values written as metadata. The
             // values themselves come from the recorded RPM signal.
-            var componentData = ComponentData.Create("RPM", converted, isOrderContinuous: false,
-                pid: 12, description: "Acquire RPM", equation: "((A*256)+B)/4");
+            var componentData = ComponentData.Create("RPM", converted, isTimeData: false,
+                obdiiPid: 12, pidDescription: "Acquire RPM", pidFormula: "((A*256)+B)/4");
 
             return new RecordedDataSet(
-                componentDataEnumerable: componentData.AsSingleItemEnumerable().ToList(),
+                componentData: componentData.AsSingleItemEnumerable<IComponentData>().ToList(),
                 quantityName: "RPM",
                 quantityDescription: "Revolutions per minute",
-                unitType: UnitType.AngularSpeed,
+                unitType: UnitType.Rpm,
                 nvhBoxName: null,
                 interfaceName: null,
                 sensorName: null,
-                nvhBoxNotes: null,
-                location: null,
+                nvhNotes: null,
+                nvhLocation: null,
                 orientation: null,
-                isTimeBaseRecordedDataSet: false,
-                axisType: AxisType.StandardAxisSplitSignedAxis);
+                independentFlag: false,
+                axisType: AxisType.YAxis);
         }
 
         private static RecordedDataSet GetRoadSpeedRecordedDataSets(IInterfaceManager interfaceManager, SampleTimeInformation sampleTimeInformation)
@@ -382,22 +382,22 @@ namespace NoiseVibrationHarshness.AtfxExport
                 sampleTimeInformation, 0.0);
             // Fixed PID metadata for road speed. The stored values are the recorded ones, whatever
             // road speed unit is selected.
-            var componentData = ComponentData.Create("Road speed", converted, isOrderContinuous: false,
-                pid: 13, description: "Acquire road speed", equation: "A");
+            var componentData = ComponentData.Create("Road speed", converted, isTimeData: false,
+                obdiiPid: 13, pidDescription: "Acquire road speed", pidFormula: "A");
 
             return new RecordedDataSet(
-                componentDataEnumerable: componentData.AsSingleItemEnumerable().ToList(),
+                componentData: componentData.AsSingleItemEnumerable<IComponentData>().ToList(),
                 quantityName: "Road speed",
                 quantityDescription: "Speed of vehicle",
                 unitType: UnitType.Speed,
                 nvhBoxName: null,
                 interfaceName: null,
                 sensorName: null,
-                nvhBoxNotes: null,
-                location: null,
+                nvhNotes: null,
+                nvhLocation: null,
                 orientation: null,
-                isTimeBaseRecordedDataSet: false,
-                axisType: AxisType.StandardAxisSplitSignedAxis);
+                independentFlag: false,
+                axisType: AxisType.YAxis);
         }
 
         private static RecordedDataSet GetGearChangeRecordedDataSets(IInterfaceManager interfaceManager, SampleTimeInformation sampleTimeInformation)
@@ -407,21 +407,21 @@ namespace NoiseVibrationHarshness.AtfxExport
             var converted = ConvertSparseValuesToContinuousValues(
                 interfaceManager.SignalHistory.GearSignal.Data.Where(v => v.IsNotEmpty)
                     .Select(v => new TimestampedValue<int>(v.X, (int)Math.Truncate(v.Y))).ToArray(), sampleTimeInformation, 0);
-            var componentData = ComponentData.Create("Gear changes", converted, isOrderContinuous: false);
+            var componentData = ComponentData.Create("Gear changes", converted, isTimeData: false);
 
             return new RecordedDataSet(
-                componentDataEnumerable: componentData.AsSingleItemEnumerable().ToList(),
+                componentData: componentData.AsSingleItemEnumerable<IComponentData>().ToList(),
                 quantityName: "Gear",
                 quantityDescription: "Gear",
                 unitType: UnitType.Gear,
                 nvhBoxName: null,
                 interfaceName: null,
                 sensorName: null,
-                nvhBoxNotes: null,
-                location: null,
+                nvhNotes: null,
+                nvhLocation: null,
                 orientation: null,
-                isTimeBaseRecordedDataSet: false,
-                axisType: AxisType.StandardAxisSplitSignedAxis);
+                independentFlag: false,
+                axisType: AxisType.YAxis);
         }
     }
 }

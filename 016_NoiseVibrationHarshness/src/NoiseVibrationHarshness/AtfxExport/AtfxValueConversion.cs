@@ -18,7 +18,7 @@ namespace NoiseVibrationHarshness.AtfxExport
                 case Vibrations.TransmissionGearType.Manual:
                     return TransmissionType.Manual;
                 case Vibrations.TransmissionGearType.CVT:
-                    return TransmissionType.CVT;
+                    return TransmissionType.Cvt;
                 case Vibrations.TransmissionGearType.Hybrid:
                     return TransmissionType.Hybrid;
                 default:
@@ -40,10 +40,10 @@ namespace NoiseVibrationHarshness.AtfxExport
                 case Vibrations.EngineConfiguration.Stright:
                     return EngineConfiguration.Inline;
                 case Vibrations.EngineConfiguration.VConfiguration:
-                    return EngineConfiguration.V;
+                    return EngineConfiguration.VType;
                 // A flat engine is exported as Boxer.
                 case Vibrations.EngineConfiguration.Flat:
-                    return EngineConfiguration.Boxer;
+                    return EngineConfiguration.Flat;
                 default:
                     throw new Exception("Value conversion failed");
             }
@@ -57,7 +57,7 @@ namespace NoiseVibrationHarshness.AtfxExport
             switch (value)
             {
                 case VehicleDetails.PulleyValuesMeasurementType.Diameter:
-                    return PulleyRatioType.Dia;
+                    return PulleyRatioType.Diameter;
                 case VehicleDetails.PulleyValuesMeasurementType.Speed:
                     return PulleyRatioType.Speed;
                 default:
@@ -73,9 +73,9 @@ namespace NoiseVibrationHarshness.AtfxExport
             switch (value)
             {
                 case Vibrations.TransmissionDriveType.FrontWheelDrive:
-                    return DriveTrainType.Front;
+                    return DriveTrainType.FrontWheelDrive;
                 case Vibrations.TransmissionDriveType.RearWheelDrive:
-                    return DriveTrainType.Rear;
+                    return DriveTrainType.RearWheelDrive;
                 case Vibrations.TransmissionDriveType.FourWheelDrive:
                     return DriveTrainType.FourWheelDrive;
                 case Vibrations.TransmissionDriveType.AllWheelDrive:

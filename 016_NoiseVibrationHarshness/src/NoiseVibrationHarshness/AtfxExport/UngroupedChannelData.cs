@@ -1,3 +1,4 @@
+using AtfxEnums = AtfxTools.AtfxEnums;
 namespace NoiseVibrationHarshness.AtfxExport
 {
   using System;
@@ -36,9 +37,9 @@ namespace NoiseVibrationHarshness.AtfxExport
       this.sensorIsAMicrophone = nvhBoxConfiguration.Sensor.IsMicrophone;
       // The unit type follows only the microphone flag; the quantity name and description below
       // are then read back from the unit type, so this assignment must stay first.
-      this.unitType = this.SensorIsAMicrophone ? AtfxEnums.UnitType.specific_acoustic_power : AtfxEnums.UnitType.acceleration;
-      this.QuantityName = this.UnitType == AtfxEnums.UnitType.specific_acoustic_power ? "Microphone" : "Accelerometer";
-      this.QuantityDescription = this.UnitType == AtfxEnums.UnitType.specific_acoustic_power ? "Noise data" : "Vibration data";
+      this.unitType = this.SensorIsAMicrophone ? AtfxEnums.UnitType.SoundPressure : AtfxEnums.UnitType.Acceleration;
+      this.QuantityName = this.UnitType == AtfxEnums.UnitType.SoundPressure ? "Microphone" : "Accelerometer";
+      this.QuantityDescription = this.UnitType == AtfxEnums.UnitType.SoundPressure ? "Noise data" : "Vibration data";
       // Any mode other than ThreeAxis is labelled "Single".
       this.nvhBoxName = NvhBoxNvhBoxMode == NvhBoxMode.ThreeAxis ? "Three Axis" : "Single";
       // The location label is taken from the voltage range index.
@@ -87,11 +88,11 @@ namespace NoiseVibrationHarshness.AtfxExport
         case Sensor.SensorOrientation.Unspecified:
           return AtfxEnums.Orientation.Unspecified;
         case Sensor.SensorOrientation.ForeAft:
-          return AtfxEnums.Orientation.fore_aft;
+          return AtfxEnums.Orientation.ForeAft;
         case Sensor.SensorOrientation.Vertical:
-          return AtfxEnums.Orientation.vertical;
+          return AtfxEnums.Orientation.Vertical;
         case Sensor.SensorOrientation.Lateral:
-          return AtfxEnums.Orientation.lateral;
+          return AtfxEnums.Orientation.Lateral;
       }
 
       // Reached for any orientation value without a case, e.g. a member added to the enum later,

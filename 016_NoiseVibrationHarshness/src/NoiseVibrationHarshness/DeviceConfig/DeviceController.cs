@@ -9,7 +9,7 @@ namespace NoiseVibrationHarshness.DeviceConfig
     using Velbebex.Common.Dal.DeviceProbes;
     using Velbebex.Common.DalDefinitions;
     using Velbebex.Devices;
-    using Velbebex.Devices.PS4000;
+    using static Velbebex.Devices.PS4000;
     using BrivaVik.Ranges;
 
     /// <summary>
@@ -66,7 +66,7 @@ namespace NoiseVibrationHarshness.DeviceConfig
 
                             if (pss != null)
                             {
-                                pss.Probe = pss.GetBuiltInProbe(PS4000Channel.PS4000Probes.RPM.ToString());
+                                pss.Probe = pss.GetBuiltInProbe(PS4000Channel.PS4000Probes.OpticalSensor.ToString());
                             }
 
                             var c = captureControl.Converter.Channel[channelId];
@@ -275,7 +275,7 @@ namespace NoiseVibrationHarshness.DeviceConfig
             {
                 if ((pss != null) && currentSource)
                 {
-                    pss.Probe = pss.GetBuiltInProbe(PS4000Channel.PS4000Probes.Current_420mA.ToString());
+                    pss.Probe = pss.GetBuiltInProbe(PS4000Channel.PS4000Probes.VibrationSensor.ToString());
                     if (pss.Probe == null)
                     {
                         captureControl.Converter.Channel[channelIndex].Set(new RangeD(-1, 1), ChannelCouplings.AC);

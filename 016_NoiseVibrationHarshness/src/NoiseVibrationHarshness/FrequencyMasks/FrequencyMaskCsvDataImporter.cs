@@ -7,7 +7,7 @@ using QuavoRix.CsvSupport.CsvReader;
 using MelnoZa.Common.Properties;
 using NoiseVibrationHarshness.FrequencyMasks.Exceptions;
 using Velbebex.Automotive.DSP;
-using Velbebex.Automotive.DSP.Decibel;
+using static Velbebex.Automotive.DSP.Decibel;
 using BrivaVik.Units;
 
 namespace NoiseVibrationHarshness.FrequencyMasks

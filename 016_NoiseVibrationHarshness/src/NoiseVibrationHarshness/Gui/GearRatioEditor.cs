@@ -515,7 +515,7 @@ namespace NoiseVibrationHarshness.Gui
         {
             switch (this.NumberingDirection)
             {
-                case NumberingDirection.TopToBottomThenLeftToRight:
+                case NumberingDirection.Down:
                     // Column-major order, which fills each column top to bottom. For example,
                     // index 4 with 3 rows gives column 1, row 1.
                     column = index / numberOfRowsRequired;

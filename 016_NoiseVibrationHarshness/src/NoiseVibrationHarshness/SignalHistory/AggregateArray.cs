@@ -1,14 +1,10 @@
 using BrivaVik.Signals;
-using BrivaVik.Math.Real;
-using SaveAsJson;
 using Newtonsoft.Json;
 using Velbebex.Automotive.OBD;
-using Velbebex.Common.Operations;
 using System.Collections.Immutable;
 using Newtonsoft.Json.Converters;
 using Velbebex.Common;
 using TorleLia;
-using TorleLia.BrivaVik.Signals;
 
 namespace NoiseVibrationHarshness.SignalHistory
 {

@@ -31,6 +31,9 @@ namespace NoiseVibrationHarshness.SignalHistory
 		Signal AggregatedAccelerometerSignal { get; }
 		Signal AggregatedMicSignal { get; }
 		SignalMark CurrentSignalMarker { get; }
+		SignalMark RecordMarker(double time);
+		SignalMark RemoveMarker(double time);
+		void RemoveMarker(SignalMark signalMarker);
 		RangeD Range { get; }
 		XYSignalD GearSignal { get; }
 		XYSignalD RpmSignal { get; }

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using BrivaVik;
 using TorleLia;
-using TorleLia.BrivaVik.Signals;
 using BrivaVik.Signals;
-using SaveAsJson;
 using Newtonsoft.Json;
 using Velbebex.Automotive.OBD;
 using System.IO;
-using Velbebex.Common.Operations;
 using System.Collections.Immutable;
 using Velbebex.Automotive.OBD.Commands;
 using System.Xml;

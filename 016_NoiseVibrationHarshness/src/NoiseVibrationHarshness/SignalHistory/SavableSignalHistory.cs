@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrivaVik.Signals;
-using BrivaVik.Core;
-using BrivaVik.Number.Sample;
-using SaveAsJson;
 
 using BrivaVik;
 using TorleLia;
-using TorleLia.BrivaVik.Signals;
-using TorleLia.Devices.NVH;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using BrivaVik.Units;
@@ -20,7 +15,6 @@ using System.Collections.Immutable;
 using Velbebex.Automotive.OBD.Commands;
 using TorleLia.BrivaVik.Core.Units;
 using NoiseVibrationHarshness.VibrationSettings;
-using Velbebex.Common.Operations;
 
 namespace NoiseVibrationHarshness.SignalHistory
 {

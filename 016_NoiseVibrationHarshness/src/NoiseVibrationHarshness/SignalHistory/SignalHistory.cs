@@ -25,6 +25,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using NoiseVibrationHarshness.Tach;
+using BrivaVik;
 
 namespace NoiseVibrationHarshness.SignalHistory
 {
@@ -109,6 +110,15 @@ namespace NoiseVibrationHarshness.SignalHistory
              _roadSpeed =
                 GetRpm(signal[1].RangeX.High, 0.25).ToList();
 
+        }
+
+        /// <summary>
+        ///     A history of the given signals with the given RPM points (loaded from a file), at the default aggregation rate.
+        /// </summary>
+        internal SignalHistory(Signal[] signal, int signalMarkerCount, List<PointD> rpm, IVibrationSettings vibrationSettings, ITachController tachController, UnitBase roadSpeedUnits) :
+            this(signal, signalMarkerCount, vibrationSettings, tachController, roadSpeedUnits, (int?)null)
+        {
+            _rpm = rpm;
         }
 
         private SignalHistory(Signal[] signal, int signalMarkerCount, IVibrationSettings vibrationSettings, ITachController tachController, UnitBase roadSpeedUnits, int? sampleRate) :
@@ -1111,7 +1121,7 @@ namespace NoiseVibrationHarshness.SignalHistory
                 var filterParameters = _vibrationSettings.AdvancedOptions.GetFilterParameters();
                 // When a filter is active, up to 10000 extra samples are taken on each side, so
                 // filter edge effects fall outside the part that is kept.
-                var filterMaxAdvance = filterParameters.Filter == FilterController.Filter.None ? 0 : 10000;   // samples of filter room before and after
+                var filterMaxAdvance = filterParameters.Filter == Velbebex.Automotive.DSP.FilterController.Filter.None ? 0 : 10000;   // samples of filter room before and after
 
                 foreach (var signal in _signal)
                 {

@@ -5,6 +5,7 @@ using System.Linq;
 using ICSharpCode.SharpZipLib.Zip;
 using Velbebex.Automotive.AdvancedConfiguration;
 using Velbebex.Common;
+using Velbebex.Common.ExtensionMethods;
 
 namespace NoiseVibrationHarshness.Tach
 {

@@ -227,7 +227,7 @@ namespace NoiseVibrationHarshness.Tach
 
             // For a transverse engine the differential ratio applies when the rear wheels are
             // driven; for other orientations it applies when the front wheels are driven.
-            if (engine.Position == EngineOrientation.Transverse)
+            if (engine.Position == EnginePosition.Front)
             {
                 if (powertrain.Transmission.DriveType.RearWheelsAreDriven())
                 {

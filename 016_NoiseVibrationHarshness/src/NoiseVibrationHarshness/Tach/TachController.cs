@@ -324,6 +324,14 @@ namespace NoiseVibrationHarshness.Tach
         {
             RecreateVciCommunicationHandler();
         }
+        /// <summary>
+        /// Builds the handler again from the current settings (after the advanced configuration changed).
+        /// </summary>
+        public void RecreateVciCommunicationHandler()
+        {
+            if (VciHandler != null)
+                ConnectVci();
+        }
         public void SetTachInputType(TachInputTypes newType)
         {
             if (newType != _tachInput)
@@ -409,7 +417,7 @@ namespace NoiseVibrationHarshness.Tach
                     // A window whose signal swings less than 0.5 in Y is treated as carrying no
                     // pulses and yields 0 Hz, so noise is not measured as a speed.
                     double frequency = CaptureBuffer.RangeY.Length < 0.5 ? 0 :
-                        Frequency.Measurement(SignalF.Convert(CaptureBuffer));
+                        Velbebex.Automotive.Signal_Measurements.Frequency.Measurement(SignalF.Convert(CaptureBuffer));
 
                     // Pulses per second times 60, divided by the marks per revolution; for example
                     // 50 Hz with 2 pulses per revolution gives 1500 RPM. A 0/0 result gives NaN

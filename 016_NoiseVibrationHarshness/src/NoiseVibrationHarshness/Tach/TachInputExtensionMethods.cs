@@ -6,13 +6,13 @@ namespace NoiseVibrationHarshness.Tach
         {
             // The electric vehicle OBD mode also goes through the VCI, so both types need a
             // communication handler.
-            return value == TachInputTypes.Vci ||
+            return value == TachInputTypes.OBDScan ||
                    value == TachInputTypes.ElectricVehicleViaObd;
         }
 
         public static bool DoesNotUseVehicleCommunicationInterface(this TachInputTypes value)
         {
-            return value != TachInputTypes.Vci &&
+            return value != TachInputTypes.OBDScan &&
                    value != TachInputTypes.ElectricVehicleViaObd;
         }
     }

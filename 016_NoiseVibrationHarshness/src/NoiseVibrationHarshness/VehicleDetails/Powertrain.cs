@@ -7,6 +7,7 @@ using MelnoZa.Common.Properties;
 using NoiseVibrationHarshness.DataTypes;
 using NoiseVibrationHarshness.VibrationSettings;
 using NoiseVibrationHarshness.Vibrations;
+using System.Linq;
 
 namespace NoiseVibrationHarshness.VehicleDetails
 {
@@ -184,7 +185,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
 			// Files before minor 8 hold no front tyre, and before minor 10 no rear tyre; defaults
 			// are used instead. From minor 9 the front tyre includes its master data.
 			frontTire = ((minor >= 8) ? new Tire(reader, minor >= 9, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup));
-			rearTire = ((minor >= 10) ? new Tire(reader, masterTireData: true, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup));
+			rearTire = ((minor >= 10) ? new Tire(reader, includeCorrectionFactor: true, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup));
 			// Only minor 8 to 10 files store pulley values after the tyres.
 			if (minor >= 8 && minor < 11)
 			{
@@ -283,7 +284,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
 				.Append(Engine.Code)
 				.Append(", ")
 				.Append(Engine.CylinderCount);
-			double[] gearRatios = Transmission.GearRatios;
+			double[] gearRatios = Transmission.GearRatios.ToArray();
 			foreach (double arg in gearRatios)
 			{
 				stringBuilder.Append(", ").Append(arg);

@@ -72,7 +72,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
                 masterPowertrains = ReadAccessDatabase(Query_String, masterSourceTmpPath);
             // Only user rows are loaded with displayTable set, so only they raise a message box
             // when rejected.
-            DataSet powertrainsFromDatabase = ReadAccessDatabase(Query_String, UserPath.NVHFilePath);
+            DataSet powertrainsFromDatabase = ReadAccessDatabase(Query_String, UserPath.UserDatabasePath);
             if (masterPowertrains != null)
                 powertrainList.AddRange(GetPowertainsFromDatabase(masterPowertrains, false, tireCorrectionFactorsLookup));
             if (powertrainsFromDatabase != null)
@@ -108,12 +108,12 @@ namespace NoiseVibrationHarshness.VehicleDetails
         {
             try
             {
-                FileInfo userFileInfo = new FileInfo(UserPath.NVHFilePath);
+                FileInfo userFileInfo = new FileInfo(UserPath.UserDatabasePath);
                 if (!userFileInfo.Exists)
                 {
                     if (userFileInfo.Directory != null && !userFileInfo.Directory.Exists)
                         userFileInfo.Directory.Create();
-                    File.Copy(GetDatabaseTmpPath(), UserPath.NVHFilePath);
+                    File.Copy(GetDatabaseTmpPath(), UserPath.UserDatabasePath);
                 }
             }
             catch (Exception ex)
@@ -201,10 +201,11 @@ namespace NoiseVibrationHarshness.VehicleDetails
                 // A row with an empty engine cell is skipped entirely.
                 if (!(row[ENGINE_Start_Index] is DBNull))
                 {
-                    // engineVersion and version are never reassigned, so a blank model or version
-                    // cell becomes an empty string, not the value from the row above.
+                    // A blank (merged) model or version cell takes the value from the row above.
                     string model = row[MODEL_Start_Index] as string ?? engineVersion;
                     string str1 = row[VERSION_Start_Index] as string ?? version;
+                    engineVersion = model;
+                    version = str1;
                     string style = row[STYLE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
                     string measuredModel1 = row[measuredModel1_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
                     string s = row[TRANSTYPE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
@@ -218,7 +219,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
                         result = 1;
                     // Only a leading "v" or "V" yields a V engine; every other prefix, including
                     // the unknown placeholder, is Inline.
-                    EngineConfiguration engineConfiguration = str3 == string.Empty ? EngineConfiguration.Inline : (str3.Substring(0, 1).Equals("v", StringComparison.CurrentCultureIgnoreCase) ? EngineConfiguration.V : EngineConfiguration.Inline);
+                    EngineConfiguration engineConfiguration = str3 == string.Empty ? EngineConfiguration.Stright : (str3.Substring(0, 1).Equals("v", StringComparison.CurrentCultureIgnoreCase) ? EngineConfiguration.VConfiguration : EngineConfiguration.Stright);
                     List<double> gr = new List<double>();
                     for(int i = firstGearRatioIndex; i < finalDriveRatio1Index; i++)
                     {

@@ -49,7 +49,7 @@ namespace NoiseVibrationHarshness.VibrationSettings
         /// value.
         /// </summary>
         private const int DefaultSubSampleBlockSize = 32768 * 16;
-        private const SPLWeighting DefaultSPLWeighting = SPLWeighting.Off;
+        private const SPLWeighting DefaultSPLWeighting = SPLWeighting.DbF;
         private const AccelerationUnitType DefaultGScale = AccelerationUnitType.G;
         /// <summary>
         /// Only written to XML. Never read back.

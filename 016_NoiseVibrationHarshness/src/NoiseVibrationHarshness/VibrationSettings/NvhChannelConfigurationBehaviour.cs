@@ -7,7 +7,6 @@ using MelnoZa.Common.Interfaces;
 using MelnoZa.Common.Properties;
 using Newtonsoft.Json.Linq;
 using Velbebex.Devices;
-using NoiseVibrationHarshness.Common.UI.GarraRioFormat;
 using NoiseVibrationHarshness.Oem;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.Vibrations;
@@ -342,7 +341,7 @@ namespace NoiseVibrationHarshness.VibrationSettings
             SensorOrientation orientationType = NvhHardwareConfiguration.NvhBoxConfigurations[interfaceIndex].Sensor.SensorOrientation;
             // An orientation of NotUsed gives an empty string, and the caller then leaves off the
             // bracketed suffix.
-            return orientationType != SensorOrientation.NotUsed ? SensorOrientationItem.CreateItem(orientationType).Text : string.Empty;
+            return orientationType != SensorOrientation.Unspecified ? SensorOrientationItem.CreateItem(orientationType).Text : string.Empty;
         }
 
         public string GetNotes(int channelIndex, DisplayMode displayMode)

@@ -7,23 +7,17 @@ using MelnoZa.Common;
 using MelnoZa.Common.Interfaces;
 using MelnoZa.Common.Security;
 using NoiseVibrationHarshness.AnalyserUnit;
-using NoiseVibrationHarshness.AnalyserUnit.AnalyserSettings;
 using NoiseVibrationHarshness.DataTypes;
 using NoiseVibrationHarshness.DeviceConfig;
 using NoiseVibrationHarshness.Gui.ChannelSetup;
-using NoiseVibrationHarshness.NvhWizard;
-using NoiseVibrationHarshness.Put;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration;
 using NvhHardwareConfiguration = NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.NvhHardwareConfiguration;
 using Velbebex;
 using Velbebex.Automotive.DSP;
-using Velbebex.Automotive.DSP.Decibel;
-using Velbebex.Automotive.GUI.controls;
+using static Velbebex.Automotive.DSP.Decibel;
 using Velbebex.Automotive.OBD;
-using Velbebex.Automotive.Oscilloscope.CustomSignalTemplates;
 using Velbebex.Devices;
-using BrivaVik.Range.RangeCalculations;
 using BrivaVik.Ranges;
 using BrivaVik.Units;
 
@@ -586,13 +580,13 @@ namespace NoiseVibrationHarshness.VibrationSettings
 
             switch (splWeighting)
             {
-                case SPLWeighting.A:
+                case SPLWeighting.DbA:
                     resultingUnits = DecibelABase.Instance;
                     break;
-                case SPLWeighting.B:
+                case SPLWeighting.DbB:
                     resultingUnits = DecibelBBase.Instance;
                     break;
-                case SPLWeighting.C:
+                case SPLWeighting.DbC:
                     resultingUnits = DecibelCBase.Instance;
                     break;
                 default:
@@ -648,6 +642,8 @@ namespace NoiseVibrationHarshness.VibrationSettings
             }
             return deviceSetupRequest;
         }
+
+        public SensorSetupItem[] AvailableSensorSetups => GetSupportedModes(converter, mFileLoadingBehaviour, ChannelConfig).ToArray();
 
         /// <summary>
         /// Supported sensor setups for this configuration.

@@ -29,7 +29,7 @@ namespace NoiseVibrationHarshness.Vibrations
         public static Image GetImage(this TransmissionDriveType driveType,
             EnginePosition enginePosition)
         {
-            if (enginePosition == EnginePosition.FrontOfVehicle) {
+            if (enginePosition == EnginePosition.Front) {
                 switch (driveType) {
                     case TransmissionDriveType.FrontWheelDrive:
                         return Resources.FwdIcon;

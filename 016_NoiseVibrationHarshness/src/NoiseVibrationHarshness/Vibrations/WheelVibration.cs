@@ -140,7 +140,7 @@ namespace NoiseVibrationHarshness.Vibrations
 		{
 			// For a longitudinal engine the front-driven case uses FinalDriveRatio1to4; for a
 			// transverse engine the rear-driven case does; all others use DifferentialRatio.
-			if (powertrain.Engine.Position == EnginePosition.Longitudinal)
+			if (powertrain.Engine.Position == EnginePosition.Front)
             {
                 if (!powertrain.Transmission.DriveType.RearWheelsAreDriven())
                 {
@@ -163,7 +163,7 @@ namespace NoiseVibrationHarshness.Vibrations
 	    /// </summary>
 	    private static Tire GetTire(IPowertrain powertrain)
 		{
-            if (powertrain.Engine.Position == EnginePosition.Longitudinal)
+            if (powertrain.Engine.Position == EnginePosition.Front)
             {
                 if (!powertrain.Transmission.DriveType.RearWheelsAreDriven())
                 {

@@ -11,6 +11,14 @@ namespace Velbebex.Common.Controls
     {
         public event EventHandler<ChangeConfirmingCheckBoxCancelEventArgs> UserCheckStateChangeConfirmation;
 
+        /// <summary>
+        /// Sets the check state from code, without asking <see cref="UserCheckStateChangeConfirmation"/>.
+        /// </summary>
+        public void SetChecked(bool isChecked)
+        {
+            Checked = isChecked;
+        }
+
         protected override void OnClick(EventArgs e)
         {
             var args = new ChangeConfirmingCheckBoxCancelEventArgs();

@@ -18,6 +18,14 @@ namespace Velbebex.Common.Controls
 
         public event EventHandler<ChangeConfirmingNumericUpDownCancelEventArgs> UserValueChangeConfirmation;
 
+        /// <summary>
+        /// Sets the value from code, without asking <see cref="UserValueChangeConfirmation"/>.
+        /// </summary>
+        public void SetValue(decimal value)
+        {
+            Value = value;
+        }
+
         public override void UpButton()
         {
             if (UserEdit)

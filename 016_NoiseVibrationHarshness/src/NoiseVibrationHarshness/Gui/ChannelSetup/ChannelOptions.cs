@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using MelnoZa.Common;
-using MelnoZa.UI;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.VibrationSettings;
 using Velbebex.Common.Controls;
@@ -96,7 +95,7 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
             writer.WriteStartElement("ChannelOptions");
 
             vibrationSettings.SaveXml(writer, savingDestination);
-            writer.WriteNode("MaxSignalHistorySize", _numericUpDownMaxSignalHistorySize.Value);
+            XmlHelper.WriteNode(writer, "MaxSignalHistorySize", _numericUpDownMaxSignalHistorySize.Value);
             TachSelector.WriteConfiguration(writer);
             writer.WriteEndElement();
         }
@@ -114,7 +113,7 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
 
             // Falls back to 200, the control's designer default, when the element is absent. The
             // control's range is 50 to 500.
-            int maxSignalHistorySize = node.ReadNode("MaxSignalHistorySize", 200);
+            int maxSignalHistorySize = XmlHelper.ReadNode(node, "MaxSignalHistorySize", 200);
             UiMaxSignalHistory = maxSignalHistorySize;
         }
 

@@ -14,7 +14,6 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
 	using MelnoZa.Common.Interfaces;
 	using MelnoZa.Common.Properties;
 
-	using NoiseVibrationHarshness.Compatibility;
 	using NoiseVibrationHarshness.VibrationSettings;
 	using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration;
 	using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes;

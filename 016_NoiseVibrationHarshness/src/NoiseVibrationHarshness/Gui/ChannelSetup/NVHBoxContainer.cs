@@ -4,13 +4,11 @@ using System.Linq;
 using System.Windows.Forms;
 using Velbebex;
 using MelnoZa.Common.Interfaces;
-using VelbebexDiag.Controls.DataOnly;
-using NoiseVibrationHarshness.Constants;
 using NoiseVibrationHarshness.VibrationSettings;
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration;
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes;
 using NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Sensor;
-using ProgramLanguages;
+using Axes = NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes;
 
 // ReSharper disable once CheckNamespace
 namespace NoiseVibrationHarshness.Gui.ChannelSetup
@@ -260,6 +258,20 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
         public void SetVibrationSettings(IVibrationSettings vibrationSettings)
         {
             _vibrationSettings = vibrationSettings;
+        }
+
+        /// <summary>
+        /// Shows one box's changed interface or sensor and the voltage ranges these allow.
+        /// </summary>
+        public void UpdateNoiseVibrationBox(NvhBoxConfiguration configuration, int boxIndex)
+        {
+            lock (_lockObject)
+            {
+                var nvhBoxControl = _boxes[boxIndex];
+                nvhBoxControl.Interface = configuration.Interface;
+                nvhBoxControl.Sensor = configuration.Sensor;
+                UpdateRange(configuration, nvhBoxControl);
+            }
         }
 
         public void UpdateSensor(int boxIndex, SensorInput sensor)

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using ProgramLanguages;
 
 // ReSharper disable once CheckNamespace
 namespace NoiseVibrationHarshness.Gui.ChannelSetup

@@ -26,10 +26,8 @@ using MelnoZa.Common;
 using MelnoZa.Common.Security;
 
 using NoiseVibrationHarshness.Tach;
-using NoiseVibrationHarshness.VehicleSpeedPulseSignalConversion;
 using NoiseVibrationHarshness.VibrationSettings;
 
-using QuavoRix.Collections;
 using Global = QuavoRix.Global;
 using Resources = NoiseVibrationHarshness.Properties.Resources;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
 using MelnoZa.Common;
-using NoiseVibrationHarshness.Common.Settings;
 using Velbebex.Common;
 using BrivaVik.Signals;
-using static NoiseVibrationHarshness.RegionRespectiveLocalization;
 
 namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
 {

@@ -1,4 +1,3 @@
-using NoiseVibrationHarshness.Common.Settings;
 using BrivaVik.Signals;
 
 namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic

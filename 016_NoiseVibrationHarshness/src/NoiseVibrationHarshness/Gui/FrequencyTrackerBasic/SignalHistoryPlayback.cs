@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using QuavoRix;
-using QuavoRix.Signals;
 using NoiseVibrationHarshness.SignalHistory;
 using NoiseVibrationHarshness.VibrationSettings;
 using Velbebex;

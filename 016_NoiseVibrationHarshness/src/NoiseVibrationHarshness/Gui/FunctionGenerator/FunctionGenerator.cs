@@ -13,6 +13,7 @@ using NoiseVibrationHarshness.Vibrations;
 using Velbebex.Automotive;
 
 using TorleLia.BrivaVik.Core.Units;
+using WaveProvider32 = MelnoZa.Common.Audio.WaveProvider32;
 
 namespace NoiseVibrationHarshness.Gui.FunctionGenerator
 {

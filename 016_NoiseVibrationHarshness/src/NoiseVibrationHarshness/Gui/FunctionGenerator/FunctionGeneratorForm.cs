@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using NoiseVibrationHarshness.Properties;
 using Velbebex.Common;
 using Velbebex.Common.Controls;
+using System.Linq;
 
 #endregion // Using Directives
 
@@ -331,7 +332,7 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
                 new VibrationComboBoxItem(Resources.FunctionGeneratorFixedFrequency, null)
             };
 
-            List<Vibration> enabledVibrations = this._vibrationController.EnabledVibrations();
+            List<Vibration> enabledVibrations = this._vibrationController.EnabledVibrations().ToList();
             foreach (Vibration thisVibration in enabledVibrations)
             {
                 vibrations.Add(new VibrationComboBoxItem(thisVibration.Tag, thisVibration));

@@ -188,7 +188,7 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
             UpdateModelCustomPulleyCollection(_pulleyValues.CustomPulleys);
             // Index 0 means Rpm and 1 means Speed. The constructor and the loader use the same
             // mapping.
-            _pulleyValues.PulleyValuesMeasurementType = pulleyMeasurementTypeComboBox.SelectedIndex == 0 ? PulleyValuesMeasurementType.Rpm : PulleyValuesMeasurementType.Speed;
+            _pulleyValues.PulleyValuesMeasurementType = pulleyMeasurementTypeComboBox.SelectedIndex == 0 ? PulleyValuesMeasurementType.Speed : PulleyValuesMeasurementType.Speed;
         }
 
         private void InitializeCarTransmissionUiWithCarData()
@@ -218,7 +218,7 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
                 numericUpDownWaterPumpPully.Value = (decimal) _pulleyValues.WaterPump;
                 numericUpDownPowerSteeringPump.Value = (decimal) _pulleyValues.PowerSteering;
                 InitializeUiCustomPulleyCollection(_pulleyValues.CustomPulleys);
-                pulleyMeasurementTypeComboBox.SelectedIndex = _pulleyValues.PulleyValuesMeasurementType == PulleyValuesMeasurementType.Rpm ? 0 : 1;
+                pulleyMeasurementTypeComboBox.SelectedIndex = _pulleyValues.PulleyValuesMeasurementType == PulleyValuesMeasurementType.Speed ? 0 : 1;
             }
             catch (Exception exception)
             {

@@ -129,12 +129,12 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
             m_dialogTextItems.Clear();
 
             // Any location other than InInventory gets the capturing-list wording.
-            if (Conflict.ExistingPidsLocation == PidsLocation.InInventory)
+            if (Conflict.ExistingPidsLocation == ExistingPidsLocation.Library)
                 PrepareForText(Properties.Resources.PidImportReplaceLibraryQuestion, false, 0);
             else
                 PrepareForText(Properties.Resources.PidImportReplaceCapturingListQuestion, false, 0);
 
-            if (Conflict.ExistingPidsLocation == PidsLocation.InInventory)
+            if (Conflict.ExistingPidsLocation == ExistingPidsLocation.Library)
                 PrepareForText(Properties.Resources.PidImportLibraryNote, true, kMessageLineGapAfterParagraph);
             else
                 PrepareForText(Properties.Resources.PidImportCapturingListNote, true, kMessageLineGapAfterParagraph);

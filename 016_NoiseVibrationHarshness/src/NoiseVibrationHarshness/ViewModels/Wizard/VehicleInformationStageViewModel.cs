@@ -68,7 +68,7 @@ public partial class VehicleInformationStageViewModel : ObservableObject
 
     private readonly ReadOnlyObservableCollection<string> readOnlyTransmissionCodes;
 
-    private readonly PowertrainComparer comparer = new PowertrainComparer();
+    private readonly ModelEngineTransmissionComparer comparer = new ModelEngineTransmissionComparer();
 
     [ObservableProperty]
     private int year = 2009;

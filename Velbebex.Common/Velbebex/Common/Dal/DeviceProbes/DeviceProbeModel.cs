@@ -73,7 +73,7 @@ namespace Velbebex.Common.Dal.DeviceProbes
                 if (entry.Channel < 0 || entry.Channel >= statuses.Length)
                     continue;
 
-                var probeStatus = new DeviceProbeStatus(entry.Channel, (VelbebexConnectProbe)entry.ProbeName, entry.Connected != 0, entry.Powered != 0);
+                var probeStatus = new DeviceProbeStatus(entry.Channel, (VelbebexConnectProbe)entry.ProbeName, entry.Connected != 0, entry.Powered != 0, entry.RequiresPower != 0);
                 statuses[entry.Channel] = probeStatus;
                 changed.Add(probeStatus);
             }

@@ -8,8 +8,9 @@ namespace Velbebex.Common.Dal.DeviceProbes
     /// </summary>
     public sealed class DeviceProbeStatus : IDeviceProbeStatus
     {
-        public DeviceProbeStatus(int channel, VelbebexConnectProbe? probeName, bool isConnected, bool isPowered)
+        public DeviceProbeStatus(int channel, VelbebexConnectProbe? probeName, bool isConnected, bool isPowered, bool requiresPower = false)
         {
+            RequiresPower = requiresPower;
             Channel = channel;
             ProbeName = probeName;
             IsConnected = isConnected;
@@ -24,13 +25,16 @@ namespace Velbebex.Common.Dal.DeviceProbes
 
         public bool IsPowered { get; }
 
+        public bool RequiresPower { get; }
+
         public override bool Equals(object obj)
         {
             return obj is IDeviceProbeStatus other
                 && other.Channel == Channel
                 && other.ProbeName == ProbeName
                 && other.IsConnected == IsConnected
-                && other.IsPowered == IsPowered;
+                && other.IsPowered == IsPowered
+                && other.RequiresPower == RequiresPower;
         }
 
         public override int GetHashCode()

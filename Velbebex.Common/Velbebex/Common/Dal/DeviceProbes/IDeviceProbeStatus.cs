@@ -19,6 +19,11 @@ namespace Velbebex.Common.Dal.DeviceProbes
 
         bool IsConnected { get; }
 
+        /// <summary>
+        /// The probe needs power from the scope to work.
+        /// </summary>
+        bool RequiresPower { get; }
+
         bool IsPowered { get; }
     }
 }

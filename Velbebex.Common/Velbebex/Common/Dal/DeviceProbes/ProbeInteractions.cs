@@ -14,6 +14,7 @@ namespace Velbebex.Common.Dal.DeviceProbes
         public int Channel;
         public int ProbeName;
         public int Powered;
+        public int RequiresPower;
     }
 
     /// <summary>

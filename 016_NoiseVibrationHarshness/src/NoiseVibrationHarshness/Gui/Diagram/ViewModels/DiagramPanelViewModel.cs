@@ -1,4 +1,3 @@
-using MelnoZa.Common.Common;
 using NoiseVibrationHarshness.AnalyserUnit;
 using NoiseVibrationHarshness.VibrationSettings;
 using NoiseVibrationHarshness.Vibrations;

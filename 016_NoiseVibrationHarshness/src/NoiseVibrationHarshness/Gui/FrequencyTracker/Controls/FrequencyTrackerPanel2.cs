@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BrivaVik.Ranges;
-using NoiseVibrationHarshness.VibrationAnalyser;
+using static NoiseVibrationHarshness.VibrationAnalyser;
 using NoiseVibrationHarshness.AnalyserUnit;
 
 namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
@@ -108,7 +108,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
         /// </summary>
         /// <param name="results">the request's result</param>
         /// <param name="request">the request the result belongs to</param>
-        public override void DeliverResults(VibrationAnalyserAllChannelResults results, Request request)
+        public void DeliverResults(VibrationAnalyserAllChannelResults results, Request request)
         {
             // Serialises delivery against other threads; the same lock is taken again when the
             // marshalled call runs on the UI thread, so the first pass must not hold it while

@@ -73,12 +73,12 @@ namespace NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Sensor
             switch (name)
             {
                 case "TA143":
-                    // Any orientation other than Lontitudinal gets the negative icon; names other
+                    // Any orientation other than Pos gets the negative icon; names other
                     // than these two return null.
-                    image = orientation == AxisOrientation.Lontitudinal ? Properties.Resources.Ta143YPosIcon : Properties.Resources.Ta143YNegIcon;
+                    image = orientation == AxisOrientation.Pos ? Properties.Resources.Ta143YPosIcon : Properties.Resources.Ta143YNegIcon;
                     break;
                 case "TA183":
-                    image = orientation == AxisOrientation.Lontitudinal ? Properties.Resources.Ta183YPosIcon : Properties.Resources.Ta183YNegIcon;
+                    image = orientation == AxisOrientation.Pos ? Properties.Resources.Ta183YPosIcon : Properties.Resources.Ta183YNegIcon;
                     break;
             }
             return image;

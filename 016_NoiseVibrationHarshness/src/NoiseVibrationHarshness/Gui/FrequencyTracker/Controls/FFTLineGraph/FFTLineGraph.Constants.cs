@@ -10,10 +10,7 @@ using QuavoRix;
 using NoiseVibrationHarshness.Vibrations;
 using MelnoZa.Common;
 using FFTDataArray = BrivaVik.Signals.SignalF;
-using QuavoRix.Helpers;
 using Velbebex.Automotive.OBD;
-using Velbebex.Automotive.DSP.Calculations;
-using BrivaVik.DSP;
 
 namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using Velbebex.Automotive.DSP;
-using BrivaVik.DSP;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;

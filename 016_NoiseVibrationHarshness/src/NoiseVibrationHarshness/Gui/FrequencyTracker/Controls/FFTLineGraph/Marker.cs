@@ -3,7 +3,6 @@ using System.Drawing;
 
 using MelnoZa.Common;
 
-using BrivaVik.DSP;
 using BrivaVik.Ranges;
 using BrivaVik.Units;
 
@@ -88,7 +87,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
             {
                 return InactivePosition switch
                 {
-                    InactivePosition.High => axis.Item1.High,
+                    InactivePosition.UpperLimit => axis.Item1.High,
                     _ => axis.Item1.Low,
                 };
             }
@@ -116,7 +115,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
                 // Dropping a marker exactly on either end of the axis turns it off and remembers
                 // which end.
                 Active = !value.Equals(xRange.Low) && !value.Equals(xRange.High);
-                InactivePosition = value.Equals(xRange.High) ? InactivePosition.High : InactivePosition.Low;
+                InactivePosition = value.Equals(xRange.High) ? InactivePosition.UpperLimit : InactivePosition.LowerLimit;
                 return;
             }
 
@@ -127,7 +126,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
             double yValue = yRange.Limit(graphArea.YAxisRange().ToRangeD().MappingToReverseRange(yRange).Invoke(p.Y));
             SetValueInUnits(yUnits, yValue);
             Active = !yValue.Equals(yRange.Low) && !yValue.Equals(yRange.High);
-            InactivePosition = yValue.Equals(yRange.Low) ? InactivePosition.Low : InactivePosition.High;
+            InactivePosition = yValue.Equals(yRange.Low) ? InactivePosition.LowerLimit : InactivePosition.UpperLimit;
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using QuavoRix;
-using NoiseVibrationHarshness.Signals;
 using Velbebex.Automotive.DSP;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
@@ -247,7 +246,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
         {
             if (!marker.IsActiveOnAxis(xAxis)) { return null; }
 
-            if (marker.Orientation == MarkerOrientation.Horizontal)
+            if (marker.Orientation == Orientation.Horizontal)
             {
                 float x = (float)RangeExtensions.MappingToRange(xAxis.Item1, graphArea.XAxisRange().ToRangeD()).Invoke(marker.ValueInUnits(xAxis.Item2));
 
@@ -338,7 +337,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
 
             if (!marker.Item1.IsActiveOnAxis(xAxis) || !marker.Item2.IsActiveOnAxis(xAxis)) { return null; }
 
-            if (marker.Item1.Orientation == MarkerOrientation.Horizontal)
+            if (marker.Item1.Orientation == Orientation.Horizontal)
             {
                 float x1 = (float)RangeExtensions.MappingToRange(xAxis.Item1, graphArea.XAxisRange().ToRangeD()).Invoke(marker.Item1.ValueInUnits(xAxis.Item2));
                 float x2 = (float)RangeExtensions.MappingToRange(xAxis.Item1, graphArea.XAxisRange().ToRangeD()).Invoke(marker.Item2.ValueInUnits(xAxis.Item2));

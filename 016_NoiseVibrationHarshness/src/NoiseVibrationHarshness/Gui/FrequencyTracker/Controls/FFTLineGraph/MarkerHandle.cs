@@ -46,7 +46,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
 
             // Horizontal markers get their handle just below the graph's bottom edge, and vertical
             // ones just left of its left edge. The extra 1 keeps the handle clear of the border.
-            if (Marker.Orientation == MarkerOrientation.Horizontal)
+            if (Marker.Orientation == System.Windows.Forms.Orientation.Horizontal)
             {
                 return new PointF((float)Math.Round(axis.Item1.MappingToRange(graphArea.XAxisRange().ToRangeD()).Invoke(value)), graphArea.Bottom + HandleSize / 2f + 1);
             }
@@ -95,7 +95,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
             {
                 return new RectangleF((float)(pt.X - HitAreaBreadth / 2), (float)(pt.Y - HitAreaBreadth / 2), HitAreaBreadth, HitAreaBreadth);
             }
-            else if (Marker.Orientation == MarkerOrientation.Horizontal)
+            else if (Marker.Orientation == System.Windows.Forms.Orientation.Horizontal)
             {
                 // The height adds HandleSize so the strip also covers the handle below the graph.
                 return new RectangleF((float)(pt.X - HitAreaBreadth / 2), graphArea.Top, HitAreaBreadth, graphArea.Height + HandleSize);
