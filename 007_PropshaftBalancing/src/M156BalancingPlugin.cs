@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Velbebex.Common;
 using Velbebex.Common.Dal.DeviceProbes;
-using Velbebex.Common.Undefined;
 using Velbebex.Devices;
 using NorleFen.DalDefinitions;
 using NorleFen.Resources;

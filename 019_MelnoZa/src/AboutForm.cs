@@ -3,7 +3,6 @@ using MelnoZa.Common;
 using Velbebex.Common;
 using Velbebex.Drivers;
 using Velbebex.Devices;
-using BrivaVik.ErrorReporting;
 using System;
 using System.Drawing;
 using System.Text;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using SysMon.UsageStats;
 using Velbebex.Common;
 
 partial class FirstRunDialog

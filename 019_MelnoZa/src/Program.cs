@@ -13,12 +13,10 @@ using Velbebex.UsageStats;
 
 using MelnoZa;
 using MelnoZa.Common;
-using MelnoZa.Common.Preferences;
 using MelnoZa.Common.ErrorMessageHandling;
 using Velbebex.WebServices;
 using SysMon.AppInfo;
 using NorleFen.Diagnostics.AppInfo;
-using Velbebex.ErrorReporting.CrashReporting;
 
 static class Program
 {
@@ -85,7 +83,14 @@ static class Program
 
   private static void AttachParentConsole()
   {
-    AttachConsole(-1);
+    // Without kernel32 (Mono with no stand-in) there is no console to attach to.
+    try
+    {
+      AttachConsole(-1);
+    }
+    catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+    {
+    }
   }
 
   private static void AddPluginFilesToCrashReport(IExceptionReporter exceptionReporter)

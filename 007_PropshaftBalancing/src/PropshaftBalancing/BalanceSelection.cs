@@ -14,7 +14,7 @@ namespace PropshaftBalancing
     /// Setup dialog that loads an existing balancing configuration into its controls and, on Start,
     /// builds a new configuration of the type matching the selected measurement and weight options.
     /// </summary>
-    public class BalanceSelection : Form, IDialogHost
+    public class BalanceSelection : Form, IBalanceDialog
     {
         #region Open VSEd
 
@@ -43,7 +43,7 @@ namespace PropshaftBalancing
                 _threePointRadioButton.Checked = true;
             }
 
-            // Index 0 is degrees and index 1 radians, the same order the Start handler reads back.
+            // Index 0 is degrees and index 1 millimetres, the same order the Start handler reads back.
             _angleUnits.SelectedIndex = original.AngleUnit == ImbalanceAngleUnit.Degrees ? 0 : 1;
             // Clamped up to the control minimum because assigning a value below Minimum to a
             // NumericUpDown throws.
@@ -52,7 +52,7 @@ namespace PropshaftBalancing
             // Relies on the enum order matching the combo items and the _units array: Grams,
             // GramMillimeters, GramCentimeters.
             _imbalanceUnit.SelectedIndex = (int)original.MagUnit;
-            _nutDirection.SelectedIndex = original.NumberingDirection == NumberingDirection.Anticlockwise ? 0 : 1;
+            _nutDirection.SelectedIndex = original.NumberingDirection == NumberingDirection.CounterClockwise ? 0 : 1;
 
             // Reset first so weight types without a stacking limit do not keep the designer
             // default.
@@ -68,7 +68,7 @@ namespace PropshaftBalancing
                 _splitWeights.Checked = dualNutConfig.SplitWeights;
                 _maxNutsToStack.Value = dualNutConfig.MaxNumberOfNutsToStack;
                 _dualNumNuts.Value = dualNutConfig.NumberOfPositions2;
-                _dualNutDirection.SelectedIndex = (dualNutConfig.NumberingDirection2 == NumberingDirection.Anticlockwise) ? 0 : 1;
+                _dualNutDirection.SelectedIndex = (dualNutConfig.NumberingDirection2 == NumberingDirection.CounterClockwise) ? 0 : 1;
             }
             else if (original is INutPlacementBalanceConfig)
             {
@@ -284,7 +284,7 @@ namespace PropshaftBalancing
                         NumberOfPositions = (Int32)_numNuts.Value,
                         SplitWeights = _splitWeights.Checked,
                         StartNumber = 1,
-                        NumberingDirection = _nutDirection.SelectedIndex == 0 ? NumberingDirection.Anticlockwise : NumberingDirection.Clockwise,
+                        NumberingDirection = _nutDirection.SelectedIndex == 0 ? NumberingDirection.CounterClockwise : NumberingDirection.Clockwise,
                         MaxNumberOfNutsToStack = (Int32)_maxNutsToStack.Value
                     };
                 }
@@ -295,10 +295,10 @@ namespace PropshaftBalancing
                         NumberOfPositions = (Int32)_numNuts.Value,
                         SplitWeights = _splitWeights.Checked,
                         StartNumber = 1,
-                        NumberingDirection = _nutDirection.SelectedIndex == 0 ? NumberingDirection.Anticlockwise : NumberingDirection.Clockwise,
+                        NumberingDirection = _nutDirection.SelectedIndex == 0 ? NumberingDirection.CounterClockwise : NumberingDirection.Clockwise,
                         MaxNumberOfNutsToStack = (Int32)_maxNutsToStack.Value,
                         NumberOfPositions2 = (Int32)_dualNumNuts.Value,
-                        NumberingDirection2 = _dualNutDirection.SelectedIndex == 0 ? NumberingDirection.Anticlockwise : NumberingDirection.Clockwise
+                        NumberingDirection2 = _dualNutDirection.SelectedIndex == 0 ? NumberingDirection.CounterClockwise : NumberingDirection.Clockwise
                     };
                 }
                 else if (_freeRadioButton.Checked)
@@ -351,7 +351,7 @@ namespace PropshaftBalancing
             }
 
             // Applied to every type, overriding what the initialisers set.
-            Config.NumberingDirection = _nutDirection.SelectedIndex == 0 ? NumberingDirection.Anticlockwise : NumberingDirection.Clockwise;
+            Config.NumberingDirection = _nutDirection.SelectedIndex == 0 ? NumberingDirection.CounterClockwise : NumberingDirection.Clockwise;
             Config.AvailableWeights = weights;
             Config.TrialWeight = (Double)_trialWeight.Value;
             Config.InbalanceLowThresh = (Double)_lowerThresh.Value;
@@ -363,7 +363,7 @@ namespace PropshaftBalancing
             Config.ShowDirectionOfRotation = _showDirectionOfRotation;
 
             Config.MagUnit = _units[_imbalanceUnit.SelectedIndex];
-            Config.AngleUnit = _angleUnits.SelectedIndex == 0 ? PropshaftBalancing.Config.Interfaces.ImbalanceAngleUnit.Degrees : PropshaftBalancing.Config.Interfaces.ImbalanceAngleUnit.Radians;
+            Config.AngleUnit = _angleUnits.SelectedIndex == 0 ? PropshaftBalancing.Config.Interfaces.ImbalanceAngleUnit.Degrees : PropshaftBalancing.Config.Interfaces.ImbalanceAngleUnit.Millimeters;
             // Truncated to an integer; the control has no decimal places.
             Config.Circumference = (Int32)_circumference.Value;
 
@@ -1030,10 +1030,10 @@ namespace PropshaftBalancing
         #endregion
 
         /// <summary>
-        /// Explicit IDialogHost implementation so callers can show the dialog through the
+        /// Explicit IBalanceDialog implementation so callers can show the dialog through the
         /// interface.
         /// </summary>
-        System.Windows.Forms.DialogResult IDialogHost.ShowDialog(IWin32Window win32Window)
+        System.Windows.Forms.DialogResult IBalanceDialog.ShowDialog(IWin32Window win32Window)
         {
             return this.ShowDialog(win32Window);
         }

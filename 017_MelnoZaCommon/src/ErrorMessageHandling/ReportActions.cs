@@ -25,6 +25,8 @@ namespace MelnoZa.Common.ErrorMessageHandling
         // The names the host uses for the same actions.
         ShowErrorMessageMsgBox = ShowMessageBox,
         WriteToLogFile = WriteToTracer,
-        ReportToUser = Auto,
+        // Reporting to the user ends a run without a GUI (a command-line conversion), with the
+        // exit code given.
+        ReportToUser = Auto | ExitApplicationIfGuiErrorDisplayIsSuppressed,
     }
 }

@@ -7,7 +7,6 @@ namespace MelnoZa
 
     using MelnoZa.Common.Audio;
     using MelnoZa.Common.Interfaces;
-    using MelnoZa.Common.Logging;
 
     using Velbebex;
     using Velbebex.Common;

@@ -5,13 +5,11 @@ namespace MelnoZa
     using System.Collections.Generic;
     using System.Globalization;
     using MelnoZa.Common;
-    using MelnoZa.Common.Autoscan;
     using MelnoZa.Common.Interfaces;
     using MelnoZa.Common.Options;
     using MelnoZa.Common.Security;
 
     using Velbebex.Common;
-    using Velbebex.Common.VehicleLibrary;
 
     using TorleLia.BrivaVik.Core.Units;
 
@@ -40,7 +38,7 @@ namespace MelnoZa
             commonOptions["program.usesound"] = new BoolOption(Properties.Resources.Caption_UseSound, true);
 
             // measurement system
-            commonOptions["program.measurementsystem"] = new EnumOption<MeasurementSystems>(Properties.Resources.Caption_MeasurementSystem, MeasurementSystems.None);
+            commonOptions["program.measurementsystem"] = new EnumOption<MeasurementSystems>(Properties.Resources.Caption_MeasurementSystem, MeasurementSystems.Default);
 
             // execution id
             commonOptions["program.executionid"] = new StringOption(string.Empty, string.Empty);
@@ -49,7 +47,16 @@ namespace MelnoZa
             commonOptions["unit.temperature"] = new UnitOption(Properties.Resources.Caption_TemperatureUnit, StaticUnits.Temperature);
 
             // pressure unit
-            commonOptions["unit.pressure"] = new UnitOption(Properties.Resources.Caption_PressureUnit, StaticUnits.Pressure);
+            // The pressure unit's identity is a hidden value (BUILD.md decision 1); without it only
+            // this option is left out.
+            try
+            {
+                commonOptions["unit.pressure"] = new UnitOption(Properties.Resources.Caption_PressureUnit, StaticUnits.Pressure);
+            }
+            catch (Converters.HiddenValueException exception)
+            {
+                Tracer.WriteException(TraceLevel.Warning, "Pressure unit option left out", exception, true);
+            }
 
             // road speed unit
             UnitBase defaultSpeedUnit = RoadSpeedUnits.Mph; // default
@@ -148,13 +155,13 @@ namespace MelnoZa
                 // if the value was replaced by another type.
                 var measurementSystemOption = (MeasurementSystems)commonOptions["program.measurementsystem"].Value;
 
-                // None means the value follows the machine's region: for example, a metric region
-                // gives MetricUnits and a region that is not metric gives ImperialUnits.
-                if (measurementSystemOption == MeasurementSystems.None)
+                // Default means the value follows the machine's region: for example, a metric region
+                // gives Metric and a region that is not metric gives Imperial.
+                if (measurementSystemOption == MeasurementSystems.Default)
                 {
                     measurementSystemOption = System.Globalization.RegionInfo.CurrentRegion.IsMetric
-                                                  ? MeasurementSystems.MetricUnits
-                                                  : MeasurementSystems.ImperialUnits;
+                                                  ? MeasurementSystems.Metric
+                                                  : MeasurementSystems.Imperial;
                 }
 
                 return measurementSystemOption;

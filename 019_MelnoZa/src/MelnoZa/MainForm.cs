@@ -90,6 +90,7 @@ namespace MelnoZa
 		private IntelligentProbeErrorMessage _intelligentProbeErrorMessage;
 
 	    private static bool s_preventInitialFormActivation;
+		private bool noDriverFamilySupported;
 
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.OpenFileDialog OpenFileDialog;
@@ -178,6 +179,7 @@ namespace MelnoZa
 			if (!ConversionRequested)
 			{
 				InitializeDrivers(out bool ps3KSupported, out bool ps4KSupported, out bool ps4KASupported);
+				noDriverFamilySupported = !(ps3KSupported || ps4KSupported || ps4KASupported);
 				MelnozaUsageStats.CurrentConverter = () => Converter;
 				MelnozaUsageStats.UsageStatsAddress = UsageStatsAddress;
 				DeviceManager.AllowGarraRio3000 = ps3KSupported;
@@ -197,7 +199,8 @@ namespace MelnoZa
 			Tracer.WriteLine(TraceLevel.Info, "commandLineParser.NotesFile = \"" + commandLineParser.NotesFile + "\"", true);
 			HandleDebugCommandLineOptions(commandLineParser);
 
-			if (!string.IsNullOrEmpty(commandLineParser.PluginName))
+			// A name that is not among the loaded plug-ins is traced by FindByName and ignored.
+			if (!string.IsNullOrEmpty(commandLineParser.PluginName) && PluginLoader.FindByName(commandLineParser.PluginName))
 			{
 				SetupPluginWithName(commandLineParser.PluginName);
 			}
@@ -1526,11 +1529,14 @@ namespace MelnoZa
 				var pluginControl = plugin.Control;
 
 				// A plug-in without a control is not hosted. The previous plug-in becomes current
-				// again.
+				// again, its control back in the plug-in area.
 				if (pluginControl == null)
 				{
 					currentPlugin = oldPlugin;
-					TopToolStripPanel.Controls.Add(currentPlugin.Control);
+					if (currentPlugin?.Control != null)
+					{
+						_pluginPanel.Controls.Add(currentPlugin.Control);
+					}
 					return;
 				}
 
@@ -2876,6 +2882,13 @@ namespace MelnoZa
 				return;
 			}
 
+			// With no driver family supported, device enumeration never completes, so a file named
+			// on the command line is loaded here.
+			if (noDriverFamilySupported)
+			{
+				TryLoadFilesFromCommandLine();
+			}
+
 			// The usage-statistics consent dialog appears until a choice has been stored.
 			if (!((UsageStatsManager)MelnozaUsageStats.Instance).Preferences.HasSetPreference)
 			{
@@ -3113,10 +3126,10 @@ namespace MelnoZa
 		/// </summary>
 		private void ThrowUiExceptionAfterDelay()
 		{
-			// Debug option run on a pool thread. Invoke rethrows the exception on the UI thread to
-			// exercise UI exception handling.
+			// Debug option run on a pool thread. BeginInvoke throws the exception on the UI thread to
+			// exercise UI exception handling (Invoke would hand it back to this pool thread).
 			Thread.Sleep(3000);
-			Invoke((MethodInvoker) (() => throw new Exception("Test Thread Exception")));
+			BeginInvoke((MethodInvoker) (() => throw new Exception("Test Thread Exception")));
 		}
 	}
 }

@@ -9,14 +9,9 @@ using System.Reactive.Subjects;
 using System.Reactive;
 using Velbebex.Devices;
 using Velbebex.Automotive;
-using Velbebex.Encoders;
 using Velbebex.Common;
-using Velbebex.Common.DeviceControl;
-using Velbebex.Common.Plugins;
 using Velbebex.Common.Controls;
 using Velbebex.Common.Dal.DeviceProbes;
-using Velbebex.MVVM.ViewModels.Base;
-using Velbebex.DAL;
 using MelnoZa.Properties;
 
 using MelnoZa.Common;
@@ -30,10 +25,9 @@ namespace MelnoZa
     public class MenuPlugin : MelnoZaPlugin
     {
         /// <summary>
-        /// Trimmed from both ends of the colour string, so "0xFF8800" and "FF8800" parse alike; a
-        /// trailing 0 in the value itself would also be trimmed.
+        /// Removed from the start of the colour string, so "0xFF8800" and "FF8800" parse alike.
         /// </summary>
-        static readonly char[] hexPrefixChars = new char[] { '0', 'x', 'X' };
+        const string hexPrefix = "0x";
 
         /// <summary> 
         /// Required designer variable.
@@ -79,7 +73,12 @@ namespace MelnoZa
             {
                 // The resource is read as hex; a missing or non-hex value makes int.Parse throw
                 // inside OnPaint.
-                int rgbValue = int.Parse(AppResources.GetString("splash_back_color", true, false).Trim(hexPrefixChars), System.Globalization.NumberStyles.HexNumber);
+                string backColor = AppResources.GetString("splash_back_color", true, false);
+                if (backColor.StartsWith(hexPrefix, StringComparison.OrdinalIgnoreCase))
+                {
+                    backColor = backColor.Substring(hexPrefix.Length);
+                }
+                int rgbValue = int.Parse(backColor, System.Globalization.NumberStyles.HexNumber);
                 // Only the low 24 bits are used and alpha is always opaque, e.g. 0x1E90FF gives
                 // R=30, G=144, B=255.
                 using (Brush brush = new SolidBrush(Color.FromArgb((rgbValue & 0xFF0000) >> 16, (rgbValue & 0xFF00) >> 8, (rgbValue & 0xFF))))

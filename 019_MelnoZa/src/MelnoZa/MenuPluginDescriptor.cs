@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Velbebex.Devices;
-using Velbebex.Common.DeviceControl;
-using Velbebex.Common.Plugins;
 using Velbebex.Common;
 using MelnoZa.Properties;
 using MelnoZa.Common;

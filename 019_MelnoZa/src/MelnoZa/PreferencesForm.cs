@@ -132,11 +132,24 @@ namespace MelnoZa
 			comboRoadSpeed.Items.Add( new ListItem<UnitBase>( RoadSpeedUnits.Kph, RoadSpeedUnits.Kph.Symbol ) );
 		}
 
+		/// <summary>
+		/// The pressure units' identities are hidden values (BUILD.md decision 1); without them the
+		/// pressure combo stays empty and disabled, and the rest of the form works.
+		/// </summary>
 		private void AddPressureUnits()
 		{
-			comboBoxPressureUnit.Items.Add( new ListItem<UnitBase>( StaticUnits.PressureBar, StaticUnits.PressureBar.Symbol ) );
-			comboBoxPressureUnit.Items.Add( new ListItem<UnitBase>( StaticUnits.PressurePsi, StaticUnits.PressurePsi.Symbol ) );
-			comboBoxPressureUnit.Items.Add( new ListItem<UnitBase>( StaticUnits.Pressure, StaticUnits.Pressure.Symbol ) );
+			try
+			{
+				comboBoxPressureUnit.Items.Add( new ListItem<UnitBase>( StaticUnits.PressureBar, StaticUnits.PressureBar.Symbol ) );
+				comboBoxPressureUnit.Items.Add( new ListItem<UnitBase>( StaticUnits.PressurePsi, StaticUnits.PressurePsi.Symbol ) );
+				comboBoxPressureUnit.Items.Add( new ListItem<UnitBase>( StaticUnits.Pressure, StaticUnits.Pressure.Symbol ) );
+			}
+			catch ( Converters.HiddenValueException exception )
+			{
+				Tracer.WriteException( TraceLevel.Warning, "Pressure units not available", exception, true );
+				comboBoxPressureUnit.Items.Clear();
+				comboBoxPressureUnit.Enabled = false;
+			}
 		}
 
 		private void AddTemperatureUnits()
@@ -149,7 +162,7 @@ namespace MelnoZa
 		{
 			foreach ( MeasurementSystems measurementSystem in Enum.GetValues( typeof( MeasurementSystems ) ) )
 			{
-				if ( measurementSystem == MeasurementSystems.Unknown ) continue;
+				if ( measurementSystem == MeasurementSystems.UserDefined ) continue;
 				comboBoxMeasurementSystem.Items.Add( new MeasurementSystemItem( measurementSystem ) );
 			}
 		}
@@ -175,14 +188,15 @@ namespace MelnoZa
 			ICommonOptions resolver = SimpleIoC.Current.Resolve<ICommonOptions>();
 			UnitBase defaultUnit = ( (Unit) resolver.Option( "unit.temperature" ).Value ).Base;
 			comboBoxTemperatureUnit.SelectedItem = defaultUnit;
-			comboBoxPressureUnit.SelectedItem = ( (Unit) resolver.Option( "unit.pressure" ).Value ).Base;
+			if ( comboBoxPressureUnit.Enabled )
+				comboBoxPressureUnit.SelectedItem = ( (Unit) resolver.Option( "unit.pressure" ).Value ).Base;
 			comboRoadSpeed.SelectedItem = ( (Unit) resolver.Option( "unit.roadspeed" ).Value ).Base;
 
 			SetLanguageSetting();
 		}
 
 		/// <summary>
-		/// An unparseable stored value falls back to NotSet. Selecting the matching item raises
+		/// An unparseable stored value falls back to Default. Selecting the matching item raises
 		/// comboBoxMeasurementSystem_SelectedIndexChanged, which writes the value back to
 		/// preferences.
 		/// </summary>
@@ -192,7 +206,7 @@ namespace MelnoZa
 			if ( !Enum.TryParse( preferences[ "user.measurementsystem" ], out measurementSystem ) )
 			{
 				Tracer.WriteLine( TraceLevel.Warning, "Unrecognized measurement system string used", true );
-				measurementSystem = MeasurementSystems.NotSet;
+				measurementSystem = MeasurementSystems.Default;
 			}
 			for ( int i = 0; i < comboBoxMeasurementSystem.Items.Count; ++i )
 				if ( ( (MeasurementSystemItem) comboBoxMeasurementSystem.Items[ i ] ).Value == measurementSystem )
@@ -309,7 +323,8 @@ namespace MelnoZa
 
 			var temperatureUnit = ( (ListItem<UnitBase>) comboBoxTemperatureUnit.SelectedItem ).Value;
 			resolver.Option( "unit.temperature" ).Value = temperatureUnit;
-			resolver.Option( "unit.pressure" ).Value = ( (ListItem<UnitBase>) comboBoxPressureUnit.SelectedItem ).Value;
+			if ( comboBoxPressureUnit.Enabled )
+				resolver.Option( "unit.pressure" ).Value = ( (ListItem<UnitBase>) comboBoxPressureUnit.SelectedItem ).Value;
 			resolver.Option( "unit.roadspeed" ).Value = ( (ListItem<UnitBase>) comboRoadSpeed.SelectedItem ).Value;
 
 			usageStatisticsPanel1.SaveChanges();
@@ -350,7 +365,7 @@ namespace MelnoZa
 
 			if ( result == DialogResult.Yes )
 			{
-				CultureSettings.LanguagePreference = cultureToApply;
+				Program.MainForm.LanguagePreference = cultureToApply;
 				Application.Restart();
 			}
 
@@ -359,8 +374,8 @@ namespace MelnoZa
 		}
 
 		/// <summary>
-		/// Selecting a system overwrites the three unit combos with that system's defaults. NotSet
-		/// is stored as NotSet, but the units follow the current region: metric regions get Metric
+		/// Selecting a system overwrites the three unit combos with that system's defaults. Default
+		/// is stored as Default, but the units follow the current region: metric regions get Metric
 		/// units, all others get Imperial units.
 		/// </summary>
 		private void comboBoxMeasurementSystem_SelectedIndexChanged( object sender, EventArgs e )
@@ -370,7 +385,7 @@ namespace MelnoZa
 			preferences[ "user.measurementsystem" ] = selectedMeasurementSystem.ToString();
 			Tracer.WriteLine( TraceLevel.Info, string.Format( "Measurement system changed to {0}", selectedMeasurementSystem ), true );
 
-			if ( selectedMeasurementSystem == MeasurementSystems.NotSet )
+			if ( selectedMeasurementSystem == MeasurementSystems.Default )
 			{
 				selectedMeasurementSystem = RegionInfo.CurrentRegion.IsMetric ? MeasurementSystems.Metric : MeasurementSystems.Imperial;
 				Tracer.WriteLine( TraceLevel.Info, string.Format( "System default is {0}", selectedMeasurementSystem ), true );
@@ -381,13 +396,15 @@ namespace MelnoZa
 			{
 				case MeasurementSystems.Metric:
 						comboBoxTemperatureUnit.SelectedItem = StaticUnits.Temperature;
-						comboBoxPressureUnit.SelectedItem = StaticUnits.PressureBar;
+						if ( comboBoxPressureUnit.Enabled )
+							comboBoxPressureUnit.SelectedItem = StaticUnits.PressureBar;
 						comboRoadSpeed.SelectedItem = RoadSpeedUnits.Kph;
 					break;
 
 				case MeasurementSystems.Imperial:
 						comboBoxTemperatureUnit.SelectedItem = StaticUnits.TemperatureF;
-						comboBoxPressureUnit.SelectedItem = StaticUnits.PressurePsi;
+						if ( comboBoxPressureUnit.Enabled )
+							comboBoxPressureUnit.SelectedItem = StaticUnits.PressurePsi;
 						comboRoadSpeed.SelectedItem = RoadSpeedUnits.Mph;
 					break;
 			}

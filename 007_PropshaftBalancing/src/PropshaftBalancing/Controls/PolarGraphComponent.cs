@@ -7,7 +7,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Velbebex.Automotive.DSP;
 using Velbebex.Common;
-using VelbebexDiag.Controls;
 using PropshaftBalancing.Config.Interfaces;
 using PropshaftBalancing.WeightPlacement;
 
@@ -360,7 +359,7 @@ namespace PropshaftBalancing.Controls
 
             switch (_style)
             {
-                case WeightStyle.Unspecified:
+                case WeightStyle.Nut:
                     {
                         if (_weightPlacementPoints != null)
                         {
@@ -379,7 +378,7 @@ namespace PropshaftBalancing.Controls
                         break;
                     }
                 case WeightStyle.Jubilee:
-                case WeightStyle.Unicorn:
+                case WeightStyle.Free:
                     {
                         using (SolidBrush brush = new SolidBrush(Color.FromArgb(50, 50, 50)))
                         {
@@ -388,8 +387,8 @@ namespace PropshaftBalancing.Controls
                                 gdi.SmoothingMode = SmoothingMode.HighQuality;
 
                                 // _config is dereferenced here without a null check, so Config
-                                // must be set before painting with the Jubilee or Unicorn style.
-                                if (_config.AngleUnit == AngleUnitType.Degree)
+                                // must be set before painting with the Jubilee or Free style.
+                                if (_config.AngleUnit == ImbalanceAngleUnit.Degrees)
                                 {
                                     drawDegreeCircle(gdi, labelRadius, pen, brush);
                                 }
@@ -431,11 +430,11 @@ namespace PropshaftBalancing.Controls
 
                 if (!string.IsNullOrEmpty(w.Label))
                 {
-                    // For the Unspecified style the label is pulled inward by 2 * WEIGHT_RADIUS
+                    // For the Nut style the label is pulled inward by 2 * WEIGHT_RADIUS
                     // (36 px). For the other styles it is pushed outward by 1.8 * 36 = 64.8 px,
                     // clearing the scale ring and the clamp image.
-                    int weightLabelLargeCx = (int)Math.Round(_cx + (labelRadius + (_style == WeightStyle.Unspecified ? -1f : 1.8f) * WEIGHT_RADIUS * 2f) * Math.Sin(w.Phase)) - WEIGHT_RADIUS / 2;
-                    int weightLabelLargeCy = (int)Math.Round(_cy + (labelRadius + (_style == WeightStyle.Unspecified ? -1f : 1.8f) * WEIGHT_RADIUS * 2f) * Math.Cos(w.Phase)) - WEIGHT_RADIUS / 2;
+                    int weightLabelLargeCx = (int)Math.Round(_cx + (labelRadius + (_style == WeightStyle.Nut ? -1f : 1.8f) * WEIGHT_RADIUS * 2f) * Math.Sin(w.Phase)) - WEIGHT_RADIUS / 2;
+                    int weightLabelLargeCy = (int)Math.Round(_cy + (labelRadius + (_style == WeightStyle.Nut ? -1f : 1.8f) * WEIGHT_RADIUS * 2f) * Math.Cos(w.Phase)) - WEIGHT_RADIUS / 2;
                     SizeF size = gdi.MeasureString(w.Label, _robotoBoldLarge);
                     // The label position is clamped so the measured text stays at least 1 px
                     // inside the control bounds.
@@ -598,7 +597,7 @@ namespace PropshaftBalancing.Controls
                         p2 = calcSubPoint(_cx, _cy, labelRadius * 1.05f, angle);
                         gdi.DrawLine(brush, p1, p2);
                         p2 = calcSubPoint(_cx, _cy, labelRadius * 1.1f, angle);
-                        string s = string.Format("{0}{1}", sMalus, _config.AngleUnit == AngleUnitType.Degree
+                        string s = string.Format("{0}{1}", sMalus, _config.AngleUnit == ImbalanceAngleUnit.Degrees
                                                  ? MelnoZa.Common.Properties.Resources.Units_Degrees_ShortName
                                                  : "mm");
                         SizeF stringSize = gdi.MeasureString(s, _robotoBoldFont2);
@@ -671,7 +670,7 @@ namespace PropshaftBalancing.Controls
             }
             int iXStart = (int)(Width * (LEFT_SEPERATOR / 2)) + 10;
             string sAngle;
-            if (_config.AngleUnit == AngleUnitType.Degree)
+            if (_config.AngleUnit == ImbalanceAngleUnit.Degrees)
             {
                 double degree = ProcessingFunctions.RadianToDegree(pList.Vector.Phase);
                 sAngle = string.Format(MelnoZa.Common.Properties.Resources.MessagePart_CurrentImbalanceAngle, degree, MelnoZa.Common.Properties.Resources.Units_Degrees_ShortName);
@@ -681,7 +680,7 @@ namespace PropshaftBalancing.Controls
                 // Phase in radians is converted to arc length: Circumference * phase / 2π. For
                 // example, with a 300 mm circumference, a phase of π gives 150 mm.
                 double degreeMm = _config.Circumference * pList.Vector.Phase / (2 * Math.PI);
-                var unit = _config.AngleUnit == AngleUnitType.Degree ? MelnoZa.Common.Properties.Resources.Units_Degrees_ShortName : "mm";
+                var unit = _config.AngleUnit == ImbalanceAngleUnit.Degrees ? MelnoZa.Common.Properties.Resources.Units_Degrees_ShortName : "mm";
                 sAngle = string.Format(MelnoZa.Common.Properties.Resources.MessagePart_CurrentImbalanceAngle, degreeMm, unit);
             }
             using (Brush color = new SolidBrush(Color.Black))

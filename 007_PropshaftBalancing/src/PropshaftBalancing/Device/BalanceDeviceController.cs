@@ -272,5 +272,17 @@ namespace PropshaftBalancing.Device {
                 converter = null;
             }
         }
+
+        /// <summary>
+        /// Starts the next block capture once the previous one has been read; Start applies the
+        /// channel setup again. Nothing is started after dispose or once the converter is gone.
+        /// </summary>
+        private void RestartOnAnotherThread(object state) {
+            lock (syncRoot) {
+                if (!disposed && converter != null) {
+                    Start();
+                }
+            }
+        }
     }
 }

@@ -85,7 +85,7 @@ namespace PropshaftBalancing.WeightPlacement
             get {
                 StringBuilder sb = new StringBuilder();
                 sb.Append(Resources.JubileePlaceFirstClampMarkZero);
-                sb.Append(Config.AngleUnit == AngleUnit.Degrees
+                sb.Append(Config.AngleUnit == ImbalanceAngleUnit.Degrees
                     ? String.Format(Resources.JubileePlaceSecondClampAtX, GetLabel(Math.PI))
                     : String.Format(Resources.JubileePlaceSecondClampAtXFromZero, GetLabel(Math.PI)));
                 return sb.ToString();
@@ -172,7 +172,7 @@ namespace PropshaftBalancing.WeightPlacement
         private String GetLabel(double phase)
         {
             double label = RoundToNearest10(Scale(ProcessingFunctions.RadianToDegree(phase)));
-            String unitLabel = Config.AngleUnit == AngleUnit.Degrees ? MelnoZa.Common.Properties.Resources.Units_Degrees_ShortName : "mm";
+            String unitLabel = Config.AngleUnit == ImbalanceAngleUnit.Degrees ? MelnoZa.Common.Properties.Resources.Units_Degrees_ShortName : "mm";
             return String.Format("{0:##0}{1}", label, unitLabel);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Text;
 using Velbebex.Automotive.DSP;
@@ -53,7 +54,7 @@ namespace PropshaftBalancing.WeightPlacement
             // A negative spacing makes the numbers increase anticlockwise; position n sits at n ×
             // spacing, labelled n + startNumber.
             _mRadianSpacing = (Math.PI * 2.0) / numberOfPositions;
-            if (numberingDirection == NumberingDirection.Anticlockwise) {
+            if (numberingDirection == NumberingDirection.CounterClockwise) {
                 _mRadianSpacing = -1.0 * _mRadianSpacing;
             }
             _weightPoints = new List<WeightPlacementPoint>();
@@ -268,9 +269,8 @@ namespace PropshaftBalancing.WeightPlacement
             }
 
             point.IdealWeight = v.Magnitude;
-            // The shown weights are the sum of the first two elements only, so a stack of three or
-            // more nuts is under-reported.
-            point.Weight = FormatWeight(weights.Length == 1 ? weights[0] : weights[0] + weights[1]);
+            // The shown weight is the whole stack, up to MaxNumberOfNutsToStack nuts.
+            point.Weight = FormatWeight(weights.Sum());
             point.Color = _placedColour;
         }
 
@@ -288,10 +288,10 @@ namespace PropshaftBalancing.WeightPlacement
                 return false;
             }
             nearest.IdealWeight = magA;
-            nearest.Weight = FormatWeight(weightsA.Length == 1 ? weightsA[0] : weightsA[0] + weightsA[1]);
+            nearest.Weight = FormatWeight(weightsA.Sum());
             nearest.Color = _placedColour;
             nextNearest.IdealWeight = magB;
-            nextNearest.Weight = FormatWeight(weightsB.Length == 1 ? weightsB[0] : weightsB[0] + weightsB[1]);
+            nextNearest.Weight = FormatWeight(weightsB.Sum());
             nextNearest.Color = _placedColour;
             return true;
         }

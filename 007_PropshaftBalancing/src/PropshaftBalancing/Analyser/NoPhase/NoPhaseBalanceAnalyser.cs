@@ -8,6 +8,10 @@ using PropshaftBalancing.Device;
 using BrivaVik;
 using BrivaVik.Signals;
 using PropshaftBalancing.Printing;
+using PropshaftBalancing.Config.Interfaces;
+using PropshaftBalancing.Controls;
+using PropshaftBalancing.Properties;
+using PropshaftBalancing.WeightPlacement;
 
 namespace PropshaftBalancing.Analyser.NoPhase
 {
@@ -91,6 +95,61 @@ namespace PropshaftBalancing.Analyser.NoPhase
         /// When set, each capture is also shown live as a scaled realtime vector.
         /// </summary>
         private bool shouldShowFinal;
+
+        /// <summary>
+        /// Registers the steps as the strobe analyser does: baseline, three trial-weight runs at 0,
+        /// +120° and -120°, verification and free run. The trial steps carry their number in the
+        /// description, since the step list finds a step by its description.
+        /// </summary>
+        public NoPhaseBalanceAnalyser(Action<Action> synchronousInvoker, IBalanceUIControl balanceUI, IBalanceConfig config, IWeightPlacement weightPlacement)
+            : base(synchronousInvoker, balanceUI, config, weightPlacement)
+        {
+            messageWriter = new BalanceMessageWriter(balanceUI);
+            scalingFactor = 1;
+            var actions = new StepActions { analyser = this, placement = weightPlacement };
+            var context = new CalibrationContext { calibration = new ThreePointCalibration(2.0 * Math.PI / TrialCount), actions = actions };
+
+            StepController.Clear();
+            StepController.Add(new BalancingStep(SynchronousInvoker)
+            {
+                Description = Resources.ButtonBaselineCalibration,
+                InitialiseStep = actions.PromptWeightPlacement,
+                RunStep = actions.StartCalibration,
+                FinishedStep = actions.CaptureReference,
+                ClearResult = actions.ResetWeightPlacement
+            });
+
+            for (int i = 0; i < TrialCount; i++)
+            {
+                var trial = new TrialContext { trialIndex = i, context = context };
+                StepController.Add(new BalancingStep(SynchronousInvoker)
+                {
+                    Description = Resources.ButtonWeightCalibration + " " + (i + 1),
+                    InitialiseStep = trial.ApplyTrialWeight,
+                    RunStep = trial.StartTrial,
+                    FinishedStep = trial.RecordTrial,
+                    ClearResult = actions.ClearCalibration
+                });
+            }
+
+            StepController.Add(new BalancingStep(SynchronousInvoker)
+            {
+                Description = Resources.ButtonVerification,
+                InitialiseStep = actions.EnableRealtime,
+                RunStep = actions.BeginFinalCheck,
+                FinishedStep = actions.EvaluateFinalImbalance,
+                ClearResult = actions.ClearFinalImbalance
+            });
+
+            StepController.Add(new BalancingStep(SynchronousInvoker)
+            {
+                Description = Resources.ButtonFreeRun,
+                InitialiseStep = actions.ResumeRealtime,
+                RunStep = actions.ShowFinalImbalance,
+                FinishedStep = actions.EvaluateFreeRun,
+                ClearResult = actions.ClearFreeRun
+            });
+        }
 
         /// <summary>
         /// Checks that the period changes are all within a certain tolerance along a signal.

@@ -1,0 +1,10 @@
+namespace PropshaftBalancing.Config.Interfaces
+{
+    /// <summary>
+    /// Marks a config whose weights are two jubilee clamps; the factory then builds a
+    /// JubileeWeightPlacement.
+    /// </summary>
+    public interface IJubileeWeightBalanceConfig : IBalanceConfig
+    {
+    }
+}
