@@ -12,7 +12,7 @@ namespace BatteryTest.Tests
 	{
 		public BatteryTestAnalyserTests()
 		{
-			MathsServices.Register();
+			MelnoZa.Bootstrap.RegisterTypes();
 		}
 
 		/// <summary> Runs the analyser as BatteryTestForm.StartAnalyse does and returns the completed analyser. </summary>

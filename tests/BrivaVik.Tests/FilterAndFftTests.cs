@@ -12,7 +12,7 @@ namespace BrivaVik.Tests
 	{
 		public FilterAndFftTests()
 		{
-			MathsServices.Register();
+			MelnoZa.Bootstrap.RegisterTypes();
 		}
 
 		private static float[] Tone(int n, double dt, double f, double amplitude)

@@ -13,7 +13,7 @@ namespace BrivaVik.Tests
 	{
 		public MeasurementTests()
 		{
-			MathsServices.Register();
+			MelnoZa.Bootstrap.RegisterTypes();
 		}
 
 		/// <summary> amplitude * sin(2 pi f t) sampled every dt seconds. </summary>

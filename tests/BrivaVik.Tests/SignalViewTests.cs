@@ -14,7 +14,7 @@ namespace BrivaVik.Tests
 	{
 		public SignalViewTests()
 		{
-			MathsServices.Register();
+			MelnoZa.Bootstrap.RegisterTypes();
 		}
 
 		private static SignalF Sine(double f, double amplitude)

@@ -19,7 +19,7 @@ namespace CylinderBalance.Tests
 
         public AnalysisTests()
         {
-            MathsServices.Register();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         private static CylinderDataSet Analyse(BrivaVik.Signals.SignalS ripple, int cylinders, out CylinderBalanceAnalyzeResult result)

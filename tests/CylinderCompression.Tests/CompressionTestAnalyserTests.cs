@@ -17,7 +17,7 @@ namespace CylinderCompression.Tests
 
         public CompressionTestAnalyserTests()
         {
-            MathsServices.Register();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         [Fact(Skip = VoltageHidden)]

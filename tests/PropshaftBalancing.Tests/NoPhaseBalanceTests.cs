@@ -11,7 +11,7 @@ namespace PropshaftBalancing.Tests
     {
         public NoPhaseBalanceTests()
         {
-            MathsServices.Register();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         [Fact(Skip = "Blocked by a hidden value (BUILD.md decision 1): NoPhaseBalanceAnalyser.Analyse applies a BrivaVik "

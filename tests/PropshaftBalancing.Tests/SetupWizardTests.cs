@@ -10,7 +10,7 @@ namespace PropshaftBalancing.Tests
     {
         public SetupWizardTests()
         {
-            MathsServices.Register();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         private static void Pump(Func<bool> condition)

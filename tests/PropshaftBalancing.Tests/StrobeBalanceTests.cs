@@ -16,7 +16,7 @@ namespace PropshaftBalancing.Tests
     {
         public StrobeBalanceTests()
         {
-            MathsServices.Register();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         private static NutStrobeBalancingConfig NutConfig() => new NutStrobeBalancingConfig

@@ -17,7 +17,7 @@ namespace Velbebex.Automotive.Tests
     {
         public DspTests()
         {
-            MathsServices.Register();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         private static SignalF Sine(double frequency, double amplitude, int samples, double sampleInterval)

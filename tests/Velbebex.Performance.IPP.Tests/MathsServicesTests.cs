@@ -21,20 +21,7 @@ namespace Velbebex.Performance.IPP.Tests
     {
         static MathsServicesTests()
         {
-            // The same registrations as 019 MelnoZa Bootstrap.RegisterTypes.
-            SimpleIoC.RegisterSingleton<IConvert, ConvertIPP>();
-            SimpleIoC.RegisterSingleton<IMathsArray, MathsArrayIPP>();
-            SimpleIoC.RegisterSingleton<IMathsConstant, MathsConstantIPP>();
-            SimpleIoC.RegisterSingleton<IMaths, MathsIPP>();
-            SimpleIoC.RegisterSingleton<ILevels, LevelsIPP>();
-            SimpleIoC.RegisterSingleton<IFilters, FiltersIPP>();
-            SimpleIoC.RegisterSingleton<IArray, ArrayIPP>();
-            SimpleIoC.RegisterSingleton<IWindows, WindowsIPP>();
-            SimpleIoC.RegisterMultiInstance<IFFT32State, FFT32State>();
-            SimpleIoC.RegisterMultiInstance<IFFT64State, FFT64State>();
-            SimpleIoC.RegisterMultiInstance<IFIR6432State, FIR6432State>();
-            SimpleIoC.RegisterMultiInstance<IFIR64State, FIR64State>();
-            SimpleIoC.RegisterMultiInstance<IFIR32State, FIR32State>();
+            MelnoZa.Bootstrap.RegisterTypes();
         }
 
         private static T Resolve<T>() => SimpleIoC.Current.Resolve<T>();
