@@ -12,6 +12,7 @@ namespace PropshaftBalancing.Tests
         public NoPhaseBalanceTests()
         {
             MelnoZa.Bootstrap.RegisterTypes();
+            Velbebex.Common.AppResources.Initialise("MelnoZa", null);
         }
 
         [Fact(Skip = "Blocked by a hidden value (BUILD.md decision 1): NoPhaseBalanceAnalyser.Analyse applies a BrivaVik "

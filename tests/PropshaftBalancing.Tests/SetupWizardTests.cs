@@ -11,6 +11,7 @@ namespace PropshaftBalancing.Tests
         public SetupWizardTests()
         {
             MelnoZa.Bootstrap.RegisterTypes();
+            Velbebex.Common.AppResources.Initialise("MelnoZa", null);
         }
 
         private static void Pump(Func<bool> condition)

@@ -17,6 +17,7 @@ namespace PropshaftBalancing.Tests
         public StrobeBalanceTests()
         {
             MelnoZa.Bootstrap.RegisterTypes();
+            Velbebex.Common.AppResources.Initialise("MelnoZa", null);
         }
 
         private static NutStrobeBalancingConfig NutConfig() => new NutStrobeBalancingConfig
