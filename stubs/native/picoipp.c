@@ -303,8 +303,9 @@ static IppStatus fir_gen(int kind, double lo, double hi, double *taps, int len, 
         taps[n] = h * window_value(winType, n, len);
     }
     if (doNormal) {
-        /* Unit gain at the middle of the pass band: DC, Nyquist, or the band centre. */
-        double f = kind == FIR_HIGH ? 0.5 : kind == FIR_BAND ? (lo + hi) / 2 : 0.0;
+        /* Unit gain in the pass band: at DC, half way from the cut-off to Nyquist (an even-length
+           high pass has no gain at Nyquist itself), or at the band centre. */
+        double f = kind == FIR_HIGH ? (lo + 0.5) / 2 : kind == FIR_BAND ? (lo + hi) / 2 : 0.0;
         double g = response(taps, len, f);
         if (g > 0) for (int n = 0; n < len; n++) taps[n] /= g;
     }
