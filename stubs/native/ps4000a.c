@@ -13,6 +13,8 @@
  * at the capture's own sample times (nearest earlier input sample). AC coupling removes the
  * channel's mean. A trigger (condition TRUE on one channel with a direction and a level in ADC
  * counts) puts the first sample past the level at index noOfPreTriggerSamples of the block.
+ * While the environment variable VELBEBEX_SCOPE_UNPLUGGED is set, the open unit is unplugged: every
+ * call on it answers VELBEBEX_NOT_RESPONDING, except close.
  * Built as libps4000a.so; Velbebex.Devices.dll.config maps "ps4000a.dll" to it.
  */
 #include <ctype.h>
@@ -27,6 +29,7 @@
 
 /* Status codes (Velbebex.Common.DalDefinitions.StandardDriverStatusCode). */
 #define VELBEBEX_OK 0x00
+#define VELBEBEX_NOT_RESPONDING 0x07
 #define VELBEBEX_INVALID_HANDLE 0x0C
 #define VELBEBEX_INVALID_PARAMETER 0x0D
 #define VELBEBEX_INVALID_TIMEBASE 0x0E
@@ -264,7 +267,8 @@ static double seconds_since(const struct timespec *start)
     return (now.tv_sec - start->tv_sec) + (now.tv_nsec - start->tv_nsec) / 1e9;
 }
 
-#define CHECK_HANDLE(h) do { if ((h) != HANDLE || !unit_open) return VELBEBEX_INVALID_HANDLE; } while (0)
+#define CHECK_OPEN(h) do { if ((h) != HANDLE || !unit_open) return VELBEBEX_INVALID_HANDLE; } while (0)
+#define CHECK_HANDLE(h) do { CHECK_OPEN(h); if (getenv("VELBEBEX_SCOPE_UNPLUGGED")) return VELBEBEX_NOT_RESPONDING; } while (0)
 
 /* ---------------------------------------------------------------- open, info, close */
 
@@ -351,7 +355,7 @@ status_t ps4000aStop(int16_t handle)
 
 status_t ps4000aCloseUnit(int16_t handle)
 {
-    CHECK_HANDLE(handle);
+    CHECK_OPEN(handle);
     ps4000aStop(handle);
     unit_open = 0;
     return VELBEBEX_OK;

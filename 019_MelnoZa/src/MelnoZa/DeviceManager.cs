@@ -434,7 +434,7 @@ namespace MelnoZa
 
             if (!found)
             {
-                Tracer.WriteLine(TraceLevel.Info, string.Format("Warning:{0}", "DeviceManager.PS4000_OnProgressChanged(): Result was not in list!"), true);
+                Tracer.WriteLine(TraceLevel.Info, string.Format("Warning:{0}", "DeviceManager.PS4000A_OnProgressChanged(): Result was not in list!"), true);
                 return;
             }
 

@@ -3129,7 +3129,13 @@ namespace MelnoZa
 			// Debug option run on a pool thread. BeginInvoke throws the exception on the UI thread to
 			// exercise UI exception handling (Invoke would hand it back to this pool thread).
 			Thread.Sleep(3000);
-			BeginInvoke((MethodInvoker) (() => throw new Exception("Test Thread Exception")));
+			// Mono keeps an exception thrown in a BeginInvoke'd call for EndInvoke instead of raising
+			// Application.ThreadException, so there the UI thread hands it to that handler itself.
+			BeginInvoke((MethodInvoker) (() =>
+			{
+				try { throw new Exception("Test Thread Exception"); }
+				catch (Exception ex) when (Type.GetType("Mono.Runtime") != null) { Application.OnThreadException(ex); }
+			}));
 		}
 	}
 }
