@@ -298,8 +298,10 @@ internal class FrequencyTrackerItem : FrequencyTrackerPanel2
 		var accelResult = allResults.FirstOrDefault(i => i != null);
 		if (accelResult != null)
 		{
-			// Old markers are cleared first so markers missing from this result disappear.
-			_lineGraph.ClearFrequencyMarkers(accelResult.ChannelIndex);
+			// Old markers are cleared first so markers missing from this result disappear. They
+			// are kept on the graph's first channel (see UpdateFrequencyPoint), whatever the
+			// result's channel index.
+			_lineGraph.ClearFrequencyMarkers(0);
 			foreach (SpectrumMarkerPoints frequencyMarker in accelResult.MarkerPoints)
 			{
 				 _lineGraph.UpdateFrequencyPoint(frequencyMarker.Key, frequencyMarker.Frequency, frequencyMarker.TagId, Color.Black, accelResult.FrequencyUnit);

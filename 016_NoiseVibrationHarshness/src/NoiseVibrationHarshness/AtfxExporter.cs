@@ -169,9 +169,9 @@ namespace NoiseVibrationHarshness
             try
             {
                 // UserPrincipal.Current queries the account store and can throw when it cannot be
-                // reached, for example off a domain. Any exception yields null instead of failing
-                // the export.
-                userDisplayName = UserPrincipal.Current.DisplayName;
+                // reached, for example off a domain, or where the AccountManagement assembly is
+                // missing (Mono). Any exception yields null instead of failing the export.
+                userDisplayName = GetCurrentPrincipalDisplayName();
             }
             catch (Exception)
             {
@@ -180,6 +180,13 @@ namespace NoiseVibrationHarshness
             
             return userDisplayName;
         }
+
+        /// <summary>
+        /// In a method of its own, so that a missing AccountManagement assembly fails the call inside
+        /// the try above rather than the compilation of <see cref="GetCurrentUserName"/>.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static string GetCurrentPrincipalDisplayName() => UserPrincipal.Current.DisplayName;
 
         /// <summary>
         /// Writes the ATFX files, either directly or with progress feedback to the user.

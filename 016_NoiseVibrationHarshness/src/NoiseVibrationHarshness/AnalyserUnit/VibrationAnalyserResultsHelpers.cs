@@ -32,6 +32,12 @@ public static class VibrationAnalyserResultsHelpers
 		// Result channels are zero-based while accelerometer channels start at 1, so result index
 		// 0 maps to channel 1 and index 2 to channel 3.
 		var accelerometerChannelIndex = vibrationResultsChannelIndex + 1;
+		// Case 1 above: a single box records on the second scope channel (layout "-,1,-,-"), so
+		// its result index 1 is accelerometer channel 1.
+		if (vibrationSettings.NvhHardwareConfiguration.NvhBoxConfigurations.Count == 1 && vibrationResultsChannelIndex == 1)
+		{
+			accelerometerChannelIndex = 1;
+		}
 
 		// This check is required as advanced channel setup can allow users to select a scenario
 		// where just a microphone is being used, but without that check the data will be 

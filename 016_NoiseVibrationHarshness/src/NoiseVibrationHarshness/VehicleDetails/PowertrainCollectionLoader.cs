@@ -155,6 +155,10 @@ namespace NoiseVibrationHarshness.VehicleDetails
                 return null;
             }
             Tracer.WriteLine(System.Diagnostics.TraceLevel.Info, "Loading Database file " + filename, true);
+            // Jet OLEDB is Windows-only: Mono's OleDbConnection.Open throws NotImplementedException and its
+            // finalizer then ends the process, so there the same sheet is read with ExcelDataReader.
+            if (Type.GetType("Mono.Runtime") != null)
+                return ReadWorkbook(filename);
             // IMEX=1 reads mixed-type columns as text and HDR=Yes takes the first row as column
             // names, which is why cells are type-tested below.
             string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + filename + ";Extended Properties = 'Excel 8.0;IMEX = 1;HDR=Yes;'";
@@ -181,6 +185,48 @@ namespace NoiseVibrationHarshness.VehicleDetails
                 // Runs on both success and failure; only OleDbException is caught, so other
                 // exceptions still propagate after the close.
                 connection.Close();
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The "NVH model database" sheet as the OLEDB query gives it: the first row holds the column names
+        /// (HDR=Yes), numbers come as double, text as string and empty cells as DBNull. An unreadable file
+        /// is traced and gives null, like an OleDbException.
+        /// </summary>
+        private static DataSet ReadWorkbook(string filename)
+        {
+            try
+            {
+                using (FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (ExcelDataReader.IExcelDataReader reader = ExcelDataReader.ExcelReaderFactory.CreateReader(stream))
+                {
+                    while (reader.Name != "NVH model database")
+                    {
+                        if (!reader.NextResult())
+                            return null;
+                    }
+                    DataTable table = new DataTable();
+                    // Columns are named F1, F2 ... as Jet names them; the rows are read by position.
+                    for (int i = 0; i < reader.FieldCount; i++)
+                        table.Columns.Add("F" + (i + 1), typeof(object));
+                    // The first row holds the column names (HDR=Yes).
+                    reader.Read();
+                    while (reader.Read())
+                    {
+                        object[] values = new object[reader.FieldCount];
+                        for (int i = 0; i < values.Length; i++)
+                            values[i] = reader.GetValue(i) ?? DBNull.Value;
+                        table.Rows.Add(values);
+                    }
+                    DataSet dataSet = new DataSet();
+                    dataSet.Tables.Add(table);
+                    return dataSet;
+                }
+            }
+            catch (ExcelDataReader.Exceptions.ExcelReaderException ex)
+            {
+                Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "NVHDatabase::Load Failed, workbook unreadable.", (Exception)ex, true);
             }
             return null;
         }

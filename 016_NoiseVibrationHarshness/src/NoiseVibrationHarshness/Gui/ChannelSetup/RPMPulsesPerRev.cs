@@ -4,13 +4,12 @@ using System.Windows.Forms;
 namespace NoiseVibrationHarshness.Gui.ChannelSetup
 {
     /// <summary>
-    /// Label and number box for the pulses per revolution of a square-wave RPM input; reports each user change.
+    /// Label and number box for the pulses per revolution of a square-wave RPM input; reports each change.
     /// </summary>
     public class RPMPulsesPerRev : UserControl
     {
         private readonly Label _label;
         private readonly NumericUpDown _pulses;
-        private bool _settingValue;
 
         public RPMPulsesPerRev()
         {
@@ -41,7 +40,7 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
         }
 
         /// <summary>
-        /// Raised with the new number of pulses per revolution when the user changes it.
+        /// Raised with the new number of pulses per revolution when it changes.
         /// </summary>
         public event Action<double> ValueChanged;
 
@@ -51,26 +50,17 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
         }
 
         /// <summary>
-        /// Shows the value (clamped to the box's range) without raising <see cref="ValueChanged"/>.
+        /// Shows the value (clamped to the box's range); a changed value raises <see cref="ValueChanged"/>, as
+        /// the static RPM box does, so values from the wizard or the saved settings reach the tach controller.
         /// </summary>
         public void SetValue(double pulsesPerRevolution)
         {
-            decimal value = Math.Min(_pulses.Maximum, Math.Max(_pulses.Minimum, (decimal)pulsesPerRevolution));
-            _settingValue = true;
-            try
-            {
-                _pulses.Value = value;
-            }
-            finally
-            {
-                _settingValue = false;
-            }
+            _pulses.Value = Math.Min(_pulses.Maximum, Math.Max(_pulses.Minimum, (decimal)pulsesPerRevolution));
         }
 
         private void OnPulsesValueChanged(object sender, EventArgs e)
         {
-            if (!_settingValue)
-                ValueChanged?.Invoke((double)_pulses.Value);
+            ValueChanged?.Invoke((double)_pulses.Value);
         }
     }
 }

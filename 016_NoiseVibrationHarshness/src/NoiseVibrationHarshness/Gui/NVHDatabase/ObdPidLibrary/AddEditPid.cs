@@ -68,7 +68,11 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase.ObdPidLibrary
         private static void AddRow(TableLayoutPanel layout, string text, Control control)
         {
             layout.Controls.Add(new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left });
-            layout.Controls.Add(control);
+            // The box sits in a cell panel of its own: Mono's ErrorProvider adds its icon as a sibling
+            // control, which in the table itself would take a cell and break the layout.
+            var cell = new FlowLayoutPanel { AutoSize = true, Margin = Padding.Empty };
+            cell.Controls.Add(control);
+            layout.Controls.Add(cell);
         }
 
         private void OnOkClick(object sender, EventArgs e)

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using NoiseVibrationHarshness.Tach;
+using NoiseVibrationHarshness.VehicleDetails;
+using NoiseVibrationHarshness.Vibrations;
+using Velbebex.Devices;
+using Xunit;
+
+namespace NoiseVibrationHarshness.Tests
+{
+    /// <summary>
+    /// The setup wizard, built as the plug-in builds it (program features, the basic powertrain
+    /// editor's stages, the scope stand-in opened through 015's device class): its stages, and the
+    /// licence check that keeps it at the scope step while the scope holds no NVH licence.
+    /// </summary>
+    public class AnalysisWizardTests
+    {
+        [Fact]
+        public void SetupWizardHasItsStagesAndStopsAtTheScopeStepWithoutAnNvhLicence()
+        {
+            var result = DataEntryProgram.Run("setup-wizard");
+
+            Assert.Equal(new[]
+            {
+                "BaseStepNoHelp,PSConnectStage,TachSelectionStage,DiagnosticConnectStage,SquareWaveRpmStage,StaticRpmStage," +
+                "EngineInformationStageView,DrivetrainInformationStage,DifferentialStageView,GearingStageView,TireStageView," +
+                "InterfaceSelectionStage,SensorStage,ConnectAccelerometerStage,SensorPlacementStage,CompletedStage",
+                "BaseStepNoHelp True",
+                "PSConnectStage False",
+                "PSConnectStage False",
+                "False",
+            }, result);
+        }
+
+        private static IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        /// <summary>Run by <see cref="DataEntryProgram"/> in the domain where FeaturesLookup reads the program's features.</summary>
+        internal static string[] RunSetupWizard()
+        {
+            AnalysisServices.Register();
+            var folder = Path.Combine(Path.GetTempPath(), "nvh-wizard-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            // The RP1210 driver list is read from the Windows folder the kernel32 stand-in names;
+            // the scope stand-in plays back the input file named here.
+            Environment.SetEnvironmentVariable("VELBEBEX_WINDIR", folder);
+            var input = Path.Combine(folder, "scope-input.txt");
+            File.WriteAllText(input, "# setup wizard\ninterval 1e-5\n0 0 0 0\n");
+            Environment.SetEnvironmentVariable("VELBEBEX_SCOPE_INPUT", input);
+
+            var scope = new PS4000A();
+            try
+            {
+                var opening = scope.BeginOpen();
+                while (!opening.IsCompleted) System.Threading.Thread.Sleep(20);
+                scope.EndOpen(opening);
+
+                var settings = new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new NoiseVibrationHarshness.VibrationSettings.FeaturesLookupBehaviour())
+                {
+                    Converter = scope
+                };
+                settings.NvhHardwareConfiguration.SetDefaultConfiguration();
+                var powertrain = new Powertrain(settings.TireCorrectionFactorLookup);
+                var controller = new VibrationController { Powertrain = powertrain };
+                var editor = new PowertrainEditorView(new PowertrainEditorViewModel(powertrain, settings), controller);
+                var tach = new TachController(powertrain, editor, settings) { RoadSpeedCalculator = new RoadSpeedCalculator(controller) };
+                using (var wizard = new VibrationWizard(new WizardArguments
+                {
+                    VibrationSettings = settings,
+                    PowertrainEditor = editor,
+                    TachInputSource = () => TachInputTypes.Static,
+                    VehicleTypes = NoiseVibrationHarshness.VehicleTypeDefinitions.VehicleTypesDefinitions,
+                }))
+                {
+                    wizard.SetTachController(tach);
+                    wizard.SetConverter(scope);
+                    wizard.Show();
+
+                    var log = new List<string> { string.Join(",", wizard.GetNamesOfFirstStepThroughToLastStep()) };
+                    for (int i = 0; i < 3; i++)
+                    {
+                        var next = All(wizard).OfType<Button>().First(b => b.Text == "Next >" || b.Text == "Finish");
+                        log.Add(wizard.GetCurrentStep().Name + " " + next.Enabled);
+                        next.PerformClick();
+                    }
+                    log.Add(wizard.IsComplete.ToString());
+                    return log.ToArray();
+                }
+            }
+            finally
+            {
+                scope.Dispose();
+                Environment.SetEnvironmentVariable("VELBEBEX_SCOPE_INPUT", null);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
