@@ -33,6 +33,8 @@ namespace CylinderBalance.Tests
         {
             if (current == null)
             {
+                // The program's registrations first, so that this one replaces its ICommonOptions.
+                MelnoZa.Bootstrap.RegisterTypes();
                 current = new TestOptions();
                 SimpleIoC.RegisterSingleton<ICommonOptions>((ioc, overloads) => current);
             }
