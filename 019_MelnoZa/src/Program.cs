@@ -83,14 +83,7 @@ static class Program
 
   private static void AttachParentConsole()
   {
-    // Without kernel32 (Mono with no stand-in) there is no console to attach to.
-    try
-    {
-      AttachConsole(-1);
-    }
-    catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
-    {
-    }
+    AttachConsole(-1);
   }
 
   private static void AddPluginFilesToCrashReport(IExceptionReporter exceptionReporter)
