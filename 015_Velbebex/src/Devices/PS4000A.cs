@@ -1535,7 +1535,7 @@ namespace Velbebex.Devices
 					{
 						// Disabled channels are still set explicitly, with DC coupling and the
 						// widest range, so no setting from an earlier run stays active.
-						error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.SetChannel(this.handle, (DriverChannel)c, (BOOL)false, 0, ChannelRange.eOneHundredVolts, analogueOffset));
+						error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.SetChannel(this.handle, (DriverChannel)c, (BOOL)false, 1, ChannelRange.eOneHundredVolts, analogueOffset));
 					}
 				}
 			}
