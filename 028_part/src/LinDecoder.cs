@@ -350,10 +350,11 @@ public class LinDecoder : BaseProtocolPlugin
             if (bytes.ContainsKey("PID") && !String.IsNullOrEmpty(bytes["PID"].Changed))
             {
                 string pid = bytes["PID"].Changed;
-                // The first six characters are read as the identifier and the last two as P0 and
-                // P1. Substring throws if the PID is shorter than six characters.
-                string id = pid.Substring(0, 6);
-                string parity = pid.Substring(pid.Length - 2);
+                // The field text is most significant bit first, as the checksum reads it: the first
+                // two characters are P1 and P0, the last six the identifier. Substring throws if
+                // the PID is shorter than six characters.
+                string id = pid.Substring(pid.Length - 6);
+                string parity = pid.Substring(0, 2);
 
                 // The ID is taken as binary text. Example: "111100" is 60, which marks a
                 // diagnostic frame. Six bits can never go above 63, so one of the three labels is
@@ -477,20 +478,20 @@ public class LinDecoder : BaseProtocolPlugin
         }
         //Bit0 = ID0 xor ID1 xor ID2 xor ID4
         //Bit1 = not (ID1 xor ID3 xor ID4 xor ID5)
-        //create two bit strings of the correct bits
+        //create two bit strings of the correct bits; id holds ID5 first, so IDk is id[5 - k]
         StringBuilder bit0 = new StringBuilder();
         StringBuilder bit1 = new StringBuilder();
-        bit0.Append(id[0]);
-        bit0.Append(id[1]);
-        bit0.Append(id[2]);
+        bit0.Append(id[5]);
         bit0.Append(id[4]);
-        bit1.Append(id[1]);
-        bit1.Append(id[3]);
+        bit0.Append(id[3]);
+        bit0.Append(id[1]);
         bit1.Append(id[4]);
-        bit1.Append(id[5]);
-        //calculate the parity for the two different bit strings
-        char p0 = parity[0];
-        char p1 = parity[1];
+        bit1.Append(id[2]);
+        bit1.Append(id[1]);
+        bit1.Append(id[0]);
+        //calculate the parity for the two different bit strings; parity holds P1 first
+        char p0 = parity[1];
+        char p1 = parity[0];
         //count high bits
         int numHighBits = 0;
         char tmpBit;
@@ -505,8 +506,8 @@ public class LinDecoder : BaseProtocolPlugin
                 numHighBits++;
             }
         }
-        //an even number of "1"s is expected to match the _one bit value
-        bit0Parity = (numHighBits % 2 == 0) ? true : false;
+        //an odd number of "1"s is expected to match the _one bit value (the xor is 1)
+        bit0Parity = (numHighBits % 2 == 0) ? false : true;
         //calculate the checksum with the second id bits / for bit1
         numHighBits = 0;
         bool bit1Parity;
@@ -519,8 +520,8 @@ public class LinDecoder : BaseProtocolPlugin
                 numHighBits++;
             }
         }
-        //an odd number of "1"s is expected to match the _one bit value
-        bit1Parity = (numHighBits % 2 == 0) ? false : true;
+        //an even number of "1"s is expected to match the _one bit value (the negated xor is 1)
+        bit1Parity = (numHighBits % 2 == 0) ? true : false;
 
         bool error = false;
         //bit0Parity is for p0, bit1Parity for p1

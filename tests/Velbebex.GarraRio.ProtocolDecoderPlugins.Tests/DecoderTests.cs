@@ -118,12 +118,12 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 
         // ---------- LIN ----------
 
-        static string LinFrame(int id, byte[] data, bool badChecksum = false)
+        static string LinFrame(int id, byte[] data, bool badChecksum = false, bool badParity = false)
         {
             int p0 = ((id >> 0) ^ (id >> 1) ^ (id >> 2) ^ (id >> 4)) & 1;
             int p1 = 1 - (((id >> 1) ^ (id >> 3) ^ (id >> 4) ^ (id >> 5)) & 1);
-            int pid = id | (p0 << 6) | (p1 << 7);
-            int sum = pid;
+            int pid = (id | (p0 << 6) | (p1 << 7)) ^ (badParity ? 0x40 : 0);
+            int sum = id == 60 || id == 61 ? 0 : pid; // diagnostic frames take the classic sum
             foreach (byte b in data) { sum += b; if (sum >= 256) sum -= 255; }
             int checksum = (~sum & 0xFF) ^ (badChecksum ? 1 : 0);
             return "11111" + new string('0', 13) + "1" + UartFrame(0x55) + UartFrame(pid)
@@ -148,6 +148,19 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal(new[] { "0x1234", "0xF02001" }, packets.Select(p => p.Values["Data bytes"]));
             Assert.All(packets, p => Assert.Equal("Unconditional", p.Label));
             Assert.All(packets, p => Assert.Equal("", p.Error));
+        }
+
+        [Fact]
+        public void Lin_EveryIdentifierPassesItsParityAndAWrongParityBitIsLabelled()
+        {
+            var packets = LinWave(Enumerable.Range(0, 64).Select(id => LinFrame(id, new byte[] { 0x12 })).ToArray())
+                .Decode(new LinDecoder());
+            Assert.Equal(64, packets.Count);
+            Assert.All(packets, p => Assert.Equal("", p.Error));
+            Assert.Equal("Diagnostic", packets[60].Label);
+
+            var wrong = LinWave(LinFrame(0x2A, new byte[] { 0x12 }, badParity: true)).Decode(new LinDecoder());
+            Assert.Equal("Error: Parity", wrong.Single().Error);
         }
 
         [Fact]
