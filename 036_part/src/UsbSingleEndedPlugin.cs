@@ -189,10 +189,10 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 				var vb = new List<IProtocolPacketField>();
 				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// The Packet ID carries a fixed pattern, and that pattern is what picks this
-				// layout after the Sync. This token totals 8+4+4+8+4+5+3 = 36 bits.
+				// layout after the Sync. This token totals 8+4+4+7+4+5+3 = 35 bits.
 				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1000"}, null, null, null, true, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 8, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
@@ -205,7 +205,7 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1001"}, null, null, null, true, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 8, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
@@ -232,7 +232,7 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1011"}, null, null, null, true, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 8, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
@@ -359,7 +359,7 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 				// and "1" in the complete form, is the only fixed value that tells the two apart.
 				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				// Address is 7 bits here, unlike the 8-bit Address in the token layouts. The whole
+				// Address is 7 bits here, as in the token layouts. The whole
 				// layout totals 8+4+4+7+1+7+1+1+2+5+3 = 43 bits.
 				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
 				vb.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "0"}, null, null, null, false, null, null, null, null, null));

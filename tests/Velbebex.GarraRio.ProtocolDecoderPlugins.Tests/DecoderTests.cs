@@ -274,6 +274,7 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             var wave = new Wave(1.0 / 12e6 / 8).Hold(80, 3.3);
             foreach (string packet in new[] {
                 UsbPacket(0x5, Wave.Lsb(0x123, 11) + Wave.Lsb(0x0A, 5)),                              // SOF, frame 0x123
+                UsbPacket(0x1, Wave.Lsb(0x15, 7) + Wave.Lsb(0x3, 4) + Wave.Lsb(0x0A, 5)),             // OUT, address 0x15, endpoint 3
                 UsbPacket(0x3, Wave.Lsb(0xFF, 8) + Wave.Lsb(0xFF, 8) + Wave.Lsb(0x1234, 16)),        // DATA0 FF FF
                 UsbPacket(0x2, "") })                                                                // ACK
             {
@@ -288,11 +289,12 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 
             var packets = wave.Decode(new UsbSingleEndedPlugin());
 
-            Assert.Equal(new[] { "Token SOF", "DATA0", "Handshake ACK" }, packets.Select(p => p.Type));
+            Assert.Equal(new[] { "Token SOF", "Token OUT", "DATA0", "Handshake ACK" }, packets.Select(p => p.Type));
             Assert.Equal("291", packets[0].Values["Frame Number"]);
-            Assert.Equal("0xFFFF", packets[1].Values["Data"]);
-            Assert.Equal("0x1234", packets[1].Values["CRC"]);
-            Assert.Equal("0010", packets[2].Values["Packet ID"]);
+            Assert.Equal(new[] { "0x15", "0x3" }, new[] { packets[1].Values["Address"], packets[1].Values["EndPoint"] });
+            Assert.Equal("0xFFFF", packets[2].Values["Data"]);
+            Assert.Equal("0x1234", packets[2].Values["CRC"]);
+            Assert.Equal("0010", packets[3].Values["Packet ID"]);
         }
 
         // ---------- FlexRay ----------
