@@ -1,8 +1,11 @@
 /*
  * Stand-in for the ps4000a oscilloscope driver (ps4000a.dll): one simulated 4-channel unit,
  * variant 4425A/95 (outside every licensed variant range), with no NVH licence and no
- * intelligent probes. It plays back the samples of a plain text file named by the environment
- * variable VELBEBEX_SCOPE_INPUT, read when the unit is opened:
+ * intelligent probes. Only a test's own call of StandIn_SetNvhLicence (declared by the test's own
+ * [DllImport]; no program code calls it) gives the open unit the NVH licence, until it is closed;
+ * the program's own calls (ps4000aApplyFixEx included) never turn it on. It plays back the
+ * samples of a plain text file named by the environment variable VELBEBEX_SCOPE_INPUT, read
+ * when the unit is opened:
  *
  *     interval 1e-6          <- sample interval in seconds (header; '#' lines are comments)
  *     0.0   1.5   -2.0  0    <- one line per sample, one column per channel (A, B, C, D)
@@ -89,6 +92,7 @@ static double input_mean[CHANNELS];
 /* Unit. */
 static int open_progress = -1; /* -1: no open in progress */
 static int unit_open;
+static int nvh_licence;        /* set only by a test's StandIn_SetNvhLicence, cleared by open and close */
 
 typedef struct {
     int enabled;
@@ -278,6 +282,7 @@ status_t ps4000aOpenUnitAsync(int16_t *status, const char *serial)
     pthread_mutex_lock(&lock);
     load_input();
     open_progress = 0;
+    nvh_licence = 0;
     pthread_mutex_unlock(&lock);
     if (status != NULL)
         *status = 1;
@@ -358,6 +363,7 @@ status_t ps4000aCloseUnit(int16_t handle)
     CHECK_OPEN(handle);
     ps4000aStop(handle);
     unit_open = 0;
+    nvh_licence = 0;
     return VELBEBEX_OK;
 }
 
@@ -375,13 +381,23 @@ status_t ps4000aApplyFix(int32_t fixNo, int16_t value)
     return VELBEBEX_OK;
 }
 
-/* Enables or queries licensed features; this unit holds no licence (NVH included). */
+/* Enables or queries licensed features: answers OK only while the unit holds the NVH licence a
+ * test gave it; by default it holds none. Never sets the licence. */
 status_t ps4000aApplyFixEx(int16_t handle, uint32_t key, uint16_t value)
 {
     (void)key;
     (void)value;
     CHECK_HANDLE(handle);
-    return VELBEBEX_NOT_SUPPORTED_BY_THIS_DEVICE;
+    return nvh_licence ? VELBEBEX_OK : VELBEBEX_NOT_SUPPORTED_BY_THIS_DEVICE;
+}
+
+/* Test-only: gives (licensed != 0) or takes away the NVH licence of the open unit with this handle.
+ * No program code declares or calls it. */
+status_t StandIn_SetNvhLicence(int16_t handle, int16_t licensed)
+{
+    CHECK_OPEN(handle);
+    nvh_licence = licensed != 0;
+    return VELBEBEX_OK;
 }
 
 /* ---------------------------------------------------------------- probes (none fitted) */

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.VehicleDetails;
@@ -13,13 +14,15 @@ namespace NoiseVibrationHarshness.Tests
 {
     /// <summary>
     /// The setup wizard, built as the plug-in builds it (program features, the basic powertrain
-    /// editor's stages, the scope stand-in opened through 015's device class): its stages, and the
-    /// licence check that keeps it at the scope step while the scope holds no NVH licence.
+    /// editor's stages, the scope stand-in opened through 015's device class): its stages, the
+    /// licence check that keeps it at the scope step while the scope holds no NVH licence, and the
+    /// way on once the test has given the scope one, up to the static RPM step. (Past it, the
+    /// engine information stage's data binding throws under Mono while its handle is created.)
     /// </summary>
     public class AnalysisWizardTests
     {
         [Fact]
-        public void SetupWizardHasItsStagesAndStopsAtTheScopeStepWithoutAnNvhLicence()
+        public void SetupWizardStopsAtTheScopeStepWithoutAnNvhLicenceAndPassesItOnceTheScopeHoldsOne()
         {
             var result = DataEntryProgram.Run("setup-wizard");
 
@@ -32,8 +35,17 @@ namespace NoiseVibrationHarshness.Tests
                 "PSConnectStage False",
                 "PSConnectStage False",
                 "False",
+                "0",
+                "BaseStepNoHelp True",
+                "PSConnectStage True",
+                "TachSelectionStage True",
+                "StaticRpmStage True",
             }, result);
         }
+
+        /// <summary>The scope stand-in's test-only call: gives the open unit the NVH licence.</summary>
+        [DllImport("ps4000a")]
+        private static extern uint StandIn_SetNvhLicence(Velbebex.Drivers.DriverHandle handle, short licensed);
 
         private static IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
@@ -87,6 +99,20 @@ namespace NoiseVibrationHarshness.Tests
                         next.PerformClick();
                     }
                     log.Add(wizard.IsComplete.ToString());
+
+                    // The test gives the open unit the NVH licence; the scope step checks it again
+                    // when it is shown next (Back, then Next), and the static RPM source chosen at
+                    // the tach step passes over the diagnostic and square-wave steps.
+                    log.Add(StandIn_SetNvhLicence(scope.Handle, 1).ToString());
+                    All(wizard).OfType<Button>().First(b => b.Text == "< Back").PerformClick();
+                    while (wizard.GetCurrentStep().Name != "StaticRpmStage")
+                    {
+                        var next = All(wizard).OfType<Button>().First(b => b.Text == "Next >" || b.Text == "Finish");
+                        log.Add(wizard.GetCurrentStep().Name + " " + next.Enabled);
+                        if (!next.Enabled) break;
+                        next.PerformClick();
+                    }
+                    log.Add(wizard.GetCurrentStep().Name + " " + wizard.IsComplete);
                     return log.ToArray();
                 }
             }
