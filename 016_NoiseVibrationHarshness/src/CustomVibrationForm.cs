@@ -66,17 +66,9 @@ internal class CustomVibrationForm : Form
         AddRow(layout, "Multiplier", _correctionFactor);
         AddRow(layout, "Fixed frequency (Hz)", _fixedFrequency);
 
-        var ok = new Button { Text = "OK" };
+        var ok = NoiseVibrationHarshness.Gui.OkCancelRow.Add(this, layout);
         ok.Click += OnOkClick;
-        var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-        var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Dock = DockStyle.Fill };
-        buttons.Controls.Add(cancel);
-        buttons.Controls.Add(ok);
-        layout.Controls.Add(buttons);
-        layout.SetColumnSpan(buttons, 2);
         Controls.Add(layout);
-        AcceptButton = ok;
-        CancelButton = cancel;
     }
 
     private bool IsFixedFrequency => Equals(_baseVibration.SelectedItem, FixedFrequencyItem);

@@ -46,17 +46,9 @@ namespace NoiseVibrationHarshness
             layout.Controls.Add(_roadSpeedCheckBox);
             layout.Controls.Add(_roadSpeed);
 
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Dock = DockStyle.Fill };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
-            layout.Controls.Add(buttons);
-            layout.SetColumnSpan(buttons, 2);
-
+            var ok = Gui.OkCancelRow.Add(this, layout);
+            ok.DialogResult = DialogResult.OK;
             Controls.Add(layout);
-            AcceptButton = ok;
-            CancelButton = cancel;
         }
 
         public bool HasRpm => _rpmCheckBox.Checked;

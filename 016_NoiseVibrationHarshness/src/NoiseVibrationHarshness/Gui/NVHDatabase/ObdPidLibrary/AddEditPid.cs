@@ -47,17 +47,9 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase.ObdPidLibrary
             AddRow(layout, "Formula", _formula);
             AddRow(layout, "Units", _units);
 
-            var ok = new Button { Text = "OK" };
+            var ok = OkCancelRow.Add(this, layout);
             ok.Click += OnOkClick;
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Dock = DockStyle.Fill };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
-            layout.Controls.Add(buttons);
-            layout.SetColumnSpan(buttons, 2);
             Controls.Add(layout);
-            AcceptButton = ok;
-            CancelButton = cancel;
         }
 
         /// <summary>
