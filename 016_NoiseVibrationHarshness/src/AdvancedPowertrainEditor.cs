@@ -211,7 +211,7 @@ internal class AdvancedPowertrainEditor : UserControl, IPowertrainEditorHost, IP
     {
         if (_tachController !=null)
         {
-             _gearingStage.UnregisterTachListener(_tachController);
+             _gearingStage?.UnregisterTachListener(_tachController);
         }
         
         _gearingStage?.Dispose();

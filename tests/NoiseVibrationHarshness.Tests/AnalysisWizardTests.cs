@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using NoiseVibrationHarshness.Tach;
 using NoiseVibrationHarshness.VehicleDetails;
+using NoiseVibrationHarshness.Views.PowertrainEditor;
 using NoiseVibrationHarshness.Vibrations;
 using Velbebex.Devices;
 using Xunit;
@@ -16,21 +17,28 @@ namespace NoiseVibrationHarshness.Tests
     /// The setup wizard, built as the plug-in builds it (program features, the basic powertrain
     /// editor's stages, the scope stand-in opened through 015's device class): its stages, the
     /// licence check that keeps it at the scope step while the scope holds no NVH licence, and the
-    /// way on once the test has given the scope one, up to the static RPM step. (Past it, the
-    /// engine information stage's data binding throws under Mono while its handle is created.)
+    /// way on once the test has given the scope one, through the powertrain, interface and sensor
+    /// steps to Finish.
     /// </summary>
     public class AnalysisWizardTests
     {
-        [Fact]
-        public void SetupWizardStopsAtTheScopeStepWithoutAnNvhLicenceAndPassesItOnceTheScopeHoldsOne()
+        /// <summary>
+        /// The program's features choose the advanced powertrain editor (its vehicle information
+        /// stage); a feature set with BasicDatabaseUserControl chooses the basic one (engine, drive
+        /// type and differential stages).
+        /// </summary>
+        [Theory]
+        [InlineData("advanced", "VehicleInformationStageView")]
+        [InlineData("basic", "EngineInformationStageView,DrivetrainInformationStage,DifferentialStageView")]
+        public void SetupWizardStopsAtTheScopeStepWithoutAnNvhLicenceAndPassesItOnceTheScopeHoldsOne(string editor, string editorStages)
         {
-            var result = DataEntryProgram.Run("setup-wizard");
+            var result = DataEntryProgram.Run("setup-wizard", editor);
 
+            var stages = editorStages.Split(',').Concat(new[] { "GearingStageView", "TireStageView" });
             Assert.Equal(new[]
             {
                 "BaseStepNoHelp,PSConnectStage,TachSelectionStage,DiagnosticConnectStage,SquareWaveRpmStage,StaticRpmStage," +
-                "EngineInformationStageView,DrivetrainInformationStage,DifferentialStageView,GearingStageView,TireStageView," +
-                "InterfaceSelectionStage,SensorStage,ConnectAccelerometerStage,SensorPlacementStage,CompletedStage",
+                string.Join(",", stages) + ",InterfaceSelectionStage,SensorStage,ConnectAccelerometerStage,SensorPlacementStage,CompletedStage",
                 "BaseStepNoHelp True",
                 "PSConnectStage False",
                 "PSConnectStage False",
@@ -40,7 +48,15 @@ namespace NoiseVibrationHarshness.Tests
                 "PSConnectStage True",
                 "TachSelectionStage True",
                 "StaticRpmStage True",
-            }, result);
+            }.Concat(stages.Select(stage => stage + (stage == "DrivetrainInformationStage" ? " False" : " True"))).Concat(new[]
+            {
+                "InterfaceSelectionStage False",
+                "SensorStage True",
+                "ConnectAccelerometerStage True",
+                "SensorPlacementStage True",
+                "CompletedStage True",
+                "closed False True",
+            }), result);
         }
 
         /// <summary>The scope stand-in's test-only call: gives the open unit the NVH licence.</summary>
@@ -51,7 +67,7 @@ namespace NoiseVibrationHarshness.Tests
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
         /// <summary>Run by <see cref="DataEntryProgram"/> in the domain where FeaturesLookup reads the program's features.</summary>
-        internal static string[] RunSetupWizard()
+        internal static string[] RunSetupWizard(bool advanced)
         {
             AnalysisServices.Register();
             var folder = Path.Combine(Path.GetTempPath(), "nvh-wizard-" + Guid.NewGuid().ToString("N"));
@@ -77,7 +93,15 @@ namespace NoiseVibrationHarshness.Tests
                 settings.NvhHardwareConfiguration.SetDefaultConfiguration();
                 var powertrain = new Powertrain(settings.TireCorrectionFactorLookup);
                 var controller = new VibrationController { Powertrain = powertrain };
-                var editor = new PowertrainEditorView(new PowertrainEditorViewModel(powertrain, settings), controller);
+                IPowertrainEditor editor;
+                if (advanced && VibrationAnalyser.UseAdvancedPowertrainEditor)
+                {
+                    var database = new PowertrainCollection();
+                    database.Load(settings.TireCorrectionFactorLookup);
+                    editor = new AdvancedPowertrainEditor(new VehicleSelectionViewModel(database, powertrain, settings));
+                }
+                else
+                    editor = new PowertrainEditorView(new PowertrainEditorViewModel(powertrain, settings), controller);
                 var tach = new TachController(powertrain, editor, settings) { RoadSpeedCalculator = new RoadSpeedCalculator(controller) };
                 using (var wizard = new VibrationWizard(new WizardArguments
                 {
@@ -102,17 +126,26 @@ namespace NoiseVibrationHarshness.Tests
 
                     // The test gives the open unit the NVH licence; the scope step checks it again
                     // when it is shown next (Back, then Next), and the static RPM source chosen at
-                    // the tach step passes over the diagnostic and square-wave steps.
+                    // the tach step passes over the diagnostic and square-wave steps. The drive type
+                    // and interface steps move on once their choice is pressed; Finish closes it.
                     log.Add(StandIn_SetNvhLicence(scope.Handle, 1).ToString());
                     All(wizard).OfType<Button>().First(b => b.Text == "< Back").PerformClick();
-                    while (wizard.GetCurrentStep().Name != "StaticRpmStage")
+                    var choices = new Dictionary<string, string> { { "DrivetrainInformationStage", "btnRearWheelDrive" }, { "InterfaceSelectionStage", "_singleNVHButton" } };
+                    bool? closed = null;
+                    wizard.WizardClosed += success => closed = success;
+                    while (closed == null)
                     {
+                        var step = wizard.GetCurrentStep();
                         var next = All(wizard).OfType<Button>().First(b => b.Text == "Next >" || b.Text == "Finish");
-                        log.Add(wizard.GetCurrentStep().Name + " " + next.Enabled);
-                        if (!next.Enabled) break;
-                        next.PerformClick();
+                        log.Add(step.Name + " " + next.Enabled);
+                        if (choices.TryGetValue(step.Name, out var choice))
+                            All(step).OfType<Button>().First(b => b.Name == choice).PerformClick();
+                        else if (next.Enabled)
+                            next.PerformClick();
+                        else
+                            break;
                     }
-                    log.Add(wizard.GetCurrentStep().Name + " " + wizard.IsComplete);
+                    log.Add("closed " + closed + " " + wizard.IsComplete);
                     return log.ToArray();
                 }
             }

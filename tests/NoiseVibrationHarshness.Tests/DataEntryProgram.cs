@@ -1,12 +1,14 @@
 using System;
+using System.Diagnostics;
+using System.Linq;
 
 namespace NoiseVibrationHarshness.Tests
 {
     /// <summary>
-    /// Runs a job in a second application domain where this assembly is the entry assembly, as MelnoZa.exe
-    /// is in the program, so FeaturesLookup reads the embedded feature set. The first argument names the job;
-    /// its answer is left in the domain's data under "result" (the spreadsheet job, run as a process of its own,
-    /// prints it).
+    /// Runs a job in a process of its own where this assembly is the entry assembly, as MelnoZa.exe is in the
+    /// program, so FeaturesLookup reads the embedded feature set. The first argument names the job; its answer
+    /// is printed a line each. (Run in application domains one after another, the jobs now and then ended in a
+    /// native fault inside Mono once an earlier domain had been unloaded.)
     /// </summary>
     public static class DataEntryProgram
     {
@@ -20,38 +22,39 @@ namespace NoiseVibrationHarshness.Tests
                     break;
                 case "xls-database":
                     result = DataVehicleDatabaseTests.LoadUserSpreadsheet();
-                    Console.WriteLine(string.Join(Environment.NewLine, result));
                     break;
                 case "options":
                     result = DataOptionsTests.ChooseSaveAndReadBack();
                     break;
                 case "setup-wizard":
                     // h18: the setup wizard's powertrain stages read features too.
-                    result = AnalysisWizardTests.RunSetupWizard();
+                    result = AnalysisWizardTests.RunSetupWizard(args[1] == "advanced");
                     break;
                 default:
                     throw new ArgumentException(args[0]);
             }
-            AppDomain.CurrentDomain.SetData("result", result);
+            Console.WriteLine(string.Join(Environment.NewLine, result));
             return 0;
         }
 
-        /// <summary>Runs <see cref="Main"/> in a fresh application domain and returns its result.</summary>
-        internal static string[] Run(params string[] args)
+        /// <summary>Runs <see cref="Main"/> in a process of its own and returns the lines it printed.</summary>
+        internal static string[] Run(params string[] args) => Run(_ => { }, args);
+
+        /// <summary>As <see cref="Run(string[])"/>, with the process's start information set up first.</summary>
+        internal static string[] Run(Action<ProcessStartInfo> setUp, params string[] args)
         {
-            var domain = AppDomain.CreateDomain("entry", null, new AppDomainSetup
+            var start = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName,
+                "\"" + typeof(DataEntryProgram).Assembly.Location + "\" " + string.Join(" ", args))
             {
-                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-                ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile,
-            });
-            try
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            setUp(start);
+            using (var process = Process.Start(start))
             {
-                domain.ExecuteAssembly(typeof(DataEntryProgram).Assembly.Location, args);
-                return (string[])domain.GetData("result");
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
             }
         }
     }

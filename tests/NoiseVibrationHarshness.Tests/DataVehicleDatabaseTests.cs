@@ -73,28 +73,19 @@ namespace NoiseVibrationHarshness.Tests
         {
             var home = Path.Combine(Path.GetTempPath(), "nvh-home-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
-            var start = new System.Diagnostics.ProcessStartInfo(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName,
-                "\"" + typeof(DataEntryProgram).Assembly.Location + "\" xls-database")
+            var output = DataEntryProgram.Run(start =>
             {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                WorkingDirectory = home,
-            };
-            start.EnvironmentVariables["HOME"] = home;
-            start.EnvironmentVariables["XDG_DATA_HOME"] = home;
-            string output;
-            using (var process = System.Diagnostics.Process.Start(start))
-            {
-                output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-            }
+                start.WorkingDirectory = home;
+                start.EnvironmentVariables["HOME"] = home;
+                start.EnvironmentVariables["XDG_DATA_HOME"] = home;
+            }, "xls-database");
 
             Assert.Equal(new[]
             {
                 "Focus 1.6 TDCi Hatch|T1DA Diesel 4 Stright|MTX75 Manual 3.58,1.93,1.28,0.95,0.76 4.06|205/55R16",
                 // A blank (merged) model and version cell takes the row above's.
                 "Focus 1.6 TDCi Estate|G8DA Petrol 6 VConfiguration|6F35 Automatic 4.15,2.37,1.56,1.16,0.86,0.69 3.39|215/50R17",
-            }, output.Trim().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()));
+            }, output);
         }
 
         /// <summary>Writes the user spreadsheet and loads it (in the process <see cref="PowertrainsAreReadFromTheUserSpreadsheet"/> starts).</summary>

@@ -24,6 +24,11 @@ public partial class EngineEditorView : UserControl
         set
         {
             _bindingSource.DataSource = value;
+            // Mono drops a chained source's DataMember that the designer sets while _bindingSource
+            // initialises; naming them again once the view model is in place keeps the lists bound.
+            _cylinderCountBindingSource.DataMember = "UserFilteredCylinderCounts";
+            _engineConfigurationBindingSource.DataMember = "EngineConfigurations";
+            _enginePositionBindingSource.DataMember = "EnginePositions";
             if (value is not null)
             {
                 // Position visibility is read once, when the view model is assigned; later changes
