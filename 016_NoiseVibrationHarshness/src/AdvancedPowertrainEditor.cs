@@ -66,6 +66,13 @@ internal class AdvancedPowertrainEditor : UserControl, IPowertrainEditorHost, IP
             }
             _viewModel = value;
             bindingSource.DataSource = value;
+            // Mono drops the DataMember that the designer gives each chained source while the root
+            // initialises; naming them again once the view model is in place keeps the lists bound.
+            bindingSourceMakes.DataMember = "Makes";
+            bindingSourceModels.DataMember = "Models";
+            bindingSourceVehicleCodes.DataMember = "ModelCodes";
+            bindingSourceEngineCodes.DataMember = "EngineCodes";
+            transmissionCodesBindingSource.DataMember = "TransmissionCodes";
 
             // Update the error provider object for the controls
             if (value!=null)

@@ -71,6 +71,13 @@ internal class VehicleInformationStageView : BaseStepNoHelp, IMoveToTabNotifier
         {
             _vehicleInformationStageViewModel = value;
             vehicleInformationStageViewModelBindingSource.DataSource = value;
+            // Mono drops the DataMember that the designer gives each chained source while the root
+            // initialises; naming them again once the view model is in place keeps the lists bound.
+            makesBindingSource.DataMember = "Makes";
+            modelsBindingSource.DataMember = "Models";
+            modelCodesBindingSource.DataMember = "ModelCodes";
+            engineCodesBindingSource.DataMember = "EngineCodes";
+            transmissionCodesBindingSource.DataMember = "TransmissionCodes";
         }
     }
 

@@ -24,21 +24,21 @@ namespace NoiseVibrationHarshness.Tests
     {
         /// <summary>
         /// The program's features choose the advanced powertrain editor (its vehicle information
-        /// stage); a feature set with BasicDatabaseUserControl chooses the basic one (engine, drive
-        /// type and differential stages).
+        /// stage, whose make list reads the vehicle database); a feature set with
+        /// BasicDatabaseUserControl chooses the basic one (engine, drive type and differential stages).
         /// </summary>
         [Theory]
-        [InlineData("advanced", "VehicleInformationStageView")]
-        [InlineData("basic", "EngineInformationStageView,DrivetrainInformationStage,DifferentialStageView")]
-        public void SetupWizardStopsAtTheScopeStepWithoutAnNvhLicenceAndPassesItOnceTheScopeHoldsOne(string editor, string editorStages)
+        [InlineData("advanced", "VehicleInformationStageView", "VehicleInformationStageView True|makes None")]
+        [InlineData("basic", "EngineInformationStageView,DrivetrainInformationStage,DifferentialStageView",
+            "EngineInformationStageView True|DrivetrainInformationStage False|DifferentialStageView True")]
+        public void SetupWizardStopsAtTheScopeStepWithoutAnNvhLicenceAndPassesItOnceTheScopeHoldsOne(string editor, string editorStages, string editorSteps)
         {
             var result = DataEntryProgram.Run("setup-wizard", editor);
 
-            var stages = editorStages.Split(',').Concat(new[] { "GearingStageView", "TireStageView" });
             Assert.Equal(new[]
             {
                 "BaseStepNoHelp,PSConnectStage,TachSelectionStage,DiagnosticConnectStage,SquareWaveRpmStage,StaticRpmStage," +
-                string.Join(",", stages) + ",InterfaceSelectionStage,SensorStage,ConnectAccelerometerStage,SensorPlacementStage,CompletedStage",
+                editorStages + ",GearingStageView,TireStageView,InterfaceSelectionStage,SensorStage,ConnectAccelerometerStage,SensorPlacementStage,CompletedStage",
                 "BaseStepNoHelp True",
                 "PSConnectStage False",
                 "PSConnectStage False",
@@ -48,8 +48,10 @@ namespace NoiseVibrationHarshness.Tests
                 "PSConnectStage True",
                 "TachSelectionStage True",
                 "StaticRpmStage True",
-            }.Concat(stages.Select(stage => stage + (stage == "DrivetrainInformationStage" ? " False" : " True"))).Concat(new[]
+            }.Concat(editorSteps.Split('|')).Concat(new[]
             {
+                "GearingStageView True",
+                "TireStageView True",
                 "InterfaceSelectionStage False",
                 "SensorStage True",
                 "ConnectAccelerometerStage True",
@@ -75,6 +77,8 @@ namespace NoiseVibrationHarshness.Tests
             // The RP1210 driver list is read from the Windows folder the kernel32 stand-in names;
             // the scope stand-in plays back the input file named here.
             Environment.SetEnvironmentVariable("VELBEBEX_WINDIR", folder);
+            // The vehicle database is kept in the user data folder (LocalApplicationData under Mono).
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
             var input = Path.Combine(folder, "scope-input.txt");
             File.WriteAllText(input, "# setup wizard\ninterval 1e-5\n0 0 0 0\n");
             Environment.SetEnvironmentVariable("VELBEBEX_SCOPE_INPUT", input);
@@ -138,6 +142,9 @@ namespace NoiseVibrationHarshness.Tests
                         var step = wizard.GetCurrentStep();
                         var next = All(wizard).OfType<Button>().First(b => b.Text == "Next >" || b.Text == "Finish");
                         log.Add(step.Name + " " + next.Enabled);
+                        var makes = All(step).OfType<ComboBox>().FirstOrDefault(c => c.Name == "comboBoxCarMake");
+                        if (makes != null)
+                            log.Add("makes " + string.Join(";", makes.Items.Cast<object>().Select(makes.GetItemText)));
                         if (choices.TryGetValue(step.Name, out var choice))
                             All(step).OfType<Button>().First(b => b.Name == choice).PerformClick();
                         else if (next.Enabled)
