@@ -14,7 +14,7 @@ using Xunit;
 namespace NoiseVibrationHarshness.Tests
 {
     /// <summary>
-    /// The setup wizard, built as the plug-in builds it (program features, the basic powertrain
+    /// The setup wizard, built as the plug-in builds it (program features, the powertrain
     /// editor's stages, the scope stand-in opened through 015's device class): its stages, the
     /// licence check that keeps it at the scope step while the scope holds no NVH licence, and the
     /// way on once the test has given the scope one, through the powertrain, interface and sensor
@@ -68,7 +68,7 @@ namespace NoiseVibrationHarshness.Tests
         private static IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
-        /// <summary>Run by <see cref="DataEntryProgram"/> in the domain where FeaturesLookup reads the program's features.</summary>
+        /// <summary>Run by <see cref="DataEntryProgram"/> in the process where FeaturesLookup reads the program's features.</summary>
         internal static string[] RunSetupWizard(bool advanced)
         {
             AnalysisServices.Register();
