@@ -1,5 +1,5 @@
-// The host's part of serial decoding, which this source tree does not hold: load a decoder
-// plug-in, feed it a waveform read from a plain-text samples file, print one line a packet.
+// The host of GarraRio's decode engine here, where GarraRio itself (WPF) does not run: load a decoder
+// plug-in, decode a waveform read from a plain-text samples file, print one line a packet.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,6 +7,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.GarraRio.Reactive.SerialDecoding.Table;
 
 namespace SerialDecodeHost
 {
@@ -27,8 +29,8 @@ namespace SerialDecodeHost
             Samples samples;
             using (var reader = File.OpenText(args[1]))
                 samples = Samples.Read(reader);
-            var decoder = new HostDecoder(plugin, options);
-            foreach (DecodedPacket packet in decoder.Decode(samples))
+            var decoder = new SerialDecodingEngine(plugin, options);
+            foreach (DecodedPacket packet in decoder.Decode(samples.Channels, samples.Interval))
                 Console.WriteLine(packet);
             return 0;
         }

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SerialDecodeHost;
 using Xunit;
 
 namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 {
     /// <summary>
-    /// Each decoder plug-in decodes a waveform the test makes, through the example host's engine.
+    /// Each decoder plug-in decodes a waveform the test makes, through GarraRio's decode engine.
     /// </summary>
     public class DecoderTests
     {
@@ -399,19 +398,6 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal(new[] { "0x1", "0x2" }, packets.Select(p => p.Values["Source/Destination Id"]));
             Assert.Equal(new[] { "0x5A5A5", "0x00001" }, packets.Select(p => p.Values["Data"]));
             Assert.Equal(new[] { "0x3", "0x0" }, packets.Select(p => p.Values["Sign/Status Matrix"]));
-        }
-
-        // ---------- the program ----------
-
-        [Fact]
-        public void Program_LoadsPluginFromOutputFolderAndPrintsOneLineAPacket()
-        {
-            var plugin = Program.LoadPlugin("UartProtocolDecoder", AppDomain.CurrentDomain.BaseDirectory);
-            var packets = Uart(3.3, 0, UartFrame('O'), UartFrame('K')).Decode(plugin);
-
-            Assert.Equal("RS232/UART", plugin.Protocol);
-            Assert.Equal(2, packets.Count);
-            Assert.EndsWith("Data  Start Bit=0, Data bytes=0x4F, Stop Bits=1", packets[0].ToString());
         }
     }
 }

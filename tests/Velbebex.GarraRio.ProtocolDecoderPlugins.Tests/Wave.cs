@@ -1,12 +1,11 @@
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using SerialDecodeHost;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.GarraRio.Reactive.SerialDecoding.Table;
 
 namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 {
-    /// <summary>Builds a waveform sample by sample and hands it to the host as a samples file.</summary>
+    /// <summary>Builds a waveform sample by sample and hands it to the decode engine, one array a channel.</summary>
     class Wave
     {
         readonly double interval;
@@ -23,24 +22,11 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 
         public double[] Last { get { return rows[rows.Count - 1]; } }
 
-        /// <summary>The samples file text, as a user would write it.</summary>
-        public string Text
-        {
-            get
-            {
-                var w = new StringWriter(CultureInfo.InvariantCulture);
-                w.WriteLine("# generated test waveform");
-                w.WriteLine("interval " + interval.ToString("R", CultureInfo.InvariantCulture));
-                foreach (var row in rows) w.WriteLine(string.Join(" ", row.Select(v => v.ToString(CultureInfo.InvariantCulture))));
-                return w.ToString();
-            }
-        }
-
         public List<DecodedPacket> Decode(IProtocolPlugin plugin, params string[] options)
         {
-            var samples = Samples.Read(new StringReader(Text));
+            var channels = Enumerable.Range(0, rows.Min(r => r.Length)).Select(c => rows.Select(r => r[c]).ToArray()).ToArray();
             var dict = options.Select(o => o.Split('=')).ToDictionary(o => o[0], o => o[1]);
-            return new HostDecoder(plugin, dict).Decode(samples);
+            return new SerialDecodingEngine(plugin, dict).Decode(channels, interval);
         }
 
         /// <summary>Bits of a value, most significant first.</summary>

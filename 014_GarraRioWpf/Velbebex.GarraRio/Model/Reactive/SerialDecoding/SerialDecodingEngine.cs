@@ -1,4 +1,4 @@
-// The decode engine a scope program would run around a decoder plug-in: threshold the channels,
+// GarraRio's decode engine, run around a decoder plug-in: threshold the channels,
 // turn levels into bits, remove stuffing, find packet starts and ends, slice the fields the plug-in
 // describes, and call the plug-in back for field lengths and IsValid.
 using System;
@@ -7,25 +7,14 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
+using Velbebex.GarraRio.Reactive.SerialDecoding.Table;
 
-namespace SerialDecodeHost
+namespace Velbebex.GarraRio.Reactive.SerialDecoding
 {
-    /// <summary>One decoded packet: its type, the plug-in's label and error text, and the column values.</summary>
-    public class DecodedPacket
-    {
-        public double Time;
-        public string Type, Label, Error;
-        public Dictionary<string, string> Values = new Dictionary<string, string>();
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0:0.000000000} s  {1}{2}  {3}{4}", Time, Type,
-                string.IsNullOrEmpty(Label) ? "" : " (" + Label + ")", string.Join(", ", Values.Select(v => v.Key + "=" + v.Value)),
-                string.IsNullOrEmpty(Error) ? "" : "  [" + Error + "]");
-        }
-    }
-
-    public class HostDecoder
+    /// <summary>
+    /// Decodes the packets of one decoder plug-in from the samples of its channels.
+    /// </summary>
+    public class SerialDecodingEngine
     {
         const string PacketKey = "Packet", ErrorKey = "Error";
 
@@ -43,7 +32,14 @@ namespace SerialDecodeHost
         List<Bit> events;      // bits of the self-clocked or clocked encodings, null for baud-rate timing
         double samplesPerBit;  // baud-rate timing
 
-        public HostDecoder(IProtocolPlugin plugin, IDictionary<string, string> options)
+        /// <summary>
+        /// Sets the plug-in up: Initialize, its additional settings, the inversion (UpdateSettings) and the bit order.
+        /// </summary>
+        /// <param name="plugin">The decoder plug-in.</param>
+        /// <param name="options">The user's settings, by name: invert (on|off), order (msb|lsb), threshold (volts),
+        /// baud (bits/s), bits (packet bits), a field's name with an advanced setting (its bits), and the plug-in's
+        /// additional settings by id or label (the value's index or text); null for none.</param>
+        public SerialDecodingEngine(IProtocolPlugin plugin, IDictionary<string, string> options)
         {
             this.plugin = plugin;
             this.options = options ?? new Dictionary<string, string>();
@@ -78,13 +74,19 @@ namespace SerialDecodeHost
         // signal after the inversion; transition codes and pulse widths do not change with it.
         bool FlipsRaw { get { return inverted && encoding != SerialBitEncoding.NRZSpace && encoding != SerialBitEncoding.NRZMark && plugin.BitTransformations == null; } }
 
-        public List<DecodedPacket> Decode(Samples samples)
+        /// <summary>
+        /// Decodes the packets of a waveform.
+        /// </summary>
+        /// <param name="samples">The channels' samples in volts, one array a channel, in the order of the plug-in's channel numbers.</param>
+        /// <param name="sampleInterval">The time between two samples, in seconds.</param>
+        /// <returns>The packets in time order, with the values of the plug-in's table columns in their display formats.</returns>
+        public List<DecodedPacket> Decode(IList<double[]> samples, double sampleInterval)
         {
-            interval = samples.Interval;
+            interval = sampleInterval;
             var channels = plugin.ChannelDetails.OrderBy(c => c.Key).ToList();
             levels = new int[channels.Max(c => c.Key) + 1][];
-            for (int i = 0; i < channels.Count && i < samples.Channels.Count; i++)
-                levels[channels[i].Key] = Threshold(samples.Channels[i], channels[i].Value);
+            for (int i = 0; i < channels.Count && i < samples.Count; i++)
+                levels[channels[i].Key] = Threshold(samples[i], channels[i].Value);
             var reference = plugin.ReferenceChannelDefinition;
             if (plugin.BitTransformations != null)
                 events = PulseWidthBits(plugin.BitTransformations);
@@ -492,13 +494,13 @@ namespace SerialDecodeHost
         /// <summary>A read position in the bit stream of one packet (chain), with the bit-stuffing state.</summary>
         class Cursor
         {
-            readonly HostDecoder host;
+            readonly SerialDecodingEngine host;
             readonly int startSample;  // baud-rate timing: bit 0 starts here
             public int Position;
             int limit = int.MaxValue, group = -1;
             char runBit; int runLength, stuffedCount;
 
-            public Cursor(HostDecoder host, int start)
+            public Cursor(SerialDecodingEngine host, int start)
             {
                 this.host = host;
                 if (host.events == null) startSample = start;
