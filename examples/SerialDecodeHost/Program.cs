@@ -1,11 +1,10 @@
-// The host of GarraRio's decode engine here, where GarraRio itself (WPF) does not run: load a decoder
-// plug-in, decode a waveform read from a plain-text samples file, print one line a packet.
+// The host of GarraRio's decode engine here, where GarraRio itself (WPF) does not run: pick a decoder
+// plug-in from those the engine finds, decode a waveform read from a plain-text samples file, print one line a packet.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.GarraRio.Reactive.SerialDecoding.Table;
@@ -25,7 +24,12 @@ namespace SerialDecodeHost
             }
             var options = args.Skip(2).Select(a => a.Split(new[] { '=' }, 2))
                 .ToDictionary(a => a[0], a => a.Length > 1 ? a[1] : "on", StringComparer.OrdinalIgnoreCase);
-            IProtocolPlugin plugin = LoadPlugin(args[0], AppDomain.CurrentDomain.BaseDirectory);
+            IProtocolPlugin plugin = FindPlugin(args[0], AppDomain.CurrentDomain.BaseDirectory);
+            if (plugin == null)
+            {
+                Console.Error.WriteLine("no decoder plug-in named " + args[0] + " in " + AppDomain.CurrentDomain.BaseDirectory);
+                return 2;
+            }
             Samples samples;
             using (var reader = File.OpenText(args[1]))
                 samples = Samples.Read(reader);
@@ -35,13 +39,14 @@ namespace SerialDecodeHost
             return 0;
         }
 
-        /// <summary>Loads the decoder plug-in DLL named after its class (or given by path) and creates its plug-in type.</summary>
-        public static IProtocolPlugin LoadPlugin(string name, string folder)
+        /// <summary>The decoder plug-in of a DLL given by path, or the one found in the folder by its class or DLL name.</summary>
+        static IProtocolPlugin FindPlugin(string name, string folder)
         {
-            string path = File.Exists(name) ? name : Path.Combine(folder, name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) ? name : name + ".dll");
-            Type type = Assembly.LoadFrom(path).GetExportedTypes()
-                .First(t => !t.IsAbstract && typeof(IProtocolPlugin).IsAssignableFrom(t));
-            return (IProtocolPlugin)Activator.CreateInstance(type);
+            if (File.Exists(name))
+                return ProtocolPluginDiscovery.Load(name).FirstOrDefault();
+            if (name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
+                name = name.Substring(0, name.Length - 4);
+            return ProtocolPluginDiscovery.Discover(folder).FirstOrDefault(p => p.GetType().Name == name || p.GetType().Assembly.GetName().Name == name);
         }
     }
 

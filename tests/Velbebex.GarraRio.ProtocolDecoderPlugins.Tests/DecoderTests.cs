@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Xunit;
 
 namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
@@ -398,6 +399,18 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal(new[] { "0x1", "0x2" }, packets.Select(p => p.Values["Source/Destination Id"]));
             Assert.Equal(new[] { "0x5A5A5", "0x00001" }, packets.Select(p => p.Values["Data"]));
             Assert.Equal(new[] { "0x3", "0x0" }, packets.Select(p => p.Values["Sign/Status Matrix"]));
+        }
+
+        // ---------- plug-in discovery ----------
+
+        [Fact]
+        public void Discovery_FindsAndCreatesEachPluginInTheOutputFolder()
+        {
+            var plugins = ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory);
+
+            Assert.Equal(new[] { "Arinc429DecoderPlugin", "CanHighProtocolPlugin", "DigitalCommandControlPlugin", "Dmx512ProtocolPlugin",
+                "FlexRayProtocolDecoder", "I2cProtocolDecoder", "I2sProtocolPlugin", "LinDecoder", "OneWireProtocolPlugin",
+                "SpiProtocolPlugin", "UartProtocolDecoder", "UsbSingleEndedPlugin" }, plugins.Select(p => p.GetType().Name).OrderBy(n => n, StringComparer.Ordinal));
         }
     }
 }
