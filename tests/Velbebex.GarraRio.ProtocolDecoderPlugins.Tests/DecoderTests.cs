@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SerialDecodeHost;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Xunit;
 
 namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 {
     /// <summary>
-    /// Each decoder plug-in decodes a waveform the test makes, through the example host's engine.
+    /// Each decoder plug-in decodes a waveform the test makes, through GarraRio's decode engine.
     /// </summary>
     public class DecoderTests
     {
@@ -401,17 +401,16 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal(new[] { "0x3", "0x0" }, packets.Select(p => p.Values["Sign/Status Matrix"]));
         }
 
-        // ---------- the program ----------
+        // ---------- plug-in discovery ----------
 
         [Fact]
-        public void Program_LoadsPluginFromOutputFolderAndPrintsOneLineAPacket()
+        public void Discovery_FindsAndCreatesEachPluginInTheOutputFolder()
         {
-            var plugin = Program.LoadPlugin("UartProtocolDecoder", AppDomain.CurrentDomain.BaseDirectory);
-            var packets = Uart(3.3, 0, UartFrame('O'), UartFrame('K')).Decode(plugin);
+            var plugins = ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory);
 
-            Assert.Equal("RS232/UART", plugin.Protocol);
-            Assert.Equal(2, packets.Count);
-            Assert.EndsWith("Data  Start Bit=0, Data bytes=0x4F, Stop Bits=1", packets[0].ToString());
+            Assert.Equal(new[] { "Arinc429DecoderPlugin", "CanHighProtocolPlugin", "DigitalCommandControlPlugin", "Dmx512ProtocolPlugin",
+                "FlexRayProtocolDecoder", "I2cProtocolDecoder", "I2sProtocolPlugin", "LinDecoder", "OneWireProtocolPlugin",
+                "SpiProtocolPlugin", "UartProtocolDecoder", "UsbSingleEndedPlugin" }, plugins.Select(p => p.GetType().Name).OrderBy(n => n, StringComparer.Ordinal));
         }
     }
 }
