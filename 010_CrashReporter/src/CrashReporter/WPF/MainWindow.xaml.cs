@@ -159,6 +159,16 @@ public partial class MainWindow : Window
 
     private readonly string exitCode;
 
+    // The exit code when none is given: no number, so the report is the builder's fallback text.
+    private const string defaultExitCode = "";
+
+    private const string applicationCrashedImage = "ApplicationCrashedImage";
+
+    // Every report is kept in the first folder; one the user chose to send is copied to the second as well.
+    private readonly string allReportsPath = Path.Combine(Velbebex.Common.Preferences.ApplicationPaths.LocalUserData, "CrashReports");
+
+    private readonly string sendCrashReportPath = Path.Combine(Velbebex.Common.Preferences.ApplicationPaths.LocalUserData, "CrashReportsToSend");
+
     private readonly string applicationCrashedMessage;
 
     private readonly string applicationCrashedReportMessage;
