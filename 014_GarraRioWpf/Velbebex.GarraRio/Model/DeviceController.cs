@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using BrivaVik.Ranges;
+using Velbebex.Common.DalDefinitions;
+using Velbebex.Devices;
+using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.GarraRio.Reactive.SaveLoad.Interfaces;
+using Velbebex.GarraRio.Reactive.SaveProcess;
+using Driver = Velbebex.Drivers.PS4000A;
+
+namespace Velbebex.GarraRio
+{
+    /// <summary>
+    /// Runs the scope: captures on the device handed to it into the <see cref="ScopeModel"/>, and the loading
+    /// and saving of files (<see cref="Reactive"/>).
+    /// </summary>
+    /// <remarks>
+    /// The controller finds no device itself: the program accepts a scope driver only past its signature check,
+    /// so a device reaches the model opened through 015's device classes and handed to <see cref="Connect"/>.
+    /// Samples are read through 015's ps4000a driver bindings and scaled in plain volts, since the device
+    /// class's GetData labels them with the volt unit, a value this source does not include.
+    /// </remarks>
+    public sealed partial class DeviceController : IPrepareSaveAndSendToServer
+    {
+        public DeviceController()
+        {
+            ScopeModel = new ScopeModel(this);
+            Reactive = new SaveAndUploadProcess(this);
+        }
+
+        public ScopeModel ScopeModel { get; }
+
+        public SaveAndUploadProcess Reactive { get; }
+
+        /// <summary>The capture the scope holds: made on the device or loaded from a file.</summary>
+        public IWaveformItem LoadedWaveform => ScopeModel.Waveform;
+
+        /// <summary>The open device; null when there is none.</summary>
+        public PS4000A Device { get; private set; }
+
+        /// <summary>
+        /// Takes an open device for the captures; the caller keeps it and closes it.
+        /// </summary>
+        public void Connect(PS4000A device)
+        {
+            Device = device;
+            ScopeModel.State = DeviceInstanceState.Opened;
+        }
+
+        public void Disconnect()
+        {
+            Device = null;
+            ScopeModel.State = DeviceInstanceState.None;
+        }
+
+        /// <summary>
+        /// Captures one buffer with the scope's settings and adds it to the capture the scope shows.
+        /// </summary>
+        /// <param name="timeout">How long to wait for the device to finish the buffer.</param>
+        public WaveformBuffer Capture(TimeSpan timeout)
+        {
+            var device = Device ?? throw new InvalidOperationException("No scope device is connected.");
+            ScopeModel.State = DeviceInstanceState.Running;
+            try
+            {
+                Configure(device);
+                using (var ready = new ManualResetEventSlim())
+                {
+                    EventHandler onReady = (sender, e) => ready.Set();
+                    device.DataReady += onReady;
+                    try
+                    {
+                        device.Start();
+                        if (!ready.Wait(timeout))
+                        {
+                            device.Stop();
+                            throw new TimeoutException("The scope gave no data within " + timeout.TotalSeconds + " s.");
+                        }
+                    }
+                    finally
+                    {
+                        device.DataReady -= onReady;
+                    }
+                }
+
+                var buffer = ReadBlock(device);
+                ScopeModel.AddBuffer(buffer);
+                ScopeModel.State = DeviceInstanceState.Opened;
+                return buffer;
+            }
+            catch
+            {
+                ScopeModel.State = DeviceInstanceState.Error;
+                throw;
+            }
+        }
+
+        private void Configure(PS4000A device)
+        {
+            device.CaptureMode = CaptureModes.Block;
+            var channels = ScopeModel.Channels.Take(device.Channel.Count).ToList();
+            for (var c = 0; c < channels.Count; c++)
+            {
+                var settings = channels[c];
+                device.Channel[c].Enabled = settings.Enabled;
+                if (settings.Enabled)
+                {
+                    var volts = settings.Range / settings.ProbeScaling;
+                    device.Channel[c].Set(new RangeD(-volts, volts), settings.Coupling);
+                }
+            }
+
+            var timebase = ScopeModel.Timebase;
+            device.TimeBase.Set(timebase.SampleRate, timebase.SampleCount);
+
+            var trigger = ScopeModel.Trigger;
+            var source = channels.FindIndex(channel => channel.Name == trigger.Source);
+            if (source < 0)
+            {
+                device.Trigger.Source = new NoTrigger();
+            }
+            else
+            {
+                device.Trigger.Source = device.Channel[source];
+                device.Trigger.Mode = trigger.Direction;
+                device.Trigger.Value = trigger.Level / channels[source].ProbeScaling;
+                device.Trigger.AutoTrigger = trigger.AutoTrigger;
+            }
+        }
+
+        /// <summary>
+        /// Reads the finished block of every channel that is on, in its probe's unit.
+        /// </summary>
+        private WaveformBuffer ReadBlock(PS4000A device)
+        {
+            var count = (int)device.TimeBase.Count;
+            var enabled = Enumerable.Range(0, device.Channel.Count).Where(c => device.Channel[c].Enabled).ToList();
+            var counts = enabled.Select(c => new short[count]).ToList();
+            var pins = counts.Select(buffer => GCHandle.Alloc(buffer, GCHandleType.Pinned)).ToList();
+            uint read = (uint)count;
+            try
+            {
+                for (var i = 0; i < enabled.Count; i++)
+                    Check(device, Driver.SetDataBuffer(device.Handle, (Definitions.Channel)enabled[i], counts[i], 0, Definitions.DownSamplingMode.None));
+                Check(device, Driver.GetValues(device.Handle, 0, ref read, 1, Definitions.DownSamplingMode.None, 0, out short overflow));
+            }
+            finally
+            {
+                pins.ForEach(pin => pin.Free());
+            }
+
+            var channels = new List<ChannelSamples>();
+            for (var i = 0; i < enabled.Count; i++)
+            {
+                var settings = ScopeModel.Channels[enabled[i]];
+                // As 015's GetData scales a block: the hardware range's span over the 16-bit count span.
+                var perCount = ((PS4000AChannel)device.Channel[enabled[i]]).HardwareRange.Length / ushort.MaxValue * settings.ProbeScaling;
+                channels.Add(new ChannelSamples(settings.Name, settings.ProbeUnit, counts[i].Take((int)read).Select(value => value * perCount).ToArray()));
+            }
+
+            // A triggered block holds as many samples before the trigger as 015's timebase asks of the driver.
+            var triggerIndex = device.Trigger.Source is NoTrigger ? 0 : (int)Math.Round(count / 2d);
+            return new WaveformBuffer(1 / device.TimeBase.Rate, triggerIndex, channels);
+        }
+
+        private static void Check(PS4000A device, StandardDriverStatusCode status)
+        {
+            if (device.CheckDriverStatus(status) != StandardDriverStatusCode.VELBEBEX_OK)
+                throw new ConverterDriverErrorException(status.ToString());
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Velbebex.GarraRio.FileHandling;
+
+namespace Velbebex.GarraRio.Reactive
+{
+    /// <summary>
+    /// The timebase and sample settings of a capture.
+    /// </summary>
+    public sealed partial class TimebaseSettings
+    {
+        /// <summary>Samples a second. The device takes the nearest rate its timebase gives.</summary>
+        public double SampleRate { get; set; } = 1e6;
+
+        /// <summary>Samples a buffer.</summary>
+        public int SampleCount { get; set; } = 1000;
+
+        /// <summary>Buffers a capture keeps: the newest, the oldest giving way.</summary>
+        public int BufferCount { get; set; } = 32;
+
+        internal void Write(FileSettings settings)
+        {
+            settings.Set("Timebase.SampleRate", SampleRate);
+            settings.Set("Timebase.SampleCount", SampleCount);
+            settings.Set("Timebase.BufferCount", BufferCount);
+        }
+
+        internal void Read(FileSettings settings)
+        {
+            SampleRate = settings.GetDouble("Timebase.SampleRate", SampleRate);
+            SampleCount = settings.GetInt("Timebase.SampleCount", SampleCount);
+            BufferCount = settings.GetInt("Timebase.BufferCount", BufferCount);
+        }
+    }
+}
