@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.CircularDataBuffer.IdCollections;
+using Velbebex.GarraRio.FileHandling;
+using Velbebex.GarraRio.Reactive.SaveLoad;
+using Velbebex.GarraRio.Reactive.SaveLoad.Interfaces;
+using Velbebex.Helpers.Files;
+using Velbebex.Helpers.Files.CSV;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests
+{
+    /// <summary>
+    /// The .pssx files: saved and opened from the menu and the command line, and the model's steps of the
+    /// command-line conversions (ConverterSupport's BatchConverter and ConversionCommand, which live in
+    /// GarraRio.exe, make the same calls).
+    /// </summary>
+    [Collection("Scope stand-in")]
+    public class FileTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-files-" + Guid.NewGuid().ToString("N"));
+
+        public FileTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_folder))
+                Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void ACaptureSavedFromTheMenu_OpensAgainFromTheMenuAndFromTheCommandLine()
+        {
+            var path = Path.Combine(_folder, "capture.pssx");
+            WaveformItem captured;
+            using (var scope = new ScopeStandIn())
+            {
+                var controller = new DeviceController();
+                ScopeStandIn.SetUp(controller.ScopeModel);
+                controller.Connect(scope.Device);
+                controller.Capture(TimeSpan.FromSeconds(5));
+                controller.Capture(TimeSpan.FromSeconds(5));
+                captured = controller.ScopeModel.Waveform;
+
+                bool? saved = null;
+                controller.Reactive.Saver.Save(path, new FileSaveOptions { FileType = GarraRioFileType.Pssx, SetLastFilePath = true, SavedCallback = result => saved = result });
+                Assert.True(saved);
+                Assert.Equal(path, controller.Reactive.LastFilePath);
+            }
+
+            var menu = new DeviceController();
+            var fileType = GarraRioFileType.NoType;
+            var resumed = new List<IWaveformItem>();
+            menu.Reactive.Loader.AmResumeRequested += waveforms => resumed.AddRange(waveforms);
+            Assert.True(menu.ScopeModel.ProgressiveScopeFileModel.LoadFilterFromLegacyOrSingleFileFormat(LoadFileSettings.CreateFromProgress(path, true), ref fileType, true));
+            Assert.Equal(GarraRioFileType.Pssx, fileType);
+            Assert.Equal(new IWaveformItem[] { menu.ScopeModel.Waveform }, resumed);
+            AssertSameBuffers(captured, menu.ScopeModel.Waveform);
+            // The file's settings come back with it.
+            Assert.Equal(10, menu.ScopeModel.Channels[1].ProbeScaling);
+            Assert.Equal(50, menu.ScopeModel.Channels[1].Range);
+            Assert.Equal("A", menu.ScopeModel.Trigger.Source);
+
+            var commandLine = new DeviceController();
+            Reactive.SaveLoad.FileHandling.OpenFiles(new[] { "/uninstall", path }, null, commandLine.ScopeModel);
+            AssertSameBuffers(captured, commandLine.ScopeModel.Waveform);
+            Assert.Equal(path, commandLine.Reactive.RecentFiles.Single());
+        }
+
+        [Fact]
+        public void BatchConversion_WritesTheLatestBufferOfEachCaptureInTheFolderAsCsv()
+        {
+            SaveCapture("first.pssx", 1.0);
+            SaveCapture("second.pssx", 2.0);
+            var target = Path.Combine(_folder, "csv");
+            Directory.CreateDirectory(target);
+
+            var fileType = FileExtensions.GetFileType(".csv");
+            Assert.True(FileExtensions.IsValidBatchConversionType(fileType));
+
+            var controller = new DeviceController();
+            var loader = controller.Reactive.Loader;
+            var resumed = 0;
+            loader.AmResumeRequested += waveforms => resumed++;
+            var saveManager = new SaveFileManager();
+            var completed = new List<SaveCompletedEventArgs>();
+            saveManager.SaveCompleted += (sender, e) => completed.Add(e);
+            foreach (var file in Directory.GetFiles(_folder, "*.pssx"))
+            {
+                var header = new FileHeaderReader();
+                using (var stream = File.OpenRead(file))
+                    header.Read(stream);
+                Assert.False(header.Settings.GetBool("ContainsReferences", true));
+
+                var loadedType = default(GarraRioFileType);
+                Assert.True(loader.LoadFile(LoadFileSettings.CreateFromProgress(file, false), ref loadedType, true));
+                var waveform = (WaveformItem)controller.LoadedWaveform;
+                saveManager.SetWaveform(waveform);
+                saveManager.Save(Path.Combine(target, Path.GetFileName(file).Replace(".pssx", ".csv")), new FileSaveOptions
+                {
+                    FileType = fileType,
+                    RequestedBuffers = new BufferIdCollection(new[] { waveform.Buffers.Count - 1 }, waveform.Buffers)
+                });
+            }
+
+            Assert.Equal(2, resumed);
+            Assert.All(completed, e => Assert.True(e.Saved));
+            // The latest buffer of "second" holds 2 V on A and -2 V on B, its trigger at sample 1.
+            Assert.Equal(new[] { "Time (s),A (V),B (V)", "-1E-06,2,-2", "0,2,-2", "1E-06,2,-2" }, File.ReadAllLines(Path.Combine(target, "second.csv")));
+            Assert.Equal("0,1,-1", File.ReadAllLines(Path.Combine(target, "first.csv"))[2]);
+        }
+
+        [Fact]
+        public void BatchConversion_RefusesAnUnknownTypeAndAFileThatIsNoCapture()
+        {
+            Assert.Equal(GarraRioFileType.NoType, FileExtensions.GetFileType(".xyz"));
+            Assert.False(FileExtensions.IsValidBatchConversionType(FileExtensions.GetFileType(".xyz")));
+
+            var unreadable = Path.Combine(_folder, "unreadable.pssx");
+            File.WriteAllText(unreadable, "not a capture");
+            using (var stream = File.OpenRead(unreadable))
+                Assert.ThrowsAny<Exception>(() => new FileHeaderReader().Read(stream));
+
+            var controller = new DeviceController();
+            var resumed = false;
+            controller.Reactive.Loader.AmResumeRequested += waveforms => resumed = true;
+            var loadedType = default(GarraRioFileType);
+            Assert.False(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgress(unreadable, false), ref loadedType, true));
+            Assert.False(resumed);
+            Assert.Null(controller.LoadedWaveform);
+        }
+
+        [Fact]
+        public void OneFileConversion_ResavesAFileInPlace_AndTellsAFailedLoadFromAFailedSave()
+        {
+            var path = SaveCapture("capture.pssx", 1.0);
+            var controller = new DeviceController();
+            var fileType = default(GarraRioFileType);
+
+            // A file that does not load (the conversion skips it).
+            Assert.False(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(Path.Combine(_folder, "missing.pssx"), true, false), ref fileType, false));
+
+            // A file that loads and saves again in place, read-only (the conversion succeeds).
+            Assert.True(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(path, true, false), ref fileType, false));
+            var waveform = (WaveformItem)controller.LoadedWaveform;
+            Assert.True(Resave(controller, path, waveform));
+            var header = new FileHeaderReader();
+            using (var stream = File.OpenRead(path))
+                header.Read(stream);
+            Assert.True(header.Settings.GetBool("ReadOnly", false));
+            Assert.Equal(2, header.Settings.GetInt("Buffers", 0));
+            Assert.Empty(controller.Reactive.RecentFiles);
+
+            // A save that cannot write the file (the conversion fails).
+            Directory.Delete(_folder, true);
+            Assert.False(Resave(controller, path, waveform));
+        }
+
+        /// <summary>
+        /// ConversionCommand's save: every buffer, back to the same path, read-only; true when saved.
+        /// </summary>
+        private static bool Resave(DeviceController controller, string path, WaveformItem waveform)
+        {
+            var saved = false;
+            controller.Reactive.Saver.Save(path, new FileSaveOptions
+            {
+                ReadOnly = true,
+                RequestedBuffers = new BufferIdCollection(Enumerable.Range(0, waveform.Buffers.Count), waveform.Buffers),
+                SavedCallback = result => saved = result
+            });
+            return saved;
+        }
+
+        /// <summary>
+        /// Saves a capture of two buffers of three samples each, the trigger at sample 1: A holds 0 V then
+        /// <paramref name="volts"/>, B the negatives.
+        /// </summary>
+        private string SaveCapture(string name, double volts)
+        {
+            var waveform = new WaveformItem(new DeviceController().ScopeModel.GetSettings(), 4);
+            foreach (var level in new[] { 0.0, volts })
+                waveform.Buffers.Add(new WaveformBuffer(1e-6, 1, new[]
+                {
+                    new ChannelSamples("A", "V", new[] { level, level, level }),
+                    new ChannelSamples("B", "V", new[] { -level, -level, -level })
+                }));
+
+            var path = Path.Combine(_folder, name);
+            var manager = new SaveFileManager();
+            manager.SetWaveform(waveform);
+            manager.Save(path, new FileSaveOptions { FileType = GarraRioFileType.Pssx });
+            return path;
+        }
+
+        private static void AssertSameBuffers(WaveformItem expected, WaveformItem actual)
+        {
+            Assert.Equal(expected.Buffers.Count, actual.Buffers.Count);
+            foreach (var (e, a) in expected.Buffers.Zip(actual.Buffers, (e, a) => (e, a)))
+            {
+                Assert.Equal(e.SampleInterval, a.SampleInterval);
+                Assert.Equal(e.TriggerIndex, a.TriggerIndex);
+                Assert.Equal(e.Channels.Select(c => c.Name + c.Unit), a.Channels.Select(c => c.Name + c.Unit));
+                Assert.Equal(e.Channels.SelectMany(c => c.Samples), a.Channels.SelectMany(c => c.Samples));
+            }
+        }
+    }
+}
