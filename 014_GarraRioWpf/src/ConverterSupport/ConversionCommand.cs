@@ -40,18 +40,20 @@ namespace ConverterSupport
 
         /// <summary>
         /// Loading must happen first, because the save step reads LoadedWaveform set by that load.
+        /// A file that does not load is Skipped, a save that fails is Failed, and a load and save that
+        /// both work are Succeeded.
         /// </summary>
         private ConversionResult Convert(string filePath, IPrepareSaveAndSendToServer saver)
         {
             Trace("Conversion Tool - Attempting conversion of file " + filePath + ".");
 
             if (!IsFromCorrectVersion(filePath, saver))
-                return ConversionResult.Succeeded;
-
-            if (!IsConversionValid(filePath, saver))
                 return ConversionResult.Skipped;
 
-            return ConversionResult.Failed;
+            if (!IsConversionValid(filePath, saver))
+                return ConversionResult.Failed;
+
+            return ConversionResult.Succeeded;
         }
 
         private bool IsFromCorrectVersion(string filePath, IPrepareSaveAndSendToServer saver)
