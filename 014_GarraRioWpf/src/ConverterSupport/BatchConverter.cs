@@ -185,10 +185,10 @@ namespace ConverterSupport
                     saveOptions.ReadOnly = false;
 
                     var waveformItem = (WaveformItem)loadedWaveform;
-                    // The requested buffers are built from a one-element array holding the buffer
-                    // count, together with the waveform's buffers.
+                    // The requested buffers are built from a one-element array holding the last
+                    // buffer's index (the latest capture), together with the waveform's buffers.
                     saveOptions.RequestedBuffers =
-                        new BufferIdCollection(new[] {waveformItem.Buffers.Count}, waveformItem.Buffers);
+                        new BufferIdCollection(new[] {waveformItem.Buffers.Count - 1}, waveformItem.Buffers);
 
                     saveManager.Save(outputPath, saveOptions);
                     // This blocks with no timeout until SaveCompleted fires, so files are saved
