@@ -1,30 +1,32 @@
 using System;
 using System.Reactive.Concurrency;
 using System.Threading;
+using System.Threading.Tasks;
 using Velbebex.Common;
 using Velbebex.MVVM.Interfaces;
 
 namespace Velbebex.MVVM.Base
 {
     /// <summary>
-    /// Runs work on the main thread (through its synchronisation context, taken from the thread
-    /// that makes the synchroniser when none is given) or on a background scheduler. An
+    /// Runs work on the main thread (through the main scheduler, or without one through the
+    /// synchronisation context of the thread that makes the synchroniser) or on a background
+    /// scheduler. Work asked for on the main thread from the main thread runs at once. An
     /// exception from the work goes to the handler; one it does not handle is thrown again.
     /// </summary>
     public class Synchronizer : ISynchronizer
     {
-        private readonly SynchronizationContext _mainContext;
         private readonly IScheduler _backgroundScheduler;
         private readonly Func<Exception, bool> _exceptionHandler;
         private readonly int _mainThreadId;
 
-        public Synchronizer(SynchronizationContext mainContext, IScheduler backgroundScheduler, Func<Exception, bool> exceptionHandler, int mainThreadId)
+        /// <param name="mainScheduler">Runs work on the main thread; null for the current synchronisation context.</param>
+        /// <param name="mainThreadId">The main thread's id; 0 for the thread that makes the synchroniser.</param>
+        public Synchronizer(IScheduler mainScheduler, IScheduler backgroundScheduler, Func<Exception, bool> exceptionHandler, int mainThreadId)
         {
-            _mainContext = mainContext ?? SynchronizationContext.Current ?? new SynchronizationContext();
+            MainScheduler = mainScheduler ?? new SynchronizationContextScheduler(SynchronizationContext.Current ?? new SynchronizationContext());
             _backgroundScheduler = backgroundScheduler;
             _exceptionHandler = exceptionHandler;
-            _mainThreadId = mainThreadId;
-            MainScheduler = new SynchronizationContextScheduler(_mainContext);
+            _mainThreadId = mainThreadId == 0 ? Environment.CurrentManagedThreadId : mainThreadId;
         }
 
         public IScheduler MainScheduler { get; }
@@ -34,12 +36,51 @@ namespace Velbebex.MVVM.Base
             if (Environment.CurrentManagedThreadId == _mainThreadId)
                 Run(action);
             else
-                _mainContext.Post(state => Run(action), null);
+                MainScheduler.Schedule(() => Run(action));
         }
 
-        public void InvokeInBackground(Action action)
+        public Task InvokeOnMainThreadAsync(Action action) => InvokeOnMainThreadAsync(() =>
         {
-            _backgroundScheduler.Schedule(() => Run(action));
+            action();
+            return true;
+        });
+
+        public Task<T> InvokeOnMainThreadAsync<T>(Func<T> function)
+        {
+            var completion = new TaskCompletionSource<T>();
+            void Complete()
+            {
+                try
+                {
+                    completion.SetResult(function());
+                }
+                catch (Exception ex)
+                {
+                    completion.SetException(ex);
+                }
+            }
+
+            if (Environment.CurrentManagedThreadId == _mainThreadId)
+                Complete();
+            else
+                MainScheduler.Schedule(Complete);
+            return completion.Task;
+        }
+
+        public void ExecuteOnMainThreadBlocking(Action action)
+        {
+            InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
+        }
+
+        public Task InvokeInBackground(Action action)
+        {
+            var completion = new TaskCompletionSource<bool>();
+            _backgroundScheduler.Schedule(() =>
+            {
+                Run(action);
+                completion.SetResult(true);
+            });
+            return completion.Task;
         }
 
         private void Run(Action action)

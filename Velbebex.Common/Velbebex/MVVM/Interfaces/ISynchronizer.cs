@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Concurrency;
+using System.Threading.Tasks;
 
 namespace Velbebex.MVVM.Interfaces
 {
@@ -10,6 +11,15 @@ namespace Velbebex.MVVM.Interfaces
 
         void InvokeOnMainThread(Action action);
 
-        void InvokeInBackground(Action action);
+        /// <summary>Runs the work on the main thread; the task ends when it has run.</summary>
+        Task InvokeOnMainThreadAsync(Action action);
+
+        /// <summary>Runs the work on the main thread; the task gives its result.</summary>
+        Task<T> InvokeOnMainThreadAsync<T>(Func<T> function);
+
+        /// <summary>Runs the work on the main thread and waits until it has run.</summary>
+        void ExecuteOnMainThreadBlocking(Action action);
+
+        Task InvokeInBackground(Action action);
     }
 }

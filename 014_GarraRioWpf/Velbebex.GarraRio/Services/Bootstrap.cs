@@ -1,0 +1,24 @@
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.EventPublishers;
+
+namespace Velbebex.Services
+{
+    /// <summary>
+    /// Registers the services the view models and views resolve.
+    /// </summary>
+    public static partial class Bootstrap
+    {
+        /// <summary>
+        /// Registers the services; the event publisher first, since the dialog service is made
+        /// with it.
+        /// </summary>
+        public static void RegisterTypes()
+        {
+            VelbebexIoC.Default.Register<IEventPublisher, EventPublisher>();
+            RegisterAreaServices();
+        }
+
+        /// <summary>The services that the areas register.</summary>
+        static partial void RegisterAreaServices();
+    }
+}
