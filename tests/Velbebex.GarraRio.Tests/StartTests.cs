@@ -6,7 +6,7 @@ using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.MVVM.Resources;
 using Velbebex.MVVM.ViewLocation;
-using Velbebex.Services.EventPublishers;
+using Velbebex.Common.Types.Events;
 using Velbebex.ViewModels.MainWindow;
 using Xunit;
 

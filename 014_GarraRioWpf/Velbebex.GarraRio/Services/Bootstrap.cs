@@ -1,4 +1,5 @@
 using Velbebex.MVVM.IoC;
+using Velbebex.Common.Types.Events;
 using Velbebex.Services.EventPublishers;
 
 namespace Velbebex.Services

@@ -6,5 +6,7 @@ namespace NorleFen.UI
         None,
         OK,
         Cancel,
+        /// <summary>The dialog cannot be shown from where it was asked for (e.g. without an owner window).</summary>
+        NotSuitable,
     }
 }

@@ -1,13 +1,10 @@
 namespace NorleFen.UI
 {
     /// <summary>A dialog that asks the user where to save a file.</summary>
-    public interface ISaveFileDialog
+    public interface ISaveFileDialog : IShowFileDialog
     {
         string Filter { get; set; }
         string InitialDirectory { get; set; }
         string FileName { get; set; }
-
-        /// <param name="owner">The window (or a control in it) that owns the dialog; may be null.</param>
-        DialogResults ShowDialog(object owner);
     }
 }

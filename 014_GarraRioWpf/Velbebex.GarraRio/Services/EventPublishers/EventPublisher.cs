@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Reactive.Subjects;
+using Velbebex.Common.Types.Events;
 
 namespace Velbebex.Services.EventPublishers
 {

@@ -10,6 +10,8 @@ namespace Velbebex.Common.Controls.Dialogs
         public string InitialDirectory { get; set; }
         public string FileName { get; set; }
 
+        public DialogResults ShowDialog() => ShowDialog(null);
+
         public DialogResults ShowDialog(object owner)
         {
             using (var dialog = new SaveFileDialog { Filter = Filter, InitialDirectory = InitialDirectory, FileName = FileName })

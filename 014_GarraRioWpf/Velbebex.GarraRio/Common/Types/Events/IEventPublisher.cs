@@ -1,6 +1,6 @@
 using System;
 
-namespace Velbebex.Services.EventPublishers
+namespace Velbebex.Common.Types.Events
 {
     /// <summary>
     /// Carries events between parts that do not know each other, one stream per event type.
