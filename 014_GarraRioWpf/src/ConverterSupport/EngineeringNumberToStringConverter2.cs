@@ -54,6 +54,11 @@ namespace ConverterSupport
 
             return readableValue;
         }
+
+        /// <summary>
+        /// Only one-way bindings are supported.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
         #endregion // Methods.IValueConverter
         #endregion // Methods
     }

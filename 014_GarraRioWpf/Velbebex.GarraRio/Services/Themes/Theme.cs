@@ -66,6 +66,11 @@ namespace Velbebex.Services.Themes
             return bytes;
         }
     }
+}
+
+namespace Velbebex.Services.Extensions
+{
+    using Velbebex.Services.Themes;
 
     /// <summary>
     /// Theme colours as drawing colours.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.Services.Extensions;
 
 namespace Velbebex.Services.Themes
 {

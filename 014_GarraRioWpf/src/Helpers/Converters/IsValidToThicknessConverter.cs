@@ -13,6 +13,11 @@ namespace GarraRio.Wpf.Helpers.Converters
         private static readonly Thickness Invalid = new Thickness(3);
         private static readonly Thickness Valid = new Thickness(1);
 
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is bool isValid && !isValid ? Invalid : Valid;
+        }
+
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             throw new NotImplementedException();

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace GarraRio.Wpf.Helpers.Converters;
@@ -10,6 +11,18 @@ namespace GarraRio.Wpf.Helpers.Converters;
 internal sealed partial class VerticalScrollLocationToGradientVisibilityConverter : IMultiValueConverter
 {
     #region Methods
+    /// <summary>
+    /// From the vertical offset and the scrollable height: the top gradient (parameter "Top") shows
+    /// while content is scrolled away above, the bottom one while content is left below.
+    /// </summary>
+    public object? Convert(object?[] values, Type targetType, object? parameter, CultureInfo culture)
+    {
+        if (values.Length < 2 || values[0] is not double offset || values[1] is not double scrollableHeight)
+            return Visibility.Collapsed;
+        bool visible = "Top".Equals(parameter) ? offset > 0 : offset < scrollableHeight;
+        return visible ? Visibility.Visible : Visibility.Collapsed;
+    }
+
     /// <summary>
     /// Only this half of the converter is in this file.
     /// </summary>
