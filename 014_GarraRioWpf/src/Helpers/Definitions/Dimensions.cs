@@ -1,5 +1,6 @@
 using System.Windows;
 using Velbebex.Common.Types.Drawing;
+using Size = Velbebex.Common.Types.Drawing.Size;
 
 namespace GarraRio.Wpf.Helpers.Definitions
 {

@@ -1,0 +1,116 @@
+using System;
+using System.Globalization;
+
+namespace Velbebex.Common.Types.Engineering
+{
+    /// <summary>
+    /// GarraRio's engineering number: the tree's number in a unit (<see cref="Velbebex.Common.EngineeringNumber"/>),
+    /// shown to a number of significant figures.
+    /// </summary>
+    public class EngineeringNumber : Velbebex.Common.EngineeringNumber
+    {
+        private static readonly string[] Prefixes = { "p", "n", "\u00B5", "m", "", "k", "M", "G" };
+
+        public EngineeringNumber(float value, Velbebex.Common.EngineeringUnit unit)
+            : base(value, unit)
+        {
+        }
+
+        /// <summary>
+        /// The number scaled to its SI prefix with <paramref name="significantFigures"/> significant
+        /// figures, e.g. 0.012345 V to 3 figures as "12.3 mV".
+        /// </summary>
+        /// <param name="showUnit">Whether the prefix and unit follow the number.</param>
+        /// <param name="useThousandSeparator">Whether digits are grouped in thousands.</param>
+        public string ToString(int significantFigures, bool showUnit, bool useThousandSeparator)
+        {
+            double value = Value;
+            int index = 4;
+            if ((Unit?.UsePrefixes ?? false) && value != 0 && !double.IsNaN(value) && !double.IsInfinity(value))
+            {
+                index = Math.Max(0, Math.Min(Prefixes.Length - 1, 4 + (int)Math.Floor(Math.Log10(Math.Abs(value)) / 3)));
+                value /= Math.Pow(1000, index - 4);
+            }
+
+            int integerDigits = value == 0 || double.IsNaN(value) || double.IsInfinity(value) ? 1 : Math.Max(1, (int)Math.Floor(Math.Log10(Math.Abs(value))) + 1);
+            int decimals = Math.Max(0, significantFigures - integerDigits);
+            string number = value.ToString((useThousandSeparator ? "N" : "F") + decimals, CultureInfo.CurrentCulture);
+            return showUnit && Unit != null ? number + " " + Prefixes[index] + Unit.Symbol : number;
+        }
+    }
+
+    /// <summary>
+    /// A range of values.
+    /// </summary>
+    public interface IRange<out T>
+    {
+        T Min { get; }
+
+        T Max { get; }
+
+        /// <summary>
+        /// The smallest step the range is set in; null when any step will do.
+        /// </summary>
+        T SmallestAbsolute { get; }
+    }
+}
+
+namespace Velbebex.Common.Types.Ranges
+{
+    using Velbebex.Common.Types.Engineering;
+
+    /// <summary>
+    /// A range from <see cref="Min"/> to <see cref="Max"/>.
+    /// </summary>
+    public class Range<T> : IRange<T>
+    {
+        public Range(T min, T max, T smallestAbsolute = default)
+        {
+            Min = min;
+            Max = max;
+            SmallestAbsolute = smallestAbsolute;
+        }
+
+        public T Min { get; }
+
+        public T Max { get; }
+
+        public T SmallestAbsolute { get; }
+    }
+}
+
+namespace Velbebex.Helpers.Extensions.Engineering
+{
+    using Velbebex.Common.Types.Engineering;
+    using Velbebex.Common.Types.Ranges;
+
+    /// <summary>
+    /// Engineering numbers as text and as resource keys.
+    /// </summary>
+    public static class EngineeringNumberExtension
+    {
+        /// <summary>
+        /// The key of the number's unit among the program's strings, e.g. "Unit_Volts".
+        /// </summary>
+        public static string ToResourceString(this EngineeringNumber number, string prefix) => prefix + number.Unit?.Name;
+
+        /// <summary>
+        /// The number with its prefix and unit to <paramref name="significantFigures"/> figures.
+        /// </summary>
+        public static string ToResourceString(this EngineeringNumber number, int significantFigures, bool useThousandSeparator) =>
+            number.ToString(significantFigures, true, useThousandSeparator);
+
+        /// <summary>
+        /// The range as "min to max".
+        /// </summary>
+        public static string ToResourceString(this Range<EngineeringNumber> range, int significantFigures, bool useThousandSeparator) =>
+            range.Min == null || range.Max == null
+                ? null
+                : range.Min.ToResourceString(significantFigures, useThousandSeparator) + " - " + range.Max.ToResourceString(significantFigures, useThousandSeparator);
+
+        /// <summary>
+        /// The number without its unit, to <paramref name="significantFigures"/> figures (at least its whole digits).
+        /// </summary>
+        public static string GetValueString(this EngineeringNumber number, int significantFigures) => number.ToString(significantFigures, false, false);
+    }
+}
