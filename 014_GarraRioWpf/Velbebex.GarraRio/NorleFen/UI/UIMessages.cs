@@ -1,0 +1,38 @@
+using System;
+using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.Common.Types.Messaging;
+
+namespace NorleFen.UI.UIMessages
+{
+    /// <summary>
+    /// Whether a confirmation offers "do not show this again".
+    /// </summary>
+    public enum DoNotDisplayAgainOption
+    {
+        Allow,
+        Deny,
+    }
+
+    /// <summary>
+    /// Shows messages and confirmations to the user.
+    /// </summary>
+    public interface IMessageService
+    {
+        void ShowMessage(MessageType type, string message);
+
+        /// <summary>
+        /// Asks the user to confirm; <paramref name="onConfirmed"/> runs when they do.
+        /// </summary>
+        void ShowConfirmation(string title, string message, DoNotDisplayAgainOption option, Action onConfirmed);
+    }
+
+    /// <summary>
+    /// The system clipboard.
+    /// </summary>
+    public interface IClipboard
+    {
+        void SetText(string text);
+
+        void SetImage(IImage image);
+    }
+}
