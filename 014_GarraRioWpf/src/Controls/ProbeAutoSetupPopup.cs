@@ -51,7 +51,7 @@ internal sealed class ProbeAutoSetupPopup : Grid, global::System.Windows.Markup.
         }
 
         _contentLoaded = true;
-        Application.LoadComponent(this, new Uri("/GarraRio;component/wpf/controls/probeautosetuppopup.xaml", UriKind.Relative));
+        Application.LoadComponent(this, new Uri("/GarraRio;component/Controls/ProbeAutoSetupPopup.xaml", UriKind.Relative));
     }
 
     /// <summary>   Creates a delegate bound to this instance. </summary>

@@ -59,7 +59,7 @@ namespace GarraRio.Wpf.DeepMeasure
 			if (!_contentLoaded)
 			{
 				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/Velbebex.GarraRio;component/viewdefinitions/deepmeasure/deepmeasuregroupview.xaml", UriKind.Relative);
+				Uri resourceLocator = new Uri("/GarraRio;component/DeepMeasure/DeepMeasureGroupView.xaml", UriKind.Relative);
 				Application.LoadComponent(this, resourceLocator);
 			}
 		}

@@ -24,7 +24,7 @@ namespace GarraRio.Wpf.Measurements {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Velbebex.GUI.WPF.GarraRio;component/measurements/failurelimitsview.xaml"
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Measurements/FailureLimitsView.xaml"
                                         , System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\PicoScopeApp\Velbebex.GUI.WPF.GarraRio\GarraRio.Wpf\Measurements\FailureLimitsView.xaml"

@@ -69,7 +69,7 @@ namespace GarraRio.Wpf.Measurements {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Velbebex.GUI.WPF.GarraRio;component/measurements/measurementeditsettingsview.xaml"
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Measurements/MeasurementEditSettingsView.xaml"
                                         , System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\PicoScopeApp\Velbebex.GUI.WPF.GarraRio\GarraRio.Wpf\Measurements\MeasurementEditSettingsView.xaml"

@@ -81,7 +81,7 @@ namespace GarraRio.Wpf.Settings
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new("/Velbebex.GarraRio.Wpf;component/settings/settingslanguagesview.xaml", UriKind.Relative);
+			Uri resourceLocator = new("/GarraRio;component/Settings/SettingsLanguagesView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -33,7 +33,7 @@ namespace GarraRio.Wpf.Settings
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new("/Velbebex.GarraRio.Wpf;component/settings/settingsmeasurementsystemview.xaml", UriKind.Relative);
+			Uri resourceLocator = new("/GarraRio;component/Settings/SettingsMeasurementSystemView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -25,7 +25,7 @@ namespace GarraRio.Wpf.Settings
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new("/Velbebex.GarraRio.Wpf;component/settings/settingspreferencesview.xaml", UriKind.Relative);
+			Uri resourceLocator = new("/GarraRio;component/Settings/SettingsPreferencesView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -25,7 +25,7 @@ namespace GarraRio.Wpf.Settings
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new("/Velbebex.GarraRio.Wpf;component/settings/settingsusagestatisticsview.xaml", UriKind.Relative);
+			Uri resourceLocator = new("/GarraRio;component/Settings/SettingsUsageStatisticsView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -123,7 +123,7 @@ namespace GarraRio.Wpf.Triggers {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/triggers/triggertypeoptionview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Triggers/TriggerTypeOptionView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\Triggers\TriggerTypeOptionView.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);

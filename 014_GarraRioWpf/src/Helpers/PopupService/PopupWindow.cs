@@ -1320,7 +1320,7 @@ namespace GarraRio.Wpf.Helpers.PopupService
         }
 
 
-        public ScreenInfo ResolveHostContainer()
+        internal ScreenInfo ResolveHostContainer()
         {
             // Screen lookup prefers the parent's screen, then the popup's own screen, then the
             // first screen.

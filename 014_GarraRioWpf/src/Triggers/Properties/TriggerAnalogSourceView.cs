@@ -22,7 +22,7 @@ namespace GarraRio.Wpf.Triggers.Properties {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/triggers/properties/triggeranalogsourceview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Triggers/Properties/TriggerAnalogSourceView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\Triggers\Properties\TriggerAnalogSourceView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -22,7 +22,7 @@ namespace GarraRio.Wpf.Triggers.Properties {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/triggers/properties/triggerconditionview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Triggers/Properties/TriggerConditionView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\Triggers\Properties\TriggerConditionView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -29,7 +29,7 @@ namespace GarraRio.Wpf.Triggers.Properties {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/triggers/properties/triggerdirectionview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Triggers/Properties/TriggerDirectionView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\Triggers\Properties\TriggerDirectionView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -27,7 +27,7 @@ namespace GarraRio.Wpf.Measurements.MeasurementEditSettings.Controls
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/measurements/measurementeditsettings/controls/spectrumharmonicnoisefloorview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/Measurements/MeasurementEditSettings/Controls/SpectrumHarmonicNoiseFloorView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

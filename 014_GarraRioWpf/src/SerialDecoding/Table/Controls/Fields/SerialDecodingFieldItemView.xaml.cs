@@ -29,7 +29,7 @@ namespace GarraRio.Wpf.SerialDecoding.Table.Controls.Fields
             }
 
             _contentLoaded = true;
-            var resourceLocater = new Uri("/GarraRio;component/wavevieweventsadapter/views/serialdecoding/table/controls/fields/serialdecodingfielditemview.xaml", UriKind.Relative);
+            var resourceLocater = new Uri("/GarraRio;component/SerialDecoding/Table/Controls/Fields/SerialDecodingFieldItemView.xaml", UriKind.Relative);
             Application.LoadComponent(this, resourceLocater);
         }
 

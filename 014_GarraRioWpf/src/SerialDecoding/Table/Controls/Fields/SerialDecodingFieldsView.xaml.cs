@@ -75,7 +75,7 @@ namespace GarraRio.Wpf.SerialDecoding.Table.Controls.Fields
             }
 
             _contentLoaded = true;
-            var resourceLocater = new Uri("/GarraRio;component/wavevieweventsadapter/views/serialdecoding/table/controls/fields/serialdecodingfieldsview.xaml", UriKind.Relative);
+            var resourceLocater = new Uri("/GarraRio;component/SerialDecoding/Table/Controls/Fields/SerialDecodingFieldsView.xaml", UriKind.Relative);
             Application.LoadComponent(this, resourceLocater);
         }
 

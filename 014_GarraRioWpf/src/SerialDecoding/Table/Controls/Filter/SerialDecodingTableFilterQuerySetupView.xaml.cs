@@ -29,7 +29,7 @@ namespace GarraRio.Wpf.SerialDecoding.Table.Controls.Filter
             }
 
             _contentLoaded = true;
-            var resourceLocater = new Uri("/GarraRio;component/wavevieweventsadapter/views/serialdecoding/table/controls/filter/serialdecodingtablefilterquerysetupview.xaml", UriKind.Relative);
+            var resourceLocater = new Uri("/GarraRio;component/SerialDecoding/Table/Controls/Filter/SerialDecodingTableFilterQuerySetupView.xaml", UriKind.Relative);
             Application.LoadComponent(this, resourceLocater);
         }
 

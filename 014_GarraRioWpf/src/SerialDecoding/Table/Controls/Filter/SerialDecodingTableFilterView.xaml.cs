@@ -31,7 +31,7 @@ namespace GarraRio.Wpf.SerialDecoding.Table.Controls.Filter
             }
 
             _contentLoaded = true;
-            var resourceLocater = new Uri("/GarraRio;component/wavevieweventsadapter/views/serialdecoding/table/controls/filter/serialdecodingtablefilterview.xaml", UriKind.Relative);
+            var resourceLocater = new Uri("/GarraRio;component/SerialDecoding/Table/Controls/Filter/SerialDecodingTableFilterView.xaml", UriKind.Relative);
             Application.LoadComponent(this, resourceLocater);
         }
 
