@@ -21,7 +21,7 @@ namespace Velbebex.MVVM.Extensions
         /// The name of the member of <typeparamref name="T"/> that <paramref name="expression"/> reads,
         /// e.g. <c>c => c.CornerRadius</c>.
         /// </summary>
-        public static string GetPropertyNameFromTypedExpression<T>(Expression<Func<T, object>> expression)
+        public static string GetPropertyNameFromTypedExpression<T>(this Expression<Func<T, object>> expression)
         {
             return MemberName(expression.Body);
         }

@@ -60,3 +60,29 @@ namespace Velbebex.Services.Definitions
         }
     }
 }
+
+namespace Velbebex.Services.Definitions
+{
+    /// <summary>
+    /// The sizes of the themed icons.
+    /// </summary>
+    public static class AppColours
+    {
+        public const double IconSize = 24;
+    }
+}
+
+namespace Velbebex.Services.Definitions.Buttons
+{
+    /// <summary>
+    /// The layout of the buttons that show an image above a label.
+    /// </summary>
+    public static class ImageAndIconButtons
+    {
+        public const double ImageWidth = 32;
+        public const double ImageHeight = 32;
+        public const double LabelWidth = 72;
+        public const double LabelHeight = 28;
+        public const double GapBetweenElementsInButton = 3;
+    }
+}
