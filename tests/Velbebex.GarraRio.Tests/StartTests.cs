@@ -35,6 +35,12 @@ namespace Velbebex.GarraRio.Tests
                 .PreCreateInstance();
             Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
             Velbebex.ViewModels.Bootstrap.MinimalSetupForLogging();
+            // Program.Main's handler removal runs when the program shuts down; App.InitialiseCommon
+            // then runs AppStartup.Initialize a second time.
+            bool removed = false;
+            VelbebexIoC.Default.Resolve<IApplicationDisposables>("<unreadable-4>").Add(System.Reactive.Disposables.Disposable.Create(() => removed = true));
+            Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
+            Velbebex.ViewModels.Bootstrap.MinimalSetupForLogging();
             // App.OnStartup and InitialiseCommon
             Velbebex.ViewModels.Bootstrap.LogInfo();
             Velbebex.ViewModels.Bootstrap.Begin();
@@ -51,9 +57,7 @@ namespace Velbebex.GarraRio.Tests
             Assert.NotNull(VelbebexIoC.Default.Resolve<Localizer>("GarraRioLocalizer"));
             Assert.NotNull(VelbebexIoC.Default.Resolve<IEventPublisher>());
 
-            // Program.Main's handler removal runs when the program shuts down.
-            bool removed = false;
-            VelbebexIoC.Default.Resolve<IApplicationDisposables>("<unreadable-4>").Add(System.Reactive.Disposables.Disposable.Create(() => removed = true));
+            // App.OnExit, through IApplicationModel.Shutdown
             Velbebex.ViewModels.Bootstrap.ShutDown();
             Assert.True(removed);
         }

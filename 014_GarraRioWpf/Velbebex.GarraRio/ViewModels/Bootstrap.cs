@@ -23,10 +23,17 @@ namespace Velbebex.ViewModels
         private static bool _loggingSetUp;
 
         /// <summary>
-        /// The types every later step resolves: the localizer, the program's disposables.
+        /// The types every later step resolves: the localizer, the program's disposables. Program.Main
+        /// and App.InitialiseCommon both run AppStartup.Initialize; the second call keeps the
+        /// instances the first one made (Program.Main has already added to the disposables).
         /// </summary>
         public static void RegisterFundamentalTypes()
         {
+            if (VelbebexIoC.Default.IsRegistered<IApplicationDisposables>())
+            {
+                return;
+            }
+
             VelbebexIoC.Default.Register<Localizer>();
             VelbebexIoC.Default.Register<IApplicationDisposables, ApplicationDisposables>();
         }
