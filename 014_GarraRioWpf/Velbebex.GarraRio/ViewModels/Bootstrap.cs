@@ -81,6 +81,7 @@ namespace Velbebex.ViewModels
         /// </summary>
         public static void RegisterModelTypes()
         {
+            MainWindow.MainWindowRegistrations.Register();
             RegisterModel();
         }
 
