@@ -43,10 +43,13 @@ namespace Velbebex.GarraRio.Tests
             Velbebex.ViewModels.Bootstrap.MinimalSetupForLogging();
             // App.OnStartup and InitialiseCommon
             Velbebex.ViewModels.Bootstrap.LogInfo();
+            var bootstrap = Velbebex.GarraRio.Bootstrap.PreRun();
             Velbebex.ViewModels.Bootstrap.Begin();
             Velbebex.Services.Bootstrap.RegisterTypes();
+            Velbebex.GarraRio.Bootstrap.CreateDeviceController();
             Velbebex.ViewModels.Bootstrap.RegisterModelTypes();
             var viewModel = new MainWindowViewModel();
+            Assert.Same(bootstrap.DeviceController, viewModel.DeviceController);
             // AppStartup.RegisterServices and RegisterViews
             VelbebexIoC.Default.Register<IViewLocator, ViewLocator>();
             VelbebexIoC.Default.Resolve<IViewLocator>("ViewLocator").Register<MainWindowViewModel, MainWindowStandIn>();

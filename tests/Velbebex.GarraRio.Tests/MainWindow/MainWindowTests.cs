@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Velbebex.Common.Types.Events;
+using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Layouts;
+using Velbebex.Services.Viewports;
+using Velbebex.ViewModels.MoreTools.ToolsPanel;
+using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.MainWindow
+{
+    /// <summary>
+    /// The main window itself: the lightbox, the properties sheet, full screen, and its layout kept between
+    /// starts.
+    /// </summary>
+    public class MainWindowTests
+    {
+        private sealed class DialogViewModel : ViewModelBase
+        {
+        }
+
+        [Fact]
+        public void TheLightbox_ShowsADialogOverTheWindow_AndTellsTheWindowsWhenItOpensAndCloses()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var events = new List<object>();
+                main.Events.GetEvent<LightboxOpeningEvent>().Subscribe(events.Add);
+                main.Events.GetEvent<LightboxClosingEvent>().Subscribe(events.Add);
+                var first = new DialogViewModel();
+                var second = new DialogViewModel();
+
+                main.ViewModel.ShowLightbox(first);
+                main.ViewModel.ShowLightbox(second);
+                Assert.True(main.ViewModel.IsLightboxOpen);
+                Assert.Same(second, main.ViewModel.LightboxContent);
+                main.ViewModel.CloseLightbox.Execute(null);
+                main.ViewModel.CloseLightbox.Execute(null);
+
+                Assert.False(main.ViewModel.IsLightboxOpen);
+                Assert.Collection(events, e => Assert.IsType<LightboxOpeningEvent>(e), e => Assert.IsType<LightboxClosingEvent>(e));
+            }
+        }
+
+        [Fact]
+        public void ThePropertiesSheet_ShowsTheModelsChannels_AndTurnsThemOnAndOff()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var sheet = main.ViewModel.PropertiesSheet;
+                var channels = sheet.ChannelProperties.Items.Cast<ChannelPropertiesViewModel>().ToList();
+                Assert.Equal(new[] { "A", "B", "C", "D" }, channels.Select(c => c.Name));
+                Assert.False(sheet.MathsChannelProperties.IsVisible);
+
+                channels[3].IsEnabled = true;
+                Assert.True(main.Model.Channels[3].Enabled);
+                main.Model.Channels[3].Range = 20;
+                main.Model.Channels[3].ProbeUnit = "A";
+                channels[3].ShowOptions.Execute(null);
+                Assert.Equal("\u00B120 A", channels[3].RangeText);
+            }
+        }
+
+        [Fact]
+        public void FullScreen_FromItsTool_AndBack_ThroughTheFullScreenService()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.ToolsPanel.Tools.OfType<FullscreenModeToolsPanelViewModel>().Single().PressButton.Execute(null);
+                Assert.True(main.ViewModel.IsFullscreen);
+
+                // As the exit-full-screen control resolves it.
+                VelbebexIoC.Default.Resolve<IFullscreenModeService>(nameof(IFullscreenModeService)).ExitFullscreen();
+                Assert.False(main.ViewModel.IsFullscreen);
+            }
+        }
+
+        [Fact]
+        public void TheWindowsLayoutAndThePanelsState_AreKeptBetweenStarts()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.WindowLeft = 40;
+                main.ViewModel.WindowTop = 30;
+                main.ViewModel.WindowWidth = 1000;
+                main.ViewModel.WindowHeight = 700;
+                main.ViewModel.IsMaximized = true;
+                main.ViewModel.Layout.PanelsPosition = PanelPosition.Right;
+                main.ViewModel.ToolsPanel.Tools.Single(t => t.Key == "Masks").ToggleFavourite.Execute(null);
+                main.ViewModel.ToolsPanel.Tools.Single(t => t.Key == "Print").ToggleFavourite.Execute(null);
+
+                main.Restart();
+
+                Assert.Equal(new double[] { 40, 30, 1000, 700 },
+                    new[] { main.ViewModel.WindowLeft, main.ViewModel.WindowTop, main.ViewModel.WindowWidth, main.ViewModel.WindowHeight });
+                Assert.True(main.ViewModel.IsMaximized);
+                Assert.Equal(PanelPosition.Right, main.ViewModel.OptionsPanel.PanelsPosition);
+                Assert.Equal(new[] { "Masks", "Print" }, main.ViewModel.ToolsPanel.FilteredFavouritesList.Select(t => t.Key));
+                Assert.Equal(2, main.ViewModel.FavouritesToolbarTray.Items.Count);
+            }
+        }
+
+        [Fact]
+        public void ALayoutFileThatCannotBeRead_GivesTheDefaults()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "<GarraRioLayout><Window Width=");
+                var layout = LayoutPreferences.Load(path);
+                Assert.Equal(1280, layout.WindowWidth);
+                Assert.True(double.IsNaN(layout.WindowLeft));
+                Assert.Equal(PanelPosition.Docked, layout.PanelsPosition);
+                Assert.Empty(layout.Favourites);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Reactive.Concurrency;
+using Velbebex.Services.EventPublishers;
+using Velbebex.Services.Layouts;
+using Velbebex.ViewModels.MainWindow;
+
+namespace Velbebex.GarraRio.Tests.MainWindow
+{
+    /// <summary>
+    /// The main window's view model as the program makes it, over a device controller of its own, with its
+    /// layout in a file of the test's and the synchronizer's main thread given by the test.
+    /// </summary>
+    internal sealed class MainWindowUnderTest : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-main-" + Guid.NewGuid().ToString("N"));
+
+        public MainWindowUnderTest(IScheduler scheduler = null)
+        {
+            Directory.CreateDirectory(_folder);
+            LayoutPath = Path.Combine(_folder, "GarraRioLayout.xml");
+            ViewModel = Start(scheduler);
+        }
+
+        public string LayoutPath { get; }
+
+        public DeviceController Controller { get; private set; }
+
+        public EventPublisher Events { get; private set; }
+
+        public MainWindowViewModel ViewModel { get; private set; }
+
+        public ScopeModel Model => Controller.ScopeModel;
+
+        /// <summary>Closes the window (its view model is disposed, as App_Exit does) and starts the program again.</summary>
+        public void Restart()
+        {
+            ViewModel.Dispose();
+            ViewModel = Start(null);
+        }
+
+        public void Dispose()
+        {
+            ViewModel.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        private MainWindowViewModel Start(IScheduler scheduler)
+        {
+            Controller = new DeviceController();
+            Events = new EventPublisher();
+            return new MainWindowViewModel(Controller, LayoutPreferences.Load(LayoutPath), scheduler ?? ImmediateScheduler.Instance, Events);
+        }
+    }
+}

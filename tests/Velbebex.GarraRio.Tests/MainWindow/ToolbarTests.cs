@@ -1,0 +1,186 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reactive.Concurrency;
+using System.Threading;
+using GarraRio.ViewModels;
+using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.ViewModels.MoreTools.Toolbar;
+using Velbebex.ViewModels.OptionsPanel;
+using Velbebex.ViewModels.Toolbars;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.MainWindow
+{
+    /// <summary>
+    /// The main window's toolbars: what each sets reaches the scope model, and what the model holds shows.
+    /// </summary>
+    [Collection("Scope stand-in")]
+    public class ToolbarTests
+    {
+        [Fact]
+        public void CaptureMode_SetsTheModelsMode_WhichTheInstrumentsPanelShows()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var toolbar = main.ViewModel.ToolbarTray.CaptureMode;
+                toolbar.Select.Execute(CaptureMode.Spectrum);
+
+                Assert.Equal(CaptureMode.Spectrum, main.Model.CaptureMode);
+                var instruments = new InstrumentsOptionsPanelViewModel(main.Model);
+                Assert.Equal(CaptureMode.Spectrum, instruments.Instruments.Single(i => i.IsSelected).Instrument);
+                instruments.Instruments.Single(i => i.Instrument == CaptureMode.Scope).Select.Execute(null);
+                Assert.Equal(CaptureMode.Scope, toolbar.Mode);
+            }
+        }
+
+        [Fact]
+        public void RunAndStop_OnTheScopeStandIn_CaptureBuffersUntilStopped_AndTheBuffersToolbarShowsTheNewest()
+        {
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                ScopeStandIn.SetUp(main.Model);
+                main.Model.Timebase.BufferCount = 4;
+                main.Controller.Connect(scope.Device);
+                var playback = main.ViewModel.ToolbarTray.CapturePlayback;
+                var buffers = main.ViewModel.ToolbarTray.WaveformBuffer;
+
+                playback.ToggleCommand.Execute(null);
+                Assert.True(playback.IsRunning);
+                Assert.True(main.ViewModel.ToolboxCurrentlyBusy);
+                var watch = Stopwatch.StartNew();
+                while (main.Model.BufferCount < 2 && watch.Elapsed < TimeSpan.FromSeconds(30))
+                    Thread.Sleep(10);
+                playback.ToggleCommand.Execute(null);
+
+                Assert.False(playback.IsRunning);
+                Assert.False(main.ViewModel.ToolboxCurrentlyBusy);
+                var count = main.Model.BufferCount;
+                Assert.InRange(count, 2, 4);
+                Assert.Equal(DeviceInstanceState.Opened, main.Model.State);
+                Assert.Equal(count, buffers.BufferCount);
+                Assert.Equal(count, buffers.BufferNumber);
+                Assert.Equal(new[] { "A", "B" }, main.Model.SelectedBuffer.Channels.Select(c => c.Name));
+                Thread.Sleep(200);
+                Assert.Equal(count, main.Model.BufferCount);
+            }
+        }
+
+        [Fact]
+        public void Playback_WithoutADevice_ShowsTheBuffersOfTheCaptureInTurn_AndStopsAtTheNewest()
+        {
+            var scheduler = new HistoricalScheduler();
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest(scheduler))
+            {
+                ScopeStandIn.SetUp(main.Model);
+                main.Controller.Connect(scope.Device);
+                for (var i = 0; i < 3; i++)
+                    main.Controller.Capture(TimeSpan.FromSeconds(5));
+                main.Controller.Disconnect();
+                var playback = main.ViewModel.ToolbarTray.CapturePlayback;
+
+                playback.ToggleCommand.Execute(null);
+                Assert.True(playback.IsPlaying);
+                Assert.Equal(0, main.Model.SelectedBufferIndex);
+                scheduler.AdvanceBy(CapturePlaybackToolbarViewModel.PlaybackInterval);
+                Assert.Equal(1, main.Model.SelectedBufferIndex);
+                scheduler.AdvanceBy(CapturePlaybackToolbarViewModel.PlaybackInterval);
+
+                Assert.Equal(2, main.Model.SelectedBufferIndex);
+                Assert.False(playback.IsRunning);
+                scheduler.AdvanceBy(CapturePlaybackToolbarViewModel.PlaybackInterval);
+                Assert.Equal(2, main.Model.SelectedBufferIndex);
+            }
+        }
+
+        [Fact]
+        public void BuffersToolbar_StepsThroughTheCapturesBuffers_WithinThem_AndOpensTheNavigator()
+        {
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                ScopeStandIn.SetUp(main.Model);
+                main.Controller.Connect(scope.Device);
+                main.Controller.Capture(TimeSpan.FromSeconds(5));
+                main.Controller.Capture(TimeSpan.FromSeconds(5));
+                var first = main.Model.Waveform.Buffers[0];
+                var toolbar = main.ViewModel.ToolbarTray.WaveformBuffer;
+
+                Assert.Equal(2, toolbar.BufferNumber);
+                Assert.False(toolbar.Up.CanExecute(null));
+                toolbar.Down.Execute(null);
+                Assert.Equal(1, toolbar.BufferNumber);
+                Assert.Same(first, main.Model.SelectedBuffer);
+                Assert.False(toolbar.Down.CanExecute(null));
+
+                toolbar.ShowPanel.Execute(null);
+                Assert.IsType<WaveformNavigatorOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
+                toolbar.ShowPanel.Execute(null);
+                Assert.False(main.ViewModel.OptionsPanel.IsOpen);
+            }
+        }
+
+        [Fact]
+        public void TimebaseAndTriggerToolbars_StepTheModelsSettings()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var timebase = main.ViewModel.ToolbarTray.Timebase;
+                main.Model.Timebase.SampleCount = 1000;
+                main.Model.Timebase.SampleRate = 1e6 / 1.5;
+                // 150 µs/div is no step: up goes to the next one, 200 µs/div.
+                timebase.Up.Execute(null);
+                Assert.Equal(5e5, main.Model.Timebase.SampleRate, 6);
+                Assert.Equal("200 \u00B5s/div", timebase.TimebaseText);
+                timebase.Down.Execute(null);
+                timebase.Down.Execute(null);
+                Assert.Equal(50e-6, timebase.TimePerDivision, 12);
+
+                var trigger = main.ViewModel.ToolbarTray.TriggerOptions;
+                Assert.False(trigger.Down.CanExecute(null));
+                trigger.Up.Execute(null);
+                Assert.Equal("A", main.Model.Trigger.Source);
+                trigger.ShowPanel.Execute(null);
+                Assert.IsType<TriggerOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
+            }
+        }
+
+        [Fact]
+        public void Favourites_ShowInTheToolsPanelAndTheFavouritesToolbar_InTheOrderChosen()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var tools = main.ViewModel.ToolsPanel;
+                var rulers = tools.Tools.Single(t => t.Key == "Rulers");
+                var measurements = tools.Tools.Single(t => t.Key == "Measurements");
+                var annotations = tools.Tools.Single(t => t.Key == "Annotations");
+
+                rulers.ToggleFavourite.Execute(null);
+                measurements.ToggleFavourite.Execute(null);
+                annotations.ToggleFavourite.Execute(null);
+                Assert.Equal(new[] { rulers, measurements, annotations }, tools.FilteredFavouritesList);
+                // Annotations has no button in the favourites toolbar.
+                var items = main.ViewModel.FavouritesToolbarTray.Items;
+                Assert.IsType<RulersToolbarViewModel>(items[0]);
+                Assert.IsType<MeasurementsToolbarViewModel>(items[1]);
+                Assert.Equal(2, items.Count);
+
+                items[1].PressButton.Execute(null);
+                Assert.IsType<MeasurementsOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
+
+                // A favourite that cannot be used now leaves both, and comes back in its place.
+                rulers.IsAvailable = false;
+                Assert.Equal(new[] { measurements, annotations }, tools.FilteredFavouritesList);
+                rulers.IsAvailable = true;
+                Assert.Equal(new[] { rulers, measurements, annotations }, tools.FilteredFavouritesList);
+                Assert.IsType<RulersToolbarViewModel>(items[0]);
+
+                rulers.ToggleFavourite.Execute(null);
+                Assert.Equal(new[] { measurements, annotations }, tools.FilteredFavouritesList);
+                Assert.IsType<MeasurementsToolbarViewModel>(Assert.Single(items));
+            }
+        }
+    }
+}
