@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using Velbebex.Services;
+using Definitions = Velbebex.Services.Definitions;
 
 /// <summary>
 /// Converter that convert boolean to font size.
