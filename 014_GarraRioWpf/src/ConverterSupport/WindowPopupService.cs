@@ -16,6 +16,7 @@ using System.Windows.Media;
 
 using Point = Velbebex.Common.Types.Drawing.Point;
 using Size = Velbebex.Common.Types.Drawing.Size;
+using Color = System.Windows.Media.Color;
 
 namespace ConverterSupport
 {
@@ -126,7 +127,7 @@ namespace ConverterSupport
         /// <param name="a">The current popup settings.</param>
         /// <param name="b">The current location.</param>
         /// <param name="c">The current window.</param>
-        static void ApplySize(IPopupSettings a, Point b, PopupWindow c)
+        static void ApplySize(IPopupSettings a, ref Point b, PopupWindow c)
         {
             // With neither flag set, size and position stay untouched.
             if (!(a.ReduceWidthToFitScreen || a.ReduceHeightToFitScreen))
@@ -268,7 +269,7 @@ namespace ConverterSupport
                 // Keep the point within the display bounds
                 point = popUpWindow.ClampToDisplayBounds(point, null);
 
-                ApplySize(b, point, popUpWindow);
+                ApplySize(b, ref point, popUpWindow);
 
                 // Hold the point
                 var location = popUpWindow.ScreenToWindowPoint(point);

@@ -21,6 +21,12 @@ namespace NorleFen.UI.UIMessages
         void ShowMessage(MessageType type, string message);
 
         /// <summary>
+        /// Asks the question under <paramref name="messageResourceId"/>; <paramref name="onAnswered"/> gets the
+        /// answer (true for yes). <paramref name="displayAgain"/> is whether the user still sees the question.
+        /// </summary>
+        void ShowMessage(MessageType type, string title, string messageResourceId, bool displayAgain, Action<bool> onAnswered);
+
+        /// <summary>
         /// Asks the user to confirm; <paramref name="onConfirmed"/> runs when they do.
         /// </summary>
         void ShowConfirmation(string title, string message, DoNotDisplayAgainOption option, Action onConfirmed);
