@@ -127,7 +127,7 @@ namespace ConverterSupport
             return this.Synchronizer.InvokeOnMainThreadAsync(() =>
                 {
                     // The picker is owned by the main window, and only OK counts as a selection.
-                    if (folderDialog.ShowDialog(this.ViewLocator.MainView as Window) == System.Windows.Forms.DialogResult.OK)
+                    if (folderDialog.ShowDialog(this.ViewLocator.MainView as Window) == DialogResults.OK)
                     {
                         return Result.Done;
                     }
@@ -147,7 +147,7 @@ namespace ConverterSupport
         {
             return this.Synchronizer.InvokeOnMainThreadAsync(() =>
             {
-                return fileDialog.ShowDialog(this.ViewLocator.MainView as Window) == System.Windows.Forms.DialogResult.OK ? Result.Done : Result.Cancel;
+                return fileDialog.ShowDialog(this.ViewLocator.MainView as Window) == DialogResults.OK ? Result.Done : Result.Cancel;
             }).Result;
         }
 
