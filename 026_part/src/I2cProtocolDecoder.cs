@@ -336,7 +336,7 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
     /// <summary>
     /// Only a bare 7-character address is extended, so a 10-bit address or one that has already
     /// been combined passes through unchanged. For example, with "1010000" and rw "1", 8-bit mode
-    /// gives "10100001" and 7-bit mode gives "10100000". An empty rw falls back to bit0.
+    /// gives "10100001" and 7-bit mode leaves "1010000". An empty rw falls back to bit0.
     /// </summary>
     private string combine7BitAndRWBits(string sevenBit, string rw)
     {
@@ -344,13 +344,7 @@ public class I2cProtocolDecoder : BaseProtocolPlugin
         {
             case I2CAddressingType.BitAddress7:
                 {
-                    // In 7-bit mode a bit0 is appended instead of the R/W bit. The address then
-                    // always reads as if the R/W bit were 0, whatever the real bit was.
-                    if (sevenBit.Length == 7)
-                    {
-                        sevenBit += bit0;
-                    }
-
+                    // In 7-bit mode the address is shown as it is, without the R/W bit.
                     break;
                 }
             case I2CAddressingType.BitAddress8:

@@ -209,6 +209,16 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal("0x5A", packets[6].Values["Address"]);
         }
 
+        [Fact]
+        public void I2c_SevenBitModeShowsTheAddressWithoutTheReadWriteBit()
+        {
+            var bus = new I2cBus().Start().Bits("1010000" + "1" + "0").Bits(Wave.Bits(0x3C, 8) + "1").Stop();
+            var packets = bus.Wave.Decode(new I2cProtocolDecoder(), "AddressingMode=7 Bit Address");
+
+            Assert.Equal("0x50", packets[0].Values["Address"]);
+            Assert.Equal("Read", packets[0].Values["Read/Write"]);
+        }
+
         // ---------- SPI ----------
 
         [Fact]
