@@ -2,9 +2,11 @@
  * Stand-in for the Windows kernel32.dll calls the program makes, for Mono on Linux:
  * LoadLibrary/LoadLibraryEx (dlopen), GetProcAddress (dlsym), FreeLibrary (dlclose),
  * GetLastError, GetSystemWindowsDirectory (the folder named by the environment variable
- * VELBEBEX_WINDIR) and AttachConsole (there is never a parent console to attach to).
+ * VELBEBEX_WINDIR, else rp1210/ beside this library, which sits beside the program) and
+ * AttachConsole (there is never a parent console to attach to).
  * Built as libkernel32.so by an Exec target; the .dll.config files map "kernel32.dll" and "Kernel32.dll" to it.
  */
+#define _GNU_SOURCE /* dladdr */
 #include <dlfcn.h>
 #include <errno.h>
 #include <stdint.h>
@@ -87,10 +89,19 @@ uint32_t GetLastError(void)
 }
 
 /* UTF-16 buffer of uSize characters; returns the length written, or the size needed
- * (terminator included) when the buffer is too small, or 0 when VELBEBEX_WINDIR is not set. */
+ * (terminator included) when the buffer is too small. As on Windows there is always a folder:
+ * without VELBEBEX_WINDIR it is rp1210/ in the folder of this library (the program's bin/). */
 uint32_t GetSystemWindowsDirectory(uint16_t *buffer, uint32_t size)
 {
     const char *dir = getenv("VELBEBEX_WINDIR");
+    char beside[4096];
+    Dl_info self;
+    if ((dir == NULL || *dir == '\0') && dladdr((void *)GetSystemWindowsDirectory, &self) && self.dli_fname != NULL) {
+        snprintf(beside, sizeof beside - 8, "%s", self.dli_fname);
+        char *slash = strrchr(beside, '/');
+        strcpy(slash != NULL ? slash + 1 : beside, "rp1210");
+        dir = beside;
+    }
     if (dir == NULL || *dir == '\0') {
         set_error(ERROR_FILE_NOT_FOUND);
         return 0;
