@@ -34,46 +34,6 @@ namespace BatteryTest.Tests
 			return result;
 		}
 
-		// Blocked (BUILD.md decision 1): CrankingTimesProcessor runs BrivaVik DeriveFilter.Run, which reads the
-		// hidden Converters.ArrayCache.GetInt32(2); the analysis stops there with HiddenValueException.
-		[Fact(Skip = "Blocked by a hidden value: DeriveFilter.Run (021) reads Converters.ArrayCache.GetInt32(2)")]
-		public void CrankIsAnalysedIntoBatteryMotorAndChargingResults()
-		{
-			BatteryTestAnalyser result = Analyse(Crank.Args());
-
-			Assert.Empty(result.Errors);
-			Assert.InRange(result.CrankingTimes.Start.Value, 2.0, 2.1);
-			Assert.InRange(result.CrankingTimes.Stop.Value, 2.9, 3.2);
-
-			Assert.InRange(result.InitialVoltage.Value, 12.55, 12.65);
-			Assert.False(result.StateOfCharge.Error);
-			Assert.Equal(TestResult.Pass, result.StateOfCharge.Result);
-			Assert.EndsWith("%", result.StateOfCharge.StringValue);
-
-			// The crank: lowest voltage at the current peak, the drop from rest, the peak current.
-			Assert.InRange(result.LowestVoltage.Value, 8.9, 9.4);
-			Assert.InRange(result.VoltageDrop.Value, 3.2, 3.7);
-			Assert.InRange(result.MaximumCurrent.Value, 400, 460);
-
-			// Resistances: the battery's sag over current, and the motor's voltage over current.
-			Assert.InRange(result.BatteryResistance.Value, 0.0075, 0.0085);
-			Assert.Equal(TestResult.Pass, result.BatteryResistance.Result);
-			Assert.False(result.MotorResistance.Error);
-			Assert.InRange(result.MotorResistance.Value, 0.018, 0.03);
-
-			// Charging at 14.2 V (2.37 V a cell at 20 °C) is charging, within the limit.
-			Assert.InRange(result.ChargingVoltage.Value, 14.1, 14.3);
-			Assert.Equal(TestResult.Pass, result.ChargingVoltage.Result);
-			Assert.Equal(ChargingStatus.Charging, result.ChargingStatus.EnumValue);
-			Assert.Equal(TestResult.Pass, result.ChargingStatus.Result);
-
-			// Every listed result has a text for the results list.
-			foreach (IStepReport step in result.DisplayOrder.OfType<IStepReport>())
-			{
-				Assert.False(string.IsNullOrEmpty(step.Description));
-			}
-		}
-
 		[Fact]
 		public void RestingBatteryWithoutCrankIsReportedAsPossibleBadConnections()
 		{

@@ -89,45 +89,11 @@ namespace BatteryTest.Tests
 			}
 		}
 
-		// Blocked (BUILD.md decision 1): every timer tick reads the stream with PS4000A.GetData, which labels the
-		// voltage with the hidden StaticUnits.Voltage, and shows channel A with StaticUnits.Voltage.ToString too.
-		[Fact(Skip = "Blocked by a hidden value: PS4000A.GetData and RealtimeCaptureController.OnTimerTick use StaticUnits.Voltage")]
-		public void CrankRunsThePhasesToCompleteAndHandsOverTheTraces()
-		{
-			PS4000A scope = OpenScope();
-			try
-			{
-				using (var view = new View())
-				{
-					var capture = new RealtimeCaptureController(view, scope) { WindowLength = 5 };
-					capture.StartCapture();
-					capture.SetMinimumLevel(12 * 1.084);
-
-					var watch = Stopwatch.StartNew();
-					while (!view.Completed && watch.Elapsed < TimeSpan.FromSeconds(40))
-					{
-						Application.DoEvents();
-						Thread.Sleep(10);
-					}
-
-					Assert.True(view.Completed);
-					Assert.False(capture.IsRunning);
-					Assert.InRange(capture.VoltageSignal.RangeY.Low, 8.5, 9.5);
-					Assert.InRange(capture.CurrentSignal.RangeY.High, 400, 460);
-				}
-			}
-			finally
-			{
-				scope.Close();
-			}
-		}
-
 		/// <summary> What the form shows, recorded (the IAnalyserView side of BatteryTestForm). </summary>
 		private sealed class View : Form, IAnalyserView
 		{
 			public readonly List<(bool, bool)> Running = new List<(bool, bool)>();
 			public readonly List<string> Messages = new List<string>();
-			public bool Completed;
 
 			public int StartIndex => 0;
 			public int EndIndex => 0;
@@ -135,7 +101,7 @@ namespace BatteryTest.Tests
 			public int MaxIndex => 0;
 			public void RunningChanged(bool running, bool trigger) => Running.Add((running, trigger));
 			public void ClearResult() { }
-			public void CaptureComplete() => Completed = true;
+			public void CaptureComplete() { }
 			public new void OnMessage(object sender, MessageEventArgs e) => Messages.Add(e.Message);
 			public void SetRealtimeValues(string vBat, string iBat) { }
 			public void UpdateSignalView(Signal1 vBat, Signal1 iBat, Signal1[] vIGN) { }

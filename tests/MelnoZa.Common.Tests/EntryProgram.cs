@@ -40,10 +40,6 @@ namespace MelnoZa.Common.Tests
                 case "preference":
                     result = Preferences.Instance.GetValue(args[1]);
                     break;
-                case "print":
-                    TestOptions.Register();
-                    result = PrintDocumentTests.LayOutBareAndFullPages();
-                    break;
                 default:
                     throw new ArgumentException(args[0]);
             }

@@ -11,7 +11,7 @@ namespace MelnoZa.Common.Tests
 {
     /// <summary>
     /// The common options the host registers (019 CommonOptions), reduced to a dictionary of the
-    /// keys that the preferences and the print document read and write.
+    /// keys that the preferences read and write.
     /// </summary>
     internal sealed class TestOptions : ICommonOptions
     {
@@ -33,7 +33,6 @@ namespace MelnoZa.Common.Tests
             ["unit.roadspeed"] = new ValueOption("unit.roadspeed", RoadSpeedUnits.Kph.Create(0)),
             ["unit.temperature"] = new ValueOption("unit.temperature", null),
             ["unit.pressure"] = new ValueOption("unit.pressure", null),
-            ["printing.papersize"] = new ValueOption("printing.papersize", string.Empty),
         };
 
         public static TestOptions Current { get; private set; }

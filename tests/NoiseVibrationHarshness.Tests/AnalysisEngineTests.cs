@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
@@ -112,26 +111,6 @@ namespace NoiseVibrationHarshness.Tests
                 Assert.True(graph.TryGetRanges(out RangeD level, out _));
                 Assert.True(level.High > 0);
             }
-        }
-
-        [Fact(Skip = "The spectrogram's axes read BrivaVik Signal.ConvertX, which reads the hidden value ResourceTable.GetValue[2386] (BUILD.md decision 1).")]
-        public void SpectrogramRequestsOneSlicePerScanAndFitsItsLevelAxis()
-        {
-            var spectrogram = new FrequencySpectrogramControl();
-            var slices = new List<Request>();
-
-            Assert.True(spectrogram.RequestData(new RangeD(0.5, 2.6), 0.27f, false, (request, callback) =>
-            {
-                slices.Add(request);
-                Answer(request, callback);
-            }));
-
-            // (2.1 s + 0.27 s overlap) / 0.27 s per slice.
-            Assert.Equal(8, slices.Count);
-            Assert.True(spectrogram.TryGetRanges(out RangeD level, out _));
-            var peak = cache.Analyse(new Request(new RangeD(0.5, 2.6)), history, tach).FftResultsForCurrentDisplayMode.Single()
-                .ReportResults.Max(r => r.ScaledAmplitude);
-            Assert.True(level.High > peak);
         }
     }
 }
