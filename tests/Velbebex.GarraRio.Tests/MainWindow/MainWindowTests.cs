@@ -89,7 +89,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 main.ViewModel.WindowWidth = 1000;
                 main.ViewModel.WindowHeight = 700;
                 main.ViewModel.IsMaximized = true;
-                main.ViewModel.Layout.PanelsPosition = PanelPosition.Right;
+                main.ViewModel.Layout.PanelsPosition = PanelPosition.FloatingDialog;
                 main.ViewModel.ToolsPanel.Tools.Single(t => t.Key == "Masks").ToggleFavourite.Execute(null);
                 main.ViewModel.ToolsPanel.Tools.Single(t => t.Key == "Print").ToggleFavourite.Execute(null);
 
@@ -98,7 +98,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 Assert.Equal(new double[] { 40, 30, 1000, 700 },
                     new[] { main.ViewModel.WindowLeft, main.ViewModel.WindowTop, main.ViewModel.WindowWidth, main.ViewModel.WindowHeight });
                 Assert.True(main.ViewModel.IsMaximized);
-                Assert.Equal(PanelPosition.Right, main.ViewModel.OptionsPanel.PanelsPosition);
+                Assert.Equal(PanelPosition.FloatingDialog, main.ViewModel.OptionsPanel.PanelsPosition);
                 Assert.Equal(new[] { "Masks", "Print" }, main.ViewModel.ToolsPanel.FilteredFavouritesList.Select(t => t.Key));
                 Assert.Equal(2, main.ViewModel.FavouritesToolbarTray.Items.Count);
             }

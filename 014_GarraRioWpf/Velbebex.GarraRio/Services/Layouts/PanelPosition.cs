@@ -1,14 +1,16 @@
 namespace Velbebex.Services.Layouts
 {
     /// <summary>
-    /// Where the options panels open: at the left or the right of the main window, docked beside the
-    /// scope display, or in a floating dialog.
+    /// Where the options panels are shown.
     /// </summary>
     public enum PanelPosition
     {
-        Left,
-        Right,
+        /// <summary>Docked at the main window's left side.</summary>
         Docked,
+
+        /// <summary>In a dialog that floats over the main window.</summary>
         FloatingDialog,
+
+        Left = Docked,
     }
 }
