@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Velbebex.MVVM.Base;
+using Velbebex.Services.Helpers;
 using Velbebex.Services.Layouts;
 using Velbebex.ViewModels.MoreTools;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
@@ -28,6 +29,7 @@ namespace Velbebex.ViewModels.Toolbars
                 .OrderBy(type => type.Name)
                 .Select(type => ShouldDispose((MoreToolsViewModelBase)System.Activator.CreateInstance(type)))
                 .ToList();
+            Tools.OfType<GuidedTestsToolsPanelViewModel>().Single().IsAvailable = GuidedTestsFeatureHelper.ToolboxEnabled;
 
             foreach (var key in layout.Favourites)
             {
