@@ -18,6 +18,11 @@
  * counts) puts the first sample past the level at index noOfPreTriggerSamples of the block.
  * While the environment variable VELBEBEX_SCOPE_UNPLUGGED is set, the open unit is unplugged: every
  * call on it answers VELBEBEX_NOT_RESPONDING, except close.
+ * The signal generator takes a built-in wave or an arbitrary buffer with its frequency, amplitude, offset
+ * and trigger (ps4000aSetSigGenBuiltIn, ps4000aSetSigGenArbitrary, ps4000aSigGenFrequencyToPhase,
+ * ps4000aSigGenSoftwareControl) and refuses what the output cannot give (over ±2 V, over 1 MHz, a buffer
+ * of more than 16384 samples). Its output has no connector here: a test reads the volts it gives at a
+ * time through its own call of StandIn_SigGenOutput, which no program code calls.
  * Built as libps4000a.so; Velbebex.Devices.dll.config maps "ps4000a.dll" to it.
  */
 #include <ctype.h>
@@ -42,6 +47,11 @@
 #define VELBEBEX_TOO_MANY_SAMPLES 0x1D
 #define VELBEBEX_NO_SAMPLES_AVAILABLE 0x25
 #define VELBEBEX_INVALID_INFO 0x29
+#define VELBEBEX_SIG_GEN_PARAM 0x2E
+#define VELBEBEX_SIGGEN_TRIGGER_SOURCE 0x30
+#define VELBEBEX_SIGGEN_OUTPUT_OVER_VOLTAGE 0x35
+#define VELBEBEX_SIGGEN_OFFSET_VOLTAGE 0x38
+#define VELBEBEX_SIGGEN_PK_TO_PK 0x39
 #define VELBEBEX_INVALID_CALL 0x3C
 #define VELBEBEX_NOT_SUPPORTED_BY_THIS_DEVICE 0x4A
 
@@ -127,6 +137,28 @@ static uint32_t streaming_ratio = 1;
 static uint32_t write_position;     /* next index in the application buffers */
 
 static probe_interaction_t probe_callback;
+
+/* Signal generator. */
+#define SIGGEN_MAX_VOLTS 2.0        /* the output swings within ±2 V */
+#define SIGGEN_MAX_FREQUENCY 1e6    /* built-in waves up to 1 MHz */
+#define AWG_DAC_FREQUENCY 80e6      /* phase steps a second of the arbitrary generator's 32-bit accumulator */
+#define AWG_MAX_SAMPLES 16384
+#define SIGGEN_ARBITRARY -1
+#define SIGGEN_SOFT_TRIG 4
+
+static struct {
+    int on;
+    int wave;                   /* built-in wave type (0 sine ... 9 white noise), or SIGGEN_ARBITRARY */
+    double offset;              /* volts */
+    double pk_to_pk;            /* volts */
+    double frequency;           /* hertz */
+    int16_t *buffer;            /* the arbitrary waveform */
+    int32_t length;
+    uint32_t shots;             /* cycles a trigger gives; 0 for as long as it runs */
+    int trigger_type;           /* 0 rising, 1 falling, 2 gate high, 3 gate low */
+    int trigger_source;         /* 0 none, 1 scope trigger, 2 aux in, 3 ext in, 4 software */
+    int triggered;              /* edge types: a trigger came; gate types: the software gate's state */
+} siggen;
 
 /* ---------------------------------------------------------------- input file */
 
@@ -310,6 +342,8 @@ status_t ps4000aOpenUnitProgress(int16_t *handle, int16_t *progressPercent, int1
         for (int c = 0; c < CHANNELS; c++)
             channels[c].range = 12, channels[c].dc = 1;
         trigger_source = -1;
+        free(siggen.buffer);
+        memset(&siggen, 0, sizeof siggen);
         playback_time = 0;
         capture_length = 0;
         *handle = HANDLE;
@@ -712,5 +746,150 @@ status_t ps4000aGetStreamingLatestValues(int16_t handle, streaming_ready_t callb
 
     if (callback != NULL)
         callback(handle, (int32_t)values, start, overflow, 0, 0, stopped, parameter);
+    return VELBEBEX_OK;
+}
+
+/* ---------------------------------------------------------------- signal generator */
+
+/* Checks the output's amplitude and offset (microvolts) and stores them with the trigger. */
+static status_t siggen_output(int32_t offsetVoltage, uint32_t pkToPk, uint32_t shots, int16_t triggerType, int16_t triggerSource)
+{
+    double offset = offsetVoltage / 1e6, pk_to_pk = pkToPk / 1e6;
+    if (pk_to_pk > 2 * SIGGEN_MAX_VOLTS)
+        return VELBEBEX_SIGGEN_PK_TO_PK;
+    if (fabs(offset) > SIGGEN_MAX_VOLTS)
+        return VELBEBEX_SIGGEN_OFFSET_VOLTAGE;
+    if (fabs(offset) + pk_to_pk / 2 > SIGGEN_MAX_VOLTS)
+        return VELBEBEX_SIGGEN_OUTPUT_OVER_VOLTAGE;
+    if (triggerSource < 0 || triggerSource > SIGGEN_SOFT_TRIG || triggerType < 0 || triggerType > 3)
+        return VELBEBEX_SIGGEN_TRIGGER_SOURCE;
+    siggen.offset = offset;
+    siggen.pk_to_pk = pk_to_pk;
+    siggen.shots = shots;
+    siggen.trigger_type = triggerType;
+    siggen.trigger_source = triggerSource;
+    siggen.triggered = 0;
+    siggen.on = 1;
+    return VELBEBEX_OK;
+}
+
+status_t ps4000aSetSigGenBuiltIn(int16_t handle, int32_t offsetVoltage, uint32_t pkToPk, int16_t waveType, float startFrequency,
+                                 float stopFrequency, float increment, double dwellTime, int16_t sweepType, int16_t whiteNoise,
+                                 uint32_t shots, uint32_t sweeps, int16_t triggerType, int16_t triggerSource, int16_t extInThreshold)
+{
+    (void)increment;
+    (void)dwellTime;
+    (void)sweepType;
+    (void)sweeps;
+    (void)extInThreshold;
+    CHECK_HANDLE(handle);
+    /* The stand-in gives one frequency: a sweep (stop differing from start) is refused. */
+    if (waveType < 0 || waveType > 9 || startFrequency < 0 || startFrequency > SIGGEN_MAX_FREQUENCY || stopFrequency != startFrequency)
+        return VELBEBEX_SIG_GEN_PARAM;
+    pthread_mutex_lock(&lock);
+    status_t status = siggen_output(offsetVoltage, pkToPk, shots, triggerType, triggerSource);
+    if (status == VELBEBEX_OK) {
+        siggen.wave = whiteNoise ? 9 : waveType;
+        siggen.frequency = startFrequency;
+    }
+    pthread_mutex_unlock(&lock);
+    return status;
+}
+
+/* The phase step that plays a whole buffer `frequency` times a second: the accumulator wraps once a buffer. */
+status_t ps4000aSigGenFrequencyToPhase(int16_t handle, double frequency, int16_t indexMode, uint32_t bufferLength, uint32_t *phase)
+{
+    (void)indexMode;
+    CHECK_HANDLE(handle);
+    if (phase == NULL)
+        return VELBEBEX_NULL_PARAMETER;
+    double step = round(frequency * 4294967296.0 / AWG_DAC_FREQUENCY);
+    if (bufferLength == 0 || bufferLength > AWG_MAX_SAMPLES || step < 0 || step >= 4294967296.0)
+        return VELBEBEX_SIG_GEN_PARAM;
+    *phase = (uint32_t)step;
+    return VELBEBEX_OK;
+}
+
+status_t ps4000aSetSigGenArbitrary(int16_t handle, int32_t offsetVoltage, uint32_t pkToPk, uint32_t startDeltaPhase, uint32_t stopDeltaPhase,
+                                   uint32_t deltaPhaseIncrement, uint32_t dwellCount, int16_t *arbitraryWaveform, int32_t arbitraryWaveformSize,
+                                   int16_t sweepType, int16_t whiteNoise, int16_t indexMode, uint32_t shots, uint32_t sweeps,
+                                   int16_t triggerType, int16_t triggerSource, int16_t extInThreshold)
+{
+    (void)deltaPhaseIncrement;
+    (void)dwellCount;
+    (void)sweepType;
+    (void)whiteNoise;
+    (void)indexMode;
+    (void)sweeps;
+    (void)extInThreshold;
+    CHECK_HANDLE(handle);
+    if (arbitraryWaveform == NULL)
+        return VELBEBEX_NULL_PARAMETER;
+    if (arbitraryWaveformSize < 1 || arbitraryWaveformSize > AWG_MAX_SAMPLES || stopDeltaPhase != startDeltaPhase)
+        return VELBEBEX_SIG_GEN_PARAM;
+    pthread_mutex_lock(&lock);
+    status_t status = siggen_output(offsetVoltage, pkToPk, shots, triggerType, triggerSource);
+    if (status == VELBEBEX_OK) {
+        free(siggen.buffer);
+        siggen.buffer = malloc(sizeof(int16_t) * arbitraryWaveformSize);
+        memcpy(siggen.buffer, arbitraryWaveform, sizeof(int16_t) * arbitraryWaveformSize);
+        siggen.length = arbitraryWaveformSize;
+        siggen.wave = SIGGEN_ARBITRARY;
+        siggen.frequency = startDeltaPhase * AWG_DAC_FREQUENCY / 4294967296.0;
+    }
+    pthread_mutex_unlock(&lock);
+    return status;
+}
+
+/* The software trigger: starts the output of an edge-triggered generator, or opens (1) and closes (0)
+ * a gated one's gate. */
+status_t ps4000aSigGenSoftwareControl(int16_t handle, int16_t state)
+{
+    CHECK_HANDLE(handle);
+    pthread_mutex_lock(&lock);
+    status_t status = VELBEBEX_OK;
+    if (!siggen.on || siggen.trigger_source != SIGGEN_SOFT_TRIG)
+        status = VELBEBEX_SIGGEN_TRIGGER_SOURCE;
+    else if (siggen.trigger_type >= 2)
+        siggen.triggered = siggen.trigger_type == 2 ? state != 0 : state == 0;
+    else
+        siggen.triggered = 1;
+    pthread_mutex_unlock(&lock);
+    return status;
+}
+
+/* The wave between -1 and 1 at phase p (0 to 1) of its period. */
+static double siggen_wave(double p)
+{
+    double x;
+    switch (siggen.wave) {
+    case 0: return sin(2 * M_PI * p);
+    case 1: return p < 0.5 ? 1 : -1;
+    case 2: return p < 0.5 ? 4 * p - 1 : 3 - 4 * p;
+    case 3: return 2 * p - 1;
+    case 4: return 1 - 2 * p;
+    case 5: x = (p - 0.5) * 8 * M_PI; return x == 0 ? 1 : sin(x) / x;
+    case 6: x = (p - 0.5) * 8; return 2 * exp(-x * x / 2) - 1;
+    case 7: return p < 0.5 ? sin(2 * M_PI * p) : 0;
+    case 8: return 0;
+    case 9: return 2.0 * rand() / RAND_MAX - 1;
+    default:
+        return siggen.length > 0 ? siggen.buffer[(long)(p * siggen.length) % siggen.length] / 32767.0 : 0;
+    }
+}
+
+/* Test-only: the volts the generator gives `t` seconds after its output started (after the trigger,
+ * when it has one). Without a generator set, or while it waits for its trigger or after its shots, the
+ * output rests at its offset (0 V unset). No program code declares or calls it. */
+status_t StandIn_SigGenOutput(int16_t handle, double t, double *volts)
+{
+    CHECK_OPEN(handle);
+    if (volts == NULL)
+        return VELBEBEX_NULL_PARAMETER;
+    pthread_mutex_lock(&lock);
+    double cycles = t * siggen.frequency;
+    int running = siggen.on && (siggen.trigger_source == 0 || siggen.triggered) && (siggen.shots == 0 || cycles < siggen.shots);
+    *volts = siggen.offset + (running ? siggen.pk_to_pk / 2 * siggen_wave(cycles - floor(cycles)) : 0);
+    pthread_mutex_unlock(&lock);
     return VELBEBEX_OK;
 }

@@ -109,7 +109,7 @@ namespace Velbebex.GarraRio
                 device.Channel[c].Enabled = settings.Enabled;
                 if (settings.Enabled)
                 {
-                    var volts = settings.Range / settings.ProbeScaling;
+                    var volts = settings.RangeInVolts;
                     device.Channel[c].Set(new RangeD(-volts, volts), settings.Coupling);
                 }
             }
@@ -127,7 +127,7 @@ namespace Velbebex.GarraRio
             {
                 device.Trigger.Source = device.Channel[source];
                 device.Trigger.Mode = trigger.Direction;
-                device.Trigger.Value = trigger.Level / channels[source].ProbeScaling;
+                device.Trigger.Value = channels[source].ToVolts(trigger.Level);
                 device.Trigger.AutoTrigger = trigger.AutoTrigger;
             }
         }
@@ -158,8 +158,9 @@ namespace Velbebex.GarraRio
             {
                 var settings = ScopeModel.Channels[enabled[i]];
                 // As 015's GetData scales a block: the hardware range's span over the 16-bit count span.
-                var perCount = ((PS4000AChannel)device.Channel[enabled[i]]).HardwareRange.Length / ushort.MaxValue * settings.ProbeScaling;
-                channels.Add(new ChannelSamples(settings.Name, settings.ProbeUnit, counts[i].Take((int)read).Select(value => value * perCount).ToArray()));
+                var perCount = ((PS4000AChannel)device.Channel[enabled[i]]).HardwareRange.Length / ushort.MaxValue;
+                var volts = counts[i].Take((int)read).Select(value => value * perCount).ToArray();
+                channels.Add(new ChannelSamples(settings.Name, settings.ProbeUnit, settings.Process(volts, 1 / device.TimeBase.Rate)));
             }
 
             // A triggered block holds as many samples before the trigger as 015's timebase asks of the driver.

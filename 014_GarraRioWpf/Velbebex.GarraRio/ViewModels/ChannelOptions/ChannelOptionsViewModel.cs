@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Input;
+using Velbebex.Devices;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions.Probes;
+
+namespace Velbebex.ViewModels.ChannelOptions
+{
+    /// <summary>
+    /// One range button of a channel: the range in the probe's unit, and whether the probe can reach it
+    /// (a range that needs more than the scope's largest input range is shown, but cannot be chosen).
+    /// </summary>
+    public sealed partial class ChannelRangeViewModel : ViewModelBase
+    {
+        private bool _isSelected;
+
+        internal ChannelRangeViewModel(ChannelOptionsViewModel owner, double range, string unit, bool isAvailable)
+        {
+            Range = range;
+            IsAvailable = isAvailable;
+            Text = "\u00B1" + ChannelOptionsViewModel.Format(range, unit);
+            Select = new RelayCommand(() => owner.Range = Range, () => IsAvailable);
+        }
+
+        public double Range { get; }
+
+        /// <summary>The range as the button shows it, e.g. "±5 V".</summary>
+        public string Text { get; }
+
+        /// <summary>False when the probe cannot reach the range.</summary>
+        public bool IsAvailable { get; }
+
+        public bool IsSelected
+        {
+            get => _isSelected;
+            internal set => SetProperty(ref _isSelected, value);
+        }
+
+        public ICommand Select { get; }
+    }
+
+    /// <summary>
+    /// The options of one input channel (the channel options panel and its tabs): on or off, range,
+    /// coupling, analogue offset, bandwidth limit, inversion, the probe, and the DSP options (low-pass filter,
+    /// resolution enhancement). Each setting goes to the scope model's <see cref="ChannelSettings"/>.
+    /// </summary>
+    public sealed partial class ChannelOptionsViewModel : ViewModelBase
+    {
+        private readonly ChannelSettings _settings;
+
+        public ChannelOptionsViewModel(DeviceController controller, ChannelSettings settings)
+        {
+            _settings = settings;
+            var library = controller.ScopeModel.Probes;
+            if (settings.Probe == null)
+                settings.Probe = library.Find(settings.ProbeName) ?? library.X1;
+            Ranges = new ObservableCollection<ChannelRangeViewModel>();
+            ZeroOffset = new RelayCommand(() => AnalogOffset = 0, () => AnalogOffset != 0);
+            Probe = new ChannelProbeOptionViewModel(this, library);
+            RebuildRanges();
+        }
+
+        /// <summary>The channel's letter.</summary>
+        public string Name => _settings.Name;
+
+        internal ChannelSettings Settings => _settings;
+
+        public bool Enabled
+        {
+            get => _settings.Enabled;
+            set => Set(value, v => _settings.Enabled = v, _settings.Enabled);
+        }
+
+        /// <summary>The probe's unit, in which range and offset are given.</summary>
+        public string Unit => _settings.ProbeUnit;
+
+        public ObservableCollection<ChannelRangeViewModel> Ranges { get; }
+
+        /// <summary>
+        /// The range, from -Range to +Range in the probe's unit.
+        /// </summary>
+        /// <exception cref="ArgumentOutOfRangeException">The probe does not offer the range, or cannot reach it.</exception>
+        public double Range
+        {
+            get => _settings.Range;
+            set
+            {
+                var choice = Ranges.FirstOrDefault(r => Math.Abs(r.Range - value) <= 1e-9 * Math.Abs(value));
+                if (choice == null || !choice.IsAvailable)
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "The probe cannot reach this range.");
+                if (Set(choice.Range, v => _settings.Range = v, _settings.Range))
+                {
+                    RaisePropertyChanged(nameof(RangeText));
+                    MarkSelectedRange();
+                }
+            }
+        }
+
+        /// <summary>The range as the channel's button shows it.</summary>
+        public string RangeText => "\u00B1" + Format(_settings.Range, Unit);
+
+        public IReadOnlyList<ChannelCouplings> Couplings { get; } = new[] { ChannelCouplings.DC, ChannelCouplings.AC };
+
+        public ChannelCouplings Coupling
+        {
+            get => _settings.Coupling;
+            set => Set(value, v => _settings.Coupling = v, _settings.Coupling);
+        }
+
+        /// <summary>The analogue offset in the probe's unit.</summary>
+        public double AnalogOffset
+        {
+            get => _settings.Offset;
+            set
+            {
+                if (Set(value, v => _settings.Offset = v, _settings.Offset))
+                    ((RelayCommand)ZeroOffset).RaiseCanExecuteChanged();
+            }
+        }
+
+        /// <summary>Sets the analogue offset back to 0.</summary>
+        public ICommand ZeroOffset { get; }
+
+        public bool BandwidthLimit
+        {
+            get => _settings.BandwidthLimit;
+            set => Set(value, v => _settings.BandwidthLimit = v, _settings.BandwidthLimit);
+        }
+
+        public bool Invert
+        {
+            get => _settings.Invert;
+            set => Set(value, v => _settings.Invert = v, _settings.Invert);
+        }
+
+        public bool LowPassFilter
+        {
+            get => _settings.LowPassFilter;
+            set => Set(value, v => _settings.LowPassFilter = v, _settings.LowPassFilter);
+        }
+
+        /// <summary>The low-pass filter's cut-off in hertz.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">Not above 0 Hz.</exception>
+        public double LowPassFilterFrequency
+        {
+            get => _settings.LowPassFilterFrequency;
+            set
+            {
+                if (!(value > 0) || double.IsInfinity(value))
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "The cut-off is a frequency above 0 Hz.");
+                Set(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency);
+            }
+        }
+
+        /// <summary>The bits of resolution enhancement the DSP tab offers: 0 (off) to 4 in half bits.</summary>
+        public IReadOnlyList<double> ResolutionEnhancementChoices { get; } = Enumerable.Range(0, 9).Select(i => i / 2d).ToList();
+
+        /// <exception cref="ArgumentOutOfRangeException">Not one of <see cref="ResolutionEnhancementChoices"/>.</exception>
+        public double ResolutionEnhancement
+        {
+            get => _settings.ResolutionEnhancement;
+            set
+            {
+                if (!ResolutionEnhancementChoices.Contains(value))
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "Resolution is enhanced by 0 to 4 bits in half bits.");
+                Set(value, v => _settings.ResolutionEnhancement = v, _settings.ResolutionEnhancement);
+            }
+        }
+
+        /// <summary>The probe list of the probes tab.</summary>
+        public ChannelProbeOptionViewModel Probe { get; }
+
+        /// <summary>
+        /// A new probe on the channel: the ranges are the probe's; the range stays if the probe can reach it,
+        /// else it becomes the probe's nearest range that it can.
+        /// </summary>
+        internal void OnProbeChanged()
+        {
+            RebuildRanges();
+            var available = Ranges.Where(r => r.IsAvailable).ToList();
+            if (available.Count > 0 && !available.Any(r => r.Range == _settings.Range))
+                _settings.Range = available.OrderBy(r => Math.Abs(Math.Log(r.Range / _settings.Range))).First().Range;
+            MarkSelectedRange();
+            RaisePropertyChanged(nameof(Unit));
+            RaisePropertyChanged(nameof(Range));
+            RaisePropertyChanged(nameof(RangeText));
+        }
+
+        internal static string Format(double value, string unit)
+        {
+            var number = new Velbebex.Common.EngineeringNumber((float)value, new Velbebex.Common.EngineeringUnit(unit, unit, true));
+            var text = number.ToString(2);
+            // "5.00 V" reads "5 V": the zeros after the point go.
+            var space = text.IndexOf(' ');
+            var digits = text.Substring(0, space);
+            if (digits.Contains(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
+                digits = digits.TrimEnd('0').TrimEnd(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray());
+            return digits + text.Substring(space);
+        }
+
+        private void RebuildRanges()
+        {
+            var probe = _settings.Probe;
+            Ranges.Clear();
+            foreach (var range in probe.Ranges)
+                Ranges.Add(new ChannelRangeViewModel(this, range, probe.Unit, probe.CanReach(range)));
+            MarkSelectedRange();
+        }
+
+        private void MarkSelectedRange()
+        {
+            foreach (var range in Ranges)
+                range.IsSelected = range.Range == _settings.Range;
+        }
+
+        private bool Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(value, current))
+                return false;
+            store(value);
+            RaisePropertyChanged(name);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using Velbebex.Devices;
+using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.ViewModels.ChannelOptions;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.Channels
+{
+    [Collection("Scope stand-in")]
+    public class ChannelOptionsTests
+    {
+        [Fact]
+        public void ChannelOptionsReachTheCapture_AProbeFromTheList_ACustomTableProbe_AndARangeItCannotReach()
+        {
+            using (var scope = new ScopeStandIn())
+            {
+                var controller = new DeviceController();
+                var panel = new ChannelOptionsPanelViewModel(controller);
+                var a = panel.Channels[0];
+                var settings = controller.ScopeModel.Channels[0];
+
+                a.Enabled = true;
+                a.Coupling = ChannelCouplings.DC;
+                a.Range = 2;
+                a.AnalogOffset = 0.5;
+                a.ZeroOffset.Execute(null);
+                Assert.True(settings.Enabled);
+                Assert.Equal(0, settings.Offset);
+                Assert.True(panel.ChannelGroups[0].Enabled);
+                Assert.Equal("\u00B12 V", panel.ChannelGroups[0].RangeText);
+
+                // The x10 probe from the list: its ranges run ten times higher.
+                a.Probe.BuiltIn.Children.Single(child => child.Name == "x10").Select.Execute(null);
+                Assert.Equal(10, settings.ProbeScaling);
+                Assert.Equal(new[] { 0.5, 1000 }, new[] { a.Ranges.First().Range, a.Ranges.Last().Range });
+                Assert.True(a.Probe.BuiltIn.IsSelected);
+
+                // A custom pressure probe: 0 V reads 0 bar, 5 V reads 100 bar; its 5000 bar range would need 250 V.
+                var editor = a.Probe.ManageProbes;
+                a.Probe.Custom.NewProbe.Execute(null);
+                editor.Name = "Pressure";
+                editor.Unit = "bar";
+                editor.UseTable = true;
+                editor.Table.Rows[0].Input = "5";
+                editor.Table.Rows[0].Output = "100";
+                editor.Table.RebuildTableRows.Execute(null);
+                editor.Table.Rows[1].Input = "0";
+                editor.Table.Rows[1].Output = "0";
+                editor.Table.RebuildTableRows.Execute(null);
+                editor.AutoRanges = false;
+                editor.AddRange.Execute(100);
+                editor.AddRange.Execute(5000);
+                editor.Save.Execute(null);
+
+                Assert.Null(editor.Error);
+                Assert.Equal("Pressure", a.Probe.Probe.Name);
+                Assert.Equal("Pressure", a.Probe.Custom.Children.Single(child => child.IsSelected).Name);
+                Assert.Equal(new[] { true, false }, a.Ranges.Select(range => range.IsAvailable));
+                Assert.False(a.Ranges[1].Select.CanExecute(null));
+                Assert.Throws<ArgumentOutOfRangeException>(() => a.Range = 5000);
+                Assert.Equal(100, a.Range);
+                Assert.Equal(5, settings.RangeInVolts, 9);
+
+                // The capture, untriggered from the input's start, reads the square wave of A (0 and 1 V, rising
+                // at sample 100 of each 200) through the table: 0 and 20 bar.
+                controller.Connect(scope.Device);
+                var samples = controller.Capture(TimeSpan.FromSeconds(5)).Channels[0];
+                Assert.Equal("bar", samples.Unit);
+                for (var k = 0; k < samples.Samples.Length; k++)
+                    Assert.Equal(20 * scope.AfterRisingEdge(0, k - 100), samples.Samples[k], 1);
+            }
+        }
+
+        [Fact]
+        public void TheChannelsSamplesAreInvertedFilteredAndResolutionEnhanced()
+        {
+            var settings = new ChannelSettings("A") { Invert = true, ResolutionEnhancement = 1 };
+            var step = new double[] { 0, 0, 0, 0, 4, 4, 4, 4 };
+
+            // Four samples (two before, one after) are averaged for each: the inverted step spreads over them.
+            AssertSamples(new double[] { 0, 0, 0, -1, -2, -3, -4, -4 }, settings.Process(step, 1e-6));
+
+            // A first-order low-pass at 1 / (2 pi) Hz with a sample a second: each sample moves half way.
+            settings = new ChannelSettings("A") { LowPassFilter = true, LowPassFilterFrequency = 1 / (2 * Math.PI) };
+            AssertSamples(new double[] { 0, 2, 3, 3.5 }, settings.Process(new double[] { 0, 4, 4, 4 }, 1));
+        }
+
+        private static void AssertSamples(double[] expected, double[] actual)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (var i = 0; i < expected.Length; i++)
+                Assert.Equal(expected[i], actual[i], 9);
+        }
+
+        [Fact]
+        public void ACustomProbeWhoseTableDoesNotRiseIsNotSaved()
+        {
+            var panel = new ChannelOptionsPanelViewModel(new DeviceController());
+            var probes = panel.Channels[1].Probe;
+            probes.ManageProbes.Open(null);
+            probes.ManageProbes.Name = "Bent";
+            probes.ManageProbes.UseTable = true;
+            probes.ManageProbes.Table.Rows[0].Input = "1";
+            probes.ManageProbes.Table.Rows[0].Output = "10";
+            probes.ManageProbes.Table.Rows.Add(new Velbebex.ViewModels.ChannelOptions.Probes.ValidatingTabs.Scaling.ProbeScalingRowViewModel("2", "5"));
+
+            Assert.Null(probes.ManageProbes.SaveProbe());
+            Assert.NotNull(probes.ManageProbes.Error);
+            Assert.Empty(probes.Custom.Children);
+            Assert.Equal("x1", probes.Probe.Name);
+        }
+    }
+}
