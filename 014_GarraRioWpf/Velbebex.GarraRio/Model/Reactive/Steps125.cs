@@ -42,7 +42,8 @@ namespace Velbebex.GarraRio.Reactive
         {
             if (!(value > 0))
                 return -1;
-            var mantissa = value / Math.Pow(10, Math.Floor(Math.Log10(value) + 1e-9));
+            // The tolerances let values kept as floats (e.g. 1e-6 as 9.99999997e-7) find their place.
+            var mantissa = value / Math.Pow(10, Math.Floor(Math.Log10(value) + 1e-6));
             for (var i = 0; i < Mantissas.Length; i++)
             {
                 if (Math.Abs(mantissa - Mantissas[i]) < 1e-6)

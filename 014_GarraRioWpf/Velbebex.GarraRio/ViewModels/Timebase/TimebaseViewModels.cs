@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NorleFen.Timebase;
+using Velbebex.Common.Types.Engineering;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive;
+using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.MVVM.Base;
+
+namespace Velbebex.ViewModels.Timebase
+{
+    /// <summary>
+    /// The timebase's choices of time a division, in the 1-2-5 series from 10 ns to 5000 s, and the one chosen.
+    /// Choosing one sets the scope model's timebase and its samples.
+    /// </summary>
+    public sealed partial class TimebaseCollectionConfigViewModel : ViewModelBase
+    {
+        /// <summary>The unit of the choices.</summary>
+        public static readonly Velbebex.Common.EngineeringUnit Seconds = new Velbebex.Common.EngineeringUnit("s", "Seconds", true);
+
+        private readonly TimebaseOptionsViewModel _options;
+        private readonly Dictionary<EngineeringNumber, double> _values = new Dictionary<EngineeringNumber, double>();
+
+        internal TimebaseCollectionConfigViewModel(TimebaseOptionsViewModel options)
+        {
+            _options = options;
+            foreach (var value in Steps125.Between(1e-8, 5000))
+                _values.Add(new EngineeringNumber((float)value, Seconds), value);
+            Choices = _values.Keys.ToList();
+        }
+
+        public List<EngineeringNumber> Choices { get; }
+
+        /// <summary>False while a capture runs: the choices cannot change then.</summary>
+        public bool IsAvailable => _options.Model.State != DeviceInstanceState.Running;
+
+        /// <summary>
+        /// The time a division chosen: the choice nearest the model's.
+        /// </summary>
+        /// <exception cref="ArgumentException">A value that is none of the choices.</exception>
+        public EngineeringNumber Current
+        {
+            get => Choices.OrderBy(choice => Math.Abs(Math.Log(_values[choice] / _options.Model.Timebase.TimePerDivision))).First();
+            set
+            {
+                var choice = Choices.FirstOrDefault(c => c == value || (value != null && Math.Abs(c.Value - value.Value) <= 1e-6 * Math.Abs(c.Value)));
+                if (choice == null)
+                    throw new ArgumentException("The time a division is one of the timebase's choices.", nameof(value));
+                if (_values[choice] == _options.Model.Timebase.TimePerDivision)
+                    return;
+                _options.Model.Timebase.TimePerDivision = _values[choice];
+                RaisePropertyChanged();
+                _options.Update();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The timebase panel: the time a division (<see cref="Collection"/>), how the samples are set (a most
+    /// number of samples, or a fixed rate) with the rate and count they give within the device's limits, and
+    /// streaming: from which time a division captures stream, and what a stream does with the buffer before.
+    /// </summary>
+    public sealed partial class TimebaseOptionsViewModel : ViewModelBase
+    {
+        private readonly DeviceController _controller;
+
+        public TimebaseOptionsViewModel(DeviceController controller)
+        {
+            _controller = controller;
+            Collection = ShouldDispose(new TimebaseCollectionConfigViewModel(this));
+            Update();
+        }
+
+        internal ScopeModel Model => _controller.ScopeModel;
+
+        private TimebaseSettings Timebase => Model.Timebase;
+
+        public TimebaseCollectionConfigViewModel Collection { get; }
+
+        public IReadOnlyList<SampleMode> SampleModes { get; } = (SampleMode[])Enum.GetValues(typeof(SampleMode));
+
+        public SampleMode SampleMode
+        {
+            get => Timebase.SampleMode;
+            set => Set(value, v => Timebase.SampleMode = v, Timebase.SampleMode);
+        }
+
+        /// <summary>The most samples a capture takes.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">Fewer than one.</exception>
+        public int MaximumSamples
+        {
+            get => Timebase.MaximumSamples;
+            set
+            {
+                if (value < 1)
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "A capture takes one or more samples.");
+                Set(value, v => Timebase.MaximumSamples = v, Timebase.MaximumSamples);
+            }
+        }
+
+        /// <summary>The fixed rate, samples a second.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">Not above 0.</exception>
+        public double FixedSampleRate
+        {
+            get => Timebase.FixedSampleRate;
+            set
+            {
+                if (!(value > 0) || double.IsInfinity(value))
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "A sample rate is above 0.");
+                Set(value, v => Timebase.FixedSampleRate = v, Timebase.FixedSampleRate);
+            }
+        }
+
+        /// <summary>The rate the capture samples at (current settings).</summary>
+        public double SampleRate => Timebase.SampleRate;
+
+        /// <summary>The samples a capture takes (current settings).</summary>
+        public int SampleCount => Timebase.SampleCount;
+
+        /// <summary>True when captures of the chosen time a division stream.</summary>
+        public bool IsStreaming => Timebase.IsStreaming;
+
+        public IReadOnlyList<StreamingPreviousBufferMode> StreamingPreviousBufferModes { get; } =
+            (StreamingPreviousBufferMode[])Enum.GetValues(typeof(StreamingPreviousBufferMode));
+
+        public StreamingPreviousBufferMode StreamingPreviousBufferMode
+        {
+            get => Timebase.StreamingPreviousBufferMode;
+            set => Set(value, v => Timebase.StreamingPreviousBufferMode = v, Timebase.StreamingPreviousBufferMode);
+        }
+
+        /// <summary>The time a division from which captures stream.</summary>
+        public double StreamingFromTimePerDivision
+        {
+            get => Timebase.StreamingFromTimePerDivision;
+            set => Set(value, v => Timebase.StreamingFromTimePerDivision = v, Timebase.StreamingFromTimePerDivision);
+        }
+
+        /// <summary>
+        /// Sets the model's sample rate and count from the timebase, within the limits of the device (when one
+        /// is there: its fastest rate and its memory for the channels it has on).
+        /// </summary>
+        internal void Update()
+        {
+            var device = _controller.Device;
+            Timebase.Update(device?.TimeBase.RateLimits.High ?? double.MaxValue, device?.TimeBase.CountLimits.High ?? long.MaxValue);
+            RaisePropertyChanged(nameof(SampleRate));
+            RaisePropertyChanged(nameof(SampleCount));
+            RaisePropertyChanged(nameof(IsStreaming));
+        }
+
+        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(value, current))
+                return;
+            store(value);
+            RaisePropertyChanged(name);
+            Update();
+        }
+    }
+}
