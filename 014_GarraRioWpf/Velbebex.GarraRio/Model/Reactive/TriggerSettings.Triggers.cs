@@ -48,12 +48,10 @@ namespace Velbebex.GarraRio.Reactive
         /// <summary>The condition of each digital input in a digital trigger.</summary>
         public DigitalTriggerCondition[] DigitalConditions { get; } = Enumerable.Repeat(DigitalTriggerCondition.DontCare, DigitalPins).ToArray();
 
-        /// <summary>The state each source (a channel's name) takes in a logic trigger; a source not listed is not looked at.</summary>
-        public IDictionary<string, LogicTriggerCondition> LogicConditions { get; } = new Dictionary<string, LogicTriggerCondition>();
+        /// <summary>The sources (by a channel's name) of a logic trigger; a source not listed is not looked at.</summary>
+        public IDictionary<string, LogicTriggerSource> LogicSources { get; } = new Dictionary<string, LogicTriggerSource>();
 
         public LogicTriggerGate LogicGate { get; set; }
-
-        public LogicTriggerThresholdMode LogicThresholdMode { get; set; }
 
         /// <summary>
         /// Sets the level, refused as 015's channel refuses a threshold (<see cref="Velbebex.Devices.PS4000AChannel.UpperThreshold"/>):
@@ -68,13 +66,35 @@ namespace Velbebex.GarraRio.Reactive
         }
 
         /// <summary>
-        /// Gives the device's trigger its settings: no source in mode None or without a type, else the chosen
-        /// source, with the rising or falling edge of the direction.
+        /// Gives the device's trigger its settings: the chosen source, with the rising or falling edge of the
+        /// direction. The device classes trigger on a level's edge alone, so in mode None, and for the types
+        /// other than the edge types, the device has no source.
         /// </summary>
         public void Apply()
         {
-            Source = Mode == TriggerMode.None || Type == TriggerType.NoTriggerType ? null : TriggerSource;
+            var edge = Type == TriggerType.SimpleEdge || Type == TriggerType.AdvancedEdge;
+            Source = Mode == TriggerMode.None || !edge ? null : TriggerSource;
             Direction = ThresholdDirection == ReactiveTriggerThresholdDirection.Falling ? TriggerThresholdDirection.Falling : TriggerThresholdDirection.Rising;
         }
+    }
+
+    /// <summary>
+    /// A source of a logic trigger: the state it must be in, judged against one threshold or a window of two,
+    /// with hysteresis.
+    /// </summary>
+    public sealed class LogicTriggerSource
+    {
+        public LogicTriggerCondition Condition { get; set; } = LogicTriggerCondition.High;
+
+        public LogicTriggerThresholdMode ThresholdMode { get; set; }
+
+        /// <summary>The threshold, or the window's upper edge, in the source's unit.</summary>
+        public double Threshold1 { get; set; }
+
+        /// <summary>The window's lower edge.</summary>
+        public double Threshold2 { get; set; }
+
+        /// <summary>Hysteresis in percent of the source's range.</summary>
+        public double Hysteresis { get; set; } = 1.5;
     }
 }

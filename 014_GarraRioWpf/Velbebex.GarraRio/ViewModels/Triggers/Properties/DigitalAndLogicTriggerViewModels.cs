@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using NorleFen.Triggers;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
+
+namespace Velbebex.ViewModels.Triggers.Properties.DigitalTrigger
+{
+    /// <summary>
+    /// The digital trigger: a condition for each digital input, typed as X (don't care), 0, 1, R (rising)
+    /// or F (falling).
+    /// </summary>
+    public sealed partial class DigitalTriggerViewModel : ViewModelBase
+    {
+        internal DigitalTriggerViewModel(ScopeModel model)
+        {
+            Entries = model.Digital.Pins.Select(pin => ShouldDispose(new DigitalTriggerEntryItemViewModel(model.Trigger, pin.Index, pin.Name))).ToList().AsReadOnly();
+            Clear = new RelayCommand(() =>
+            {
+                foreach (var entry in Entries)
+                    entry.Condition = DigitalTriggerCondition.DontCare;
+            });
+        }
+
+        public IReadOnlyList<DigitalTriggerEntryItemViewModel> Entries { get; }
+
+        /// <summary>Sets every input to don't care.</summary>
+        public ICommand Clear { get; }
+    }
+
+    /// <summary>The condition of one digital input.</summary>
+    public sealed partial class DigitalTriggerEntryItemViewModel : ViewModelBase
+    {
+        private const string Letters = "X01RF";
+        private readonly TriggerSettings _settings;
+
+        internal DigitalTriggerEntryItemViewModel(TriggerSettings settings, int index, string name)
+        {
+            _settings = settings;
+            Index = index;
+            Name = name;
+            Toggle = new RelayCommand(() => Condition = (DigitalTriggerCondition)(((int)Condition + 1) % Letters.Length));
+        }
+
+        /// <summary>The input's number, by which the entry view passes the focus on.</summary>
+        public int Index { get; }
+
+        public string Name { get; }
+
+        public DigitalTriggerCondition Condition
+        {
+            get => _settings.DigitalConditions[Index];
+            set
+            {
+                if (_settings.DigitalConditions[Index] == value)
+                    return;
+                _settings.DigitalConditions[Index] = value;
+                RaisePropertyChanged();
+                RaisePropertyChanged(nameof(Text));
+            }
+        }
+
+        /// <summary>The condition as its letter.</summary>
+        /// <exception cref="ArgumentException">Not one of X, 0, 1, R and F.</exception>
+        public string Text
+        {
+            get => Letters[(int)Condition].ToString();
+            set
+            {
+                var index = value == null || value.Length != 1 ? -1 : Letters.IndexOf(char.ToUpperInvariant(value[0]));
+                if (index < 0)
+                    throw new ArgumentException("A digital input's condition is X, 0, 1, R or F.", nameof(value));
+                Condition = (DigitalTriggerCondition)index;
+            }
+        }
+
+        /// <summary>Moves to the next condition.</summary>
+        public ICommand Toggle { get; }
+    }
+}
+
+namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
+{
+    /// <summary>
+    /// The logic trigger: the sources it looks at, each with the state it must be in, combined by a gate.
+    /// </summary>
+    public sealed partial class LogicTriggerViewModel : ViewModelBase
+    {
+        private readonly TriggerSettings _settings;
+
+        internal LogicTriggerViewModel(ScopeModel model)
+        {
+            _settings = model.Trigger;
+            Sources = model.Channels.Select(channel => ShouldDispose(new LogicTriggerSourceItemViewModel(this, _settings, channel.Name))).ToList().AsReadOnly();
+            IncludedSources = new ObservableCollection<LogicTriggerSourceItemViewModel>(Sources.Where(source => source.IsIncluded));
+        }
+
+        /// <summary>Every source the logic trigger can look at.</summary>
+        public IReadOnlyList<LogicTriggerSourceItemViewModel> Sources { get; }
+
+        /// <summary>The sources it looks at, in the order they were added.</summary>
+        public ObservableCollection<LogicTriggerSourceItemViewModel> IncludedSources { get; }
+
+        public IReadOnlyList<LogicTriggerGate> Gates { get; } = (LogicTriggerGate[])Enum.GetValues(typeof(LogicTriggerGate));
+
+        public LogicTriggerGate Gate
+        {
+            get => _settings.LogicGate;
+            set
+            {
+                if (_settings.LogicGate == value)
+                    return;
+                _settings.LogicGate = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        internal void OnIncludedChanged(LogicTriggerSourceItemViewModel source)
+        {
+            if (source.IsIncluded)
+                IncludedSources.Add(source);
+            else
+                IncludedSources.Remove(source);
+        }
+    }
+
+    /// <summary>
+    /// A source of the logic trigger: whether it is looked at, the state it must be in (the direction the
+    /// views name it by), its threshold mode, thresholds and hysteresis.
+    /// </summary>
+    public sealed partial class LogicTriggerSourceItemViewModel : ViewModelBase
+    {
+        private readonly LogicTriggerViewModel _logic;
+        private readonly TriggerSettings _settings;
+        private readonly LogicTriggerSource _source;
+
+        internal LogicTriggerSourceItemViewModel(LogicTriggerViewModel logic, TriggerSettings settings, string name)
+        {
+            _logic = logic;
+            _settings = settings;
+            Name = name;
+            _source = settings.LogicSources.TryGetValue(name, out var source) ? source : new LogicTriggerSource();
+            Include = new RelayCommand(() => IsIncluded = !IsIncluded);
+        }
+
+        public string Name { get; }
+
+        /// <summary>True when the logic trigger looks at the source.</summary>
+        public bool IsIncluded
+        {
+            get => _settings.LogicSources.ContainsKey(Name);
+            set
+            {
+                if (value == IsIncluded)
+                    return;
+                if (value)
+                    _settings.LogicSources[Name] = _source;
+                else
+                    _settings.LogicSources.Remove(Name);
+                RaisePropertyChanged();
+                _logic.OnIncludedChanged(this);
+            }
+        }
+
+        /// <summary>Adds the source to the trigger, or takes it out.</summary>
+        public ICommand Include { get; }
+
+        public IReadOnlyList<string> Directions { get; } = Enum.GetNames(typeof(LogicTriggerCondition));
+
+        /// <summary>The state the source must be in, by name ("High", "Low", "DontCare").</summary>
+        public string Direction
+        {
+            get => _source.Condition.ToString();
+            set
+            {
+                var condition = (LogicTriggerCondition)Enum.Parse(typeof(LogicTriggerCondition), value);
+                if (_source.Condition == condition)
+                    return;
+                _source.Condition = condition;
+                RaisePropertyChanged();
+            }
+        }
+
+        public LogicTriggerThresholdMode ThresholdMode
+        {
+            get => _source.ThresholdMode;
+            set => Set(value, v => _source.ThresholdMode = v, _source.ThresholdMode);
+        }
+
+        public double Threshold1
+        {
+            get => _source.Threshold1;
+            set => Set(value, v => _source.Threshold1 = v, _source.Threshold1);
+        }
+
+        public double Threshold2
+        {
+            get => _source.Threshold2;
+            set => Set(value, v => _source.Threshold2 = v, _source.Threshold2);
+        }
+
+        public double Hysteresis
+        {
+            get => _source.Hysteresis;
+            set => Set(value, v => _source.Hysteresis = v, _source.Hysteresis);
+        }
+
+        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(value, current))
+                return;
+            store(value);
+            RaisePropertyChanged(name);
+        }
+    }
+}
