@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using Velbebex.GarraRio.Reactive.DigitalChannels;
+using Velbebex.ViewModels.DigitalChannels;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.DigitalChannels
+{
+    public class DigitalChannelsTests
+    {
+        [Fact]
+        public void AGroupTakesItsPinsInTheOrderPicked_WithTheirNames_AndTheirOrderCanChange()
+        {
+            var controller = new DeviceController();
+            var digital = new DigitalChannelsViewModel(controller);
+            var model = controller.ScopeModel.Digital;
+
+            digital.Pins[0].Name = "CLK";
+            digital.Pins[10].IsPicked = true;
+            digital.Pins[0].IsPicked = true;
+            digital.Pins[1].IsPicked = true;
+            digital.NewGroupName = "Bus";
+            digital.CreateGroup.Execute(null);
+
+            var bus = digital.Groups.Single();
+            Assert.Equal(new[] { "D10", "CLK", "D1" }, model.Groups.Single().Pins.Select(pin => pin.Name));
+            Assert.True(digital.Ports.All(port => port.Enabled));
+            Assert.False(digital.CreateGroup.CanExecute(null));
+
+            // D10 high and D1 high: bits 0 and 2.
+            Assert.Equal(5, model.Groups[0].ValueOf(pin => pin.Index != 0));
+
+            bus.MovePinDown.Execute(bus.Pins[0]);
+            bus.RemovePin.Execute(bus.Pins[2]);
+            bus.DrawStyle = DigitalGroupDrawStyle.Analog;
+            Assert.Equal(new[] { 0, 10 }, model.Groups[0].Pins.Select(pin => pin.Index));
+            Assert.Equal(DigitalGroupDrawStyle.Analog, model.Groups[0].DrawStyle);
+
+            // A second group may not take the first one's name, nor may the first be renamed to nothing.
+            digital.Pins[5].IsPicked = true;
+            digital.NewGroupName = "Bus";
+            Assert.Throws<ArgumentException>(() => digital.Create());
+            Assert.Throws<ArgumentException>(() => bus.Name = " ");
+            digital.Ports[1].Threshold = 3.3;
+            Assert.Equal(3.3, model.Ports[1].Threshold);
+
+            bus.Delete.Execute(null);
+            Assert.Empty(model.Groups);
+        }
+    }
+}
