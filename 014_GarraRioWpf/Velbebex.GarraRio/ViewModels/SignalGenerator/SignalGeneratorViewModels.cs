@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using Velbebex.Devices;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive.SignalGenerator;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
+
+namespace Velbebex.ViewModels.SignalGenerator
+{
+    /// <summary>
+    /// The signal generator's options panel: on or off, the wave (a built-in one, or the arbitrary waveform
+    /// of the AWG editor), frequency, amplitude and offset (basic tab), and what triggers it (triggers tab).
+    /// Each change is sent to the device; what the device refuses is shown in <see cref="Error"/>.
+    /// </summary>
+    public sealed partial class SignalGeneratorOptionsViewModel : ViewModelBase
+    {
+        private readonly DeviceController _controller;
+        private string _error;
+
+        public SignalGeneratorOptionsViewModel(DeviceController controller)
+        {
+            _controller = controller;
+            ManualTrigger = new RelayCommand(() => Send(() => _controller.TriggerSignalGenerator(true)),
+                () => _controller.Device != null && Settings.TriggerSource == SignalGeneratorTriggerSource.Manual);
+        }
+
+        internal SignalGeneratorSettings Settings => _controller.ScopeModel.SignalGenerator;
+
+        public bool Enabled
+        {
+            get => Settings.Enabled;
+            set => Set(value, v => Settings.Enabled = v, Settings.Enabled);
+        }
+
+        public IReadOnlyList<SignalGeneratorWaveType> WaveTypes { get; } = (SignalGeneratorWaveType[])Enum.GetValues(typeof(SignalGeneratorWaveType));
+
+        public SignalGeneratorWaveType WaveType
+        {
+            get => Settings.WaveType;
+            set => Set(value, v => Settings.WaveType = v, Settings.WaveType);
+        }
+
+        /// <summary>Hertz.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">Not above 0 Hz, or above the built-in waves' highest.</exception>
+        public double Frequency
+        {
+            get => Settings.Frequency;
+            set
+            {
+                if (!(value > 0) || (WaveType != SignalGeneratorWaveType.Arbitrary && value > SignalGeneratorSettings.MaximumFrequency))
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "The generator gives above 0 Hz to " + SignalGeneratorSettings.MaximumFrequency + " Hz.");
+                Set(value, v => Settings.Frequency = v, Settings.Frequency);
+            }
+        }
+
+        /// <summary>Volts peak to peak.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">Below 0, or past what the ±2 V output swings with the offset.</exception>
+        public double Amplitude
+        {
+            get => Settings.Amplitude;
+            set
+            {
+                CheckOutput(value, Settings.Offset);
+                Set(value, v => Settings.Amplitude = v, Settings.Amplitude);
+            }
+        }
+
+        /// <exception cref="ArgumentOutOfRangeException">Past what the ±2 V output swings with the amplitude.</exception>
+        public double Offset
+        {
+            get => Settings.Offset;
+            set
+            {
+                CheckOutput(Settings.Amplitude, value);
+                Set(value, v => Settings.Offset = v, Settings.Offset);
+            }
+        }
+
+        public IReadOnlyList<SignalGeneratorTriggerSource> TriggerSources { get; } = (SignalGeneratorTriggerSource[])Enum.GetValues(typeof(SignalGeneratorTriggerSource));
+
+        public SignalGeneratorTriggerSource TriggerSource
+        {
+            get => Settings.TriggerSource;
+            set
+            {
+                Set(value, v => Settings.TriggerSource = v, Settings.TriggerSource);
+                ((RelayCommand)ManualTrigger).RaiseCanExecuteChanged();
+            }
+        }
+
+        public IReadOnlyList<SignalGeneratorTriggerType> TriggerTypes { get; } = (SignalGeneratorTriggerType[])Enum.GetValues(typeof(SignalGeneratorTriggerType));
+
+        public SignalGeneratorTriggerType TriggerType
+        {
+            get => Settings.TriggerType;
+            set => Set(value, v => Settings.TriggerType = v, Settings.TriggerType);
+        }
+
+        /// <summary>Volts at which the external trigger input triggers.</summary>
+        public double ExtTriggerThreshold
+        {
+            get => Settings.ExtTriggerThreshold;
+            set => Set(value, v => Settings.ExtTriggerThreshold = v, Settings.ExtTriggerThreshold);
+        }
+
+        /// <summary>Cycles a trigger gives; 0 for as long as the output runs.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">Below 0.</exception>
+        public int CyclesPerTrigger
+        {
+            get => Settings.CyclesPerTrigger;
+            set
+            {
+                if (value < 0)
+                    throw new ArgumentOutOfRangeException(nameof(value), value, "A trigger gives 0 cycles or more.");
+                Set(value, v => Settings.CyclesPerTrigger = v, Settings.CyclesPerTrigger);
+            }
+        }
+
+        /// <summary>Triggers the generator by hand, when its trigger source is manual.</summary>
+        public ICommand ManualTrigger { get; }
+
+        /// <summary>What the device refused last; null when it took the settings.</summary>
+        public string Error
+        {
+            get => _error;
+            private set => SetProperty(ref _error, value);
+        }
+
+        /// <summary>Sends the settings to the device (as each change does).</summary>
+        public void Apply() => Send(_controller.ApplySignalGenerator);
+
+        private void Send(Action send)
+        {
+            try
+            {
+                send();
+                Error = null;
+            }
+            catch (ConverterDriverErrorException exception)
+            {
+                Error = exception.Message;
+            }
+        }
+
+        private static void CheckOutput(double amplitude, double offset)
+        {
+            if (!(amplitude >= 0) || !(Math.Abs(offset) + amplitude / 2 <= SignalGeneratorSettings.MaximumVolts))
+                throw new ArgumentOutOfRangeException(nameof(amplitude), amplitude, "The output swings within ±" + SignalGeneratorSettings.MaximumVolts + " V.");
+        }
+
+        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(value, current))
+                return;
+            store(value);
+            RaisePropertyChanged(name);
+            Apply();
+        }
+    }
+
+    /// <summary>The signal generator's button: whether it is on; a click shows its options panel.</summary>
+    public sealed partial class SignalGeneratorGroupViewModel : ViewModelBase
+    {
+        private bool _isPanelShown;
+
+        public SignalGeneratorGroupViewModel(SignalGeneratorOptionsViewModel options)
+        {
+            Options = options;
+            ShowPanel = new RelayCommand(() => IsPanelShown = !IsPanelShown);
+            System.ComponentModel.PropertyChangedEventHandler onChanged = (sender, e) =>
+            {
+                if (e.PropertyName == nameof(SignalGeneratorOptionsViewModel.Enabled))
+                    RaisePropertyChanged(nameof(Enabled));
+            };
+            options.PropertyChanged += onChanged;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => options.PropertyChanged -= onChanged));
+        }
+
+        public SignalGeneratorOptionsViewModel Options { get; }
+
+        public bool Enabled => Options.Enabled;
+
+        public bool IsPanelShown
+        {
+            get => _isPanelShown;
+            set => SetProperty(ref _isPanelShown, value);
+        }
+
+        public ICommand ShowPanel { get; }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.Drivers;
+using Velbebex.GarraRio.Reactive.SignalGenerator;
+using Velbebex.ViewModels.Awg;
+using Velbebex.ViewModels.SignalGenerator;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.SignalGenerator
+{
+    [Collection("Scope stand-in")]
+    public class SignalGeneratorTests
+    {
+        /// <summary>The scope stand-in's test-only call: the volts its generator gives t seconds into its output.</summary>
+        [DllImport("ps4000a")]
+        private static extern uint StandIn_SigGenOutput(DriverHandle handle, double t, out double volts);
+
+        private static double Output(ScopeStandIn scope, double t)
+        {
+            Assert.Equal(0u, StandIn_SigGenOutput(scope.Device.Handle, t, out double volts));
+            return Math.Round(volts, 3);
+        }
+
+        [Fact]
+        public void TheGeneratorsWave_AndAWaveformDrawnOrLoadedInTheEditor_ReachTheDeviceAtTheirFrequencyAndAmplitude()
+        {
+            using (var scope = new ScopeStandIn())
+            {
+                var controller = new DeviceController();
+                controller.Connect(scope.Device);
+                var generator = new SignalGeneratorOptionsViewModel(controller);
+
+                // A 1 kHz sine of 2 V peak to peak, 0.5 V up: a quarter period in, 1.5 V.
+                generator.Frequency = 1000;
+                generator.Amplitude = 2;
+                generator.Offset = 0.5;
+                generator.Enabled = true;
+                Assert.Null(generator.Error);
+                Assert.Equal(new[] { 1.5, -0.5 }, new[] { Output(scope, 0.25e-3), Output(scope, 0.75e-3) });
+                Assert.Throws<ArgumentOutOfRangeException>(() => generator.Amplitude = 4);
+
+                // Drawn: +1 V for the first half, -1 V for the second (the graph is +2 V at its top, -2 V at its foot).
+                var awg = new AwgViewModel(controller, generator);
+                awg.Graph.Size = new Size(101, 41);
+                awg.Graph.MousePosition = new Point(0, 10);
+                awg.Graph.MouseLeftButtonDown.Execute(null);
+                awg.Graph.MousePosition = new Point(50, 10);
+                awg.Graph.MousePosition = new Point(51, 30);
+                awg.Graph.MousePosition = new Point(100, 30);
+                awg.Graph.MouseLeftButtonUp.Execute(null);
+                awg.Frequency = 2000;
+                awg.Apply.Execute(null);
+                Assert.Equal(SignalGeneratorWaveType.Arbitrary, controller.ScopeModel.SignalGenerator.WaveType);
+                Assert.Equal(new[] { 2.0, 0.0 }, new[] { generator.Amplitude, generator.Offset });
+                Assert.Equal(new[] { 1.0, -1.0 }, new[] { Output(scope, 0.2 / 2000), Output(scope, 0.8 / 2000) });
+                Assert.Equal(101 * 41 * 4, awg.Graph.Image.GetPixelData().Length);
+
+                // Loaded: a ramp from 0 to 1.5 V of four samples, played at 2 kHz.
+                var path = Path.GetTempFileName();
+                try
+                {
+                    File.WriteAllLines(path, new[] { "# ramp", "0", "0.5", "1", "1.5" });
+                    awg.Import.Execute(path);
+                }
+                finally
+                {
+                    File.Delete(path);
+                }
+
+                awg.Apply.Execute(null);
+                Assert.Equal(new[] { 0.0, 0.5, 1.0, 1.5 }, Enumerable.Range(0, 4).Select(i => Output(scope, (i + 0.5) / 4 / 2000)));
+
+                // Undone, the drawn waveform is back.
+                awg.Undo.Execute(null);
+                Assert.Equal(1024, awg.NumberOfSamples);
+            }
+        }
+
+        [Fact]
+        public void ABitStreamMakesTheWaveform_AndWhatIsWrongWithItIsKeptAsItsErrors()
+        {
+            var awg = new AwgViewModel(new DeviceController(), new SignalGeneratorOptionsViewModel(new DeviceController()));
+            awg.NumberOfSamples = 8;
+            var hex = awg.HexBitStream;
+
+            hex.BitStream = "A5";
+            hex.LogicLowValue = -1;
+            hex.Generate.Execute(null);
+            Assert.Equal(new double[] { 1, -1, 1, -1, -1, 1, -1, 1 }, awg.Waveform.Samples);
+
+            hex.BitStream = "A5G";
+            hex.LogicHighValue = 3;
+            Assert.Equal(new[] { nameof(hex.BitStream), nameof(hex.PeakToPeakVoltage) }, new[] { "BitStream", "PeakToPeakVoltage" }.Where(name => hex.GetErrors(name).Cast<string>().Any()));
+            Assert.False(hex.Generate.CanExecute(null));
+            hex.ResetErrors(nameof(hex.PeakToPeakVoltage));
+            Assert.True(hex.HasErrors);
+        }
+    }
+}
