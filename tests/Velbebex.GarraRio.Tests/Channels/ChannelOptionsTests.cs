@@ -3,6 +3,7 @@ using System.Linq;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.ViewModels.ChannelOptions;
+using Velbebex.ViewModels.MainWindow;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.Channels
@@ -15,8 +16,11 @@ namespace Velbebex.GarraRio.Tests.Channels
         {
             using (var scope = new ScopeStandIn())
             {
-                var controller = new DeviceController();
-                var panel = new ChannelOptionsPanelViewModel(controller);
+                // As the start makes them: the model's controller, the registrations, the main window's panel.
+                Bootstrap.PreRun();
+                var controller = Bootstrap.CreateDeviceController();
+                Velbebex.ViewModels.Bootstrap.RegisterModelTypes();
+                var panel = new MainWindowViewModel().ChannelOptions;
                 var a = panel.Channels[0];
                 var settings = controller.ScopeModel.Channels[0];
 
