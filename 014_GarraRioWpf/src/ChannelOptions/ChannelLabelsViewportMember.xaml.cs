@@ -1,6 +1,7 @@
 #region Namespaces
 using System;
 using System.Reactive.Disposables;
+using System.Windows;
 using System.Windows.Controls;
 
 using Velbebex.ViewModels.ChannelOptions;

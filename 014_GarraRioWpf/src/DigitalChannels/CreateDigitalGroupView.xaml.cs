@@ -26,7 +26,7 @@ namespace GarraRio.Wpf.DigitalChannels
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/digitalchannels/creatediginalgroupview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/DigitalChannels/CreateDigitalGroupView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 
@@ -69,7 +69,7 @@ namespace GarraRio.Wpf.DigitalChannels
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/digitalchannels/digitalgroupview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/DigitalChannels/DigitalGroupView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 
@@ -112,7 +112,7 @@ namespace GarraRio.Wpf.DigitalChannels
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/digitalchannels/digitalportgroupview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/DigitalChannels/DigitalPortGroupView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

@@ -159,41 +159,6 @@ namespace Velbebex.ViewModels.Awg
         }
     }
 
-    /// <summary>The AWG's zoom overview: the whole waveform, with the part the graph shows marked.</summary>
-    public sealed partial class AwgZoomOverviewGraphViewModel : ViewModelBase
-    {
-        private readonly AwgViewModel _owner;
-        private Size _size;
-        private IImage _image;
-
-        internal AwgZoomOverviewGraphViewModel(AwgViewModel owner)
-        {
-            _owner = owner;
-        }
-
-        public Size Size
-        {
-            get => _size;
-            set
-            {
-                _size = value;
-                Render();
-            }
-        }
-
-        public IImage Image
-        {
-            get => _image;
-            private set => SetProperty(ref _image, value);
-        }
-
-        internal void Render()
-        {
-            if (_size.Width >= 1 && _size.Height >= 1)
-                Image = WaveformImage.Draw(_owner.Waveform.Samples, 0, _owner.Waveform.Count, (int)_size.Width, (int)_size.Height, _owner.VisibleStart, _owner.VisibleCount);
-        }
-    }
-
     /// <summary>
     /// A waveform drawn as pixels (blue, green, red, alpha): a dark ground, the 0 V line, and the samples as a
     /// line of each column's lowest to highest; a part of it can be marked lighter.
@@ -259,6 +224,44 @@ namespace Velbebex.ViewModels.Awg
             _pixels[at + 1] = green;
             _pixels[at + 2] = red;
             _pixels[at + 3] = 0xFF;
+        }
+    }
+}
+
+namespace Velbebex.ViewModels.Awg.ZoomOverview
+{
+    /// <summary>The AWG's zoom overview: the whole waveform, with the part the graph shows marked.</summary>
+    public sealed partial class AwgZoomOverviewGraphViewModel : ViewModelBase
+    {
+        private readonly AwgViewModel _owner;
+        private Size _size;
+        private IImage _image;
+
+        internal AwgZoomOverviewGraphViewModel(AwgViewModel owner)
+        {
+            _owner = owner;
+        }
+
+        public Size Size
+        {
+            get => _size;
+            set
+            {
+                _size = value;
+                Render();
+            }
+        }
+
+        public IImage Image
+        {
+            get => _image;
+            private set => SetProperty(ref _image, value);
+        }
+
+        internal void Render()
+        {
+            if (_size.Width >= 1 && _size.Height >= 1)
+                Image = WaveformImage.Draw(_owner.Waveform.Samples, 0, _owner.Waveform.Count, (int)_size.Width, (int)_size.Height, _owner.VisibleStart, _owner.VisibleCount);
         }
     }
 }

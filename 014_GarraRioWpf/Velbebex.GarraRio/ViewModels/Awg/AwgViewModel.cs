@@ -7,6 +7,7 @@ using Velbebex.GarraRio.Reactive.Awg;
 using Velbebex.GarraRio.Reactive.Awg.Enumerated;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Awg.OptionsPanel.BitStream;
+using Velbebex.ViewModels.Awg.ZoomOverview;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.SignalGenerator;
 

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using NorleFen.DalDefinitions;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Channels;
@@ -105,12 +106,20 @@ namespace Velbebex.ViewModels.ChannelOptions
         /// <summary>The range as the channel's button shows it.</summary>
         public string RangeText => "\u00B1" + Format(_settings.Range, Unit);
 
-        public IReadOnlyList<ChannelCouplings> Couplings { get; } = new[] { ChannelCouplings.DC, ChannelCouplings.AC };
+        /// <summary>The couplings the ps4000a has.</summary>
+        public IReadOnlyList<Coupling> Couplings { get; } = new[] { NorleFen.DalDefinitions.Coupling.Dc, NorleFen.DalDefinitions.Coupling.Ac };
 
-        public ChannelCouplings Coupling
+        /// <exception cref="ArgumentException">A coupling the device does not have.</exception>
+        public Coupling Coupling
         {
-            get => _settings.Coupling;
-            set => Set(value, v => _settings.Coupling = v, _settings.Coupling);
+            get => _settings.Coupling == ChannelCouplings.AC ? NorleFen.DalDefinitions.Coupling.Ac : NorleFen.DalDefinitions.Coupling.Dc;
+            set
+            {
+                if (!Couplings.Contains(value))
+                    throw new ArgumentException("The device couples its channels AC or DC.", nameof(value));
+                var coupling = value == NorleFen.DalDefinitions.Coupling.Ac ? ChannelCouplings.AC : ChannelCouplings.DC;
+                Set(coupling, v => _settings.Coupling = v, _settings.Coupling);
+            }
         }
 
         /// <summary>The analogue offset in the probe's unit.</summary>

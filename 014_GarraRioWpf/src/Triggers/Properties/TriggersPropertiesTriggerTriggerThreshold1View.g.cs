@@ -30,7 +30,7 @@ namespace GarraRio.Wpf.Triggers.Properties
                 return;
             }
             _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/Velbebex.Triggers;component/properties/trigger/triggerthreshold1view.xaml", global::System.UriKind.Relative);
+            global::System.Uri resourceLocater = new global::System.Uri("/GarraRio;component/Triggers/Properties/TriggerThreshold1View.xaml", global::System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\Source\Broker\Velbebex.Triggers\Properties\Trigger\TriggerThreshold1View.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -24,7 +24,7 @@ namespace GarraRio.Wpf.Triggers.Properties
                 return;
             }
             _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/Velbebex.Triggers;component/properties/trigger/triggertimedelayoffonview.xaml", global::System.UriKind.Relative);
+            global::System.Uri resourceLocater = new global::System.Uri("/GarraRio;component/Triggers/Properties/TriggerTimeDelayOffOnView.xaml", global::System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\Source\Broker\Velbebex.Triggers\Properties\Trigger\TriggerTimeDelayOffOnView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -30,7 +30,7 @@ namespace GarraRio.Wpf.Triggers.Properties
                 return;
             }
             _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/Velbebex.Triggers;component/properties/trigger/triggertimedelayvalueview.xaml", global::System.UriKind.Relative);
+            global::System.Uri resourceLocater = new global::System.Uri("/GarraRio;component/Triggers/Properties/TriggerTimeDelayValueView.xaml", global::System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\Source\Broker\Velbebex.Triggers\Properties\Trigger\TriggerTimeDelayValueView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -11,7 +11,7 @@ using Helpers.PopupService;
 
 internal sealed partial class LogicTriggerSourcesView
 {
-    private static readonly IPopupService PopupService = VelbebexIoC.Default.Resolve<IPopupService>(ApplicationId.GarraRio);
+    private static readonly IPopupService PopupService = VelbebexIoC.Default.Resolve<IPopupService>(ConverterSupport.ApplicationId.GarraRio);
 
     private PopupWindow? popupWindow;
 

@@ -24,8 +24,7 @@ namespace GarraRio.Wpf.Triggers.Properties.LogicTrigger
                 return;
             }
             _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/Velbebex.Triggers;component/properties/trigger/logictrigger/logictriggerdirectionitemview.xaml" +
-                    "", global::System.UriKind.Relative);
+            global::System.Uri resourceLocater = new global::System.Uri("/GarraRio;component/Triggers/Properties/LogicTrigger/LogicTriggerDirectionItemView.xaml", global::System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\Source\Broker\Velbebex.Triggers\Properties\Trigger\LogicTrigger\LogicTriggerDirectionItemView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);
