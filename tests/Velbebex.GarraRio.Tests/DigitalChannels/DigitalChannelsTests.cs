@@ -27,9 +27,6 @@ namespace Velbebex.GarraRio.Tests.DigitalChannels
             Assert.True(digital.Ports.All(port => port.Enabled));
             Assert.False(digital.CreateGroup.CanExecute(null));
 
-            // D10 high and D1 high: bits 0 and 2.
-            Assert.Equal(5, model.Groups[0].ValueOf(pin => pin.Index != 0));
-
             bus.MovePinDown.Execute(bus.Pins[0]);
             bus.RemovePin.Execute(bus.Pins[2]);
             bus.DrawStyle = DigitalGroupDrawStyle.Analog;

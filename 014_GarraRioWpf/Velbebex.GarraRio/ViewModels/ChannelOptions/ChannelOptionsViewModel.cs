@@ -51,7 +51,7 @@ namespace Velbebex.ViewModels.ChannelOptions
     /// coupling, analogue offset, bandwidth limit, inversion, the probe, and the DSP options (low-pass filter,
     /// resolution enhancement). Each setting goes to the scope model's <see cref="ChannelSettings"/>.
     /// </summary>
-    public sealed partial class ChannelOptionsViewModel : ViewModelBase
+    public sealed partial class ChannelOptionsViewModel : SettingsViewModelBase
     {
         private readonly ChannelSettings _settings;
 
@@ -75,7 +75,7 @@ namespace Velbebex.ViewModels.ChannelOptions
         public bool Enabled
         {
             get => _settings.Enabled;
-            set => Set(value, v => _settings.Enabled = v, _settings.Enabled);
+            set => SetSetting(value, v => _settings.Enabled = v, _settings.Enabled);
         }
 
         /// <summary>The probe's unit, in which range and offset are given.</summary>
@@ -95,7 +95,7 @@ namespace Velbebex.ViewModels.ChannelOptions
                 var choice = Ranges.FirstOrDefault(r => Math.Abs(r.Range - value) <= 1e-9 * Math.Abs(value));
                 if (choice == null || !choice.IsAvailable)
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The probe cannot reach this range.");
-                if (Set(choice.Range, v => _settings.Range = v, _settings.Range))
+                if (SetSetting(choice.Range, v => _settings.Range = v, _settings.Range))
                 {
                     RaisePropertyChanged(nameof(RangeText));
                     MarkSelectedRange();
@@ -118,7 +118,7 @@ namespace Velbebex.ViewModels.ChannelOptions
                 if (!Couplings.Contains(value))
                     throw new ArgumentException("The device couples its channels AC or DC.", nameof(value));
                 var coupling = value == NorleFen.DalDefinitions.Coupling.Ac ? ChannelCouplings.AC : ChannelCouplings.DC;
-                Set(coupling, v => _settings.Coupling = v, _settings.Coupling);
+                SetSetting(coupling, v => _settings.Coupling = v, _settings.Coupling);
             }
         }
 
@@ -128,7 +128,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             get => _settings.Offset;
             set
             {
-                if (Set(value, v => _settings.Offset = v, _settings.Offset))
+                if (SetSetting(value, v => _settings.Offset = v, _settings.Offset))
                     ((RelayCommand)ZeroOffset).RaiseCanExecuteChanged();
             }
         }
@@ -139,19 +139,19 @@ namespace Velbebex.ViewModels.ChannelOptions
         public bool BandwidthLimit
         {
             get => _settings.BandwidthLimit;
-            set => Set(value, v => _settings.BandwidthLimit = v, _settings.BandwidthLimit);
+            set => SetSetting(value, v => _settings.BandwidthLimit = v, _settings.BandwidthLimit);
         }
 
         public bool Invert
         {
             get => _settings.Invert;
-            set => Set(value, v => _settings.Invert = v, _settings.Invert);
+            set => SetSetting(value, v => _settings.Invert = v, _settings.Invert);
         }
 
         public bool LowPassFilter
         {
             get => _settings.LowPassFilter;
-            set => Set(value, v => _settings.LowPassFilter = v, _settings.LowPassFilter);
+            set => SetSetting(value, v => _settings.LowPassFilter = v, _settings.LowPassFilter);
         }
 
         /// <summary>The low-pass filter's cut-off in hertz.</summary>
@@ -163,7 +163,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             {
                 if (!(value > 0) || double.IsInfinity(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The cut-off is a frequency above 0 Hz.");
-                Set(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency);
+                SetSetting(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency);
             }
         }
 
@@ -178,7 +178,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             {
                 if (!ResolutionEnhancementChoices.Contains(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "Resolution is enhanced by 0 to 4 bits in half bits.");
-                Set(value, v => _settings.ResolutionEnhancement = v, _settings.ResolutionEnhancement);
+                SetSetting(value, v => _settings.ResolutionEnhancement = v, _settings.ResolutionEnhancement);
             }
         }
 
@@ -228,13 +228,5 @@ namespace Velbebex.ViewModels.ChannelOptions
                 range.IsSelected = range.Range == _settings.Range;
         }
 
-        private bool Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
-        {
-            if (Equals(value, current))
-                return false;
-            store(value);
-            RaisePropertyChanged(name);
-            return true;
-        }
     }
 }

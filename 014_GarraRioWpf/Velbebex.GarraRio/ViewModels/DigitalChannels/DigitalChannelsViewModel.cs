@@ -123,7 +123,7 @@ namespace Velbebex.ViewModels.DigitalChannels
     }
 
     /// <summary>A port: eight pins that share a threshold and hysteresis.</summary>
-    public sealed partial class DigitalPortViewModel : ViewModelBase
+    public sealed partial class DigitalPortViewModel : SettingsViewModelBase
     {
         private bool _isPanelShown;
 
@@ -140,7 +140,7 @@ namespace Velbebex.ViewModels.DigitalChannels
         public bool Enabled
         {
             get => Port.Enabled;
-            set => Set(value, v => Port.Enabled = v, Port.Enabled);
+            set => SetSetting(value, v => Port.Enabled = v, Port.Enabled);
         }
 
         /// <summary>Volts above which a pin reads high.</summary>
@@ -152,7 +152,7 @@ namespace Velbebex.ViewModels.DigitalChannels
             {
                 if (!(Math.Abs(value) <= 5))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "A digital threshold is within ±5 V.");
-                Set(value, v => Port.Threshold = v, Port.Threshold);
+                SetSetting(value, v => Port.Threshold = v, Port.Threshold);
             }
         }
 
@@ -164,7 +164,7 @@ namespace Velbebex.ViewModels.DigitalChannels
             {
                 if (!(value >= 0))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "Hysteresis is 0 V or more.");
-                Set(value, v => Port.Hysteresis = v, Port.Hysteresis);
+                SetSetting(value, v => Port.Hysteresis = v, Port.Hysteresis);
             }
         }
 
@@ -177,7 +177,7 @@ namespace Velbebex.ViewModels.DigitalChannels
             {
                 if (value < 1)
                     throw new ArgumentOutOfRangeException(nameof(value), value, "A trace takes one row or more.");
-                Set(value, v => Port.DisplaySize = v, Port.DisplaySize);
+                SetSetting(value, v => Port.DisplaySize = v, Port.DisplaySize);
             }
         }
 
@@ -192,13 +192,6 @@ namespace Velbebex.ViewModels.DigitalChannels
 
         internal void Refresh() => RaisePropertyChanged(nameof(Enabled));
 
-        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
-        {
-            if (Equals(value, current))
-                return;
-            store(value);
-            RaisePropertyChanged(name);
-        }
     }
 
     /// <summary>

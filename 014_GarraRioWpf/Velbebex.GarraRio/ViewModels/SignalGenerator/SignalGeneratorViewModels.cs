@@ -14,7 +14,7 @@ namespace Velbebex.ViewModels.SignalGenerator
     /// of the AWG editor), frequency, amplitude and offset (basic tab), and what triggers it (triggers tab).
     /// Each change is sent to the device; what the device refuses is shown in <see cref="Error"/>.
     /// </summary>
-    public sealed partial class SignalGeneratorOptionsViewModel : ViewModelBase
+    public sealed partial class SignalGeneratorOptionsViewModel : SettingsViewModelBase
     {
         private readonly DeviceController _controller;
         private string _error;
@@ -31,7 +31,7 @@ namespace Velbebex.ViewModels.SignalGenerator
         public bool Enabled
         {
             get => Settings.Enabled;
-            set => Set(value, v => Settings.Enabled = v, Settings.Enabled);
+            set => SetSetting(value, v => Settings.Enabled = v, Settings.Enabled);
         }
 
         public IReadOnlyList<SignalGeneratorWaveType> WaveTypes { get; } = (SignalGeneratorWaveType[])Enum.GetValues(typeof(SignalGeneratorWaveType));
@@ -39,7 +39,7 @@ namespace Velbebex.ViewModels.SignalGenerator
         public SignalGeneratorWaveType WaveType
         {
             get => Settings.WaveType;
-            set => Set(value, v => Settings.WaveType = v, Settings.WaveType);
+            set => SetSetting(value, v => Settings.WaveType = v, Settings.WaveType);
         }
 
         /// <summary>Hertz.</summary>
@@ -51,7 +51,7 @@ namespace Velbebex.ViewModels.SignalGenerator
             {
                 if (!(value > 0) || (WaveType != SignalGeneratorWaveType.Arbitrary && value > SignalGeneratorSettings.MaximumFrequency))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The generator gives above 0 Hz to " + SignalGeneratorSettings.MaximumFrequency + " Hz.");
-                Set(value, v => Settings.Frequency = v, Settings.Frequency);
+                SetSetting(value, v => Settings.Frequency = v, Settings.Frequency);
             }
         }
 
@@ -63,7 +63,7 @@ namespace Velbebex.ViewModels.SignalGenerator
             set
             {
                 CheckOutput(value, Settings.Offset);
-                Set(value, v => Settings.Amplitude = v, Settings.Amplitude);
+                SetSetting(value, v => Settings.Amplitude = v, Settings.Amplitude);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Velbebex.ViewModels.SignalGenerator
             set
             {
                 CheckOutput(Settings.Amplitude, value);
-                Set(value, v => Settings.Offset = v, Settings.Offset);
+                SetSetting(value, v => Settings.Offset = v, Settings.Offset);
             }
         }
 
@@ -85,7 +85,7 @@ namespace Velbebex.ViewModels.SignalGenerator
             get => Settings.TriggerSource;
             set
             {
-                Set(value, v => Settings.TriggerSource = v, Settings.TriggerSource);
+                SetSetting(value, v => Settings.TriggerSource = v, Settings.TriggerSource);
                 ((RelayCommand)ManualTrigger).RaiseCanExecuteChanged();
             }
         }
@@ -95,14 +95,14 @@ namespace Velbebex.ViewModels.SignalGenerator
         public SignalGeneratorTriggerType TriggerType
         {
             get => Settings.TriggerType;
-            set => Set(value, v => Settings.TriggerType = v, Settings.TriggerType);
+            set => SetSetting(value, v => Settings.TriggerType = v, Settings.TriggerType);
         }
 
         /// <summary>Volts at which the external trigger input triggers.</summary>
         public double ExtTriggerThreshold
         {
             get => Settings.ExtTriggerThreshold;
-            set => Set(value, v => Settings.ExtTriggerThreshold = v, Settings.ExtTriggerThreshold);
+            set => SetSetting(value, v => Settings.ExtTriggerThreshold = v, Settings.ExtTriggerThreshold);
         }
 
         /// <summary>Cycles a trigger gives; 0 for as long as the output runs.</summary>
@@ -114,7 +114,7 @@ namespace Velbebex.ViewModels.SignalGenerator
             {
                 if (value < 0)
                     throw new ArgumentOutOfRangeException(nameof(value), value, "A trigger gives 0 cycles or more.");
-                Set(value, v => Settings.CyclesPerTrigger = v, Settings.CyclesPerTrigger);
+                SetSetting(value, v => Settings.CyclesPerTrigger = v, Settings.CyclesPerTrigger);
             }
         }
 
@@ -130,6 +130,9 @@ namespace Velbebex.ViewModels.SignalGenerator
 
         /// <summary>Sends the settings to the device (as each change does).</summary>
         public void Apply() => Send(_controller.ApplySignalGenerator);
+
+        /// <inheritdoc />
+        protected override void OnSettingChanged() => Apply();
 
         private void Send(Action send)
         {
@@ -150,14 +153,6 @@ namespace Velbebex.ViewModels.SignalGenerator
                 throw new ArgumentOutOfRangeException(nameof(amplitude), amplitude, "The output swings within ±" + SignalGeneratorSettings.MaximumVolts + " V.");
         }
 
-        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
-        {
-            if (Equals(value, current))
-                return;
-            store(value);
-            RaisePropertyChanged(name);
-            Apply();
-        }
     }
 
     /// <summary>The signal generator's button: whether it is on; a click shows its options panel.</summary>

@@ -7,6 +7,7 @@ using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Timebase
 {
@@ -61,7 +62,7 @@ namespace Velbebex.ViewModels.Timebase
     /// number of samples, or a fixed rate) with the rate and count they give within the device's limits, and
     /// streaming: from which time a division captures stream, and what a stream does with the buffer before.
     /// </summary>
-    public sealed partial class TimebaseOptionsViewModel : ViewModelBase
+    public sealed partial class TimebaseOptionsViewModel : SettingsViewModelBase
     {
         private readonly DeviceController _controller;
 
@@ -83,7 +84,7 @@ namespace Velbebex.ViewModels.Timebase
         public SampleMode SampleMode
         {
             get => Timebase.SampleMode;
-            set => Set(value, v => Timebase.SampleMode = v, Timebase.SampleMode);
+            set => SetSetting(value, v => Timebase.SampleMode = v, Timebase.SampleMode);
         }
 
         /// <summary>The most samples a capture takes.</summary>
@@ -95,7 +96,7 @@ namespace Velbebex.ViewModels.Timebase
             {
                 if (value < 1)
                     throw new ArgumentOutOfRangeException(nameof(value), value, "A capture takes one or more samples.");
-                Set(value, v => Timebase.MaximumSamples = v, Timebase.MaximumSamples);
+                SetSetting(value, v => Timebase.MaximumSamples = v, Timebase.MaximumSamples);
             }
         }
 
@@ -108,7 +109,7 @@ namespace Velbebex.ViewModels.Timebase
             {
                 if (!(value > 0) || double.IsInfinity(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "A sample rate is above 0.");
-                Set(value, v => Timebase.FixedSampleRate = v, Timebase.FixedSampleRate);
+                SetSetting(value, v => Timebase.FixedSampleRate = v, Timebase.FixedSampleRate);
             }
         }
 
@@ -127,20 +128,23 @@ namespace Velbebex.ViewModels.Timebase
         public StreamingPreviousBufferMode StreamingPreviousBufferMode
         {
             get => Timebase.StreamingPreviousBufferMode;
-            set => Set(value, v => Timebase.StreamingPreviousBufferMode = v, Timebase.StreamingPreviousBufferMode);
+            set => SetSetting(value, v => Timebase.StreamingPreviousBufferMode = v, Timebase.StreamingPreviousBufferMode);
         }
 
         /// <summary>The time a division from which captures stream.</summary>
         public double StreamingFromTimePerDivision
         {
             get => Timebase.StreamingFromTimePerDivision;
-            set => Set(value, v => Timebase.StreamingFromTimePerDivision = v, Timebase.StreamingFromTimePerDivision);
+            set => SetSetting(value, v => Timebase.StreamingFromTimePerDivision = v, Timebase.StreamingFromTimePerDivision);
         }
 
         /// <summary>
         /// Sets the model's sample rate and count from the timebase, within the limits of the device (when one
         /// is there: its fastest rate and its memory for the channels it has on).
         /// </summary>
+        /// <inheritdoc />
+        protected override void OnSettingChanged() => Update();
+
         internal void Update()
         {
             var device = _controller.Device;
@@ -150,13 +154,5 @@ namespace Velbebex.ViewModels.Timebase
             RaisePropertyChanged(nameof(IsStreaming));
         }
 
-        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
-        {
-            if (Equals(value, current))
-                return;
-            store(value);
-            RaisePropertyChanged(name);
-            Update();
-        }
     }
 }

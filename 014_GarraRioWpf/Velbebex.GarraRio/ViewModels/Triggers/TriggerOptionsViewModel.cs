@@ -8,6 +8,7 @@ using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.Helpers.Triggers;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Triggers.Properties.DigitalTrigger;
 using Velbebex.ViewModels.Triggers.Properties.LogicTrigger;
 
@@ -19,7 +20,7 @@ namespace Velbebex.ViewModels.Triggers
     /// and times, and the digital and logic triggers' conditions. Each setting goes to the scope model's
     /// <see cref="TriggerSettings"/>, which gives the device its trigger.
     /// </summary>
-    public sealed partial class TriggerOptionsViewModel : ViewModelBase
+    public sealed partial class TriggerOptionsViewModel : SettingsViewModelBase
     {
         private static readonly Dictionary<TriggerType, ReactiveTriggerThresholdDirection[]> DirectionsOfType = new Dictionary<TriggerType, ReactiveTriggerThresholdDirection[]>
         {
@@ -53,7 +54,7 @@ namespace Velbebex.ViewModels.Triggers
         public TriggerMode Mode
         {
             get => Settings.Mode;
-            set => Set(value, v => Settings.Mode = v, Settings.Mode);
+            set => SetSetting(value, v => Settings.Mode = v, Settings.Mode);
         }
 
         /// <summary>The types the trigger can be.</summary>
@@ -65,7 +66,7 @@ namespace Velbebex.ViewModels.Triggers
             get => Settings.Type;
             set
             {
-                if (!Set(value, v => Settings.Type = v, Settings.Type))
+                if (!SetSetting(value, v => Settings.Type = v, Settings.Type))
                     return;
                 if (Directions.Count > 0 && !Directions.Contains(Settings.ThresholdDirection))
                     Settings.ThresholdDirection = Directions[0];
@@ -87,7 +88,7 @@ namespace Velbebex.ViewModels.Triggers
             set
             {
                 var channel = Channel(value) ?? throw new ArgumentException("The trigger's source is one of the channels.", nameof(value));
-                if (!Set(value, v => Settings.TriggerSource = v, Settings.TriggerSource))
+                if (!SetSetting(value, v => Settings.TriggerSource = v, Settings.TriggerSource))
                     return;
                 var range = new RangeD(-channel.Range, channel.Range);
                 Settings.Level = range.Limit(Settings.Level);
@@ -109,7 +110,7 @@ namespace Velbebex.ViewModels.Triggers
             {
                 if (!Directions.Contains(value))
                     throw new ArgumentException("The trigger's type has no such direction.", nameof(value));
-                Set(value, v => Settings.ThresholdDirection = v, Settings.ThresholdDirection);
+                SetSetting(value, v => Settings.ThresholdDirection = v, Settings.ThresholdDirection);
             }
         }
 
@@ -138,7 +139,7 @@ namespace Velbebex.ViewModels.Triggers
                 var channel = Channel(Source);
                 if (new RangeD(-channel.Range, channel.Range).Excludes(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The level is outside the range of channel " + channel.Name + ".");
-                Set(value, v => Settings.Level2 = v, Settings.Level2);
+                SetSetting(value, v => Settings.Level2 = v, Settings.Level2);
             }
         }
 
@@ -153,7 +154,7 @@ namespace Velbebex.ViewModels.Triggers
         public double PreTrigger
         {
             get => Settings.PreTrigger;
-            set => Set(Percent(value), v => Settings.PreTrigger = v, Settings.PreTrigger);
+            set => SetSetting(Percent(value), v => Settings.PreTrigger = v, Settings.PreTrigger);
         }
 
         /// <summary>Hysteresis in percent of the source's range.</summary>
@@ -161,14 +162,14 @@ namespace Velbebex.ViewModels.Triggers
         public double Hysteresis
         {
             get => Settings.Hysteresis;
-            set => Set(Percent(value), v => Settings.Hysteresis = v, Settings.Hysteresis);
+            set => SetSetting(Percent(value), v => Settings.Hysteresis = v, Settings.Hysteresis);
         }
 
         /// <summary>Seconds from the trigger to the capture's time zero.</summary>
         public double Delay
         {
             get => Settings.Delay;
-            set => Set(value, v => Settings.Delay = v, Settings.Delay);
+            set => SetSetting(value, v => Settings.Delay = v, Settings.Delay);
         }
 
         /// <summary>The pulse width, interval or dropout time, in seconds.</summary>
@@ -176,7 +177,7 @@ namespace Velbebex.ViewModels.Triggers
         public double Time1
         {
             get => Settings.Time1;
-            set => Set(Time(value), v => Settings.Time1 = v, Settings.Time1);
+            set => SetSetting(Time(value), v => Settings.Time1 = v, Settings.Time1);
         }
 
         /// <summary>The upper time of a range of times.</summary>
@@ -184,12 +185,15 @@ namespace Velbebex.ViewModels.Triggers
         public double Time2
         {
             get => Settings.Time2;
-            set => Set(Time(value), v => Settings.Time2 = v, Settings.Time2);
+            set => SetSetting(Time(value), v => Settings.Time2 = v, Settings.Time2);
         }
 
         public DigitalTriggerViewModel Digital { get; }
 
         public LogicTriggerViewModel Logic { get; }
+
+        /// <inheritdoc />
+        protected override void OnSettingChanged() => Settings.Apply();
 
         private ChannelSettings Channel(string name) => _model.Channels.FirstOrDefault(channel => channel.Name == name);
 
@@ -207,14 +211,5 @@ namespace Velbebex.ViewModels.Triggers
             return value;
         }
 
-        private bool Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
-        {
-            if (Equals(value, current))
-                return false;
-            store(value);
-            RaisePropertyChanged(name);
-            Settings.Apply();
-            return true;
-        }
     }
 }

@@ -79,19 +79,6 @@ namespace Velbebex.GarraRio.Reactive.DigitalChannels
 
         /// <summary>The group's pins, the first the group's least significant bit.</summary>
         public ObservableCollection<DigitalPin> Pins { get; }
-
-        /// <summary>The group's value for the pins' levels (true high), the first pin its bit 0.</summary>
-        public long ValueOf(Func<DigitalPin, bool> level)
-        {
-            long value = 0;
-            for (var i = 0; i < Pins.Count; i++)
-            {
-                if (level(Pins[i]))
-                    value |= 1L << i;
-            }
-
-            return value;
-        }
     }
 
     /// <summary>

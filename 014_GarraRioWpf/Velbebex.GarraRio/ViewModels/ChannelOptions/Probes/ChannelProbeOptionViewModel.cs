@@ -128,19 +128,18 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes
     {
     }
 
-    /// <summary>The group of the built-in probes, which opens to show them.</summary>
-    public sealed partial class BuiltInOrIntelligentProbeParentButtonViewModel : ViewModelBase
+    /// <summary>A group of the list, which opens to show its probes; it is selected when one of them is on the channel.</summary>
+    public abstract partial class ProbeGroupButtonViewModel : ViewModelBase
     {
         private bool _isSelected;
         private bool _isExpanded;
 
-        internal BuiltInOrIntelligentProbeParentButtonViewModel(ChannelProbeOptionViewModel list, ProbeLibrary library)
+        protected ProbeGroupButtonViewModel()
         {
-            Children = new ObservableCollection<ProbeChildButtonViewModel>(library.BuiltIn.Select(probe => new ProbeChildButtonViewModel(list, probe)));
             Expand = new RelayCommand(() => IsExpanded = !IsExpanded);
         }
 
-        public ObservableCollection<ProbeChildButtonViewModel> Children { get; }
+        public ObservableCollection<ProbeChildButtonViewModel> Children { get; } = new ObservableCollection<ProbeChildButtonViewModel>();
 
         /// <summary>True when one of the group's probes is on the channel.</summary>
         public bool IsSelected
@@ -158,45 +157,35 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes
         public ICommand Expand { get; }
     }
 
+    /// <summary>The group of the built-in probes.</summary>
+    public sealed partial class BuiltInOrIntelligentProbeParentButtonViewModel : ProbeGroupButtonViewModel
+    {
+        internal BuiltInOrIntelligentProbeParentButtonViewModel(ChannelProbeOptionViewModel list, ProbeLibrary library)
+        {
+            foreach (var probe in library.BuiltIn)
+                Children.Add(new ProbeChildButtonViewModel(list, probe));
+        }
+    }
+
     /// <summary>
     /// The group of the custom probes: it follows the probe library's custom probes, and makes new ones in
     /// the editor.
     /// </summary>
-    public sealed partial class CustomProbeParentButtonViewModel : ViewModelBase
+    public sealed partial class CustomProbeParentButtonViewModel : ProbeGroupButtonViewModel
     {
         private readonly ChannelProbeOptionViewModel _list;
         private readonly ProbeLibrary _library;
-        private bool _isSelected;
-        private bool _isExpanded;
 
         internal CustomProbeParentButtonViewModel(ChannelProbeOptionViewModel list, ProbeLibrary library)
         {
             _list = list;
             _library = library;
-            Children = new ObservableCollection<ProbeChildButtonViewModel>();
-            Expand = new RelayCommand(() => IsExpanded = !IsExpanded);
             NewProbe = new RelayCommand(() => list.ManageProbes.Open(null));
             NotifyCollectionChangedEventHandler onChanged = (sender, e) => Rebuild();
             ((INotifyCollectionChanged)library.Custom).CollectionChanged += onChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => ((INotifyCollectionChanged)library.Custom).CollectionChanged -= onChanged));
             Rebuild();
         }
-
-        public ObservableCollection<ProbeChildButtonViewModel> Children { get; }
-
-        public bool IsSelected
-        {
-            get => _isSelected;
-            internal set => SetProperty(ref _isSelected, value);
-        }
-
-        public bool IsExpanded
-        {
-            get => _isExpanded;
-            set => SetProperty(ref _isExpanded, value);
-        }
-
-        public ICommand Expand { get; }
 
         /// <summary>Opens the editor on a new custom probe.</summary>
         public ICommand NewProbe { get; }

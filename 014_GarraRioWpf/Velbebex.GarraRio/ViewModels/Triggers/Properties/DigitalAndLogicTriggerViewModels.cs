@@ -133,7 +133,7 @@ namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
     /// A source of the logic trigger: whether it is looked at, the state it must be in (the direction the
     /// views name it by), its threshold mode, thresholds and hysteresis.
     /// </summary>
-    public sealed partial class LogicTriggerSourceItemViewModel : ViewModelBase
+    public sealed partial class LogicTriggerSourceItemViewModel : SettingsViewModelBase
     {
         private readonly LogicTriggerViewModel _logic;
         private readonly TriggerSettings _settings;
@@ -189,33 +189,26 @@ namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
         public LogicTriggerThresholdMode ThresholdMode
         {
             get => _source.ThresholdMode;
-            set => Set(value, v => _source.ThresholdMode = v, _source.ThresholdMode);
+            set => SetSetting(value, v => _source.ThresholdMode = v, _source.ThresholdMode);
         }
 
         public double Threshold1
         {
             get => _source.Threshold1;
-            set => Set(value, v => _source.Threshold1 = v, _source.Threshold1);
+            set => SetSetting(value, v => _source.Threshold1 = v, _source.Threshold1);
         }
 
         public double Threshold2
         {
             get => _source.Threshold2;
-            set => Set(value, v => _source.Threshold2 = v, _source.Threshold2);
+            set => SetSetting(value, v => _source.Threshold2 = v, _source.Threshold2);
         }
 
         public double Hysteresis
         {
             get => _source.Hysteresis;
-            set => Set(value, v => _source.Hysteresis = v, _source.Hysteresis);
+            set => SetSetting(value, v => _source.Hysteresis = v, _source.Hysteresis);
         }
 
-        private void Set<T>(T value, Action<T> store, T current, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
-        {
-            if (Equals(value, current))
-                return;
-            store(value);
-            RaisePropertyChanged(name);
-        }
     }
 }
