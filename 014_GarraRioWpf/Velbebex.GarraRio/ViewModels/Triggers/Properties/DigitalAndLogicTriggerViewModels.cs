@@ -36,7 +36,8 @@ namespace Velbebex.ViewModels.Triggers.Properties.DigitalTrigger
     /// <summary>The condition of one digital input.</summary>
     public sealed partial class DigitalTriggerEntryItemViewModel : ViewModelBase
     {
-        private const string Letters = "X01RF";
+        /// <summary>The conditions' letters, in the order of <see cref="DigitalTriggerCondition"/>.</summary>
+        internal const string Letters = "X01RF";
         private readonly TriggerSettings _settings;
 
         internal DigitalTriggerEntryItemViewModel(TriggerSettings settings, int index, string name)
@@ -65,14 +66,14 @@ namespace Velbebex.ViewModels.Triggers.Properties.DigitalTrigger
             }
         }
 
-        /// <summary>The condition as its letter.</summary>
+        /// <summary>The condition as its letter; no text (the entry box's empty point) is don't care, as X is.</summary>
         /// <exception cref="ArgumentException">Not one of X, 0, 1, R and F.</exception>
         public string Text
         {
-            get => Letters[(int)Condition].ToString();
+            get => Condition == DigitalTriggerCondition.DontCare ? string.Empty : Letters[(int)Condition].ToString();
             set
             {
-                var index = value == null || value.Length != 1 ? -1 : Letters.IndexOf(char.ToUpperInvariant(value[0]));
+                var index = string.IsNullOrEmpty(value) ? 0 : value.Length != 1 ? -1 : Letters.IndexOf(char.ToUpperInvariant(value[0]));
                 if (index < 0)
                     throw new ArgumentException("A digital input's condition is X, 0, 1, R or F.", nameof(value));
                 Condition = (DigitalTriggerCondition)index;
