@@ -25,13 +25,13 @@ namespace Velbebex.GarraRio.Tests.Channels
                 var settings = controller.ScopeModel.Channels[0];
 
                 a.Enabled = true;
-                a.Coupling = NorleFen.DalDefinitions.Coupling.Ac;
+                a.Coupling = ChannelCouplings.AC;
                 a.Range = 2;
                 a.AnalogOffset = 0.5;
                 a.ZeroOffset.Execute(null);
                 Assert.True(settings.Enabled);
                 Assert.Equal(ChannelCouplings.AC, settings.Coupling);
-                a.Coupling = NorleFen.DalDefinitions.Coupling.Dc;
+                a.Coupling = ChannelCouplings.DC;
                 Assert.Equal(0, settings.Offset);
                 Assert.True(panel.ChannelGroups[0].Enabled);
                 Assert.Equal("\u00B12 V", panel.ChannelGroups[0].RangeText);

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using NorleFen.Timebase;
-using Velbebex.Common.Types.Engineering;
-using Velbebex.Helpers.Extensions.Engineering;
+using Velbebex.GarraRio.Reactive;
 using Velbebex.ViewModels.Timebase;
 using Xunit;
 
@@ -23,20 +21,16 @@ namespace Velbebex.GarraRio.Tests.Timebase
                 var options = new TimebaseOptionsViewModel(controller);
                 var choices = options.Collection.Choices;
 
-                // The groups the view lays out: one a prefix, each a 1-2-5 series; a group that begins at a 2
-                // is put one place on.
-                Assert.Equal(new[] { EngineeringMagnitude.Nano, EngineeringMagnitude.Micro, EngineeringMagnitude.Milli, EngineeringMagnitude.Unit, EngineeringMagnitude.Kilo },
-                    choices.GroupBy(choice => choice.EngineeringMagnitude).Select(group => group.Key).ToArray());
-                Assert.Equal(new float[] { 1e-6f, 2e-6f, 5e-6f, 1e-5f, 2e-5f, 5e-5f, 1e-4f, 2e-4f, 5e-4f },
-                    choices.Where(choice => choice.EngineeringMagnitude == EngineeringMagnitude.Micro).Select(choice => choice.Value));
-                Assert.Equal("Unit_MicroSeconds", choices[6].GetUnitResourceString());
-                Assert.Equal(1, choices.Skip(1).ToList().Return125Index());
+                // 1-2-5 steps, 10 ns to 5 ks a division.
+                Assert.Equal(36, choices.Count);
+                Assert.Equal(new[] { 1e-8f, 2e-8f, 5e-8f, 1e-7f }, choices.Take(4).Select(choice => choice.Value));
+                Assert.Equal(5000f, choices.Last().Value);
 
                 // 5 µs a division collects for 50 µs: 1000 samples at 20 MS/s, or 50 at a fixed 1 MS/s.
-                options.Collection.Current = choices.Single(choice => choice.EngineeringMagnitude == EngineeringMagnitude.Micro && choice.GetValueString(1) == "5");
+                options.Collection.Current = choices.Single(choice => Math.Abs(choice.Value / 5e-6 - 1) < 1e-6);
                 Assert.Equal(5e-6, controller.ScopeModel.Timebase.TimePerDivision);
                 Assert.Equal(new[] { 2e7, 1000 }, new[] { options.SampleRate, options.SampleCount });
-                options.SampleMode = SampleMode.FixedSampleRate;
+                options.SampleMode = SampleMode.SampleRate;
                 options.FixedSampleRate = 1e6;
                 Assert.Equal(50, options.SampleCount);
                 var buffer = controller.Capture(TimeSpan.FromSeconds(5));
@@ -49,7 +43,7 @@ namespace Velbebex.GarraRio.Tests.Timebase
                 // From 200 ms a division captures stream; a stream goes on from the buffer before when asked. Its 2 s
                 // at the fastest rate are more samples than the device's memory holds: they are cut to what it holds.
                 Assert.False(options.IsStreaming);
-                options.Collection.Current = choices.Single(choice => choice.EngineeringMagnitude == EngineeringMagnitude.Milli && choice.GetValueString(1) == "200");
+                options.Collection.Current = choices.Single(choice => Math.Abs(choice.Value / 0.2 - 1) < 1e-6);
                 options.StreamingPreviousBufferMode = StreamingPreviousBufferMode.ContinuePreviousBuffer;
                 Assert.True(options.IsStreaming);
                 Assert.Equal(scope.Device.TimeBase.CountLimits.High, options.SampleCount);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Velbebex.GarraRio.Reactive
 {
@@ -25,32 +26,13 @@ namespace Velbebex.GarraRio.Reactive
                 foreach (var mantissa in Mantissas)
                 {
                     // Rounded to 12 significant figures, so that e.g. 2e-9 is 2e-9 and not 1.9999999999999998e-9.
-                    var value = double.Parse((mantissa * Math.Pow(10, decade)).ToString("G12"));
+                    var value = double.Parse((mantissa * Math.Pow(10, decade)).ToString("G12", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
                     if (value >= min * (1 - 1e-9) && value <= max * (1 + 1e-9))
                         values.Add(value);
                 }
             }
 
             return values;
-        }
-
-        /// <summary>
-        /// The place of <paramref name="value"/> in its decade: 0 for a 1, 1 for a 2 and 2 for a 5; -1 when it
-        /// is no value of the series.
-        /// </summary>
-        public static int PlaceInDecade(double value)
-        {
-            if (!(value > 0))
-                return -1;
-            // The tolerances let values kept as floats (e.g. 1e-6 as 9.99999997e-7) find their place.
-            var mantissa = value / Math.Pow(10, Math.Floor(Math.Log10(value) + 1e-6));
-            for (var i = 0; i < Mantissas.Length; i++)
-            {
-                if (Math.Abs(mantissa - Mantissas[i]) < 1e-6)
-                    return i;
-            }
-
-            return -1;
         }
     }
 }

@@ -15,12 +15,12 @@ namespace Velbebex.GarraRio.Reactive
         /// <summary>Seconds a division; a capture collects for ten of them.</summary>
         public double TimePerDivision { get; set; } = 1e-4;
 
-        public SampleMode SampleMode { get; set; } = SampleMode.MaximumSamples;
+        public SampleMode SampleMode { get; set; } = SampleMode.Samples;
 
-        /// <summary>The samples a capture takes at most, in <see cref="NorleFen.Timebase.SampleMode.MaximumSamples"/>.</summary>
+        /// <summary>The samples a capture takes at most, in <see cref="NorleFen.Timebase.SampleMode.Samples"/>.</summary>
         public int MaximumSamples { get; set; } = 1000;
 
-        /// <summary>Samples a second, in <see cref="NorleFen.Timebase.SampleMode.FixedSampleRate"/>.</summary>
+        /// <summary>Samples a second, in <see cref="NorleFen.Timebase.SampleMode.SampleRate"/>.</summary>
         public double FixedSampleRate { get; set; } = 1e6;
 
         /// <summary>The time a division from which captures stream instead of collecting a block.</summary>
@@ -42,7 +42,7 @@ namespace Velbebex.GarraRio.Reactive
         /// <param name="maximumCount">The most samples the device's memory holds.</param>
         public void Update(double maximumRate, long maximumCount)
         {
-            var rate = SampleMode == SampleMode.MaximumSamples ? MaximumSamples / CollectionTime : FixedSampleRate;
+            var rate = SampleMode == SampleMode.Samples ? MaximumSamples / CollectionTime : FixedSampleRate;
             SampleRate = Math.Min(rate, maximumRate);
             SampleCount = (int)Math.Max(1, Math.Min(Math.Min(maximumCount, int.MaxValue), Math.Round(SampleRate * CollectionTime)));
         }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
-using NorleFen.DalDefinitions;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Channels;
@@ -107,19 +106,12 @@ namespace Velbebex.ViewModels.ChannelOptions
         public string RangeText => "\u00B1" + Format(_settings.Range, Unit);
 
         /// <summary>The couplings the ps4000a has.</summary>
-        public IReadOnlyList<Coupling> Couplings { get; } = new[] { NorleFen.DalDefinitions.Coupling.Dc, NorleFen.DalDefinitions.Coupling.Ac };
+        public IReadOnlyList<ChannelCouplings> Couplings { get; } = new[] { ChannelCouplings.DC, ChannelCouplings.AC };
 
-        /// <exception cref="ArgumentException">A coupling the device does not have.</exception>
-        public Coupling Coupling
+        public ChannelCouplings Coupling
         {
-            get => _settings.Coupling == ChannelCouplings.AC ? NorleFen.DalDefinitions.Coupling.Ac : NorleFen.DalDefinitions.Coupling.Dc;
-            set
-            {
-                if (!Couplings.Contains(value))
-                    throw new ArgumentException("The device couples its channels AC or DC.", nameof(value));
-                var coupling = value == NorleFen.DalDefinitions.Coupling.Ac ? ChannelCouplings.AC : ChannelCouplings.DC;
-                SetSetting(coupling, v => _settings.Coupling = v, _settings.Coupling);
-            }
+            get => _settings.Coupling;
+            set => SetSetting(value, v => _settings.Coupling = v, _settings.Coupling);
         }
 
         /// <summary>The analogue offset in the probe's unit.</summary>

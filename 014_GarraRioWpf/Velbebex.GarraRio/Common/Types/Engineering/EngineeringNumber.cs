@@ -7,7 +7,7 @@ namespace Velbebex.Common.Types.Engineering
     /// GarraRio's engineering number: the tree's number in a unit (<see cref="Velbebex.Common.EngineeringNumber"/>),
     /// shown to a number of significant figures.
     /// </summary>
-    public partial class EngineeringNumber : Velbebex.Common.EngineeringNumber
+    public class EngineeringNumber : Velbebex.Common.EngineeringNumber
     {
         private static readonly string[] Prefixes = { "p", "n", "\u00B5", "m", "", "k", "M", "G" };
 
