@@ -8,17 +8,6 @@ using NorleFen.Probes;
 namespace Velbebex.GarraRio.Reactive.Probes
 {
     /// <summary>
-    /// How a channel's probe compares with the probe a setup asks for.
-    /// </summary>
-    public enum ProbeMatchItemState
-    {
-        NotRequired,
-        NotLoaded,
-        Matched,
-        NotMatched
-    }
-
-    /// <summary>
     /// The probes a channel can take: the plain x1 input, the built-in probes (a x10 divider and 015's current
     /// clamps, <see cref="Velbebex.Devices.Probes"/>) and the custom probes the user makes.
     /// </summary>
