@@ -82,6 +82,7 @@ namespace Velbebex.ViewModels
         public static void RegisterModelTypes()
         {
             MainWindow.MainWindowRegistrations.Register();
+            ChannelOptions.ChannelOptionsRegistrations.Register();
             RegisterModel();
         }
 

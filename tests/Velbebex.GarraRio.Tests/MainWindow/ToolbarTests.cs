@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reactive.Concurrency;
 using System.Threading;
 using GarraRio.ViewModels;
+using NorleFen.Triggers;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.ViewModels.MoreTools.Toolbar;
 using Velbebex.ViewModels.OptionsPanel;
@@ -128,20 +129,25 @@ namespace Velbebex.GarraRio.Tests.MainWindow
             using (var main = new MainWindowUnderTest())
             {
                 var timebase = main.ViewModel.ToolbarTray.Timebase;
-                main.Model.Timebase.SampleCount = 1000;
-                main.Model.Timebase.SampleRate = 1e6 / 1.5;
-                // 150 µs/div is no step: up goes to the next one, 200 µs/div.
+                main.Model.Timebase.TimePerDivision = 1.5e-4;
+                // 150 µs/div is no choice: up goes to the next one, 200 µs/div, and sets the samples for it.
                 timebase.Up.Execute(null);
-                Assert.Equal(5e5, main.Model.Timebase.SampleRate, 6);
+                Assert.Equal(2e-4, main.Model.Timebase.TimePerDivision, 12);
+                Assert.Equal(main.Model.Timebase.MaximumSamples / 2e-3, main.Model.Timebase.SampleRate, 6);
                 Assert.Equal("200 \u00B5s/div", timebase.TimebaseText);
-                timebase.Down.Execute(null);
-                timebase.Down.Execute(null);
-                Assert.Equal(50e-6, timebase.TimePerDivision, 12);
+                main.Model.Timebase.TimePerDivision = 5000;
+                Assert.False(timebase.Up.CanExecute(null));
 
                 var trigger = main.ViewModel.ToolbarTray.TriggerOptions;
-                Assert.False(trigger.Down.CanExecute(null));
+                main.Model.Trigger.TriggerSource = "B";
                 trigger.Up.Execute(null);
-                Assert.Equal("A", main.Model.Trigger.Source);
+                Assert.Equal(TriggerMode.Repeat, main.Model.Trigger.Mode);
+                Assert.Equal("B", main.Model.Trigger.Source);
+                trigger.Down.Execute(null);
+                trigger.Down.Execute(null);
+                Assert.Equal(TriggerMode.None, trigger.Mode);
+                Assert.Null(main.Model.Trigger.Source);
+                Assert.False(trigger.Down.CanExecute(null));
                 trigger.ShowPanel.Execute(null);
                 Assert.IsType<TriggerOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
             }

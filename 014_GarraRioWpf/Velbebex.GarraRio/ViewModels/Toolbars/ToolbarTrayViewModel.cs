@@ -22,7 +22,7 @@ namespace Velbebex.ViewModels.Toolbars
             CapturePlayback = ShouldDispose(new CapturePlaybackToolbarViewModel(controller, scheduler));
             WaveformBuffer = ShouldDispose(new WaveformBufferToolbarViewModel(model,
                 () => optionsPanel.Show(new WaveformNavigatorOptionsPanelViewModel(model)), scheduler));
-            Timebase = ShouldDispose(new TimebaseToolbarViewModel(model, () => optionsPanel.Show(new TimebaseOptionsPanelViewModel(model))));
+            Timebase = ShouldDispose(new TimebaseToolbarViewModel(controller, () => optionsPanel.Show(new TimebaseOptionsPanelViewModel(model))));
             TriggerOptions = ShouldDispose(new TriggerOptionsToolbarViewModel(model, () => optionsPanel.Show(new TriggerOptionsPanelViewModel(model))));
             MoreTools = ShouldDispose(new MoreToolsToolbarViewModel(showMoreTools));
             Toolbars = new ObservableCollection<ViewModelBase> { CaptureMode, CapturePlayback, WaveformBuffer, Timebase, TriggerOptions, MoreTools };
