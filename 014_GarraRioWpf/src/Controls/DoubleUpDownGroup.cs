@@ -67,6 +67,14 @@ internal sealed partial class DoubleUpDownGroup : ContentControl
         }
     }
 
+    private void OnTopUpCommand_OnCanExecuteChanged(object sender, EventArgs e) => TopUpCommandCanExecute = TopUpCommand?.CanExecute(null) ?? false;
+
+    private void OnBottomUpCommand_OnCanExecuteChanged(object sender, EventArgs e) => BottomUpCommandCanExecute = BottomUpCommand?.CanExecute(null) ?? false;
+
+    private void OnTopDownCommand_OnCanExecuteChanged(object sender, EventArgs e) => TopDownCommandCanExecute = TopDownCommand?.CanExecute(null) ?? false;
+
+    private void OnBottomDownCommand_OnCanExecuteChanged(object sender, EventArgs e) => BottomDownCommandCanExecute = BottomDownCommand?.CanExecute(null) ?? false;
+
     #region Unloaded
 
     private void OnUnloaded(object sender, RoutedEventArgs e)

@@ -16,6 +16,7 @@ namespace Velbebex.MVVM.Base
     public abstract class ViewModelBase : INotifyPropertyChanged, IDisposable
     {
         private readonly Subject<Unit> _whenDisposing = new Subject<Unit>();
+        private readonly Subject<string> _whenPropertyChanged = new Subject<string>();
 
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
@@ -34,6 +35,11 @@ namespace Velbebex.MVVM.Base
         /// Signals once, when the view model starts to dispose.
         /// </summary>
         public IObservable<Unit> WhenDisposing => _whenDisposing;
+
+        /// <summary>
+        /// The name of each property that changes (empty when every property may have).
+        /// </summary>
+        public IObservable<string> WhenPropertyChanged => _whenPropertyChanged;
 
         /// <summary>
         /// Disposes <paramref name="disposable"/> together with the view model (at once if it is
@@ -59,6 +65,7 @@ namespace Velbebex.MVVM.Base
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            _whenPropertyChanged.OnNext(propertyName ?? string.Empty);
         }
 
         /// <summary>
@@ -95,6 +102,7 @@ namespace Velbebex.MVVM.Base
 
             _whenDisposing.OnNext(Unit.Default);
             _whenDisposing.OnCompleted();
+            _whenPropertyChanged.OnCompleted();
             IsDisposed = true;
             Dispose(true);
             Disposables.Dispose();

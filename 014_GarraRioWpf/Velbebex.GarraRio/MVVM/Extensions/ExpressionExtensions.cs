@@ -21,12 +21,12 @@ namespace Velbebex.MVVM.Extensions
         /// The name of the member of <typeparamref name="T"/> that <paramref name="expression"/> reads,
         /// e.g. <c>c => c.CornerRadius</c>.
         /// </summary>
-        public static string GetPropertyNameFromTypedExpression<T>(this Expression<Func<T, object>> expression)
+        public static string GetPropertyNameFromTypedExpression<T>(Expression<Func<T, object>> expression)
         {
             return MemberName(expression.Body);
         }
 
-        private static string MemberName(Expression body)
+        internal static string MemberName(Expression body)
         {
             // A value-type member comes wrapped in a conversion to object.
             if (body is UnaryExpression unary)
@@ -40,6 +40,22 @@ namespace Velbebex.MVVM.Extensions
             }
 
             throw new ArgumentException("The expression does not name a property: " + body);
+        }
+    }
+
+    /// <summary>
+    /// <see cref="ExpressionExtensions.GetPropertyNameFromTypedExpression{T}"/> as the extension its callers
+    /// also write (a static class imported with <c>using static</c> lends its methods only in their plain
+    /// form, so the two forms stand in two classes).
+    /// </summary>
+    public static class TypedExpressionExtensions
+    {
+        /// <summary>
+        /// The name of the member of <typeparamref name="T"/> that <paramref name="expression"/> reads.
+        /// </summary>
+        public static string GetPropertyNameFromTypedExpression<T>(this Expression<Func<T, object>> expression)
+        {
+            return ExpressionExtensions.MemberName(expression.Body);
         }
     }
 }

@@ -37,11 +37,31 @@ namespace Velbebex.MVVM.Resources
         }
 
         /// <summary>
+        /// The text under <paramref name="key"/> in the user interface's culture, or the key itself
+        /// when the program holds no such text (for the static string classes the views read).
+        /// </summary>
+        public static string Text(string key)
+        {
+            return Strings.GetString(key, CultureInfo.CurrentUICulture) ?? key;
+        }
+
+        /// <summary>
         /// The resource under <paramref name="key"/>, or null when the program holds none.
         /// </summary>
         public object GetObject(string key)
         {
             return Strings.GetObject(key, Culture);
         }
+    }
+
+    /// <summary>
+    /// The localizer's texts in the call form some callers write.
+    /// </summary>
+    public static class LocalizerExtensions
+    {
+        /// <summary>
+        /// The text under <paramref name="key"/> in the localizer's culture.
+        /// </summary>
+        public static string GetString(Localizer localizer, string key) => localizer.GetString(key);
     }
 }

@@ -63,12 +63,14 @@ namespace Velbebex.Services.Definitions
 
 namespace Velbebex.Services.Definitions
 {
+    using Velbebex.Common.Types.Drawing;
+
     /// <summary>
     /// The sizes of the themed icons.
     /// </summary>
     public static class AppColours
     {
-        public const double IconSize = 24;
+        public static readonly Size IconSize = new Size(24, 24);
     }
 }
 

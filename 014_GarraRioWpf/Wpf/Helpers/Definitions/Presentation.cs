@@ -43,6 +43,7 @@ namespace GarraRio.Wpf.Helpers.Definitions
             public const int ThreeButtonWidth = 312;
             public const int TwoOrThreeHorizontalSpacing = 6;
             public const int PropertiesSheetItemWidth = 300;
+            public const int InfoButtonLeftPadding = 6;
             public static readonly Size MinViewportSize = new Size(160, 120);
             public static readonly SizeF MinimumTextAnnotationSize = new SizeF(40, 20);
         }

@@ -194,6 +194,14 @@ namespace GarraRio.Wpf.Controls.Buttons
                  new PropertyMetadata(false, so_HopyperlinkVisibilityPropertyChanged)
                 );
 
+        private static void so_HopyperlinkVisibilityPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is ThemedToolTipButton control)
+            {
+                control.contextHelpPopup.IsHyperlinkVisible = (bool)e.NewValue;
+            }
+        }
+
         public bool HelpHyperlinkVisible
         {
             get => (bool)GetValue(HelpHyperlinkVisibilityProperty);

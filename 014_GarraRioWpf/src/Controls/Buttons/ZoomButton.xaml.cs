@@ -139,6 +139,11 @@ namespace GarraRio.Wpf.Controls.Buttons
             RepeatCommand.CanExecuteChanged += OnRepeatCommandCanExecuteChanged;
         }
 
+        private void OnRepeatCommandCanExecuteChanged(object sender, System.EventArgs e)
+        {
+            CommandCanExecute = RepeatCommand?.CanExecute(null) ?? false;
+        }
+
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);

@@ -17,7 +17,11 @@ namespace GarraRio.Wpf.Controls.Images
         /// Resolved once per process and shared by every instance.
         /// </summary>
         protected static readonly LozengeIconProvider ImageCache
-            = IoC.VelbebexIoC.Default.Resolve<LozengeIconProvider>(StringVault.GetString(55452));
+            = Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<LozengeIconProvider>(StringVault.GetString(55452));
+
+        public LozengeImage() : base(action => ImageCache.CacheChanged += action, action => ImageCache.CacheChanged -= action)
+        {
+        }
 
         protected override BitmapSource GetImage(string name, ThemedIconState state)
         {

@@ -73,7 +73,7 @@ namespace GarraRio.Wpf.Controls.MultiState
 					Style = _itemButtonStyle,
 					DataContext = item
 				};
-				choiceElementButton.Attach(item);
+				choiceElementButton.InitializeFromViewModel(item);
 				AddChild(choiceElementButton);
 			}
 

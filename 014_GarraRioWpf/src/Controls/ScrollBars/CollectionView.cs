@@ -127,6 +127,10 @@ namespace GarraRio.Wpf.Controls.ScrollBars
 				downCommand.CanExecuteChanged += HandleDownCanExecuteChanged;
 			}
 		}
+		private void HandleUpCanExecuteChanged(object? sender, EventArgs e) => UpCommandCanExecute = upCommand?.CanExecute(null) ?? false;
+
+		private void HandleDownCanExecuteChanged(object? sender, EventArgs e) => DownCommandCanExecute = downCommand?.CanExecute(null) ?? false;
+
 		private void HandleUnloaded(object sender, RoutedEventArgs e)
 		{
 			if (upCommand is not null) {

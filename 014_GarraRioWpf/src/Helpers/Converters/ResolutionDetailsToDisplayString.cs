@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Velbebex.Common.DalDefinitions.Definitions;
+using static Velbebex.Common.DalDefinitions.Definitions;
 
 namespace GarraRio.Wpf.Helpers.Converters
 {

@@ -1,6 +1,7 @@
 using ConverterSupport;
 using Velbebex.Helpers.Extensions.Ellipsis;
 using Velbebex.Services.Definitions;
+using Fonts = Velbebex.Services.Definitions.Fonts;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -5,6 +5,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using ConverterSupport;
 using Velbebex.Services.Definitions;
+using Fonts = Velbebex.Services.Definitions.Fonts;
 
 namespace GarraRio.Wpf.Helpers.Converters;
 

@@ -12,6 +12,13 @@ namespace GarraRio.Wpf.Helpers.Definitions
     internal sealed class Fonts : DependencyObject
     {
         /// <summary>
+        /// The property paths of a font resource (the theme's <c>Medium</c>, a <see cref="FontResource"/>):
+        /// its size, and the height a control adds to it.
+        /// </summary>
+        public const string FontSizeResource = nameof(FontResource.FontSize);
+        public const string ControlHeightOffsetResource = nameof(FontResource.ControlHeightOffset);
+
+        /// <summary>
         /// The registered name comes from the lambda rather than a string literal, so renaming the
         /// CLR property also renames the dependency property and bindings by name keep matching.
         /// The cast to object lets one expression form serve properties of any type.

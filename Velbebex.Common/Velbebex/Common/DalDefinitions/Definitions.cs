@@ -101,6 +101,26 @@ namespace Velbebex.Common.DalDefinitions
             PS4000_S = Seconds
         }
 
+        /// <summary>
+        /// The vertical resolution of a flexible-resolution unit, in bits.
+        /// </summary>
+        public enum Resolution
+        {
+            Bits8 = 8,
+            Bits12 = 12,
+            Bits14 = 14,
+            Bits15 = 15,
+            Bits16 = 16
+        }
+
+        /// <summary>
+        /// The resolution as shown, e.g. "12 bits".
+        /// </summary>
+        public static string ToResourceString(this Resolution resolution)
+        {
+            return (int)resolution + " bits";
+        }
+
         public static PS4000A_Channel TranslateToPS4000AChannel(Channel channel)
         {
             switch (channel)

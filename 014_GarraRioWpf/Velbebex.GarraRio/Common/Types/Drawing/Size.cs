@@ -54,3 +54,30 @@ namespace Velbebex.Common.Types.Drawing
         public float Height { get; }
     }
 }
+
+namespace Velbebex.Common.Types.Drawing
+{
+    /// <summary>
+    /// A rectangle, free of any UI framework.
+    /// </summary>
+    public readonly struct Rectangle
+    {
+        public Rectangle(double x, double y, double width, double height)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+
+        public double X { get; }
+
+        public double Y { get; }
+
+        public double Width { get; }
+
+        public double Height { get; }
+
+        public Point TopLeft => new Point(X, Y);
+    }
+}

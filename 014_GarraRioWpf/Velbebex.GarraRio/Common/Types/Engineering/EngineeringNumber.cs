@@ -101,6 +101,11 @@ namespace Velbebex.Helpers.Extensions.Engineering
             number.ToString(significantFigures, true, useThousandSeparator);
 
         /// <summary>
+        /// The number with its prefix and unit to the usual three significant figures (e.g. "1.25 kHz").
+        /// </summary>
+        public static string ToResourceString(this EngineeringNumber number) => number.ToResourceString(3, false);
+
+        /// <summary>
         /// The range as "min to max".
         /// </summary>
         public static string ToResourceString(this Range<EngineeringNumber> range, int significantFigures, bool useThousandSeparator) =>
