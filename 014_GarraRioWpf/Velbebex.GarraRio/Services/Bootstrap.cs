@@ -1,6 +1,7 @@
 using Velbebex.MVVM.IoC;
 using Velbebex.Common.Types.Events;
 using Velbebex.Services.EventPublishers;
+using Velbebex.Services.Feedback;
 
 namespace Velbebex.Services
 {
@@ -16,6 +17,7 @@ namespace Velbebex.Services
         public static void RegisterTypes()
         {
             VelbebexIoC.Default.Register<IEventPublisher, EventPublisher>();
+            VelbebexIoC.Default.Register<IUsageTimeService, UsageTimeService>().PreCreateInstance();
             RegisterAreaServices();
         }
 
