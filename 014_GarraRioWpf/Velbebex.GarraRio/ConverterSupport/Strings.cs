@@ -54,6 +54,14 @@ namespace Velbebex.Resources
     }
 
     /// <summary>
+    /// Texts that the device's views show.
+    /// </summary>
+    public static class strings
+    {
+        public static string Missing => Localizer.Text(nameof(Missing));
+    }
+
+    /// <summary>
     /// Keys of the texts of the mask editor's buttons.
     /// </summary>
     public static class VelbebexResources

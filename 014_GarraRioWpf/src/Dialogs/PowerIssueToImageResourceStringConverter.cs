@@ -20,7 +20,7 @@ namespace GarraRio.Wpf.Dialogs
 
             // Values that are not a ProbePowerState, such as null, fall back to the severe warning
             // icon.
-            return "/Velbebex.Resources;component/Icons/SevereWarningIcon.png";
+            return "/GarraRio;component/Wpf/Themes/Icons/SevereWarningIcon.png";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
