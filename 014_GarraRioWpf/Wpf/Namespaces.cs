@@ -17,3 +17,119 @@ namespace Velbebex.MVVM.Converters
 namespace Velbebex.MVVM.Design
 {
 }
+
+namespace GarraRio.ApplicationServices
+{
+}
+
+namespace GarraRio.Common.ViewModels.Viewports
+{
+}
+
+namespace GarraRio.Core.Preferences.SystemPreferences.UserPreferences.Options.Sound
+{
+}
+
+namespace GarraRio.Core.Providers.Commands
+{
+}
+
+namespace GarraRio.Core.Validation
+{
+}
+
+namespace GarraRio.Properties
+{
+}
+
+namespace GarraRio.ViewModels
+{
+}
+
+namespace GarraRio.Wpf.Collections
+{
+}
+
+namespace GarraRio.Wpf.Controls.Android.Integration
+{
+}
+
+namespace GarraRio.Wpf.Converters
+{
+}
+
+namespace GarraRio.Wpf.Extensions
+{
+}
+
+namespace GarraRio.Wpf.Renderers
+{
+}
+
+namespace NorleFen.Analysis
+{
+}
+
+namespace NorleFen.Localisation
+{
+}
+
+namespace Velbebex.Common.Extensions.Disposables
+{
+}
+
+namespace Velbebex.Common.Types.Extensions
+{
+}
+
+namespace Velbebex.HelperClasses
+{
+}
+
+namespace Velbebex.Interop.Windows.Helpers
+{
+}
+
+namespace Velbebex.Interop.Windows.Types
+{
+}
+
+namespace Velbebex.MVVM.Base.Infrastructure
+{
+}
+
+namespace Velbebex.MVVM.Core
+{
+}
+
+namespace Velbebex.MVVM.Resources.Enums
+{
+}
+
+namespace Velbebex.MVVM.WPF.Threading
+{
+}
+
+namespace Velbebex.MVVM.WPF.Unity
+{
+}
+
+namespace Velbebex.Measurements.ExtensionMethods
+{
+}
+
+namespace Velbebex.Platform.ApplicationServices
+{
+}
+
+namespace Velbebex.Resources.Localization.UIElements
+{
+}
+
+namespace Velbebex.Services.Interfaces
+{
+}
+
+namespace Velbebex.Wpf.ViewHelper
+{
+}

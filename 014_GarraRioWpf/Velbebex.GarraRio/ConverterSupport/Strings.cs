@@ -84,3 +84,57 @@ namespace GarraRio
         public static string replaymanager => Localizer.Text(nameof(replaymanager));
     }
 }
+
+namespace ConverterSupport
+{
+    using Velbebex.MVVM.IoC;
+
+    /// <summary>
+    /// The container in the call form some views write.
+    /// </summary>
+    internal static class Ioc
+    {
+        /// <summary>
+        /// The one instance registered for <typeparamref name="T"/>.
+        /// </summary>
+        public static T GetSingleton<T>() => VelbebexIoC.Default.Resolve<T>();
+    }
+}
+
+namespace Velbebex.MVVM.IoC
+{
+    /// <summary>
+    /// The names some views resolve services under (a name falls back to the service's registration).
+    /// </summary>
+    public static class Interfaces
+    {
+        public const string Synchronization = "Synchronizer";
+    }
+
+    /// <summary>
+    /// The name of the program's own registrations (e.g. its popup service).
+    /// </summary>
+    public static class ApplicationId
+    {
+        public const string GarraRio = "GarraRio";
+    }
+}
+
+namespace Velbebex.Services
+{
+    using Velbebex.MVVM.Resources;
+
+    /// <summary>
+    /// Texts of the main window's confirmations.
+    /// </summary>
+    public static class Labels
+    {
+        public static string OpenFileWhilstDeviceBusyTitle => Localizer.Text(nameof(OpenFileWhilstDeviceBusyTitle));
+
+        public static string OpenFileWhilstDeviceBusyWarning => Localizer.Text(nameof(OpenFileWhilstDeviceBusyWarning));
+
+        public static string NewDeviceWhilstDeviceBusyTitle => Localizer.Text(nameof(NewDeviceWhilstDeviceBusyTitle));
+
+        public static string NewDeviceWhilstDeviceBusyWarning => Localizer.Text(nameof(NewDeviceWhilstDeviceBusyWarning));
+    }
+}

@@ -1,6 +1,7 @@
 using Velbebex.MVVM.IoC;
 using Velbebex.Common.Types.Events;
 using Velbebex.Services.EventPublishers;
+using Velbebex.Common.Types.Printing;
 using Velbebex.Services.Feedback;
 
 namespace Velbebex.Services
@@ -18,6 +19,7 @@ namespace Velbebex.Services
         {
             VelbebexIoC.Default.Register<IEventPublisher, EventPublisher>();
             VelbebexIoC.Default.Register<IUsageTimeService, UsageTimeService>().PreCreateInstance();
+            VelbebexIoC.Default.Register<IImageFactory, ImageFactory>();
             RegisterAreaServices();
         }
 

@@ -37,9 +37,10 @@ namespace ConverterSupport
         }
 
         /// <summary>
-        /// Where <paramref name="window"/> stands and how large it is, in its own units.
+        /// Where <paramref name="window"/> stands and how large it is, in its own units (whole).
         /// </summary>
-        public static Rectangle GetVisualBounds(Window window) => new Rectangle(window.Left, window.Top, window.ActualWidth, window.ActualHeight);
+        public static Rectangle GetVisualBounds(Window window) =>
+            new Rectangle((int)window.Left, (int)window.Top, (int)window.ActualWidth, (int)window.ActualHeight);
 
         /// <summary>
         /// The area <paramref name="window"/> covers on the screen, in its own units.
@@ -65,4 +66,13 @@ namespace ConverterSupport
             }
         }
     }
+}
+
+namespace ConverterSupport
+{
+    /// <summary>
+    /// Handles a digital-trigger entry's request to move the focus to another point (its
+    /// <see cref="ItemRoutedEventArgs"/> carry the point's index).
+    /// </summary>
+    internal delegate void PassFocusHandler(object sender, ItemRoutedEventArgs e);
 }

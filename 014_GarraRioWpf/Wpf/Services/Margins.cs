@@ -12,4 +12,12 @@ namespace Velbebex.Services.Definitions
         public const int ExtraLargeMargin = 9;
         public static readonly Thickness ExpanderMargin = new Thickness(3);
     }
+
+    /// <summary>
+    /// The sizes of the themed icons.
+    /// </summary>
+    internal static class AppColours
+    {
+        public static readonly Size IconSize = new Size(24, 24);
+    }
 }

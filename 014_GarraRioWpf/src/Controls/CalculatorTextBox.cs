@@ -877,7 +877,7 @@ namespace GarraRio.Wpf.Controls
 
             IEnumerable errors = _dataContext.GetErrors(_bindingProperty);
             // The border update is marshalled to the main thread because it touches a UI element.
-            Synchronizer.InvokeOnMainThread(() => DisplayBorder.IsInError = !Equals(errors, null));
+            Synchronizer.InvokeOnMainThread(() => DisplayBorder.HasError = !Equals(errors, null));
         }
         #endregion
     }

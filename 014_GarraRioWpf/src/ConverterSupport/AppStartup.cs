@@ -19,6 +19,7 @@ using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.MVVM.ViewLocation;
+using IViewLocator = Velbebex.MVVM.ViewLocation.IViewLocator;
 using Velbebex.Services;
 using Velbebex.Services.Dialogs;
 using Velbebex.Services.FeatureFlagging;

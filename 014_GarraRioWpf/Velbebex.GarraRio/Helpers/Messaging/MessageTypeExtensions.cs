@@ -13,3 +13,19 @@ namespace Velbebex.Helpers.Messaging
         public static string ToResourceString(this MessageType messageType) => "PS_" + messageType.ToString().ToUpperInvariant();
     }
 }
+
+namespace Velbebex.Helpers.Messaging
+{
+    using Velbebex.Common.Types.Messaging;
+
+    /// <summary>
+    /// The images of the message kinds in the message views.
+    /// </summary>
+    public static class ModalMessageLocalisations
+    {
+        /// <summary>
+        /// The image resource of a message of kind <paramref name="messageType"/> (named after the kind, e.g. "Warning").
+        /// </summary>
+        public static string ToImageResourceString(MessageType messageType) => messageType.ToString();
+    }
+}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Reactive;
@@ -13,13 +15,28 @@ namespace Velbebex.MVVM.Base
     /// The base of every view model: change notification for the views' bindings, and the
     /// subscriptions and resources that end with the view model.
     /// </summary>
-    public abstract class ViewModelBase : INotifyPropertyChanged, IDisposable
+    public abstract class ViewModelBase : INotifyPropertyChanged, INotifyDataErrorInfo, IDisposable
     {
         private readonly Subject<Unit> _whenDisposing = new Subject<Unit>();
         private readonly Subject<string> _whenPropertyChanged = new Subject<string>();
+        private readonly Subject<string> _whenErrorsChanged = new Subject<string>();
+        private readonly Dictionary<string, List<string>> _errors = new Dictionary<string, List<string>>();
 
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <inheritdoc />
+        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
+
+        /// <summary>
+        /// True while any property holds a validation error.
+        /// </summary>
+        public bool HasErrors => _errors.Count > 0;
+
+        /// <summary>
+        /// The name of each property whose validation errors change.
+        /// </summary>
+        public IObservable<string> WhenErrorsChanged => _whenErrorsChanged;
 
         /// <summary>
         /// What ends with the view model: subscriptions and resources handed to <see cref="ShouldDispose{T}"/>.
@@ -57,6 +74,38 @@ namespace Velbebex.MVVM.Base
         public void Invalidate()
         {
             RaisePropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// The validation errors of <paramref name="propertyName"/>; null when it has none.
+        /// </summary>
+        public IEnumerable GetErrors(string propertyName) =>
+            propertyName != null && _errors.TryGetValue(propertyName, out List<string> errors) ? errors : null;
+
+        /// <summary>
+        /// Clears the validation errors of <paramref name="propertyName"/>.
+        /// </summary>
+        public void ResetErrors(string propertyName) => SetErrors(propertyName, null);
+
+        /// <summary>
+        /// Sets the validation errors of <paramref name="propertyName"/> (none when
+        /// <paramref name="errors"/> is null or empty) and tells the views.
+        /// </summary>
+        protected void SetErrors(string propertyName, IEnumerable<string> errors)
+        {
+            var list = errors == null ? new List<string>() : new List<string>(errors);
+            if (list.Count == 0 && !_errors.Remove(propertyName))
+            {
+                return;
+            }
+
+            if (list.Count > 0)
+            {
+                _errors[propertyName] = list;
+            }
+
+            ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
+            _whenErrorsChanged.OnNext(propertyName);
         }
 
         /// <summary>
@@ -103,6 +152,7 @@ namespace Velbebex.MVVM.Base
             _whenDisposing.OnNext(Unit.Default);
             _whenDisposing.OnCompleted();
             _whenPropertyChanged.OnCompleted();
+            _whenErrorsChanged.OnCompleted();
             IsDisposed = true;
             Dispose(true);
             Disposables.Dispose();

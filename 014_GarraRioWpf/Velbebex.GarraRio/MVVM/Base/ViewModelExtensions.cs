@@ -8,7 +8,7 @@ namespace Velbebex.MVVM.Base
     /// <summary>
     /// Ties a view's method to a property of its view model.
     /// </summary>
-    public static class ViewModelExtensions
+    public static class ViewModelBaseExtensions
     {
         /// <summary>
         /// Calls <paramref name="method"/> with the property's new value each time

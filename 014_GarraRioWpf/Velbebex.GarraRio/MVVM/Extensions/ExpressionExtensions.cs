@@ -21,9 +21,9 @@ namespace Velbebex.MVVM.Extensions
         /// The name of the member of <typeparamref name="T"/> that <paramref name="expression"/> reads,
         /// e.g. <c>c => c.CornerRadius</c>.
         /// </summary>
-        public static string GetPropertyNameFromTypedExpression<T>(Expression<Func<T, object>> expression)
+        public static string GetPropertyNameFromTypedExpression<T>(Expression<Func<T, object>> propertyExpression)
         {
-            return MemberName(expression.Body);
+            return MemberName(propertyExpression.Body);
         }
 
         internal static string MemberName(Expression body)

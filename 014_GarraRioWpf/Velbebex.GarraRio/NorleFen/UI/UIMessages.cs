@@ -1,5 +1,4 @@
 using System;
-using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.Common.Types.Messaging;
 
 namespace NorleFen.UI.UIMessages
@@ -10,7 +9,7 @@ namespace NorleFen.UI.UIMessages
     public enum DoNotDisplayAgainOption
     {
         Allow,
-        Deny,
+        Disallow,
     }
 
     /// <summary>
@@ -21,18 +20,15 @@ namespace NorleFen.UI.UIMessages
         void ShowMessage(MessageType type, string message);
 
         /// <summary>
+        /// Shows the message under <paramref name="messageResourceId"/> with <paramref name="title"/>;
+        /// <paramref name="onClosed"/> gets whether the user agreed (for <see cref="MessageType.YesNo"/>).
+        /// <paramref name="offerDoNotShowAgain"/> offers not to show it again.
+        /// </summary>
+        void ShowMessage(MessageType type, string title, string messageResourceId, bool offerDoNotShowAgain, Action<bool> onClosed);
+
+        /// <summary>
         /// Asks the user to confirm; <paramref name="onConfirmed"/> runs when they do.
         /// </summary>
         void ShowConfirmation(string title, string message, DoNotDisplayAgainOption option, Action onConfirmed);
-    }
-
-    /// <summary>
-    /// The system clipboard.
-    /// </summary>
-    public interface IClipboard
-    {
-        void SetText(string text);
-
-        void SetImage(IImage image);
     }
 }

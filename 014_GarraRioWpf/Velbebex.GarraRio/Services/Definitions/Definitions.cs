@@ -61,19 +61,6 @@ namespace Velbebex.Services.Definitions
     }
 }
 
-namespace Velbebex.Services.Definitions
-{
-    using Velbebex.Common.Types.Drawing;
-
-    /// <summary>
-    /// The sizes of the themed icons.
-    /// </summary>
-    public static class AppColours
-    {
-        public static readonly Size IconSize = new Size(24, 24);
-    }
-}
-
 namespace Velbebex.Services.Definitions.Buttons
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using Velbebex.Common;
 
 namespace Velbebex.Services.FeatureFlagging
 {
@@ -36,19 +35,13 @@ namespace Velbebex.Services.FeatureFlagging
     }
 
     /// <summary>
-    /// The features the program's edition (its application resources, with the OEM's overrides) supports.
+    /// Names of the features the views ask about.
     /// </summary>
-    public static class AppFeatures
+    public static class STRINGS
     {
         /// <summary>
-        /// The feature that warns before unsaved data is lost.
+        /// The test-condition fields of the vehicle details.
         /// </summary>
-        public const string DataWillBeLostWarningFeatureName = "DataWillBeLostWarning";
-
-        /// <summary>
-        /// Whether the edition supports <paramref name="name"/>; <paramref name="defaultValue"/> when it does not say.
-        /// </summary>
-        public static bool FeatureSupported(string name, bool defaultValue) =>
-            bool.TryParse(AppResources.GetString(name, true, false), out bool value) ? value : defaultValue;
+        public const string TEST_CONDITION = "TestCondition";
     }
 }

@@ -135,5 +135,9 @@ namespace Velbebex.Services.Themes
 
             return pixels;
         }
+
+        public void Dispose()
+        {
+        }
     }
 }

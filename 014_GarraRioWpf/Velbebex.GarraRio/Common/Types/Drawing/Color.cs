@@ -33,6 +33,8 @@ namespace Velbebex.Common.Types.Drawing
         /// <summary>
         /// The colour of a 32-bit AARRGGBB value.
         /// </summary>
+        public static Color Black => FromArgb(0xFF, 0, 0, 0);
+
         public static Color FromArgb(int argb) => FromArgb((argb >> 24) & 0xFF, (argb >> 16) & 0xFF, (argb >> 8) & 0xFF, argb & 0xFF);
 
         /// <summary>

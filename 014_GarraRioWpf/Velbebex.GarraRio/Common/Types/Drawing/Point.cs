@@ -1,11 +1,11 @@
 namespace Velbebex.Common.Types.Drawing
 {
     /// <summary>
-    /// A point, free of any UI framework.
+    /// A point in whole pixels, free of any UI framework.
     /// </summary>
-    public readonly struct Point
+    public struct Point
     {
-        public Point(double x, double y)
+        public Point(int x, int y)
         {
             X = x;
             Y = y;
@@ -13,8 +13,8 @@ namespace Velbebex.Common.Types.Drawing
 
         public static Point Empty => default;
 
-        public double X { get; }
+        public int X { get; set; }
 
-        public double Y { get; }
+        public int Y { get; set; }
     }
 }

@@ -1,25 +1,49 @@
 namespace Velbebex.Common.Types.Drawing
 {
+    using System;
+
     /// <summary>
-    /// A size, free of any UI framework.
+    /// A size in whole pixels, free of any UI framework.
     /// </summary>
-    public readonly struct Size
+    public struct Size : IEquatable<Size>
     {
-        public Size(double width, double height)
+        public Size(int width, int height)
         {
             Width = width;
             Height = height;
         }
 
-        public double Width { get; }
+        public static Size Empty => default;
 
-        public double Height { get; }
+        public int Width { get; set; }
+
+        public int Height { get; set; }
+
+        /// <summary>
+        /// True when both sides are zero.
+        /// </summary>
+        public bool IsEmpty => Width == 0 && Height == 0;
+
+        /// <summary>
+        /// <paramref name="size"/> with each side rounded up to a whole pixel.
+        /// </summary>
+        public static Size Ceiling(SizeF size) => new Size((int)Math.Ceiling(size.Width), (int)Math.Ceiling(size.Height));
+
+        public static bool operator ==(Size a, Size b) => a.Equals(b);
+
+        public static bool operator !=(Size a, Size b) => !a.Equals(b);
+
+        public bool Equals(Size other) => Width == other.Width && Height == other.Height;
+
+        public override bool Equals(object obj) => obj is Size other && Equals(other);
+
+        public override int GetHashCode() => (Width * 397) ^ Height;
     }
 
     /// <summary>
     /// A size in single precision.
     /// </summary>
-    public readonly struct SizeF
+    public struct SizeF
     {
         public SizeF(float width, float height)
         {
@@ -27,15 +51,15 @@ namespace Velbebex.Common.Types.Drawing
             Height = height;
         }
 
-        public float Width { get; }
+        public float Width { get; set; }
 
-        public float Height { get; }
+        public float Height { get; set; }
     }
 
     /// <summary>
     /// A rectangle in single precision.
     /// </summary>
-    public readonly struct RectangleF
+    public struct RectangleF
     {
         public RectangleF(float x, float y, float width, float height)
         {
@@ -45,24 +69,29 @@ namespace Velbebex.Common.Types.Drawing
             Height = height;
         }
 
-        public float X { get; }
+        public float X { get; set; }
 
-        public float Y { get; }
+        public float Y { get; set; }
 
-        public float Width { get; }
+        public float Width { get; set; }
 
-        public float Height { get; }
+        public float Height { get; set; }
+
+        public float Left => X;
+
+        public float Top => Y;
+
+        public float Right => X + Width;
+
+        public float Bottom => Y + Height;
     }
-}
 
-namespace Velbebex.Common.Types.Drawing
-{
     /// <summary>
-    /// A rectangle, free of any UI framework.
+    /// A rectangle in whole pixels.
     /// </summary>
-    public readonly struct Rectangle
+    public struct Rectangle
     {
-        public Rectangle(double x, double y, double width, double height)
+        public Rectangle(int x, int y, int width, int height)
         {
             X = x;
             Y = y;
@@ -70,13 +99,13 @@ namespace Velbebex.Common.Types.Drawing
             Height = height;
         }
 
-        public double X { get; }
+        public int X { get; set; }
 
-        public double Y { get; }
+        public int Y { get; set; }
 
-        public double Width { get; }
+        public int Width { get; set; }
 
-        public double Height { get; }
+        public int Height { get; set; }
 
         public Point TopLeft => new Point(X, Y);
     }

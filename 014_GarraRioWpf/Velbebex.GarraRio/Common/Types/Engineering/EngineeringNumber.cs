@@ -37,6 +37,23 @@ namespace Velbebex.Common.Types.Engineering
             string number = value.ToString((useThousandSeparator ? "N" : "F") + decimals, CultureInfo.CurrentCulture);
             return showUnit && Unit != null ? number + " " + Prefixes[index] + Unit.Symbol : number;
         }
+
+        /// <summary>
+        /// The power of ten of the number's SI prefix (e.g. -3 for 12 ms, 0 for 5 s, 3 for 20 kS);
+        /// numbers with the same magnitude share a prefix.
+        /// </summary>
+        public int EngineeringMagnitude =>
+            Value == 0 || double.IsNaN(Value) || double.IsInfinity(Value) ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(Value)) / 3 + 1e-9) * 3;
+
+        /// <summary>
+        /// The key of the number's prefixed unit among the program's strings, e.g. "ms"; the key is
+        /// the unit's own text when the program holds no translation.
+        /// </summary>
+        public string GetUnitResourceString()
+        {
+            int index = (Unit?.UsePrefixes ?? false) ? Math.Max(0, Math.Min(Prefixes.Length - 1, 4 + EngineeringMagnitude / 3)) : 4;
+            return Prefixes[index] + Unit?.Symbol;
+        }
     }
 
     /// <summary>
@@ -81,6 +98,7 @@ namespace Velbebex.Common.Types.Ranges
 
 namespace Velbebex.Helpers.Extensions.Engineering
 {
+    using System;
     using Velbebex.Common.Types.Engineering;
     using Velbebex.Common.Types.Ranges;
 
@@ -112,6 +130,23 @@ namespace Velbebex.Helpers.Extensions.Engineering
             range.Min == null || range.Max == null
                 ? null
                 : range.Min.ToResourceString(significantFigures, useThousandSeparator) + " - " + range.Max.ToResourceString(significantFigures, useThousandSeparator);
+
+        /// <summary>
+        /// The place, in a 1-2-5 series counted from its prefix (1, 2, 5, 10, 20, 50, 100, 200, 500),
+        /// of the first number of <paramref name="numbers"/> (e.g. 20 ms gives 4); 0 for no numbers.
+        /// </summary>
+        public static int Return125Index(this System.Collections.Generic.List<EngineeringNumber> numbers)
+        {
+            if (numbers.Count == 0 || numbers[0].Value <= 0)
+            {
+                return 0;
+            }
+
+            double scaled = numbers[0].Value / Math.Pow(10, numbers[0].EngineeringMagnitude);
+            int decades = (int)Math.Floor(Math.Log10(scaled) + 1e-9);
+            double mantissa = scaled / Math.Pow(10, decades);
+            return decades * 3 + (mantissa >= 5 - 1e-9 ? 2 : mantissa >= 2 - 1e-9 ? 1 : 0);
+        }
 
         /// <summary>
         /// The number without its unit, to <paramref name="significantFigures"/> figures (at least its whole digits).

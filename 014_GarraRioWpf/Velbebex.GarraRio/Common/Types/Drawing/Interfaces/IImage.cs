@@ -1,9 +1,10 @@
 namespace Velbebex.Common.Types.Drawing.Interfaces
 {
     /// <summary>
-    /// An image drawn by the model (a graph, a thumbnail), handed to the views as pixels.
+    /// An image drawn by the model (a graph, a thumbnail), handed to the views as pixels; the view
+    /// disposes it once it has copied the pixels.
     /// </summary>
-    public interface IImage
+    public interface IImage : System.IDisposable
     {
         int Width { get; }
 
