@@ -614,6 +614,11 @@ namespace GarraRio.Wpf.Controls
             DisplayValue.Text = value;
         }
 
+        private void OnUnitValueChanged(string unit)
+        {
+            DisplayUnit.Text = unit;
+        }
+
         private void OnPopupKeyDown(object sender, KeyEventArgs e)
         {
             switch (e.Key)
