@@ -7,6 +7,7 @@ using System.Windows.Input;
 using ConverterSupport;
 using Velbebex.Services.PopupService;
 using Velbebex.MVVM.IoC;
+using ApplicationId = Velbebex.MVVM.IoC.ApplicationId;
 using Helpers.PopupService;
 
 internal sealed partial class LogicTriggerSourcesView
