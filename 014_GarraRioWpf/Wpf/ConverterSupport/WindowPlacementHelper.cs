@@ -6,73 +6,51 @@ using Rectangle = Velbebex.Common.Types.Drawing.Rectangle;
 namespace ConverterSupport
 {
     /// <summary>
-    /// Window positions and sizes between the views' device-independent units and the screen's
-    /// pixels.
+    /// Where windows are, in device-independent units, and the scale from those units to the pixels of the
+    /// display they are on.
     /// </summary>
     internal static class WindowPlacementHelper
     {
         /// <summary>
-        /// The matrix from <paramref name="visual"/>'s units to screen pixels (identity while it is
-        /// not shown).
+        /// The matrix from device-independent units to the pixels of the display <paramref name="visual"/> is
+        /// on; the identity while it is on none.
         /// </summary>
         public static Matrix GetDpiMatrix(Visual visual)
         {
-            PresentationSource source = visual == null ? null : PresentationSource.FromVisual(visual);
-            return source?.CompositionTarget?.TransformToDevice ?? Matrix.Identity;
+            return PresentationSource.FromVisual(visual)?.CompositionTarget?.TransformToDevice ?? Matrix.Identity;
         }
 
-        /// <summary>
-        /// The matrix from <paramref name="window"/>'s units to screen pixels.
-        /// </summary>
-        public static Matrix DetermineTransformationMatrix(Window window) => GetDpiMatrix(window);
-
-        /// <summary>
-        /// A size in <paramref name="element"/>'s units as whole screen pixels.
-        /// </summary>
-        public static void GetPixelSize(Visual element, double width, double height, out int pixelWidth, out int pixelHeight)
+        /// <summary>The matrix that takes a point of <paramref name="window"/>'s units to its display's pixels.</summary>
+        public static Matrix DetermineTransformationMatrix(Window window)
         {
-            Matrix matrix = GetDpiMatrix(element);
-            pixelWidth = (int)Math.Round(width * matrix.M11);
-            pixelHeight = (int)Math.Round(height * matrix.M22);
+            return GetDpiMatrix(window);
         }
 
-        /// <summary>
-        /// Where <paramref name="window"/> stands and how large it is, in its own units (whole).
-        /// </summary>
-        public static Rectangle GetVisualBounds(Window window) =>
-            new Rectangle((int)window.Left, (int)window.Top, (int)window.ActualWidth, (int)window.ActualHeight);
-
-        /// <summary>
-        /// The area <paramref name="window"/> covers on the screen, in its own units.
-        /// </summary>
-        public static Rectangle GetDisplayArea(Window window) => GetVisualBounds(window);
-
-        /// <summary>
-        /// Moves <paramref name="window"/> to (<paramref name="x"/>, <paramref name="y"/>) and gives it
-        /// the size asked for (a size of zero or less leaves that side as it is).
-        /// </summary>
-        public static void SetPosition(Window window, double x, double y, double width, double height)
+        /// <summary>The size <paramref name="width"/> by <paramref name="height"/> of <paramref name="visual"/>, in its display's pixels.</summary>
+        public static void GetPixelSize(Visual visual, double width, double height, out int pixelWidth, out int pixelHeight)
         {
-            window.Left = x;
-            window.Top = y;
-            if (width > 0)
-            {
-                window.Width = width;
-            }
+            var toDevice = GetDpiMatrix(visual);
+            pixelWidth = (int)Math.Round(width * toDevice.M11);
+            pixelHeight = (int)Math.Round(height * toDevice.M22);
+        }
 
-            if (height > 0)
-            {
-                window.Height = height;
-            }
+        /// <summary>The window's bounds on the screen, in device-independent units.</summary>
+        public static Rectangle GetVisualBounds(Window window)
+        {
+            return new Rectangle((int)window.Left, (int)window.Top, (int)window.ActualWidth, (int)window.ActualHeight);
+        }
+
+        /// <summary>The area the window takes on the display now.</summary>
+        public static Rectangle GetDisplayArea(Window window)
+        {
+            return GetVisualBounds(window);
+        }
+
+        /// <summary>Moves the window's top-left corner to <paramref name="left"/>, <paramref name="top"/>; its size stays its own.</summary>
+        public static void SetPosition(Window window, double left, double top, double width, double height)
+        {
+            window.Left = left;
+            window.Top = top;
         }
     }
-}
-
-namespace ConverterSupport
-{
-    /// <summary>
-    /// Handles a digital-trigger entry's request to move the focus to another point (its
-    /// <see cref="ItemRoutedEventArgs"/> carry the point's index).
-    /// </summary>
-    internal delegate void PassFocusHandler(object sender, ItemRoutedEventArgs e);
 }

@@ -20,11 +20,10 @@ namespace NorleFen.UI.UIMessages
         void ShowMessage(MessageType type, string message);
 
         /// <summary>
-        /// Shows the message under <paramref name="messageResourceId"/> with <paramref name="title"/>;
-        /// <paramref name="onClosed"/> gets whether the user agreed (for <see cref="MessageType.YesNo"/>).
-        /// <paramref name="offerDoNotShowAgain"/> offers not to show it again.
+        /// Asks the question under <paramref name="messageResourceId"/>; <paramref name="onAnswered"/> gets the
+        /// answer (true for yes). <paramref name="displayAgain"/> is whether the user still sees the question.
         /// </summary>
-        void ShowMessage(MessageType type, string title, string messageResourceId, bool offerDoNotShowAgain, Action<bool> onClosed);
+        void ShowMessage(MessageType type, string title, string messageResourceId, bool displayAgain, Action<bool> onAnswered);
 
         /// <summary>
         /// Asks the user to confirm; <paramref name="onConfirmed"/> runs when they do.

@@ -3,17 +3,6 @@ using System;
 namespace Velbebex.Services.Layouts
 {
     /// <summary>
-    /// Where the options panels are shown.
-    /// </summary>
-    public enum PanelPosition
-    {
-        Left,
-        Right,
-        Docked,
-        FloatingDialog,
-    }
-
-    /// <summary>
     /// The user's layout choices, shared by the views.
     /// </summary>
     public sealed class LayoutPreferences

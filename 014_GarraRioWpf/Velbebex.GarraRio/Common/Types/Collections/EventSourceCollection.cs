@@ -1,54 +1,47 @@
+using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.ComponentModel;
 
 namespace Velbebex.Common.Types.Collections
 {
     /// <summary>
-    /// A list that a view shows, changed in ranges: each range change is told once, as a reset,
-    /// rather than item by item.
+    /// A list that tells its views of each change (a source of collection events for an items control);
+    /// <see cref="Current"/> is its content now. Each change is told as a reset, which every view takes.
     /// </summary>
-    public class EventSourceCollection<T> : ObservableCollection<T>
+    public class EventSourceCollection<T> : IEnumerable<T>, INotifyCollectionChanged
     {
-        /// <summary>
-        /// The items now.
-        /// </summary>
-        public IReadOnlyList<T> Current => this;
+        private readonly List<T> _items = new List<T>();
 
-        /// <summary>
-        /// Adds <paramref name="items"/> at the end.
-        /// </summary>
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        /// <summary>The items now, as a copy.</summary>
+        public IReadOnlyList<T> Current => _items.ToArray();
+
         public void AddRange(IEnumerable<T> items)
         {
-            CheckReentrancy();
-            foreach (T item in items)
-            {
-                Items.Add(item);
-            }
-
-            OnReset();
+            _items.AddRange(items);
+            OnChanged();
         }
 
-        /// <summary>
-        /// Removes <paramref name="count"/> items from <paramref name="index"/> on.
-        /// </summary>
         public void RemoveRange(int index, int count)
         {
-            CheckReentrancy();
-            for (int i = 0; i < count; i++)
-            {
-                Items.RemoveAt(index);
-            }
-
-            OnReset();
+            _items.RemoveRange(index, count);
+            OnChanged();
         }
 
-        private void OnReset()
+        public void Clear()
         {
-            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
-            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            _items.Clear();
+            OnChanged();
+        }
+
+        public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private void OnChanged()
+        {
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
     }
 }

@@ -1,7 +1,7 @@
 namespace Velbebex.Common.Types.Drawing
 {
     /// <summary>
-    /// A point in whole pixels, free of any UI framework.
+    /// A point in whole pixels or units, free of any UI framework; its callers move it by setting X and Y.
     /// </summary>
     public struct Point
     {

@@ -85,28 +85,4 @@ namespace Velbebex.Common.Types.Drawing
 
         public float Bottom => Y + Height;
     }
-
-    /// <summary>
-    /// A rectangle in whole pixels.
-    /// </summary>
-    public struct Rectangle
-    {
-        public Rectangle(int x, int y, int width, int height)
-        {
-            X = x;
-            Y = y;
-            Width = width;
-            Height = height;
-        }
-
-        public int X { get; set; }
-
-        public int Y { get; set; }
-
-        public int Width { get; set; }
-
-        public int Height { get; set; }
-
-        public Point TopLeft => new Point(X, Y);
-    }
 }
