@@ -61,17 +61,6 @@ namespace Velbebex.Services.Definitions
     }
 }
 
-namespace Velbebex.Services.Definitions
-{
-    /// <summary>
-    /// The sizes of the themed icons.
-    /// </summary>
-    public static class AppColours
-    {
-        public const double IconSize = 24;
-    }
-}
-
 namespace Velbebex.Services.Definitions.Buttons
 {
     /// <summary>
