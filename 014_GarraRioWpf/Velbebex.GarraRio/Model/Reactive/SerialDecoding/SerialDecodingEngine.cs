@@ -37,7 +37,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
         /// </summary>
         /// <param name="plugin">The decoder plug-in.</param>
         /// <param name="options">The user's settings, by name: invert (on|off), order (msb|lsb), threshold (volts),
-        /// baud (bits/s), bits (packet bits), a field's name with an advanced setting (its bits), and the plug-in's
+        /// threshold.&lt;channel number&gt; (volts, one channel's own: it wins over the plug-in's), baud (bits/s), bits (packet bits), a field's name with an advanced setting (its bits), and the plug-in's
         /// additional settings by id or label (the value's index or text); null for none.</param>
         public SerialDecodingEngine(IProtocolPlugin plugin, IDictionary<string, string> options)
         {
@@ -86,7 +86,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
             var channels = plugin.ChannelDetails.OrderBy(c => c.Key).ToList();
             levels = new int[channels.Max(c => c.Key) + 1][];
             for (int i = 0; i < channels.Count && i < samples.Count; i++)
-                levels[channels[i].Key] = Threshold(samples[i], channels[i].Value);
+                levels[channels[i].Key] = Threshold(samples[i], channels[i].Key, channels[i].Value);
             var reference = plugin.ReferenceChannelDefinition;
             if (plugin.BitTransformations != null)
                 events = PulseWidthBits(plugin.BitTransformations);
@@ -130,11 +130,11 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
             return packets;
         }
 
-        int[] Threshold(double[] volts, IProtocolChannelDefinition channel)
+        int[] Threshold(double[] volts, int number, IProtocolChannelDefinition channel)
         {
-            string user = Option("threshold");
+            string user = Option("threshold"), own = Option("threshold." + number);
             double mid = user != null ? double.Parse(user, CultureInfo.InvariantCulture) : (volts.Min() + volts.Max()) / 2;
-            double t1 = float.IsNaN(channel.Threshold1) ? mid : channel.Threshold1;
+            double t1 = own != null ? double.Parse(own, CultureInfo.InvariantCulture) : float.IsNaN(channel.Threshold1) ? mid : channel.Threshold1;
             bool bipolar = encoding == SerialBitEncoding.RZ && !float.IsNaN(channel.Threshold2);
             var result = new int[volts.Length];
             for (int i = 0; i < volts.Length; i++)
@@ -417,7 +417,10 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
                 {
                     IProtocolTableColumn format;
                     if (columns.TryGetValue(column, out format) && !packet.Values.ContainsKey(column) && !string.IsNullOrEmpty(checkedBytes[field.FieldName].Changed))
-                        packet.Values[column] = Format(Logical(checkedBytes[field.FieldName].Changed), format.DisplayFormat);
+                    {
+                        packet.Bits[column] = Logical(checkedBytes[field.FieldName].Changed);
+                        packet.Values[column] = Format(packet.Bits[column], format.DisplayFormat);
+                    }
                 }
             }
             return packet;

@@ -11,6 +11,9 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding.Table
         public string Type, Label, Error;
         public Dictionary<string, string> Values = new Dictionary<string, string>();
 
+        /// <summary>The same columns' values before their display format: the logical bits, or the plug-in's text.</summary>
+        public Dictionary<string, string> Bits = new Dictionary<string, string>();
+
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "{0:0.000000000} s  {1}{2}  {3}{4}", Time, Type,
