@@ -81,6 +81,7 @@ namespace Velbebex.ViewModels
         /// </summary>
         public static void RegisterModelTypes()
         {
+            SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
         }
 

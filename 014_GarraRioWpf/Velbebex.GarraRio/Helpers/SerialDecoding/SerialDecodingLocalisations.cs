@@ -1,0 +1,18 @@
+using Velbebex.MVVM.IoC;
+using Velbebex.MVVM.Resources;
+
+namespace Velbebex.Helpers.SerialDecoding
+{
+    /// <summary>
+    /// The serial-decoding texts and images by key: a decoder's image, the advanced settings' tags the plug-ins
+    /// name (as "SerialDecoding.Tag_DataBits") and the table's own columns.
+    /// </summary>
+    public static class SerialDecodingLocalisations
+    {
+        /// <summary>The id of a decoder's image: its name between "SerialDecoding_" and "_Image".</summary>
+        public static string GetImageResourceID(string decoderName) => "SerialDecoding_" + decoderName + "_Image";
+
+        /// <summary>The text under <paramref name="key"/>; the key itself when the program holds no such text.</summary>
+        public static string GetString(string key) => VelbebexIoC.Default.Resolve<Localizer>().GetString(key);
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.MVVM.IoC;
+using Velbebex.ViewModels.SerialDecoding.Wizard;
+
+namespace Velbebex.ViewModels.SerialDecoding
+{
+    /// <summary>
+    /// Serial decoding's registrations: the wizard over the scope model, with the decoder plug-ins in the
+    /// program's folder.
+    /// </summary>
+    public static class SerialDecodingRegistrations
+    {
+        /// <summary>Registers the wizard; it is made on first resolve, once the device controller is.</summary>
+        public static void Register()
+        {
+            VelbebexIoC.Default.Register<SerialDecodingWizardViewModel>().Factory(type => new SerialDecodingWizardViewModel(
+                GarraRio.Bootstrap.Result.DeviceController.ScopeModel, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory)));
+        }
+    }
+}

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.MVVM.Base;
+
+namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOptions
+{
+    /// <summary>
+    /// One advanced option of a decoder: its header and the decode engine's option it sets in the decoder's
+    /// settings. Until it is set the engine takes the plug-in's own value, which the option shows.
+    /// </summary>
+    public abstract partial class AdvancedOptionViewModelBase : ViewModelBase
+    {
+        private readonly SerialDecoderSettings _settings;
+
+        protected AdvancedOptionViewModelBase(string header, string key, SerialDecoderSettings settings)
+        {
+            Header = header;
+            Key = key;
+            _settings = settings;
+        }
+
+        public string Header { get; }
+
+        /// <summary>The key of the engine's option.</summary>
+        public string Key { get; }
+
+        /// <summary>The option's text in the settings; null while it is not set.</summary>
+        protected string Text
+        {
+            get => _settings.Options.TryGetValue(Key, out string text) ? text : null;
+            set
+            {
+                _settings.Options[Key] = value;
+                RaisePropertyChanged(string.Empty);
+            }
+        }
+    }
+
+    /// <summary>An option that is on or off (the inversion).</summary>
+    public sealed partial class BoolAdvancedOptionViewModel : AdvancedOptionViewModelBase
+    {
+        private readonly bool _default;
+
+        public BoolAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, bool defaultValue)
+            : base(header, key, settings)
+        {
+            _default = defaultValue;
+        }
+
+        public bool Value
+        {
+            get => Text == null ? _default : Text == "on";
+            set => Text = value ? "on" : "off";
+        }
+    }
+
+    /// <summary>The baud rate, in bits a second.</summary>
+    public sealed partial class BaudRateAdvancedOptionViewModel : AdvancedOptionViewModelBase
+    {
+        private readonly double _default;
+
+        public BaudRateAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, double defaultValue)
+            : base(header, key, settings)
+        {
+            _default = defaultValue;
+        }
+
+        public double Value
+        {
+            get => Text == null ? _default : double.Parse(Text, CultureInfo.InvariantCulture);
+            set => Text = value.ToString("R", CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>A whole number (the bits of a field).</summary>
+    public sealed partial class IntegerAdvancedOptionViewModel : AdvancedOptionViewModelBase
+    {
+        private readonly int _default;
+
+        public IntegerAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, int defaultValue)
+            : base(header, key, settings)
+        {
+            _default = defaultValue;
+        }
+
+        public int Value
+        {
+            get => Text == null ? _default : int.Parse(Text, CultureInfo.InvariantCulture);
+            set => Text = value.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>
+    /// One of a list of choices (the bit order, a plug-in's own setting): each choice's text and the engine's
+    /// option value it stands for.
+    /// </summary>
+    public abstract partial class EnumAdvancedOptionViewModelBase : AdvancedOptionViewModelBase
+    {
+        private readonly IReadOnlyList<KeyValuePair<string, string>> _choices;
+        private readonly string _default;
+        private readonly Action<string> _chosen;
+
+        protected EnumAdvancedOptionViewModelBase(string header, string key, SerialDecoderSettings settings,
+            IReadOnlyList<KeyValuePair<string, string>> choices, string defaultValue, Action<string> chosen)
+            : base(header, key, settings)
+        {
+            _choices = choices;
+            _default = defaultValue;
+            _chosen = chosen;
+        }
+
+        /// <summary>The choices' texts.</summary>
+        public IReadOnlyList<string> Choices => _choices.Select(choice => choice.Key).ToList();
+
+        /// <summary>The text of the choice made.</summary>
+        public string SelectedChoice
+        {
+            get
+            {
+                string value = Text ?? _default;
+                return _choices.FirstOrDefault(choice => string.Equals(choice.Value, value, StringComparison.OrdinalIgnoreCase)).Key;
+            }
+            set
+            {
+                string chosen = _choices.First(choice => choice.Key == value).Value;
+                Text = chosen;
+                _chosen?.Invoke(chosen);
+            }
+        }
+    }
+
+    /// <summary>A choice among a few, each shown.</summary>
+    public sealed partial class ShortEnumAdvancedOptionViewModel : EnumAdvancedOptionViewModelBase
+    {
+        public ShortEnumAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings,
+            IReadOnlyList<KeyValuePair<string, string>> choices, string defaultValue, Action<string> chosen = null)
+            : base(header, key, settings, choices, defaultValue, chosen)
+        {
+        }
+    }
+
+    /// <summary>A choice among many, picked from a list.</summary>
+    public sealed partial class LongEnumAdvancedOptionViewModel : EnumAdvancedOptionViewModelBase
+    {
+        public LongEnumAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings,
+            IReadOnlyList<KeyValuePair<string, string>> choices, string defaultValue, Action<string> chosen = null)
+            : base(header, key, settings, choices, defaultValue, chosen)
+        {
+        }
+    }
+
+    /// <summary>Text typed in, with the caret and selection the characters view keeps.</summary>
+    public sealed partial class CharactersAdvancedOptionViewModel : ViewModelBase
+    {
+        private string _characterInput;
+        private int _selectionStart;
+        private int _selectionLength;
+
+        public string CharacterInput
+        {
+            get => _characterInput;
+            set => SetProperty(ref _characterInput, value);
+        }
+
+        public int SelectionStart
+        {
+            get => _selectionStart;
+            set => SetProperty(ref _selectionStart, value);
+        }
+
+        public int SelectionLength
+        {
+            get => _selectionLength;
+            set => SetProperty(ref _selectionLength, value);
+        }
+    }
+
+    /// <summary>
+    /// One row of the advanced options: the option, shown by the view of its type.
+    /// </summary>
+    public sealed partial class AdvancedOptionItemViewModel : ViewModelBase
+    {
+        public AdvancedOptionItemViewModel(AdvancedOptionViewModelBase option)
+        {
+            Option = option;
+        }
+
+        public AdvancedOptionViewModelBase Option { get; }
+
+        public string Header => Option.Header;
+    }
+}

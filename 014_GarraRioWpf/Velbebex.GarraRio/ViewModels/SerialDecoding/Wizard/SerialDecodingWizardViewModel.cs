@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Input;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.ProtocolDecoderPlugins;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.SerialDecoding.Table;
+using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
+using Velbebex.ViewModels.SerialDecoding.Wizard.Decoders;
+
+namespace Velbebex.ViewModels.SerialDecoding.Wizard
+{
+    /// <summary>
+    /// The serial-decoding wizard: choose a decoder among the plug-ins found, set it up on the scope's channels,
+    /// and <see cref="Finish"/> to decode the scope's capture into a table of its packets. A set-up is saved as
+    /// a template and opened again.
+    /// </summary>
+    public sealed partial class SerialDecodingWizardViewModel : ViewModelBase
+    {
+        private readonly ScopeModel _scope;
+        private readonly SerialDecodingCommand _finish;
+        private SerialDecodingConfigurationViewModel _configuration;
+
+        public SerialDecodingWizardViewModel(ScopeModel scope, IEnumerable<IProtocolPlugin> plugins)
+        {
+            _scope = scope;
+            Decoders = new SerialDecodingDecodersViewModel(plugins);
+            ShouldDispose(Decoders.AttachMethodUp(() => Decoders.SelectedDecoder, decoder => Configure(decoder, null)));
+            _finish = new SerialDecodingCommand(_ => AddDecoder(), _ => Configuration != null);
+        }
+
+        public SerialDecodingDecodersViewModel Decoders { get; }
+
+        /// <summary>The set-up of the decoder chosen; null until one is.</summary>
+        public SerialDecodingConfigurationViewModel Configuration
+        {
+            get => _configuration;
+            private set
+            {
+                SetProperty(ref _configuration, value);
+                _finish.RaiseCanExecuteChanged();
+            }
+        }
+
+        /// <summary>Adds the decoder set up, with its table, and starts the wizard again.</summary>
+        public ICommand Finish => _finish;
+
+        /// <summary>The tables of the decoders set up.</summary>
+        public ObservableCollection<SerialDecodingTableViewModel> Tables { get; } = new ObservableCollection<SerialDecodingTableViewModel>();
+
+        /// <summary>Saves the set-up as a template.</summary>
+        public void SaveTemplate(string path)
+        {
+            Configuration.Settings.Save(path);
+        }
+
+        /// <summary>
+        /// Opens a template: its decoder is chosen and set up as the template says.
+        /// </summary>
+        /// <exception cref="InvalidDataException">The file is no template, or no plug-in found decodes its protocol.</exception>
+        public void OpenTemplate(string path)
+        {
+            var settings = SerialDecoderSettings.Open(path);
+            var decoder = Decoders.Decoders.FirstOrDefault(choice => choice.Name == settings.Protocol)
+                          ?? throw new InvalidDataException("No decoder plug-in found decodes " + settings.Protocol + ", which " + path + " sets up.");
+            Decoders.SelectedDecoder = decoder;
+            Configure(decoder, settings);
+        }
+
+        /// <summary>Sets the decoder up with a plug-in of its own.</summary>
+        private void Configure(SerialDecoderChoiceViewModel decoder, SerialDecoderSettings settings)
+        {
+            Configuration = decoder == null ? null
+                : new SerialDecodingConfigurationViewModel((IProtocolPlugin)Activator.CreateInstance(decoder.Plugin.GetType()), _scope.Channels.Select(channel => channel.Name), settings);
+        }
+
+        private void AddDecoder()
+        {
+            Tables.Add(new SerialDecodingTableViewModel(_scope, new SerialDecoder(Configuration.Plugin, Configuration.Settings)));
+            Decoders.SelectedDecoder = null;
+        }
+    }
+}
