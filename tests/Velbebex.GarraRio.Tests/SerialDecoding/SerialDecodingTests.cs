@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Velbebex.Common.Types;
+using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.ViewModels.SerialDecoding.Table;
+using Velbebex.ViewModels.SerialDecoding.Wizard;
+using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
+using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOptions;
+using Xunit;
+using static Velbebex.GarraRio.ProtocolDecoderPlugins.Tests.Frames;
+
+namespace Velbebex.GarraRio.Tests.SerialDecoding
+{
+    /// <summary>
+    /// Serial decoding through its view models: a decoder chosen among the plug-ins in the output folder, set up
+    /// in the wizard, decodes the capture the scope model shows into its table.
+    /// </summary>
+    public class SerialDecodingTests : IDisposable
+    {
+        /// <summary>0.2 µs a sample: 100 samples a bit at 50 000 baud, 10 at CAN's 500 kbit/s.</summary>
+        private const double Interval = 0.2e-6;
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-decoding-" + Guid.NewGuid().ToString("N"));
+
+        public SerialDecodingTests()
+        {
+            Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void ADecoderChosenAndSetUpInTheWizard_TablesThePacketsOfTheCapture_ThroughItsFilter()
+        {
+            var uart = Line(UartFrame('H') + "11" + UartFrame('i') + "11" + UartFrame('!') + "11", 100, 3.3, 0);
+            var can = Line(CanFrame(0x123, false, false, new byte[] { 0xDE, 0xAD }) + CanFrame(0x12345678, true, false, new byte[] { 0x01 })
+                           + CanFrame(0x456, false, true, new byte[0]), 10, 2.5, 3.5);
+            var wizard = Wizard(ScopeShowing(uart, can));
+
+            var configuration = Choose(wizard, "RS232/UART");
+            Assert.Equal("A", configuration.Inputs.Single().Source);
+            configuration.Inputs[0].Threshold = 1.5;
+            Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+            wizard.Finish.Execute(null);
+            configuration = Choose(wizard, "CAN High");
+            configuration.Inputs[0].DataSources.Single(source => source.Name == "B").Choose.Execute(null);
+            wizard.Finish.Execute(null);
+
+            var uartTable = wizard.Tables[0];
+            Assert.Equal(new[] { "Start time (s)", "Packet", "Start Bit", "Data bytes", "Parity Bits", "Stop Bits", "Error" }, uartTable.Headings);
+            Assert.Equal(new[] { "0x48", "0x69", "0x21" }, Cells(uartTable, "Data bytes"));
+            uartTable.DisplayType = "ASCII";
+            var add = uartTable.Filter.AddFilter;
+            add.Column = add.Columns.Single(column => column.Name == "Data bytes");
+            add.Operator = ComparisonKind.NotEqual;
+            add.Query = "i";
+            add.Add.Execute(null);
+            Assert.Equal(new[] { "H", "!" }, Cells(uartTable, "Data bytes"));
+
+            var canTable = wizard.Tables[1];
+            Assert.Equal(new[] { "Data", "Extended Data", "Remote" }, Cells(canTable, "Packet"));
+            add = canTable.Filter.AddFilter;
+            add.Column = add.Columns.Single(column => column.Name == "ID");
+            add.Operator = ComparisonKind.GreaterThan;
+            add.Query = "0x400";
+            add.Add.Execute(null);
+            Assert.Equal(new[] { "Extended Data", "Remote" }, Cells(canTable, "Packet"));
+            Assert.Equal(new[] { "0x48D", "0x456" }, Cells(canTable, "ID"));
+        }
+
+        [Fact]
+        public void ADecodersAdvancedSetting_ChangesTheResultAsThePluginSays()
+        {
+            // Parity bits that are even parity for 0x41 (two ones) and not for 0x43 (three) on A; a LIN frame whose
+            // checksum is the enhanced sum on B, at 20 000 baud (250 samples a bit).
+            var uart = Line(UartFrame(0x41, "0") + "11" + UartFrame(0x43, "0") + "11", 100, 3.3, 0);
+            var lin = Line(LinFrame(0x10, new byte[] { 0x12, 0x34 }), 250, 12, 0);
+            var wizard = Wizard(ScopeShowing(uart, lin));
+
+            foreach (string parity in new[] { "Even", "Odd" })
+            {
+                var configuration = Choose(wizard, "RS232/UART");
+                Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+                Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value = 1;
+                Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice = parity;
+                wizard.Finish.Execute(null);
+            }
+
+            foreach (string checksum in new[] { null, "Classic - Data Only" })
+            {
+                var configuration = Choose(wizard, "LIN");
+                configuration.Inputs[0].Source = "B";
+                Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 20000;
+                if (checksum != null)
+                    Option<ShortEnumAdvancedOptionViewModel>(configuration, "Checksum").SelectedChoice = checksum;
+                wizard.Finish.Execute(null);
+            }
+
+            Assert.Equal(new[] { "", "Error: Even Parity" }, Cells(wizard.Tables[0], "Error"));
+            Assert.Equal(new[] { "Error: Odd Parity", "" }, Cells(wizard.Tables[1], "Error"));
+            Assert.Equal(new[] { "" }, Cells(wizard.Tables[2], "Error"));
+            Assert.StartsWith("Error: Checksum", Cells(wizard.Tables[3], "Error").Single());
+        }
+
+        [Fact]
+        public void ADecoderSetUpSavedAsATemplate_OpensAgainSetUpAlike()
+        {
+            // RS232 levels on B: a 1 is the low level, so the decoder is inverted; even parity, one parity bit.
+            var rs232 = Line(UartFrame(0x41, "0") + "11" + UartFrame(0x43, "0") + "11", 100, -5, 5);
+            var scope = ScopeShowing(Line("1", 100, 0, 0), rs232);
+            var wizard = Wizard(scope);
+            var configuration = Choose(wizard, "RS232/UART");
+            configuration.Inputs[0].Source = "B";
+            configuration.Inputs[0].Threshold = 0;
+            Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+            Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value = true;
+            Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value = 1;
+            Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice = "Even";
+            var path = Path.Combine(_folder, "rs232" + SerialDecoderSettings.TemplateExtension);
+            wizard.SaveTemplate(path);
+
+            var opened = Wizard(scope);
+            opened.OpenTemplate(path);
+            configuration = opened.Configuration;
+            Assert.Equal("RS232/UART", opened.Decoders.SelectedDecoder.Name);
+            Assert.Equal("B", configuration.Inputs[0].Source);
+            Assert.Equal(0, configuration.Inputs[0].Threshold);
+            Assert.Equal(50000, Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value);
+            Assert.True(Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value);
+            Assert.Equal(1, Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value);
+            Assert.Equal("Even", Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice);
+            opened.Finish.Execute(null);
+            Assert.Equal(new[] { "0x41", "0x43" }, Cells(opened.Tables[0], "Data bytes"));
+            Assert.Equal(new[] { "", "Error: Even Parity" }, Cells(opened.Tables[0], "Error"));
+        }
+
+        [Fact]
+        public void TheTable_ExportsAsItIsShown()
+        {
+            var wizard = Wizard(ScopeShowing(Line(UartFrame('a') + "11" + UartFrame(',') + "11" + UartFrame('"') + "11", 100, 3.3, 0)));
+            Option<BaudRateAdvancedOptionViewModel>(Choose(wizard, "RS232/UART"), "Baud rate").Value = 50000;
+            wizard.Finish.Execute(null);
+            var table = wizard.Tables[0];
+            table.DisplayType = "ASCII";
+            table.Fields.Fields.First(field => field.Name == "Start time (s)").IsEnabled = false;
+            var path = Path.Combine(_folder, "uart.csv");
+
+            table.Export(path);
+
+            Assert.Equal(new[]
+            {
+                "Packet,Start Bit,Data bytes,Parity Bits,Stop Bits,Error",
+                "Data,0,a,,1,",
+                "Data,0,\",\",,1,",
+                "Data,0,\"\"\"\",,1,"
+            }, File.ReadAllLines(path));
+        }
+
+        /// <summary>The line levels of bits, a number of samples each, after two bit times of the level of a 1.</summary>
+        private static double[] Line(string bits, int samplesPerBit, double one, double zero)
+        {
+            return ("11" + bits).SelectMany(bit => Enumerable.Repeat(bit == '1' ? one : zero, samplesPerBit)).ToArray();
+        }
+
+        /// <summary>
+        /// A scope model showing a capture of one buffer, a channel (A, B ...) a line, each held at its last level
+        /// to the length of the longest.
+        /// </summary>
+        private static ScopeModel ScopeShowing(params double[][] lines)
+        {
+            var scope = new DeviceController().ScopeModel;
+            int length = lines.Max(line => line.Length);
+            var channels = lines.Select((line, i) => new ChannelSamples(((char)('A' + i)).ToString(), "V", line.Concat(Enumerable.Repeat(line.Last(), length - line.Length)).ToArray()));
+            var waveform = new WaveformItem(scope.GetSettings(), 1);
+            waveform.Buffers.Add(new WaveformBuffer(Interval, 0, channels.ToList()));
+            scope.Waveform = waveform;
+            return scope;
+        }
+
+        private static SerialDecodingWizardViewModel Wizard(ScopeModel scope)
+        {
+            return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory));
+        }
+
+        private static SerialDecodingConfigurationViewModel Choose(SerialDecodingWizardViewModel wizard, string decoder)
+        {
+            wizard.Decoders.Decoders.Single(choice => choice.Name == decoder).Choose.Execute(null);
+            return wizard.Configuration;
+        }
+
+        private static T Option<T>(SerialDecodingConfigurationViewModel configuration, string header)
+        {
+            return configuration.AdvancedOptions.Select(item => item.Option).OfType<T>().Single(option => ((AdvancedOptionViewModelBase)(object)option).Header == header);
+        }
+
+        private static IEnumerable<string> Cells(SerialDecodingTableViewModel table, string heading)
+        {
+            int column = table.Headings.ToList().IndexOf(heading);
+            return table.Rows.Select(row => row[column]);
+        }
+    }
+}
