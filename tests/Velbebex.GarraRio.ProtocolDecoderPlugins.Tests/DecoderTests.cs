@@ -50,6 +50,18 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.All(packets, p => Assert.Equal("Error: CRC", p.Error));
         }
 
+        [Fact]
+        public void Can_AChannelsOwnThresholdWinsOverThePluginsAndTheCommonOne()
+        {
+            // CAN_H between 0 and 1 V: below the plug-in's 2.7 V, so only the channel's own threshold finds the frame.
+            var wave = new Wave(0.2e-6).Hold(100, 0);
+            foreach (char b in CanFrame(0x123, false, false, new byte[] { 0x55 }))
+                wave.Hold(10, b == '0' ? 1 : 0);
+
+            Assert.Empty(wave.Decode(new CanHighProtocolPlugin(), "threshold=0.5"));
+            Assert.Equal("0x123", wave.Decode(new CanHighProtocolPlugin(), "threshold=5", "threshold.0=0.5").Single().Values["ID"]);
+        }
+
         // ---------- UART ----------
 
         static Wave Uart(double high, double low, params string[] frames)

@@ -163,6 +163,42 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             }, File.ReadAllLines(path));
         }
 
+        [Fact]
+        public void OpeningAFileThatIsNoTemplate_IsRefused_AndTheSetUpStays()
+        {
+            var wizard = Wizard(ScopeShowing(Line("1", 100, 0, 0)));
+            var configuration = Choose(wizard, "LIN");
+            var path = Path.Combine(_folder, "capture.pssx");
+            File.WriteAllText(path, "GarraRio .pssx 1");
+
+            Assert.Throws<InvalidDataException>(() => wizard.OpenTemplate(path));
+            Assert.Same(configuration, wizard.Configuration);
+        }
+
+        [Fact]
+        public void AFilterItem_TakesItsEditsOnUpdate_AndRemovedLetsEveryRowThrough()
+        {
+            var wizard = Wizard(ScopeShowing(Line(UartFrame(1) + "11" + UartFrame(2) + "11" + UartFrame(3) + "11", 100, 3.3, 0)));
+            Option<BaudRateAdvancedOptionViewModel>(Choose(wizard, "RS232/UART"), "Baud rate").Value = 50000;
+            wizard.Finish.Execute(null);
+            var table = wizard.Tables[0];
+            table.DisplayType = "Decimal";
+            var add = table.Filter.AddFilter;
+            add.Column = add.Columns.Single(column => column.Name == "Data bytes");
+            add.Operator = ComparisonKind.GreaterThanOrEqual;
+            add.Query = "2";
+            add.Add.Execute(null);
+            Assert.Equal(new[] { "2", "3" }, Cells(table, "Data bytes"));
+
+            var item = table.Filter.Items.Single();
+            item.Operator = ComparisonKind.LessThan;
+            Assert.Equal(new[] { "2", "3" }, Cells(table, "Data bytes"));
+            item.Update.Execute(null);
+            Assert.Equal(new[] { "1" }, Cells(table, "Data bytes"));
+            item.Remove.Execute(null);
+            Assert.Equal(new[] { "1", "2", "3" }, Cells(table, "Data bytes"));
+        }
+
         /// <summary>The line levels of bits, a number of samples each, after two bit times of the level of a 1.</summary>
         private static double[] Line(string bits, int samplesPerBit, double one, double zero)
         {
