@@ -57,20 +57,12 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             Assert.Equal(new[] { "Start time (s)", "Packet", "Start Bit", "Data bytes", "Parity Bits", "Stop Bits", "Error" }, uartTable.Headings);
             Assert.Equal(new[] { "0x48", "0x69", "0x21" }, Cells(uartTable, "Data bytes"));
             uartTable.DisplayType = "ASCII";
-            var add = uartTable.Filter.AddFilter;
-            add.Column = add.Columns.Single(column => column.Name == "Data bytes");
-            add.Operator = ComparisonKind.NotEqual;
-            add.Query = "i";
-            add.Add.Execute(null);
+            AddFilter(uartTable, "Data bytes", ComparisonKind.NotEqual, "i");
             Assert.Equal(new[] { "H", "!" }, Cells(uartTable, "Data bytes"));
 
             var canTable = wizard.Tables[1];
             Assert.Equal(new[] { "Data", "Extended Data", "Remote" }, Cells(canTable, "Packet"));
-            add = canTable.Filter.AddFilter;
-            add.Column = add.Columns.Single(column => column.Name == "ID");
-            add.Operator = ComparisonKind.GreaterThan;
-            add.Query = "0x400";
-            add.Add.Execute(null);
+            AddFilter(canTable, "ID", ComparisonKind.GreaterThan, "0x400");
             Assert.Equal(new[] { "Extended Data", "Remote" }, Cells(canTable, "Packet"));
             Assert.Equal(new[] { "0x48D", "0x456" }, Cells(canTable, "ID"));
         }
@@ -183,11 +175,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             wizard.Finish.Execute(null);
             var table = wizard.Tables[0];
             table.DisplayType = "Decimal";
-            var add = table.Filter.AddFilter;
-            add.Column = add.Columns.Single(column => column.Name == "Data bytes");
-            add.Operator = ComparisonKind.GreaterThanOrEqual;
-            add.Query = "2";
-            add.Add.Execute(null);
+            AddFilter(table, "Data bytes", ComparisonKind.GreaterThanOrEqual, "2");
             Assert.Equal(new[] { "2", "3" }, Cells(table, "Data bytes"));
 
             var item = table.Filter.Items.Single();
@@ -234,6 +222,16 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         private static T Option<T>(SerialDecodingConfigurationViewModel configuration, string header)
         {
             return configuration.AdvancedOptions.Select(item => item.Option).OfType<T>().Single(option => ((AdvancedOptionViewModelBase)(object)option).Header == header);
+        }
+
+        /// <summary>Sets up a filter item in the add view and adds it.</summary>
+        private static void AddFilter(SerialDecodingTableViewModel table, string heading, ComparisonKind comparison, string query)
+        {
+            var add = table.Filter.AddFilter;
+            add.Column = add.Columns.Single(column => column.Name == heading);
+            add.Operator = comparison;
+            add.Query = query;
+            add.Add.Execute(null);
         }
 
         private static IEnumerable<string> Cells(SerialDecodingTableViewModel table, string heading)

@@ -39,57 +39,54 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOption
         }
     }
 
-    /// <summary>An option that is on or off (the inversion).</summary>
-    public sealed partial class BoolAdvancedOptionViewModel : AdvancedOptionViewModelBase
+    /// <summary>
+    /// An option with a value of its own type, written in the settings as text.
+    /// </summary>
+    public abstract partial class AdvancedOptionViewModelBase<T> : AdvancedOptionViewModelBase
     {
-        private readonly bool _default;
+        private readonly T _default;
+        private readonly Func<string, T> _read;
+        private readonly Func<T, string> _write;
 
-        public BoolAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, bool defaultValue)
+        protected AdvancedOptionViewModelBase(string header, string key, SerialDecoderSettings settings, T defaultValue, Func<string, T> read, Func<T, string> write)
             : base(header, key, settings)
         {
             _default = defaultValue;
+            _read = read;
+            _write = write;
         }
 
-        public bool Value
+        public T Value
         {
-            get => Text == null ? _default : Text == "on";
-            set => Text = value ? "on" : "off";
+            get => Text == null ? _default : _read(Text);
+            set => Text = _write(value);
+        }
+    }
+
+    /// <summary>An option that is on or off (the inversion).</summary>
+    public sealed partial class BoolAdvancedOptionViewModel : AdvancedOptionViewModelBase<bool>
+    {
+        public BoolAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, bool defaultValue)
+            : base(header, key, settings, defaultValue, text => text == "on", value => value ? "on" : "off")
+        {
         }
     }
 
     /// <summary>The baud rate, in bits a second.</summary>
-    public sealed partial class BaudRateAdvancedOptionViewModel : AdvancedOptionViewModelBase
+    public sealed partial class BaudRateAdvancedOptionViewModel : AdvancedOptionViewModelBase<double>
     {
-        private readonly double _default;
-
         public BaudRateAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, double defaultValue)
-            : base(header, key, settings)
+            : base(header, key, settings, defaultValue, text => double.Parse(text, CultureInfo.InvariantCulture), value => value.ToString("R", CultureInfo.InvariantCulture))
         {
-            _default = defaultValue;
-        }
-
-        public double Value
-        {
-            get => Text == null ? _default : double.Parse(Text, CultureInfo.InvariantCulture);
-            set => Text = value.ToString("R", CultureInfo.InvariantCulture);
         }
     }
 
-    /// <summary>A whole number (the bits of a field).</summary>
-    public sealed partial class IntegerAdvancedOptionViewModel : AdvancedOptionViewModelBase
+    /// <summary>A whole number (the bits of a packet or a field).</summary>
+    public sealed partial class IntegerAdvancedOptionViewModel : AdvancedOptionViewModelBase<int>
     {
-        private readonly int _default;
-
         public IntegerAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, int defaultValue)
-            : base(header, key, settings)
+            : base(header, key, settings, defaultValue, text => int.Parse(text, CultureInfo.InvariantCulture), value => value.ToString(CultureInfo.InvariantCulture))
         {
-            _default = defaultValue;
-        }
-
-        public int Value
-        {
-            get => Text == null ? _default : int.Parse(Text, CultureInfo.InvariantCulture);
-            set => Text = value.ToString(CultureInfo.InvariantCulture);
         }
     }
 
