@@ -52,6 +52,14 @@ namespace GarraRio.Wpf.SerialDecoding.Table
             return row.Cells[cellIndex];
         }
 
+        /// <summary>
+        /// The cell of the row index <paramref name="value"/>, as the multi-value form gives it.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return Convert(new[] { value, null }, targetType, parameter, culture);
+        }
+
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
             throw new NotSupportedException();
