@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using NorleFen.Table;
 using Velbebex.Common.Types;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
@@ -23,6 +24,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         /// <summary>0.2 µs a sample: 100 samples a bit at 50 000 baud, 10 at CAN's 500 kbit/s.</summary>
         private const double Interval = 0.2e-6;
 
+        private readonly Tables _tables = new Tables();
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-decoding-" + Guid.NewGuid().ToString("N"));
 
         public SerialDecodingTests()
@@ -54,8 +56,10 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             wizard.Finish.Execute(null);
 
             var uartTable = wizard.Tables[0];
-            Assert.Equal(new[] { "Start time (s)", "Packet", "Start Bit", "Data bytes", "Parity Bits", "Stop Bits", "Error" }, uartTable.Headings);
+            Assert.Equal(new[] { "Start time (s)", "Packet", "Start Bit", "Data bytes", "Parity Bits", "Stop Bits", "Error" }, uartTable.Fields.Fields.Select(field => field.Name));
             Assert.Equal(new[] { "0x48", "0x69", "0x21" }, Cells(uartTable, "Data bytes"));
+            // What the table's view shows: the rows its backend has.
+            Assert.Equal(uartTable.Rows, _tables.Backend(uartTable.MemberId).Rows);
             uartTable.DisplayType = "ASCII";
             AddFilter(uartTable, "Data bytes", ComparisonKind.NotEqual, "i");
             Assert.Equal(new[] { "H", "!" }, Cells(uartTable, "Data bytes"));
@@ -187,6 +191,22 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             Assert.Equal(new[] { "1", "2", "3" }, Cells(table, "Data bytes"));
         }
 
+        [Fact]
+        public void ASortAskedByTheTablesView_OrdersTheRowsByThatColumn()
+        {
+            var wizard = Wizard(ScopeShowing(Line(UartFrame('b') + "11" + UartFrame('c') + "11" + UartFrame('a') + "11", 100, 3.3, 0)));
+            Option<BaudRateAdvancedOptionViewModel>(Choose(wizard, "RS232/UART"), "Baud rate").Value = 50000;
+            wizard.Finish.Execute(null);
+            var table = wizard.Tables[0];
+            var requests = _tables.Backend(table.MemberId).RequestsSender;
+
+            // What the grid sends for a click on the fourth column's header (Data bytes), then a second click.
+            requests.NotifySortingChanged(SortDirection.Ascending, 3);
+            Assert.Equal(new[] { "0x61", "0x62", "0x63" }, Cells(table, "Data bytes"));
+            requests.NotifySortingChanged(SortDirection.Descending, 3);
+            Assert.Equal(new[] { "0x63", "0x62", "0x61" }, _tables.Backend(table.MemberId).Rows.Select(row => row.Cells[3]));
+        }
+
         /// <summary>The line levels of bits, a number of samples each, after two bit times of the level of a 1.</summary>
         private static double[] Line(string bits, int samplesPerBit, double one, double zero)
         {
@@ -208,9 +228,9 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return scope;
         }
 
-        private static SerialDecodingWizardViewModel Wizard(ScopeModel scope)
+        private SerialDecodingWizardViewModel Wizard(ScopeModel scope)
         {
-            return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory));
+            return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory), _tables);
         }
 
         private static SerialDecodingConfigurationViewModel Choose(SerialDecodingWizardViewModel wizard, string decoder)
@@ -236,8 +256,39 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
 
         private static IEnumerable<string> Cells(SerialDecodingTableViewModel table, string heading)
         {
-            int column = table.Headings.ToList().IndexOf(heading);
-            return table.Rows.Select(row => row[column]);
+            int column = table.Fields.Fields.Select(field => field.Name).ToList().IndexOf(heading);
+            return table.Rows.Select(row => row.Cells[column]);
+        }
+
+        /// <summary>The tables' backends as the table views would have them: the rows each was handed last.</summary>
+        private sealed class Tables : TableBackendStore<Tables.Table>
+        {
+            public Table Backend(Guid id) => (Table)GetOrCreateTableBackend(id);
+
+            protected override Table CreateTableBackend(Guid id) => new Table { Id = id };
+
+            public sealed class Table : ITableBackend
+            {
+                public Guid Id { get; set; }
+
+                public ITableRequestsSender RequestsSender { get; } = new TableRequestsSender();
+
+                public ITableRow[] Rows { get; private set; }
+
+                public void UpdateRows(ITableRow[] rows, int[] searchResults) => Rows = rows;
+
+                public void UpdateColumns(IEnumerable<ITableColumn> columns)
+                {
+                }
+
+                public void SelectAndScrollToItem(ITableRow row)
+                {
+                }
+
+                public void NavigateSearchResult(bool backwards)
+                {
+                }
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using NorleFen.Table;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
@@ -7,7 +8,7 @@ namespace Velbebex.ViewModels.SerialDecoding
 {
     /// <summary>
     /// Serial decoding's registrations: the wizard over the scope model, with the decoder plug-ins in the
-    /// program's folder.
+    /// program's folder and the tables' backends.
     /// </summary>
     public static class SerialDecodingRegistrations
     {
@@ -15,7 +16,8 @@ namespace Velbebex.ViewModels.SerialDecoding
         public static void Register()
         {
             VelbebexIoC.Default.Register<SerialDecodingWizardViewModel>().Factory(type => new SerialDecodingWizardViewModel(
-                GarraRio.Bootstrap.Result.DeviceController.ScopeModel, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory)));
+                GarraRio.Bootstrap.Result.DeviceController.ScopeModel, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory),
+                VelbebexIoC.Default.Resolve<ITableBackendStore>()));
         }
     }
 }

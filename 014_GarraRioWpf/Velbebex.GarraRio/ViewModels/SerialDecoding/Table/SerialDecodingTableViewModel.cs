@@ -6,7 +6,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;
+using NorleFen.Table;
 using Velbebex.Common.Types;
+using Velbebex.Common.Types.DataPresentation;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
@@ -20,10 +22,10 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
 {
     /// <summary>
     /// The table of one decoder's packets in the newest buffer of the capture the scope shows: a row a packet
-    /// that the filter lets through, a column a field the fields list shows (the start time, the packet, the
-    /// plug-in's table columns, the error). Values are in each column's display format (the plug-in's), or in
-    /// the one <see cref="DisplayType"/> chosen. <see cref="MemberId"/> names the table's backend, which the view
-    /// attaches to.
+    /// that the filter lets through, in the order the table's view asks for, a cell a column of the fields list
+    /// (the start time, the packet, the plug-in's table columns, the error), each shown or hidden. Values are in
+    /// each column's display format (the plug-in's), or in the one <see cref="DisplayType"/> chosen. The table's
+    /// backend, found by <see cref="MemberId"/>, hands the rows and columns to the view and its sort requests back.
     /// </summary>
     public sealed partial class SerialDecodingTableViewModel : ViewModelBase
     {
@@ -31,23 +33,30 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         public const string StartTimeColumn = "SerialDecoding_Column_StartTime", PacketColumn = "SerialDecoding_Column_Packet", ErrorColumn = "SerialDecoding_Column_Error";
 
         private readonly ScopeModel _scope;
+        private readonly ITableBackend _backend;
         private readonly Dictionary<string, SerialDisplayFormat> _formats;
         private List<DecodedPacket> _packets = new List<DecodedPacket>();
         private string _displayType;
         private double _rowHeightRatio;
+        private string _sortColumn;
+        private bool _sortDescending;
 
-        public SerialDecodingTableViewModel(ScopeModel scope, SerialDecoder decoder)
+        /// <param name="tables">The tables' backends, where the view finds this table's by <see cref="MemberId"/>.</param>
+        public SerialDecodingTableViewModel(ScopeModel scope, SerialDecoder decoder, ITableBackendStore tables)
         {
             _scope = scope;
             Decoder = decoder;
             _formats = decoder.Plugin.TableColumns.ToDictionary(column => column.Key, column => column.Value.DisplayFormat);
-            var columns = new[] { StartTimeColumn, PacketColumn }.Select(key => Column(key, SerialDecodingLocalisations.GetString(key), true))
-                .Concat(decoder.Plugin.TableColumns.Select(column => Column(column.Key, column.Key, column.Value.ShowByDefault)))
-                .Concat(new[] { Column(ErrorColumn, SerialDecodingLocalisations.GetString(ErrorColumn), true) })
+            var columns = new[] { StartTimeColumn, PacketColumn }.Select(key => new SerialDecodingFieldItemViewModel(key, SerialDecodingLocalisations.GetString(key), true))
+                .Concat(decoder.Plugin.TableColumns.Select(column => new SerialDecodingFieldItemViewModel(column.Key, column.Key, column.Value.ShowByDefault)))
+                .Concat(new[] { new SerialDecodingFieldItemViewModel(ErrorColumn, SerialDecodingLocalisations.GetString(ErrorColumn), true) })
                 .ToList();
             Fields = new SerialDecodingFieldsViewModel(columns);
             Filter = new SerialDecodingTableFilterViewModel(columns, UpdateRows);
             RatioChangeRequest = new SerialDecodingCommand(ratio => RowHeightRatio = Convert.ToDouble(ratio, CultureInfo.InvariantCulture));
+            _backend = tables.GetOrCreateTableBackend(MemberId);
+            _backend.UpdateColumns(columns);
+            ShouldDispose(_backend.RequestsSender.SortingChanged.Subscribe(request => Sort(request.ColumnIndex, request.Direction)));
             Refresh();
         }
 
@@ -76,6 +85,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             }
         }
 
+        /// <summary>The table's columns, in order.</summary>
         public SerialDecodingFieldsViewModel Fields { get; }
 
         public SerialDecodingTableFilterViewModel Filter { get; }
@@ -89,11 +99,8 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             private set => SetProperty(ref _rowHeightRatio, value);
         }
 
-        /// <summary>The headings of the columns shown.</summary>
-        public IReadOnlyList<string> Headings { get; private set; } = new string[0];
-
-        /// <summary>The rows shown: a row a packet that the filter lets through, a cell a column shown.</summary>
-        public IReadOnlyList<string[]> Rows { get; private set; } = new string[0][];
+        /// <summary>The rows the backend has: a row a packet the filter lets through, a cell a column of <see cref="Fields"/>.</summary>
+        public IReadOnlyList<ITableRow> Rows { get; private set; } = new ITableRow[0];
 
         /// <summary>
         /// Decodes the newest buffer of the capture the scope shows; no packets without a capture.
@@ -106,32 +113,35 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         }
 
         /// <summary>
-        /// Writes the table as it is shown, its headings and then its rows, as comma-separated values.
+        /// Writes the table as it is shown, the headings of the columns shown and then the rows, as comma-separated
+        /// values.
         /// </summary>
         public void Export(string path)
         {
+            var shown = Enumerable.Range(0, Fields.Fields.Count).Where(column => Fields.Fields[column].IsEnabled).ToList();
             using (var writer = new StreamWriter(path, false, Encoding.UTF8))
             {
-                foreach (var line in new[] { Headings.ToArray() }.Concat(Rows))
-                    writer.WriteLine(string.Join(",", line.Select(Quote)));
+                foreach (var line in new[] { Fields.Fields.Select(field => field.Name).ToArray() }.Concat(Rows.Select(row => row.Cells)))
+                    writer.WriteLine(string.Join(",", shown.Select(column => Quote(line[column]))));
             }
         }
 
-        private SerialDecodingFieldItemViewModel Column(string key, string name, bool isEnabled) => new SerialDecodingFieldItemViewModel(key, name, isEnabled, UpdateRows);
-
         private static string Quote(string cell) => cell.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? cell : "\"" + cell.Replace("\"", "\"\"") + "\"";
+
+        private void Sort(int columnIndex, SortDirection direction)
+        {
+            _sortColumn = Fields.Fields[columnIndex].Key;
+            _sortDescending = direction == SortDirection.Descending;
+            UpdateRows();
+        }
 
         private void UpdateRows()
         {
-            // Called while the constructor makes the filter and the fields: nothing to show yet.
-            if (Fields == null || Filter == null)
-                return;
-            var shown = Fields.Fields.Where(field => field.IsEnabled).ToList();
-            Headings = shown.Select(field => field.Name).ToList();
-            Rows = _packets.Where(packet => Filter.Items.All(item => Matches(item, packet)))
-                .Select(packet => shown.Select(field => Cell(packet, field.Key)).ToArray())
-                .ToList();
-            RaisePropertyChanged(nameof(Headings));
+            var packets = _packets.Where(packet => Filter.Items.All(item => Matches(item, packet))).ToList();
+            if (_sortColumn != null)
+                packets.Sort((first, second) => (_sortDescending ? -1 : 1) * Compare(first, second, _sortColumn));
+            Rows = packets.Select(packet => (ITableRow)new Row(Fields.Fields.Select(field => Cell(packet, field.Key)).ToArray())).ToList();
+            _backend.UpdateRows(Rows.ToArray(), new int[0]);
             RaisePropertyChanged(nameof(Rows));
         }
 
@@ -157,6 +167,19 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             return own == SerialDisplayFormat.None || DisplayType == null ? own : (SerialDisplayFormat)Enum.Parse(typeof(SerialDisplayFormat), DisplayType);
         }
 
+        /// <summary>The number a cell holds: the start time, or a column's bits; null for text.</summary>
+        private static decimal? Value(DecodedPacket packet, string column)
+        {
+            return column == StartTimeColumn ? (decimal)packet.Time : packet.Bits.TryGetValue(column, out string bits) ? Number(bits) : null;
+        }
+
+        /// <summary>Two packets in a column's order: as numbers where both cells hold one, else as text, ignoring case.</summary>
+        private int Compare(DecodedPacket first, DecodedPacket second, string column)
+        {
+            decimal? a = Value(first, column), b = Value(second, column);
+            return a != null && b != null ? a.Value.CompareTo(b.Value) : string.Compare(Cell(first, column), Cell(second, column), StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>
         /// Whether a filter item lets a packet through: numbers are compared where the column holds one (the
         /// start time, bits) and the query reads as one (0x... in hex, bits in a binary column, else decimal);
@@ -167,7 +190,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             if (item.Column == null || string.IsNullOrEmpty(item.Query))
                 return true;
             string key = item.Column.Key;
-            decimal? value = key == StartTimeColumn ? (decimal)packet.Time : packet.Bits.TryGetValue(key, out string bits) ? Number(bits) : null;
+            decimal? value = Value(packet, key);
             decimal? query = Number(item.Query.Trim(), _formats.ContainsKey(key) ? Format(key) : SerialDisplayFormat.Decimal);
             int order = value != null && query != null ? value.Value.CompareTo(query.Value) : string.Compare(Cell(packet, key), item.Query, StringComparison.OrdinalIgnoreCase);
             switch (item.Operator)
@@ -197,6 +220,14 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             if (format == SerialDisplayFormat.Binary)
                 return Number(query);
             return decimal.TryParse(query, NumberStyles.Float, CultureInfo.InvariantCulture, out decimal number) ? number : (decimal?)null;
+        }
+
+        /// <summary>A row of the table: the text of each cell.</summary>
+        private sealed class Row : ITableRow
+        {
+            public Row(string[] cells) => Cells = cells;
+
+            public string[] Cells { get; }
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
+using NorleFen.Table;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
@@ -22,12 +23,15 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
     public sealed partial class SerialDecodingWizardViewModel : ViewModelBase
     {
         private readonly ScopeModel _scope;
+        private readonly ITableBackendStore _tables;
         private readonly SerialDecodingCommand _finish;
         private SerialDecodingConfigurationViewModel _configuration;
 
-        public SerialDecodingWizardViewModel(ScopeModel scope, IEnumerable<IProtocolPlugin> plugins)
+        /// <param name="tables">The tables' backends, which hand the decode tables to their views.</param>
+        public SerialDecodingWizardViewModel(ScopeModel scope, IEnumerable<IProtocolPlugin> plugins, ITableBackendStore tables)
         {
             _scope = scope;
+            _tables = tables;
             Decoders = new SerialDecodingDecodersViewModel(plugins);
             ShouldDispose(Decoders.AttachMethodUp(() => Decoders.SelectedDecoder, decoder => Configure(decoder, null)));
             _finish = new SerialDecodingCommand(_ => AddDecoder(), _ => Configuration != null);
@@ -80,7 +84,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
 
         private void AddDecoder()
         {
-            Tables.Add(new SerialDecodingTableViewModel(_scope, new SerialDecoder(Configuration.Plugin, Configuration.Settings)));
+            Tables.Add(new SerialDecodingTableViewModel(_scope, new SerialDecoder(Configuration.Plugin, Configuration.Settings), _tables));
             Decoders.SelectedDecoder = null;
         }
     }

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using NorleFen.Table;
+using Velbebex.Common.Types.DataPresentation;
 using Velbebex.MVVM.Base;
 
 namespace Velbebex.ViewModels.SerialDecoding.Table.Controls.Fields
 {
     /// <summary>
-    /// The columns a decode table can show, each shown or hidden.
+    /// The columns of a decode table, each shown or hidden.
     /// </summary>
     public sealed partial class SerialDecodingFieldsViewModel : ViewModelBase
     {
@@ -20,21 +22,21 @@ namespace Velbebex.ViewModels.SerialDecoding.Table.Controls.Fields
 
     /// <summary>
     /// One column of a decode table: its key (a plug-in's column, or the key of the table's own), its heading,
-    /// and whether it is shown.
+    /// and whether it is shown, which the table's view follows.
     /// </summary>
-    public sealed partial class SerialDecodingFieldItemViewModel : ViewModelBase
+    public sealed partial class SerialDecodingFieldItemViewModel : ViewModelBase, ITableColumn, IColumnEnabledDescriptor
     {
-        private readonly Action _changed;
         private bool _isEnabled;
 
-        /// <param name="changed">Called when the column is shown or hidden.</param>
-        public SerialDecodingFieldItemViewModel(string key, string name, bool isEnabled, Action changed)
+        public SerialDecodingFieldItemViewModel(string key, string name, bool isEnabled)
         {
             Key = key;
             Name = name;
             _isEnabled = isEnabled;
-            _changed = changed;
         }
+
+        /// <inheritdoc />
+        public event Action<bool> EnabledChanged;
 
         public string Key { get; }
 
@@ -46,8 +48,15 @@ namespace Velbebex.ViewModels.SerialDecoding.Table.Controls.Fields
             set
             {
                 if (SetProperty(ref _isEnabled, value))
-                    _changed();
+                    EnabledChanged?.Invoke(value);
             }
         }
+
+        string ITableColumn.DisplayName => Name;
+
+        /// <summary>The start time to the right, as numbers are; the rest to the left.</summary>
+        TextAlignment ITableColumn.Alignment => Key == SerialDecodingTableViewModel.StartTimeColumn ? TextAlignment.Right : TextAlignment.Left;
+
+        IColumnEnabledDescriptor ITableColumn.EnabledDescriptor => this;
     }
 }
