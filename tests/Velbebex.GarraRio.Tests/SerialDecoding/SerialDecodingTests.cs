@@ -138,24 +138,31 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         [Fact]
-        public void TheTable_ExportsAsItIsShown()
+        public void TheTablesOfTheDecodersNamed_ExportAsTheyAreShown()
         {
-            var wizard = Wizard(ScopeShowing(Line(UartFrame('a') + "11" + UartFrame(',') + "11" + UartFrame('"') + "11", 100, 3.3, 0)));
+            var uart = Line(UartFrame('a') + "11" + UartFrame(',') + "11" + UartFrame('"') + "11", 100, 3.3, 0);
+            var wizard = Wizard(ScopeShowing(uart, Line(LinFrame(0x10, new byte[] { 0x12 }), 250, 12, 0)));
             Option<BaudRateAdvancedOptionViewModel>(Choose(wizard, "RS232/UART"), "Baud rate").Value = 50000;
+            wizard.Finish.Execute(null);
+            var configuration = Choose(wizard, "LIN");
+            configuration.Inputs[0].Source = "B";
             wizard.Finish.Execute(null);
             var table = wizard.Tables[0];
             table.DisplayType = "ASCII";
             table.Fields.Fields.First(field => field.Name == "Start time (s)").IsEnabled = false;
-            var path = Path.Combine(_folder, "uart.csv");
+            var path = Path.Combine(_folder, "decoders.csv");
 
-            table.Export(path);
+            Assert.Equal(new[] { "RS232/UART", "LIN" }, wizard.DecoderNames);
+            wizard.Export(new[] { "RS232/UART" }, path);
 
             Assert.Equal(new[]
             {
+                "RS232/UART",
                 "Packet,Start Bit,Data bytes,Parity Bits,Stop Bits,Error",
                 "Data,0,a,,1,",
                 "Data,0,\",\",,1,",
-                "Data,0,\"\"\"\",,1,"
+                "Data,0,\"\"\"\",,1,",
+                ""
             }, File.ReadAllLines(path));
         }
 

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Input;
 using NorleFen.Table;
 using Velbebex.Common.Types;
@@ -116,14 +115,11 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         /// Writes the table as it is shown, the headings of the columns shown and then the rows, as comma-separated
         /// values.
         /// </summary>
-        public void Export(string path)
+        internal void Export(TextWriter writer)
         {
             var shown = Enumerable.Range(0, Fields.Fields.Count).Where(column => Fields.Fields[column].IsEnabled).ToList();
-            using (var writer = new StreamWriter(path, false, Encoding.UTF8))
-            {
-                foreach (var line in new[] { Fields.Fields.Select(field => field.Name).ToArray() }.Concat(Rows.Select(row => row.Cells)))
-                    writer.WriteLine(string.Join(",", shown.Select(column => Quote(line[column]))));
-            }
+            foreach (var line in new[] { Fields.Fields.Select(field => field.Name).ToArray() }.Concat(Rows.Select(row => row.Cells)))
+                writer.WriteLine(string.Join(",", shown.Select(column => Quote(line[column]))));
         }
 
         private static string Quote(string cell) => cell.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? cell : "\"" + cell.Replace("\"", "\"\"") + "\"";

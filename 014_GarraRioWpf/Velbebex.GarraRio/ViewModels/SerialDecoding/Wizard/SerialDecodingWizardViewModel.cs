@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Input;
 using NorleFen.Table;
 using Velbebex.GarraRio;
@@ -73,6 +74,26 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
                           ?? throw new InvalidDataException("No decoder plug-in found decodes " + settings.Protocol + ", which " + path + " sets up.");
             Decoders.SelectedDecoder = decoder;
             Configure(decoder, settings);
+        }
+
+        /// <summary>The names of the decoders set up, which an export action offers.</summary>
+        public IEnumerable<string> DecoderNames => Tables.Select(table => table.Name);
+
+        /// <summary>
+        /// Writes the tables of the decoders named, as they are shown, to one file: for each, its name on a line of
+        /// its own, then the table as comma-separated values, then an empty line.
+        /// </summary>
+        public void Export(IReadOnlyList<string> decoders, string path)
+        {
+            using (var writer = new StreamWriter(path, false, Encoding.UTF8))
+            {
+                foreach (var table in Tables.Where(table => decoders.Contains(table.Name)))
+                {
+                    writer.WriteLine(table.Name);
+                    table.Export(writer);
+                    writer.WriteLine();
+                }
+            }
         }
 
         /// <summary>Sets the decoder up with a plug-in of its own.</summary>
