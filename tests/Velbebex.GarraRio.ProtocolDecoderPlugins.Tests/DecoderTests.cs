@@ -141,19 +141,6 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 
         // ---------- I2C ----------
 
-        class I2cBus
-        {
-            public readonly Wave Wave = new Wave(1e-6).Hold(8, 3.3, 3.3);
-            double sda = 3.3;
-            public I2cBus Start() { Wave.Hold(4, 0, 3.3).Hold(2, 0, 0); sda = 0; return this; }
-            public I2cBus Bits(string bits)
-            {
-                foreach (char b in bits) { sda = b == '1' ? 3.3 : 0; Wave.Hold(2, sda, 0).Hold(4, sda, 3.3).Hold(2, sda, 0); }
-                return this;
-            }
-            public I2cBus Stop() { Wave.Hold(2, 0, 0).Hold(4, 0, 3.3).Hold(8, 3.3, 3.3); return this; }
-        }
-
         [Fact]
         public void I2c_DecodesAddressesDataAndReservedAddressLabels()
         {

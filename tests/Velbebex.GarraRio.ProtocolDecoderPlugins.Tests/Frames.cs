@@ -54,4 +54,18 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
                 + string.Concat(data.Select(b => UartFrame(b))) + UartFrame(checksum) + new string('1', 12);
         }
     }
+
+    /// <summary>An I2C bus at 1 µs a sample (SDA, SCL): STARTs, bits clocked 8 samples each, STOPs.</summary>
+    class I2cBus
+    {
+        public readonly Wave Wave = new Wave(1e-6).Hold(8, 3.3, 3.3);
+        double sda = 3.3;
+        public I2cBus Start() { Wave.Hold(4, 0, 3.3).Hold(2, 0, 0); sda = 0; return this; }
+        public I2cBus Bits(string bits)
+        {
+            foreach (char b in bits) { sda = b == '1' ? 3.3 : 0; Wave.Hold(2, sda, 0).Hold(4, sda, 3.3).Hold(2, sda, 0); }
+            return this;
+        }
+        public I2cBus Stop() { Wave.Hold(2, 0, 0).Hold(4, 0, 3.3).Hold(8, 3.3, 3.3); return this; }
+    }
 }

@@ -22,6 +22,9 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 
         public double[] Last { get { return rows[rows.Count - 1]; } }
 
+        /// <summary>The samples of one channel.</summary>
+        public double[] Samples(int channel) { return rows.Select(r => r[channel]).ToArray(); }
+
         public List<DecodedPacket> Decode(IProtocolPlugin plugin, params string[] options)
         {
             var channels = Enumerable.Range(0, rows.Min(r => r.Length)).Select(c => rows.Select(r => r[c]).ToArray()).ToArray();

@@ -11,6 +11,7 @@ using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOptions;
 using Xunit;
+using Velbebex.GarraRio.ProtocolDecoderPlugins.Tests;
 using static Velbebex.GarraRio.ProtocolDecoderPlugins.Tests.Frames;
 
 namespace Velbebex.GarraRio.Tests.SerialDecoding
@@ -75,10 +76,11 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         public void ADecodersAdvancedSetting_ChangesTheResultAsThePluginSays()
         {
             // Parity bits that are even parity for 0x41 (two ones) and not for 0x43 (three) on A; a LIN frame whose
-            // checksum is the enhanced sum on B, at 20 000 baud (250 samples a bit).
+            // checksum is the enhanced sum on B, at 20 000 baud (250 samples a bit); an I2C read from 0x50 on C and D.
             var uart = Line(UartFrame(0x41, "0") + "11" + UartFrame(0x43, "0") + "11", 100, 3.3, 0);
             var lin = Line(LinFrame(0x10, new byte[] { 0x12, 0x34 }), 250, 12, 0);
-            var wizard = Wizard(ScopeShowing(uart, lin));
+            var i2c = new I2cBus().Start().Bits("1010000" + "1" + "0").Bits(Wave.Bits(0x3C, 8) + "1").Stop().Wave;
+            var wizard = Wizard(ScopeShowing(uart, lin, i2c.Samples(0), i2c.Samples(1)));
 
             foreach (string parity in new[] { "Even", "Odd" })
             {
@@ -99,10 +101,22 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
                 wizard.Finish.Execute(null);
             }
 
+            foreach (string addresses in new[] { null, "7 Bit Address" })
+            {
+                var configuration = Choose(wizard, "I2C");
+                configuration.Inputs[0].Source = "C";
+                configuration.Inputs[1].Source = "D";
+                if (addresses != null)
+                    Option<ShortEnumAdvancedOptionViewModel>(configuration, "Display Address as").SelectedChoice = addresses;
+                wizard.Finish.Execute(null);
+            }
+
             Assert.Equal(new[] { "", "Error: Even Parity" }, Cells(wizard.Tables[0], "Error"));
             Assert.Equal(new[] { "Error: Odd Parity", "" }, Cells(wizard.Tables[1], "Error"));
             Assert.Equal(new[] { "" }, Cells(wizard.Tables[2], "Error"));
             Assert.StartsWith("Error: Checksum", Cells(wizard.Tables[3], "Error").Single());
+            Assert.Equal("0xA1", Cells(wizard.Tables[4], "Address").First());
+            Assert.Equal("0x50", Cells(wizard.Tables[5], "Address").First());
         }
 
         [Fact]
