@@ -82,6 +82,7 @@ namespace Velbebex.ViewModels
         public static void RegisterModelTypes()
         {
             ChannelOptions.ChannelOptionsRegistrations.Register();
+            SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
         }
 
