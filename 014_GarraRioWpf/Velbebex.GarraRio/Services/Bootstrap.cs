@@ -1,6 +1,8 @@
 using Velbebex.MVVM.IoC;
 using Velbebex.Common.Types.Events;
 using Velbebex.Services.EventPublishers;
+using Velbebex.Common.Types.Printing;
+using Velbebex.Services.Feedback;
 
 namespace Velbebex.Services
 {
@@ -16,6 +18,8 @@ namespace Velbebex.Services
         public static void RegisterTypes()
         {
             VelbebexIoC.Default.Register<IEventPublisher, EventPublisher>();
+            VelbebexIoC.Default.Register<IUsageTimeService, UsageTimeService>().PreCreateInstance();
+            VelbebexIoC.Default.Register<IImageFactory, ImageFactory>();
             RegisterAreaServices();
         }
 

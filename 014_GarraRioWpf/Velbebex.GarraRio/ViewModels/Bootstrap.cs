@@ -83,6 +83,7 @@ namespace Velbebex.ViewModels
         {
             MainWindow.MainWindowRegistrations.Register();
             ChannelOptions.ChannelOptionsRegistrations.Register();
+            SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
         }
 

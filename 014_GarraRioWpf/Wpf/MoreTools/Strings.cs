@@ -34,14 +34,4 @@ namespace GarraRio.Wpf.MoreTools
 
         private static string Get(string key) => VelbebexIoC.Default.Resolve<Localizer>().GetString(key);
     }
-
-    /// <summary>
-    /// The keys of the tools' labels that the tools panel's waveform library and manager tiles show.
-    /// </summary>
-    internal static class ResourceServices
-    {
-        public const string WAVEFORM_LIBRARY_READER_TITLE = "WaveformLibraryReaderTitle";
-
-        public const string WAVEFORM_MANAGER_TOOL_TITLE = "WaveformManagerToolTitle";
-    }
 }

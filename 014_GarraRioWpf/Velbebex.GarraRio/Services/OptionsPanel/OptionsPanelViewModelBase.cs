@@ -4,18 +4,25 @@ using Velbebex.Services.Layouts;
 namespace Velbebex.Services.OptionsPanel
 {
     /// <summary>
-    /// A panel the main window's options panel shows: the channel, timebase, trigger and tools' options.
-    /// The panel is made when it opens and disposed when it closes.
+    /// The base of an options panel's view model (the channel, timebase, trigger and tools' options): whether
+    /// the panel shows a feature still in beta, and where the panels stand. The panel is made when it opens and
+    /// disposed when it closes.
     /// </summary>
     public abstract partial class OptionsPanelViewModelBase : ViewModelBase
     {
-        /// <summary>
-        /// The text that marks the panel as a beta feature; null or empty for a panel that is not one.
-        /// </summary>
-        public virtual string BetaFeature => null;
+        private string _betaFeature = string.Empty;
 
-        /// <summary>Where the panel opens, as the layout gave it when the panel opened.</summary>
-        public PanelPosition PanelsPosition { get; internal set; } = PanelPosition.Docked;
+        /// <summary>
+        /// The beta feature the panel offers; empty when it offers none.
+        /// </summary>
+        public string BetaFeature
+        {
+            get => _betaFeature;
+            protected set => SetProperty(ref _betaFeature, value ?? string.Empty);
+        }
+
+        /// <summary>Where the options panels are shown, as the layout gave it when the panel opened.</summary>
+        public PanelPosition PanelsPosition { get; internal set; } = LayoutPreferences.Instance.PanelsPosition;
 
         /// <summary>
         /// What the panel shows beside its own options: the view model of the area whose options these are;
