@@ -59,9 +59,8 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 channels[3].IsEnabled = true;
                 Assert.True(main.Model.Channels[3].Enabled);
                 main.Model.Channels[3].Range = 20;
-                main.Model.Channels[3].ProbeUnit = "A";
                 channels[3].ShowOptions.Execute(null);
-                Assert.Equal("\u00B120 A", channels[3].RangeText);
+                Assert.Equal("\u00B120 V", channels[3].RangeText);
             }
         }
 

@@ -8,8 +8,9 @@ using Velbebex.ViewModels.MainWindow;
 namespace Velbebex.GarraRio.Tests.MainWindow
 {
     /// <summary>
-    /// The main window's view model as the program makes it, over a device controller of its own, with its
-    /// layout in a file of the test's and the synchronizer's main thread given by the test.
+    /// The main window's view model as the program makes it, over the device controller the model's bootstrap
+    /// makes and the view models registered with it, with its layout in a file of the test's and the
+    /// synchronizer's main thread given by the test.
     /// </summary>
     internal sealed class MainWindowUnderTest : IDisposable
     {
@@ -47,7 +48,9 @@ namespace Velbebex.GarraRio.Tests.MainWindow
 
         private MainWindowViewModel Start(IScheduler scheduler)
         {
-            Controller = new DeviceController();
+            Bootstrap.PreRun();
+            Controller = Bootstrap.CreateDeviceController();
+            Velbebex.ViewModels.Bootstrap.RegisterModelTypes();
             Events = new EventPublisher();
             return new MainWindowViewModel(Controller, LayoutPreferences.Load(LayoutPath), scheduler ?? ImmediateScheduler.Instance, Events);
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.Services.Layouts;
+using ChannelOptionsViewModel = Velbebex.ViewModels.ChannelOptions.ChannelOptionsViewModel;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
@@ -24,6 +25,8 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 channels[1].ShowOptions.Execute(null);
                 var panelB = Assert.IsType<ChannelOptionsPanelViewModel>(optionsPanel.Panel);
                 Assert.Same(main.Model.Channels[1], panelB.Channel);
+                // Its options are area 25's channel options of channel B.
+                Assert.Equal("B", Assert.IsType<ChannelOptionsViewModel>(panelB.Options).Name);
                 Assert.Equal(new[] { "B" }, channels.Where(c => c.IsSelected).Select(c => c.Name));
                 panelB.Selected.Execute(null);
                 Assert.True(panelB.IsSelected);
