@@ -16,6 +16,7 @@ namespace Velbebex.GarraRio
     public sealed partial class ScopeModel
     {
         private WaveformItem _liveWaveform;
+        private WaveformItem _waveform;
 
         internal ScopeModel(DeviceController controller)
         {
@@ -32,7 +33,15 @@ namespace Velbebex.GarraRio
         public DeviceInstanceState State { get; internal set; }
 
         /// <summary>The capture shown: the one being made on the device, or the one last loaded.</summary>
-        public WaveformItem Waveform { get; internal set; }
+        public WaveformItem Waveform
+        {
+            get => _waveform;
+            internal set
+            {
+                _waveform = value;
+                WaveformChanged?.Invoke(this, System.EventArgs.Empty);
+            }
+        }
 
         /// <summary>Opens files into the scope, as the menu and the command line do.</summary>
         public ProgressiveScopeFileModel ProgressiveScopeFileModel { get; }
