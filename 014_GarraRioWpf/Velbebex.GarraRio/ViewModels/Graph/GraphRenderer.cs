@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.ViewModels.Rulers;
+
+namespace Velbebex.ViewModels.Graph
+{
+    /// <summary>
+    /// Draws a graph: the grid of ten divisions across and eight up, each channel shown as a line through its
+    /// samples, the rulers and the zoom rectangle being marked out.
+    /// </summary>
+    internal static class GraphRenderer
+    {
+        public static readonly Color Background = Color.FromArgb(255, 24, 24, 28);
+        public static readonly Color GridColour = Color.FromArgb(255, 70, 70, 78);
+        public static readonly Color AxisColour = Color.FromArgb(255, 120, 120, 130);
+        public static readonly Color TimeRulerColour = Color.FromArgb(255, 230, 230, 230);
+        public static readonly Color PhaseRulerColour = Color.FromArgb(255, 200, 120, 255);
+        public static readonly Color ZoomColour = Color.FromArgb(255, 255, 255, 255);
+
+        /// <summary>The colour of a channel's trace and rulers: A blue, B red, C green, D yellow; others grey.</summary>
+        public static Color ChannelColour(string channel)
+        {
+            switch (channel)
+            {
+                case "A":
+                    return Color.FromArgb(255, 40, 120, 255);
+                case "B":
+                    return Color.FromArgb(255, 240, 50, 50);
+                case "C":
+                    return Color.FromArgb(255, 50, 200, 60);
+                case "D":
+                    return Color.FromArgb(255, 240, 210, 40);
+                default:
+                    return Color.FromArgb(255, 170, 170, 170);
+            }
+        }
+
+        public static GraphImage Render(GraphViewModel graph)
+        {
+            int width = (int)graph.Size.Width, height = (int)graph.Size.Height;
+            var image = new GraphImage(width, height, Background);
+            DrawGrid(graph, image);
+
+            var buffer = graph.Buffer;
+            if (buffer != null)
+            {
+                foreach (var channel in graph.ShownChannels)
+                    DrawChannel(graph, image, buffer, channel);
+            }
+
+            DrawRulers(graph, image);
+            if (graph.ZoomRectangle.HasValue)
+            {
+                var (first, second) = graph.ZoomRectangle.Value;
+                image.DrawRectangle(Math.Min(first.X, second.X), Math.Min(first.Y, second.Y),
+                    Math.Abs(second.X - first.X) + 1, Math.Abs(second.Y - first.Y) + 1, ZoomColour);
+            }
+
+            return image;
+        }
+
+        /// <summary>
+        /// A whole buffer in small, each channel over its whole range: a thumbnail or a zoom overview.
+        /// </summary>
+        public static GraphImage RenderWhole(WaveformBuffer buffer, IEnumerable<ChannelSamples> channels, Func<string, double> rangeOf, int width, int height)
+        {
+            var image = new GraphImage(width, height, Background);
+            image.DrawHorizontalLine((height - 1) / 2, GridColour, 2);
+            if (buffer == null || buffer.SampleCount < 2)
+                return image;
+            foreach (var channel in channels)
+            {
+                var range = rangeOf(channel.Name);
+                var colour = ChannelColour(channel.Name);
+                double lastX = 0, lastY = 0;
+                for (var i = 0; i < channel.Samples.Length; i++)
+                {
+                    double x = (double)i / (buffer.SampleCount - 1) * (width - 1);
+                    double y = (1 - (channel.Samples[i] / range + 1) / 2) * (height - 1);
+                    if (i > 0)
+                        image.DrawLine(lastX, lastY, x, y, colour);
+                    lastX = x;
+                    lastY = y;
+                }
+            }
+
+            return image;
+        }
+
+        /// <summary>
+        /// The grid moves with zoom and pan: its lines are the divisions of the whole buffer and range, the
+        /// zero line (the middle of every channel's range) and the trigger's time drawn brighter.
+        /// </summary>
+        private static void DrawGrid(GraphViewModel graph, GraphImage image)
+        {
+            for (var i = 0; i <= 10; i++)
+                image.DrawVerticalLine((int)Math.Round(graph.FractionToPixelX(i / 10.0)), GridColour, 2);
+            for (var i = 0; i <= 8; i++)
+                image.DrawHorizontalLine((int)Math.Round(graph.FractionToPixelY(i / 8.0)), i == 4 ? AxisColour : GridColour, 2);
+            var (start, end) = graph.TimeSpan;
+            if (start < 0 && end > 0)
+                image.DrawVerticalLine((int)Math.Round(graph.TimeToPixel(0)), AxisColour, 2);
+        }
+
+        private static void DrawChannel(GraphViewModel graph, GraphImage image, WaveformBuffer buffer, ChannelSamples channel)
+        {
+            var colour = ChannelColour(channel.Name);
+            var range = graph.RangeOf(channel.Name);
+            var samples = channel.Samples;
+            double previousX = 0, previousY = 0;
+            for (var i = 0; i < samples.Length; i++)
+            {
+                var x = graph.TimeToPixel(buffer.TimeAt(i));
+                var y = graph.ValueToPixel(samples[i], range);
+                if (i > 0)
+                    image.DrawLine(previousX, previousY, x, y, colour);
+                else if (samples.Length == 1)
+                    image.SetPixel((int)Math.Round(x), (int)Math.Round(y), colour);
+                previousX = x;
+                previousY = y;
+            }
+        }
+
+        private static void DrawRulers(GraphViewModel graph, GraphImage image)
+        {
+            foreach (var ruler in graph.Rulers.Handles)
+            {
+                var position = (int)Math.Round(graph.Rulers.PixelOf(ruler));
+                if (ruler.IsVertical)
+                    image.DrawVerticalLine(position, ruler.Kind == RulerKind.Phase ? PhaseRulerColour : TimeRulerColour, 4);
+                else
+                    image.DrawHorizontalLine(position, ChannelColour(ruler.Channel), 4);
+            }
+        }
+    }
+}

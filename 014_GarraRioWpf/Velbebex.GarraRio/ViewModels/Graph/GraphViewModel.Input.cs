@@ -1,0 +1,231 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.Common.Types.Mouse;
+using Velbebex.Common.Types.Touch;
+using Velbebex.ViewModels.Rulers;
+using Cursors = NorleFen.Drawing.Cursors;
+
+namespace Velbebex.ViewModels.Graph
+{
+    /// <summary>
+    /// The mouse, touch and stylus over the graph. A press on a ruler drags it; elsewhere a drag pans a zoomed
+    /// graph, or on a graph not zoomed marks out a rectangle to zoom to. A click without a drag shows the time
+    /// and each channel's value there; the wheel zooms the time axis about the mouse; a double click shows the
+    /// whole buffer again.
+    /// </summary>
+    public sealed partial class GraphViewModel
+    {
+        /// <summary>Pixels the mouse moves with the button down before a press becomes a drag.</summary>
+        private const int DragThreshold = 3;
+
+        private enum Drag
+        {
+            None,
+            Pressed,
+            Pan,
+            Zoom,
+            Ruler,
+        }
+
+        private Drag _drag;
+        private Point _pressPoint;
+        private Point _lastPoint;
+        private RulerHandle _dragged;
+        private Cursors _cursor;
+        private bool _clickInfoVisibility;
+        private Point _tooltipLocation;
+        private string _clickInfo;
+
+        public ICommand MouseEvent { get; private set; }
+
+        public ICommand WheelScrollEvent { get; private set; }
+
+        public ICommand MouseDoubleClick { get; private set; }
+
+        public ICommand EnterEvent { get; private set; }
+
+        public ICommand LeaveEvent { get; private set; }
+
+        public ICommand TouchEnterEvent { get; private set; }
+
+        public ICommand TouchMoveEvent { get; private set; }
+
+        public ICommand TouchLeaveEvent { get; private set; }
+
+        /// <summary>True from a press until its release: the view keeps the mouse and the release to itself.</summary>
+        public bool IsToolInProgress => _drag != Drag.None;
+
+        /// <summary>The cursor over the graph: what a press there would do.</summary>
+        public Cursors Cursor
+        {
+            get => _cursor;
+            private set => SetProperty(ref _cursor, value);
+        }
+
+        /// <summary>True while the values at the last click are shown.</summary>
+        public bool ClickInfoVisibility
+        {
+            get => _clickInfoVisibility;
+            private set => SetProperty(ref _clickInfoVisibility, value);
+        }
+
+        /// <summary>Where the values at the last click are shown (device pixels).</summary>
+        public Point TooltipLocation
+        {
+            get => _tooltipLocation;
+            private set => SetProperty(ref _tooltipLocation, value);
+        }
+
+        /// <summary>The time of the last click and each channel's value there, a line each.</summary>
+        public string ClickInfo
+        {
+            get => _clickInfo;
+            private set => SetProperty(ref _clickInfo, value);
+        }
+
+        /// <summary>The two corners of the zoom rectangle being marked out; null while there is none.</summary>
+        internal (Point First, Point Second)? ZoomRectangle { get; private set; }
+
+        private void CreateInputCommands()
+        {
+            MouseEvent = new RelayCommand<MouseInput>(OnMouse);
+            WheelScrollEvent = new RelayCommand<MouseInput>(input => ZoomAt(input.Location, input.Delta > 0 ? 2 : 0.5, 1));
+            MouseDoubleClick = new RelayCommand<MouseInput>(input => ResetZoom.Execute(null));
+            EnterEvent = new RelayCommand<object>(sender => UpdateCursor(_lastPoint));
+            LeaveEvent = new RelayCommand<object>(sender =>
+            {
+                ClickInfoVisibility = false;
+                if (_drag == Drag.None)
+                    Cursor = Cursors.Arrow;
+            });
+            TouchEnterEvent = new RelayCommand<TouchInput>(touch => Press(touch.TouchLocation));
+            TouchMoveEvent = new RelayCommand<TouchInput>(touch => Move(touch.TouchLocation));
+            TouchLeaveEvent = new RelayCommand<TouchInput>(touch => Release(touch.TouchLocation));
+        }
+
+        private void OnMouse(MouseInput input)
+        {
+            if (input.IsDown)
+                Press(input.Location);
+            else if (input.IsUp)
+                Release(input.Location);
+            else
+                Move(input.Location);
+        }
+
+        private void Press(Point point)
+        {
+            _pressPoint = _lastPoint = point;
+            ClickInfoVisibility = false;
+            _dragged = Rulers.HitTest(point);
+            SetDrag(_dragged != null ? Drag.Ruler : Drag.Pressed);
+        }
+
+        private void Move(Point point)
+        {
+            switch (_drag)
+            {
+                case Drag.None:
+                    UpdateCursor(point);
+                    break;
+                case Drag.Pressed:
+                    if (Math.Abs(point.X - _pressPoint.X) > DragThreshold || Math.Abs(point.Y - _pressPoint.Y) > DragThreshold)
+                    {
+                        SetDrag(IsZoomed ? Drag.Pan : Drag.Zoom);
+                        Move(point);
+                        return;
+                    }
+
+                    break;
+                case Drag.Pan:
+                    Pan(point.X - _lastPoint.X, point.Y - _lastPoint.Y);
+                    break;
+                case Drag.Zoom:
+                    ZoomRectangle = (_pressPoint, point);
+                    Redraw();
+                    break;
+                case Drag.Ruler:
+                    Rulers.Move(_dragged, point);
+                    break;
+            }
+
+            _lastPoint = point;
+        }
+
+        private void Release(Point point)
+        {
+            switch (_drag)
+            {
+                case Drag.Pressed:
+                    ShowClickInfo(point);
+                    break;
+                case Drag.Zoom:
+                    ZoomRectangle = null;
+                    ZoomTo(_pressPoint, point);
+                    Redraw();
+                    break;
+                case Drag.Ruler:
+                    Rulers.Move(_dragged, point);
+                    break;
+            }
+
+            _dragged = null;
+            SetDrag(Drag.None);
+            _lastPoint = point;
+            UpdateCursor(point);
+        }
+
+        private void SetDrag(Drag drag)
+        {
+            _drag = drag;
+            RaisePropertyChanged(nameof(IsToolInProgress));
+            if (drag == Drag.Pan)
+                Cursor = Cursors.ClosedHand;
+            else if (drag == Drag.Zoom)
+                Cursor = Cursors.Cross;
+        }
+
+        private void UpdateCursor(Point point)
+        {
+            var ruler = Rulers.HitTest(point);
+            Cursor = ruler != null ? (ruler.IsVertical ? Cursors.SizeWE : Cursors.SizeNS)
+                : IsZoomed ? Cursors.OpenHand : Cursors.Cross;
+        }
+
+        /// <summary>The time at a point and the value of each channel shown at that time, beside the point.</summary>
+        private void ShowClickInfo(Point point)
+        {
+            var buffer = Buffer;
+            if (buffer == null || buffer.SampleCount == 0)
+                return;
+            var time = PixelToTime(point.X);
+            var index = (int)Math.Round(time / buffer.SampleInterval) + buffer.TriggerIndex;
+            index = Math.Max(0, Math.Min(buffer.SampleCount - 1, index));
+            var text = new StringBuilder(Format(buffer.TimeAt(index), "s"));
+            foreach (var channel in ShownChannels)
+                text.Append('\n').Append(channel.Name).Append(": ").Append(Format(channel.Samples[index], channel.Unit));
+            ClickInfo = text.ToString();
+            TooltipLocation = point;
+            ClickInfoVisibility = true;
+        }
+
+        /// <summary>A value with its unit's prefix, to four significant figures (e.g. 12.50 µs).</summary>
+        internal static string Format(double value, string unit)
+        {
+            var prefixes = new[] { "p", "n", "\u00B5", "m", "", "k", "M", "G" };
+            var index = 4;
+            if (value != 0 && !double.IsNaN(value) && !double.IsInfinity(value))
+            {
+                index = Math.Max(0, Math.Min(prefixes.Length - 1, 4 + (int)Math.Floor(Math.Log10(Math.Abs(value)) / 3)));
+                value *= Math.Pow(1000, 4 - index);
+            }
+
+            var digits = value == 0 || double.IsNaN(value) || double.IsInfinity(value) ? 1 : Math.Max(1, (int)Math.Floor(Math.Log10(Math.Abs(value)) + 1e-9) + 1);
+            return value.ToString("F" + Math.Max(0, 4 - digits), System.Globalization.CultureInfo.CurrentCulture) + " " + prefixes[index] + unit;
+        }
+    }
+}

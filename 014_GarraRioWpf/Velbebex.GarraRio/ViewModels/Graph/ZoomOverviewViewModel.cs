@@ -1,0 +1,177 @@
+using System;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.Common.Types.Mouse;
+using Velbebex.MVVM.Base;
+using Velbebex.Services.Engineering;
+using Cursors = NorleFen.Drawing.Cursors;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+
+namespace Velbebex.ViewModels.Graph
+{
+    /// <summary>
+    /// The zoom overview of a zoomed graph: the whole buffer in small with the part the graph shows outlined.
+    /// Dragging the outline moves the part shown; its sliders and wheel zoom the graph in 1-2-5 steps.
+    /// </summary>
+    public sealed partial class ZoomOverviewViewModel : ViewModelBase
+    {
+        private static readonly Velbebex.Common.EngineeringUnit Times = new Velbebex.Common.EngineeringUnit("x", "Times", false);
+
+        private readonly GraphViewModel _graph;
+        private Size _size;
+        private IImage _image;
+        private Cursors _cursor;
+        private Point? _dragFrom;
+
+        internal ZoomOverviewViewModel(GraphViewModel graph)
+        {
+            _graph = graph;
+            MouseEvent = new RelayCommand<MouseInput>(OnMouse);
+            ZoomInX = new RelayCommand(() => Step(true, 1));
+            ZoomOutX = new RelayCommand(() => Step(true, -1));
+            ZoomInY = new RelayCommand(() => Step(false, 1));
+            ZoomOutY = new RelayCommand(() => Step(false, -1));
+            ZoomSliderButtonRelease = new RelayCommand<MouseButtons>(buttons => _dragFrom = null);
+        }
+
+        /// <summary>The overview's size in device pixels; setting it draws it again at that size.</summary>
+        public Size Size
+        {
+            get => _size;
+            set
+            {
+                _size = value;
+                Redraw();
+            }
+        }
+
+        /// <summary>The overview last drawn; the view copies it and disposes of it.</summary>
+        public IImage Image
+        {
+            get => _image;
+            private set => SetProperty(ref _image, value);
+        }
+
+        public Cursors Cursor
+        {
+            get => _cursor;
+            private set => SetProperty(ref _cursor, value);
+        }
+
+        /// <summary>True while the graph is zoomed: the overview shows only then.</summary>
+        public bool IsVisible => _graph.IsZoomed;
+
+        /// <summary>The graph's time zoom (e.g. x20), as the horizontal slider sets it.</summary>
+        public EngineeringNumber ZoomX
+        {
+            get => new EngineeringNumber((float)_graph.ZoomX, Times);
+            set => ZoomAboutCentre(value?.Value ?? 1, _graph.ZoomY);
+        }
+
+        /// <summary>The graph's value zoom, as the vertical slider sets it.</summary>
+        public EngineeringNumber ZoomY
+        {
+            get => new EngineeringNumber((float)_graph.ZoomY, Times);
+            set => ZoomAboutCentre(_graph.ZoomX, value?.Value ?? 1);
+        }
+
+        /// <summary>The greatest time zoom, the slider's end.</summary>
+        public double MaxZoomX => _graph.MaxZoomX;
+
+        public ICommand MouseEvent { get; }
+
+        public ICommand ZoomInX { get; }
+
+        public ICommand ZoomOutX { get; }
+
+        public ICommand ZoomInY { get; }
+
+        public ICommand ZoomOutY { get; }
+
+        /// <summary>A slider let go: any drag of the outline ends.</summary>
+        public ICommand ZoomSliderButtonRelease { get; }
+
+        internal void Redraw()
+        {
+            RaisePropertyChanged(nameof(IsVisible));
+            RaisePropertyChanged(nameof(ZoomX));
+            RaisePropertyChanged(nameof(ZoomY));
+            int width = (int)Size.Width, height = (int)Size.Height;
+            if (IsDisposed || width < 2 || height < 2)
+                return;
+            var image = GraphRenderer.RenderWhole(_graph.Buffer, _graph.ShownChannels, _graph.RangeOf, width, height);
+            var outline = Outline();
+            image.DrawRectangle(outline.X, outline.Y, outline.Width, outline.Height, GraphRenderer.ZoomColour);
+            Image = image;
+        }
+
+        /// <summary>The part the graph shows, in the overview's pixels (x, y, width, height).</summary>
+        internal (int X, int Y, int Width, int Height) Outline()
+        {
+            double width = Size.Width - 1, height = Size.Height - 1;
+            var x = (int)Math.Round(_graph.OffsetX * width);
+            var y = (int)Math.Round((1 - _graph.OffsetY - 1 / _graph.ZoomY) * height);
+            return (x, y, Math.Max(2, (int)Math.Round(width / _graph.ZoomX) + 1), Math.Max(2, (int)Math.Round(height / _graph.ZoomY) + 1));
+        }
+
+        private void OnMouse(MouseInput input)
+        {
+            var point = input.Location;
+            var outline = Outline();
+            var inside = point.X >= outline.X && point.X < outline.X + outline.Width && point.Y >= outline.Y && point.Y < outline.Y + outline.Height;
+            if (input.IsDown)
+            {
+                // A press outside the outline centres it there first.
+                if (!inside)
+                    CentreOn(point);
+                _dragFrom = point;
+            }
+            else if (_dragFrom.HasValue && IsHeld(input))
+            {
+                _graph.SetZoom(_graph.ZoomX, _graph.ZoomY,
+                    _graph.OffsetX + (point.X - _dragFrom.Value.X) / Math.Max(1, Size.Width - 1),
+                    _graph.OffsetY - (point.Y - _dragFrom.Value.Y) / Math.Max(1, Size.Height - 1));
+                _dragFrom = point;
+            }
+            else
+            {
+                // A release, a move with the button no longer held, or leaving the overview ends a drag.
+                _dragFrom = null;
+            }
+
+            Cursor = _dragFrom.HasValue ? Cursors.ClosedHand : inside ? Cursors.Hand : Cursors.Arrow;
+        }
+
+        /// <summary>A move reports the left button held as Primary.</summary>
+        private static bool IsHeld(MouseInput input) => !input.IsUp && (input.Buttons & MouseButtons.Primary) != 0;
+
+        private void CentreOn(Point point)
+        {
+            _graph.SetZoom(_graph.ZoomX, _graph.ZoomY,
+                point.X / Math.Max(1, Size.Width - 1) - 0.5 / _graph.ZoomX,
+                1 - point.Y / Math.Max(1, Size.Height - 1) - 0.5 / _graph.ZoomY);
+        }
+
+        /// <summary>The zoom one 1-2-5 step in (or out) about the centre of the part shown.</summary>
+        private void Step(bool across, int steps)
+        {
+            var index = OneTwoFiveScaler.ScaleValueToIndex(across ? _graph.ZoomX : _graph.ZoomY);
+            var next = OneTwoFiveScaler.ScaleIndexToValue(steps > 0 ? Math.Floor(index + 1e-9) + 1 : Math.Ceiling(index - 1e-9) - 1);
+            if (across)
+                ZoomAboutCentre(next, _graph.ZoomY);
+            else
+                ZoomAboutCentre(_graph.ZoomX, next);
+        }
+
+        private void ZoomAboutCentre(double zoomX, double zoomY)
+        {
+            var centreX = _graph.OffsetX + 0.5 / _graph.ZoomX;
+            var centreY = _graph.OffsetY + 0.5 / _graph.ZoomY;
+            zoomX = Math.Max(1, Math.Min(_graph.MaxZoomX, zoomX));
+            zoomY = Math.Max(1, Math.Min(GraphViewModel.MaxZoomY, zoomY));
+            _graph.SetZoom(zoomX, zoomY, centreX - 0.5 / zoomX, centreY - 0.5 / zoomY);
+        }
+    }
+}
