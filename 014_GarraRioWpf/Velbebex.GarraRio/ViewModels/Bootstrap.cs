@@ -82,6 +82,7 @@ namespace Velbebex.ViewModels
         public static void RegisterModelTypes()
         {
             RegisterModel();
+            Viewports.ViewportsRegistrations.Register();
         }
 
         /// <summary>
