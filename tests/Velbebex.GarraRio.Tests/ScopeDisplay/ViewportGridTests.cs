@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using System.Reactive.Concurrency;
+using NorleFen.Viewports.Enums;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.Common.Types.Views;
+using Velbebex.ViewModels.Viewports;
+using Velbebex.ViewModels.Viewports.GraphMember;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.ScopeDisplay
+{
+    /// <summary>
+    /// The viewport grid: views added, a layout chosen, views closed, torn off and docked; and the channels
+    /// each graph shows.
+    /// </summary>
+    public class ViewportGridTests
+    {
+        [Fact]
+        public void TheGrid_GrowsAsViewsAreAdded_TakesTheLayoutChosen_AndShrinksAsViewsClose()
+        {
+            using (var display = new MainViewportGridViewModel(MadeCaptures.Model(), ImmediateScheduler.Instance))
+            using (var options = new ViewportsOptionsViewModel(display))
+            {
+                var grid = display.MainGrid;
+                display.AddView.Execute(ViewportMemberType.Graph);
+                Assert.Equal((1, 2), (grid.Columns, grid.Rows));
+                options.AddViews.Single(add => add.Type == ViewportMemberType.ThumbnailViewer).Add.Execute(null);
+                display.AddView.Execute(ViewportMemberType.ThumbnailViewer);
+
+                // The navigator asked for again is brought forward, not added twice; the last viewport spans its row.
+                Assert.Equal(new[] { "Scope 1", "Scope 2", "Navigator" }, grid.Members.Select(m => m.Name));
+                Assert.True(grid.Members[2].IsByTypeSelected);
+                Assert.Equal(new[] { (0, 0, 1), (1, 0, 1), (0, 1, 2) }, grid.Viewports.Select(v => (v.Location.X, v.Location.Y, (int)v.Span.Width)));
+                Assert.Equal(0.5, Assert.Single(grid.HorizontalSplitters).AxisRatioValue);
+
+                options.Layouts.Single(l => l.Name == "3 x 1").Select.Execute(null);
+                Assert.Equal(new[] { 0, 1, 2 }, grid.Viewports.Select(v => v.Location.X));
+                Assert.Equal(new[] { 1 / 3.0, 2 / 3.0 }, grid.HorizontalSplitters.Select(s => s.AxisRatioValue));
+                Assert.Empty(grid.VerticalSplitters);
+                Assert.Equal("3 x 1", options.Layouts.Single(l => l.IsSelected).Name);
+
+                // An empty cell gets a new graph, named with the lowest number free; extra views join the last cell.
+                grid.Members[1].CloseCommand.Execute(null);
+                grid.SetLayout(2, 2);
+                Assert.Equal(new[] { "Scope 1", "Navigator", "Scope 2", "Scope 3" }, grid.Members.Select(m => m.Name));
+                grid.SetLayout(1, 1);
+                var viewport = Assert.Single(grid.Viewports);
+                Assert.Equal(4, viewport.MemberHeaders.Count);
+
+                options.Views[0].Close.Execute(null);
+                Assert.Equal(new[] { "Navigator", "Scope 2", "Scope 3" }, options.Views.Select(v => v.Name));
+                Assert.Throws<ArgumentOutOfRangeException>(() => grid.SetLayout(5, 1));
+            }
+        }
+
+        [Fact]
+        public void EachGraph_ShowsTheChannelsChosenForIt()
+        {
+            using (var display = new MainViewportGridViewModel(MadeCaptures.Model(), ImmediateScheduler.Instance))
+            {
+                display.AddView.Execute(ViewportMemberType.Graph);
+                var headers = display.MainGrid.Members.Cast<GraphMemberHeaderViewModel>().ToList();
+                var toggles = headers[1].ViewChannels.Channels;
+                Assert.Equal(new[] { true, true, false, false }, toggles.Select(t => t.IsAvailable));
+
+                toggles.Single(t => t.Name == "B").IsChecked = false;
+                foreach (var header in headers)
+                    header.Graph.Size = new Size(101, 81);
+
+                Assert.True(MadeCaptures.PixelsOf(headers[0].Graph.Image, "B") > 50);
+                Assert.Equal(0, MadeCaptures.PixelsOf(headers[1].Graph.Image, "B"));
+                Assert.True(MadeCaptures.PixelsOf(headers[1].Graph.Image, "A") > 50);
+                Assert.Equal(new[] { "A" }, headers[1].Graph.ShownChannels.Select(c => c.Name));
+                Assert.False(toggles.Single(t => t.Name == "B").IsChecked);
+            }
+        }
+
+        [Fact]
+        public void AViewTornOff_GoesBackWhenItsWindowCloses_AndADroppedView_DocksBesideOrAmongTheTabs()
+        {
+            using (var display = new MainViewportGridViewModel(MadeCaptures.Model(), ImmediateScheduler.Instance))
+            {
+                var main = display.MainGrid;
+                var first = main.Members[0];
+                Assert.False(first.TearCommand.CanExecute(null));
+                var second = display.Show(ViewportMemberType.Graph);
+                second.TearCommand.Execute(null);
+
+                var window = display.ViewportGrids[1];
+                Assert.True(window.IsUtilityViewportGrid);
+                Assert.Same(second, Assert.Single(window.Members));
+                window.CloseGrid.Execute(null);
+                Assert.Single(display.ViewportGrids);
+                Assert.Equal(new[] { first, second }, main.Members);
+
+                // Dragged onto the first viewport's left glyph: a viewport of its own before it; then onto its centre.
+                second.DockCommand.Execute(null);
+                main.Viewports[0].DockCommand.Execute(new DockingRequest(second.MemberId, DockPosition.Left));
+                Assert.Equal(new[] { second, first }, main.Members);
+                second.DockCommand.Execute(null);
+                main.Viewports[0].DockCommand.Execute(new DockingRequest(second.MemberId, DockPosition.Center));
+                Assert.Equal(new[] { first, second }, Assert.Single(main.Viewports).MemberHeaders);
+                Assert.True(second.IsSelected);
+                Assert.False(first.Body.IsVisible);
+            }
+        }
+    }
+}
