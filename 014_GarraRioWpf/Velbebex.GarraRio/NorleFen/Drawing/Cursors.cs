@@ -1,17 +1,16 @@
 namespace NorleFen.Drawing
 {
     /// <summary>
-    /// The cursor a view model asks its view to show over a graph.
+    /// The mouse pointers a graph asks its view to show.
     /// </summary>
     public enum Cursors
     {
-        Arrow,
+        Default,
         Cross,
         Hand,
         OpenHand,
         ClosedHand,
-        HorizontalSplit,
-        VerticalSplit,
+        ScrollHand,
         IBeam,
         Wait,
         SizeAll,
@@ -19,8 +18,9 @@ namespace NorleFen.Drawing
         SizeWE,
         SizeNWSE,
         SizeNESW,
+        HorizontalSplit,
+        VerticalSplit,
         HScroll,
         VScroll,
-        ScrollHand,
     }
 }

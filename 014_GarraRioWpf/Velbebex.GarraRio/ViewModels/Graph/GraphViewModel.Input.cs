@@ -93,14 +93,14 @@ namespace Velbebex.ViewModels.Graph
         private void CreateInputCommands()
         {
             MouseEvent = new RelayCommand<MouseInput>(OnMouse);
-            WheelScrollEvent = new RelayCommand<MouseInput>(input => ZoomAt(input.Location, input.Delta > 0 ? 2 : 0.5, 1));
+            WheelScrollEvent = new RelayCommand<MouseInput>(input => ZoomAt(input.Position, input.Delta > 0 ? 2 : 0.5, 1));
             MouseDoubleClick = new RelayCommand<MouseInput>(input => ResetZoom.Execute(null));
             EnterEvent = new RelayCommand<object>(sender => UpdateCursor(_lastPoint));
             LeaveEvent = new RelayCommand<object>(sender =>
             {
                 ClickInfoVisibility = false;
                 if (_drag == Drag.None)
-                    Cursor = Cursors.Arrow;
+                    Cursor = Cursors.Default;
             });
             TouchEnterEvent = new RelayCommand<TouchInput>(touch => Press(touch.TouchLocation));
             TouchMoveEvent = new RelayCommand<TouchInput>(touch => Move(touch.TouchLocation));
@@ -109,12 +109,12 @@ namespace Velbebex.ViewModels.Graph
 
         private void OnMouse(MouseInput input)
         {
-            if (input.IsDown)
-                Press(input.Location);
-            else if (input.IsUp)
-                Release(input.Location);
+            if ((input.Buttons & MouseButtons.Down) != 0)
+                Press(input.Position);
+            else if ((input.Buttons & MouseButtons.Up) != 0)
+                Release(input.Position);
             else
-                Move(input.Location);
+                Move(input.Position);
         }
 
         private void Press(Point point)

@@ -5,6 +5,7 @@ using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.Common.Types.Mouse;
 using Velbebex.MVVM.Base;
+using Velbebex.Services.Converters;
 using Velbebex.Services.Engineering;
 using Cursors = NorleFen.Drawing.Cursors;
 using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
@@ -118,10 +119,10 @@ namespace Velbebex.ViewModels.Graph
 
         private void OnMouse(MouseInput input)
         {
-            var point = input.Location;
+            var point = input.Position;
             var outline = Outline();
             var inside = point.X >= outline.X && point.X < outline.X + outline.Width && point.Y >= outline.Y && point.Y < outline.Y + outline.Height;
-            if (input.IsDown)
+            if ((input.Buttons & MouseButtons.Down) != 0)
             {
                 // A press outside the outline centres it there first.
                 if (!inside)
@@ -141,11 +142,11 @@ namespace Velbebex.ViewModels.Graph
                 _dragFrom = null;
             }
 
-            Cursor = _dragFrom.HasValue ? Cursors.ClosedHand : inside ? Cursors.Hand : Cursors.Arrow;
+            Cursor = _dragFrom.HasValue ? Cursors.ClosedHand : inside ? Cursors.Hand : Cursors.Default;
         }
 
         /// <summary>A move reports the left button held as Primary.</summary>
-        private static bool IsHeld(MouseInput input) => !input.IsUp && (input.Buttons & MouseButtons.Primary) != 0;
+        private static bool IsHeld(MouseInput input) => (input.Buttons & (MouseButtons.Primary | MouseButtons.Up)) == MouseButtons.Primary;
 
         private void CentreOn(Point point)
         {
@@ -157,13 +158,18 @@ namespace Velbebex.ViewModels.Graph
         /// <summary>The zoom one 1-2-5 step in (or out) about the centre of the part shown.</summary>
         private void Step(bool across, int steps)
         {
-            var index = OneTwoFiveScaler.ScaleValueToIndex(across ? _graph.ZoomX : _graph.ZoomY);
-            var next = OneTwoFiveScaler.ScaleIndexToValue(steps > 0 ? Math.Floor(index + 1e-9) + 1 : Math.Ceiling(index - 1e-9) - 1);
+            // The step at or below the zoom, then the step above it, or below it unless the zoom is between steps.
+            var zoom = across ? _graph.ZoomX : _graph.ZoomY;
+            var index = (int)OneTwoFiveScaler.ScaleValueToIndex(zoom);
+            var next = steps > 0 ? StepValue(index + 1) : StepValue(zoom > StepValue(index) ? index : index - 1);
             if (across)
                 ZoomAboutCentre(next, _graph.ZoomY);
             else
                 ZoomAboutCentre(_graph.ZoomX, next);
         }
+
+        /// <summary>The value of a step of the 1-2-5 series: 0 gives 1, 1 gives 2, 2 gives 5, 3 gives 10.</summary>
+        private static double StepValue(int index) => (double)ZoomSliderConverter.ConvertBack(Math.Max(0, index));
 
         private void ZoomAboutCentre(double zoomX, double zoomY)
         {

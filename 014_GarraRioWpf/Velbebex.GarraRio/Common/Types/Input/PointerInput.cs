@@ -4,8 +4,7 @@ using Velbebex.Common.Types.Drawing;
 namespace Velbebex.Common.Types.Mouse
 {
     /// <summary>
-    /// The mouse buttons of an input, and whether it pressed (<see cref="Down"/>) or released (<see cref="Up"/>)
-    /// them; a move carries <see cref="None"/>.
+    /// The mouse buttons of a mouse event, and whether it is a press or a release.
     /// </summary>
     [Flags]
     public enum MouseButtons
@@ -16,44 +15,38 @@ namespace Velbebex.Common.Types.Mouse
         Middle = 4,
         XButton1 = 8,
         XButton2 = 16,
-        Down = 32,
-        Up = 64,
         Primary = Left,
         Secondary = Right,
         Ternary = Middle,
+        Down = 0x100,
+        Up = 0x200,
     }
 
     /// <summary>
-    /// What a view hands its view model for the mouse: where (in device pixels), which buttons, and the wheel's
-    /// turn (or the click count, where a view sends that).
+    /// A mouse event on a view, where it happened and with which buttons; <see cref="Delta"/> is the
+    /// wheel's turn (or the click count where a view gives that).
     /// </summary>
     public sealed class MouseInput
     {
-        public MouseInput(Point location, MouseButtons buttons, int delta)
+        public MouseInput(Point position, MouseButtons buttons, int delta)
         {
-            Location = location;
+            Position = position;
             Buttons = buttons;
             Delta = delta;
         }
 
-        public Point Location { get; }
+        public Point Position { get; }
 
         public MouseButtons Buttons { get; }
 
         public int Delta { get; }
-
-        /// <summary>True when the input pressed a button.</summary>
-        public bool IsDown => (Buttons & MouseButtons.Down) != 0;
-
-        /// <summary>True when the input released a button.</summary>
-        public bool IsUp => (Buttons & MouseButtons.Up) != 0;
     }
 }
 
 namespace Velbebex.Common.Types.Touch
 {
     /// <summary>
-    /// A touch or stylus contact: where (in device pixels) and which contact it is.
+    /// A touch or pen contact on a view, where it is and which contact it is.
     /// </summary>
     public sealed class TouchInput
     {
