@@ -71,7 +71,7 @@ namespace GarraRio.Wpf.WaveformNavigator
             if (DataContext is not ThumbnailViewerViewModel viewmodel)
                 return;
 
-            var thumbnailSize = ThumbnailSizeToVelbebexSizeConverter.Convert(viewmodel.ThumbnailSizeName);
+            var thumbnailSize = Velbebex.Services.WaveformNavigator.ThumbnailSizeToVelbebexSizeConverter.Convert(viewmodel.ThumbnailSizeName);
             var thumbnailHeight = thumbnailSize.Height; // Note the thumbnail is always square therefore thumbnailSize always represents a square
 
             var thumbnailMatrixDimensions = viewmodel.ThumbnailMatrixDimensions;
