@@ -81,6 +81,9 @@ namespace Velbebex.ViewModels.Graph
         /// <summary>The greatest time zoom, the slider's end.</summary>
         public double MaxZoomX => _graph.MaxZoomX;
 
+        /// <summary>The greatest value zoom, the vertical slider's end.</summary>
+        public double MaxZoomY => GraphViewModel.MaxZoomY;
+
         public ICommand MouseEvent { get; }
 
         public ICommand ZoomInX { get; }

@@ -82,6 +82,9 @@ namespace Velbebex.ViewModels.Rulers
         /// <summary>The rows of readings, as the graph's rulers box lists them.</summary>
         public ObservableCollection<SingleRulerMeasurementViewModel> Measurements { get; } = new ObservableCollection<SingleRulerMeasurementViewModel>();
 
+        /// <summary>True while the graph has no rulers: the rulers box is closed.</summary>
+        public bool IsEmpty => Measurements.Count == 0;
+
         /// <summary>The rulers drawn: every time and phase ruler, and the signal rulers of the channels shown.</summary>
         public IReadOnlyList<RulerHandle> Handles =>
             _handles.Where(handle => handle.Kind != RulerKind.Signal || _graph.IsChannelShown(handle.Channel)).ToList();
@@ -222,6 +225,8 @@ namespace Velbebex.ViewModels.Rulers
                     Measurements.Move(Measurements.IndexOf(row), i);
                 Refresh(row);
             }
+
+            RaisePropertyChanged(nameof(IsEmpty));
         }
 
         private void Refresh(SingleRulerMeasurementViewModel row)
