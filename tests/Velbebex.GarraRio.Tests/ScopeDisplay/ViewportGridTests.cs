@@ -26,6 +26,9 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 var grid = display.MainGrid;
                 display.AddView.Execute(ViewportMemberType.Graph);
                 Assert.Equal((1, 2), (grid.Columns, grid.Rows));
+                Assert.Equal("Scope 2", display.SelectedGraph.Name);
+                grid.Members[0].SelectCommand.Execute(null);
+                Assert.Equal("Scope 1", display.SelectedGraph.Name);
                 options.AddViews.Single(add => add.Type == ViewportMemberType.ThumbnailViewer).Add.Execute(null);
                 display.AddView.Execute(ViewportMemberType.ThumbnailViewer);
 

@@ -69,6 +69,7 @@ namespace Velbebex.ViewModels.Viewports
             foreach (var header in MemberHeaders)
                 header.IsSelected = header == member;
             RaisePropertyChanged(nameof(SelectedMember));
+            Grid.Owner.OnSelected(member);
         }
 
         internal void Add(MemberHeaderViewModel member, int index = -1)

@@ -26,6 +26,7 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
     {
         private readonly IScheduler _scheduler;
         private readonly List<MemberHeaderViewModel> _undocked = new List<MemberHeaderViewModel>();
+        private GraphViewModel _selectedGraph;
 
         /// <summary>The scope display of the scope model the program started, drawn on the main thread.</summary>
         public MainViewportGridViewModel(ScopeModel model)
@@ -52,6 +53,19 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
 
         /// <summary>Every view of every grid.</summary>
         public IReadOnlyList<MemberHeaderViewModel> Members => ViewportGrids.SelectMany(grid => grid.Members).ToList();
+
+        /// <summary>
+        /// The graph last selected (at first the first graph): the one the rulers' and annotations' tools act on;
+        /// null while there is no graph.
+        /// </summary>
+        public GraphViewModel SelectedGraph
+        {
+            get
+            {
+                var graphs = Members.OfType<GraphMemberHeaderViewModel>().Select(member => member.Graph).ToList();
+                return graphs.Contains(_selectedGraph) ? _selectedGraph : graphs.FirstOrDefault();
+            }
+        }
 
         /// <summary>Adds a view of the kind given (a graph, or the navigator) to the main window.</summary>
         public ICommand AddView { get; }
@@ -95,6 +109,16 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
 
             member.IsByTypeSelected = true;
             return member;
+        }
+
+        /// <summary>A view was selected: a graph becomes the <see cref="SelectedGraph"/>.</summary>
+        internal void OnSelected(MemberHeaderViewModel member)
+        {
+            if (member is GraphMemberHeaderViewModel graph)
+            {
+                _selectedGraph = graph.Graph;
+                RaisePropertyChanged(nameof(SelectedGraph));
+            }
         }
 
         /// <summary>A new graph of the scope model, named after the lowest number no graph has.</summary>
