@@ -1,6 +1,5 @@
 using System.Reactive.Concurrency;
 using Velbebex.Common.Types.Drawing;
-using Velbebex.Common.Types.Mouse;
 using Velbebex.ViewModels.Graph;
 using Xunit;
 using static Velbebex.GarraRio.Tests.ScopeDisplay.MadeCaptures;
@@ -8,17 +7,18 @@ using static Velbebex.GarraRio.Tests.ScopeDisplay.MadeCaptures;
 namespace Velbebex.GarraRio.Tests.ScopeDisplay
 {
     /// <summary>
-    /// The graph's zoom and pan with the mouse, and the zoom overview. The graph is 101 pixels across, a
+    /// The graph's zoom and pan with the mouse (its presses, moves and releases, which GraphView's input commands
+    /// hand on once infra-2's pointer input is in), and the zoom overview. The graph is 101 pixels across, a
     /// pixel a sample of the whole buffer (-50 ms to 50 ms), and 81 down.
     /// </summary>
     public class GraphTests
     {
         [Fact]
-        public void TheWheelZooms_ADragPans_AndTheOverviewOutlinesAndMovesThePartShown()
+        public void ZoomAboutAPoint_ADragPans_AndTheOverviewOutlinesAndMovesThePartShown()
         {
             using (var graph = new GraphViewModel(Model(), ImmediateScheduler.Instance) { Size = new Size(101, 81) })
             {
-                graph.WheelScrollEvent.Execute(new MouseInput(At(50, 40), MouseButtons.None, 120));
+                graph.ZoomAt(At(50, 40), 2, 1);
                 Assert.Equal((-0.025, 0.025), Rounded(graph.VisibleTime));
 
                 // Dragged 25 pixels left: the graph shows 12.5 ms later.
@@ -29,9 +29,9 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 overview.Size = new Size(101, 41);
                 Assert.True(overview.IsVisible);
                 Assert.Equal((38, 0, 51, 41), overview.Outline());
-                overview.MouseEvent.Execute(new MouseInput(At(60, 20), MouseButtons.Down | MouseButtons.Primary, 1));
-                overview.MouseEvent.Execute(new MouseInput(At(50, 20), MouseButtons.Primary, 1));
-                overview.MouseEvent.Execute(new MouseInput(At(50, 20), MouseButtons.Up | MouseButtons.Primary, 1));
+                overview.PointerAt(At(60, 20), true, true);
+                overview.PointerAt(At(50, 20), false, true);
+                overview.PointerAt(At(50, 20), false, false);
                 Assert.Equal((-0.0225, 0.0275), Rounded(graph.VisibleTime));
 
                 overview.ZoomInX.Execute(null);
@@ -39,7 +39,7 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 overview.ZoomOutX.Execute(null);
                 Assert.Equal(2, graph.ZoomX);
 
-                graph.MouseDoubleClick.Execute(new MouseInput(At(10, 10), MouseButtons.None, 0));
+                graph.ResetZoom.Execute(null);
                 Assert.False(graph.IsZoomed);
                 Assert.False(overview.IsVisible);
 
@@ -72,9 +72,9 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 model.Waveform = model.Waveform;
                 Assert.Equal(5, graph.ZoomX);
 
-                graph.MouseEvent.Execute(new MouseInput(At(100, 40), MouseButtons.Down | MouseButtons.Left, 0));
-                graph.MouseEvent.Execute(new MouseInput(At(101, 41), MouseButtons.None, 0));
-                graph.MouseEvent.Execute(new MouseInput(At(101, 41), MouseButtons.Up | MouseButtons.Left, 0));
+                graph.Press(At(100, 40));
+                graph.Move(At(101, 41));
+                graph.Release(At(101, 41));
                 Assert.True(graph.ClickInfoVisibility);
                 Assert.Equal("10.00 ms\nA: 10.00 V", graph.ClickInfo);
             }
@@ -82,10 +82,10 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
 
         internal static void Drag(GraphViewModel graph, Point from, Point to)
         {
-            graph.MouseEvent.Execute(new MouseInput(from, MouseButtons.Down | MouseButtons.Left, 0));
+            graph.Press(from);
             Assert.True(graph.IsToolInProgress);
-            graph.MouseEvent.Execute(new MouseInput(to, MouseButtons.None, 0));
-            graph.MouseEvent.Execute(new MouseInput(to, MouseButtons.Up | MouseButtons.Left, 0));
+            graph.Move(to);
+            graph.Release(to);
             Assert.False(graph.IsToolInProgress);
         }
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Reactive.Concurrency;
 using Velbebex.Common.Types.Drawing;
-using Velbebex.Common.Types.Mouse;
 using Velbebex.ViewModels.Graph;
 using Velbebex.ViewModels.Rulers;
 using Xunit;
@@ -40,8 +39,8 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 Assert.Equal(0, rows[4].Diff.Value);
 
                 // The first time ruler, at pixel 40, dragged to 70 (20 ms); typed beyond the buffer, it stops at its end.
-                graph.MouseEvent.Execute(new MouseInput(At(41, 10), MouseButtons.None, 0));
-                Assert.Equal(NorleFen.Drawing.Cursors.SizeWE, graph.Cursor);
+                graph.Move(At(41, 10));
+                Assert.Equal(GraphPointer.SizeWE, graph.Pointer);
                 GraphTests.Drag(graph, At(41, 10), At(70, 10));
                 Assert.Equal(0.020, rulers.Get(RulerKind.Time, null, 0).Value, 9);
                 time.Second = new EngineeringNumber(1, null);

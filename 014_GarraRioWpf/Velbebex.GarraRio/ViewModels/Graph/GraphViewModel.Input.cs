@@ -1,18 +1,26 @@
 using System;
 using System.Linq;
 using System.Text;
-using System.Windows.Input;
-using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types.Drawing;
-using Velbebex.Common.Types.Mouse;
-using Velbebex.Common.Types.Touch;
 using Velbebex.ViewModels.Rulers;
-using Cursors = NorleFen.Drawing.Cursors;
 
 namespace Velbebex.ViewModels.Graph
 {
+    /// <summary>What a press over the graph would do, which the cursor shows.</summary>
+    internal enum GraphPointer
+    {
+        Default,
+        Cross,
+        Hand,
+        OpenHand,
+        ClosedHand,
+        SizeWE,
+        SizeNS,
+    }
+
     /// <summary>
-    /// The mouse, touch and stylus over the graph. A press on a ruler drags it; elsewhere a drag pans a zoomed
+    /// The mouse, touch and stylus over the graph (GraphViewModel.Pointer.cs turns the view's inputs into these
+    /// presses, moves and releases). A press on a ruler drags it; elsewhere a drag pans a zoomed
     /// graph, or on a graph not zoomed marks out a rectangle to zoom to. A click without a drag shows the time
     /// and each channel's value there; the wheel zooms the time axis about the mouse; a double click shows the
     /// whole buffer again.
@@ -35,35 +43,23 @@ namespace Velbebex.ViewModels.Graph
         private Point _pressPoint;
         private Point _lastPoint;
         private RulerHandle _dragged;
-        private Cursors _cursor;
+        private GraphPointer _pointer;
         private bool _clickInfoVisibility;
         private Point _tooltipLocation;
         private string _clickInfo;
 
-        public ICommand MouseEvent { get; private set; }
-
-        public ICommand WheelScrollEvent { get; private set; }
-
-        public ICommand MouseDoubleClick { get; private set; }
-
-        public ICommand EnterEvent { get; private set; }
-
-        public ICommand LeaveEvent { get; private set; }
-
-        public ICommand TouchEnterEvent { get; private set; }
-
-        public ICommand TouchMoveEvent { get; private set; }
-
-        public ICommand TouchLeaveEvent { get; private set; }
-
         /// <summary>True from a press until its release: the view keeps the mouse and the release to itself.</summary>
         public bool IsToolInProgress => _drag != Drag.None;
 
-        /// <summary>The cursor over the graph: what a press there would do.</summary>
-        public Cursors Cursor
+        /// <summary>What a press where the pointer is would do; the view shows it as the cursor.</summary>
+        internal GraphPointer Pointer
         {
-            get => _cursor;
-            private set => SetProperty(ref _cursor, value);
+            get => _pointer;
+            private set
+            {
+                _pointer = value;
+                PointerChanged();
+            }
         }
 
         /// <summary>True while the values at the last click are shown.</summary>
@@ -90,34 +86,18 @@ namespace Velbebex.ViewModels.Graph
         /// <summary>The two corners of the zoom rectangle being marked out; null while there is none.</summary>
         internal (Point First, Point Second)? ZoomRectangle { get; private set; }
 
-        private void CreateInputCommands()
+        /// <summary>The pointer has come over the graph.</summary>
+        internal void Enter() => UpdateCursor(_lastPoint);
+
+        /// <summary>The pointer has left the graph: the values at the last click go.</summary>
+        internal void Leave()
         {
-            MouseEvent = new RelayCommand<MouseInput>(OnMouse);
-            WheelScrollEvent = new RelayCommand<MouseInput>(input => ZoomAt(input.Position, input.Delta > 0 ? 2 : 0.5, 1));
-            MouseDoubleClick = new RelayCommand<MouseInput>(input => ResetZoom.Execute(null));
-            EnterEvent = new RelayCommand<object>(sender => UpdateCursor(_lastPoint));
-            LeaveEvent = new RelayCommand<object>(sender =>
-            {
-                ClickInfoVisibility = false;
-                if (_drag == Drag.None)
-                    Cursor = Cursors.Default;
-            });
-            TouchEnterEvent = new RelayCommand<TouchInput>(touch => Press(touch.TouchLocation));
-            TouchMoveEvent = new RelayCommand<TouchInput>(touch => Move(touch.TouchLocation));
-            TouchLeaveEvent = new RelayCommand<TouchInput>(touch => Release(touch.TouchLocation));
+            ClickInfoVisibility = false;
+            if (_drag == Drag.None)
+                Pointer = GraphPointer.Default;
         }
 
-        private void OnMouse(MouseInput input)
-        {
-            if ((input.Buttons & MouseButtons.Down) != 0)
-                Press(input.Position);
-            else if ((input.Buttons & MouseButtons.Up) != 0)
-                Release(input.Position);
-            else
-                Move(input.Position);
-        }
-
-        private void Press(Point point)
+        internal void Press(Point point)
         {
             _pressPoint = _lastPoint = point;
             ClickInfoVisibility = false;
@@ -125,7 +105,7 @@ namespace Velbebex.ViewModels.Graph
             SetDrag(_dragged != null ? Drag.Ruler : Drag.Pressed);
         }
 
-        private void Move(Point point)
+        internal void Move(Point point)
         {
             switch (_drag)
             {
@@ -156,7 +136,7 @@ namespace Velbebex.ViewModels.Graph
             _lastPoint = point;
         }
 
-        private void Release(Point point)
+        internal void Release(Point point)
         {
             switch (_drag)
             {
@@ -184,17 +164,23 @@ namespace Velbebex.ViewModels.Graph
             _drag = drag;
             RaisePropertyChanged(nameof(IsToolInProgress));
             if (drag == Drag.Pan)
-                Cursor = Cursors.ClosedHand;
+                Pointer = GraphPointer.ClosedHand;
             else if (drag == Drag.Zoom)
-                Cursor = Cursors.Cross;
+                Pointer = GraphPointer.Cross;
         }
 
         private void UpdateCursor(Point point)
         {
             var ruler = Rulers.HitTest(point);
-            Cursor = ruler != null ? (ruler.IsVertical ? Cursors.SizeWE : Cursors.SizeNS)
-                : IsZoomed ? Cursors.OpenHand : Cursors.Cross;
+            Pointer = ruler != null ? (ruler.IsVertical ? GraphPointer.SizeWE : GraphPointer.SizeNS)
+                : IsZoomed ? GraphPointer.OpenHand : GraphPointer.Cross;
         }
+
+        /// <summary>The pointer's shape changed (the view's cursor follows it, in GraphViewModel.Pointer.cs).</summary>
+        partial void PointerChanged();
+
+        /// <summary>Makes the commands the view hands its pointer input to (GraphViewModel.Pointer.cs).</summary>
+        partial void CreateInputCommands();
 
         /// <summary>The time at a point and the value of each channel shown at that time, beside the point.</summary>
         private void ShowClickInfo(Point point)

@@ -3,11 +3,7 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
-using Velbebex.Common.Types.Mouse;
 using Velbebex.MVVM.Base;
-using Velbebex.Services.Converters;
-using Velbebex.Services.Engineering;
-using Cursors = NorleFen.Drawing.Cursors;
 using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
 
 namespace Velbebex.ViewModels.Graph
@@ -23,18 +19,17 @@ namespace Velbebex.ViewModels.Graph
         private readonly GraphViewModel _graph;
         private Size _size;
         private IImage _image;
-        private Cursors _cursor;
+        private GraphPointer _pointer;
         private Point? _dragFrom;
 
         internal ZoomOverviewViewModel(GraphViewModel graph)
         {
             _graph = graph;
-            MouseEvent = new RelayCommand<MouseInput>(OnMouse);
+            CreateInputCommands();
             ZoomInX = new RelayCommand(() => Step(true, 1));
             ZoomOutX = new RelayCommand(() => Step(true, -1));
             ZoomInY = new RelayCommand(() => Step(false, 1));
             ZoomOutY = new RelayCommand(() => Step(false, -1));
-            ZoomSliderButtonRelease = new RelayCommand<MouseButtons>(buttons => _dragFrom = null);
         }
 
         /// <summary>The overview's size in device pixels; setting it draws it again at that size.</summary>
@@ -55,10 +50,15 @@ namespace Velbebex.ViewModels.Graph
             private set => SetProperty(ref _image, value);
         }
 
-        public Cursors Cursor
+        /// <summary>What a press where the pointer is would do; the view shows it as the cursor.</summary>
+        internal GraphPointer Pointer
         {
-            get => _cursor;
-            private set => SetProperty(ref _cursor, value);
+            get => _pointer;
+            private set
+            {
+                _pointer = value;
+                PointerChanged();
+            }
         }
 
         /// <summary>True while the graph is zoomed: the overview shows only then.</summary>
@@ -84,8 +84,6 @@ namespace Velbebex.ViewModels.Graph
         /// <summary>The greatest value zoom, the vertical slider's end.</summary>
         public double MaxZoomY => GraphViewModel.MaxZoomY;
 
-        public ICommand MouseEvent { get; }
-
         public ICommand ZoomInX { get; }
 
         public ICommand ZoomOutX { get; }
@@ -93,9 +91,6 @@ namespace Velbebex.ViewModels.Graph
         public ICommand ZoomInY { get; }
 
         public ICommand ZoomOutY { get; }
-
-        /// <summary>A slider let go: any drag of the outline ends.</summary>
-        public ICommand ZoomSliderButtonRelease { get; }
 
         internal void Redraw()
         {
@@ -111,6 +106,12 @@ namespace Velbebex.ViewModels.Graph
             Image = image;
         }
 
+        /// <summary>The pointer's shape changed (ZoomOverviewViewModel.Pointer.cs).</summary>
+        partial void PointerChanged();
+
+        /// <summary>Makes the command the view hands its mouse to (ZoomOverviewViewModel.Pointer.cs).</summary>
+        partial void CreateInputCommands();
+
         /// <summary>The part the graph shows, in the overview's pixels (x, y, width, height).</summary>
         internal (int X, int Y, int Width, int Height) Outline()
         {
@@ -120,19 +121,22 @@ namespace Velbebex.ViewModels.Graph
             return (x, y, Math.Max(2, (int)Math.Round(width / _graph.ZoomX) + 1), Math.Max(2, (int)Math.Round(height / _graph.ZoomY) + 1));
         }
 
-        private void OnMouse(MouseInput input)
+        /// <summary>
+        /// The pointer over the overview (ZoomOverviewViewModel.Pointer.cs hands the view's mouse on): a press
+        /// takes hold of the outline (centring it on the press when outside it); moving while held drags it, and
+        /// the graph shows the part it outlines; anything else lets go.
+        /// </summary>
+        internal void PointerAt(Point point, bool pressed, bool held)
         {
-            var point = input.Position;
             var outline = Outline();
             var inside = point.X >= outline.X && point.X < outline.X + outline.Width && point.Y >= outline.Y && point.Y < outline.Y + outline.Height;
-            if ((input.Buttons & MouseButtons.Down) != 0)
+            if (pressed)
             {
-                // A press outside the outline centres it there first.
                 if (!inside)
                     CentreOn(point);
                 _dragFrom = point;
             }
-            else if (_dragFrom.HasValue && IsHeld(input))
+            else if (_dragFrom.HasValue && held)
             {
                 _graph.SetZoom(_graph.ZoomX, _graph.ZoomY,
                     _graph.OffsetX + (point.X - _dragFrom.Value.X) / Math.Max(1, Size.Width - 1),
@@ -141,15 +145,11 @@ namespace Velbebex.ViewModels.Graph
             }
             else
             {
-                // A release, a move with the button no longer held, or leaving the overview ends a drag.
                 _dragFrom = null;
             }
 
-            Cursor = _dragFrom.HasValue ? Cursors.ClosedHand : inside ? Cursors.Hand : Cursors.Default;
+            Pointer = _dragFrom.HasValue ? GraphPointer.ClosedHand : inside ? GraphPointer.Hand : GraphPointer.Default;
         }
-
-        /// <summary>A move reports the left button held as Primary.</summary>
-        private static bool IsHeld(MouseInput input) => (input.Buttons & (MouseButtons.Primary | MouseButtons.Up)) == MouseButtons.Primary;
 
         private void CentreOn(Point point)
         {
@@ -163,7 +163,7 @@ namespace Velbebex.ViewModels.Graph
         {
             // The step at or below the zoom, then the step above it, or below it unless the zoom is between steps.
             var zoom = across ? _graph.ZoomX : _graph.ZoomY;
-            var index = (int)OneTwoFiveScaler.ScaleValueToIndex(zoom);
+            var index = StepIndex(zoom);
             var next = steps > 0 ? StepValue(index + 1) : StepValue(zoom > StepValue(index) ? index : index - 1);
             if (across)
                 ZoomAboutCentre(next, _graph.ZoomY);
@@ -171,8 +171,22 @@ namespace Velbebex.ViewModels.Graph
                 ZoomAboutCentre(_graph.ZoomX, next);
         }
 
-        /// <summary>The value of a step of the 1-2-5 series: 0 gives 1, 1 gives 2, 2 gives 5, 3 gives 10.</summary>
-        private static double StepValue(int index) => (double)ZoomSliderConverter.ConvertBack(Math.Max(0, index));
+        /// <summary>The step of the 1-2-5 series at or below a zoom: 1 gives 0, 2 gives 1, 5 gives 2, 10 gives 3, 7 gives 2.</summary>
+        private static int StepIndex(double zoom)
+        {
+            if (!(zoom > 1))
+                return 0;
+            var decade = Math.Floor(Math.Log10(zoom) + 1e-9);
+            var mantissa = zoom / Math.Pow(10, decade);
+            return (int)decade * 3 + (mantissa >= 5 - 1e-9 ? 2 : mantissa >= 2 - 1e-9 ? 1 : 0);
+        }
+
+        /// <summary>The zoom of a step of the 1-2-5 series: 0 gives 1, 1 gives 2, 2 gives 5, 3 gives 10.</summary>
+        private static double StepValue(int index)
+        {
+            index = Math.Max(0, index);
+            return new[] { 1, 2, 5 }[index % 3] * Math.Pow(10, index / 3);
+        }
 
         private void ZoomAboutCentre(double zoomX, double zoomY)
         {

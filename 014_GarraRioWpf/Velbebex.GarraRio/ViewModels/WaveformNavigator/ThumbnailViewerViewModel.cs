@@ -5,7 +5,6 @@ using System.Reactive.Concurrency;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types.Drawing;
-using Velbebex.Common.Types.WaveformNavigator;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.MVVM.Base;
@@ -22,7 +21,6 @@ namespace Velbebex.ViewModels.WaveformNavigator
     public sealed partial class ThumbnailViewerViewModel : ViewModelBase
     {
         private readonly IScheduler _scheduler;
-        private ThumbnailSize _thumbnailSizeName = ThumbnailSize.Medium;
         private Size _thumbnailMatrixDimensions = new Size(1, 1);
         private int _xOffset;
         private double _requestedRatio;
@@ -67,12 +65,6 @@ namespace Velbebex.ViewModels.WaveformNavigator
 
         /// <summary>True while the scope captures: the navigator then follows the newest buffer.</summary>
         public bool IsRunning => Model.State == DeviceInstanceState.Running;
-
-        public ThumbnailSize ThumbnailSizeName
-        {
-            get => _thumbnailSizeName;
-            set => SetProperty(ref _thumbnailSizeName, value);
-        }
 
         /// <summary>How many thumbnails the panel shows across and down, as the view measures it.</summary>
         public Size ThumbnailMatrixDimensions

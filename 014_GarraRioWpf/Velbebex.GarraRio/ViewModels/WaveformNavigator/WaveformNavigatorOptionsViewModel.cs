@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Velbebex.Common;
 using Velbebex.Common.Types.Ranges;
-using Velbebex.Common.Types.WaveformNavigator;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
@@ -33,11 +30,6 @@ namespace Velbebex.ViewModels.WaveformNavigator
         {
             _model = model;
             Navigator = ShouldDispose(navigator);
-            navigator.PropertyChanged += (sender, e) =>
-            {
-                if (e.PropertyName == nameof(ThumbnailViewerViewModel.ThumbnailSizeName))
-                    RaisePropertyChanged(nameof(ThumbnailSizeName));
-            };
         }
 
         public ThumbnailViewerViewModel Navigator { get; }
@@ -56,13 +48,5 @@ namespace Velbebex.ViewModels.WaveformNavigator
         }
 
         public IRange MaxBuffersRange { get; } = new Range<EngineeringNumber>(new EngineeringNumber(1, Buffers), new EngineeringNumber(MaxBufferCount, Buffers));
-
-        public IReadOnlyList<ThumbnailSize> ThumbnailSizes { get; } = Enum.GetValues(typeof(ThumbnailSize)).Cast<ThumbnailSize>().ToList();
-
-        public ThumbnailSize ThumbnailSizeName
-        {
-            get => Navigator.ThumbnailSizeName;
-            set => Navigator.ThumbnailSizeName = value;
-        }
     }
 }
