@@ -4,6 +4,7 @@ using System.Reactive.Concurrency;
 using NorleFen.Viewports.Enums;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Views;
+using Velbebex.Services.Helpers;
 using Velbebex.ViewModels.Viewports;
 using Velbebex.ViewModels.Viewports.GraphMember;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
@@ -32,10 +33,10 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 options.AddViews.Single(add => add.Type == ViewportMemberType.ThumbnailViewer).Add.Execute(null);
                 display.AddView.Execute(ViewportMemberType.ThumbnailViewer);
 
-                // The navigator asked for again is brought forward, not added twice; the last viewport spans its row.
+                // The navigator asked for again is brought forward, not added twice.
                 Assert.Equal(new[] { "Scope 1", "Scope 2", "Navigator" }, grid.Members.Select(m => m.Name));
                 Assert.True(grid.Members[2].IsByTypeSelected);
-                Assert.Equal(new[] { (0, 0, 1), (1, 0, 1), (0, 1, 2) }, grid.Viewports.Select(v => (v.Location.X, v.Location.Y, (int)v.Span.Width)));
+                Assert.Equal(new[] { (0, 0), (1, 0), (0, 1) }, grid.Viewports.Select(v => (v.Location.X, v.Location.Y)));
                 Assert.Equal(0.5, Assert.Single(grid.HorizontalSplitters).AxisRatioValue);
 
                 options.Layouts.Single(l => l.Name == "3 x 1").Select.Execute(null);
@@ -56,6 +57,17 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 Assert.Equal(new[] { "Navigator", "Scope 2", "Scope 3" }, options.Views.Select(v => v.Name));
                 Assert.Throws<ArgumentOutOfRangeException>(() => grid.SetLayout(5, 1));
             }
+        }
+
+        [Fact]
+        public void AViewportGivesWayToTheSplittersOnItsSides_AndOnlyThose()
+        {
+            // A 2 x 2 grid of three viewports (the fourth cell empty): one splitter a way, index 1, right across the grid.
+            int[] rows = { 0, 0, 1 }, columns = { 0, 1, 0 }, splitter = { 1 };
+            var sides = Enumerable.Range(0, 3).Select(i => (
+                ViewportSplitterHelper.IsSplitterAbove(rows[i], rows, splitter), ViewportSplitterHelper.IsSplitterBelow(rows[i], rows, splitter),
+                ViewportSplitterHelper.IsSplitterToLeft(columns[i], columns, splitter), ViewportSplitterHelper.IsSplitterToRight(columns[i], columns, splitter)));
+            Assert.Equal(new[] { (false, true, false, true), (false, true, true, false), (true, false, false, true) }, sides);
         }
 
         [Fact]

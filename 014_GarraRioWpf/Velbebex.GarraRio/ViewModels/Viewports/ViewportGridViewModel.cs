@@ -14,8 +14,8 @@ namespace Velbebex.ViewModels.Viewports
 {
     /// <summary>
     /// A grid of viewports: the main window's, or a window of views torn off it (a utility grid). Its viewports
-    /// fill <see cref="Columns"/> by <see cref="Rows"/> cells row by row, the last one spanning what is left of
-    /// its row; splitters between the columns and rows share the space out. Choosing a layout regroups the
+    /// fill <see cref="Columns"/> by <see cref="Rows"/> cells row by row (the rest of the last row stays empty, since
+    /// the splitters run right across the grid); splitters between the columns and rows share the space out. Choosing a layout regroups the
     /// views (extra ones join the last cell as tabs; empty cells get a new graph); adding a view grows the grid
     /// to hold it, and taking one away shrinks it.
     /// </summary>
@@ -176,7 +176,7 @@ namespace Velbebex.ViewModels.Viewports
 
         /// <summary>
         /// Places the viewports row by row in a grid of (at most) the columns given and as many rows as they
-        /// need; the last one spans the rest of its row. The splitters are set out evenly when the layout
+        /// need, a cell each. The splitters are set out evenly when the layout
         /// changes.
         /// </summary>
         private void Arrange(int columns, int rows)
@@ -188,7 +188,6 @@ namespace Velbebex.ViewModels.Viewports
             {
                 var viewport = Viewports[i];
                 viewport.Location = new Point(i % columns, i / columns);
-                viewport.Span = new Size(i == Viewports.Count - 1 ? columns - i % columns : 1, 1);
             }
 
             if (columns != _columns || rows != _rows || HorizontalSplitters.Count != columns - 1 || VerticalSplitters.Count != rows - 1)

@@ -484,7 +484,7 @@ namespace GarraRio.Wpf.Viewports.Grid
 
             var sizeLocationsRx
                 = this.Children.OfType<ViewportView>()
-                .Select(x => x.Location.Y)
+                .Select(x => x.Location.X)
                 .ToArray();
 
             // Only draggable dividers count as neighbours that take space from a pane.
