@@ -83,7 +83,7 @@ namespace Velbebex.ViewModels.Awg
                 }
                 else
                 {
-                    _owner.Pan((int)Math.Round((before.X - value.X) * _owner.VisibleCount / (_size.Width - 1)));
+                    _owner.Pan((int)Math.Round((double)(before.X - value.X) * _owner.VisibleCount / (_size.Width - 1)));
                 }
             }
         }

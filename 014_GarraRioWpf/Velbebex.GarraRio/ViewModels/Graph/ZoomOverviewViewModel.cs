@@ -139,8 +139,8 @@ namespace Velbebex.ViewModels.Graph
             else if (_dragFrom.HasValue && held)
             {
                 _graph.SetZoom(_graph.ZoomX, _graph.ZoomY,
-                    _graph.OffsetX + (point.X - _dragFrom.Value.X) / Math.Max(1, Size.Width - 1),
-                    _graph.OffsetY - (point.Y - _dragFrom.Value.Y) / Math.Max(1, Size.Height - 1));
+                    _graph.OffsetX + (point.X - _dragFrom.Value.X) / Math.Max(1.0, Size.Width - 1),
+                    _graph.OffsetY - (point.Y - _dragFrom.Value.Y) / Math.Max(1.0, Size.Height - 1));
                 _dragFrom = point;
             }
             else
@@ -154,8 +154,8 @@ namespace Velbebex.ViewModels.Graph
         private void CentreOn(Point point)
         {
             _graph.SetZoom(_graph.ZoomX, _graph.ZoomY,
-                point.X / Math.Max(1, Size.Width - 1) - 0.5 / _graph.ZoomX,
-                1 - point.Y / Math.Max(1, Size.Height - 1) - 0.5 / _graph.ZoomY);
+                point.X / Math.Max(1.0, Size.Width - 1) - 0.5 / _graph.ZoomX,
+                1 - point.Y / Math.Max(1.0, Size.Height - 1) - 0.5 / _graph.ZoomY);
         }
 
         /// <summary>The zoom one 1-2-5 step in (or out) about the centre of the part shown.</summary>

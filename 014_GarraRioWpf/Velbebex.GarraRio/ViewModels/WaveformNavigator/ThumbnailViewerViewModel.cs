@@ -1,9 +1,9 @@
 using System;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common.Types.Collections;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Enums;
@@ -52,7 +52,8 @@ namespace Velbebex.ViewModels.WaveformNavigator
         public ScopeModel Model { get; }
 
         /// <summary>A thumbnail a buffer of the capture, oldest first.</summary>
-        public ObservableCollection<WaveformNavigatorThumbnailViewModel> Buffers { get; } = new ObservableCollection<WaveformNavigatorThumbnailViewModel>();
+        /// <remarks>The view model tells its changes on the main thread already, so the collection needs no synchronizer.</remarks>
+        public SynchronizedObservableCollection<WaveformNavigatorThumbnailViewModel> Buffers { get; } = new SynchronizedObservableCollection<WaveformNavigatorThumbnailViewModel>(null);
 
         public int TotalBufferNumber => Buffers.Count;
 
