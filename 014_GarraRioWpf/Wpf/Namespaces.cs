@@ -133,3 +133,19 @@ namespace Velbebex.Services.Interfaces
 namespace Velbebex.Wpf.ViewHelper
 {
 }
+
+namespace GarraRio.ViewModels.SerialDecoding.Box
+{
+}
+
+namespace Velbebex.Common.Types.Lists.EnumeratedInfo
+{
+}
+
+namespace Velbebex.Helpers.EnumeratedInformation
+{
+}
+
+namespace Velbebex.ViewModels.Viewports.UtilityViewports
+{
+}

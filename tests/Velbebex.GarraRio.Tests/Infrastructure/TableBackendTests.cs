@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NorleFen.Table;
+using Velbebex.Common.Types.DataPresentation;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.Infrastructure

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NorleFen.Table;
+using Velbebex.Common.Types.DataPresentation;
 using Velbebex.Common.Types;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.SerialDecoding;

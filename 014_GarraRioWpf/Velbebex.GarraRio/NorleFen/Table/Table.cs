@@ -6,12 +6,6 @@ using Velbebex.Common.Types.DataPresentation;
 
 namespace NorleFen.Table
 {
-    public enum SortDirection
-    {
-        Ascending,
-        Descending,
-    }
-
     /// <summary>
     /// A row of a table: the text of each cell, in column order.
     /// </summary>
