@@ -84,6 +84,7 @@ namespace Velbebex.ViewModels
             ChannelOptions.ChannelOptionsRegistrations.Register();
             SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
+            Viewports.ViewportsRegistrations.Register();
         }
 
         /// <summary>
