@@ -81,6 +81,7 @@ namespace Velbebex.ViewModels
         /// </summary>
         public static void RegisterModelTypes()
         {
+            MainWindow.MainWindowRegistrations.Register();
             ChannelOptions.ChannelOptionsRegistrations.Register();
             SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();

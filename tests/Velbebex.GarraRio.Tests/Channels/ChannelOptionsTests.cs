@@ -1,7 +1,11 @@
 using System;
 using System.Linq;
+using System.Reactive.Concurrency;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.MVVM.Base;
+using Velbebex.MVVM.Interfaces;
+using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.MainWindow;
 using Xunit;
@@ -16,7 +20,11 @@ namespace Velbebex.GarraRio.Tests.Channels
         {
             using (var scope = new ScopeStandIn())
             {
-                // As the start makes them: the model's controller, the registrations, the main window's panel.
+                // As the start makes them: the synchronizer and the services the main window takes, the model's
+                // controller, the registrations, the main window's panel.
+                VelbebexIoC.Default.Register<ISynchronizer, Synchronizer>()
+                    .Factory(type => new Synchronizer(ImmediateScheduler.Instance, ThreadPoolScheduler.Instance, Velbebex.ViewModels.Bootstrap.SynchronizedExceptionHandler, 0));
+                Velbebex.Services.Bootstrap.RegisterTypes();
                 Bootstrap.PreRun();
                 var controller = Bootstrap.CreateDeviceController();
                 Velbebex.ViewModels.Bootstrap.RegisterModelTypes();

@@ -1,25 +1,38 @@
 using System;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.Reactive.Enums;
 
 namespace Velbebex.GarraRio
 {
     /// <summary>
-    /// The buffer of the capture shown, which the graphs draw and the waveform navigator steps through.
+    /// The capture mode and the buffer of the capture shown, which the main window's toolbars choose.
     /// </summary>
-    /// <remarks>
-    /// Area 24a's part (ScopeModel.A24a.cs, its buffers toolbar) declares these same members with the same
-    /// behaviour; when both parts meet, this one goes.
-    /// </remarks>
     public sealed partial class ScopeModel
     {
+        private CaptureMode _captureMode;
         private WaveformItem _selectedWaveform;
         private int _selectedBufferIndex;
 
         /// <summary>Raised when the capture shown is replaced or takes a new buffer.</summary>
         public event EventHandler WaveformChanged;
 
+        /// <summary>Raised when <see cref="CaptureMode"/> changes.</summary>
+        public event EventHandler CaptureModeChanged;
+
         /// <summary>Raised when another buffer of the capture is shown.</summary>
         public event EventHandler SelectedBufferChanged;
+
+        public CaptureMode CaptureMode
+        {
+            get => _captureMode;
+            set
+            {
+                if (_captureMode == value)
+                    return;
+                _captureMode = value;
+                CaptureModeChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         /// <summary>The number of buffers the capture shown holds; 0 without one.</summary>
         public int BufferCount => Waveform?.Buffers.Count ?? 0;
