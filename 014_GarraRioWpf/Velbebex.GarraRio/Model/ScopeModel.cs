@@ -6,6 +6,7 @@ using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.GarraRio.Reactive.SaveLoad.Loading;
+using Velbebex.GarraRio.ReferenceWaveforms;
 
 namespace Velbebex.GarraRio
 {
@@ -62,16 +63,22 @@ namespace Velbebex.GarraRio
         }
 
         /// <summary>
-        /// Adds a buffer captured on the device. The capture being made takes it; a new capture begins when a
-        /// file has been loaded since, or the buffer count has changed.
+        /// Adds a buffer captured on the device and tells <see cref="BufferAdded"/>. The capture being made takes
+        /// it; a new capture begins (with the reference waveforms of the one shown) when a file has been loaded
+        /// since, or the buffer count has changed.
         /// </summary>
         internal void AddBuffer(WaveformBuffer buffer)
         {
             if (_liveWaveform == null || Waveform != _liveWaveform || _liveWaveform.Buffers.Capacity != Timebase.BufferCount)
+            {
                 _liveWaveform = new WaveformItem(null, Timebase.BufferCount);
+                _liveWaveform.References.AddRange(Waveform?.References ?? new List<ReferenceWaveform>());
+            }
+
             _liveWaveform.Settings = GetSettings();
             _liveWaveform.Buffers.Add(buffer);
             Waveform = _liveWaveform;
+            BufferAdded?.Invoke(buffer);
         }
     }
 }

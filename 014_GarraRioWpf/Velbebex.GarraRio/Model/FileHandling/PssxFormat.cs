@@ -18,6 +18,8 @@ namespace Velbebex.GarraRio.FileHandling
     /// <item>each buffer: a block of its own settings (SampleInterval in seconds, TriggerIndex: the sample at
     /// time zero, Channels and Units: comma-separated, Samples: the count), ended by a blank line, then one line
     /// a sample with one value a channel, separated by spaces.</item>
+    /// <item>the reference waveforms (the header's References: their count; Reference.N.*: their settings), each a
+    /// buffer of one channel in the same form, after the buffers.</item>
     /// </list>
     /// Numbers are written in the invariant culture.
     /// </summary>
@@ -39,14 +41,17 @@ namespace Velbebex.GarraRio.FileHandling
             var waveform = new WaveformItem(header, Math.Max(1, count)) { FilePath = filePath };
             for (var i = 0; i < count; i++)
                 waveform.Buffers.Add(ReadBuffer(reader));
+            waveform.ReadNotesAndReferences(() => ReadBuffer(reader));
             return waveform;
         }
 
-        internal static void Write(TextWriter writer, FileSettings header, IReadOnlyList<WaveformBuffer> buffers)
+        /// <param name="references">The reference waveforms' samples, each a buffer of one channel; the header
+        /// gives their count.</param>
+        internal static void Write(TextWriter writer, FileSettings header, IReadOnlyList<WaveformBuffer> buffers, IEnumerable<WaveformBuffer> references = null)
         {
             writer.WriteLine(FirstLine);
             header.WriteBlock(writer);
-            foreach (var buffer in buffers)
+            foreach (var buffer in buffers.Concat(references ?? Enumerable.Empty<WaveformBuffer>()))
             {
                 var block = new FileSettings();
                 block.Set("SampleInterval", buffer.SampleInterval);

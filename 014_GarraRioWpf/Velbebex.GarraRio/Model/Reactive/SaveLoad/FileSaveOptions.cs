@@ -17,7 +17,7 @@ namespace Velbebex.GarraRio.Reactive.SaveLoad
         /// <summary>A picture of the scope's view; the view draws it, so the model attaches none.</summary>
         public bool AttachLargeImage { get; set; }
 
-        /// <summary>Reference waveforms with the capture; the model holds none, so a file says it contains none.</summary>
+        /// <summary>Whether a .pssx file takes the capture's reference waveforms (its ContainsReferences says so).</summary>
         public bool AttachReferenceChannels { get; set; }
 
         public bool SetLastFilePath { get; set; }

@@ -9,6 +9,7 @@ using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.FileHandling;
 using Velbebex.GarraRio.Reactive.SaveLoad.Interfaces;
 using Velbebex.GarraRio.Reactive.SaveProcess;
+using Velbebex.GarraRio.ReferenceWaveforms;
 using Velbebex.Helpers.Files;
 using Velbebex.Helpers.Files.CSV;
 
@@ -88,12 +89,13 @@ namespace Velbebex.GarraRio.Reactive.SaveLoad
                     if (fileType == GarraRioFileType.Pssettings)
                         buffers = new WaveformBuffer[0];
                     var header = new FileSettings(waveform.Settings);
-                    header.Set("ContainsReferences", false);
+                    var references = options.AttachReferenceChannels && fileType == GarraRioFileType.Pssx ? waveform.References : new List<ReferenceWaveform>();
+                    waveform.WriteNotesAndReferences(header, references);
                     header.Set("FileGuid", options.FileGuid);
                     header.Set("ReadOnly", options.ReadOnly);
                     header.Set("Buffers", buffers.Count);
                     using (var writer = new StreamWriter(filePath, false, new UTF8Encoding(false)))
-                        PssxFormat.Write(writer, header, buffers);
+                        PssxFormat.Write(writer, header, buffers, references.Select(reference => reference.ToBuffer()));
                     break;
                 case GarraRioFileType.Csv:
                     using (var writer = new StreamWriter(filePath, false, new UTF8Encoding(false)))
