@@ -1,0 +1,49 @@
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using Velbebex.Measurements;
+using Velbebex.MVVM.Base;
+
+namespace Velbebex.ViewModels.Measurements
+{
+    /// <summary>
+    /// A measurement the user can add, in the list of a group (MeasurementsControlView); adding puts it on the
+    /// channel the measurements add to.
+    /// </summary>
+    public sealed partial class MeasurementAddViewModel : ViewModelBase
+    {
+        internal MeasurementAddViewModel(MeasurementsViewModel owner, MeasurementType type, bool isBasic)
+        {
+            Type = type;
+            IsBasic = isBasic;
+            AddMeasurementCommand = new AreaCommand(() => owner.Add(type));
+        }
+
+        public MeasurementType Type { get; }
+
+        public string NameResourceId => "Measurement_" + Type;
+
+        /// <summary>Whether it is among the basic measurements, shown first.</summary>
+        public bool IsBasic { get; }
+
+        public ICommand AddMeasurementCommand { get; }
+    }
+
+    /// <summary>
+    /// A group of measurements the user can add (time or amplitude).
+    /// </summary>
+    public sealed partial class MeasurementGroupViewModel : ViewModelBase
+    {
+        internal MeasurementGroupViewModel(string groupNameResourceId, ObservableCollection<MeasurementAddViewModel> measurements)
+        {
+            GroupNameResourceId = groupNameResourceId;
+            Measurements = measurements;
+        }
+
+        public string GroupNameResourceId { get; }
+
+        public ObservableCollection<MeasurementAddViewModel> Measurements { get; }
+
+        /// <summary>Whether the group holds basic measurements.</summary>
+        public bool HasBasic => System.Linq.Enumerable.Any(Measurements, measurement => measurement.IsBasic);
+    }
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits;
+
+namespace Velbebex.ViewModels.Measurements
+{
+    /// <summary>
+    /// The settings of a measurement, as its lozenge's popup edits them: the channel, the hysteresis and the
+    /// failure limits. Each change applies at once.
+    /// </summary>
+    public sealed partial class MeasurementEditSettingsViewModel : ViewModelBase
+    {
+        internal MeasurementEditSettingsViewModel(MeasurementLozengeViewModel lozenge, IReadOnlyList<string> channels)
+        {
+            Lozenge = lozenge;
+            Channels = channels;
+            ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Channel, channel => RaisePropertyChanged(nameof(Channel))));
+            ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Hysteresis, hysteresis => RaisePropertyChanged(nameof(Hysteresis))));
+        }
+
+        public MeasurementLozengeViewModel Lozenge { get; }
+
+        /// <summary>The channels a measurement can be made on.</summary>
+        public IReadOnlyList<string> Channels { get; }
+
+        public string Channel
+        {
+            get => Lozenge.Channel;
+            set => Lozenge.Channel = value;
+        }
+
+        /// <summary>In percent of the waveform's span.</summary>
+        public double Hysteresis
+        {
+            get => Lozenge.Hysteresis;
+            set => Lozenge.Hysteresis = value;
+        }
+
+        public FailureLimitsViewModel FailureLimits => Lozenge.FailureLimits;
+    }
+}
