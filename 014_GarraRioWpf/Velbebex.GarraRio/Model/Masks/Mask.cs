@@ -99,8 +99,9 @@ namespace Velbebex.GarraRio.Masks
             header.Set("Upper", Upper.Count);
             header.Set("Lower", Lower.Count);
             header.WriteBlock(writer);
+            // G17 gives each double back exactly (Mono's "R" misses a few).
             foreach (var point in Upper.Concat(Lower))
-                writer.WriteLine(point.Time.ToString("R", CultureInfo.InvariantCulture) + " " + point.Value.ToString("R", CultureInfo.InvariantCulture));
+                writer.WriteLine(point.Time.ToString("G17", CultureInfo.InvariantCulture) + " " + point.Value.ToString("G17", CultureInfo.InvariantCulture));
         }
 
         /// <exception cref="DamagedOrCorruptFileException">The text is no mask.</exception>
@@ -135,7 +136,7 @@ namespace Velbebex.GarraRio.Masks
         }
 
         /// <summary>The boundary's value at <paramref name="time"/>, on the line between the points either side.</summary>
-        private static double ValueAt(IReadOnlyList<MaskPoint> boundary, double time)
+        internal static double ValueAt(IReadOnlyList<MaskPoint> boundary, double time)
         {
             int low = 0, high = boundary.Count - 1;
             while (high - low > 1)

@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.GarraRio.Masks;
+using Velbebex.MVVM.Base;
+
+namespace Velbebex.ViewModels.Masks
+{
+    /// <summary>
+    /// The mask editor's graph: the selected mask, its region outside the boundaries shaded, with its channel's
+    /// waveform in the capture's latest buffer, drawn at the size the view asks for.
+    /// </summary>
+    public sealed partial class MasksGraphViewModel : ViewModelBase
+    {
+        private static readonly Color MaskColour = Color.FromArgb(96, 220, 40, 40);
+        private static readonly Color WaveformColour = Color.FromArgb(255, 40, 120, 230);
+
+        private readonly MasksViewModel _owner;
+        private Size _size;
+        private IImage _image;
+
+        internal MasksGraphViewModel(MasksViewModel owner)
+        {
+            _owner = owner;
+        }
+
+        /// <summary>Device pixels a unit across, from the display's scaling.</summary>
+        public double ScaleFactorX { get; set; } = 1;
+
+        /// <summary>Device pixels a unit down.</summary>
+        public double ScaleFactorY { get; set; } = 1;
+
+        /// <summary>The graph's size in pixels; setting it draws the graph again.</summary>
+        public Size Size
+        {
+            get => _size;
+            set
+            {
+                _size = value;
+                Redraw();
+            }
+        }
+
+        /// <summary>The graph last drawn; the view takes it and disposes of it.</summary>
+        public IImage Image
+        {
+            get => _image;
+            private set => SetProperty(ref _image, value);
+        }
+
+        internal void Redraw()
+        {
+            int width = (int)Size.Width, height = (int)Size.Height;
+            if (width < 2 || height < 2)
+                return;
+            var image = new GraphImage(width, height);
+            var mask = _owner.Selected?.Mask;
+            if (mask != null)
+            {
+                double start = mask.Upper[0].Time, end = mask.Upper[mask.Upper.Count - 1].Time;
+                double top = mask.Upper.Max(point => point.Value), bottom = mask.Lower.Min(point => point.Value);
+                var pad = (top - bottom) * 0.1 + 1e-12;
+                top += pad;
+                bottom -= pad;
+                for (var x = 0; x < width; x++)
+                {
+                    var time = start + (end - start) * x / (width - 1);
+                    double upper = Mask.ValueAt(mask.Upper, time), lower = Mask.ValueAt(mask.Lower, time);
+                    for (var y = 0; y < height; y++)
+                    {
+                        var value = top - (top - bottom) * y / (height - 1);
+                        if (value > upper || value < lower)
+                            image.Set(x, y, MaskColour);
+                    }
+                }
+
+                var buffers = _owner.Waveform?.Buffers;
+                var buffer = buffers == null || buffers.Count == 0 ? null : buffers[buffers.Count - 1];
+                var samples = buffer?.Channels.FirstOrDefault(channel => channel.Name == mask.Channel)?.Samples ?? new double[0];
+                for (var i = 0; i < samples.Length; i++)
+                {
+                    var x = (int)Math.Round((buffer.TimeAt(i) - start) / (end - start) * (width - 1));
+                    var y = (int)Math.Round((top - samples[i]) / (top - bottom) * (height - 1));
+                    image.Set(x, y, WaveformColour);
+                }
+            }
+
+            Image = image;
+        }
+
+        /// <summary>Pixels in blue, green, red, alpha order, row by row.</summary>
+        private sealed class GraphImage : IImage, IDisposable
+        {
+            private readonly byte[] _pixels;
+
+            public GraphImage(int width, int height)
+            {
+                Width = width;
+                Height = height;
+                _pixels = new byte[width * height * 4];
+            }
+
+            public int Width { get; }
+
+            public int Height { get; }
+
+            public byte[] GetPixelData() => _pixels;
+
+            /// <summary>Colours a pixel; one outside the image is left alone.</summary>
+            public void Set(int x, int y, Color colour)
+            {
+                if (x < 0 || y < 0 || x >= Width || y >= Height)
+                    return;
+                var i = (y * Width + x) * 4;
+                _pixels[i] = colour.B;
+                _pixels[i + 1] = colour.G;
+                _pixels[i + 2] = colour.R;
+                _pixels[i + 3] = colour.A;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Windows.Input;
+using Velbebex.MVVM.Base;
+
+namespace Velbebex.ViewModels.Measurements
+{
+    /// <summary>
+    /// An area's entry among the options panel's groups (masks, maths channels, reference waveforms, deep
+    /// measure): clicking it shows the area's panel.
+    /// </summary>
+    public abstract partial class PanelGroupViewModelBase : ViewModelBase
+    {
+        private bool _isPanelShown;
+
+        protected PanelGroupViewModelBase()
+        {
+            ShowPanel = new AreaCommand(() => IsPanelShown = true);
+            ClosePanel = new AreaCommand(() => IsPanelShown = false);
+        }
+
+        /// <summary>Whether the area's panel is shown; the options panel follows it.</summary>
+        public bool IsPanelShown
+        {
+            get => _isPanelShown;
+            set => SetProperty(ref _isPanelShown, value);
+        }
+
+        public ICommand ShowPanel { get; }
+
+        public ICommand ClosePanel { get; }
+
+        /// <summary>The key of the group's title among the program's strings.</summary>
+        public abstract string TitleResourceId { get; }
+    }
+}
