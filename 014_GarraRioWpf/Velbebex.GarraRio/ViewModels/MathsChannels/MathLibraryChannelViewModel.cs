@@ -1,0 +1,79 @@
+using System.Linq;
+using System.Windows.Input;
+using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.MathsChannels;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Measurements;
+
+namespace Velbebex.ViewModels.MathsChannels
+{
+    /// <summary>
+    /// A maths channel in the panel's lists (the library's or the user's): turned on and off, opened in the
+    /// editor, shown scaled and offset in its range.
+    /// </summary>
+    public sealed partial class MathLibraryChannelViewModel : ViewModelBase
+    {
+        private bool? _active = false;
+        private double _scale = 1;
+        private double _offset;
+
+        internal MathLibraryChannelViewModel(MathsChannelsViewModel owner, MathsChannel channel, bool isLibrary)
+        {
+            Channel = channel;
+            IsLibrary = isLibrary;
+            EditCommand = new AreaCommand(() => owner.Edit(this));
+            RemoveCommand = new AreaCommand(() => owner.Remove(this), () => !IsLibrary);
+        }
+
+        public MathsChannel Channel { get; }
+
+        public string Name => Channel.Name;
+
+        public string Formula => Channel.Formula;
+
+        public string Unit => Channel.Unit;
+
+        /// <summary>Whether it is one of the library's ready-made channels (which cannot be removed).</summary>
+        public bool IsLibrary { get; }
+
+        /// <summary>Whether the channel is computed and shown.</summary>
+        public bool? Active
+        {
+            get => _active;
+            set => SetProperty(ref _active, value);
+        }
+
+        /// <summary>Multiplies each value shown.</summary>
+        public double Scale
+        {
+            get => _scale;
+            set => SetProperty(ref _scale, value);
+        }
+
+        /// <summary>Added to each value shown, once scaled.</summary>
+        public double Offset
+        {
+            get => _offset;
+            set => SetProperty(ref _offset, value);
+        }
+
+        /// <summary>Whether the view takes the range from the values (else from the two limits below).</summary>
+        public bool AutoRange { get; set; } = true;
+
+        public double RangeMinimum { get; set; } = -5;
+
+        public double RangeMaximum { get; set; } = 5;
+
+        /// <summary>Opens the editor on the channel (on a copy, for the library's).</summary>
+        public ICommand EditCommand { get; }
+
+        public ICommand RemoveCommand { get; }
+
+        /// <summary>The channel's values on <paramref name="buffer"/>, scaled and offset.</summary>
+        public ChannelSamples Compute(WaveformBuffer buffer)
+        {
+            var computed = Channel.Compute(buffer);
+            return new ChannelSamples(computed.Name, computed.Unit, computed.Samples.Select(value => value * Scale + Offset).ToArray());
+        }
+    }
+}
