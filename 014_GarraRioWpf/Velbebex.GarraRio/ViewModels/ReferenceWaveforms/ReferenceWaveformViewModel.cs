@@ -1,0 +1,102 @@
+using System.Windows.Input;
+using Velbebex.GarraRio.ReferenceWaveforms;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Measurements;
+
+namespace Velbebex.ViewModels.ReferenceWaveforms
+{
+    /// <summary>
+    /// A reference waveform in the panel's list, and its properties: its name, whether it is shown, and the
+    /// scale, offset and delay it is shown with.
+    /// </summary>
+    public sealed partial class ReferenceWaveformViewModel : ViewModelBase
+    {
+        internal ReferenceWaveformViewModel(ReferenceWaveformAddSectionViewModel owner, ReferenceWaveform reference)
+        {
+            Reference = reference;
+            RemoveCommand = new AreaCommand(() => owner.Remove(this));
+        }
+
+        public ReferenceWaveform Reference { get; }
+
+        public string Name
+        {
+            get => Reference.Name;
+            set
+            {
+                Reference.Name = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>The channel it was copied from.</summary>
+        public string Source => Reference.Source;
+
+        public bool Visible
+        {
+            get => Reference.Visible;
+            set
+            {
+                Reference.Visible = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        public double Scale
+        {
+            get => Reference.Scale;
+            set
+            {
+                Reference.Scale = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        public double Offset
+        {
+            get => Reference.Offset;
+            set
+            {
+                Reference.Offset = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>In seconds.</summary>
+        public double Delay
+        {
+            get => Reference.Delay;
+            set
+            {
+                Reference.Delay = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        public ICommand RemoveCommand { get; }
+    }
+
+    /// <summary>
+    /// A button of the add section: copies a channel of the capture's latest buffer as a reference waveform.
+    /// </summary>
+    public sealed partial class ReferenceWaveformDataSourceViewModel : ViewModelBase
+    {
+        internal ReferenceWaveformDataSourceViewModel(ReferenceWaveformAddSectionViewModel owner, string channel)
+        {
+            Channel = channel;
+            AddCommand = new AreaCommand(() => owner.Add(channel), () => owner.CanAdd(channel));
+        }
+
+        public string Channel { get; }
+
+        public ICommand AddCommand { get; }
+    }
+
+    /// <summary>
+    /// The reference waveforms' entry among the options panel's groups.
+    /// </summary>
+    public sealed partial class ReferenceWaveformGroupViewModel : PanelGroupViewModelBase
+    {
+        public override string TitleResourceId => "ReferenceWaveforms_Title";
+    }
+}
