@@ -82,6 +82,7 @@ namespace Velbebex.ViewModels
         public static void RegisterModelTypes()
         {
             RegisterModel();
+            Measurements.MeasurementsRegistrations.Register();
         }
 
         /// <summary>

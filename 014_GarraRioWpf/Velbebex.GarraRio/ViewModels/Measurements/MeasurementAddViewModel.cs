@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Velbebex.Measurements;
+using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
 
 namespace Velbebex.ViewModels.Measurements
@@ -20,7 +21,7 @@ namespace Velbebex.ViewModels.Measurements
 
         public MeasurementType Type { get; }
 
-        public string NameResourceId => "Measurement_" + Type;
+        public string NameResourceId => Type.ToNameResourceId();
 
         /// <summary>Whether it is among the basic measurements, shown first.</summary>
         public bool IsBasic { get; }

@@ -5,6 +5,7 @@ using Velbebex.Common;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.Measurements;
+using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits;
 
@@ -40,7 +41,7 @@ namespace Velbebex.ViewModels.Measurements
         public MeasurementType Type { get; }
 
         /// <summary>The key of the measurement's name among the program's strings.</summary>
-        public string NameResourceId => "Measurement_" + Type;
+        public string NameResourceId => Type.ToNameResourceId();
 
         /// <summary>The channel measured; changing it measures again.</summary>
         public string Channel

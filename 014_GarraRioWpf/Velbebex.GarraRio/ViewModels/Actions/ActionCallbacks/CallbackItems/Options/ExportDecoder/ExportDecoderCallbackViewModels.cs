@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Velbebex.MVVM.Base;
+
+namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.ExportDecoder
+{
+    /// <summary>
+    /// The file an export action writes the decoders' data to.
+    /// </summary>
+    public sealed partial class ExportDecoderCallbackLocationViewModel : ViewModelBase
+    {
+        private string _filePath = string.Empty;
+
+        public string FilePath
+        {
+            get => _filePath;
+            set => SetProperty(ref _filePath, value ?? string.Empty);
+        }
+    }
+
+    /// <summary>
+    /// The serial decoders whose data an export action writes, chosen among those the program decodes with.
+    /// </summary>
+    public sealed partial class ExportDecoderCallbackSourcesViewModel : ViewModelBase
+    {
+        internal ExportDecoderCallbackSourcesViewModel(IEnumerable<string> decoders)
+        {
+            Sources = new ObservableCollection<ExportDecoderSourceViewModel>(decoders.Select(name => new ExportDecoderSourceViewModel(name)));
+        }
+
+        public ObservableCollection<ExportDecoderSourceViewModel> Sources { get; }
+
+        public IReadOnlyList<string> SelectedSources => Sources.Where(source => source.IsSelected).Select(source => source.Name).ToList();
+    }
+
+    /// <summary>A decoder an export action can write.</summary>
+    public sealed partial class ExportDecoderSourceViewModel : ViewModelBase
+    {
+        private bool _isSelected;
+
+        internal ExportDecoderSourceViewModel(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set => SetProperty(ref _isSelected, value);
+        }
+    }
+}

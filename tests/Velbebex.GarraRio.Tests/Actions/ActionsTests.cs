@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.GarraRio.Tests.Measurements;
+using Velbebex.ViewModels.Actions;
+using Velbebex.ViewModels.Actions.ActionCallbacks;
+using Velbebex.ViewModels.Masks;
+using Velbebex.ViewModels.Measurements;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.Actions
+{
+    public class ActionsTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-actions-" + Guid.NewGuid().ToString("N"));
+
+        public ActionsTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void ActionsOnEvents_SaveTheCapture_RunAProgramOnlyWhenAllowed_PlayASoundOnWindows_AndStop()
+        {
+            var controller = new DeviceController();
+            var masks = new MasksViewModel(controller);
+            var actions = new ActionsViewModel(controller, new MeasurementsViewModel(controller), masks);
+            var stopped = false;
+            controller.Stopped += () => stopped = true;
+
+            var onCapture = actions.Add();
+            Assert.Equal(ActionEventType.Capture, onCapture.Event);
+            var save = onCapture.Callbacks.Add(ActionCallbackType.Save);
+            save.SaveLocation.FilePath = Path.Combine(_folder, "capture.pssx");
+            var ran = Path.Combine(_folder, "ran");
+            var run = onCapture.Callbacks.Add(ActionCallbackType.RunExternal);
+            run.RunLocation.FilePath = "/usr/bin/touch";
+            run.RunArguments.Arguments = "\"" + ran + "\"";
+            onCapture.Callbacks.Add(ActionCallbackType.Sound);
+
+            var onMaskFail = actions.Add();
+            onMaskFail.Events[(int)ActionEventType.MaskFail].SelectCommand.Execute(null);
+            onMaskFail.Callbacks.AddItems[(int)ActionCallbackType.Stop].AddCommand.Execute(null);
+
+            // The first capture: saved; external code is not allowed; the sound player is Windows'.
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
+            Assert.True(File.Exists(Path.Combine(_folder, "capture_1.pssx")));
+            Assert.Equal("Actions_SoundWindowsOnly", actions.LastError);
+            actions.LastError = null;
+            onCapture.Callbacks.Items.Remove(onCapture.Callbacks.Items[2]);
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
+            Assert.Equal("Actions_ExternalCodeNotAllowed", actions.LastError);
+            Assert.False(File.Exists(ran));
+
+            // A mask made from that waveform: the next capture passes and runs the allowed program, the one
+            // after fails the mask and stops the scope.
+            actions.AllowExternalCode = true;
+            masks.Creator.GenerateCommand.Execute(null);
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
+            Assert.True(File.Exists(Path.Combine(_folder, "capture_3.pssx")));
+            var watch = Stopwatch.StartNew();
+            while (!File.Exists(ran) && watch.Elapsed < TimeSpan.FromSeconds(10))
+                Thread.Sleep(20);
+            Assert.True(File.Exists(ran));
+            Assert.False(stopped);
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 2)));
+            Assert.True(stopped);
+            Assert.Equal(DeviceInstanceState.Stopped, controller.ScopeModel.State);
+        }
+    }
+}
