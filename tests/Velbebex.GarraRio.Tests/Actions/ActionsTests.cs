@@ -53,6 +53,8 @@ namespace Velbebex.GarraRio.Tests.Actions
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
             Assert.True(File.Exists(Path.Combine(_folder, "capture_1.pssx")));
             Assert.Equal("Actions_SoundWindowsOnly", actions.LastError);
+            // On Windows the program's sound factory plays the beep from the program's resources.
+            Assert.IsType<byte[]>(new Velbebex.MVVM.Resources.Localizer().GetObject("ActionSound_Beep"));
             actions.LastError = null;
             onCapture.Callbacks.Items.Remove(onCapture.Callbacks.Items[2]);
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
