@@ -23,7 +23,7 @@ namespace GarraRio.Wpf.Measurements {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Velbebex.GUI.WPF.GarraRio;component/measurements/measurementlogginglimitcaptureview.xaml"
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Measurements/MeasurementLoggingCaptureLimitView.xaml"
                                         , System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\PicoScopeApp\Velbebex.GUI.WPF.GarraRio\GarraRio.Wpf\Measurements\MeasurementLoggingCaptureLimitView.xaml"

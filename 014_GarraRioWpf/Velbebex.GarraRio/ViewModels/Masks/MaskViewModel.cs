@@ -20,6 +20,7 @@ namespace Velbebex.ViewModels.Masks
         {
             Mask = mask;
             RemoveCommand = new AreaCommand(() => owner.Remove(this));
+            EditCommand = new AreaCommand(() => owner.Selected = this);
         }
 
         public Mask Mask { get; }
@@ -67,6 +68,9 @@ namespace Velbebex.ViewModels.Masks
         }
 
         public ICommand RemoveCommand { get; }
+
+        /// <summary>Shows the mask in the editor's graph.</summary>
+        public ICommand EditCommand { get; }
 
         /// <summary>Tests a waveform against the mask, and counts it; true when it fails.</summary>
         internal bool Test(WaveformBuffer buffer)

@@ -21,6 +21,7 @@ namespace Velbebex.ViewModels.Masks
     public sealed partial class MasksViewModel : ViewModelBase
     {
         private readonly DeviceController _controller;
+        private MaskViewModel _selected;
 
         public MasksViewModel(DeviceController controller)
         {
@@ -38,8 +39,16 @@ namespace Velbebex.ViewModels.Masks
 
         public ObservableCollection<MaskViewModel> Masks { get; } = new ObservableCollection<MaskViewModel>();
 
-        /// <summary>The mask the options, the editor's graph and export act on.</summary>
-        public MaskViewModel Selected { get; set; }
+        /// <summary>The mask the editor's graph shows and export writes; selecting one draws the graph again.</summary>
+        public MaskViewModel Selected
+        {
+            get => _selected;
+            set
+            {
+                if (SetProperty(ref _selected, value))
+                    Graph.Redraw();
+            }
+        }
 
         public MaskCreatorViewModel Creator { get; }
 

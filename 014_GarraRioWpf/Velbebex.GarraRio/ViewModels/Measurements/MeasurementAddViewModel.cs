@@ -1,5 +1,7 @@
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
+using Velbebex.Common.Types.Collections;
 using Velbebex.Measurements;
 using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
@@ -34,17 +36,18 @@ namespace Velbebex.ViewModels.Measurements
     /// </summary>
     public sealed partial class MeasurementGroupViewModel : ViewModelBase
     {
-        internal MeasurementGroupViewModel(string groupNameResourceId, ObservableCollection<MeasurementAddViewModel> measurements)
+        internal MeasurementGroupViewModel(string groupNameResourceId, IEnumerable<MeasurementAddViewModel> measurements)
         {
             GroupNameResourceId = groupNameResourceId;
-            Measurements = measurements;
+            Measurements.AddRange(measurements);
         }
 
         public string GroupNameResourceId { get; }
 
-        public ObservableCollection<MeasurementAddViewModel> Measurements { get; }
+        /// <summary>The measurements of the group, as MeasurementsControlView lists them.</summary>
+        public EventSourceCollection<MeasurementAddViewModel> Measurements { get; } = new EventSourceCollection<MeasurementAddViewModel>();
 
         /// <summary>Whether the group holds basic measurements.</summary>
-        public bool HasBasic => System.Linq.Enumerable.Any(Measurements, measurement => measurement.IsBasic);
+        public bool HasBasic => Measurements.Any(measurement => measurement.IsBasic);
     }
 }

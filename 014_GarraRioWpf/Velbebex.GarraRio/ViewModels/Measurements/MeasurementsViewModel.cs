@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.MathsChannels;
@@ -95,8 +94,7 @@ namespace Velbebex.ViewModels.Measurements
 
         private MeasurementGroupViewModel Group(string nameResourceId, params MeasurementType[] types)
         {
-            return new MeasurementGroupViewModel(nameResourceId, new ObservableCollection<MeasurementAddViewModel>(
-                types.Select(type => new MeasurementAddViewModel(this, type, Basic.Contains(type)))));
+            return new MeasurementGroupViewModel(nameResourceId, types.Select(type => new MeasurementAddViewModel(this, type, Basic.Contains(type))));
         }
     }
 }

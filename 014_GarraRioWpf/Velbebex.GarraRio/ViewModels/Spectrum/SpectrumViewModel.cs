@@ -107,6 +107,13 @@ namespace Velbebex.ViewModels.Spectrum
             set => SetAndRefresh(ref _windowFunction, value);
         }
 
+        public IReadOnlyList<SpectrumYAxisDisplayMode> YAxisDisplayModes { get; } = (SpectrumYAxisDisplayMode[])Enum.GetValues(typeof(SpectrumYAxisDisplayMode));
+
+        /// <summary>The scales each axis offers.</summary>
+        public IReadOnlyList<SpectrumAxisScale> AxisScales { get; } = (SpectrumAxisScale[])Enum.GetValues(typeof(SpectrumAxisScale));
+
+        public IReadOnlyList<SpectrumLogarithmicUnit> LogarithmicUnits { get; } = (SpectrumLogarithmicUnit[])Enum.GetValues(typeof(SpectrumLogarithmicUnit));
+
         public SpectrumYAxisDisplayMode YAxisDisplayMode
         {
             get => _yAxisDisplayMode;

@@ -26,7 +26,7 @@ namespace GarraRio.Wpf.Measurements.MeasurementEditSettings
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/measurements/measurementeditsettings/spectrummeasurementwithrulersedit.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/Measurements/MeasurementEditSettings/SpectrumMeasurementWithRulersEditView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

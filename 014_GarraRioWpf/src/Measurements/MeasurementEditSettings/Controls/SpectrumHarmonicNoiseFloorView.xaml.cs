@@ -79,7 +79,7 @@ namespace GarraRio.Wpf.Measurements.MeasurementEditSettings.Controls
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/measurements/measurementeditsettings/controls/spectrumharmonicsearchrangeview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/Measurements/MeasurementEditSettings/Controls/SpectrumHarmonicSearchRangeView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 
@@ -133,7 +133,7 @@ namespace GarraRio.Wpf.Measurements.MeasurementEditSettings.Controls
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/measurements/measurementeditsettings/controls/spectrumhighestharmonicview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/Measurements/MeasurementEditSettings/Controls/SpectrumHighestHarmonicView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 
@@ -188,7 +188,7 @@ namespace GarraRio.Wpf.Measurements.MeasurementEditSettings.Controls
 				return;
 			}
 			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/GarraRio.Wpf;component/measurements/measurementeditsettings/controls/spectrumpeakspanview.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/GarraRio;component/Measurements/MeasurementEditSettings/Controls/SpectrumPeakSpanView.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 
