@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
@@ -28,22 +30,14 @@ namespace Velbebex.ViewModels.Masks
         public string Name
         {
             get => Mask.Name;
-            set
-            {
-                Mask.Name = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Mask.Name = value);
         }
 
         /// <summary>The channel the mask is applied to.</summary>
         public string Channel
         {
             get => Mask.Channel;
-            set
-            {
-                Mask.Channel = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Mask.Channel = value);
         }
 
         /// <summary>Whether the captures are tested against the mask.</summary>
@@ -80,6 +74,13 @@ namespace Velbebex.ViewModels.Masks
                 return false;
             FailureCount++;
             return true;
+        }
+
+        /// <summary>Changes the mask and tells the views.</summary>
+        private void Change(Action change, [CallerMemberName] string propertyName = null)
+        {
+            change();
+            RaisePropertyChanged(propertyName);
         }
 
         internal void ResetCounts()

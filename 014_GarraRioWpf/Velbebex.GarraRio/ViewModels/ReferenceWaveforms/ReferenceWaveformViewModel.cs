@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Velbebex.GarraRio.ReferenceWaveforms;
 using Velbebex.MVVM.Base;
@@ -22,11 +24,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         public string Name
         {
             get => Reference.Name;
-            set
-            {
-                Reference.Name = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Reference.Name = value);
         }
 
         /// <summary>The channel it was copied from.</summary>
@@ -35,45 +33,36 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         public bool Visible
         {
             get => Reference.Visible;
-            set
-            {
-                Reference.Visible = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Reference.Visible = value);
         }
 
         public double Scale
         {
             get => Reference.Scale;
-            set
-            {
-                Reference.Scale = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Reference.Scale = value);
         }
 
         public double Offset
         {
             get => Reference.Offset;
-            set
-            {
-                Reference.Offset = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Reference.Offset = value);
         }
 
         /// <summary>In seconds.</summary>
         public double Delay
         {
             get => Reference.Delay;
-            set
-            {
-                Reference.Delay = value;
-                RaisePropertyChanged();
-            }
+            set => Change(() => Reference.Delay = value);
         }
 
         public ICommand RemoveCommand { get; }
+
+        /// <summary>Changes the reference and tells the views.</summary>
+        private void Change(Action change, [CallerMemberName] string propertyName = null)
+        {
+            change();
+            RaisePropertyChanged(propertyName);
+        }
     }
 
     /// <summary>

@@ -8,15 +8,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Expo
     /// <summary>
     /// The file an export action writes the decoders' data to.
     /// </summary>
-    public sealed partial class ExportDecoderCallbackLocationViewModel : ViewModelBase
+    public sealed partial class ExportDecoderCallbackLocationViewModel : CallbackFilePathViewModelBase
     {
-        private string _filePath = string.Empty;
-
-        public string FilePath
-        {
-            get => _filePath;
-            set => SetProperty(ref _filePath, value ?? string.Empty);
-        }
     }
 
     /// <summary>

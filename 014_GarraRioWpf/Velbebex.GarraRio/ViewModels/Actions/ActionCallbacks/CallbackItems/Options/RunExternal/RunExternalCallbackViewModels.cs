@@ -5,15 +5,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.RunE
     /// <summary>
     /// The program an action runs.
     /// </summary>
-    public sealed partial class RunExternalCallbackLocationViewModel : ViewModelBase
+    public sealed partial class RunExternalCallbackLocationViewModel : CallbackFilePathViewModelBase
     {
-        private string _filePath = string.Empty;
-
-        public string FilePath
-        {
-            get => _filePath;
-            set => SetProperty(ref _filePath, value ?? string.Empty);
-        }
     }
 
     /// <summary>

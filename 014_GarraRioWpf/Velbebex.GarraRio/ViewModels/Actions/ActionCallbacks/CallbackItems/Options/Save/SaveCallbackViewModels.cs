@@ -16,15 +16,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Save
     /// <summary>
     /// Where a save action saves the capture: the file (its extension gives the type, .pssx or .csv).
     /// </summary>
-    public sealed partial class SaveCallbackLocationViewModel : ViewModelBase
+    public sealed partial class SaveCallbackLocationViewModel : CallbackFilePathViewModelBase
     {
-        private string _filePath = string.Empty;
-
-        public string FilePath
-        {
-            get => _filePath;
-            set => SetProperty(ref _filePath, value ?? string.Empty);
-        }
     }
 
     /// <summary>

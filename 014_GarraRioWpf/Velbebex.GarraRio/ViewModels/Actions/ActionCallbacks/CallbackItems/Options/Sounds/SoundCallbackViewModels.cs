@@ -62,14 +62,7 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
     }
 
     /// <summary>The sound file of the user's that an action plays.</summary>
-    public sealed partial class SoundCustomFilePreferenceViewModel : ViewModelBase
+    public sealed partial class SoundCustomFilePreferenceViewModel : CallbackFilePathViewModelBase
     {
-        private string _filePath = string.Empty;
-
-        public string FilePath
-        {
-            get => _filePath;
-            set => SetProperty(ref _filePath, value ?? string.Empty);
-        }
     }
 }
