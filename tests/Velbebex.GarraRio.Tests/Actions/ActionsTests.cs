@@ -37,19 +37,19 @@ namespace Velbebex.GarraRio.Tests.Actions
 
             var onCapture = actions.Add();
             Assert.Equal(ActionEventType.Capture, onCapture.Event);
-            var save = onCapture.Callbacks.Add(ActionCallbackType.Save);
-            save.SaveLocation.FilePath = Path.Combine(_folder, "capture.pssx");
             var ran = Path.Combine(_folder, "ran");
             var run = onCapture.Callbacks.Add(ActionCallbackType.RunExternal);
             run.RunLocation.FilePath = "/usr/bin/touch";
             run.RunArguments.Arguments = "\"" + ran + "\"";
+            var save = onCapture.Callbacks.Add(ActionCallbackType.Save);
+            save.SaveLocation.FilePath = Path.Combine(_folder, "capture.pssx");
             onCapture.Callbacks.Add(ActionCallbackType.Sound);
 
             var onMaskFail = actions.Add();
             onMaskFail.Events[(int)ActionEventType.MaskFail].SelectCommand.Execute(null);
             onMaskFail.Callbacks.AddItems[(int)ActionCallbackType.Stop].AddCommand.Execute(null);
 
-            // The first capture: saved; external code is not allowed; the sound player is Windows'.
+            // The first capture: external code is not allowed, yet the capture is saved; the sound player is Windows'.
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
             Assert.True(File.Exists(Path.Combine(_folder, "capture_1.pssx")));
             Assert.Equal("Actions_SoundWindowsOnly", actions.LastError);
