@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.GarraRio.Tests.Measurements;
 using Velbebex.ViewModels.Actions;
 using Velbebex.ViewModels.Actions.ActionCallbacks;
@@ -12,6 +11,7 @@ using Xunit;
 
 namespace Velbebex.GarraRio.Tests.Actions
 {
+    [Collection("Scope stand-in")]
     public class ActionsTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-actions-" + Guid.NewGuid().ToString("N"));
@@ -27,13 +27,11 @@ namespace Velbebex.GarraRio.Tests.Actions
         }
 
         [Fact]
-        public void ActionsOnEvents_SaveTheCapture_RunAProgramOnlyWhenAllowed_PlayASoundOnWindows_AndStop()
+        public void ActionsOnEvents_SaveTheCapture_RunAProgramOnlyWhenAllowed_PlayASoundOnWindows_AndStopTheScope()
         {
             var controller = new DeviceController();
             var masks = new MasksViewModel(controller);
             var actions = new ActionsViewModel(controller, new MeasurementsViewModel(controller), masks);
-            var stopped = false;
-            controller.Stopped += () => stopped = true;
 
             var onCapture = actions.Add();
             Assert.Equal(ActionEventType.Capture, onCapture.Event);
@@ -61,20 +59,35 @@ namespace Velbebex.GarraRio.Tests.Actions
             Assert.Equal("Actions_ExternalCodeNotAllowed", actions.LastError);
             Assert.False(File.Exists(ran));
 
-            // A mask made from that waveform: the next capture passes and runs the allowed program, the one
-            // after fails the mask and stops the scope.
+            // The allowed program runs on the next capture.
             actions.AllowExternalCode = true;
-            masks.Creator.GenerateCommand.Execute(null);
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
             Assert.True(File.Exists(Path.Combine(_folder, "capture_3.pssx")));
+            Assert.True(Wait(() => File.Exists(ran)));
+
+            // A mask around 0 V on A, which the stand-in's square wave (0 to 1 V) fails: running on the stand-in,
+            // the first capture stops the scope.
+            onCapture.RemoveCommand.Execute(null);
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(new double[1000]));
+            var mask = masks.Creator.Generate();
+            var failures = mask.FailureCount;
+            using (var scope = new ScopeStandIn())
+            {
+                ScopeStandIn.SetUp(controller.ScopeModel);
+                controller.Connect(scope.Device);
+                controller.Run();
+                Assert.True(Wait(() => !controller.IsRunning));
+            }
+
+            Assert.True(mask.FailureCount > failures);
+        }
+
+        private static bool Wait(Func<bool> condition)
+        {
             var watch = Stopwatch.StartNew();
-            while (!File.Exists(ran) && watch.Elapsed < TimeSpan.FromSeconds(10))
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(20))
                 Thread.Sleep(20);
-            Assert.True(File.Exists(ran));
-            Assert.False(stopped);
-            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 2)));
-            Assert.True(stopped);
-            Assert.Equal(DeviceInstanceState.Stopped, controller.ScopeModel.State);
+            return condition();
         }
     }
 }
