@@ -19,8 +19,7 @@ namespace Velbebex.ViewModels.Notes
         {
             _scope = controller.ScopeModel;
             RatioChangeRequest = new AreaCommand(ratio => SizeRatio = (double)ratio, ratio => ratio is double);
-            controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(() => RaisePropertyChanged(nameof(Text)));
-            controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(() => RaisePropertyChanged(nameof(Text)));
+            controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(() => RaisePropertyChanged(nameof(Text)));
         }
 
         /// <summary>The notes; empty, and kept nowhere, while the scope shows no capture.</summary>

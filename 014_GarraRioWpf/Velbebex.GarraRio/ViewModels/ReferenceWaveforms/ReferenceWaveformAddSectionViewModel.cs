@@ -23,7 +23,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         {
             _controller = controller;
             Sources = MathsChannel.InputChannels.Select(channel => new ReferenceWaveformDataSourceViewModel(this, channel)).ToList();
-            controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Reload);
+            controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(Reload);
         }
 
         /// <summary>The channels a reference can be copied from.</summary>
@@ -65,13 +65,16 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
                 reference.Dispose();
         }
 
-        /// <summary>Lists the references of the capture the scope shows.</summary>
+        /// <summary>Lists the references of the capture the scope shows, unless the list holds them already.</summary>
         public void Reload()
         {
+            var references = _controller.ScopeModel.Waveform?.References ?? new List<ReferenceWaveform>();
+            if (references.SequenceEqual(References.Select(item => item.Reference)))
+                return;
             foreach (var item in References)
                 item.Dispose();
             References.Clear();
-            foreach (var reference in _controller.ScopeModel.Waveform?.References ?? new List<ReferenceWaveform>())
+            foreach (var reference in references)
                 References.Add(new ReferenceWaveformViewModel(this, reference));
         }
     }
