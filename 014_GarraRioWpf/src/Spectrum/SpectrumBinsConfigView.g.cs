@@ -21,7 +21,7 @@ namespace GarraRio.Wpf.Spectrum {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/Spectrum/SpectrumBinsConfigView.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio.Wpf;V7.1.39.4025;component/spectrum/spectrumbinsconfigview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\Main\Spectrum\SpectrumBinsConfigView.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);
