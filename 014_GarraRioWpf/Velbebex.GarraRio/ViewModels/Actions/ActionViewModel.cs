@@ -5,8 +5,8 @@ using System.Linq;
 using System.Windows.Input;
 using Velbebex.Common;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Actions.ActionCallbacks;
-using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Actions
 {
@@ -39,7 +39,7 @@ namespace Velbebex.ViewModels.Actions
             _name = name;
             Events = ((ActionEventType[])Enum.GetValues(typeof(ActionEventType))).Select(type => new ActionEventSelectionItemViewModel(this, type)).ToList();
             Callbacks = new ActionCallbacksViewModel(actions);
-            RemoveCommand = new AreaCommand(() => actions.Remove(this));
+            RemoveCommand = new RelayCommand(() => actions.Remove(this));
         }
 
         public string Name
@@ -103,7 +103,7 @@ namespace Velbebex.ViewModels.Actions
         {
             _action = action;
             Type = type;
-            SelectCommand = new AreaCommand(() => action.Event = type);
+            SelectCommand = new RelayCommand(() => action.Event = type);
         }
 
         public ActionEventType Type { get; }

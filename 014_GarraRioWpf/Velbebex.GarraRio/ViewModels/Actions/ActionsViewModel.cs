@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Masks;
 using Velbebex.ViewModels.Measurements;
 
@@ -22,7 +23,7 @@ namespace Velbebex.ViewModels.Actions
         public ActionsViewModel(DeviceController controller, MeasurementsViewModel measurements, MasksViewModel masks)
         {
             Controller = controller;
-            AddActionCommand = new AreaCommand(() => Add());
+            AddActionCommand = new RelayCommand(() => Add());
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(() => Raise(ActionEventType.Capture));
             if (masks != null)
                 masks.MaskFailed += () => Raise(ActionEventType.MaskFail);

@@ -4,6 +4,7 @@ using System.Windows.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Masks
@@ -21,8 +22,8 @@ namespace Velbebex.ViewModels.Masks
         internal MaskViewModel(MasksViewModel owner, Mask mask)
         {
             Mask = mask;
-            RemoveCommand = new AreaCommand(() => owner.Remove(this));
-            EditCommand = new AreaCommand(() => owner.Selected = this);
+            RemoveCommand = new RelayCommand(() => owner.Remove(this));
+            EditCommand = new RelayCommand(() => owner.Selected = this);
         }
 
         public Mask Mask { get; }

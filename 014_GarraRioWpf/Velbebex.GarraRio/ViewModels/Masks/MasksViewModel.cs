@@ -10,6 +10,7 @@ using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Masks
@@ -28,8 +29,8 @@ namespace Velbebex.ViewModels.Masks
             _controller = controller;
             Creator = new MaskCreatorViewModel(this);
             Graph = new MasksGraphViewModel(this);
-            ImportCommand = new AreaCommand(path => Import((string)path), path => path is string);
-            ExportCommand = new AreaCommand(path => Export(Selected, (string)path), path => path is string && Selected != null);
+            ImportCommand = new RelayCommand(path => Import((string)path), path => path is string);
+            ExportCommand = new RelayCommand(path => Export(Selected, (string)path), path => path is string && Selected != null);
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(() => Test(buffer));
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Recount);
         }
@@ -138,7 +139,7 @@ namespace Velbebex.ViewModels.Masks
         internal MaskCreatorViewModel(MasksViewModel owner)
         {
             _owner = owner;
-            GenerateCommand = new AreaCommand(() => Generate());
+            GenerateCommand = new RelayCommand(() => Generate());
         }
 
         /// <summary>The channels a mask can be made from.</summary>

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.Measurements;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.MathsChannels
 {
@@ -21,8 +21,8 @@ namespace Velbebex.ViewModels.MathsChannels
         {
             Channel = channel;
             IsLibrary = isLibrary;
-            EditCommand = new AreaCommand(() => owner.Edit(this));
-            RemoveCommand = new AreaCommand(() => owner.Remove(this), () => !IsLibrary);
+            EditCommand = new RelayCommand(() => owner.Edit(this));
+            RemoveCommand = new RelayCommand(() => owner.Remove(this), () => !IsLibrary);
         }
 
         public MathsChannel Channel { get; }

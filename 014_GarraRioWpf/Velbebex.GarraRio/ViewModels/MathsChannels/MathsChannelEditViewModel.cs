@@ -1,9 +1,9 @@
 using System.Windows.Input;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.MathsChannels.FormulaEditor;
 using Velbebex.ViewModels.MathsChannels.FormulaEditor.InsertItemsSections;
-using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.MathsChannels
 {
@@ -34,8 +34,8 @@ namespace Velbebex.ViewModels.MathsChannels
             }
 
             InsertSections = new InsertFormulaItemSectionsViewModel(Entry);
-            FinishCommand = new AreaCommand(() => Finish());
-            CancelCommand = new AreaCommand(() => _owner.Editor = null);
+            FinishCommand = new RelayCommand(() => Finish());
+            CancelCommand = new RelayCommand(() => _owner.Editor = null);
         }
 
         /// <summary>The formula a copy of a library channel starts with.</summary>

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.MathsChannels
@@ -21,7 +22,7 @@ namespace Velbebex.ViewModels.MathsChannels
         {
             Library = new ReadOnlyCollection<MathLibraryChannelViewModel>(new[] { "A+B", "A-B", "A*B", "-A", "-B" }
                 .Select(formula => new MathLibraryChannelViewModel(this, new MathsChannel(formula, formula, "V"), true)).ToList());
-            NewChannelCommand = new AreaCommand(() => Editor = new MathsChannelEditViewModel(this, null));
+            NewChannelCommand = new RelayCommand(() => Editor = new MathsChannelEditViewModel(this, null));
         }
 
         /// <summary>The ready-made channels, each off until the user turns it on.</summary>

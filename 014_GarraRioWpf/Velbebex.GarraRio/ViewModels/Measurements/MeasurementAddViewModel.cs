@@ -5,6 +5,7 @@ using Velbebex.Common.Types.Collections;
 using Velbebex.Measurements;
 using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Measurements
 {
@@ -18,7 +19,7 @@ namespace Velbebex.ViewModels.Measurements
         {
             Type = type;
             IsBasic = isBasic;
-            AddMeasurementCommand = new AreaCommand(() => owner.Add(type));
+            AddMeasurementCommand = new RelayCommand(() => owner.Add(type));
         }
 
         public MeasurementType Type { get; }

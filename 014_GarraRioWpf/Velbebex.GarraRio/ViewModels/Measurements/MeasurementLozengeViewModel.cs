@@ -7,6 +7,7 @@ using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.Measurements;
 using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits;
 
 namespace Velbebex.ViewModels.Measurements
@@ -35,7 +36,7 @@ namespace Velbebex.ViewModels.Measurements
             _channel = channel;
             FailureLimits.Upper.PropertyChanged += (sender, e) => UpdateStyle();
             FailureLimits.Lower.PropertyChanged += (sender, e) => UpdateStyle();
-            RemoveCommand = new AreaCommand(() => _owner.Remove(this));
+            RemoveCommand = new RelayCommand(() => _owner.Remove(this));
         }
 
         public MeasurementType Type { get; }

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Measurements
 {
@@ -13,8 +14,8 @@ namespace Velbebex.ViewModels.Measurements
 
         protected PanelGroupViewModelBase()
         {
-            ShowPanel = new AreaCommand(() => IsPanelShown = true);
-            ClosePanel = new AreaCommand(() => IsPanelShown = false);
+            ShowPanel = new RelayCommand(() => IsPanelShown = true);
+            ClosePanel = new RelayCommand(() => IsPanelShown = false);
         }
 
         /// <summary>Whether the area's panel is shown; the options panel follows it.</summary>

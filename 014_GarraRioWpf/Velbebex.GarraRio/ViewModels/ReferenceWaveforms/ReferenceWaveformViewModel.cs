@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Velbebex.GarraRio.ReferenceWaveforms;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.ReferenceWaveforms
@@ -16,7 +17,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         internal ReferenceWaveformViewModel(ReferenceWaveformAddSectionViewModel owner, ReferenceWaveform reference)
         {
             Reference = reference;
-            RemoveCommand = new AreaCommand(() => owner.Remove(this));
+            RemoveCommand = new RelayCommand(() => owner.Remove(this));
         }
 
         public ReferenceWaveform Reference { get; }
@@ -73,7 +74,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         internal ReferenceWaveformDataSourceViewModel(ReferenceWaveformAddSectionViewModel owner, string channel)
         {
             Channel = channel;
-            AddCommand = new AreaCommand(() => owner.Add(channel), () => owner.CanAdd(channel));
+            AddCommand = new RelayCommand(() => owner.Add(channel), () => owner.CanAdd(channel));
         }
 
         public string Channel { get; }

@@ -4,8 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems;
-using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks
 {
@@ -67,7 +67,7 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks
         internal ActionAddCallbackItemViewModel(ActionCallbackType type, Action add)
         {
             Type = type;
-            AddCommand = new AreaCommand(add);
+            AddCommand = new RelayCommand(add);
         }
 
         public ActionCallbackType Type { get; }

@@ -8,11 +8,11 @@ using Velbebex.Common.Interfaces;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.IoC;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.ExportDecoder;
 using Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.RunExternal;
 using Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Save;
 using Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Sounds;
-using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems
 {
@@ -28,7 +28,7 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems
         {
             _actions = actions;
             Type = type;
-            RemoveCommand = new AreaCommand(() => owner.Remove(this));
+            RemoveCommand = new RelayCommand(() => owner.Remove(this));
             switch (type)
             {
                 case ActionCallbackType.Save:

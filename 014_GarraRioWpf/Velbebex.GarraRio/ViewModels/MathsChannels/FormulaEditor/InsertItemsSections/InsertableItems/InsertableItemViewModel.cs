@@ -1,6 +1,6 @@
 using System.Windows.Input;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.Measurements;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.MathsChannels.FormulaEditor.InsertItemsSections.InsertableItems
 {
@@ -13,7 +13,7 @@ namespace Velbebex.ViewModels.MathsChannels.FormulaEditor.InsertItemsSections.In
         internal InsertableItemViewModel(MathsFormulaEntryViewModel entry, string text)
         {
             Text = text;
-            InsertCommand = new AreaCommand(() => entry.Insert(text));
+            InsertCommand = new RelayCommand(() => entry.Insert(text));
         }
 
         /// <summary>What the item inserts.</summary>

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Input;
 using GarraRio.Core.Preferences.SystemPreferences.UserPreferences.Options.Sound;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.Measurements;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Sounds
 {
@@ -49,7 +49,7 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
         {
             _owner = owner;
             Preference = preference;
-            SelectCommand = new AreaCommand(() => owner.Preference = preference);
+            SelectCommand = new RelayCommand(() => owner.Preference = preference);
         }
 
         public SoundPreference Preference { get; }
