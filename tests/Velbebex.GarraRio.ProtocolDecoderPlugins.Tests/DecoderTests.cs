@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Xunit;
+using static Velbebex.GarraRio.ProtocolDecoderPlugins.Tests.Frames;
 
 namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 {
@@ -13,37 +14,6 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
     public class DecoderTests
     {
         // ---------- CAN ----------
-
-        static string CanCrc(string bits)
-        {
-            int r = 0;
-            foreach (char b in bits)
-            {
-                int next = (b - '0') ^ ((r >> 14) & 1);
-                r = (r << 1) & 0x7FFF;
-                if (next == 1) r ^= 0x4599;
-            }
-            return Wave.Bits(r, 15);
-        }
-
-        static string CanFrame(int id, bool extended, bool remote, byte[] data, bool badCrc = false)
-        {
-            string rtr = remote ? "1" : "0";
-            string head = "0" + Wave.Bits(extended ? id >> 18 : id, 11)
-                + (extended ? "11" + Wave.Bits(id & 0x3FFFF, 18) + rtr + "00" : rtr + "00")
-                + Wave.Bits(data.Length, 4) + string.Concat(remote ? new string[0] : data.Select(b => Wave.Bits(b, 8)));
-            string crc = CanCrc(head);
-            if (badCrc) crc = crc.Substring(0, 14) + (crc[14] == '1' ? "0" : "1");
-            var stuffed = new StringBuilder();
-            int run = 0; char last = ' ';
-            foreach (char b in head + crc)
-            {
-                stuffed.Append(b);
-                run = b == last ? run + 1 : 1; last = b;
-                if (run == 5) { char s = b == '1' ? '0' : '1'; stuffed.Append(s); last = s; run = 1; }
-            }
-            return stuffed + "1" + "0" + "1" + "1111111" + "111";
-        }
 
         static Wave CanWave(params string[] frames)
         {
@@ -80,6 +50,18 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.All(packets, p => Assert.Equal("Error: CRC", p.Error));
         }
 
+        [Fact]
+        public void Can_AChannelsOwnThresholdWinsOverThePluginsAndTheCommonOne()
+        {
+            // CAN_H between 0 and 1 V: below the plug-in's 2.7 V, so only the channel's own threshold finds the frame.
+            var wave = new Wave(0.2e-6).Hold(100, 0);
+            foreach (char b in CanFrame(0x123, false, false, new byte[] { 0x55 }))
+                wave.Hold(10, b == '0' ? 1 : 0);
+
+            Assert.Empty(wave.Decode(new CanHighProtocolPlugin(), "threshold=0.5"));
+            Assert.Equal("0x123", wave.Decode(new CanHighProtocolPlugin(), "threshold=5", "threshold.0=0.5").Single().Values["ID"]);
+        }
+
         // ---------- UART ----------
 
         static Wave Uart(double high, double low, params string[] frames)
@@ -89,11 +71,6 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
                 foreach (char b in frame + "11")
                     wave.Hold(16, b == '1' ? high : low);
             return wave;
-        }
-
-        static string UartFrame(int value, string parity = "", string stop = "1")
-        {
-            return "0" + Wave.Lsb(value, 8) + parity + stop;
         }
 
         [Fact]
@@ -117,18 +94,6 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
         }
 
         // ---------- LIN ----------
-
-        static string LinFrame(int id, byte[] data, bool badChecksum = false, bool badParity = false)
-        {
-            int p0 = ((id >> 0) ^ (id >> 1) ^ (id >> 2) ^ (id >> 4)) & 1;
-            int p1 = 1 - (((id >> 1) ^ (id >> 3) ^ (id >> 4) ^ (id >> 5)) & 1);
-            int pid = (id | (p0 << 6) | (p1 << 7)) ^ (badParity ? 0x40 : 0);
-            int sum = id == 60 || id == 61 ? 0 : pid; // diagnostic frames take the classic sum
-            foreach (byte b in data) { sum += b; if (sum >= 256) sum -= 255; }
-            int checksum = (~sum & 0xFF) ^ (badChecksum ? 1 : 0);
-            return "11111" + new string('0', 13) + "1" + UartFrame(0x55) + UartFrame(pid)
-                + string.Concat(data.Select(b => UartFrame(b))) + UartFrame(checksum) + new string('1', 12);
-        }
 
         static Wave LinWave(params string[] frames)
         {
@@ -175,19 +140,6 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
         }
 
         // ---------- I2C ----------
-
-        class I2cBus
-        {
-            public readonly Wave Wave = new Wave(1e-6).Hold(8, 3.3, 3.3);
-            double sda = 3.3;
-            public I2cBus Start() { Wave.Hold(4, 0, 3.3).Hold(2, 0, 0); sda = 0; return this; }
-            public I2cBus Bits(string bits)
-            {
-                foreach (char b in bits) { sda = b == '1' ? 3.3 : 0; Wave.Hold(2, sda, 0).Hold(4, sda, 3.3).Hold(2, sda, 0); }
-                return this;
-            }
-            public I2cBus Stop() { Wave.Hold(2, 0, 0).Hold(4, 0, 3.3).Hold(8, 3.3, 3.3); return this; }
-        }
 
         [Fact]
         public void I2c_DecodesAddressesDataAndReservedAddressLabels()
