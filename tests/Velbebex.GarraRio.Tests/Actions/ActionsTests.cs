@@ -27,7 +27,7 @@ namespace Velbebex.GarraRio.Tests.Actions
         }
 
         [Fact]
-        public void ActionsOnEvents_SaveTheCapture_RunAProgramOnlyWhenAllowed_PlayASoundOnWindows_AndStopTheScope()
+        public void ActionsOnEvents_SaveTheCapture_RunAProgramOnlyWhenAllowed_ExportDecoderData_PlayASoundOnWindows_AndStopTheScope()
         {
             var controller = new DeviceController();
             var masks = new MasksViewModel(controller);
@@ -44,7 +44,8 @@ namespace Velbebex.GarraRio.Tests.Actions
             onCapture.Callbacks.Add(ActionCallbackType.Sound);
 
             var onMaskFail = actions.Add();
-            onMaskFail.Events[(int)ActionEventType.MaskFail].SelectCommand.Execute(null);
+            onMaskFail.Events[(int)ActionEventType.MaskFail].Select.Execute(null);
+            Assert.True(onMaskFail.Events[(int)ActionEventType.MaskFail].IsSelected);
             onMaskFail.Callbacks.AddItems[(int)ActionCallbackType.Stop].AddCommand.Execute(null);
 
             // The first capture: external code is not allowed, yet the capture is saved; the sound player is Windows'.
@@ -59,10 +60,17 @@ namespace Velbebex.GarraRio.Tests.Actions
             Assert.Equal("Actions_ExternalCodeNotAllowed", actions.LastError);
             Assert.False(File.Exists(ran));
 
-            // The allowed program runs on the next capture.
+            // The allowed program runs on the next capture; the export hands the decoders chosen to the serial
+            // decoding's export (here one that writes their names).
             actions.AllowExternalCode = true;
+            actions.DecoderNames = () => new[] { "UART", "CAN" };
+            actions.DecoderExporter = (decoders, path) => File.WriteAllText(path, string.Join(",", decoders));
+            var export = onCapture.Callbacks.Add(ActionCallbackType.ExportDecoder);
+            export.ExportSources.Sources[1].IsSelected = true;
+            export.ExportLocation.FilePath = Path.Combine(_folder, "decoded.csv");
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
             Assert.True(File.Exists(Path.Combine(_folder, "capture_3.pssx")));
+            Assert.Equal("CAN", File.ReadAllText(export.ExportLocation.FilePath));
             Assert.True(Wait(() => File.Exists(ran)));
 
             // A mask around 0 V on A, which the stand-in's square wave (0 to 1 V) fails: running on the stand-in,

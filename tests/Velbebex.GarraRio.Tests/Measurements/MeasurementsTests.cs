@@ -66,7 +66,8 @@ namespace Velbebex.GarraRio.Tests.Measurements
             Assert.Equal(1, failures);
 
             // Edit: the frequency moves to B; remove the peak to peak.
-            frequency.EditSettings.Channel = "B";
+            frequency.EditSettings.ChannelChoices.Single(choice => choice.Value == "B").Select.Execute(null);
+            Assert.Equal(new[] { false, true, false, false }, frequency.EditSettings.ChannelChoices.Select(choice => choice.IsSelected));
             Assert.Equal(5e3, frequency.Statistics.Value, 6);
             peakToPeak.RemoveCommand.Execute(null);
             Assert.DoesNotContain(peakToPeak, lozenges);

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Reactive.Subjects;
 using System.Windows.Input;
 using Velbebex.Common;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Actions.ActionCallbacks;
+using Velbebex.ViewModels.Base;
 
 namespace Velbebex.ViewModels.Actions
 {
@@ -31,13 +33,15 @@ namespace Velbebex.ViewModels.Actions
         private readonly ActionsViewModel _actions;
         private string _name;
         private bool _enabled = true;
-        private ActionEventType _event;
+        private readonly BehaviorSubject<ActionEventType> _event = new BehaviorSubject<ActionEventType>(ActionEventType.Capture);
 
         internal ActionViewModel(ActionsViewModel actions, string name)
         {
             _actions = actions;
             _name = name;
-            Events = ((ActionEventType[])Enum.GetValues(typeof(ActionEventType))).Select(type => new ActionEventSelectionItemViewModel(this, type)).ToList();
+            Events = ((ActionEventType[])Enum.GetValues(typeof(ActionEventType)))
+                .Select(type => ShouldDispose(new SynchronizedChoiceItemViewModel<ActionEventType>("Actions_Event_" + type, type, _event, value => Event = value)))
+                .ToList();
             Callbacks = new ActionCallbacksViewModel(actions);
             RemoveCommand = new RelayCommand(() => actions.Remove(this));
         }
@@ -56,18 +60,18 @@ namespace Velbebex.ViewModels.Actions
 
         public ActionEventType Event
         {
-            get => _event;
+            get => _event.Value;
             set
             {
-                if (!SetProperty(ref _event, value))
+                if (_event.Value == value)
                     return;
-                foreach (var item in Events)
-                    item.Invalidate();
+                _event.OnNext(value);
+                RaisePropertyChanged();
             }
         }
 
-        /// <summary>The entries of the event selection's popup.</summary>
-        public IReadOnlyList<ActionEventSelectionItemViewModel> Events { get; }
+        /// <summary>The entries of the event selection's popup, the event followed selected.</summary>
+        public IReadOnlyList<SynchronizedChoiceItemViewModel<ActionEventType>> Events { get; }
 
         public ActionCallbacksViewModel Callbacks { get; }
 
@@ -92,26 +96,5 @@ namespace Velbebex.ViewModels.Actions
                 }
             }
         }
-    }
-
-    /// <summary>An entry of the event selection: picks the event the action follows.</summary>
-    public sealed partial class ActionEventSelectionItemViewModel : ViewModelBase
-    {
-        private readonly ActionViewModel _action;
-
-        internal ActionEventSelectionItemViewModel(ActionViewModel action, ActionEventType type)
-        {
-            _action = action;
-            Type = type;
-            SelectCommand = new RelayCommand(() => action.Event = type);
-        }
-
-        public ActionEventType Type { get; }
-
-        public string NameResourceId => "Actions_Event_" + Type;
-
-        public bool IsSelected => _action.Event == Type;
-
-        public ICommand SelectCommand { get; }
     }
 }

@@ -50,13 +50,13 @@ namespace Velbebex.ViewModels.Actions
         }
 
         /// <summary>
-        /// The names of the serial decoders an export can write; the serial decoding sets it.
+        /// The names of the serial decoders an export can write (the registrations give the serial decoding's).
         /// </summary>
         public Func<IEnumerable<string>> DecoderNames { get; set; }
 
         /// <summary>
-        /// Writes the data of the decoders named to a file; the serial decoding sets it. Without it an export
-        /// action fails with Actions_NoDecoderData.
+        /// Writes the data of the decoders named to a file (the registrations give the serial decoding's export).
+        /// Without it an export action fails with Actions_NoDecoderData.
         /// </summary>
         public Action<IReadOnlyList<string>, string> DecoderExporter { get; set; }
 

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Subjects;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Base;
 using Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits;
 
 namespace Velbebex.ViewModels.Measurements
@@ -10,11 +13,19 @@ namespace Velbebex.ViewModels.Measurements
     /// </summary>
     public sealed partial class MeasurementEditSettingsViewModel : ViewModelBase
     {
+        private readonly BehaviorSubject<string> _channel;
+
         internal MeasurementEditSettingsViewModel(MeasurementLozengeViewModel lozenge, IReadOnlyList<string> channels)
         {
             Lozenge = lozenge;
             Channels = channels;
-            ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Channel, channel => RaisePropertyChanged(nameof(Channel))));
+            _channel = new BehaviorSubject<string>(lozenge.Channel);
+            ChannelChoices = channels.Select(name => ShouldDispose(new SynchronizedChoiceItemViewModel<string>(name, name, _channel, value => Channel = value))).ToList();
+            ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Channel, channel =>
+            {
+                _channel.OnNext(channel);
+                RaisePropertyChanged(nameof(Channel));
+            }));
             ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Hysteresis, hysteresis => RaisePropertyChanged(nameof(Hysteresis))));
         }
 
@@ -22,6 +33,9 @@ namespace Velbebex.ViewModels.Measurements
 
         /// <summary>The channels a measurement can be made on.</summary>
         public IReadOnlyList<string> Channels { get; }
+
+        /// <summary>The channel buttons (the view's ChannelMultiStateControl), the measured channel selected.</summary>
+        public IReadOnlyList<SynchronizedChoiceItemViewModel<string>> ChannelChoices { get; }
 
         public string Channel
         {

@@ -10,6 +10,7 @@ using Velbebex.ViewModels.Masks;
 using Velbebex.ViewModels.MathsChannels;
 using Velbebex.ViewModels.Notes;
 using Velbebex.ViewModels.ReferenceWaveforms;
+using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.Spectrum;
 
 namespace Velbebex.ViewModels.Measurements
@@ -34,8 +35,13 @@ namespace Velbebex.ViewModels.Measurements
             container.Register<DeepMeasureViewModel>().Factory(type => new DeepMeasureViewModel(Controller()));
             container.Register<NotesViewModel>().Factory(type => new NotesViewModel(Controller()));
             container.Register<SpectrumViewModel>().Factory(type => new SpectrumViewModel(Controller()));
+            // The export action writes the serial decoding's tables (area 27's wizard), resolved when it runs.
             container.Register<ActionsViewModel>().Factory(type => new ActionsViewModel(Controller(),
-                container.Resolve<MeasurementsViewModel>(), container.Resolve<MasksViewModel>()));
+                container.Resolve<MeasurementsViewModel>(), container.Resolve<MasksViewModel>())
+            {
+                DecoderNames = () => container.Resolve<SerialDecodingWizardViewModel>().DecoderNames,
+                DecoderExporter = (decoders, path) => container.Resolve<SerialDecodingWizardViewModel>().Export(decoders, path)
+            });
             container.Register<MaskGroupViewModel>();
             container.Register<MathsChannelGroupViewModel>();
             container.Register<ReferenceWaveformGroupViewModel>();

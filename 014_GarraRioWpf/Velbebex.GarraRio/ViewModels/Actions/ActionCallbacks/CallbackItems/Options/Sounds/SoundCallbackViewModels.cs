@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
+using System.Reactive.Subjects;
 using GarraRio.Core.Preferences.SystemPreferences.UserPreferences.Options.Sound;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
+using Velbebex.ViewModels.Base;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Sounds
 {
@@ -12,24 +12,27 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
     /// </summary>
     public sealed partial class SoundCallbackSoundPreferenceViewModel : ViewModelBase
     {
-        private SoundPreference _preference;
+        private readonly BehaviorSubject<SoundPreference> _preference = new BehaviorSubject<SoundPreference>(SoundPreference.Beep);
 
         public SoundCallbackSoundPreferenceViewModel()
         {
-            Preferences = new[] { SoundPreference.Beep, SoundPreference.CustomFile }.Select(preference => new SoundPreferenceItemViewModel(this, preference)).ToList();
+            Preferences = new[] { SoundPreference.Beep, SoundPreference.CustomFile }
+                .Select(preference => ShouldDispose(new SynchronizedChoiceItemViewModel<SoundPreference>("Actions_Sound_" + preference, preference, _preference, value => Preference = value)))
+                .ToList();
         }
 
-        public IReadOnlyList<SoundPreferenceItemViewModel> Preferences { get; }
+        /// <summary>The sounds offered, the one chosen selected.</summary>
+        public IReadOnlyList<SynchronizedChoiceItemViewModel<SoundPreference>> Preferences { get; }
 
         public SoundPreference Preference
         {
-            get => _preference;
+            get => _preference.Value;
             set
             {
-                if (!SetProperty(ref _preference, value))
+                if (_preference.Value == value)
                     return;
-                foreach (var item in Preferences)
-                    item.Invalidate();
+                _preference.OnNext(value);
+                RaisePropertyChanged();
                 RaisePropertyChanged(nameof(IsCustomFile));
             }
         }
@@ -38,27 +41,6 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
         public bool IsCustomFile => Preference == SoundPreference.CustomFile;
 
         public SoundCustomFilePreferenceViewModel CustomFile { get; } = new SoundCustomFilePreferenceViewModel();
-    }
-
-    /// <summary>A sound among those offered.</summary>
-    public sealed partial class SoundPreferenceItemViewModel : ViewModelBase
-    {
-        private readonly SoundCallbackSoundPreferenceViewModel _owner;
-
-        internal SoundPreferenceItemViewModel(SoundCallbackSoundPreferenceViewModel owner, SoundPreference preference)
-        {
-            _owner = owner;
-            Preference = preference;
-            SelectCommand = new RelayCommand(() => owner.Preference = preference);
-        }
-
-        public SoundPreference Preference { get; }
-
-        public string NameResourceId => "Actions_Sound_" + Preference;
-
-        public bool IsSelected => _owner.Preference == Preference;
-
-        public ICommand SelectCommand { get; }
     }
 
     /// <summary>The sound file of the user's that an action plays.</summary>
