@@ -4,6 +4,7 @@ using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.GarraRio.Masks;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Graph;
 
 namespace Velbebex.ViewModels.Masks
 {
@@ -54,7 +55,7 @@ namespace Velbebex.ViewModels.Masks
             int width = (int)Size.Width, height = (int)Size.Height;
             if (width < 2 || height < 2)
                 return;
-            var image = new GraphImage(width, height);
+            var image = new GraphImage(width, height, Color.FromArgb(0, 0, 0, 0));
             var mask = _owner.Selected?.Mask;
             if (mask != null)
             {
@@ -71,57 +72,20 @@ namespace Velbebex.ViewModels.Masks
                     {
                         var value = top - (top - bottom) * y / (height - 1);
                         if (value > upper || value < lower)
-                            image.Set(x, y, MaskColour);
+                            image.SetPixel(x, y, MaskColour);
                     }
                 }
 
                 var buffers = _owner.Waveform?.Buffers;
                 var buffer = buffers == null || buffers.Count == 0 ? null : buffers[buffers.Count - 1];
                 var samples = buffer?.Channels.FirstOrDefault(channel => channel.Name == mask.Channel)?.Samples ?? new double[0];
-                for (var i = 0; i < samples.Length; i++)
-                {
-                    var x = (int)Math.Round((buffer.TimeAt(i) - start) / (end - start) * (width - 1));
-                    var y = (int)Math.Round((top - samples[i]) / (top - bottom) * (height - 1));
-                    image.Set(x, y, WaveformColour);
-                }
+                double X(int i) => (buffer.TimeAt(i) - start) / (end - start) * (width - 1);
+                double Y(int i) => (top - samples[i]) / (top - bottom) * (height - 1);
+                for (var i = 1; i < samples.Length; i++)
+                    image.DrawLine(X(i - 1), Y(i - 1), X(i), Y(i), WaveformColour);
             }
 
             Image = image;
-        }
-
-        /// <summary>Pixels in blue, green, red, alpha order, row by row.</summary>
-        private sealed class GraphImage : IImage, IDisposable
-        {
-            private readonly byte[] _pixels;
-
-            public GraphImage(int width, int height)
-            {
-                Width = width;
-                Height = height;
-                _pixels = new byte[width * height * 4];
-            }
-
-            public int Width { get; }
-
-            public int Height { get; }
-
-            public byte[] GetPixelData() => _pixels;
-
-            /// <summary>Colours a pixel; one outside the image is left alone.</summary>
-            public void Set(int x, int y, Color colour)
-            {
-                if (x < 0 || y < 0 || x >= Width || y >= Height)
-                    return;
-                var i = (y * Width + x) * 4;
-                _pixels[i] = colour.B;
-                _pixels[i + 1] = colour.G;
-                _pixels[i + 2] = colour.R;
-                _pixels[i + 3] = colour.A;
-            }
-
-            public void Dispose()
-            {
-            }
         }
     }
 }
