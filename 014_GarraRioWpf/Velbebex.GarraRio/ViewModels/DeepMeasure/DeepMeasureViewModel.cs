@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.DeepMeasure;
-using Velbebex.GarraRio.MathsChannels;
 using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements;
@@ -41,7 +40,7 @@ namespace Velbebex.ViewModels.DeepMeasure
         }
 
         /// <summary>The channels the cycles can be found on.</summary>
-        public IReadOnlyList<string> Channels => MathsChannel.InputChannels;
+        public IReadOnlyList<string> Channels => _scope.Channels.Select(settings => settings.Name).ToList();
 
         /// <summary>The cycle decoder's input: the channel whose cycles the table lists.</summary>
         public string Channel

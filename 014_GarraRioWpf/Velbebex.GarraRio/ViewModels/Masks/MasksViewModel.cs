@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
-using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
@@ -56,7 +55,7 @@ namespace Velbebex.ViewModels.Masks
         public MasksGraphViewModel Graph { get; }
 
         /// <summary>The channels a mask can be applied to.</summary>
-        public IReadOnlyList<string> Channels => MathsChannel.InputChannels;
+        public IReadOnlyList<string> Channels => _controller.ScopeModel.Channels.Select(settings => settings.Name).ToList();
 
         /// <summary>The capture the scope shows; null before the first.</summary>
         internal WaveformItem Waveform => _controller.ScopeModel.Waveform;

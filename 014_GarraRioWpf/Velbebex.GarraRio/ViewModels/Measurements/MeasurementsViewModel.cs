@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Velbebex.GarraRio;
-using Velbebex.GarraRio.MathsChannels;
 using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
 
@@ -43,7 +42,7 @@ namespace Velbebex.ViewModels.Measurements
         public event Action LimitFailed;
 
         /// <summary>The channels a measurement can be made on.</summary>
-        public IReadOnlyList<string> Channels => MathsChannel.InputChannels;
+        public IReadOnlyList<string> Channels => _controller.ScopeModel.Channels.Select(settings => settings.Name).ToList();
 
         /// <summary>The channel a measurement added from <see cref="Groups"/> is made on.</summary>
         public string SelectedChannel

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
-using Velbebex.GarraRio.MathsChannels;
 using Velbebex.GarraRio.ReferenceWaveforms;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements;
@@ -22,7 +21,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         public ReferenceWaveformAddSectionViewModel(DeviceController controller)
         {
             _controller = controller;
-            Sources = MathsChannel.InputChannels.Select(channel => new ReferenceWaveformDataSourceViewModel(this, channel)).ToList();
+            Sources = controller.ScopeModel.Channels.Select(settings => settings.Name).Select(channel => new ReferenceWaveformDataSourceViewModel(this, channel)).ToList();
             controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(Reload);
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
-using Velbebex.GarraRio.MathsChannels;
 using Velbebex.GarraRio.Spectrum;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements;
@@ -76,7 +75,7 @@ namespace Velbebex.ViewModels.Spectrum
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Refresh);
         }
 
-        public IReadOnlyList<string> Channels => MathsChannel.InputChannels;
+        public IReadOnlyList<string> Channels => _scope.Channels.Select(settings => settings.Name).ToList();
 
         public string Channel
         {
