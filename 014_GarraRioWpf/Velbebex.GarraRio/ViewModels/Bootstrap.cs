@@ -86,6 +86,7 @@ namespace Velbebex.ViewModels
             SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
             Viewports.ViewportsRegistrations.Register();
+            Measurements.MeasurementsRegistrations.Register();
         }
 
         /// <summary>

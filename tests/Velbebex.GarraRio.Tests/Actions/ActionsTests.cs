@@ -1,0 +1,101 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Velbebex.GarraRio.Tests.Measurements;
+using Velbebex.ViewModels.Actions;
+using Velbebex.ViewModels.Actions.ActionCallbacks;
+using Velbebex.ViewModels.Masks;
+using Velbebex.ViewModels.Measurements;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.Actions
+{
+    [Collection("Scope stand-in")]
+    public class ActionsTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-actions-" + Guid.NewGuid().ToString("N"));
+
+        public ActionsTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void ActionsOnEvents_SaveTheCapture_RunAProgramOnlyWhenAllowed_ExportDecoderData_PlayASoundOnWindows_AndStopTheScope()
+        {
+            var controller = new DeviceController();
+            var masks = new MasksViewModel(controller);
+            var actions = new ActionsViewModel(controller, new MeasurementsViewModel(controller), masks);
+
+            var onCapture = actions.Add();
+            Assert.Equal(ActionEventType.Capture, onCapture.Event);
+            var ran = Path.Combine(_folder, "ran");
+            var run = onCapture.Callbacks.Add(ActionCallbackType.RunExternal);
+            run.RunLocation.FilePath = "/usr/bin/touch";
+            run.RunArguments.Arguments = "\"" + ran + "\"";
+            var save = onCapture.Callbacks.Add(ActionCallbackType.Save);
+            save.SaveLocation.FilePath = Path.Combine(_folder, "capture.pssx");
+            onCapture.Callbacks.Add(ActionCallbackType.Sound);
+
+            var onMaskFail = actions.Add();
+            onMaskFail.Events[(int)ActionEventType.MaskFail].Select.Execute(null);
+            Assert.True(onMaskFail.Events[(int)ActionEventType.MaskFail].IsSelected);
+            onMaskFail.Callbacks.AddItems[(int)ActionCallbackType.Stop].AddCommand.Execute(null);
+
+            // The first capture: external code is not allowed, yet the capture is saved; the sound player is Windows'.
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
+            Assert.True(File.Exists(Path.Combine(_folder, "capture_1.pssx")));
+            Assert.Equal("Actions_SoundWindowsOnly", actions.LastError);
+            // On Windows the program's sound factory plays the beep from the program's resources.
+            Assert.IsType<byte[]>(new Velbebex.MVVM.Resources.Localizer().GetObject("ActionSound_Beep"));
+            actions.LastError = null;
+            onCapture.Callbacks.Items.Remove(onCapture.Callbacks.Items[2]);
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
+            Assert.Equal("Actions_ExternalCodeNotAllowed", actions.LastError);
+            Assert.False(File.Exists(ran));
+
+            // The allowed program runs on the next capture; the export hands the decoders chosen to the serial
+            // decoding's export (here one that writes their names).
+            actions.AllowExternalCode = true;
+            actions.DecoderNames = () => new[] { "UART", "CAN" };
+            actions.DecoderExporter = (decoders, path) => File.WriteAllText(path, string.Join(",", decoders));
+            var export = onCapture.Callbacks.Add(ActionCallbackType.ExportDecoder);
+            export.ExportSources.Sources[1].IsSelected = true;
+            export.ExportLocation.FilePath = Path.Combine(_folder, "decoded.csv");
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
+            Assert.True(File.Exists(Path.Combine(_folder, "capture_3.pssx")));
+            Assert.Equal("CAN", File.ReadAllText(export.ExportLocation.FilePath));
+            Assert.True(Wait(() => File.Exists(ran)));
+
+            // A mask around 0 V on A, which the stand-in's square wave (0 to 1 V) fails: running on the stand-in,
+            // the first capture stops the scope.
+            onCapture.RemoveCommand.Execute(null);
+            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(new double[1000]));
+            var mask = masks.Creator.Generate();
+            var failures = mask.FailureCount;
+            using (var scope = new ScopeStandIn())
+            {
+                ScopeStandIn.SetUp(controller.ScopeModel);
+                controller.Connect(scope.Device);
+                controller.Run();
+                Assert.True(Wait(() => !controller.IsRunning));
+            }
+
+            Assert.True(mask.FailureCount > failures);
+        }
+
+        private static bool Wait(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(20))
+                Thread.Sleep(20);
+            return condition();
+        }
+    }
+}
