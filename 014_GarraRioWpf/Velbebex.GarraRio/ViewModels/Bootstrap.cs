@@ -73,6 +73,7 @@ namespace Velbebex.ViewModels
         {
             ReactiveTracer.WriteLine(TraceLevel.Info, "View models: begin", "Bootstrap");
             BeginAreas();
+            Velbebex.ViewModels.Dialogs.DialogsRegistrations.Register();
         }
 
         /// <summary>
@@ -90,6 +91,7 @@ namespace Velbebex.ViewModels
         public static void Initialise()
         {
             InitialiseAreas();
+            Velbebex.ViewModels.Dialogs.DialogsRegistrations.Start();
             ReactiveTracer.WriteLine(TraceLevel.Info, "View models: initialised", "Bootstrap");
         }
 

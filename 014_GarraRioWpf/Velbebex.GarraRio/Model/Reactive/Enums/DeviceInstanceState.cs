@@ -36,6 +36,9 @@ namespace Velbebex.GarraRio.Reactive.Enums
         Configuration,
         Idle,
         Paused,
-        Stopped
+        Stopped,
+
+        /// <summary>A device the device selection sees closing.</summary>
+        Closing
     }
 }

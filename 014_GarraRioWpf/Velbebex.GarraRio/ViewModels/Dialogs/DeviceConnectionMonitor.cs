@@ -1,0 +1,57 @@
+using System;
+using System.Reactive.Concurrency;
+using System.Reactive.Linq;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.Services.Dialogs;
+
+namespace Velbebex.ViewModels.Dialogs
+{
+    /// <summary>
+    /// Checks once a second that the scope's unit still answers, and shows the device-lost dialog when it
+    /// stops; one dialog a loss.
+    /// </summary>
+    public sealed partial class DeviceConnectionMonitor : IDisposable
+    {
+        private readonly DeviceController _controller;
+        private readonly Func<IDialogService> _dialogService;
+        private IDisposable _timer;
+
+        public DeviceConnectionMonitor(DeviceController controller, Func<IDialogService> dialogService)
+        {
+            _controller = controller;
+            _dialogService = dialogService;
+        }
+
+        /// <summary>
+        /// Starts the checks on <paramref name="scheduler"/>.
+        /// </summary>
+        public void Start(IScheduler scheduler)
+        {
+            _timer = Observable.Interval(TimeSpan.FromSeconds(1), scheduler).Subscribe(tick => Check());
+        }
+
+        /// <summary>
+        /// Checks the unit; when it has stopped answering, shows the device-lost dialog until the unit is back
+        /// or the user gives up.
+        /// </summary>
+        public void Check()
+        {
+            if (_controller.Device == null || _controller.ScopeModel.State == DeviceInstanceState.Missing || _controller.CheckConnection())
+            {
+                return;
+            }
+
+            var viewModel = new DeviceLostViewModel(_controller);
+            if (!viewModel.IsDisposed)
+            {
+                _dialogService().Show(viewModel);
+            }
+        }
+
+        public void Dispose()
+        {
+            _timer?.Dispose();
+        }
+    }
+}

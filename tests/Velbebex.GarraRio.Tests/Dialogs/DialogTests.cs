@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using NorleFen.UI.UIMessages;
+using Velbebex.Common.Types.Drawing;
+using Velbebex.Common.Types.Messaging;
+using Velbebex.GarraRio.Reactive.SaveLoad;
+using Velbebex.Helpers.Files;
+using Velbebex.ViewModels.Dialogs;
+using Velbebex.ViewModels.Dialogs.ChannelSetup;
+using Velbebex.ViewModels.Dialogs.ColorPicker;
+using Velbebex.ViewModels.Dialogs.File.RecentFiles;
+using Velbebex.ViewModels.Feedback;
+using Velbebex.ViewModels.Settings;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.Dialogs
+{
+    public class DialogTests
+    {
+        [Fact]
+        public void Confirmation_RunsTheActionOnYesOnly_AndOneNotToBeShownAgainIsConfirmedInLaterStarts()
+        {
+            using (var folder = new TempFolder())
+            {
+                var dialogs = new DialogServiceStandIn();
+                var messages = new MessageService(() => dialogs, new SettingsStore(folder.File("GarraRio.Settings")));
+                int confirmed = 0;
+
+                dialogs.User = viewModel => ((ConfirmationViewModel)viewModel).Cancel.Execute(null);
+                messages.ShowConfirmation("Delete", "Delete the notes?", DoNotDisplayAgainOption.Allow, () => confirmed++);
+                Assert.Equal(0, confirmed);
+
+                dialogs.User = viewModel =>
+                {
+                    var confirmation = (ConfirmationViewModel)viewModel;
+                    confirmation.DoNotDisplayAgain = true;
+                    confirmation.Yes.Execute(null);
+                };
+                messages.ShowConfirmation("Delete", "Delete the notes?", DoNotDisplayAgainOption.Allow, () => confirmed++);
+                Assert.Equal(1, confirmed);
+                Assert.Equal(2, dialogs.Shown.Count);
+
+                var nextStart = new MessageService(() => dialogs, new SettingsStore(folder.File("GarraRio.Settings")));
+                nextStart.ShowConfirmation("Delete", "Delete the notes?", DoNotDisplayAgainOption.Allow, () => confirmed++);
+                Assert.Equal(2, confirmed);
+                Assert.Equal(2, dialogs.Shown.Count);
+
+                // A confirmation that does not offer it keeps asking.
+                dialogs.User = viewModel => ((ConfirmationViewModel)viewModel).Yes.Execute(null);
+                nextStart.ShowConfirmation("Overwrite", "Overwrite the file?", DoNotDisplayAgainOption.Deny, () => confirmed++);
+                Assert.Equal(3, dialogs.Shown.Count);
+
+                dialogs.User = viewModel => ((MessageViewModel)viewModel).MessageDismissed = true;
+                messages.ShowMessage(MessageType.Warning, "No device");
+                var message = Assert.IsType<MessageViewModel>(dialogs.Shown.Last());
+                Assert.Equal("No device", message.MessageText);
+                Assert.True(message.HasFinished);
+                Assert.True(message.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public async Task Progress_ReportsTheWork_AndCancelStopsItAndFinishesTheDialog()
+        {
+            var progress = new ProgressViewModel("Saving");
+            var halfway = new SemaphoreSlim(0);
+            var work = progress.Run(async (report, token) =>
+            {
+                report.Report(0.5);
+                halfway.Release();
+                await Task.Delay(TimeSpan.FromSeconds(30), token);
+            });
+
+            Assert.True(await halfway.WaitAsync(TimeSpan.FromSeconds(10)));
+            progress.CancelCommand.Execute(null);
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => work);
+
+            SpinWait.SpinUntil(() => progress.HasFinished && progress.Progress == 0.5, TimeSpan.FromSeconds(10));
+            Assert.True(progress.HasFinished);
+            Assert.True(progress.Cancelled);
+            Assert.Equal(0.5, progress.Progress);
+            Assert.False(progress.CancelCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void Feedback_IsKeptInAFileAndSentNowhere_AndNeedsAMessage()
+        {
+            using (var folder = new TempFolder())
+            {
+                var feedback = new FeedbackDialogViewModel(folder.Path);
+                Assert.False(feedback.SendCommand.CanExecute(null));
+
+                feedback.Message = "The trigger level slider is hard to reach.";
+                feedback.Email = "user@example.org";
+                feedback.SendCommand.Execute(null);
+
+                var text = File.ReadAllText(Assert.Single(Directory.GetFiles(folder.Path)));
+                Assert.Equal(feedback.SentFilePath, Directory.GetFiles(folder.Path).Single());
+                Assert.Contains("The trigger level slider is hard to reach.", text);
+                Assert.Contains("E-mail: user@example.org", text);
+                Assert.True(feedback.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void UpdateCheck_SaysNoServerIsReachable()
+        {
+            var update = new UpdateDialogViewModel();
+            update.Check();
+            Assert.Equal(UpdateCheckState.NoServerReachable, update.State);
+        }
+
+        [Fact]
+        public void UsageStatisticsConsent_IsAskedUntilAnswered_AndKeptForTheNextStart()
+        {
+            using (var folder = new TempFolder())
+            {
+                var preferences = new UsageStatisticsPreferences(new SettingsStore(folder.File("GarraRio.Settings")));
+                Assert.True(UsageStatisticsNotificationViewModel.IsNeeded(preferences));
+                Assert.False(preferences.FeatureEnabled);
+
+                var notification = new UsageStatisticsNotificationViewModel(preferences) { DialogOpen = true };
+                notification.DenyCommand.Execute(null);
+                Assert.False(notification.DialogOpen);
+
+                var nextStart = new UsageStatisticsPreferences(new SettingsStore(folder.File("GarraRio.Settings")));
+                Assert.False(UsageStatisticsNotificationViewModel.IsNeeded(nextStart));
+                Assert.False(nextStart.FeatureEnabled);
+
+                new SettingsUsageStatisticsViewModel(nextStart).AllowStatistics = true;
+                Assert.True(new UsageStatisticsPreferences(new SettingsStore(folder.File("GarraRio.Settings"))).FeatureEnabled);
+            }
+        }
+
+        [Fact]
+        public void RecentFiles_ListTheLatestFirst_AndOpenOneThatIsStillThere()
+        {
+            using (var folder = new TempFolder())
+            {
+                var saved = new DeviceController();
+                saved.ScopeModel.Channels[0].Range = 20;
+                var waveform = new WaveformItem(saved.ScopeModel.GetSettings(), 1);
+                waveform.Buffers.Add(new CircularDataBuffer.WaveformBuffer(1e-3, 0, new[] { new CircularDataBuffer.ChannelSamples("A", "V", new[] { 1.0, 2.0 }) }));
+                saved.Reactive.Saver.SetWaveform(waveform);
+                foreach (var name in new[] { "first.pssx", "second.pssx", "gone.pssx" })
+                    saved.Reactive.Saver.Save(folder.File(name), new FileSaveOptions { FileType = GarraRioFileType.Pssx, PushToRecentFiles = true });
+                File.Delete(folder.File("gone.pssx"));
+
+                var controller = new DeviceController();
+                foreach (var path in saved.Reactive.RecentFiles.Reverse())
+                    controller.Reactive.RecentFiles.Insert(0, path);
+                var dialog = new RecentFilesDialogViewModel(controller);
+
+                Assert.Equal(new[] { "gone.pssx", "second.pssx", "first.pssx" }, dialog.Files.Select(file => file.FileName).ToArray());
+                Assert.False(dialog.Files[0].OpenCommand.CanExecute(null));
+
+                dialog.Files[2].OpenCommand.Execute(null);
+
+                Assert.True(dialog.Opened);
+                Assert.True(dialog.IsDisposed);
+                Assert.Equal(folder.File("first.pssx"), controller.ScopeModel.Waveform.FilePath);
+                Assert.Equal(20, controller.ScopeModel.Channels[0].Range);
+            }
+        }
+
+        [Fact]
+        public void Colour_APaletteColourOrOneMixedIsHandedToTheOwner()
+        {
+            Color chosen = Color.Empty;
+            var red = Color.FromArgb(255, 255, 0, 0);
+            var colour = new ColorViewModel(Color.FromArgb(255, 0, 0, 255), new[] { red }, c => chosen = c);
+
+            colour.SelectColor.Execute(colour.Palette[0]);
+            Assert.Equal(red, chosen);
+
+            colour.Color = Color.FromArgb(0x7F102030);
+            Assert.Equal(Color.FromArgb(0x7F102030), chosen);
+        }
+
+        [Fact]
+        public void ChannelSetup_YesAppliesTheProposedSetup_CancelLeavesTheChannels()
+        {
+            var model = new DeviceController().ScopeModel;
+            ChannelItemViewModel[] Proposal() => new[]
+            {
+                new ChannelItemViewModel("A", true, 20, "x1", 1, "V"),
+                new ChannelItemViewModel("B", true, 200, "x10", 10, "V"),
+                new ChannelItemViewModel("C", false, 5, "x1", 1, "V"),
+            };
+
+            new ChannelSetupViewModel(model, Proposal()).Cancel.Execute(null);
+            Assert.False(model.Channels[0].Enabled);
+
+            model.Channels[2].Enabled = true;
+            var setup = new ChannelSetupViewModel(model, Proposal());
+            setup.Yes.Execute(null);
+
+            Assert.True(setup.Applied);
+            Assert.True(model.Channels[0].Enabled);
+            Assert.Equal(20, model.Channels[0].Range);
+            Assert.Equal(10, model.Channels[1].ProbeScaling);
+            Assert.Equal(200, model.Channels[1].Range);
+            Assert.False(model.Channels[2].Enabled);
+        }
+    }
+}
