@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.MVVM.Base;
@@ -51,8 +52,9 @@ namespace Velbebex.ViewModels.Dialogs.ChannelSetup
     /// </summary>
     public sealed partial class ChannelItemViewModel : ViewModelBase
     {
-        public ChannelItemViewModel(string channelName, bool enabled, double range, string probeName, double probeScaling, string probeUnit)
+        public ChannelItemViewModel(string channelName, bool enabled, double range, string probeName, double probeScaling, string probeUnit, ChannelCouplings coupling = ChannelCouplings.DC)
         {
+            Coupling = coupling;
             ChannelName = channelName;
             Enabled = enabled;
             RangeMax = range;
@@ -75,6 +77,8 @@ namespace Velbebex.ViewModels.Dialogs.ChannelSetup
 
         public string ProbeUnit { get; }
 
+        public ChannelCouplings Coupling { get; }
+
         internal void ApplyTo(ChannelSettings channel)
         {
             channel.Enabled = Enabled;
@@ -87,6 +91,7 @@ namespace Velbebex.ViewModels.Dialogs.ChannelSetup
             channel.ProbeName = ProbeName;
             channel.ProbeScaling = ProbeScaling;
             channel.ProbeUnit = ProbeUnit;
+            channel.Coupling = Coupling;
         }
     }
 }

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using Velbebex.GarraRio;
+using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Dialogs;
+
+namespace Velbebex.ViewModels.ConnectDetect
+{
+    /// <summary>
+    /// Shows, for each channel that is on, whether a signal is connected to it: in the scope's newest buffer
+    /// the channel reads more than 2 % of its range away from zero, or swings by more than that.
+    /// </summary>
+    public sealed partial class ConnectDetectViewModel : ViewModelBase
+    {
+        /// <summary>
+        /// The share of a channel's range that tells a signal from an open input.
+        /// </summary>
+        private const double Threshold = 0.02;
+
+        private readonly ScopeModel _model;
+        private double _ratio = 1;
+
+        public ConnectDetectViewModel(ScopeModel model)
+        {
+            _model = model;
+            RatioChangeRequest = new RelayCommand(parameter => Ratio = (double)parameter, parameter => parameter is double value && value > 0);
+            DetectCommand = new RelayCommand(Detect);
+        }
+
+        public ObservableCollection<ConnectDetectChannelIndicatorViewModel> ChannelStatuses { get; } = new ObservableCollection<ConnectDetectChannelIndicatorViewModel>();
+
+        /// <summary>
+        /// The indicators' size over the viewport's height, as the view reports it.
+        /// </summary>
+        public double Ratio
+        {
+            get => _ratio;
+            private set => SetProperty(ref _ratio, value);
+        }
+
+        public ICommand RatioChangeRequest { get; }
+
+        public ICommand DetectCommand { get; }
+
+        /// <summary>
+        /// Looks at the newest buffer of the capture shown; without one, every indicator goes.
+        /// </summary>
+        public void Detect()
+        {
+            ChannelStatuses.Clear();
+            var buffers = _model.Waveform?.Buffers;
+            if (buffers == null || buffers.Count == 0)
+            {
+                return;
+            }
+
+            foreach (var samples in buffers[buffers.Count - 1].Channels)
+            {
+                var range = _model.Channels.First(channel => channel.Name == samples.Name).Range;
+                var level = samples.Samples.Average();
+                var swing = samples.Samples.Max() - samples.Samples.Min();
+                var connected = Math.Abs(level) > Threshold * range || swing > Threshold * range;
+                ChannelStatuses.Add(new ConnectDetectChannelIndicatorViewModel(samples.Name, connected, level, swing));
+            }
+        }
+    }
+
+    /// <summary>
+    /// A channel's indicator: whether a signal is connected, its mean level and its swing.
+    /// </summary>
+    public sealed partial class ConnectDetectChannelIndicatorViewModel
+    {
+        public ConnectDetectChannelIndicatorViewModel(string channelName, bool isConnected, double level, double swing)
+        {
+            ChannelName = channelName;
+            IsConnected = isConnected;
+            Level = level;
+            Swing = swing;
+        }
+
+        public string ChannelName { get; }
+
+        public bool IsConnected { get; }
+
+        public double Level { get; }
+
+        public double Swing { get; }
+    }
+}
