@@ -6,12 +6,14 @@ using System.Threading.Tasks;
 using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Messaging;
+using Velbebex.Common.Types.Printing;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.Helpers.Files;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.ChannelSetup;
 using Velbebex.ViewModels.Dialogs.ColorPicker;
 using Velbebex.ViewModels.Dialogs.File.RecentFiles;
+using Velbebex.ViewModels.Dialogs.Printing;
 using Velbebex.ViewModels.Feedback;
 using Velbebex.ViewModels.Settings;
 using Xunit;
@@ -178,6 +180,28 @@ namespace Velbebex.GarraRio.Tests.Dialogs
 
             colour.Color = Color.FromArgb(0x7F102030);
             Assert.Equal(Color.FromArgb(0x7F102030), chosen);
+        }
+
+        [Fact]
+        public void Print_ThePageIsLaidOutInTheDrawingAreaOnceTheViewHasGivenAll_AndAgainForANewArea()
+        {
+            var print = new PrintCallerViewModel(new DeviceController(), null);
+            print.SetHeader.Execute(new PrintHeaderComponents(null, null));
+            print.SetFooter.Execute(new PrintFooterComponents(print.Timestamp, null, null, null, "GarraRio", string.Empty));
+            print.PageSize = new SizeF(1169, 827);
+            Assert.Empty(print.PrintOut);
+
+            print.DrawArea = new RectangleF(25, 25, 1119, 777);
+            print.SetPortrait.Execute(null);
+            print.PageSize = new SizeF(827, 1169);
+            print.DrawArea = new RectangleF(25, 25, 777, 1119);
+
+            var page = Assert.Single(print.PrintOut);
+            Assert.False(print.IsLandscape);
+            Assert.Equal(827, page.PageSize.Width);
+            Assert.Equal(25 + 111.9f, page.ScopeViewArea.Y, 3);
+            Assert.Equal(1119 * 0.8f, page.ScopeViewArea.Height, 3);
+            Assert.Equal(page.ScopeViewArea.Y + page.ScopeViewArea.Height, page.FooterArea.Y, 3);
         }
 
         [Fact]
