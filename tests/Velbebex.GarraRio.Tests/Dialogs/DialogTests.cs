@@ -8,6 +8,7 @@ using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Messaging;
 using Velbebex.Common.Types.Printing;
 using Velbebex.GarraRio.Reactive.SaveLoad;
+using Velbebex.MVVM.Resources;
 using Velbebex.Helpers.Files;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.ChannelSetup;
@@ -28,7 +29,7 @@ namespace Velbebex.GarraRio.Tests.Dialogs
             using (var folder = new TempFolder())
             {
                 var dialogs = new DialogServiceStandIn();
-                var messages = new MessageService(() => dialogs, new SettingsStore(folder.File("GarraRio.Settings")));
+                var messages = new MessageService(() => dialogs, new SettingsStore(folder.File("GarraRio.Settings")), new Localizer());
                 int confirmed = 0;
 
                 dialogs.User = viewModel => ((ConfirmationViewModel)viewModel).Cancel.Execute(null);
@@ -45,7 +46,7 @@ namespace Velbebex.GarraRio.Tests.Dialogs
                 Assert.Equal(1, confirmed);
                 Assert.Equal(2, dialogs.Shown.Count);
 
-                var nextStart = new MessageService(() => dialogs, new SettingsStore(folder.File("GarraRio.Settings")));
+                var nextStart = new MessageService(() => dialogs, new SettingsStore(folder.File("GarraRio.Settings")), new Localizer());
                 nextStart.ShowConfirmation("Delete", "Delete the notes?", DoNotDisplayAgainOption.Allow, () => confirmed++);
                 Assert.Equal(2, confirmed);
                 Assert.Equal(2, dialogs.Shown.Count);
@@ -54,6 +55,15 @@ namespace Velbebex.GarraRio.Tests.Dialogs
                 dialogs.User = viewModel => ((ConfirmationViewModel)viewModel).Yes.Execute(null);
                 nextStart.ShowConfirmation("Overwrite", "Overwrite the file?", DoNotDisplayAgainOption.Deny, () => confirmed++);
                 Assert.Equal(3, dialogs.Shown.Count);
+
+                // A question is answered by the user, or yes without being shown once the user no longer sees it.
+                var answers = new System.Collections.Generic.List<bool>();
+                dialogs.User = viewModel => ((ConfirmationViewModel)viewModel).Cancel.Execute(null);
+                nextStart.ShowMessage(MessageType.YesNo, "Close", "NotConnectedToDevice", true, answers.Add);
+                nextStart.ShowMessage(MessageType.YesNo, "Close", "NotConnectedToDevice", false, answers.Add);
+                Assert.Equal(new[] { false, true }, answers);
+                Assert.Equal("Not connected to a device", ((ConfirmationViewModel)dialogs.Shown.Last()).Message);
+                Assert.Equal(4, dialogs.Shown.Count);
 
                 dialogs.User = viewModel => ((MessageViewModel)viewModel).MessageDismissed = true;
                 messages.ShowMessage(MessageType.Warning, "No device");

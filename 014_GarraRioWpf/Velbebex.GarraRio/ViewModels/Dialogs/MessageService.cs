@@ -2,6 +2,7 @@ using System;
 using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Messaging;
 using Velbebex.MVVM.IoC;
+using Velbebex.MVVM.Resources;
 using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Settings;
 
@@ -17,16 +18,18 @@ namespace Velbebex.ViewModels.Dialogs
 
         private readonly Func<IDialogService> _dialogService;
         private readonly SettingsStore _settings;
+        private readonly Localizer _localizer;
 
         public MessageService()
-            : this(() => VelbebexIoC.Default.Resolve<IDialogService>(), VelbebexIoC.Default.Resolve<SettingsStore>())
+            : this(() => VelbebexIoC.Default.Resolve<IDialogService>(), VelbebexIoC.Default.Resolve<SettingsStore>(), VelbebexIoC.Default.Resolve<Localizer>())
         {
         }
 
-        public MessageService(Func<IDialogService> dialogService, SettingsStore settings)
+        public MessageService(Func<IDialogService> dialogService, SettingsStore settings, Localizer localizer)
         {
             _dialogService = dialogService;
             _settings = settings;
+            _localizer = localizer;
         }
 
         /// <inheritdoc />
@@ -36,6 +39,31 @@ namespace Velbebex.ViewModels.Dialogs
             {
                 _dialogService().ShowModal(viewModel);
             }
+        }
+
+        /// <summary>
+        /// Asks the question under <paramref name="messageResourceId"/>; a question the user no longer sees
+        /// (<paramref name="displayAgain"/> false) is answered yes without being shown.
+        /// </summary>
+        public void ShowMessage(MessageType type, string title, string messageResourceId, bool displayAgain, Action<bool> onAnswered)
+        {
+            if (!displayAgain)
+            {
+                onAnswered?.Invoke(true);
+                return;
+            }
+
+            var viewModel = new ConfirmationViewModel(title, _localizer.GetString(messageResourceId));
+            try
+            {
+                _dialogService().ShowModal(viewModel);
+            }
+            finally
+            {
+                viewModel.Dispose();
+            }
+
+            onAnswered?.Invoke(viewModel.Confirmed);
         }
 
         /// <inheritdoc />
