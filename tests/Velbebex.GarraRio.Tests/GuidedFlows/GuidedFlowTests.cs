@@ -31,7 +31,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
             Assert.Equal(0, wizard.SelectedIndex);
 
             var selection = (SetupWizardSelectTestViewModel)wizard.CurrentStep;
-            selection.SelectedTest = selection.Tests.Single(test => test.Type == TestType.StarterMotor);
+            selection.SelectedTest = selection.Tests.Single(test => test.Type == TestType.Starter);
             wizard.NextCommand.Execute(null);
             var channels = (SetupWizardChannelSettingsViewModel)wizard.CurrentStep;
             Assert.Equal(new[] { true, true, false, false }, channels.Channels.Select(channel => channel.Enabled).ToArray());
@@ -42,7 +42,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
             wizard.FinishCommand.Execute(null);
 
             Assert.True(wizard.Finished);
-            Assert.Equal("600 A clamp", model.Channels[0].ProbeName);
+            Assert.Equal("600A AC/DC Current Clamp", model.Channels[0].ProbeName);
             Assert.Equal(1000, model.Channels[0].ProbeScaling);
             Assert.Equal(600, model.Channels[0].Range);
             Assert.Equal(20, model.Channels[1].Range);
@@ -50,13 +50,13 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
             Assert.Equal("A", model.Trigger.Source);
             Assert.Equal(100, model.Trigger.Level);
             Assert.Equal(10000, model.Timebase.SampleRate);
-            Assert.Equal(TestType.StarterMotor, started.Test);
+            Assert.Equal(TestType.Starter, started.Test);
         }
 
         [Fact]
         public void InteractiveTest_TheStepsAreDoneOneAtATime_AndGoingBackUndoesTheStepBefore()
         {
-            var test = new InteractiveTestViewModel(TestType.RelativeCompression);
+            var test = new InteractiveTestViewModel(TestType.Compression);
             test.NextStepCommand.Execute(null);
             test.NextStepCommand.Execute(null);
             Assert.Equal(2, test.CurrentStepIndex);
@@ -80,7 +80,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
             var setup = new SetupByChannelLabelViewModel(model);
 
             setup.Items[0].SelectedLabel = "BatteryVoltage";
-            setup.Items[1].SelectedLabel = "AlternatorRippleAc";
+            setup.Items[1].SelectedLabel = "ChargingRipple";
             setup.Items[2].SelectedLabel = "NoSuchLabel";
             Assert.True(setup.Items[2].IsDisabled);
             setup.ApplyCommand.Execute(null);
@@ -89,7 +89,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
             Assert.Equal(ChannelCouplings.AC, model.Channels[1].Coupling);
             Assert.Equal(0.5, model.Channels[1].Range);
             Assert.False(model.Channels[3].Enabled);
-            Assert.Equal(new[] { "A:BatteryVoltage", "B:AlternatorRippleAc" },
+            Assert.Equal(new[] { "A:BatteryVoltage", "B:ChargingRipple" },
                 new ChannelLabelsMemberHeaderViewModel(model).Labels.Select(pair => pair.Key + ":" + pair.Value).ToArray());
             Assert.Equal("BatteryVoltage", new SetupByChannelLabelViewModel(model).Items[0].SelectedLabel);
         }

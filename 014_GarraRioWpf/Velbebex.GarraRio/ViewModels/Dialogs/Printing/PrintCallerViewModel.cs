@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
-using Velbebex.Common.Types.Printing;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Dialogs;
@@ -21,8 +20,8 @@ namespace Velbebex.ViewModels.Dialogs.Printing
         private bool _isLandscape = true;
         private SizeF _pageSize;
         private RectangleF _drawArea;
-        private PrintHeaderComponents _header;
-        private PrintFooterComponents _footer;
+        private object _header;
+        private object _footer;
 
         /// <param name="scopeView">The picture of the scope's view to print (the view draws it).</param>
         public PrintCallerViewModel(DeviceController controller, IImage scopeView)
@@ -33,8 +32,8 @@ namespace Velbebex.ViewModels.Dialogs.Printing
             DeviceVariant = device == null ? string.Empty : device.Information.ProductType;
             SetLandscape = new RelayCommand(() => IsLandscape = true);
             SetPortrait = new RelayCommand(() => IsLandscape = false);
-            SetHeader = new RelayCommand(parameter => { _header = (PrintHeaderComponents)parameter; Layout(); }, parameter => parameter is PrintHeaderComponents);
-            SetFooter = new RelayCommand(parameter => { _footer = (PrintFooterComponents)parameter; Layout(); }, parameter => parameter is PrintFooterComponents);
+            SetHeader = new RelayCommand(parameter => { _header = parameter; Layout(); }, parameter => parameter != null);
+            SetFooter = new RelayCommand(parameter => { _footer = parameter; Layout(); }, parameter => parameter != null);
             Cancel = new RelayCommand(Dispose);
         }
 
@@ -90,8 +89,15 @@ namespace Velbebex.ViewModels.Dialogs.Printing
 
         public ICommand SetPortrait { get; }
 
+        /// <summary>
+        /// Takes the header's components (the view's PrintHeaderComponents: logo and name).
+        /// </summary>
         public ICommand SetHeader { get; }
 
+        /// <summary>
+        /// Takes the footer's components (the view's PrintFooterComponents: time, logo, address, calibration,
+        /// program and unit).
+        /// </summary>
         public ICommand SetFooter { get; }
 
         public ICommand Cancel { get; }
@@ -119,7 +125,7 @@ namespace Velbebex.ViewModels.Dialogs.Printing
     {
         private const float BandShare = 0.1f;
 
-        internal PrintOutViewModel(SizeF pageSize, RectangleF drawArea, PrintHeaderComponents header, PrintFooterComponents footer, IImage scopeView)
+        internal PrintOutViewModel(SizeF pageSize, RectangleF drawArea, object header, object footer, IImage scopeView)
         {
             PageSize = pageSize;
             Header = header;
@@ -133,9 +139,9 @@ namespace Velbebex.ViewModels.Dialogs.Printing
 
         public SizeF PageSize { get; }
 
-        public PrintHeaderComponents Header { get; }
+        public object Header { get; }
 
-        public PrintFooterComponents Footer { get; }
+        public object Footer { get; }
 
         public IImage ScopeView { get; }
 

@@ -1,18 +1,19 @@
 namespace Velbebex.Common.Types.SetupWizard
 {
     /// <summary>
-    /// The guided tests the setup wizard sets the scope up for (ViewModels/SetupWizard/Tests.xml holds their
-    /// setups).
+    /// The guided interactive tests.
     /// </summary>
     public enum TestType
     {
-        RelativeCompression,
-        StarterMotor,
-        AlternatorRipple,
+        None,
+        Battery,
+        Starter,
+        Charging,
+        Compression,
     }
 
     /// <summary>
-    /// The texts of a guided test, as the keys of its texts name them.
+    /// The parts of a test's texts (a key is bundle::test::part).
     /// </summary>
     public enum TestItemType
     {
@@ -22,7 +23,7 @@ namespace Velbebex.Common.Types.SetupWizard
     }
 
     /// <summary>
-    /// The parts of the steps' section.
+    /// The parts of a test's steps.
     /// </summary>
     public enum StepSectionType
     {
