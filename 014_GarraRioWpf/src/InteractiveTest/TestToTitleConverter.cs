@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Data;
 using Velbebex.Common.Types.SetupWizard;
 using Velbebex.Resources;
+using NorleFen.Resources;
 
 namespace GarraRio.Wpf.InteractiveTest
 {

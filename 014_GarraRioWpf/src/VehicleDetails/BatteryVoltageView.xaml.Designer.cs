@@ -22,7 +22,7 @@ namespace GarraRio.Wpf.VehicleDetails
 			if (!_contentLoaded)
 			{
 				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/GarraRio;component/gui/vehicledetails/batteryvoltageview.xaml", UriKind.Relative);
+				Uri resourceLocator = new Uri("/GarraRio;component/VehicleDetails/BatteryVoltageView.xaml", UriKind.Relative);
 				Application.LoadComponent(this, resourceLocator);
 			}
 		}

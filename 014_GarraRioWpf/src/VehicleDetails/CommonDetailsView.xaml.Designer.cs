@@ -53,7 +53,7 @@ namespace GarraRio.Wpf.VehicleDetails
 			if (!_contentLoaded)
 			{
 				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/GarraRio;component/gui/vehicledetails/commondetailsview.xaml", UriKind.Relative);
+				Uri resourceLocator = new Uri("/GarraRio;component/VehicleDetails/CommonDetailsView.xaml", UriKind.Relative);
 				Application.LoadComponent(this, resourceLocator);
 			}
 		}

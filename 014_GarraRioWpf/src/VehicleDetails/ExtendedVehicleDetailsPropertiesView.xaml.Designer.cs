@@ -41,7 +41,7 @@ namespace GarraRio.Wpf.VehicleDetails
 			if (!_contentLoaded)
 			{
 				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/GarraRio;component/gui/vehicledetails/extendedvehicledetailspropertiesview.xaml", UriKind.Relative);
+				Uri resourceLocator = new Uri("/GarraRio;component/VehicleDetails/ExtendedVehicleDetailsPropertiesView.xaml", UriKind.Relative);
 				Application.LoadComponent(this, resourceLocator);
 			}
 		}

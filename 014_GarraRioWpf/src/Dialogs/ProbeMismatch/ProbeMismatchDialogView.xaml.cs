@@ -79,6 +79,11 @@ namespace GarraRio.Wpf.Dialogs.ProbeMismatch
                 };
         }
 
+        /// <summary>
+        /// The width of the list's border, which the header spans and the first column gives up.
+        /// </summary>
+        private const double SizeOffset = 1;
+
         private ProbeMismatchDialogViewModel viewModel;
         readonly CompositeDisposable disposables = new CompositeDisposable();
         private bool ScrollBarVisible;

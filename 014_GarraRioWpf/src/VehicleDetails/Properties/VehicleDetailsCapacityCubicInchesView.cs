@@ -29,8 +29,7 @@ namespace GarraRio.Wpf.VehicleDetails.Properties {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/vehicledetails/properties/vehicledetailscapacitycubicinch" +
-                    "esview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/VehicleDetails/Properties/VehicleDetailsCapacityCubicInchesView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\VehicleDetails\Properties\VehicleDetailsCapacityCubicInchesView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -30,8 +30,7 @@ namespace GarraRio.Wpf.VehicleDetails.Properties {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/vehicledetails/properties/vehicledetailscapacitylitresvi" +
-                    "ew.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/VehicleDetails/Properties/VehicleDetailsCapacityLitresView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\VehicleDetails\Properties\VehicleDetailsCapacityLitresView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);

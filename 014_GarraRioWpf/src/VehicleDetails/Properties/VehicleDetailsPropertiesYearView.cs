@@ -28,8 +28,7 @@ namespace GarraRio.Wpf.VehicleDetails.Properties {
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio;component/wpf/vehicledetails/properties/vehicledetailspropertiesye" +
-                    "arview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio;component/VehicleDetails/Properties/VehicleDetailsPropertiesYearView.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Wpf\VehicleDetails\Properties\VehicleDetailsPropertiesYearView.xaml"
             global::System.Windows.Application.LoadComponent(this, resourceLocater);
