@@ -27,13 +27,22 @@ namespace Velbebex.GarraRio.Tests
             var sine = Enumerable.Range(0, 2000).Select(i => 0.4 * Math.Sin(2 * Math.PI * i / Period)).ToArray();
             _input = new ScopeInput(Interval, new[] { square, sine });
 
-            Device = new PS4000A();
-            var result = Device.BeginOpen();
+            Device = OpenUnit();
+        }
+
+        /// <summary>
+        /// Opens the stand-in's unit through 015's device class, on the input set now.
+        /// </summary>
+        public static PS4000A OpenUnit()
+        {
+            var device = new PS4000A();
+            var result = device.BeginOpen();
             var watch = Stopwatch.StartNew();
             while (!result.IsCompleted && watch.Elapsed < TimeSpan.FromSeconds(20))
                 Thread.Sleep(20);
-            Device.EndOpen(result);
-            Assert.Equal(DeviceStates.Open, Device.State);
+            device.EndOpen(result);
+            Assert.Equal(DeviceStates.Open, device.State);
+            return device;
         }
 
         public PS4000A Device { get; }

@@ -21,7 +21,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
         public void DeviceSelection_OffersTheUnitFound_AndOpensItForTheScope()
         {
             using (var input = new ScopeInput(1e-6, new[] { new double[100] }))
-            using (var unit = StandInUnit.Open())
+            using (var unit = ScopeStandIn.OpenUnit())
             {
                 var controller = new DeviceController();
                 var selection = new DeviceSelectionViewModel(controller);
@@ -46,7 +46,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
         {
             using (var input = new ScopeInput(1e-6, new[] { new double[100] }))
             {
-                var lost = StandInUnit.Open();
+                var lost = ScopeStandIn.OpenUnit();
                 var controller = new DeviceController();
                 controller.Connect(lost);
                 var dialogs = new DialogServiceStandIn();
@@ -72,7 +72,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
                 Assert.Equal("SIM01/00001", dialog.SerialNumber);
 
                 // The unit is plugged in again and opened afresh.
-                var found = StandInUnit.Open();
+                var found = ScopeStandIn.OpenUnit();
                 controller.FoundDevices.Add(found);
 
                 Assert.Equal(DeviceRecoveryStage.Reconnected, dialog.Stage);
@@ -87,7 +87,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
         public async Task ZeroOffset_SetsEachChannelsOffsetToCancelWhatItReadsWithNoSignal_AndCancelOnTheResultsPutsThemBack()
         {
             using (var input = new ScopeInput(1e-6, new[] { Enumerable.Repeat(0.05, 1000).ToArray(), Enumerable.Repeat(-0.2, 1000).ToArray() }))
-            using (var unit = StandInUnit.Open())
+            using (var unit = ScopeStandIn.OpenUnit())
             {
                 var controller = new DeviceController();
                 var model = controller.ScopeModel;
@@ -172,7 +172,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
             Assert.False(new AboutBoxViewModel(new DeviceController()).Connected);
 
             using (var input = new ScopeInput(1e-6, new[] { new double[100] }))
-            using (var unit = StandInUnit.Open())
+            using (var unit = ScopeStandIn.OpenUnit())
             {
                 var controller = new DeviceController();
                 controller.Connect(unit);

@@ -3,7 +3,6 @@ using System.Linq;
 using Velbebex.Common.Types.SetupWizard;
 using Velbebex.Devices;
 using Velbebex.Devices.Tests;
-using Velbebex.GarraRio.Tests.DeviceDialogs;
 using Velbebex.ViewModels.ConnectDetect;
 using Velbebex.ViewModels.InteractiveTest;
 using Velbebex.ViewModels.SetupByChannelLabel;
@@ -99,7 +98,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
         {
             var square = Enumerable.Range(0, 1000).Select(i => i % 100 < 50 ? 0.0 : 1.0).ToArray();
             using (var input = new ScopeInput(1e-6, new[] { square, new double[1000], Enumerable.Repeat(0.5, 1000).ToArray() }))
-            using (var unit = StandInUnit.Open())
+            using (var unit = ScopeStandIn.OpenUnit())
             {
                 var controller = new DeviceController();
                 var model = controller.ScopeModel;

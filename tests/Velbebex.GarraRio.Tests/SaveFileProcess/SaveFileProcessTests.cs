@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using SaveAndSendServer;
 using Velbebex.Devices.Tests;
 using Velbebex.GarraRio.FileHandling;
-using Velbebex.GarraRio.Tests.DeviceDialogs;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.ViewModels.SaveFileProcess;
 using Velbebex.ViewModels.Settings;
@@ -23,7 +22,7 @@ namespace Velbebex.GarraRio.Tests.SaveFileProcess
         {
             using (var folder = new TempFolder())
             using (var input = new ScopeInput(1e-6, new[] { Enumerable.Range(0, 100).Select(i => i / 100.0).ToArray() }))
-            using (var unit = StandInUnit.Open())
+            using (var unit = ScopeStandIn.OpenUnit())
             {
                 var controller = new DeviceController();
                 controller.ScopeModel.Channels[0].Enabled = true;

@@ -1,14 +1,12 @@
-using System.Windows.Input;
 using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Messaging;
 
 namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
-    /// Asks the user to confirm. Yes or Cancel answers and ends it (the view closes as the view model is
-    /// disposed); <see cref="Confirmed"/> holds the answer.
+    /// Asks the user to confirm, with "do not show this again" where the caller offers it.
     /// </summary>
-    public sealed partial class ConfirmationViewModel : MessageViewModelBase
+    public sealed partial class ConfirmationViewModel : QuestionViewModelBase
     {
         private bool _doNotDisplayAgain;
 
@@ -17,8 +15,6 @@ namespace Velbebex.ViewModels.Dialogs
         {
             Message = message;
             CanDisplayDoNotDisplayAgain = option == DoNotDisplayAgainOption.Allow;
-            Yes = new RelayCommand(() => Answer(true));
-            Cancel = new RelayCommand(() => Answer(false));
         }
 
         public string Message { get; }
@@ -35,27 +31,6 @@ namespace Velbebex.ViewModels.Dialogs
         {
             get => _doNotDisplayAgain;
             set => SetProperty(ref _doNotDisplayAgain, value && CanDisplayDoNotDisplayAgain);
-        }
-
-        /// <summary>
-        /// True when the user answered Yes.
-        /// </summary>
-        public bool Confirmed { get; private set; }
-
-        public ICommand Yes { get; }
-
-        public ICommand Cancel { get; }
-
-        private void Answer(bool confirmed)
-        {
-            if (HasFinished)
-            {
-                return;
-            }
-
-            Confirmed = confirmed;
-            HasFinished = true;
-            Dispose();
         }
     }
 }
