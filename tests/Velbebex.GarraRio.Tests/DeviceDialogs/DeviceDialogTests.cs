@@ -50,7 +50,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
                 var controller = new DeviceController();
                 controller.Connect(lost);
                 var dialogs = new DialogServiceStandIn();
-                var monitor = new DeviceConnectionMonitor(controller, () => dialogs);
+                var monitor = new DeviceConnectionMonitor(controller, dialogs.Show);
 
                 monitor.Check();
                 Assert.Empty(dialogs.Shown);

@@ -23,6 +23,25 @@ namespace Velbebex.GarraRio.Tests.Dialogs
     public class DialogTests
     {
         [Fact]
+        public void Tools_OpenTheirDialogs_TheFeedbackWindowThroughTheDialogServiceAndTheOthersInTheLightbox()
+        {
+            using (var folder = new TempFolder())
+            {
+                var dialogs = new DialogServiceStandIn();
+                var lightbox = new System.Collections.Generic.List<Velbebex.MVVM.Base.ViewModelBase>();
+                var tools = new ToolDialogs(new DeviceController(), () => dialogs, lightbox.Add, new SettingsStore(folder.File("GarraRio.Settings")), null);
+
+                Assert.IsType<Velbebex.ViewModels.Feedback.FeedbackDialogViewModel>(tools.Open("SendFeedback"));
+                Assert.IsType<Velbebex.ViewModels.VehicleDetails.VehicleDetailsViewModel>(tools.Open("VehicleDetails"));
+                Assert.IsType<Velbebex.ViewModels.Dialogs.GuidedFlow.TabbedLightboxViewModel>(tools.Open("SetupWizard"));
+                Assert.Null(tools.Open("Rulers"));
+
+                Assert.IsType<Velbebex.ViewModels.Feedback.FeedbackDialogViewModel>(Assert.Single(dialogs.Shown));
+                Assert.Equal(2, lightbox.Count);
+            }
+        }
+
+        [Fact]
         public void Confirmation_RunsTheActionOnYesOnly_AndOneNotToBeShownAgainIsConfirmedInLaterStarts()
         {
             using (var folder = new TempFolder())

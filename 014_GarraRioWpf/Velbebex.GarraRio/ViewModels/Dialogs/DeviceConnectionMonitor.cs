@@ -3,7 +3,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Enums;
-using Velbebex.Services.Dialogs;
+using Velbebex.MVVM.Base;
 
 namespace Velbebex.ViewModels.Dialogs
 {
@@ -14,13 +14,14 @@ namespace Velbebex.ViewModels.Dialogs
     public sealed partial class DeviceConnectionMonitor : IDisposable
     {
         private readonly DeviceController _controller;
-        private readonly Func<IDialogService> _dialogService;
+        private readonly Action<ViewModelBase> _show;
         private IDisposable _timer;
 
-        public DeviceConnectionMonitor(DeviceController controller, Func<IDialogService> dialogService)
+        /// <param name="show">Shows the device-lost dialog (in the main window's lightbox).</param>
+        public DeviceConnectionMonitor(DeviceController controller, Action<ViewModelBase> show)
         {
             _controller = controller;
-            _dialogService = dialogService;
+            _show = show;
         }
 
         /// <summary>
@@ -45,7 +46,7 @@ namespace Velbebex.ViewModels.Dialogs
             var viewModel = new DeviceLostViewModel(_controller);
             if (!viewModel.IsDisposed)
             {
-                _dialogService().Show(viewModel);
+                _show(viewModel);
             }
         }
 

@@ -48,7 +48,7 @@ namespace Velbebex.ViewModels.Dialogs
             var controller = Velbebex.GarraRio.Bootstrap.Result?.DeviceController;
             if (controller != null)
             {
-                var monitor = new DeviceConnectionMonitor(controller, () => container.Resolve<IDialogService>());
+                var monitor = new DeviceConnectionMonitor(controller, viewModel => container.Resolve<IDialogService>().Show(viewModel));
                 monitor.Start(container.IsRegistered<ISynchronizer>() ? container.Resolve<ISynchronizer>().MainScheduler : Scheduler.Default);
                 container.Resolve<IApplicationDisposables>().Add(monitor);
             }

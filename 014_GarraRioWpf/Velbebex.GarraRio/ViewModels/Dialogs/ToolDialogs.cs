@@ -1,0 +1,83 @@
+using System;
+using Velbebex.GarraRio;
+using Velbebex.MVVM.Base;
+using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.Printing;
+using Velbebex.ViewModels.Feedback;
+using Velbebex.ViewModels.InteractiveTest;
+using Velbebex.ViewModels.SaveFileProcess;
+using Velbebex.ViewModels.Settings;
+using Velbebex.ViewModels.SetupByChannelLabel;
+using Velbebex.ViewModels.SetupWizard;
+using Velbebex.ViewModels.VehicleDetails;
+
+namespace Velbebex.ViewModels.Dialogs
+{
+    /// <summary>
+    /// Opens the dialog of a tool of the More Tools panel or the favourites toolbar, by the tool's key, the way
+    /// its view shows it: the feedback window through the dialog service, the others (user controls) in the main
+    /// window's lightbox.
+    /// </summary>
+    public sealed partial class ToolDialogs
+    {
+        private readonly DeviceController _controller;
+        private readonly Func<IDialogService> _dialogService;
+        private readonly Action<ViewModelBase> _showInLightbox;
+        private readonly SettingsStore _settings;
+        private readonly Action<InteractiveTestViewModel> _testStarted;
+
+        /// <param name="showInLightbox">Shows a dialog in the main window's lightbox.</param>
+        /// <param name="testStarted">Gets the guided steps of a test the setup wizard set up.</param>
+        public ToolDialogs(DeviceController controller, Func<IDialogService> dialogService, Action<ViewModelBase> showInLightbox, SettingsStore settings, Action<InteractiveTestViewModel> testStarted)
+        {
+            _controller = controller;
+            _dialogService = dialogService;
+            _showInLightbox = showInLightbox;
+            _settings = settings;
+            _testStarted = testStarted;
+        }
+
+        /// <summary>
+        /// The session's vehicle details, which the vehicle-details dialog edits and save and send writes.
+        /// </summary>
+        public VehicleDetailsPropertiesViewModel VehicleDetails { get; } = new VehicleDetailsPropertiesViewModel();
+
+        /// <summary>
+        /// Opens the dialog of the tool <paramref name="toolKey"/>.
+        /// </summary>
+        /// <returns>The dialog's view model; null for a tool that has no dialog here.</returns>
+        public ViewModelBase Open(string toolKey)
+        {
+            var model = _controller.ScopeModel;
+            switch (toolKey)
+            {
+                case "SendFeedback":
+                    var feedback = new FeedbackDialogViewModel();
+                    _dialogService().ShowModal(feedback);
+                    return feedback;
+                case "About":
+                    return Lightbox(new AboutBoxViewModel(_controller));
+                case "ConnectDevice":
+                    return Lightbox(new DeviceSelectionViewModel(_controller));
+                case "VehicleDetails":
+                    return Lightbox(VehicleDetailsViewModel.Create(VehicleDetails, _settings));
+                case "SetupWizard":
+                    return Lightbox(SetupWizardFlow.Create(model, _testStarted));
+                case "SetupByChannelLabel":
+                    return Lightbox(new SetupByChannelLabelViewModel(model));
+                case "SaveFile":
+                    return Lightbox(new SaveFileProcessViewModel(_controller, VehicleDetails, _settings));
+                case "Print":
+                    return Lightbox(new PrintCallerViewModel(_controller, null));
+                default:
+                    return null;
+            }
+        }
+
+        private ViewModelBase Lightbox(ViewModelBase dialog)
+        {
+            _showInLightbox(dialog);
+            return dialog;
+        }
+    }
+}
