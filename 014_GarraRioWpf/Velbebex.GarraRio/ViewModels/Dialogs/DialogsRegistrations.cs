@@ -18,8 +18,9 @@ namespace Velbebex.ViewModels.Dialogs
     public static partial class DialogsRegistrations
     {
         /// <summary>
-        /// The settings kept for the next start, the usage-statistics consent kept in them, and the message
-        /// service that shows messages and confirmations through the dialog service.
+        /// The settings kept for the next start (the language and theme kept from the last start are applied
+        /// at once, before any view is made), the usage-statistics consent kept in them, and the message service
+        /// that shows messages and confirmations through the dialog service.
         /// </summary>
         public static void Register()
         {
@@ -32,18 +33,18 @@ namespace Velbebex.ViewModels.Dialogs
             container.Register<SettingsStore>();
             container.Register<IStatsPreferences, UsageStatisticsPreferences>().Factory(type => new UsageStatisticsPreferences(container.Resolve<SettingsStore>()));
             container.Register<IMessageService, MessageService>();
+            var settings = container.Resolve<SettingsStore>();
+            SettingsLanguageViewModel.ApplyStored(container.Resolve<Localizer>(), settings);
+            SettingsThemeViewModel.ApplyStored(Theme.Instance, settings);
         }
 
         /// <summary>
-        /// Gives the program the language and theme kept from the last start, starts watching the scope's unit
-        /// (the device-lost dialog) and asks for the usage-statistics consent if the user has not given it.
+        /// Starts watching the scope's unit (the device-lost dialog) and asks for the usage-statistics consent if
+        /// the user has not given it.
         /// </summary>
         public static void Start()
         {
             var container = VelbebexIoC.Default;
-            var settings = container.Resolve<SettingsStore>();
-            SettingsLanguageViewModel.ApplyStored(container.Resolve<Localizer>(), settings);
-            SettingsThemeViewModel.ApplyStored(Theme.Instance, settings);
 
             var controller = Velbebex.GarraRio.Bootstrap.Result?.DeviceController;
             if (controller != null)
