@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -25,7 +26,13 @@ namespace Velbebex.ViewModels.ConnectDetect
         public ConnectDetectViewModel(ScopeModel model)
         {
             _model = model;
-            RatioChangeRequest = new RelayCommand(parameter => Ratio = (double)parameter, parameter => parameter is double value && value > 0);
+            RatioChangeRequest = new RelayCommand<object>(parameter =>
+            {
+                if (parameter is double ratio && ratio > 0)
+                {
+                    Ratio = ratio;
+                }
+            }, parameter => parameter is double value && value > 0);
             DetectCommand = new RelayCommand(Detect);
         }
 

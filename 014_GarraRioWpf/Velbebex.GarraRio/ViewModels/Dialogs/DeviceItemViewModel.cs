@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Windows.Input;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Enums;

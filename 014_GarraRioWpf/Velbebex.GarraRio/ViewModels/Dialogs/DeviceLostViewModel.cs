@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive.Disposables;
@@ -69,6 +70,11 @@ namespace Velbebex.ViewModels.Dialogs
 
         private void GiveUp()
         {
+            if (Stage != DeviceRecoveryStage.Searching)
+            {
+                return;
+            }
+
             _controller.Disconnect();
             Stage = DeviceRecoveryStage.Abandoned;
             Dispose();

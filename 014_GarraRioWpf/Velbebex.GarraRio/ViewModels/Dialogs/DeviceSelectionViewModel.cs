@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
@@ -90,7 +91,7 @@ namespace Velbebex.ViewModels.Dialogs
         /// </summary>
         internal void Open(DeviceItemViewModel item)
         {
-            if (Opening || IsDisposed)
+            if (Opening || IsDisposed || !item.Enabled)
             {
                 return;
             }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Windows.Input;
 using NorleFen.DalDefinitions.Probes;
 using Velbebex.MVVM.Base;

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -52,6 +53,11 @@ namespace Velbebex.ViewModels.Dialogs
 
         private void Cancel()
         {
+            if (HasFinished)
+            {
+                return;
+            }
+
             Cancelled = true;
             _cancellation.Cancel();
         }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Diagnostics;
 using System.Windows.Input;
 using Velbebex.Common.Types.Messaging;

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Windows.Input;
 using Velbebex.MVVM.Base;
 using Velbebex.UsageStats;

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -45,7 +46,7 @@ namespace Velbebex.ViewModels.Feedback
             {
                 if (SetProperty(ref _message, value))
                 {
-                    ((RelayCommand)SendCommand).RaiseCanExecuteChanged();
+                    ((IRelayCommand)SendCommand).NotifyCanExecuteChanged();
                 }
             }
         }
@@ -73,6 +74,11 @@ namespace Velbebex.ViewModels.Feedback
 
         private void Send()
         {
+            if (!SendCommand.CanExecute(null))
+            {
+                return;
+            }
+
             var assembly = Assembly.GetEntryAssembly() ?? typeof(FeedbackDialogViewModel).Assembly;
             var text = new StringBuilder()
                 .AppendLine("Date: " + DateTime.Now.ToString("u", CultureInfo.InvariantCulture))

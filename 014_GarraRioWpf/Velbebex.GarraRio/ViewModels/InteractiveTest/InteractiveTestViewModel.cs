@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
@@ -56,6 +57,11 @@ namespace Velbebex.ViewModels.InteractiveTest
 
         private void Move(int by)
         {
+            if ((by > 0 && IsComplete) || CurrentStepIndex + by < 0)
+            {
+                return;
+            }
+
             var current = Steps[CurrentStepIndex];
             if (by > 0)
             {

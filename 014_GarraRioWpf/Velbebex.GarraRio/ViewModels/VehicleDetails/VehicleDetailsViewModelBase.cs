@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
@@ -30,7 +31,7 @@ namespace Velbebex.ViewModels.VehicleDetails
                 .Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries)
                 .Select(RecentVehicle.Parse)
                 .ToList();
-            UseRecentVehicle = new RelayCommand(parameter => ((RecentVehicle)parameter).ApplyTo(Properties), parameter => parameter is RecentVehicle);
+            UseRecentVehicle = new RelayCommand<object>(parameter => (parameter as RecentVehicle)?.ApplyTo(Properties), parameter => parameter is RecentVehicle);
             SaveCommand = new RelayCommand(Save);
             CancelCommand = new RelayCommand(Dispose);
         }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
@@ -21,7 +22,13 @@ namespace Velbebex.ViewModels.Dialogs.ColorPicker
             _color = color;
             Palette = palette;
             _colorChanged = colorChanged;
-            SelectColor = new RelayCommand(parameter => Color = (Color)parameter, parameter => parameter is Color);
+            SelectColor = new RelayCommand<object>(parameter =>
+            {
+                if (parameter is Color color)
+                {
+                    Color = color;
+                }
+            }, parameter => parameter is Color);
         }
 
         public IReadOnlyList<Color> Palette { get; }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +20,7 @@ namespace Velbebex.ViewModels.Dialogs.File
         public FileDialogViewModelBase(Action<IReadOnlyList<string>> chosen)
         {
             _chosen = chosen;
-            Execute = new RelayCommand(parameter =>
+            Execute = new RelayCommand<object>(parameter =>
             {
                 Chosen = true;
                 _chosen?.Invoke((FileNames ?? new[] { FilePath }).Where(name => !string.IsNullOrEmpty(name)).ToList());

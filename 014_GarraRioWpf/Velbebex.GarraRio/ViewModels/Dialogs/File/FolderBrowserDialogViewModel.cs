@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace Velbebex.ViewModels.Dialogs.File
             Filename = filename;
             TypeFilters = typeFilters.ToList();
             SelectedType = TypeFilters.FirstOrDefault();
-            Execute = new RelayCommand(parameter =>
+            Execute = new RelayCommand<object>(parameter =>
             {
                 if (!string.IsNullOrEmpty(FolderName) && System.IO.Directory.Exists(FolderName))
                 {

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -79,6 +80,11 @@ namespace Velbebex.ViewModels.Dialogs.GuidedFlow
 
         private void Finish()
         {
+            if (!FinishCommand.CanExecute(null))
+            {
+                return;
+            }
+
             _finish();
             Finished = true;
             Dispose();
@@ -88,7 +94,7 @@ namespace Velbebex.ViewModels.Dialogs.GuidedFlow
         {
             foreach (var command in new[] { BackCommand, NextCommand, FinishCommand })
             {
-                ((RelayCommand)command).RaiseCanExecuteChanged();
+                ((IRelayCommand)command).NotifyCanExecuteChanged();
             }
         }
     }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -32,8 +33,8 @@ namespace Velbebex.ViewModels.Dialogs.Printing
             DeviceVariant = device == null ? string.Empty : device.Information.ProductType;
             SetLandscape = new RelayCommand(() => IsLandscape = true);
             SetPortrait = new RelayCommand(() => IsLandscape = false);
-            SetHeader = new RelayCommand(parameter => { _header = parameter; Layout(); }, parameter => parameter != null);
-            SetFooter = new RelayCommand(parameter => { _footer = parameter; Layout(); }, parameter => parameter != null);
+            SetHeader = new RelayCommand<object>(parameter => { _header = parameter; Layout(); }, parameter => parameter != null);
+            SetFooter = new RelayCommand<object>(parameter => { _footer = parameter; Layout(); }, parameter => parameter != null);
             Cancel = new RelayCommand(Dispose);
         }
 

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
@@ -32,6 +33,11 @@ namespace Velbebex.ViewModels.Dialogs.ZeroOffset
 
         private void Undo()
         {
+            if (HasFinished)
+            {
+                return;
+            }
+
             foreach (var result in Results)
             {
                 _model.Channels.First(channel => channel.Name == result.ChannelName).Offset = result.PreviousOffset;

@@ -31,6 +31,11 @@ namespace Velbebex.ViewModels.Dialogs.File.RecentFiles
 
         internal void Open(RecentFileItemViewModel item)
         {
+            if (!item.Exists)
+            {
+                return;
+            }
+
             var fileType = GarraRioFileType.NoType;
             Opened = _controller.ScopeModel.ProgressiveScopeFileModel.LoadFilterFromLegacyOrSingleFileFormat(LoadFileSettings.CreateFromProgress(item.FilePath, false), ref fileType, true);
             Dispose();
