@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using NorleFen.Timebase;
+using Velbebex.GarraRio.Reactive;
+using Velbebex.ViewModels.Timebase;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.Timebase
+{
+    [Collection("Scope stand-in")]
+    public class TimebaseTests
+    {
+        [Fact]
+        public void TheChoicesRunIn125Steps_AndTheTimebaseSetsTheCapturesSamples()
+        {
+            using (var scope = new ScopeStandIn())
+            {
+                var controller = new DeviceController();
+                controller.ScopeModel.Channels[0].Enabled = true;
+                controller.Connect(scope.Device);
+                var options = new TimebaseOptionsViewModel(controller);
+                var choices = options.Collection.Choices;
+
+                // 1-2-5 steps, 10 ns to 5 ks a division.
+                Assert.Equal(36, choices.Count);
+                Assert.Equal(new[] { 1e-8f, 2e-8f, 5e-8f, 1e-7f }, choices.Take(4).Select(choice => choice.Value));
+                Assert.Equal(5000f, choices.Last().Value);
+
+                // 5 µs a division collects for 50 µs: 1000 samples at 20 MS/s, or 50 at a fixed 1 MS/s.
+                options.Collection.Current = choices.Single(choice => Math.Abs(choice.Value / 5e-6 - 1) < 1e-6);
+                Assert.Equal(5e-6, controller.ScopeModel.Timebase.TimePerDivision);
+                Assert.Equal(new[] { 2e7, 1000 }, new[] { options.SampleRate, options.SampleCount });
+                options.SampleMode = SampleMode.SampleRate;
+                options.FixedSampleRate = 1e6;
+                Assert.Equal(50, options.SampleCount);
+                var buffer = controller.Capture(TimeSpan.FromSeconds(5));
+                Assert.Equal(new[] { 1e-6, 50 }, new[] { Math.Round(buffer.SampleInterval, 12), buffer.SampleCount });
+
+                // A rate past the device's fastest is cut to it.
+                options.FixedSampleRate = 1e12;
+                Assert.Equal(scope.Device.TimeBase.RateLimits.High, options.SampleRate);
+
+                // From 200 ms a division captures stream; a stream goes on from the buffer before when asked. Its 2 s
+                // at the fastest rate are more samples than the device's memory holds: they are cut to what it holds.
+                Assert.False(options.IsStreaming);
+                options.Collection.Current = choices.Single(choice => Math.Abs(choice.Value / 0.2 - 1) < 1e-6);
+                options.StreamingPreviousBufferMode = StreamingPreviousBufferMode.ContinuePreviousBuffer;
+                Assert.True(options.IsStreaming);
+                Assert.Equal(scope.Device.TimeBase.CountLimits.High, options.SampleCount);
+                Assert.Equal(StreamingPreviousBufferMode.ContinuePreviousBuffer, controller.ScopeModel.Timebase.StreamingPreviousBufferMode);
+            }
+        }
+    }
+}
