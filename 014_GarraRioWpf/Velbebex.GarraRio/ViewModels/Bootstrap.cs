@@ -83,6 +83,7 @@ namespace Velbebex.ViewModels
         public static void RegisterModelTypes()
         {
             ChannelOptions.ChannelOptionsRegistrations.Register();
+            SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
         }
 

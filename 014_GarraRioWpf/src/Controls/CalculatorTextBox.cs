@@ -614,6 +614,11 @@ namespace GarraRio.Wpf.Controls
             DisplayValue.Text = value;
         }
 
+        private void OnUnitValueChanged(string unit)
+        {
+            DisplayUnit.Text = unit;
+        }
+
         private void OnPopupKeyDown(object sender, KeyEventArgs e)
         {
             switch (e.Key)
@@ -877,7 +882,7 @@ namespace GarraRio.Wpf.Controls
 
             IEnumerable errors = _dataContext.GetErrors(_bindingProperty);
             // The border update is marshalled to the main thread because it touches a UI element.
-            Synchronizer.InvokeOnMainThread(() => DisplayBorder.IsInError = !Equals(errors, null));
+            Synchronizer.InvokeOnMainThread(() => DisplayBorder.HasError = !Equals(errors, null));
         }
         #endregion
     }

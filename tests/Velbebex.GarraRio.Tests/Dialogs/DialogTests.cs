@@ -71,7 +71,7 @@ namespace Velbebex.GarraRio.Tests.Dialogs
 
                 // A confirmation that does not offer it keeps asking.
                 dialogs.User = viewModel => ((ConfirmationViewModel)viewModel).Yes.Execute(null);
-                nextStart.ShowConfirmation("Overwrite", "Overwrite the file?", DoNotDisplayAgainOption.Deny, () => confirmed++);
+                nextStart.ShowConfirmation("Overwrite", "Overwrite the file?", DoNotDisplayAgainOption.Disallow, () => confirmed++);
                 Assert.Equal(3, dialogs.Shown.Count);
 
                 // A question is answered by the user, or yes without being shown once the user no longer sees it.

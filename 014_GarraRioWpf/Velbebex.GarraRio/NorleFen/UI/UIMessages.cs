@@ -1,5 +1,4 @@
 using System;
-using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.Common.Types.Messaging;
 
 namespace NorleFen.UI.UIMessages
@@ -10,7 +9,7 @@ namespace NorleFen.UI.UIMessages
     public enum DoNotDisplayAgainOption
     {
         Allow,
-        Deny,
+        Disallow,
     }
 
     /// <summary>
@@ -30,15 +29,5 @@ namespace NorleFen.UI.UIMessages
         /// Asks the user to confirm; <paramref name="onConfirmed"/> runs when they do.
         /// </summary>
         void ShowConfirmation(string title, string message, DoNotDisplayAgainOption option, Action onConfirmed);
-    }
-
-    /// <summary>
-    /// The system clipboard.
-    /// </summary>
-    public interface IClipboard
-    {
-        void SetText(string text);
-
-        void SetImage(IImage image);
     }
 }

@@ -10,7 +10,7 @@ namespace Velbebex.ViewModels.Dialogs
     {
         private bool _doNotDisplayAgain;
 
-        public ConfirmationViewModel(string title, string message, DoNotDisplayAgainOption option = DoNotDisplayAgainOption.Deny)
+        public ConfirmationViewModel(string title, string message, DoNotDisplayAgainOption option = DoNotDisplayAgainOption.Disallow)
             : base(title, MessageType.YesNo)
         {
             Message = message;

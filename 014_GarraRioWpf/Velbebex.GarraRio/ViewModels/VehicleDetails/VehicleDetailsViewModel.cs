@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Velbebex.Common.Types.Oem;
 using Velbebex.Services.FeatureFlagging;
 using Velbebex.ViewModels.Settings;
 
