@@ -55,6 +55,14 @@ namespace GarraRio.Wpf.Dialogs
                     Converter = new LocalizedFormatConverter()
                 });
         }
+
+        /// <summary>
+        /// Opens the device double-clicked, as the open button does.
+        /// </summary>
+        void OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            this._viewModel?.OpenDevice.Execute(null);
+        }
         #endregion Handlers
     }
 }

@@ -1,7 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using System;
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 
 using Velbebex.MVVM.IoC;
 using Velbebex.MVVM.Interfaces;
@@ -63,6 +65,18 @@ namespace GarraRio.Wpf.SaveFileProcess
                 // The main window holds this handler, so the view stays referenced until Dispose
                 // detaches it.
                 Application.Current.MainWindow.SizeChanged += this.OnSizeChanged;
+            }
+        }
+
+        /// <summary>
+        /// Takes up the save-and-send view model; the view lets go of its handlers when that view model goes.
+        /// </summary>
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.NewValue is SaveFileProcessViewModel model)
+            {
+                this.viewModel = model;
+                this.subscriptions.Add(model.WhenDisposing.ObserveOn(this.synchronizer.MainScheduler).Subscribe(_ => this.Dispose()));
             }
         }
 

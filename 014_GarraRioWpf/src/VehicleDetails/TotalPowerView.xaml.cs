@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Markup;
 using Velbebex.ViewModels;
-using Velbebex.ViewModels.Voltages;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using NorleFen.Localisation;

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Messaging;
+using Velbebex.Common.Types.Printing;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.MVVM.Resources;
 using Velbebex.Helpers.Files;
@@ -214,8 +215,8 @@ namespace Velbebex.GarraRio.Tests.Dialogs
         public void Print_ThePageIsLaidOutInTheDrawingAreaOnceTheViewHasGivenAll_AndAgainForANewArea()
         {
             var print = new PrintCallerViewModel(new DeviceController(), null);
-            print.SetHeader.Execute("header");
-            print.SetFooter.Execute("footer");
+            print.SetHeader.Execute(new PrintHeaderComponents(null, null));
+            print.SetFooter.Execute(new PrintFooterComponents(print.Timestamp, null, null, null, "GarraRio", string.Empty));
             print.PageSize = new SizeF(1169, 827);
             Assert.Empty(print.PrintOut);
 

@@ -12,6 +12,7 @@ using Velbebex.MVVM.Extensions;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.Resources;
 using Velbebex.Services.Definitions;
+using Fonts = Velbebex.Services.Definitions.Fonts;
 using Velbebex.Services.Interfaces;
 using Velbebex.ViewModels.Dialogs.RecentFiles;
 using Velbebex.Common.Extensions;

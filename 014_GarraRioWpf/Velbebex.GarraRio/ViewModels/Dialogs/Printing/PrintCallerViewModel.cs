@@ -2,8 +2,10 @@ using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Velbebex.Common.Types.DalDefinitions;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.Common.Types.Printing;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Dialogs;
@@ -21,8 +23,8 @@ namespace Velbebex.ViewModels.Dialogs.Printing
         private bool _isLandscape = true;
         private SizeF _pageSize;
         private RectangleF _drawArea;
-        private object _header;
-        private object _footer;
+        private PrintHeaderComponents _header;
+        private PrintFooterComponents _footer;
 
         /// <param name="scopeView">The picture of the scope's view to print (the view draws it).</param>
         public PrintCallerViewModel(DeviceController controller, IImage scopeView)
@@ -33,8 +35,8 @@ namespace Velbebex.ViewModels.Dialogs.Printing
             DeviceVariant = device == null ? string.Empty : device.Information.ProductType;
             SetLandscape = new RelayCommand(() => IsLandscape = true);
             SetPortrait = new RelayCommand(() => IsLandscape = false);
-            SetHeader = new RelayCommand<object>(parameter => { _header = parameter; Layout(); }, parameter => parameter != null);
-            SetFooter = new RelayCommand<object>(parameter => { _footer = parameter; Layout(); }, parameter => parameter != null);
+            SetHeader = new RelayCommand<object>(parameter => { _header = parameter as PrintHeaderComponents ?? _header; Layout(); }, parameter => parameter is PrintHeaderComponents);
+            SetFooter = new RelayCommand<object>(parameter => { _footer = parameter as PrintFooterComponents ?? _footer; Layout(); }, parameter => parameter is PrintFooterComponents);
             Cancel = new RelayCommand(Dispose);
         }
 
@@ -48,7 +50,7 @@ namespace Velbebex.ViewModels.Dialogs.Printing
         /// </summary>
         public int PageCount => 1;
 
-        public DateTime Timestamp { get; } = DateTime.Now;
+        public Timestamp Timestamp { get; } = new Timestamp(DateTime.Now);
 
         public string DeviceSerial { get; }
 
@@ -91,13 +93,12 @@ namespace Velbebex.ViewModels.Dialogs.Printing
         public ICommand SetPortrait { get; }
 
         /// <summary>
-        /// Takes the header's components (the view's PrintHeaderComponents: logo and name).
+        /// Takes the header's components (logo and name).
         /// </summary>
         public ICommand SetHeader { get; }
 
         /// <summary>
-        /// Takes the footer's components (the view's PrintFooterComponents: time, logo, address, calibration,
-        /// program and unit).
+        /// Takes the footer's components (time, logo, address, calibration, program and unit).
         /// </summary>
         public ICommand SetFooter { get; }
 
@@ -126,7 +127,7 @@ namespace Velbebex.ViewModels.Dialogs.Printing
     {
         private const float BandShare = 0.1f;
 
-        internal PrintOutViewModel(SizeF pageSize, RectangleF drawArea, object header, object footer, IImage scopeView)
+        internal PrintOutViewModel(SizeF pageSize, RectangleF drawArea, PrintHeaderComponents header, PrintFooterComponents footer, IImage scopeView)
         {
             PageSize = pageSize;
             Header = header;
@@ -140,9 +141,9 @@ namespace Velbebex.ViewModels.Dialogs.Printing
 
         public SizeF PageSize { get; }
 
-        public object Header { get; }
+        public PrintHeaderComponents Header { get; }
 
-        public object Footer { get; }
+        public PrintFooterComponents Footer { get; }
 
         public IImage ScopeView { get; }
 
