@@ -52,6 +52,30 @@ namespace Velbebex.GarraRio.Tests.Settings
         }
 
         [Fact]
+        public void Layout_TheOptionsPanelsMoveAtOnce()
+        {
+            var layout = Velbebex.Services.Layouts.LayoutPreferences.Instance;
+            var before = layout.PanelsPosition;
+            var moves = new System.Collections.Generic.List<Velbebex.Services.Layouts.PanelPosition>();
+            layout.PanelsPositionChanged += moves.Add;
+            try
+            {
+                var panels = new PanelLayoutViewModel(layout) { PanelsPosition = Velbebex.Services.Layouts.PanelPosition.Docked };
+                moves.Clear();
+                panels.PanelsPosition = Velbebex.Services.Layouts.PanelPosition.FloatingDialog;
+                panels.PanelsPosition = Velbebex.Services.Layouts.PanelPosition.FloatingDialog;
+
+                Assert.Equal(new[] { Velbebex.Services.Layouts.PanelPosition.FloatingDialog }, moves.ToArray());
+                Assert.Equal(Velbebex.Services.Layouts.PanelPosition.FloatingDialog, layout.PanelsPosition);
+            }
+            finally
+            {
+                layout.PanelsPositionChanged -= moves.Add;
+                layout.PanelsPosition = before;
+            }
+        }
+
+        [Fact]
         public void Shortcuts_ACombinationStartsOneActionOnly_AndTheUsersAreKeptForTheNextStart()
         {
             using (var folder = new TempFolder())
