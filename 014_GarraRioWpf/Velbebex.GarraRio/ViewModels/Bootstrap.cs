@@ -85,6 +85,7 @@ namespace Velbebex.ViewModels
             ChannelOptions.ChannelOptionsRegistrations.Register();
             SerialDecoding.SerialDecodingRegistrations.Register();
             RegisterModel();
+            Viewports.ViewportsRegistrations.Register();
         }
 
         /// <summary>
