@@ -9,7 +9,6 @@ using Velbebex.ViewModels.SetupByChannelLabel;
 using Velbebex.ViewModels.SetupWizard;
 using Velbebex.ViewModels.SetupWizard.TestSelection;
 using Velbebex.ViewModels.SetupWizard.Warnings;
-using Velbebex.ViewModels.Viewports.UtilityViewports.ChannelLabels;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.GuidedFlows
@@ -88,8 +87,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
             Assert.Equal(ChannelCouplings.AC, model.Channels[1].Coupling);
             Assert.Equal(0.5, model.Channels[1].Range);
             Assert.False(model.Channels[3].Enabled);
-            Assert.Equal(new[] { "A:BatteryVoltage", "B:ChargingRipple" },
-                new ChannelLabelsMemberHeaderViewModel(model).Labels.Select(pair => pair.Key + ":" + pair.Value).ToArray());
+            Assert.Equal(new[] { "BatteryVoltage", "ChargingRipple", null, null }, model.Channels.Select(channel => channel.Label).ToArray());
             Assert.Equal("BatteryVoltage", new SetupByChannelLabelViewModel(model).Items[0].SelectedLabel);
         }
 

@@ -1,27 +1,16 @@
-using System.Collections.Generic;
-using System.Linq;
-using Velbebex.GarraRio;
+using NorleFen.Viewports.Enums;
+using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Viewports.UtilityViewports.ChannelLabels
 {
     /// <summary>
-    /// The channel-labels viewport: the label each channel that is on was set up by.
+    /// The header of the channel-labels view, over its body (area 25's channel labels at a viewport's side).
     /// </summary>
-    public sealed partial class ChannelLabelsMemberHeaderViewModel
+    public sealed partial class ChannelLabelsMemberHeaderViewModel : UtilityViewportViewModelBase
     {
-        private readonly ScopeModel _model;
-
-        public ChannelLabelsMemberHeaderViewModel(ScopeModel model)
+        public ChannelLabelsMemberHeaderViewModel(ChannelLabelsViewportMemberViewModel body)
+            : base(ViewportMemberType.ChannelLabels, "ChannelLabels", body)
         {
-            _model = model;
         }
-
-        /// <summary>
-        /// Each channel that is on and labelled, with its label.
-        /// </summary>
-        public IReadOnlyList<KeyValuePair<string, string>> Labels => _model.Channels
-            .Where(channel => channel.Enabled && channel.Label != null)
-            .Select(channel => new KeyValuePair<string, string>(channel.Name, channel.Label))
-            .ToList();
     }
 }
