@@ -30,15 +30,20 @@ namespace Velbebex.GarraRio.Tests.Dialogs
             {
                 var dialogs = new DialogServiceStandIn();
                 var lightbox = new System.Collections.Generic.List<Velbebex.MVVM.Base.ViewModelBase>();
-                var tools = new ToolDialogs(new DeviceController(), () => dialogs, lightbox.Add, new SettingsStore(folder.File("GarraRio.Settings")), null);
+                var utilities = new System.Collections.Generic.List<NorleFen.Viewports.Enums.ViewportMemberType>();
+                var tools = new ToolDialogs(new DeviceController(), () => dialogs, lightbox.Add, new SettingsStore(folder.File("GarraRio.Settings")),
+                    (type, create) => { if (!utilities.Contains(type)) { utilities.Add(type); create(); } });
 
                 Assert.IsType<Velbebex.ViewModels.Feedback.FeedbackDialogViewModel>(tools.Open("SendFeedback"));
                 Assert.IsType<Velbebex.ViewModels.VehicleDetails.VehicleDetailsViewModel>(tools.Open("VehicleDetails"));
                 Assert.IsType<Velbebex.ViewModels.Dialogs.GuidedFlow.TabbedLightboxViewModel>(tools.Open("SetupWizard"));
+                Assert.IsType<Velbebex.ViewModels.Viewports.UtilityViewports.ConnectDetect.ConnectDetectMemberHeaderViewModel>(tools.Open("ConnectDetect"));
+                Assert.Null(tools.Open("ConnectDetect"));
                 Assert.Null(tools.Open("Rulers"));
 
                 Assert.IsType<Velbebex.ViewModels.Feedback.FeedbackDialogViewModel>(Assert.Single(dialogs.Shown));
                 Assert.Equal(2, lightbox.Count);
+                Assert.Equal(new[] { NorleFen.Viewports.Enums.ViewportMemberType.ConnectDetect }, utilities.ToArray());
             }
         }
 

@@ -4,7 +4,11 @@ using Velbebex.MVVM.Base;
 using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Dialogs.Printing;
 using Velbebex.ViewModels.Feedback;
-using Velbebex.ViewModels.InteractiveTest;
+using NorleFen.Viewports.Enums;
+using Velbebex.ViewModels.ConnectDetect;
+using Velbebex.ViewModels.Viewports;
+using Velbebex.ViewModels.Viewports.UtilityViewports.ConnectDetect;
+using Velbebex.ViewModels.Viewports.UtilityViewports.InteractiveTest;
 using Velbebex.ViewModels.SaveFileProcess;
 using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.SetupByChannelLabel;
@@ -15,8 +19,9 @@ namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
     /// Opens the dialog of a tool of the More Tools panel or the favourites toolbar, by the tool's key, the way
-    /// its view shows it: the feedback window through the dialog service, the others (user controls) in the main
-    /// window's lightbox.
+    /// its view shows it: the feedback window through the dialog service, connect-detect as a utility view (and
+    /// the guided steps of a test the setup wizard sets up), the others (user controls) in the main window's
+    /// lightbox.
     /// </summary>
     public sealed partial class ToolDialogs
     {
@@ -24,17 +29,18 @@ namespace Velbebex.ViewModels.Dialogs
         private readonly Func<IDialogService> _dialogService;
         private readonly Action<ViewModelBase> _showInLightbox;
         private readonly SettingsStore _settings;
-        private readonly Action<InteractiveTestViewModel> _testStarted;
+        private readonly Action<ViewportMemberType, Func<MemberHeaderViewModel>> _showUtility;
 
         /// <param name="showInLightbox">Shows a dialog in the main window's lightbox.</param>
-        /// <param name="testStarted">Gets the guided steps of a test the setup wizard set up.</param>
-        public ToolDialogs(DeviceController controller, Func<IDialogService> dialogService, Action<ViewModelBase> showInLightbox, SettingsStore settings, Action<InteractiveTestViewModel> testStarted)
+        /// <param name="showUtility">Shows the utility view of a kind (the main viewport grid's ShowUtility): the one
+        /// there is, or the one the function makes.</param>
+        public ToolDialogs(DeviceController controller, Func<IDialogService> dialogService, Action<ViewModelBase> showInLightbox, SettingsStore settings, Action<ViewportMemberType, Func<MemberHeaderViewModel>> showUtility)
         {
             _controller = controller;
             _dialogService = dialogService;
             _showInLightbox = showInLightbox;
             _settings = settings;
-            _testStarted = testStarted;
+            _showUtility = showUtility;
         }
 
         /// <summary>
@@ -62,7 +68,9 @@ namespace Velbebex.ViewModels.Dialogs
                 case "VehicleDetails":
                     return Lightbox(VehicleDetailsViewModel.Create(VehicleDetails, _settings));
                 case "SetupWizard":
-                    return Lightbox(SetupWizardFlow.Create(model, _testStarted));
+                    return Lightbox(SetupWizardFlow.Create(model, test => Utility(ViewportMemberType.InteractiveTest, () => new InteractiveTestMemberHeaderViewModel(test))));
+                case "ConnectDetect":
+                    return Utility(ViewportMemberType.ConnectDetect, () => new ConnectDetectMemberHeaderViewModel(new ConnectDetectViewModel(model)));
                 case "SetupByChannelLabel":
                     return Lightbox(new SetupByChannelLabelViewModel(model));
                 case "SaveFile":
@@ -72,6 +80,17 @@ namespace Velbebex.ViewModels.Dialogs
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// Shows the utility view of <paramref name="type"/>; the view made, or null when the one there was is
+        /// brought forward.
+        /// </summary>
+        private ViewModelBase Utility(ViewportMemberType type, Func<MemberHeaderViewModel> create)
+        {
+            MemberHeaderViewModel made = null;
+            _showUtility(type, () => made = create());
+            return made;
         }
 
         private ViewModelBase Lightbox(ViewModelBase dialog)
