@@ -138,7 +138,7 @@ namespace Velbebex.ViewModels.SaveFileProcess
                 waveform.Settings.Set("Channel." + channel.Name + ".Label", channel.Label);
             }
 
-            waveform.Settings.Set("Notes", Notes ?? string.Empty);
+            waveform.Notes = Notes ?? string.Empty;
             var path = Path.Combine(Folder, FileName.Trim() + FileExtensions.GetFileExtension(GarraRioFileType.Pssx));
             bool saved = false;
             _controller.Reactive.Saver.Save(path, new FileSaveOptions { FileType = GarraRioFileType.Pssx, SetLastFilePath = true, PushToRecentFiles = true, SavedCallback = result => saved = result });
