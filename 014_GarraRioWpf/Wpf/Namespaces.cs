@@ -122,10 +122,6 @@ namespace Velbebex.Platform.ApplicationServices
 {
 }
 
-namespace Velbebex.Resources.Localization.UIElements
-{
-}
-
 namespace Velbebex.Services.Interfaces
 {
 }

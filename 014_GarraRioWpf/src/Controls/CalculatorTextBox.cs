@@ -24,6 +24,7 @@ using Velbebex.Services.PopupService;
 using Velbebex.Common.Types.Collections;
 using Velbebex.Common.Types.Engineering;
 using Localizer = Velbebex.MVVM.Resources.Localizer;
+using Disposable = System.Reactive.Disposables.Disposable;
 
 namespace GarraRio.Wpf.Controls
 {

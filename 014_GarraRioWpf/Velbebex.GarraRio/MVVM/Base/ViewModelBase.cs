@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using System.Reactive;
-using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
 using Velbebex.MVVM.Extensions;
@@ -15,9 +13,8 @@ namespace Velbebex.MVVM.Base
     /// The base of every view model: change notification for the views' bindings, and the
     /// subscriptions and resources that end with the view model.
     /// </summary>
-    public abstract class ViewModelBase : INotifyPropertyChanged, INotifyDataErrorInfo, IDisposable
+    public abstract class ViewModelBase : Disposable, INotifyPropertyChanged, INotifyDataErrorInfo
     {
-        private readonly Subject<Unit> _whenDisposing = new Subject<Unit>();
         private readonly Subject<string> _whenPropertyChanged = new Subject<string>();
         private readonly Subject<string> _whenErrorsChanged = new Subject<string>();
         private readonly Dictionary<string, List<string>> _errors = new Dictionary<string, List<string>>();
@@ -39,34 +36,21 @@ namespace Velbebex.MVVM.Base
         public IObservable<string> WhenErrorsChanged => _whenErrorsChanged;
 
         /// <summary>
-        /// What ends with the view model: subscriptions and resources handed to <see cref="ShouldDispose{T}"/>.
+        /// Ends the change and validation signals when the view model starts to dispose.
         /// </summary>
-        protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
-
-        /// <summary>
-        /// True once the view model has been disposed.
-        /// </summary>
-        public bool IsDisposed { get; private set; }
-
-        /// <summary>
-        /// Signals once, when the view model starts to dispose.
-        /// </summary>
-        public IObservable<Unit> WhenDisposing => _whenDisposing;
+        protected ViewModelBase()
+        {
+            WhenDisposing.Subscribe(_ =>
+            {
+                _whenPropertyChanged.OnCompleted();
+                _whenErrorsChanged.OnCompleted();
+            });
+        }
 
         /// <summary>
         /// The name of each property that changes (empty when every property may have).
         /// </summary>
         public IObservable<string> WhenPropertyChanged => _whenPropertyChanged;
-
-        /// <summary>
-        /// Disposes <paramref name="disposable"/> together with the view model (at once if it is
-        /// already disposed).
-        /// </summary>
-        public T ShouldDispose<T>(T disposable) where T : IDisposable
-        {
-            Disposables.Add(disposable);
-            return disposable;
-        }
 
         /// <summary>
         /// Tells the views that every property may have changed, so each binding reads again.
@@ -139,30 +123,6 @@ namespace Velbebex.MVVM.Base
             field = value;
             RaisePropertyChanged(propertyName);
             return true;
-        }
-
-        /// <inheritdoc />
-        public void Dispose()
-        {
-            if (IsDisposed)
-            {
-                return;
-            }
-
-            _whenDisposing.OnNext(Unit.Default);
-            _whenDisposing.OnCompleted();
-            _whenPropertyChanged.OnCompleted();
-            _whenErrorsChanged.OnCompleted();
-            IsDisposed = true;
-            Dispose(true);
-            Disposables.Dispose();
-        }
-
-        /// <summary>
-        /// Releases what a derived view model holds beyond <see cref="Disposables"/>.
-        /// </summary>
-        protected virtual void Dispose(bool disposing)
-        {
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Velbebex.ViewModels.Dialogs
 
             NotifyCollectionChangedEventHandler onFound = (sender, e) => LookForTheUnit();
             controller.FoundDevices.CollectionChanged += onFound;
-            ShouldDispose(Disposable.Create(() => controller.FoundDevices.CollectionChanged -= onFound));
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.FoundDevices.CollectionChanged -= onFound));
             Stage = DeviceRecoveryStage.Searching;
             LookForTheUnit();
         }

@@ -28,7 +28,7 @@ namespace Velbebex.ViewModels.Dialogs
             CloseCommand = new RelayCommand(Close);
             NotifyCollectionChangedEventHandler onFound = (sender, e) => Refresh();
             _controller.FoundDevices.CollectionChanged += onFound;
-            ShouldDispose(Disposable.Create(() => _controller.FoundDevices.CollectionChanged -= onFound));
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => _controller.FoundDevices.CollectionChanged -= onFound));
             Refresh();
         }
 
