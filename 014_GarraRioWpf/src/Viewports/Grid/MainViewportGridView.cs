@@ -51,6 +51,11 @@ internal sealed class MainViewportGridView : UserControl
          return;
       }
       _viewModel.ViewportGrids.CollectionChanged += OnUtilityGridChange;
+      // The grids the view model already holds (the main window's, made with it) are shown too.
+      foreach (var viewportGridViewModel in _viewModel.ViewportGrids.ToList())
+      {
+         AddGrid(viewportGridViewModel);
+      }
    }
 
    private void UnregisterUtilityGridEvent()
