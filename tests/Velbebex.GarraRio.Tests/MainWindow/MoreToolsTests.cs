@@ -31,6 +31,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 var about = main.ViewModel.ToolsPanel.Tools.OfType<AboutToolsPanelViewModel>().Single();
                 about.PressButton.Execute(null);
                 Assert.IsType<RulersOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
+                Assert.IsType<Velbebex.ViewModels.Dialogs.AboutBoxViewModel>(main.ViewModel.LightboxContent);
                 Assert.Equal(new MoreToolsViewModelBase[] { grouped.OfType<RulersToolsPanelViewModel>().Single(), about }, pressed);
 
                 // The tools panel's first entry opens the More Tools panel too.

@@ -231,8 +231,8 @@ namespace Velbebex.ViewModels.MainWindow
         private void ShowMoreTools() => OptionsPanel.Show(new MoreToolsOptionsPanelViewModel(ToolsPanel.Tools));
 
         /// <summary>
-        /// Opens the main window's own tools: the panels of the options panel and full screen. Every press is
-        /// then published, for the areas whose tools open their dialogs.
+        /// Opens the main window's own tools: the panels of the options panel and full screen, and the tools'
+        /// dialogs (<see cref="ToolDialogs"/>). Every press is then published, for the areas that follow it.
         /// </summary>
         private void OnToolPressed(MoreToolsViewModelBase tool)
         {
@@ -277,6 +277,7 @@ namespace Velbebex.ViewModels.MainWindow
                     break;
             }
 
+            ToolDialogs.Open(tool.Key);
             _eventPublisher.Publish(tool);
         }
 
