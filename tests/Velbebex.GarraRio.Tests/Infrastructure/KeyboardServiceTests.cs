@@ -1,4 +1,4 @@
-using Velbebex.MVVM.Commands;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Xunit;
@@ -18,7 +18,7 @@ namespace Velbebex.GarraRio.Tests.Infrastructure
             var keyboard = VelbebexIoC.Default.Resolve<IKeyboardService>();
             int saved = 0;
             bool canSave = true;
-            using (keyboard.RegisterShortcut("Ctrl+S", new DelegateCommand(() => saved++, () => canSave)))
+            using (keyboard.RegisterShortcut("Ctrl+S", new RelayCommand(() => saved++, () => canSave)))
             {
                 Assert.True(keyboard.HandleKeySequence("Ctrl+S"));
                 Assert.True(keyboard.HandleKeySequence("ctrl+s"));

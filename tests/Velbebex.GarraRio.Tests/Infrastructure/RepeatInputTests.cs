@@ -1,5 +1,5 @@
 using System.Threading;
-using Velbebex.MVVM.Commands;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Services.RepeatInput;
 using Xunit;
 
@@ -15,7 +15,7 @@ namespace Velbebex.GarraRio.Tests.Infrastructure
         public void AHeldButtonRepeatsItsCommandUntilReleased()
         {
             int runs = 0;
-            using (var service = new RepeatInputService(new DelegateCommand(() => Interlocked.Increment(ref runs))))
+            using (var service = new RepeatInputService(new RelayCommand(() => Interlocked.Increment(ref runs))))
             {
                 service.Start();
                 Assert.Equal(1, Volatile.Read(ref runs));

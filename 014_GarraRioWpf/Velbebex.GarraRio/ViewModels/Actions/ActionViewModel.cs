@@ -4,9 +4,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reactive.Subjects;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Actions.ActionCallbacks;
 using Velbebex.ViewModels.Base;
 

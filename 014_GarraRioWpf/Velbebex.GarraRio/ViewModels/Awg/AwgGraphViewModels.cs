@@ -1,12 +1,12 @@
 using System;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.GarraRio.Reactive.Awg;
 using Velbebex.GarraRio.Reactive.Awg.Enumerated;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Awg
 {
@@ -30,7 +30,7 @@ namespace Velbebex.ViewModels.Awg
             _owner = owner;
             MouseLeftButtonDown = new RelayCommand(() => Press());
             MouseLeftButtonUp = new RelayCommand(() => _buttonDown = false);
-            TouchDown = new RelayCommand(parameter =>
+            TouchDown = new RelayCommand<object>(parameter =>
             {
                 MousePosition = (Point)parameter;
                 Press();

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Awg;
 using Velbebex.GarraRio.Reactive.Awg.Enumerated;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Awg.OptionsPanel.BitStream;
 using Velbebex.ViewModels.Awg.ZoomOverview;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.SignalGenerator;
 
 namespace Velbebex.ViewModels.Awg
@@ -50,8 +50,8 @@ namespace Velbebex.ViewModels.Awg
             Clear = new RelayCommand(() => Waveform.Clear());
             Undo = new RelayCommand(() => Waveform.Undo(), () => Waveform.CanUndo);
             Redo = new RelayCommand(() => Waveform.Redo(), () => Waveform.CanRedo);
-            Import = new RelayCommand(parameter => Waveform.Import((string)parameter));
-            Export = new RelayCommand(parameter => Waveform.Export((string)parameter));
+            Import = new RelayCommand<object>(parameter => Waveform.Import((string)parameter));
+            Export = new RelayCommand<object>(parameter => Waveform.Export((string)parameter));
             ResetZoom = new RelayCommand(() => SetVisible(0, Waveform.Count));
             GenerateShape = new RelayCommand(() => Waveform.Generate(Shape, NumberOfCycles, DutyCycle, MinimumWaveValue, MaximumWaveValue));
             FlipHorizontal = new RelayCommand(() => Waveform.FlipHorizontal());
@@ -229,7 +229,7 @@ namespace Velbebex.ViewModels.Awg
                 if (SetProperty(ref _selectedChannel, value))
                 {
                     RaisePropertyChanged(nameof(NumberOfChannelSamples));
-                    ((RelayCommand)ImportWholeTrace).RaiseCanExecuteChanged();
+                    ((IRelayCommand)ImportWholeTrace).NotifyCanExecuteChanged();
                 }
             }
         }
@@ -282,8 +282,8 @@ namespace Velbebex.ViewModels.Awg
             if (VisibleStart + VisibleCount > Waveform.Count || VisibleCount == 0)
                 SetVisible(0, Waveform.Count);
             RaisePropertyChanged(nameof(NumberOfSamples));
-            ((RelayCommand)Undo).RaiseCanExecuteChanged();
-            ((RelayCommand)Redo).RaiseCanExecuteChanged();
+            ((IRelayCommand)Undo).NotifyCanExecuteChanged();
+            ((IRelayCommand)Redo).NotifyCanExecuteChanged();
             Graph.Render();
             ZoomOverview.Render();
         }

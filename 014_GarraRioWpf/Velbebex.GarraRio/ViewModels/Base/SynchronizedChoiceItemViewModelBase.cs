@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.MVVM.Base;
-using Velbebex.MVVM.Commands;
 
 namespace Velbebex.ViewModels.Base
 {
@@ -13,14 +13,20 @@ namespace Velbebex.ViewModels.Base
     /// </summary>
     public abstract partial class SynchronizedChoiceItemViewModelBase : ViewModelBase
     {
-        private readonly DelegateCommand _select;
+        private readonly RelayCommand _select;
         private bool _isSelected;
         private bool _isEnabled = true;
 
         protected SynchronizedChoiceItemViewModelBase(string name)
         {
             Name = name;
-            _select = new DelegateCommand(OnSelect, () => IsEnabled);
+            _select = new RelayCommand(() =>
+            {
+                if (IsEnabled)
+                {
+                    OnSelect();
+                }
+            }, () => IsEnabled);
         }
 
         /// <summary>
@@ -52,7 +58,7 @@ namespace Velbebex.ViewModels.Base
             {
                 if (SetProperty(ref _isEnabled, value))
                 {
-                    _select.RaiseCanExecuteChanged();
+                    _select.NotifyCanExecuteChanged();
                 }
             }
         }

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 
@@ -59,7 +60,7 @@ namespace Velbebex.ViewModels.ChannelOptions
         public ChannelLabelsViewportMemberViewModel(ObservableCollection<ChannelGroupViewModel> channels)
         {
             ChannelsCollection = channels;
-            RatioChangeRequest = new RelayCommand(parameter => Ratio = (double)parameter);
+            RatioChangeRequest = new RelayCommand<object>(parameter => Ratio = (double)parameter);
         }
 
         public ObservableCollection<ChannelGroupViewModel> ChannelsCollection { get; }

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Channels;
@@ -121,7 +122,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             set
             {
                 if (SetSetting(value, v => _settings.Offset = v, _settings.Offset))
-                    ((RelayCommand)ZeroOffset).RaiseCanExecuteChanged();
+                    ((IRelayCommand)ZeroOffset).NotifyCanExecuteChanged();
             }
         }
 

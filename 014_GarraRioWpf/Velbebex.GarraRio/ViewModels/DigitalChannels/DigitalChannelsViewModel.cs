@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.DigitalChannels;
 using Velbebex.MVVM.Base;
@@ -77,7 +78,7 @@ namespace Velbebex.ViewModels.DigitalChannels
                 _picked.Add(pin);
             else
                 _picked.Remove(pin);
-            ((RelayCommand)CreateGroup).RaiseCanExecuteChanged();
+            ((IRelayCommand)CreateGroup).NotifyCanExecuteChanged();
         }
     }
 
@@ -207,9 +208,9 @@ namespace Velbebex.ViewModels.DigitalChannels
             _owner = owner;
             Group = group;
             Pins = new ObservableCollection<DigitalPinViewModel>(group.Pins.Select(owner.Find));
-            MovePinUp = new RelayCommand(parameter => Move((DigitalPinViewModel)parameter, -1));
-            MovePinDown = new RelayCommand(parameter => Move((DigitalPinViewModel)parameter, 1));
-            RemovePin = new RelayCommand(parameter => Remove((DigitalPinViewModel)parameter));
+            MovePinUp = new RelayCommand<object>(parameter => Move((DigitalPinViewModel)parameter, -1));
+            MovePinDown = new RelayCommand<object>(parameter => Move((DigitalPinViewModel)parameter, 1));
+            RemovePin = new RelayCommand<object>(parameter => Remove((DigitalPinViewModel)parameter));
             Delete = new RelayCommand(() => owner.Delete(this));
         }
 

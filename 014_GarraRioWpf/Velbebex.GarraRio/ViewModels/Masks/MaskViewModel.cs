@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Masks

@@ -5,11 +5,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Masks
@@ -28,8 +28,8 @@ namespace Velbebex.ViewModels.Masks
             _controller = controller;
             Creator = new MaskCreatorViewModel(this);
             Graph = new MasksGraphViewModel(this);
-            ImportCommand = new RelayCommand(path => Import((string)path), path => path is string);
-            ExportCommand = new RelayCommand(path => Export(Selected, (string)path), path => path is string && Selected != null);
+            ImportCommand = new RelayCommand<object>(path => Import((string)path), path => path is string);
+            ExportCommand = new RelayCommand<object>(path => Export(Selected, (string)path), path => path is string && Selected != null);
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(() => Test(buffer));
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Recount);
         }

@@ -1,9 +1,9 @@
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.MathsChannels
 {

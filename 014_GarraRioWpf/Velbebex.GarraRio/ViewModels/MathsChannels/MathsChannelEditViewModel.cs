@@ -1,7 +1,7 @@
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.MathsChannels.FormulaEditor;
 using Velbebex.ViewModels.MathsChannels.FormulaEditor.InsertItemsSections;
 

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.MathsChannels;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.MathsChannels

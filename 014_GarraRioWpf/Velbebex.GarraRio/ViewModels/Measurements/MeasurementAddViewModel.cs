@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types.Collections;
 using Velbebex.Measurements;
 using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Measurements
 {

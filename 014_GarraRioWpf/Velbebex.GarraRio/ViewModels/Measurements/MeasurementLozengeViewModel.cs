@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.Measurements;
 using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits;
 
 namespace Velbebex.ViewModels.Measurements

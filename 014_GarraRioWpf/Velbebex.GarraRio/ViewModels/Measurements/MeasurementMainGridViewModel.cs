@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Measurements.Helpers;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Measurements
 {
@@ -17,7 +17,7 @@ namespace Velbebex.ViewModels.Measurements
 
         public MeasurementMainGridViewModel()
         {
-            SizeRatioChangeRequest = new RelayCommand(ratio => SizeRatio = (double)ratio, ratio => ratio is double);
+            SizeRatioChangeRequest = new RelayCommand<object>(ratio => SizeRatio = (double)ratio, ratio => ratio is double);
         }
 
         public ObservableCollection<MeasurementLozengeViewModel> AllLozenges { get; } = new ObservableCollection<MeasurementLozengeViewModel>();

@@ -1,6 +1,6 @@
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Measurements
 {

@@ -1,7 +1,7 @@
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Notes
@@ -19,7 +19,7 @@ namespace Velbebex.ViewModels.Notes
         public NotesViewModel(DeviceController controller)
         {
             _scope = controller.ScopeModel;
-            RatioChangeRequest = new RelayCommand(ratio => SizeRatio = (double)ratio, ratio => ratio is double);
+            RatioChangeRequest = new RelayCommand<object>(ratio => SizeRatio = (double)ratio, ratio => ratio is double);
             controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(() => RaisePropertyChanged(nameof(Text)));
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
@@ -86,7 +87,7 @@ namespace Velbebex.ViewModels.SignalGenerator
             set
             {
                 SetSetting(value, v => Settings.TriggerSource = v, Settings.TriggerSource);
-                ((RelayCommand)ManualTrigger).RaiseCanExecuteChanged();
+                ((IRelayCommand)ManualTrigger).NotifyCanExecuteChanged();
             }
         }
 

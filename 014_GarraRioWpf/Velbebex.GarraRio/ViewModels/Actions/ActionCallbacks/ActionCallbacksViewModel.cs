@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.Reactive.Awg;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
 {
@@ -115,7 +115,7 @@ namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
             {
                 ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
                 RaisePropertyChanged(nameof(HasErrors));
-                ((RelayCommand)Generate).RaiseCanExecuteChanged();
+                ((IRelayCommand)Generate).NotifyCanExecuteChanged();
             }
         }
     }

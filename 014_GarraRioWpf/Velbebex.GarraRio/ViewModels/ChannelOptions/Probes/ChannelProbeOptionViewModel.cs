@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using NorleFen.Probes;
 using Velbebex.GarraRio.Reactive.Probes;
 using Velbebex.MVVM.Base;

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using NorleFen.Probes;
 using Velbebex.GarraRio.Reactive.Probes;
 using Velbebex.MVVM.Base;
@@ -34,8 +35,8 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes
             Save = new RelayCommand(() => SaveProbe());
             Delete = new RelayCommand(() => DeleteProbe(), () => _editing != null);
             Close = new RelayCommand(() => IsOpen = false);
-            AddRange = new RelayCommand(parameter => Ranges.Add(Convert.ToDouble(parameter, CultureInfo.InvariantCulture)));
-            RemoveRange = new RelayCommand(parameter => Ranges.Remove(Convert.ToDouble(parameter, CultureInfo.InvariantCulture)));
+            AddRange = new RelayCommand<object>(parameter => Ranges.Add(Convert.ToDouble(parameter, CultureInfo.InvariantCulture)));
+            RemoveRange = new RelayCommand<object>(parameter => Ranges.Remove(Convert.ToDouble(parameter, CultureInfo.InvariantCulture)));
         }
 
         public bool IsOpen
@@ -108,7 +109,7 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes
             Ranges.Clear();
             AutoRanges = true;
             Error = null;
-            ((RelayCommand)Delete).RaiseCanExecuteChanged();
+            ((IRelayCommand)Delete).NotifyCanExecuteChanged();
             IsOpen = true;
         }
 

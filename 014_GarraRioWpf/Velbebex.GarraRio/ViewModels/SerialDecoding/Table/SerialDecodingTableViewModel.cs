@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using NorleFen.Table;
 using Velbebex.Common.Types;
 using Velbebex.Common.Types.DataPresentation;
@@ -52,7 +53,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
                 .ToList();
             Fields = new SerialDecodingFieldsViewModel(columns);
             Filter = new SerialDecodingTableFilterViewModel(columns, UpdateRows);
-            RatioChangeRequest = new SerialDecodingCommand(ratio => RowHeightRatio = Convert.ToDouble(ratio, CultureInfo.InvariantCulture));
+            RatioChangeRequest = new RelayCommand<object>(ratio => RowHeightRatio = Convert.ToDouble(ratio, CultureInfo.InvariantCulture));
             _backend = tables.GetOrCreateTableBackend(MemberId);
             _backend.UpdateColumns(columns);
             ShouldDispose(_backend.RequestsSender.SortingChanged.Subscribe(request => Sort(request.ColumnIndex, request.Direction)));

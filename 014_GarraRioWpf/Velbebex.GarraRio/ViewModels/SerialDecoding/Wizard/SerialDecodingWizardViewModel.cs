@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using NorleFen.Table;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
@@ -25,7 +26,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
     {
         private readonly ScopeModel _scope;
         private readonly ITableBackendStore _tables;
-        private readonly SerialDecodingCommand _finish;
+        private readonly RelayCommand _finish;
         private SerialDecodingConfigurationViewModel _configuration;
 
         /// <param name="tables">The tables' backends, which hand the decode tables to their views.</param>
@@ -35,7 +36,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
             _tables = tables;
             Decoders = new SerialDecodingDecodersViewModel(plugins);
             ShouldDispose(Decoders.AttachMethodUp(() => Decoders.SelectedDecoder, decoder => Configure(decoder, null)));
-            _finish = new SerialDecodingCommand(_ => AddDecoder(), _ => Configuration != null);
+            _finish = new RelayCommand(() => AddDecoder(), () => Configuration != null);
         }
 
         public SerialDecodingDecodersViewModel Decoders { get; }
@@ -47,7 +48,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
             private set
             {
                 SetProperty(ref _configuration, value);
-                _finish.RaiseCanExecuteChanged();
+                _finish.NotifyCanExecuteChanged();
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using NorleFen.Triggers;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive;

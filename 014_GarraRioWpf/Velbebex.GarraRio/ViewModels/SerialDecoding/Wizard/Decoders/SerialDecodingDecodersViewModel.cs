@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
 using Velbebex.MVVM.Base;
 
@@ -46,7 +47,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Decoders
         {
             _decoders = decoders;
             Plugin = plugin;
-            Choose = new SerialDecodingCommand(_ => _decoders.SelectedDecoder = this);
+            Choose = new RelayCommand(() => _decoders.SelectedDecoder = this);
         }
 
         public IProtocolPlugin Plugin { get; }

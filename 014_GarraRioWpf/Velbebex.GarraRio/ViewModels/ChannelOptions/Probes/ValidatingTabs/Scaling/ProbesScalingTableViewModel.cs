@@ -4,9 +4,9 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using NorleFen.Probes;
 using Velbebex.MVVM.Base;
-using Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.ChannelOptions.Probes.ValidatingTabs.Scaling
 {

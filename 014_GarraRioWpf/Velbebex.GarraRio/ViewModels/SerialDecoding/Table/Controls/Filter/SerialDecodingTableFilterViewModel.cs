@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.SerialDecoding.Table.Controls.Fields;
@@ -102,17 +103,17 @@ namespace Velbebex.ViewModels.SerialDecoding.Table.Controls.Filter
     /// </summary>
     public sealed partial class SerialDecodingTableFilterAddViewModel : SerialDecodingTableFilterSetupViewModelBase
     {
-        private readonly SerialDecodingCommand _add;
+        private readonly RelayCommand _add;
 
         public SerialDecodingTableFilterAddViewModel(SerialDecodingTableFilterViewModel filter, IReadOnlyList<SerialDecodingFieldItemViewModel> columns)
             : base(filter, columns)
         {
-            _add = new SerialDecodingCommand(_ => AddItem(), _ => IsSetUp);
+            _add = new RelayCommand(() => AddItem(), () => IsSetUp);
         }
 
         public ICommand Add => _add;
 
-        protected override void SetUpChanged() => _add?.RaiseCanExecuteChanged();
+        protected override void SetUpChanged() => _add?.NotifyCanExecuteChanged();
 
         private void AddItem()
         {
@@ -126,19 +127,19 @@ namespace Velbebex.ViewModels.SerialDecoding.Table.Controls.Filter
     /// </summary>
     public sealed partial class SerialDecodingTableFilterItemViewModel : SerialDecodingTableFilterSetupViewModelBase
     {
-        private readonly SerialDecodingCommand _update;
+        private readonly RelayCommand _update;
 
         public SerialDecodingTableFilterItemViewModel(SerialDecodingTableFilterViewModel filter, IReadOnlyList<SerialDecodingFieldItemViewModel> columns)
             : base(filter, columns)
         {
-            _update = new SerialDecodingCommand(_ => Filter.Apply(), _ => IsSetUp);
-            Remove = new SerialDecodingCommand(_ => Filter.Remove(this));
+            _update = new RelayCommand(() => Filter.Apply(), () => IsSetUp);
+            Remove = new RelayCommand(() => Filter.Remove(this));
         }
 
         public ICommand Update => _update;
 
         public ICommand Remove { get; }
 
-        protected override void SetUpChanged() => _update?.RaiseCanExecuteChanged();
+        protected override void SetUpChanged() => _update?.NotifyCanExecuteChanged();
     }
 }

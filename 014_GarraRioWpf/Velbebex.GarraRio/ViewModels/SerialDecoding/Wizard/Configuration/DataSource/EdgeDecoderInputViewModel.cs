@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.MVVM.Base;
@@ -89,7 +90,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.DataSource
         {
             _input = input;
             Name = name;
-            Choose = new SerialDecodingCommand(_ => _input.Source = Name);
+            Choose = new RelayCommand(() => _input.Source = Name);
         }
 
         public string Name { get; }
