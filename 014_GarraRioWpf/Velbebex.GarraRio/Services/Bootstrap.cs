@@ -20,10 +20,6 @@ namespace Velbebex.Services
             VelbebexIoC.Default.Register<IEventPublisher, EventPublisher>();
             VelbebexIoC.Default.Register<IUsageTimeService, UsageTimeService>().PreCreateInstance();
             VelbebexIoC.Default.Register<IImageFactory, ImageFactory>();
-            RegisterAreaServices();
         }
-
-        /// <summary>The services that the areas register.</summary>
-        static partial void RegisterAreaServices();
     }
 }

@@ -72,7 +72,6 @@ namespace Velbebex.ViewModels
         public static void Begin()
         {
             ReactiveTracer.WriteLine(TraceLevel.Info, "View models: begin", "Bootstrap");
-            BeginAreas();
             Velbebex.ViewModels.Dialogs.DialogsRegistrations.Register();
         }
 
@@ -85,7 +84,6 @@ namespace Velbebex.ViewModels
             MainWindow.MainWindowRegistrations.Register();
             ChannelOptions.ChannelOptionsRegistrations.Register();
             SerialDecoding.SerialDecodingRegistrations.Register();
-            RegisterModel();
             Viewports.ViewportsRegistrations.Register();
             Measurements.MeasurementsRegistrations.Register();
         }
@@ -95,7 +93,6 @@ namespace Velbebex.ViewModels
         /// </summary>
         public static void Initialise()
         {
-            InitialiseAreas();
             Velbebex.ViewModels.Dialogs.DialogsRegistrations.Start();
             ReactiveTracer.WriteLine(TraceLevel.Info, "View models: initialised", "Bootstrap");
         }
@@ -119,14 +116,5 @@ namespace Velbebex.ViewModels
             Tracer.WriteException(TraceLevel.Error, "Synchronized work failed", exception, true);
             return false;
         }
-
-        /// <summary>What the areas register as the view-model layer begins.</summary>
-        static partial void BeginAreas();
-
-        /// <summary>The model's objects that the areas register.</summary>
-        static partial void RegisterModel();
-
-        /// <summary>What the areas start once the main window is up.</summary>
-        static partial void InitialiseAreas();
     }
 }
