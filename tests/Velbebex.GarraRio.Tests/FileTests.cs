@@ -21,23 +21,17 @@ namespace Velbebex.GarraRio.Tests
     [Collection("Scope stand-in")]
     public class FileTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-files-" + Guid.NewGuid().ToString("N"));
-
-        public FileTests()
-        {
-            Directory.CreateDirectory(_folder);
-        }
+        private readonly TempFolder _folder = new TempFolder();
 
         public void Dispose()
         {
-            if (Directory.Exists(_folder))
-                Directory.Delete(_folder, true);
+            _folder.Dispose();
         }
 
         [Fact]
         public void ACaptureSavedFromTheMenu_OpensAgainFromTheMenuAndFromTheCommandLine()
         {
-            var path = Path.Combine(_folder, "capture.pssx");
+            var path = _folder.File("capture.pssx");
             WaveformItem captured;
             using (var scope = new ScopeStandIn())
             {
@@ -78,7 +72,7 @@ namespace Velbebex.GarraRio.Tests
         {
             SaveCapture("first.pssx", 1.0);
             SaveCapture("second.pssx", 2.0);
-            var target = Path.Combine(_folder, "csv");
+            var target = _folder.File("csv");
             Directory.CreateDirectory(target);
 
             var fileType = FileExtensions.GetFileType(".csv");
@@ -91,7 +85,7 @@ namespace Velbebex.GarraRio.Tests
             var saveManager = new SaveFileManager();
             var completed = new List<SaveCompletedEventArgs>();
             saveManager.SaveCompleted += (sender, e) => completed.Add(e);
-            foreach (var file in Directory.GetFiles(_folder, "*.pssx"))
+            foreach (var file in Directory.GetFiles(_folder.Path, "*.pssx"))
             {
                 var header = new FileHeaderReader();
                 using (var stream = File.OpenRead(file))
@@ -122,7 +116,7 @@ namespace Velbebex.GarraRio.Tests
             Assert.Equal(GarraRioFileType.NoType, FileExtensions.GetFileType(".xyz"));
             Assert.False(FileExtensions.IsValidBatchConversionType(FileExtensions.GetFileType(".xyz")));
 
-            var unreadable = Path.Combine(_folder, "unreadable.pssx");
+            var unreadable = _folder.File("unreadable.pssx");
             File.WriteAllText(unreadable, "not a capture");
             using (var stream = File.OpenRead(unreadable))
                 Assert.ThrowsAny<Exception>(() => new FileHeaderReader().Read(stream));
@@ -144,7 +138,7 @@ namespace Velbebex.GarraRio.Tests
             var fileType = default(GarraRioFileType);
 
             // A file that does not load (the conversion skips it).
-            Assert.False(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(Path.Combine(_folder, "missing.pssx"), true, false), ref fileType, false));
+            Assert.False(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(_folder.File("missing.pssx"), true, false), ref fileType, false));
 
             // A file that loads and saves again in place, read-only (the conversion succeeds).
             Assert.True(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(path, true, false), ref fileType, false));
@@ -158,7 +152,7 @@ namespace Velbebex.GarraRio.Tests
             Assert.Empty(controller.Reactive.RecentFiles);
 
             // A save that cannot write the file (the conversion fails).
-            Directory.Delete(_folder, true);
+            Directory.Delete(_folder.Path, true);
             Assert.False(Resave(controller, path, waveform));
         }
 
@@ -191,7 +185,7 @@ namespace Velbebex.GarraRio.Tests
                     new ChannelSamples("B", "V", new[] { -level, -level, -level })
                 }));
 
-            var path = Path.Combine(_folder, name);
+            var path = _folder.File(name);
             var manager = new SaveFileManager();
             manager.SetWaveform(waveform);
             manager.Save(path, new FileSaveOptions { FileType = GarraRioFileType.Pssx });

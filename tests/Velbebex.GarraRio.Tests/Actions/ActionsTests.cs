@@ -14,16 +14,11 @@ namespace Velbebex.GarraRio.Tests.Actions
     [Collection("Scope stand-in")]
     public class ActionsTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-actions-" + Guid.NewGuid().ToString("N"));
-
-        public ActionsTests()
-        {
-            Directory.CreateDirectory(_folder);
-        }
+        private readonly TempFolder _folder = new TempFolder();
 
         public void Dispose()
         {
-            Directory.Delete(_folder, true);
+            _folder.Dispose();
         }
 
         [Fact]
@@ -35,12 +30,12 @@ namespace Velbebex.GarraRio.Tests.Actions
 
             var onCapture = actions.Add();
             Assert.Equal(ActionEventType.Capture, onCapture.Event);
-            var ran = Path.Combine(_folder, "ran");
+            var ran = _folder.File("ran");
             var run = onCapture.Callbacks.Add(ActionCallbackType.RunExternal);
             run.RunLocation.FilePath = "/usr/bin/touch";
             run.RunArguments.Arguments = "\"" + ran + "\"";
             var save = onCapture.Callbacks.Add(ActionCallbackType.Save);
-            save.SaveLocation.FilePath = Path.Combine(_folder, "capture.pssx");
+            save.SaveLocation.FilePath = _folder.File("capture.pssx");
             onCapture.Callbacks.Add(ActionCallbackType.Sound);
 
             var onMaskFail = actions.Add();
@@ -50,7 +45,7 @@ namespace Velbebex.GarraRio.Tests.Actions
 
             // The first capture: external code is not allowed, yet the capture is saved; the sound player is Windows'.
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
-            Assert.True(File.Exists(Path.Combine(_folder, "capture_1.pssx")));
+            Assert.True(File.Exists(_folder.File("capture_1.pssx")));
             Assert.Equal("Actions_SoundWindowsOnly", actions.LastError);
             // On Windows the program's sound factory plays the beep from the program's resources.
             Assert.IsType<byte[]>(new Velbebex.MVVM.Resources.Localizer().GetObject("ActionSound_Beep"));
@@ -67,9 +62,9 @@ namespace Velbebex.GarraRio.Tests.Actions
             actions.DecoderExporter = (decoders, path) => File.WriteAllText(path, string.Join(",", decoders));
             var export = onCapture.Callbacks.Add(ActionCallbackType.ExportDecoder);
             export.ExportSources.Sources[1].IsSelected = true;
-            export.ExportLocation.FilePath = Path.Combine(_folder, "decoded.csv");
+            export.ExportLocation.FilePath = _folder.File("decoded.csv");
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
-            Assert.True(File.Exists(Path.Combine(_folder, "capture_3.pssx")));
+            Assert.True(File.Exists(_folder.File("capture_3.pssx")));
             Assert.Equal("CAN", File.ReadAllText(export.ExportLocation.FilePath));
             Assert.True(Wait(() => File.Exists(ran)));
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.Helpers.Files;
 using Velbebex.ViewModels.Dialogs.File;
 using Xunit;

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reactive.Concurrency;
 using Velbebex.Services.EventPublishers;
 using Velbebex.Services.Layouts;
@@ -14,12 +13,11 @@ namespace Velbebex.GarraRio.Tests.MainWindow
     /// </summary>
     internal sealed class MainWindowUnderTest : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-main-" + Guid.NewGuid().ToString("N"));
+        private readonly TempFolder _folder = new TempFolder();
 
         public MainWindowUnderTest(IScheduler scheduler = null)
         {
-            Directory.CreateDirectory(_folder);
-            LayoutPath = Path.Combine(_folder, "GarraRioLayout.xml");
+            LayoutPath = _folder.File("GarraRioLayout.xml");
             ViewModel = Start(scheduler);
         }
 
@@ -43,7 +41,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
         public void Dispose()
         {
             ViewModel.Dispose();
-            Directory.Delete(_folder, true);
+            _folder.Dispose();
         }
 
         private MainWindowViewModel Start(IScheduler scheduler)

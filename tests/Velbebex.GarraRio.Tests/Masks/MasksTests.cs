@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.GarraRio.Tests.Measurements;
@@ -10,11 +9,11 @@ namespace Velbebex.GarraRio.Tests.Masks
 {
     public class MasksTests : IDisposable
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), "garrario-mask-" + Guid.NewGuid().ToString("N") + ".mask");
+        private readonly TempFolder _folder = new TempFolder();
 
         public void Dispose()
         {
-            File.Delete(_file);
+            _folder.Dispose();
         }
 
         [Fact]
@@ -32,9 +31,9 @@ namespace Velbebex.GarraRio.Tests.Masks
             var made = masks.Masks.Single();
             Assert.Equal((1, 0), (made.WaveformCount, made.FailureCount));
 
-            masks.ExportCommand.Execute(_file);
+            masks.ExportCommand.Execute(_folder.File("masks.mask"));
             masks.Remove(made);
-            masks.ImportCommand.Execute(_file);
+            masks.ImportCommand.Execute(_folder.File("masks.mask"));
             var loaded = masks.Masks.Single();
             Assert.Equal(made.Mask.Upper, loaded.Mask.Upper);
             Assert.Equal(made.Mask.Lower, loaded.Mask.Lower);

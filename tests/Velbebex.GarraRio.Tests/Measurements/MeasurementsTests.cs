@@ -17,11 +17,11 @@ namespace Velbebex.GarraRio.Tests.Measurements
             public int GetHashCode(double value) => 0;
         }
 
-        private readonly string _log = Path.Combine(Path.GetTempPath(), "garrario-measurements-" + Guid.NewGuid().ToString("N") + ".csv");
+        private readonly TempFolder _folder = new TempFolder();
 
         public void Dispose()
         {
-            File.Delete(_log);
+            _folder.Dispose();
         }
 
         [Fact]
@@ -40,7 +40,7 @@ namespace Velbebex.GarraRio.Tests.Measurements
             var peakToPeak = lozenges[1];
             Assert.True(frequency.ShouldAutoPop);
             Assert.Equal(MeasurementLozengeViewModel.NoValueText, frequency.ValueText);
-            measurements.Logging.FilePath = _log;
+            measurements.Logging.FilePath = _folder.File("measurements.csv");
             measurements.Logging.CaptureLimitEnabled = true;
             measurements.Logging.CaptureLimit = 2;
             measurements.Logging.Enabled = true;
@@ -74,7 +74,7 @@ namespace Velbebex.GarraRio.Tests.Measurements
 
             // The log took the first two captures and stopped.
             Assert.False(measurements.Logging.Enabled);
-            var lines = File.ReadAllLines(_log);
+            var lines = File.ReadAllLines(_folder.File("measurements.csv"));
             Assert.Equal(3, lines.Length);
             Assert.Equal("Time,Frequency A (Hz),PeakToPeak A (V),RiseTime A (s)", lines[0]);
             var second = lines[2].Split(',').Skip(1).Select(value => double.Parse(value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();

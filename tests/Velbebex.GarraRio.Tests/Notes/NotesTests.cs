@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.GarraRio.Tests.Measurements;
 using Velbebex.Helpers.Files;
@@ -10,11 +9,11 @@ namespace Velbebex.GarraRio.Tests.Notes
 {
     public class NotesTests : IDisposable
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), "garrario-notes-" + Guid.NewGuid().ToString("N") + ".pssx");
+        private readonly TempFolder _folder = new TempFolder();
 
         public void Dispose()
         {
-            File.Delete(_file);
+            _folder.Dispose();
         }
 
         [Fact]
@@ -27,12 +26,12 @@ namespace Velbebex.GarraRio.Tests.Notes
             Assert.Equal(string.Empty, notes.Text);
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
             notes.Text = text;
-            controller.Reactive.Saver.Save(_file, new FileSaveOptions { FileType = GarraRioFileType.Pssx });
+            controller.Reactive.Saver.Save(_folder.File("notes.pssx"), new FileSaveOptions { FileType = GarraRioFileType.Pssx });
 
             var opened = new DeviceController();
             var openedNotes = new NotesViewModel(opened);
             var fileType = GarraRioFileType.NoType;
-            Assert.True(opened.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgress(_file, true), ref fileType, true));
+            Assert.True(opened.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgress(_folder.File("notes.pssx"), true), ref fileType, true));
             Assert.Equal(text, openedNotes.Text);
 
             // A new capture on the device starts without notes.

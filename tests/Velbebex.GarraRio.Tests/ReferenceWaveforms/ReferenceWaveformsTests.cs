@@ -12,11 +12,11 @@ namespace Velbebex.GarraRio.Tests.ReferenceWaveforms
 {
     public class ReferenceWaveformsTests : IDisposable
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), "garrario-references-" + Guid.NewGuid().ToString("N") + ".pssx");
+        private readonly TempFolder _folder = new TempFolder();
 
         public void Dispose()
         {
-            File.Delete(_file);
+            _folder.Dispose();
         }
 
         [Fact]
@@ -36,16 +36,16 @@ namespace Velbebex.GarraRio.Tests.ReferenceWaveforms
             Assert.Equal(2 * sine[10] + 0.5, reference.Reference.ValueAt(10));
             Assert.Equal(10e-6 + 1e-3, reference.Reference.TimeAt(10), 12);
 
-            controller.Reactive.Saver.Save(_file, new FileSaveOptions { FileType = GarraRioFileType.Pssx, AttachReferenceChannels = true });
+            controller.Reactive.Saver.Save(_folder.File("references.pssx"), new FileSaveOptions { FileType = GarraRioFileType.Pssx, AttachReferenceChannels = true });
             var header = new FileHeaderReader();
-            using (var stream = File.OpenRead(_file))
+            using (var stream = File.OpenRead(_folder.File("references.pssx")))
                 header.Read(stream);
             Assert.True(header.Settings.GetBool("ContainsReferences", false));
 
             var opened = new DeviceController();
             var openedReferences = new ReferenceWaveformAddSectionViewModel(opened);
             var fileType = GarraRioFileType.NoType;
-            Assert.True(opened.ScopeModel.ProgressiveScopeFileModel.LoadFilterFromLegacyOrSingleFileFormat(LoadFileSettings.CreateFromProgress(_file, true), ref fileType, true));
+            Assert.True(opened.ScopeModel.ProgressiveScopeFileModel.LoadFilterFromLegacyOrSingleFileFormat(LoadFileSettings.CreateFromProgress(_folder.File("references.pssx"), true), ref fileType, true));
             var loaded = openedReferences.References.Single();
             Assert.Equal(("A ref 1", "A", 2.0, 0.5, 1e-3), (loaded.Name, loaded.Source, loaded.Scale, loaded.Offset, loaded.Delay));
             Assert.Equal(sine, loaded.Reference.Samples);

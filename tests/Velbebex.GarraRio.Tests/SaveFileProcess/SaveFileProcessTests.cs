@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using SaveAndSendServer;
 using Velbebex.Devices.Tests;
 using Velbebex.GarraRio.FileHandling;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.ViewModels.SaveFileProcess;
 using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.VehicleDetails;

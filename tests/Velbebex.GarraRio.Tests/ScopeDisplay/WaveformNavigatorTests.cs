@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
 using Velbebex.Common.Types.Drawing;
@@ -17,9 +16,9 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
         [Fact]
         public void TheNavigator_StepsThroughTheBuffersOfACaptureOnTheStandIn_AndOfTheSameCaptureLoadedFromAFile()
         {
-            var path = Path.Combine(Path.GetTempPath(), "garrario-navigator-" + Guid.NewGuid().ToString("N") + ".pssx");
-            try
+            using (var folder = new TempFolder())
             {
+                var path = folder.File("navigator.pssx");
                 using (var scope = new ScopeStandIn())
                 {
                     var controller = new DeviceController();
@@ -66,10 +65,6 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                     navigator.Buffers[1].Select.Execute(null);
                     Assert.Same(loaded.ScopeModel.Waveform.Buffers[1], loaded.ScopeModel.SelectedBuffer);
                 }
-            }
-            finally
-            {
-                File.Delete(path);
             }
         }
     }

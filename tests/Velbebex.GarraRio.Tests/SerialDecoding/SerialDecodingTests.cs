@@ -27,17 +27,16 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         private const double Interval = 0.2e-6;
 
         private readonly Tables _tables = new Tables();
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garrario-decoding-" + Guid.NewGuid().ToString("N"));
+        private readonly TempFolder _folder = new TempFolder();
 
         public SerialDecodingTests()
         {
             Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
-            Directory.CreateDirectory(_folder);
         }
 
         public void Dispose()
         {
-            Directory.Delete(_folder, true);
+            _folder.Dispose();
         }
 
         [Fact]
@@ -134,7 +133,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value = true;
             Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value = 1;
             Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice = "Even";
-            var path = Path.Combine(_folder, "rs232" + SerialDecoderSettings.TemplateExtension);
+            var path = _folder.File("rs232" + SerialDecoderSettings.TemplateExtension);
             wizard.SaveTemplate(path);
 
             var opened = Wizard(scope);
@@ -165,7 +164,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             var table = wizard.Tables[0];
             table.DisplayType = "ASCII";
             table.Fields.Fields.First(field => field.Name == "Start time (s)").IsEnabled = false;
-            var path = Path.Combine(_folder, "decoders.csv");
+            var path = _folder.File("decoders.csv");
 
             Assert.Equal(new[] { "RS232/UART", "LIN" }, wizard.DecoderNames);
             wizard.Export(new[] { "RS232/UART" }, path);
@@ -186,7 +185,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         {
             var wizard = Wizard(ScopeShowing(Line("1", 100, 0, 0)));
             var configuration = Choose(wizard, "LIN");
-            var path = Path.Combine(_folder, "capture.pssx");
+            var path = _folder.File("capture.pssx");
             File.WriteAllText(path, "GarraRio .pssx 1");
 
             Assert.Throws<InvalidDataException>(() => wizard.OpenTemplate(path));

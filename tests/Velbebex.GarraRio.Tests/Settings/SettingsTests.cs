@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.IO;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.MVVM.Resources;
 using Velbebex.Services.Themes;
 using Velbebex.ViewModels.Settings;

@@ -1,6 +1,5 @@
 using System.Globalization;
 using Velbebex.GarraRio.FileHandling;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.VehicleDetails;
 using Xunit;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Velbebex.GarraRio.Tests.Dialogs
+namespace Velbebex.GarraRio.Tests
 {
     /// <summary>
     /// A folder of the test's own, deleted with everything in it when the test ends.
@@ -13,7 +13,7 @@ namespace Velbebex.GarraRio.Tests.Dialogs
             Directory.CreateDirectory(Path);
         }
 
-        public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "garrario-a28-" + Guid.NewGuid().ToString("N"));
+        public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "garrario-" + Guid.NewGuid().ToString("N"));
 
         public string File(string name) => System.IO.Path.Combine(Path, name);
 
