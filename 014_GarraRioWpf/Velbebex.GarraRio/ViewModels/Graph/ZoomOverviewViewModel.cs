@@ -4,6 +4,8 @@ using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.MVVM.Base;
+using Velbebex.Services.Converters;
+using Velbebex.Services.Engineering;
 using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
 
 namespace Velbebex.ViewModels.Graph
@@ -163,7 +165,7 @@ namespace Velbebex.ViewModels.Graph
         {
             // The step at or below the zoom, then the step above it, or below it unless the zoom is between steps.
             var zoom = across ? _graph.ZoomX : _graph.ZoomY;
-            var index = StepIndex(zoom);
+            var index = (int)OneTwoFiveScaler.ScaleValueToIndex(zoom);
             var next = steps > 0 ? StepValue(index + 1) : StepValue(zoom > StepValue(index) ? index : index - 1);
             if (across)
                 ZoomAboutCentre(next, _graph.ZoomY);
@@ -171,22 +173,8 @@ namespace Velbebex.ViewModels.Graph
                 ZoomAboutCentre(_graph.ZoomX, next);
         }
 
-        /// <summary>The step of the 1-2-5 series at or below a zoom: 1 gives 0, 2 gives 1, 5 gives 2, 10 gives 3, 7 gives 2.</summary>
-        private static int StepIndex(double zoom)
-        {
-            if (!(zoom > 1))
-                return 0;
-            var decade = Math.Floor(Math.Log10(zoom) + 1e-9);
-            var mantissa = zoom / Math.Pow(10, decade);
-            return (int)decade * 3 + (mantissa >= 5 - 1e-9 ? 2 : mantissa >= 2 - 1e-9 ? 1 : 0);
-        }
-
-        /// <summary>The zoom of a step of the 1-2-5 series: 0 gives 1, 1 gives 2, 2 gives 5, 3 gives 10.</summary>
-        private static double StepValue(int index)
-        {
-            index = Math.Max(0, index);
-            return new[] { 1, 2, 5 }[index % 3] * Math.Pow(10, index / 3);
-        }
+        /// <summary>The zoom of a step of the 1-2-5 series (the zoom slider's): 0 gives 1, 1 gives 2, 2 gives 5, 3 gives 10.</summary>
+        private static double StepValue(int index) => (double)ZoomSliderConverter.ConvertBack(index);
 
         private void ZoomAboutCentre(double zoomX, double zoomY)
         {
