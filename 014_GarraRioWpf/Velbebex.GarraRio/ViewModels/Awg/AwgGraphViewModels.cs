@@ -7,6 +7,7 @@ using Velbebex.GarraRio.Reactive.Awg;
 using Velbebex.GarraRio.Reactive.Awg.Enumerated;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Graph;
 
 namespace Velbebex.ViewModels.Awg
 {
@@ -160,43 +161,30 @@ namespace Velbebex.ViewModels.Awg
     }
 
     /// <summary>
-    /// A waveform drawn as pixels (blue, green, red, alpha): a dark ground, the 0 V line, and the samples as a
-    /// line of each column's lowest to highest; a part of it can be marked lighter.
+    /// A waveform drawn on the graph's image: a dark ground, the 0 V line, and the samples as a line of each
+    /// column's lowest to highest; a part of it can be marked lighter.
     /// </summary>
-    internal sealed class WaveformImage : IImage, IDisposable
+    internal static class WaveformImage
     {
-        private byte[] _pixels;
-
-        private WaveformImage(int width, int height)
-        {
-            Width = width;
-            Height = height;
-            _pixels = new byte[width * height * 4];
-        }
-
-        public int Width { get; }
-
-        public int Height { get; }
-
-        public byte[] GetPixelData() => _pixels;
-
-        public void Dispose() => _pixels = Array.Empty<byte>();
+        private static readonly Color Ground = Color.FromArgb(0xFF, 0x20, 0x20, 0x20);
+        private static readonly Color MarkedGround = Color.FromArgb(0xFF, 0x40, 0x40, 0x40);
+        private static readonly Color ZeroLine = Color.FromArgb(0xFF, 0x60, 0x60, 0x60);
+        private static readonly Color Line = Color.FromArgb(0xFF, 0x20, 0xC0, 0xFF);
 
         /// <summary>
         /// Draws <paramref name="count"/> samples from <paramref name="start"/> across the image; the samples
         /// from <paramref name="markStart"/> (none when -1) for <paramref name="markCount"/> are on a lighter ground.
         /// </summary>
-        public static WaveformImage Draw(double[] samples, int start, int count, int width, int height, int markStart, int markCount)
+        public static GraphImage Draw(double[] samples, int start, int count, int width, int height, int markStart, int markCount)
         {
-            var image = new WaveformImage(width, height);
+            var image = new GraphImage(width, height, Ground);
             for (var x = 0; x < width; x++)
             {
                 var first = start + (int)((long)x * count / width);
                 var last = Math.Max(first, start + (int)((long)(x + 1) * count / width) - 1);
-                var marked = markStart >= 0 && first < markStart + markCount && last >= markStart;
-                for (var y = 0; y < height; y++)
-                    image.Set(x, y, marked ? (byte)0x40 : (byte)0x20, marked ? (byte)0x40 : (byte)0x20, marked ? (byte)0x40 : (byte)0x20);
-                image.Set(x, Row(0, height), 0x60, 0x60, 0x60);
+                if (markStart >= 0 && first < markStart + markCount && last >= markStart)
+                    image.FillRectangle(x, 0, 1, height, MarkedGround);
+                image.SetPixel(x, Row(0, height), ZeroLine);
 
                 double low = double.MaxValue, high = double.MinValue;
                 for (var i = first; i <= last && i < samples.Length; i++)
@@ -208,7 +196,7 @@ namespace Velbebex.ViewModels.Awg
                 if (low > high)
                     continue;
                 for (var y = Row(high, height); y <= Row(low, height); y++)
-                    image.Set(x, y, 0xFF, 0xC0, 0x20);
+                    image.SetPixel(x, y, Line);
             }
 
             return image;
@@ -216,15 +204,6 @@ namespace Velbebex.ViewModels.Awg
 
         private static int Row(double volts, int height) =>
             (int)Math.Round((1 - (volts + SignalGeneratorSettings.MaximumVolts) / (2 * SignalGeneratorSettings.MaximumVolts)) * (height - 1));
-
-        private void Set(int x, int y, byte blue, byte green, byte red)
-        {
-            var at = (y * Width + x) * 4;
-            _pixels[at] = blue;
-            _pixels[at + 1] = green;
-            _pixels[at + 2] = red;
-            _pixels[at + 3] = 0xFF;
-        }
     }
 }
 
