@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Velbebex.GarraRio.Tests.Measurements;
@@ -66,7 +65,7 @@ namespace Velbebex.GarraRio.Tests.Actions
             controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(100, 50, 1)));
             Assert.True(File.Exists(_folder.File("capture_3.pssx")));
             Assert.Equal("CAN", File.ReadAllText(export.ExportLocation.FilePath));
-            Assert.True(Wait(() => File.Exists(ran)));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(ran), TimeSpan.FromSeconds(20)));
 
             // A mask around 0 V on A, which the stand-in's square wave (0 to 1 V) fails: running on the stand-in,
             // the first capture stops the scope.
@@ -79,18 +78,10 @@ namespace Velbebex.GarraRio.Tests.Actions
                 ScopeStandIn.SetUp(controller.ScopeModel);
                 controller.Connect(scope.Device);
                 controller.Run();
-                Assert.True(Wait(() => !controller.IsRunning));
+                Assert.True(SpinWait.SpinUntil(() => !controller.IsRunning, TimeSpan.FromSeconds(20)));
             }
 
             Assert.True(mask.FailureCount > failures);
-        }
-
-        private static bool Wait(Func<bool> condition)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(20))
-                Thread.Sleep(20);
-            return condition();
         }
     }
 }
