@@ -142,10 +142,7 @@ namespace Velbebex.Helpers.Extensions.Engineering
                 return 0;
             }
 
-            double scaled = numbers[0].Value / Math.Pow(10, numbers[0].EngineeringMagnitude);
-            int decades = (int)Math.Floor(Math.Log10(scaled) + 1e-9);
-            double mantissa = scaled / Math.Pow(10, decades);
-            return decades * 3 + (mantissa >= 5 - 1e-9 ? 2 : mantissa >= 2 - 1e-9 ? 1 : 0);
+            return (int)Velbebex.Services.Engineering.OneTwoFiveScaler.ScaleValueToIndex(numbers[0].Value / Math.Pow(10, numbers[0].EngineeringMagnitude));
         }
 
         /// <summary>
