@@ -50,7 +50,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
             Controller = Bootstrap.CreateDeviceController();
             Velbebex.ViewModels.Bootstrap.RegisterModelTypes();
             Velbebex.MVVM.IoC.VelbebexIoC.Default.Register<Velbebex.ViewModels.Settings.SettingsStore>()
-                .Factory(type => new Velbebex.ViewModels.Settings.SettingsStore(Path.Combine(_folder, "GarraRio.Settings")));
+                .Factory(type => new Velbebex.ViewModels.Settings.SettingsStore(_folder.File("GarraRio.Settings")));
             Events = new EventPublisher();
             return new MainWindowViewModel(Controller, LayoutPreferences.Load(LayoutPath), scheduler ?? ImmediateScheduler.Instance, Events);
         }
