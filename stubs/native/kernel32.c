@@ -3,7 +3,7 @@
  * LoadLibrary/LoadLibraryEx (dlopen), GetProcAddress (dlsym), FreeLibrary (dlclose),
  * GetLastError, GetSystemWindowsDirectory (the folder named by the environment variable
  * VELBEBEX_WINDIR, else rp1210/ beside this library, which sits beside the program) and
- * AttachConsole (there is never a parent console to attach to).
+ * AttachConsole and FreeConsole (there is never a console to attach to or free).
  * Built as libkernel32.so by an Exec target; the .dll.config files map "kernel32.dll" and "Kernel32.dll" to it.
  */
 #define _GNU_SOURCE /* dladdr */
@@ -119,6 +119,12 @@ uint32_t GetSystemWindowsDirectory(uint16_t *buffer, uint32_t size)
 int AttachConsole(int processId)
 {
     (void)processId;
+    set_error(ERROR_INVALID_HANDLE);
+    return 0;
+}
+
+int FreeConsole(void)
+{
     set_error(ERROR_INVALID_HANDLE);
     return 0;
 }

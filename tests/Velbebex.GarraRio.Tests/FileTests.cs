@@ -14,9 +14,9 @@ using Xunit;
 namespace Velbebex.GarraRio.Tests
 {
     /// <summary>
-    /// The .pssx files: saved and opened from the menu and the command line, and the model's steps of the
-    /// command-line conversions (ConverterSupport's BatchConverter and ConversionCommand, which live in
-    /// GarraRio.exe, make the same calls).
+    /// The .pssx files: saved and opened from the menu and the command line, GarraRio.exe's batch conversion
+    /// (/csit), and the model's steps of the one-file conversion (GarraRio.exe's ConversionCommand makes the same
+    /// calls).
     /// </summary>
     [Collection("Scope stand-in")]
     public class FileTests : IDisposable
@@ -81,36 +81,22 @@ namespace Velbebex.GarraRio.Tests
             var target = Path.Combine(_folder, "csv");
             Directory.CreateDirectory(target);
 
-            var fileType = FileExtensions.GetFileType(".csv");
-            Assert.True(FileExtensions.IsValidBatchConversionType(fileType));
-
-            var controller = new DeviceController();
-            var loader = controller.Reactive.Loader;
-            var resumed = 0;
-            loader.AmResumeRequested += waveforms => resumed++;
-            var saveManager = new SaveFileManager();
-            var completed = new List<SaveCompletedEventArgs>();
-            saveManager.SaveCompleted += (sender, e) => completed.Add(e);
-            foreach (var file in Directory.GetFiles(_folder, "*.pssx"))
+            // GarraRio.exe's /csit path (App.InitialiseCommon): its BatchConverter, on the start's localizer and
+            // device controller, writing to the console.
+            Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
             {
-                var header = new FileHeaderReader();
-                using (var stream = File.OpenRead(file))
-                    header.Read(stream);
-                Assert.False(header.Settings.GetBool("ContainsReferences", true));
-
-                var loadedType = default(GarraRioFileType);
-                Assert.True(loader.LoadFile(LoadFileSettings.CreateFromProgress(file, false), ref loadedType, true));
-                var waveform = (WaveformItem)controller.LoadedWaveform;
-                saveManager.SetWaveform(waveform);
-                saveManager.Save(Path.Combine(target, Path.GetFileName(file).Replace(".pssx", ".csv")), new FileSaveOptions
-                {
-                    FileType = fileType,
-                    RequestedBuffers = new BufferIdCollection(new[] { waveform.Buffers.Count - 1 }, waveform.Buffers)
-                });
+                new ConverterSupport.BatchConverter().Run(new[] { "/csit", _folder, target, ".csv", "x" }, new DeviceController());
+            }
+            finally
+            {
+                Console.SetOut(console);
             }
 
-            Assert.Equal(2, resumed);
-            Assert.All(completed, e => Assert.True(e.Saved));
+            Assert.EndsWith("2 files converted, 0 failed.", output.ToString().Trim());
             // The latest buffer of "second" holds 2 V on A and -2 V on B, its trigger at sample 1.
             Assert.Equal(new[] { "Time (s),A (V),B (V)", "-1E-06,2,-2", "0,2,-2", "1E-06,2,-2" }, File.ReadAllLines(Path.Combine(target, "second.csv")));
             Assert.Equal("0,1,-1", File.ReadAllLines(Path.Combine(target, "first.csv"))[2]);
