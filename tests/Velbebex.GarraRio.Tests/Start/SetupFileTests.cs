@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using Velbebex.GarraRio.Reactive.SaveLoad;
+using Xunit;
+
+namespace Velbebex.GarraRio.Tests.Start
+{
+    /// <summary>
+    /// The start's file arguments: a setup file, named on the command line (App.InitialiseCommon's
+    /// FileHandling.OpenFiles) or handed over by a second launch (App.HandleSecondInstance), is imported into the
+    /// scope's settings, not opened as a capture.
+    /// </summary>
+    public class SetupFileTests : IDisposable
+    {
+        private readonly string _setup = Path.Combine(Path.GetTempPath(), "garrario-setup-" + Guid.NewGuid().ToString("N") + ".pssettings");
+
+        public void Dispose() => File.Delete(_setup);
+
+        [Fact]
+        public void ASetupFileIsImportedIntoTheScope()
+        {
+            var saved = new DeviceController();
+            saved.ScopeModel.Channels[1].Range = 20;
+            var manager = new SaveFileManager();
+            manager.SetWaveform(new WaveformItem(saved.ScopeModel.GetSettings(), 1));
+            manager.Save(_setup, new FileSaveOptions());
+            Assert.True(ImportSetupHelper.IsImportSetupFile(_setup));
+
+            var commandLine = new DeviceController();
+            Reactive.SaveLoad.FileHandling.OpenFiles(new[] { _setup }, null, commandLine.ScopeModel);
+            Assert.Equal(20, commandLine.ScopeModel.Channels[1].Range);
+            Assert.Null(commandLine.ScopeModel.Waveform);
+
+            Bootstrap.PreRun();
+            var running = Bootstrap.CreateDeviceController();
+            ImportSetupHelper.OpenAndImportSetupSettings(_setup);
+            Assert.Equal(20, running.ScopeModel.Channels[1].Range);
+        }
+    }
+}
