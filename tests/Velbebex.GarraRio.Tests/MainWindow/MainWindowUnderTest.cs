@@ -1,5 +1,8 @@
 using System;
 using System.Reactive.Concurrency;
+using Velbebex.MVVM.Base;
+using Velbebex.MVVM.Interfaces;
+using Velbebex.MVVM.IoC;
 using Velbebex.Services.EventPublishers;
 using Velbebex.Services.Layouts;
 using Velbebex.ViewModels.MainWindow;
@@ -46,6 +49,9 @@ namespace Velbebex.GarraRio.Tests.MainWindow
 
         private MainWindowViewModel Start(IScheduler scheduler)
         {
+            // AppStartup.Initialize registers the synchronizer first (the scope display draws on its main thread).
+            VelbebexIoC.Default.Register<ISynchronizer, Synchronizer>()
+                .Factory(type => new Synchronizer(ImmediateScheduler.Instance, ThreadPoolScheduler.Instance, Velbebex.ViewModels.Bootstrap.SynchronizedExceptionHandler, 0));
             Bootstrap.PreRun();
             Controller = Bootstrap.CreateDeviceController();
             Velbebex.ViewModels.Bootstrap.RegisterModelTypes();

@@ -2,7 +2,11 @@ using System.Linq;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.Services.Layouts;
 using ChannelOptionsViewModel = Velbebex.ViewModels.ChannelOptions.ChannelOptionsViewModel;
+using Velbebex.ViewModels.MoreTools;
+using Velbebex.ViewModels.MoreTools.ToolsPanel;
 using Velbebex.ViewModels.OptionsPanel;
+using Velbebex.ViewModels.Viewports;
+using Velbebex.ViewModels.WaveformNavigator;
 using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
 
@@ -62,6 +66,36 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 main.ViewModel.OptionsPanel.Close.Execute(null);
                 Assert.False(main.ViewModel.OptionsPanel.IsOpen);
                 Assert.True(panel.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void EachToolsPanel_ShowsTheOptionsOfTheAreaThatOwnsThem()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var window = main.ViewModel;
+                object OptionsOf<TTool>() where TTool : MoreToolsViewModelBase
+                {
+                    window.ToolsPanel.Tools.OfType<TTool>().Single().PressButton.Execute(null);
+                    return window.OptionsPanel.Panel.Options;
+                }
+
+                Assert.Same(window.Measurements, OptionsOf<MeasurementsToolsPanelViewModel>());
+                Assert.Same(window.Masks, OptionsOf<MasksToolsPanelViewModel>());
+                Assert.Same(window.MathsChannels, OptionsOf<MathChannelsToolsPanelViewModel>());
+                Assert.Same(window.ReferenceWaveforms, OptionsOf<ReferenceWaveformsToolsPanelViewModel>());
+                Assert.Same(window.DeepMeasure, OptionsOf<DeepMeasureToolsPanelViewModel>());
+                Assert.Same(window.Actions, OptionsOf<ActionsToolsPanelViewModel>());
+                Assert.Same(window.MainViewportGrid.SelectedGraph.Rulers, OptionsOf<RulersToolsPanelViewModel>());
+                var viewports = Assert.IsType<ViewportsOptionsViewModel>(OptionsOf<ViewportsToolsPanelViewModel>());
+
+                window.ToolbarTray.WaveformBuffer.ShowPanel.Execute(null);
+                Assert.True(viewports.IsDisposed);
+                var navigator = Assert.IsType<WaveformNavigatorOptionsViewModel>(window.OptionsPanel.Panel.Options);
+                window.ToolbarTray.Timebase.ShowPanel.Execute(null);
+                Assert.True(navigator.IsDisposed);
+                Assert.Same(window.Spectrum, Assert.IsType<TimebaseOptionsPanelViewModel>(window.OptionsPanel.Panel).SpectrumOptions);
             }
         }
     }
