@@ -1,14 +1,19 @@
 using System;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
 using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Dialogs.Printing;
 using Velbebex.ViewModels.Feedback;
 using NorleFen.Viewports.Enums;
+using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.ConnectDetect;
+using Velbebex.ViewModels.Notes;
 using Velbebex.ViewModels.Viewports;
+using Velbebex.ViewModels.Viewports.UtilityViewports.ChannelLabels;
 using Velbebex.ViewModels.Viewports.UtilityViewports.ConnectDetect;
 using Velbebex.ViewModels.Viewports.UtilityViewports.InteractiveTest;
+using Velbebex.ViewModels.Viewports.UtilityViewports.Notes;
 using Velbebex.ViewModels.SaveFileProcess;
 using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.SetupByChannelLabel;
@@ -19,9 +24,9 @@ namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
     /// Opens the dialog of a tool of the More Tools panel or the favourites toolbar, by the tool's key, the way
-    /// its view shows it: the feedback window through the dialog service, connect-detect as a utility view (and
-    /// the guided steps of a test the setup wizard sets up), the others (user controls) in the main window's
-    /// lightbox.
+    /// its view shows it: the feedback window through the dialog service, connect-detect, the notes and the channel
+    /// labels as utility views (and the guided steps of a test the setup wizard sets up), the others (user
+    /// controls) in the main window's lightbox.
     /// </summary>
     public sealed partial class ToolDialogs
     {
@@ -71,6 +76,10 @@ namespace Velbebex.ViewModels.Dialogs
                     return Lightbox(SetupWizardFlow.Create(model, test => Utility(ViewportMemberType.InteractiveTest, () => new InteractiveTestMemberHeaderViewModel(test))));
                 case "ConnectDetect":
                     return Utility(ViewportMemberType.ConnectDetect, () => new ConnectDetectMemberHeaderViewModel(new ConnectDetectViewModel(model)));
+                case "Notes":
+                    return Utility(ViewportMemberType.Notes, () => new NotesMemberHeaderViewModel(VelbebexIoC.Default.Resolve<NotesViewModel>()));
+                case "ChannelLabels":
+                    return Utility(ViewportMemberType.ChannelLabels, () => new ChannelLabelsMemberHeaderViewModel(VelbebexIoC.Default.Resolve<ChannelOptionsPanelViewModel>().ChannelLabels));
                 case "SetupByChannelLabel":
                     return Lightbox(new SetupByChannelLabelViewModel(model));
                 case "SaveFile":

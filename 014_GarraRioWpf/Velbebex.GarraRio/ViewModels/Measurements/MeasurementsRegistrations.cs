@@ -12,13 +12,15 @@ using Velbebex.ViewModels.Notes;
 using Velbebex.ViewModels.ReferenceWaveforms;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.Spectrum;
+using Velbebex.ViewModels.Viewports.UtilityViewports;
 
 namespace Velbebex.ViewModels.Measurements
 {
     /// <summary>
     /// Area 26's registrations: the panels of the measurements, masks, maths channels, reference waveforms, deep
-    /// measure, notes, spectrum and actions, each made on first resolve over the device controller, and the maths
-    /// classes the spectrum computes with.
+    /// measure, notes, spectrum and actions, each made on first resolve over the device controller (the
+    /// measurements' grid and the mask editor show as a measurement or a mask is added), and the maths classes the
+    /// spectrum computes with.
     /// </summary>
     public static class MeasurementsRegistrations
     {
@@ -28,8 +30,8 @@ namespace Velbebex.ViewModels.Measurements
             RegisterMaths();
             var container = VelbebexIoC.Default;
             DeviceController Controller() => GarraRio.Bootstrap.Result.DeviceController;
-            container.Register<MeasurementsViewModel>().Factory(type => new MeasurementsViewModel(Controller()));
-            container.Register<MasksViewModel>().Factory(type => new MasksViewModel(Controller()));
+            container.Register<MeasurementsViewModel>().Factory(type => UtilityViewportOpens.ShowOnAdd(new MeasurementsViewModel(Controller())));
+            container.Register<MasksViewModel>().Factory(type => UtilityViewportOpens.ShowOnAdd(new MasksViewModel(Controller())));
             container.Register<MathsChannelsViewModel>();
             container.Register<ReferenceWaveformAddSectionViewModel>().Factory(type => new ReferenceWaveformAddSectionViewModel(Controller()));
             container.Register<DeepMeasureViewModel>().Factory(type => new DeepMeasureViewModel(Controller()));
