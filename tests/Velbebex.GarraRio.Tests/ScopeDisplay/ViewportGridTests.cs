@@ -4,6 +4,9 @@ using System.Reactive.Concurrency;
 using NorleFen.Viewports.Enums;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Views;
+using Velbebex.GarraRio.Masks;
+using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.Measurements;
 using Velbebex.Services.Helpers;
 using Velbebex.ViewModels.Viewports;
 using Velbebex.ViewModels.Viewports.GraphMember;
@@ -13,8 +16,8 @@ using Xunit;
 namespace Velbebex.GarraRio.Tests.ScopeDisplay
 {
     /// <summary>
-    /// The viewport grid: views added, a layout chosen, views closed, torn off and docked; and the channels
-    /// each graph shows.
+    /// The viewport grid: views added, a layout chosen, views closed, torn off and docked; the channels each
+    /// graph shows; and the utility views, opened where the program opens them.
     /// </summary>
     public class ViewportGridTests
     {
@@ -119,6 +122,44 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 Assert.Equal(new[] { first, second }, Assert.Single(main.Viewports).MemberHeaders);
                 Assert.True(second.IsSelected);
                 Assert.False(first.Body.IsVisible);
+            }
+        }
+
+        [Fact]
+        public void TheUtilityViews_OpenByTheirTools_OrAsAMeasurementAMaskOrADecoderIsAdded_EachKindOnce_ATableADecoder()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                // As the start registers them: the localizer, the synchronizer, the tables' backends.
+                Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
+                Velbebex.MVVM.IoC.VelbebexIoC.Default.Register<Velbebex.MVVM.Interfaces.ISynchronizer, Velbebex.MVVM.Base.Synchronizer>()
+                    .Factory(type => new Velbebex.MVVM.Base.Synchronizer(ImmediateScheduler.Instance, ImmediateScheduler.Instance, Velbebex.ViewModels.Bootstrap.SynchronizedExceptionHandler, 0));
+                Velbebex.MVVM.IoC.VelbebexIoC.Default.Register<NorleFen.Table.ITableBackendStore, SerialDecoding.SerialDecodingTests.Tables>()
+                    .Factory(type => new SerialDecoding.SerialDecodingTests.Tables());
+                var window = main.ViewModel;
+                foreach (var tool in window.ToolsPanel.Tools.Where(tool => tool.Key == "Notes" || tool.Key == "ChannelLabels"))
+                    tool.PressButton.Execute(null);
+                window.ToolsPanel.Tools.Single(tool => tool.Key == "Notes").PressButton.Execute(null);
+                window.Measurements.Add(MeasurementType.Frequency);
+                window.Measurements.Add(MeasurementType.Maximum);
+                window.Masks.Add(new Mask("Mask 1", "A", new[] { new MaskPoint(0, 1), new MaskPoint(1, 1) }, new[] { new MaskPoint(0, -1), new MaskPoint(1, -1) }));
+                var wizard = window.SerialDecoding;
+                foreach (var decoder in new[] { "RS232/UART", "CAN High" })
+                {
+                    wizard.Decoders.Decoders.Single(choice => choice.Name == decoder).Choose.Execute(null);
+                    wizard.Finish.Execute(null);
+                }
+
+                var members = window.MainViewportGrid.Members;
+                Assert.Equal(new[]
+                {
+                    ViewportMemberType.Graph, ViewportMemberType.ChannelLabels, ViewportMemberType.Notes, ViewportMemberType.Measurements,
+                    ViewportMemberType.Masks, ViewportMemberType.SerialDecodingTable, ViewportMemberType.SerialDecodingTable
+                }, members.Select(member => member.MemberType).ToArray());
+                Assert.Equal(new object[]
+                {
+                    window.ChannelOptions.ChannelLabels, window.Notes, window.Measurements.MainGrid, window.Masks, wizard.Tables[0], wizard.Tables[1]
+                }, members.Skip(1).Select(member => member.Body.MemberContent));
             }
         }
     }

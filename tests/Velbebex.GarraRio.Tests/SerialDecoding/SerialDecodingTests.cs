@@ -282,7 +282,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         /// <summary>The tables' backends as the table views would have them: the rows each was handed last.</summary>
-        private sealed class Tables : TableBackendStore<Tables.Table>
+        internal sealed class Tables : TableBackendStore<Tables.Table>
         {
             public Table Backend(Guid id) => (Table)GetOrCreateTableBackend(id);
 
