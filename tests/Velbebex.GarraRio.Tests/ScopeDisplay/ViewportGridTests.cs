@@ -126,7 +126,7 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
         }
 
         [Fact]
-        public void TheUtilityViews_OpenByTheirTools_OrAsAMeasurementAMaskOrADecoderIsAdded_EachKindOnce_ATableADecoder()
+        public void TheUtilityViews_OpenByTheirTools_OrAsAMeasurementAMaskOrADecoderIsAddedOrTheArbitraryWaveChosen_EachKindOnce_ATableADecoder()
         {
             using (var main = new MainWindowUnderTest())
             {
@@ -150,15 +150,18 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                     wizard.Finish.Execute(null);
                 }
 
+                var generator = Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<Velbebex.ViewModels.SignalGenerator.SignalGeneratorOptionsViewModel>();
+                generator.WaveType = Velbebex.GarraRio.Reactive.SignalGenerator.SignalGeneratorWaveType.Arbitrary;
+
                 var members = window.MainViewportGrid.Members;
                 Assert.Equal(new[]
                 {
                     ViewportMemberType.Graph, ViewportMemberType.ChannelLabels, ViewportMemberType.Notes, ViewportMemberType.Measurements,
-                    ViewportMemberType.Masks, ViewportMemberType.SerialDecodingTable, ViewportMemberType.SerialDecodingTable
+                    ViewportMemberType.Masks, ViewportMemberType.SerialDecodingTable, ViewportMemberType.SerialDecodingTable, ViewportMemberType.Awg
                 }, members.Select(member => member.MemberType).ToArray());
                 Assert.Equal(new object[]
                 {
-                    window.ChannelOptions.ChannelLabels, window.Notes, window.Measurements.MainGrid, window.Masks, wizard.Tables[0], wizard.Tables[1]
+                    window.ChannelOptions.ChannelLabels, window.Notes, window.Measurements.MainGrid, window.Masks, wizard.Tables[0], wizard.Tables[1], window.Awg
                 }, members.Skip(1).Select(member => member.Body.MemberContent));
             }
         }

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Specialized;
 using NorleFen.Viewports.Enums;
+using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Masks;
 using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.SerialDecoding.Table;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
+using Velbebex.ViewModels.Awg;
+using Velbebex.ViewModels.SignalGenerator;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
+using Velbebex.ViewModels.Viewports.UtilityViewports.Awg;
 using Velbebex.ViewModels.Viewports.UtilityViewports.Masks;
 using Velbebex.ViewModels.Viewports.UtilityViewports.Measurements;
 using Velbebex.ViewModels.Viewports.UtilityViewports.SerialDecoding;
@@ -15,8 +19,9 @@ namespace Velbebex.ViewModels.Viewports.UtilityViewports
 {
     /// <summary>
     /// The utility views that open as something is added to the view model behind them, on the program's scope
-    /// display: the measurements' grid as a measurement is added, the mask editor as a mask is, and a decoder's
-    /// table as the serial-decoding wizard sets the decoder up. The registrations hand each view model here as
+    /// display: the measurements' grid as a measurement is added, the mask editor as a mask is, a decoder's
+    /// table as the serial-decoding wizard sets the decoder up, and the AWG editor as the generator's wave becomes
+    /// the arbitrary one. The registrations hand each view model here as
     /// they make it.
     /// </summary>
     public static class UtilityViewportOpens
@@ -38,6 +43,16 @@ namespace Velbebex.ViewModels.Viewports.UtilityViewports
         {
             OnAdded(wizard.Tables, added => Display.MainGrid.Add(new SerialDecodingTableMemberHeaderViewModel((SerialDecodingTableViewModel)added)));
             return wizard;
+        }
+
+        public static SignalGeneratorOptionsViewModel ShowOnArbitrary(SignalGeneratorOptionsViewModel generator)
+        {
+            generator.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(generator.WaveType) && generator.WaveType == SignalGeneratorWaveType.Arbitrary)
+                    Display.ShowUtility(ViewportMemberType.Awg, () => new AwgMemberHeaderViewModel(VelbebexIoC.Default.Resolve<AwgViewModel>()));
+            };
+            return generator;
         }
 
         private static MainViewportGridViewModel Display => VelbebexIoC.Default.Resolve<MainViewportGridViewModel>();
