@@ -52,6 +52,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
             // AppStartup.Initialize registers the synchronizer first (the scope display draws on its main thread).
             VelbebexIoC.Default.Register<ISynchronizer, Synchronizer>()
                 .Factory(type => new Synchronizer(ImmediateScheduler.Instance, ThreadPoolScheduler.Instance, Velbebex.ViewModels.Bootstrap.SynchronizedExceptionHandler, 0));
+            Velbebex.ViewModels.Bootstrap.RegisterFundamentalTypes();
             Bootstrap.PreRun();
             Controller = Bootstrap.CreateDeviceController();
             Velbebex.ViewModels.Bootstrap.RegisterModelTypes();

@@ -5,6 +5,7 @@ using ChannelOptionsViewModel = Velbebex.ViewModels.ChannelOptions.ChannelOption
 using Velbebex.ViewModels.MoreTools;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
 using Velbebex.ViewModels.OptionsPanel;
+using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.Viewports;
 using Velbebex.ViewModels.WaveformNavigator;
 using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
@@ -88,6 +89,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 Assert.Same(window.DeepMeasure, OptionsOf<DeepMeasureToolsPanelViewModel>());
                 Assert.Same(window.Actions, OptionsOf<ActionsToolsPanelViewModel>());
                 Assert.Same(window.MainViewportGrid.SelectedGraph.Rulers, OptionsOf<RulersToolsPanelViewModel>());
+                Assert.IsType<SettingsViewModel>(OptionsOf<SettingsToolsPanelViewModel>());
                 var viewports = Assert.IsType<ViewportsOptionsViewModel>(OptionsOf<ViewportsToolsPanelViewModel>());
 
                 window.ToolbarTray.WaveformBuffer.ShowPanel.Execute(null);
