@@ -2,21 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Concurrency;
 using Velbebex.GarraRio.CircularDataBuffer;
-using Velbebex.GarraRio.CircularDataBuffer.IdCollections;
 using Velbebex.GarraRio.FileHandling;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.GarraRio.Reactive.SaveLoad.Interfaces;
 using Velbebex.Helpers.Files;
 using Velbebex.Helpers.Files.CSV;
+using Velbebex.MVVM.Base;
+using Velbebex.MVVM.Interfaces;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests
 {
     /// <summary>
     /// The .pssx files: saved and opened from the menu and the command line, GarraRio.exe's batch conversion
-    /// (/csit), and the model's steps of the one-file conversion (GarraRio.exe's ConversionCommand makes the same
-    /// calls).
+    /// (/csit) and its one-file conversion (ConversionCommand).
     /// </summary>
     [Collection("Scope stand-in")]
     public class FileTests : IDisposable
@@ -119,17 +120,16 @@ namespace Velbebex.GarraRio.Tests
         [Fact]
         public void OneFileConversion_ResavesAFileInPlace_AndTellsAFailedLoadFromAFailedSave()
         {
+            // GarraRio.exe's ConversionCommand, on the synchronizer the start registers.
+            Velbebex.MVVM.IoC.VelbebexIoC.Default.Register<ISynchronizer, Synchronizer>()
+                .Factory(type => new Synchronizer(ImmediateScheduler.Instance, ImmediateScheduler.Instance, Velbebex.ViewModels.Bootstrap.SynchronizedExceptionHandler, 0));
             var path = SaveCapture("capture.pssx", 1.0);
             var controller = new DeviceController();
-            var fileType = default(GarraRioFileType);
+            var command = new ConverterSupport.ConversionCommand();
 
-            // A file that does not load (the conversion skips it).
-            Assert.False(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(_folder.File("missing.pssx"), true, false), ref fileType, false));
+            Assert.Equal(ConverterSupport.ConversionCommand.ConversionResult.Skipped, command.Execute(_folder.File("missing.pssx"), controller));
 
-            // A file that loads and saves again in place, read-only (the conversion succeeds).
-            Assert.True(controller.Reactive.Loader.LoadFile(LoadFileSettings.CreateFromProgressAndUserPaths(path, true, false), ref fileType, false));
-            var waveform = (WaveformItem)controller.LoadedWaveform;
-            Assert.True(Resave(controller, path, waveform));
+            Assert.Equal(ConverterSupport.ConversionCommand.ConversionResult.Succeeded, command.Execute(path, controller));
             var header = new FileHeaderReader();
             using (var stream = File.OpenRead(path))
                 header.Read(stream);
@@ -137,24 +137,9 @@ namespace Velbebex.GarraRio.Tests
             Assert.Equal(2, header.Settings.GetInt("Buffers", 0));
             Assert.Empty(controller.Reactive.RecentFiles);
 
-            // A save that cannot write the file (the conversion fails).
-            Directory.Delete(_folder.Path, true);
-            Assert.False(Resave(controller, path, waveform));
-        }
-
-        /// <summary>
-        /// ConversionCommand's save: every buffer, back to the same path, read-only; true when saved.
-        /// </summary>
-        private static bool Resave(DeviceController controller, string path, WaveformItem waveform)
-        {
-            var saved = false;
-            controller.Reactive.Saver.Save(path, new FileSaveOptions
-            {
-                ReadOnly = true,
-                RequestedBuffers = new BufferIdCollection(Enumerable.Range(0, waveform.Buffers.Count), waveform.Buffers),
-                SavedCallback = result => saved = result
-            });
-            return saved;
+            // The file loads, but another holds it open for reading only, so the save cannot write it.
+            using (File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal(ConverterSupport.ConversionCommand.ConversionResult.Failed, command.Execute(path, controller));
         }
 
         /// <summary>
