@@ -12,41 +12,11 @@ namespace Velbebex.GarraRio.Tests.Infrastructure
     /// </summary>
     public class TableBackendTests
     {
-        /// <summary>A backend that holds only its requests, as DataGridTableBackend does without a grid.</summary>
-        private sealed class Backend : ITableBackend
-        {
-            public Backend(Guid id) => Id = id;
-
-            public Guid Id { get; }
-
-            public ITableRequestsSender RequestsSender { get; } = new TableRequestsSender();
-
-            public void UpdateRows(ITableRow[] rows, int[] searchResults)
-            {
-            }
-
-            public void UpdateColumns(IEnumerable<ITableColumn> columns)
-            {
-            }
-
-            public void SelectAndScrollToItem(ITableRow row)
-            {
-            }
-
-            public void NavigateSearchResult(bool backwards)
-            {
-            }
-        }
-
-        private sealed class Store : TableBackendStore<Backend>
-        {
-            protected override Backend CreateTableBackend(Guid id) => new Backend(id);
-        }
-
         [Fact]
         public void TheStoreKeepsOneBackendATableAndItsSortRequestsReachTheViewModel()
         {
-            ITableBackendStore store = new Store();
+            // The serial decoding tests' store: a backend that holds its requests and rows, as DataGridTableBackend does.
+            ITableBackendStore store = new SerialDecoding.SerialDecodingTests.Tables();
             var table = Guid.NewGuid();
             var backend = store.GetOrCreateTableBackend(table);
             Assert.Same(backend, store.GetOrCreateTableBackend(table));
