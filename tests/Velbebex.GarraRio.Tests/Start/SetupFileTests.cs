@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Xunit;
 
@@ -12,28 +11,29 @@ namespace Velbebex.GarraRio.Tests.Start
     /// </summary>
     public class SetupFileTests : IDisposable
     {
-        private readonly string _setup = Path.Combine(Path.GetTempPath(), "garrario-setup-" + Guid.NewGuid().ToString("N") + ".pssettings");
+        private readonly TempFolder _folder = new TempFolder();
 
-        public void Dispose() => File.Delete(_setup);
+        public void Dispose() => _folder.Dispose();
 
         [Fact]
         public void ASetupFileIsImportedIntoTheScope()
         {
+            var setup = _folder.File("setup.pssettings");
             var saved = new DeviceController();
             saved.ScopeModel.Channels[1].Range = 20;
             var manager = new SaveFileManager();
             manager.SetWaveform(new WaveformItem(saved.ScopeModel.GetSettings(), 1));
-            manager.Save(_setup, new FileSaveOptions());
-            Assert.True(ImportSetupHelper.IsImportSetupFile(_setup));
+            manager.Save(setup, new FileSaveOptions());
+            Assert.True(ImportSetupHelper.IsImportSetupFile(setup));
 
             var commandLine = new DeviceController();
-            Reactive.SaveLoad.FileHandling.OpenFiles(new[] { _setup }, null, commandLine.ScopeModel);
+            Reactive.SaveLoad.FileHandling.OpenFiles(new[] { setup }, null, commandLine.ScopeModel);
             Assert.Equal(20, commandLine.ScopeModel.Channels[1].Range);
             Assert.Null(commandLine.ScopeModel.Waveform);
 
             Bootstrap.PreRun();
             var running = Bootstrap.CreateDeviceController();
-            ImportSetupHelper.OpenAndImportSetupSettings(_setup);
+            ImportSetupHelper.OpenAndImportSetupSettings(setup);
             Assert.Equal(20, running.ScopeModel.Channels[1].Range);
         }
     }
