@@ -27,7 +27,7 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
 
         public List<DecodedPacket> Decode(IProtocolPlugin plugin, params string[] options)
         {
-            var channels = Enumerable.Range(0, rows.Min(r => r.Length)).Select(c => rows.Select(r => r[c]).ToArray()).ToArray();
+            var channels = Enumerable.Range(0, rows.Min(r => r.Length)).Select(Samples).ToArray();
             var dict = options.Select(o => o.Split('=')).ToDictionary(o => o[0], o => o[1]);
             return new SerialDecodingEngine(plugin, dict).Decode(channels, interval);
         }
