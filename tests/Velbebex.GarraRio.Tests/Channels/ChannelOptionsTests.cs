@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
-using System.Reactive.Concurrency;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
-using Velbebex.MVVM.Base;
-using Velbebex.MVVM.Interfaces;
-using Velbebex.MVVM.IoC;
+using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ChannelOptions;
-using Velbebex.ViewModels.MainWindow;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.Channels
@@ -19,16 +15,11 @@ namespace Velbebex.GarraRio.Tests.Channels
         public void ChannelOptionsReachTheCapture_AProbeFromTheList_ACustomTableProbe_AndARangeItCannotReach()
         {
             using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
             {
-                // As the start makes them: the synchronizer and the services the main window takes, the model's
-                // controller, the registrations, the main window's panel.
-                VelbebexIoC.Default.Register<ISynchronizer, Synchronizer>()
-                    .Factory(type => new Synchronizer(ImmediateScheduler.Instance, ThreadPoolScheduler.Instance, Velbebex.ViewModels.Bootstrap.SynchronizedExceptionHandler, 0));
-                Velbebex.Services.Bootstrap.RegisterTypes();
-                Bootstrap.PreRun();
-                var controller = Bootstrap.CreateDeviceController();
-                Velbebex.ViewModels.Bootstrap.RegisterModelTypes();
-                var panel = new MainWindowViewModel().ChannelOptions;
+                // The main window's panel, over the controller the start makes.
+                var controller = main.Controller;
+                var panel = main.ViewModel.ChannelOptions;
                 var a = panel.Channels[0];
                 var settings = controller.ScopeModel.Channels[0];
 
