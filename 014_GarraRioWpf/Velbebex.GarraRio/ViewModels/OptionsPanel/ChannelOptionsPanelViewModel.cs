@@ -1,7 +1,10 @@
+using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.MVVM.IoC;
 using Velbebex.Services.OptionsPanel;
+using ChannelOptions = Velbebex.ViewModels.ChannelOptions;
 
 namespace Velbebex.ViewModels.OptionsPanel
 {
@@ -18,9 +21,7 @@ namespace Velbebex.ViewModels.OptionsPanel
             Channel = channel;
             Selected = new RelayCommand(() => IsSelected = true);
             Unselected = new RelayCommand(() => IsSelected = false);
-            object options = null;
-            CreateOptions(channel, ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<ChannelOptions.ChannelOptionsPanelViewModel>().Channels.Single(c => c.Name == channel.Name);
         }
 
         /// <summary>The model's channel whose options these are.</summary>
@@ -54,8 +55,5 @@ namespace Velbebex.ViewModels.OptionsPanel
         /// <inheritdoc />
         public override bool IsSamePanel(OptionsPanelViewModelBase other) =>
             other is ChannelOptionsPanelViewModel channelPanel && channelPanel.ChannelName == ChannelName;
-
-        /// <summary>The channel options' view model, given by the area that owns them.</summary>
-        partial void CreateOptions(ChannelSettings channel, ref object options);
     }
 }

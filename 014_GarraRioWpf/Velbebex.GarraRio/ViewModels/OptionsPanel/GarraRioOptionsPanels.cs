@@ -1,53 +1,43 @@
 using Velbebex.GarraRio;
+using Velbebex.MVVM.IoC;
 using Velbebex.Services.OptionsPanel;
+using Velbebex.ViewModels.Triggers;
+using Velbebex.ViewModels.Viewports;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
+using Velbebex.ViewModels.WaveformNavigator;
 
 namespace GarraRio.ViewModels
 {
     /// <summary>
-    /// The trigger's options, opened from the trigger toolbar. What it shows is given by the area that owns
-    /// the triggers.
+    /// The trigger's options, opened from the trigger toolbar.
     /// </summary>
     public sealed partial class TriggerOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public TriggerOptionsPanelViewModel(ScopeModel model)
         {
-            object options = null;
-            CreateOptions(model, ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<TriggerOptionsViewModel>();
         }
-
-        partial void CreateOptions(ScopeModel model, ref object options);
     }
 
     /// <summary>
-    /// The viewports' layouts, opened from the Viewports tool. What it shows is given by the area that owns
-    /// the viewports.
+    /// The viewports' layouts, opened from the Viewports tool.
     /// </summary>
     public sealed partial class ViewportsOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public ViewportsOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = ShouldDispose(new ViewportsOptionsViewModel(VelbebexIoC.Default.Resolve<MainViewportGridViewModel>()));
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
-    /// The waveform navigator, opened from the buffers toolbar. What it shows is given by the area that owns
-    /// the navigator.
+    /// The waveform navigator, opened from the buffers toolbar.
     /// </summary>
     public sealed partial class WaveformNavigatorOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public WaveformNavigatorOptionsPanelViewModel(ScopeModel model)
         {
-            object options = null;
-            CreateOptions(model, ref options);
-            Options = options;
+            Options = ShouldDispose(new WaveformNavigatorOptionsViewModel(model));
         }
-
-        partial void CreateOptions(ScopeModel model, ref object options);
     }
 }

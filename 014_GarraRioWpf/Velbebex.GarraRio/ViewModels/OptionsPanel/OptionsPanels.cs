@@ -1,164 +1,120 @@
+using Velbebex.MVVM.IoC;
+using Velbebex.MVVM.Resources;
+using Velbebex.Services.Layouts;
 using Velbebex.Services.OptionsPanel;
+using Velbebex.Services.Themes;
+using Velbebex.ViewModels.Actions;
+using Velbebex.ViewModels.DeepMeasure;
+using Velbebex.ViewModels.MathsChannels;
+using Velbebex.ViewModels.Measurements;
+using Velbebex.ViewModels.ReferenceWaveforms;
+using Velbebex.ViewModels.Settings;
+using Velbebex.ViewModels.SignalGenerator;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.OptionsPanel
 {
     /// <summary>
     /// The measurements' options, opened from the Measurements tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class MeasurementsOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public MeasurementsOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<MeasurementsViewModel>();
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The maths channels' library, opened from the Maths Channels tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class MathLibraryOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public MathLibraryOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<MathsChannelsViewModel>();
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The reference waveforms' options, opened from the Reference Waveforms tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class ReferenceWaveformOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public ReferenceWaveformOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<ReferenceWaveformAddSectionViewModel>();
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The rulers' options, opened from the Rulers tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class RulersOptionsPanelViewModel : OptionsPanelViewModelBase
     {
+        /// <summary>The rulers of the graph the rulers' tool acts on; none while there is no graph.</summary>
         public RulersOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<MainViewportGridViewModel>().SelectedGraph?.Rulers;
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The signal generator's options.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class SignalGeneratorOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public SignalGeneratorOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<SignalGeneratorGroupViewModel>();
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The digital channels' options.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class DigitalChannelsOptionsPanelViewModel : OptionsPanelViewModelBase
     {
-        public DigitalChannelsOptionsPanelViewModel()
-        {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
-        }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The options of a group of digital channels.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class DigitalGroupOptionsPanelViewModel : OptionsPanelViewModelBase
     {
-        public DigitalGroupOptionsPanelViewModel()
-        {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
-        }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The deep measure's options, opened from the Deep Measure tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class DeepMeasureOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public DeepMeasureOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<DeepMeasureViewModel>();
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The actions on events, opened from the Actions tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class ActionOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public ActionOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = VelbebexIoC.Default.Resolve<ActionsViewModel>();
         }
-
-        partial void CreateOptions(ref object options);
     }
 
     /// <summary>
     /// The program's settings, opened from the Settings tool.
-    /// What it shows is given by the area that owns those options.
     /// </summary>
     public sealed partial class SettingsOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public SettingsOptionsPanelViewModel()
         {
-            object options = null;
-            CreateOptions(ref options);
-            Options = options;
+            Options = new SettingsViewModel(VelbebexIoC.Default.Resolve<Localizer>(), VelbebexIoC.Default.Resolve<SettingsStore>(),
+                Theme.Instance, LayoutPreferences.Instance);
         }
-
-        partial void CreateOptions(ref object options);
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.MVVM.IoC;
 using Velbebex.Services.OptionsPanel;
+using Velbebex.ViewModels.Spectrum;
+using Velbebex.ViewModels.Timebase;
 
 namespace Velbebex.ViewModels.OptionsPanel
 {
@@ -18,19 +21,16 @@ namespace Velbebex.ViewModels.OptionsPanel
             _model = model;
             model.CaptureModeChanged += OnCaptureModeChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => model.CaptureModeChanged -= OnCaptureModeChanged));
-            object options = null;
-            CreateOptions(model, ref options);
-            Options = options;
-            object spectrumOptions = null;
-            CreateSpectrumOptions(model, ref spectrumOptions);
-            SpectrumOptions = spectrumOptions;
+            // The collection (timebase and samples) options.
+            Options = VelbebexIoC.Default.Resolve<TimebaseOptionsViewModel>();
+            SpectrumOptions = VelbebexIoC.Default.Resolve<SpectrumViewModel>();
         }
 
         public bool ShowPersistenceTabs => _model.CaptureMode == CaptureMode.Persistence;
 
         public bool ShowSpectrumTabs => _model.CaptureMode == CaptureMode.Spectrum;
 
-        /// <summary>The spectrum axis options, given by the area that owns the spectrum.</summary>
+        /// <summary>The spectrum axis options.</summary>
         public object SpectrumOptions { get; }
 
         private void OnCaptureModeChanged(object sender, EventArgs e)
@@ -38,10 +38,5 @@ namespace Velbebex.ViewModels.OptionsPanel
             RaisePropertyChanged(nameof(ShowPersistenceTabs));
             RaisePropertyChanged(nameof(ShowSpectrumTabs));
         }
-
-        /// <summary>The collection (timebase and samples) options, given by the area that owns them.</summary>
-        partial void CreateOptions(ScopeModel model, ref object options);
-
-        partial void CreateSpectrumOptions(ScopeModel model, ref object options);
     }
 }
