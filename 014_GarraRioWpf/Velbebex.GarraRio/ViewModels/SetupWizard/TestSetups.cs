@@ -33,9 +33,14 @@ namespace Velbebex.ViewModels.SetupWizard
         /// <summary>
         /// The setup of each guided test.
         /// </summary>
-        public static IReadOnlyList<TestSetup> Tests => Setups.Value.Element("tests").Elements("test")
-            .Select(test => new TestSetup(test, Labels))
-            .ToList();
+        public static IReadOnlyList<TestSetup> Tests
+        {
+            get
+            {
+                var labels = Labels;
+                return Setups.Value.Element("tests").Elements("test").Select(test => new TestSetup(test, labels)).ToList();
+            }
+        }
     }
 
     /// <summary>
