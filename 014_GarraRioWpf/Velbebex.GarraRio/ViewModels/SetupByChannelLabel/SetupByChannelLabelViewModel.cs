@@ -37,7 +37,7 @@ namespace Velbebex.ViewModels.SetupByChannelLabel
 
         private void Apply()
         {
-            new ChannelSetupViewModel(_model, Items.Select(item => item.Setup)).Yes.Execute(null);
+            ChannelSetupViewModel.Apply(_model, Items.Select(item => item.Setup));
             foreach (var item in Items)
             {
                 _model.Channels.First(channel => channel.Name == item.ChannelName).Label = item.SelectedLabel;

@@ -23,7 +23,7 @@ namespace Velbebex.ViewModels.SetupWizard
             var warnings = new SetupWizardWarningsViewModel(model, channels);
             return new TabbedLightboxViewModel("SetupWizard_Title", new GuidedFlowStepViewModel[] { selection, channels, warnings }, () =>
             {
-                new ChannelSetupViewModel(model, channels.Channels).Yes.Execute(null);
+                ChannelSetupViewModel.Apply(model, channels.Channels);
                 selection.SelectedTest.ApplyTimebaseAndTrigger(model);
                 testStarted?.Invoke(new InteractiveTestViewModel(selection.SelectedTest.Type));
             });

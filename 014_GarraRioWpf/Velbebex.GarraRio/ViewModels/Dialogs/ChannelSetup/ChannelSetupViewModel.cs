@@ -24,11 +24,7 @@ namespace Velbebex.ViewModels.Dialogs.ChannelSetup
             Items = proposed.ToList();
             Yes = new RelayCommand(() =>
             {
-                foreach (var item in Items)
-                {
-                    item.ApplyTo(_model.Channels.First(channel => channel.Name == item.ChannelName));
-                }
-
+                Apply(_model, Items);
                 Applied = true;
                 Dispose();
             });
@@ -45,6 +41,17 @@ namespace Velbebex.ViewModels.Dialogs.ChannelSetup
         public ICommand Yes { get; }
 
         public ICommand Cancel { get; }
+
+        /// <summary>
+        /// Sets the channels of <paramref name="model"/> as <paramref name="proposed"/> gives them.
+        /// </summary>
+        internal static void Apply(ScopeModel model, IEnumerable<ChannelItemViewModel> proposed)
+        {
+            foreach (var item in proposed)
+            {
+                item.ApplyTo(model.Channels.First(channel => channel.Name == item.ChannelName));
+            }
+        }
     }
 
     /// <summary>
