@@ -1,7 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
@@ -15,10 +12,9 @@ namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
     /// A bit stream panel: the bits, the volts of a 1 and of a 0, and the waveform they make. What is wrong
     /// (a character that is no bit, levels past the ±2 V output) is kept as errors of the property.
     /// </summary>
-    public abstract partial class AwgBitStreamViewModel : ViewModelBase, INotifyDataErrorInfo
+    public abstract partial class AwgBitStreamViewModel : ViewModelBase
     {
         private readonly AwgWaveform _waveform;
-        private readonly Dictionary<string, List<string>> _errors = new Dictionary<string, List<string>>();
         private string _bitStream = string.Empty;
         private double _logicHighValue = 1;
         private double _logicLowValue;
@@ -27,9 +23,12 @@ namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
         {
             _waveform = waveform;
             Generate = new RelayCommand(() => MakeWaveform(), () => !HasErrors && !string.IsNullOrEmpty(Bits()));
+            ShouldDispose(WhenErrorsChanged.Subscribe(propertyName =>
+            {
+                RaisePropertyChanged(nameof(HasErrors));
+                ((IRelayCommand)Generate).NotifyCanExecuteChanged();
+            }));
         }
-
-        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
 
         /// <summary>The stream as typed.</summary>
         public string BitStream
@@ -39,7 +38,7 @@ namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
             {
                 if (!SetProperty(ref _bitStream, value ?? string.Empty))
                     return;
-                SetErrors(nameof(BitStream), Bits() == null ? "The stream holds a character that is no " + Digits + "." : null);
+                SetError(nameof(BitStream), Bits() == null ? "The stream holds a character that is no " + Digits + "." : null);
             }
         }
 
@@ -71,16 +70,8 @@ namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
         /// <summary>Makes the waveform of the bits.</summary>
         public ICommand Generate { get; }
 
-        public bool HasErrors => _errors.Count > 0;
-
         /// <summary>The kind of digit the stream is typed in, for its error.</summary>
         protected abstract string Digits { get; }
-
-        public IEnumerable GetErrors(string propertyName) =>
-            propertyName != null && _errors.TryGetValue(propertyName, out var errors) ? errors : (IEnumerable)Array.Empty<string>();
-
-        /// <summary>Forgets the errors of a property.</summary>
-        public void ResetErrors(string propertyName) => SetErrors(propertyName, null);
 
         /// <summary>Makes the waveform of the bits; nothing while there are errors.</summary>
         public void MakeWaveform()
@@ -99,25 +90,12 @@ namespace Velbebex.ViewModels.Awg.OptionsPanel.BitStream
         {
             RaisePropertyChanged(nameof(PeakToPeakVoltage));
             var limit = SignalGeneratorSettings.MaximumVolts;
-            SetErrors(nameof(PeakToPeakVoltage), Math.Abs(LogicHighValue) > limit || Math.Abs(LogicLowValue) > limit
+            SetError(nameof(PeakToPeakVoltage), Math.Abs(LogicHighValue) > limit || Math.Abs(LogicLowValue) > limit
                 ? "The levels lie within the output's ±" + limit + " V."
                 : null);
         }
 
-        private void SetErrors(string propertyName, string error)
-        {
-            var had = _errors.ContainsKey(propertyName);
-            if (error == null)
-                _errors.Remove(propertyName);
-            else
-                _errors[propertyName] = new List<string> { error };
-            if (had || error != null)
-            {
-                ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
-                RaisePropertyChanged(nameof(HasErrors));
-                ((IRelayCommand)Generate).NotifyCanExecuteChanged();
-            }
-        }
+        private void SetError(string propertyName, string error) => SetErrors(propertyName, error == null ? null : new[] { error });
     }
 
     /// <summary>A bit stream typed in binary: "0110 1001".</summary>
