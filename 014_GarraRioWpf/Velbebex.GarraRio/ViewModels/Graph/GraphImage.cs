@@ -77,6 +77,20 @@ namespace Velbebex.ViewModels.Graph
                     SetPixel(x, y, colour);
         }
 
+        /// <summary>A line through <paramref name="count"/> points, point i at (<paramref name="x"/>(i), <paramref name="y"/>(i)).</summary>
+        public void DrawLines(int count, Func<int, double> x, Func<int, double> y, Color colour)
+        {
+            double previousX = 0, previousY = 0;
+            for (var i = 0; i < count; i++)
+            {
+                double nextX = x(i), nextY = y(i);
+                if (i > 0)
+                    DrawLine(previousX, previousY, nextX, nextY, colour);
+                previousX = nextX;
+                previousY = nextY;
+            }
+        }
+
         /// <summary>
         /// A straight line between two points (Bresenham's); the part outside the image is clipped. Points far
         /// outside are brought to the edge of a band around the image first, so a deep zoom draws quickly.

@@ -73,17 +73,8 @@ namespace Velbebex.ViewModels.Graph
             foreach (var channel in channels)
             {
                 var range = rangeOf(channel.Name);
-                var colour = ChannelColour(channel.Name);
-                double lastX = 0, lastY = 0;
-                for (var i = 0; i < channel.Samples.Length; i++)
-                {
-                    double x = (double)i / (buffer.SampleCount - 1) * (width - 1);
-                    double y = (1 - (channel.Samples[i] / range + 1) / 2) * (height - 1);
-                    if (i > 0)
-                        image.DrawLine(lastX, lastY, x, y, colour);
-                    lastX = x;
-                    lastY = y;
-                }
+                image.DrawLines(channel.Samples.Length, i => (double)i / (buffer.SampleCount - 1) * (width - 1),
+                    i => (1 - (channel.Samples[i] / range + 1) / 2) * (height - 1), ChannelColour(channel.Name));
             }
 
             return image;
@@ -109,18 +100,11 @@ namespace Velbebex.ViewModels.Graph
             var colour = ChannelColour(channel.Name);
             var range = graph.RangeOf(channel.Name);
             var samples = channel.Samples;
-            double previousX = 0, previousY = 0;
-            for (var i = 0; i < samples.Length; i++)
-            {
-                var x = graph.TimeToPixel(buffer.TimeAt(i));
-                var y = graph.ValueToPixel(samples[i], range);
-                if (i > 0)
-                    image.DrawLine(previousX, previousY, x, y, colour);
-                else if (samples.Length == 1)
-                    image.SetPixel((int)Math.Round(x), (int)Math.Round(y), colour);
-                previousX = x;
-                previousY = y;
-            }
+            double X(int i) => graph.TimeToPixel(buffer.TimeAt(i));
+            double Y(int i) => graph.ValueToPixel(samples[i], range);
+            if (samples.Length == 1)
+                image.SetPixel((int)Math.Round(X(0)), (int)Math.Round(Y(0)), colour);
+            image.DrawLines(samples.Length, X, Y, colour);
         }
 
         private static void DrawRulers(GraphViewModel graph, GraphImage image)

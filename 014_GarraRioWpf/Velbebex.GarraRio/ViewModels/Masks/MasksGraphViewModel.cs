@@ -81,8 +81,7 @@ namespace Velbebex.ViewModels.Masks
                 var samples = buffer?.Channels.FirstOrDefault(channel => channel.Name == mask.Channel)?.Samples ?? new double[0];
                 double X(int i) => (buffer.TimeAt(i) - start) / (end - start) * (width - 1);
                 double Y(int i) => (top - samples[i]) / (top - bottom) * (height - 1);
-                for (var i = 1; i < samples.Length; i++)
-                    image.DrawLine(X(i - 1), Y(i - 1), X(i), Y(i), WaveformColour);
+                image.DrawLines(samples.Length, X, Y, WaveformColour);
             }
 
             Image = image;
