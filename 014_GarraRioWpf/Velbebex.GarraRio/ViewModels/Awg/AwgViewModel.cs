@@ -279,11 +279,15 @@ namespace Velbebex.ViewModels.Awg
 
         private void OnWaveformChanged()
         {
-            if (VisibleStart + VisibleCount > Waveform.Count || VisibleCount == 0)
-                SetVisible(0, Waveform.Count);
             RaisePropertyChanged(nameof(NumberOfSamples));
             ((IRelayCommand)Undo).NotifyCanExecuteChanged();
             ((IRelayCommand)Redo).NotifyCanExecuteChanged();
+            if (VisibleStart + VisibleCount > Waveform.Count || VisibleCount == 0)
+            {
+                SetVisible(0, Waveform.Count);
+                return;
+            }
+
             Graph.Render();
             ZoomOverview.Render();
         }
