@@ -76,11 +76,8 @@ namespace Velbebex.ViewModels.Viewports
         {
             ScaleFactorX = scaleX;
             ScaleFactorY = scaleY;
-            foreach (var graph in Members.Select(member => member.Body.MemberContent).OfType<GraphViewModel>())
-            {
-                graph.ScaleFactorX = scaleX;
-                graph.ScaleFactorY = scaleY;
-            }
+            foreach (var member in Members)
+                ApplyScale(member);
         }
 
         /// <summary>
