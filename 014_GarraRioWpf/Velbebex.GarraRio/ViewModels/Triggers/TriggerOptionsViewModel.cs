@@ -119,14 +119,7 @@ namespace Velbebex.ViewModels.Triggers
         public double Level
         {
             get => Settings.Level;
-            set
-            {
-                if (value == Settings.Level)
-                    return;
-                Settings.SetLevel(value, Channel(Source));
-                RaisePropertyChanged();
-                Settings.Apply();
-            }
+            set => SetSetting(value, v => Settings.SetLevel(v, Channel(Source)), Settings.Level);
         }
 
         /// <summary>The window's lower edge, for the types with a window.</summary>
