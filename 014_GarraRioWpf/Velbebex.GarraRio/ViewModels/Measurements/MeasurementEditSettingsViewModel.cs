@@ -18,7 +18,6 @@ namespace Velbebex.ViewModels.Measurements
         internal MeasurementEditSettingsViewModel(MeasurementLozengeViewModel lozenge, IReadOnlyList<string> channels)
         {
             Lozenge = lozenge;
-            Channels = channels;
             _channel = new BehaviorSubject<string>(lozenge.Channel);
             ChannelChoices = channels.Select(name => ShouldDispose(new SynchronizedChoiceItemViewModel<string>(name, name, _channel, value => Channel = value))).ToList();
             ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Channel, channel =>
@@ -30,9 +29,6 @@ namespace Velbebex.ViewModels.Measurements
         }
 
         public MeasurementLozengeViewModel Lozenge { get; }
-
-        /// <summary>The channels a measurement can be made on.</summary>
-        public IReadOnlyList<string> Channels { get; }
 
         /// <summary>The channel buttons (the view's ChannelMultiStateControl), the measured channel selected.</summary>
         public IReadOnlyList<SynchronizedChoiceItemViewModel<string>> ChannelChoices { get; }

@@ -83,13 +83,7 @@ namespace Velbebex.ViewModels.Measurements
 
         public string ValueText => Format(Statistics.Value);
 
-        public string MinimumText => Format(Statistics.Minimum);
-
-        public string MaximumText => Format(Statistics.Maximum);
-
         public string AverageText => Format(Statistics.Average);
-
-        public string StandardDeviationText => Format(Statistics.StandardDeviation);
 
         /// <summary>How the latest value stands against the failure limits.</summary>
         public MeasurementLozengeStyle Style

@@ -15,7 +15,6 @@ namespace Velbebex.ViewModels.Measurements
         protected PanelGroupViewModelBase()
         {
             ShowPanel = new RelayCommand(() => IsPanelShown = true);
-            ClosePanel = new RelayCommand(() => IsPanelShown = false);
         }
 
         /// <summary>Whether the area's panel is shown; the options panel follows it.</summary>
@@ -26,8 +25,6 @@ namespace Velbebex.ViewModels.Measurements
         }
 
         public ICommand ShowPanel { get; }
-
-        public ICommand ClosePanel { get; }
 
         /// <summary>The key of the group's title among the program's strings.</summary>
         public abstract string TitleResourceId { get; }

@@ -11,9 +11,6 @@ namespace Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits
         public UpperLimitsViewModel Upper { get; } = new UpperLimitsViewModel();
 
         public LowerLimitsViewModel Lower { get; } = new LowerLimitsViewModel();
-
-        /// <summary>Whether <paramref name="value"/> fails the limits; NaN (no value) fails none.</summary>
-        public bool Fails(double value) => Upper.Fails(value) || Lower.Fails(value);
     }
 
     /// <summary>

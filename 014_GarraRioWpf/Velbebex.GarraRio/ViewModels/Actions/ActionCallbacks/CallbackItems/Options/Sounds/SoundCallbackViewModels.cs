@@ -33,12 +33,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
                     return;
                 _preference.OnNext(value);
                 RaisePropertyChanged();
-                RaisePropertyChanged(nameof(IsCustomFile));
             }
         }
-
-        /// <summary>Whether the custom file's path is asked for.</summary>
-        public bool IsCustomFile => Preference == SoundPreference.CustomFile;
 
         public SoundCustomFilePreferenceViewModel CustomFile { get; } = new SoundCustomFilePreferenceViewModel();
     }
