@@ -22,14 +22,6 @@ namespace GarraRio.ApplicationServices
 {
 }
 
-namespace GarraRio.Common.ViewModels.Viewports
-{
-}
-
-namespace GarraRio.Core.Preferences.SystemPreferences.UserPreferences.Options.Sound
-{
-}
-
 namespace GarraRio.Core.Providers.Commands
 {
 }
@@ -39,10 +31,6 @@ namespace GarraRio.Core.Validation
 }
 
 namespace GarraRio.Properties
-{
-}
-
-namespace GarraRio.ViewModels
 {
 }
 
@@ -114,10 +102,6 @@ namespace Velbebex.MVVM.WPF.Unity
 {
 }
 
-namespace Velbebex.Measurements.ExtensionMethods
-{
-}
-
 namespace Velbebex.Platform.ApplicationServices
 {
 }
@@ -139,9 +123,5 @@ namespace Velbebex.Common.Types.Lists.EnumeratedInfo
 }
 
 namespace Velbebex.Helpers.EnumeratedInformation
-{
-}
-
-namespace Velbebex.ViewModels.Viewports.UtilityViewports
 {
 }
