@@ -24,6 +24,9 @@ namespace Velbebex.GarraRio
 
         public CircularBuffer Buffers { get; }
 
+        /// <summary>The newest buffer of the capture; null when it has none.</summary>
+        public WaveformBuffer LatestBuffer => Buffers.Count == 0 ? null : Buffers[Buffers.Count - 1];
+
         public string FilePath { get; internal set; }
     }
 }

@@ -57,13 +57,13 @@ namespace Velbebex.ViewModels.ConnectDetect
         public void Detect()
         {
             ChannelStatuses.Clear();
-            var buffers = _model.Waveform?.Buffers;
-            if (buffers == null || buffers.Count == 0)
+            var buffer = _model.Waveform?.LatestBuffer;
+            if (buffer == null)
             {
                 return;
             }
 
-            foreach (var samples in buffers[buffers.Count - 1].Channels)
+            foreach (var samples in buffer.Channels)
             {
                 var range = _model.Channels.First(channel => channel.Name == samples.Name).Range;
                 var level = samples.Samples.Average();

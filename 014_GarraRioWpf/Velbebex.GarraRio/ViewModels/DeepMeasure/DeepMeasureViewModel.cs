@@ -85,8 +85,7 @@ namespace Velbebex.ViewModels.DeepMeasure
 
         public void Refresh()
         {
-            var buffers = _scope.Waveform?.Buffers;
-            var buffer = buffers == null || buffers.Count == 0 ? null : buffers[buffers.Count - 1];
+            var buffer = _scope.Waveform?.LatestBuffer;
             if (!Enabled || buffer == null || buffer.Channels.All(c => c.Name != Channel))
             {
                 Cycles = new DeepMeasureCycle[0];

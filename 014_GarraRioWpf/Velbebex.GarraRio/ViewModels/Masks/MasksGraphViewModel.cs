@@ -76,8 +76,7 @@ namespace Velbebex.ViewModels.Masks
                     }
                 }
 
-                var buffers = _owner.Waveform?.Buffers;
-                var buffer = buffers == null || buffers.Count == 0 ? null : buffers[buffers.Count - 1];
+                var buffer = _owner.Waveform?.LatestBuffer;
                 var samples = buffer?.Channels.FirstOrDefault(channel => channel.Name == mask.Channel)?.Samples ?? new double[0];
                 double X(int i) => (buffer.TimeAt(i) - start) / (end - start) * (width - 1);
                 double Y(int i) => (top - samples[i]) / (top - bottom) * (height - 1);

@@ -176,8 +176,7 @@ namespace Velbebex.ViewModels.Masks
         /// <summary>Makes the mask and adds it; null (with <see cref="Error"/> set) when the capture lacks the source.</summary>
         public MaskViewModel Generate()
         {
-            var buffers = _owner.Waveform?.Buffers;
-            var buffer = buffers == null || buffers.Count == 0 ? null : buffers[buffers.Count - 1];
+            var buffer = _owner.Waveform?.LatestBuffer;
             if (buffer == null || buffer.Channels.All(channel => channel.Name != Source))
             {
                 Error = "Masks_NoSourceWaveform";

@@ -30,14 +30,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
 
         public ObservableCollection<ReferenceWaveformViewModel> References { get; } = new ObservableCollection<ReferenceWaveformViewModel>();
 
-        private WaveformBuffer LatestBuffer
-        {
-            get
-            {
-                var buffers = _controller.ScopeModel.Waveform?.Buffers;
-                return buffers == null || buffers.Count == 0 ? null : buffers[buffers.Count - 1];
-            }
-        }
+        private WaveformBuffer LatestBuffer => _controller.ScopeModel.Waveform?.LatestBuffer;
 
         internal bool CanAdd(string channel) => LatestBuffer?.Channels.Any(c => c.Name == channel) ?? false;
 

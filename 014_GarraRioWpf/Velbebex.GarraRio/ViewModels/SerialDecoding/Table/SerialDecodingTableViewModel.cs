@@ -107,8 +107,8 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         /// </summary>
         public void Refresh()
         {
-            var waveform = _scope.Waveform;
-            _packets = waveform == null || waveform.Buffers.Count == 0 ? new List<DecodedPacket>() : Decoder.Decode(waveform.Buffers[waveform.Buffers.Count - 1]);
+            var buffer = _scope.Waveform?.LatestBuffer;
+            _packets = buffer == null ? new List<DecodedPacket>() : Decoder.Decode(buffer);
             UpdateRows();
         }
 
