@@ -43,6 +43,13 @@ namespace Velbebex.GarraRio
         public PS4000A Device { get; private set; }
 
         /// <summary>
+        /// Sets the timebase's sample rate and count within the limits of the device, when one is there (its
+        /// fastest rate and its memory for the channels it has on).
+        /// </summary>
+        public void UpdateTimebase() =>
+            ScopeModel.Timebase.Update(Device?.TimeBase.RateLimits.High ?? double.MaxValue, Device?.TimeBase.CountLimits.High ?? long.MaxValue);
+
+        /// <summary>
         /// Takes an open device for the captures; the caller keeps it and closes it.
         /// </summary>
         public void Connect(PS4000A device)

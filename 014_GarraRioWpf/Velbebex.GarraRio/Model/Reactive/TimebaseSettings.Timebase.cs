@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NorleFen.Timebase;
 
 namespace Velbebex.GarraRio.Reactive
@@ -11,6 +12,9 @@ namespace Velbebex.GarraRio.Reactive
     {
         /// <summary>Divisions across the graph.</summary>
         public const int Divisions = 10;
+
+        /// <summary>The times a division can span: 10 ns to 5000 s in 1-2-5 steps.</summary>
+        public static readonly IReadOnlyList<double> TimePerDivisionChoices = Steps125.Between(1e-8, 5000);
 
         /// <summary>Seconds a division; a capture collects for ten of them.</summary>
         public double TimePerDivision { get; set; } = 1e-4;

@@ -26,7 +26,7 @@ namespace Velbebex.ViewModels.Timebase
         internal TimebaseCollectionConfigViewModel(TimebaseOptionsViewModel options)
         {
             _options = options;
-            foreach (var value in Steps125.Between(1e-8, 5000))
+            foreach (var value in TimebaseSettings.TimePerDivisionChoices)
                 _values.Add(new EngineeringNumber((float)value, Seconds), value);
             Choices = _values.Keys.ToList();
         }
@@ -147,8 +147,7 @@ namespace Velbebex.ViewModels.Timebase
 
         internal void Update()
         {
-            var device = _controller.Device;
-            Timebase.Update(device?.TimeBase.RateLimits.High ?? double.MaxValue, device?.TimeBase.CountLimits.High ?? long.MaxValue);
+            _controller.UpdateTimebase();
             RaisePropertyChanged(nameof(SampleRate));
             RaisePropertyChanged(nameof(SampleCount));
             RaisePropertyChanged(nameof(IsStreaming));

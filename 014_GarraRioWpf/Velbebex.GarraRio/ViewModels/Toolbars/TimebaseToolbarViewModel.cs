@@ -20,8 +20,8 @@ namespace Velbebex.ViewModels.Toolbars
     {
         private static readonly EngineeringUnit SecondsPerDivision = new EngineeringUnit("s/div", "Seconds per division", true);
 
-        /// <summary>The times a division can span: the timebase options' choices, 10 ns to 5000 s.</summary>
-        private static readonly IReadOnlyList<double> Steps = Steps125.Between(1e-8, 5000);
+        /// <summary>The times a division can span: the timebase options' choices.</summary>
+        private static readonly IReadOnlyList<double> Steps = TimebaseSettings.TimePerDivisionChoices;
 
         private readonly DeviceController _controller;
         private readonly RelayCommand _up;
@@ -58,8 +58,7 @@ namespace Velbebex.ViewModels.Toolbars
                 return;
             Timebase.TimePerDivision = Steps[index.Value];
             // The samples within the device's limits, as the timebase options set them.
-            var device = _controller.Device;
-            Timebase.Update(device?.TimeBase.RateLimits.High ?? double.MaxValue, device?.TimeBase.CountLimits.High ?? long.MaxValue);
+            _controller.UpdateTimebase();
             Invalidate();
             _up.NotifyCanExecuteChanged();
             _down.NotifyCanExecuteChanged();
