@@ -10,7 +10,7 @@ namespace Velbebex.Helpers.Triggers
     /// </summary>
     public static class TriggerLocalisations
     {
-        private static Localizer Localizer => VelbebexIoC.Default.IsRegistered<Localizer>() ? VelbebexIoC.Default.Resolve<Localizer>() : new Localizer();
+        private static Localizer Localizer => VelbebexIoC.Default.Resolve<Localizer>();
 
         /// <summary>The label of the direction field of a trigger type: the edge, the window's crossing, or the pulse's polarity.</summary>
         public static string DirectionLabelConverter(object value)
