@@ -53,7 +53,7 @@ namespace Velbebex.ViewModels.WaveformNavigator
 
         /// <summary>A thumbnail a buffer of the capture, oldest first.</summary>
         /// <remarks>The view model tells its changes on the main thread already, so the collection needs no synchronizer.</remarks>
-        public SynchronizedObservableCollection<WaveformNavigatorThumbnailViewModel> Buffers { get; } = new SynchronizedObservableCollection<WaveformNavigatorThumbnailViewModel>(null);
+        public SynchronizedObservableCollection<WaveformNavigatorThumbnailViewModel> Buffers { get; } = new SynchronizedObservableCollection<WaveformNavigatorThumbnailViewModel>();
 
         public int TotalBufferNumber => Buffers.Count;
 

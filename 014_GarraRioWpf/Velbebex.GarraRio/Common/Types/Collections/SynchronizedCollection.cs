@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using Velbebex.MVVM.Interfaces;
 
 namespace Velbebex.Common.Types.Collections
 {
@@ -14,42 +13,10 @@ namespace Velbebex.Common.Types.Collections
     }
 
     /// <summary>
-    /// A list whose changes, wherever they are made, are told on the main thread through the
-    /// synchronizer (at once when there is none).
+    /// The list behind an <see cref="ISynchronizedCollection{T}"/>: its owner changes it on the main thread
+    /// (the waveform navigator observes its buffers there), so its changes are told where they are made.
     /// </summary>
     public class SynchronizedObservableCollection<T> : ObservableCollection<T>, ISynchronizedCollection<T>
     {
-        private readonly ISynchronizer _synchronizer;
-
-        public SynchronizedObservableCollection(ISynchronizer synchronizer)
-        {
-            _synchronizer = synchronizer;
-        }
-
-        /// <inheritdoc />
-        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
-        {
-            if (_synchronizer == null)
-            {
-                base.OnCollectionChanged(e);
-            }
-            else
-            {
-                _synchronizer.InvokeOnMainThread(() => base.OnCollectionChanged(e));
-            }
-        }
-
-        /// <inheritdoc />
-        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
-        {
-            if (_synchronizer == null)
-            {
-                base.OnPropertyChanged(e);
-            }
-            else
-            {
-                _synchronizer.InvokeOnMainThread(() => base.OnPropertyChanged(e));
-            }
-        }
     }
 }
