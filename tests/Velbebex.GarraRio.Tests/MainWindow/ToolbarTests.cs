@@ -135,6 +135,9 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 Assert.Equal(2e-4, main.Model.Timebase.TimePerDivision, 12);
                 Assert.Equal(main.Model.Timebase.MaximumSamples / 2e-3, main.Model.Timebase.SampleRate, 6);
                 Assert.Equal("200 \u00B5s/div", timebase.TimebaseText);
+                main.Model.Timebase.TimePerDivision = 2e-6;
+                timebase.Down.Execute(null);
+                Assert.Equal("1.00 \u00B5s/div", timebase.TimebaseText);
                 main.Model.Timebase.TimePerDivision = 5000;
                 Assert.False(timebase.Up.CanExecute(null));
 

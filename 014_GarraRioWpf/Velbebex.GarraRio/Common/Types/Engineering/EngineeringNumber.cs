@@ -24,26 +24,21 @@ namespace Velbebex.Common.Types.Engineering
         /// <param name="useThousandSeparator">Whether digits are grouped in thousands.</param>
         public string ToString(int significantFigures, bool showUnit, bool useThousandSeparator)
         {
-            double value = Value;
-            int index = 4;
-            if ((Unit?.UsePrefixes ?? false) && value != 0 && !double.IsNaN(value) && !double.IsInfinity(value))
-            {
-                index = Math.Max(0, Math.Min(Prefixes.Length - 1, 4 + (int)Math.Floor(Math.Log10(Math.Abs(value)) / 3)));
-                value /= Math.Pow(1000, index - 4);
-            }
-
-            int integerDigits = value == 0 || double.IsNaN(value) || double.IsInfinity(value) ? 1 : Math.Max(1, (int)Math.Floor(Math.Log10(Math.Abs(value))) + 1);
-            int decimals = Math.Max(0, significantFigures - integerDigits);
+            double value = Scale(scaled => Math.Max(0, significantFigures - IntegerDigits(scaled)), out string prefix, out int decimals);
             string number = value.ToString((useThousandSeparator ? "N" : "F") + decimals, CultureInfo.CurrentCulture);
-            return showUnit && Unit != null ? number + " " + Prefixes[index] + Unit.Symbol : number;
+            return showUnit && Unit != null ? number + " " + prefix + Unit.Symbol : number;
         }
+
+        private static int IntegerDigits(double value) =>
+            value == 0 || double.IsNaN(value) || double.IsInfinity(value) ? 1 : Math.Max(1, (int)Math.Floor(Math.Log10(Math.Abs(value))) + 1);
 
         /// <summary>
         /// The power of ten of the number's SI prefix (e.g. -3 for 12 ms, 0 for 5 s, 3 for 20 kS);
-        /// numbers with the same magnitude share a prefix.
+        /// numbers with the same magnitude share a prefix. The logarithm is rounded within a float's precision, so
+        /// that 1 µs, held as 0.99999997e-6, is of the magnitude -6.
         /// </summary>
         public int EngineeringMagnitude =>
-            Value == 0 || double.IsNaN(Value) || double.IsInfinity(Value) ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(Value)) / 3 + 1e-9) * 3;
+            Value == 0 || double.IsNaN(Value) || double.IsInfinity(Value) ? 0 : (int)Math.Floor(Math.Round(Math.Log10(Math.Abs(Value)), 6) / 3) * 3;
 
         /// <summary>
         /// The key of the number's prefixed unit among the program's strings, e.g. "ms"; the key is
