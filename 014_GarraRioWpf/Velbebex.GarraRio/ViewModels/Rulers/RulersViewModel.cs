@@ -190,7 +190,7 @@ namespace Velbebex.ViewModels.Rulers
             if (samples == null || samples.Length == 0)
                 return null;
             var position = time / buffer.SampleInterval + buffer.TriggerIndex;
-            if (position < 0 || position > samples.Length - 1)
+            if (!(position >= 0 && position <= samples.Length - 1))
                 return null;
             var before = (int)Math.Floor(position);
             var after = Math.Min(samples.Length - 1, before + 1);
