@@ -179,9 +179,8 @@ uint32_t PDUModuleDisconnect(uint32_t hMod)
 }
 
 /* pResourceData: bus type, protocol, pin count and pins; only ISO 15765 on the CAN bus (ids 1, 1) exists. */
-uint32_t PDUCreateComLogicalLink(uint32_t hMod, const uint32_t *resourceData, uint32_t resourceId, void *cllTag, uint32_t *hCll, void *flags)
+static uint32_t create_link(uint32_t hMod, const uint32_t *resourceData, uint32_t resourceId, uint32_t *hCll)
 {
-    (void)cllTag; (void)flags;
     if (!constructed)
         return PDU_ERR_PDUAPI_NOT_CONSTRUCTED;
     if (hMod != MODULE || !module_connected)
@@ -199,6 +198,29 @@ uint32_t PDUCreateComLogicalLink(uint32_t hMod, const uint32_t *resourceData, ui
         }
     return PDU_ERR_FCT_FAILED;
 }
+
+#if defined(__x86_64__)
+/* 020 passes the resource data (flags, length, count, pointer: 24 bytes) by value, which Windows x64 and
+ * AArch64 pass as a pointer to a copy, but System V x86-64 passes on the stack, after the other arguments
+ * have taken the registers. So there the call that names no resource (id 0xFFFFFFFE) comes as (hMod,
+ * resourceId, cllTag, hCll, flags) with the data on the stack; the one that names a resource passes a
+ * null pointer in the data's place, as declared below for the other machines. */
+typedef struct { uint32_t flags, length, count; void *pins; } RESOURCE_DATA;
+
+uint32_t PDUCreateComLogicalLink(uint32_t hMod, uintptr_t a2, uintptr_t a3, uintptr_t a4, uintptr_t a5, uintptr_t a6, RESOURCE_DATA data)
+{
+    (void)a6;
+    if ((uint32_t)a2 == 0xFFFFFFFEu)
+        return create_link(hMod, &data.flags, (uint32_t)a2, (uint32_t *)a4);
+    return create_link(hMod, (const uint32_t *)a2, (uint32_t)a3, (uint32_t *)a5);
+}
+#else
+uint32_t PDUCreateComLogicalLink(uint32_t hMod, const uint32_t *resourceData, uint32_t resourceId, void *cllTag, uint32_t *hCll, void *flags)
+{
+    (void)cllTag; (void)flags;
+    return create_link(hMod, resourceData, resourceId, hCll);
+}
+#endif
 
 uint32_t PDUDestroyComLogicalLink(uint32_t hMod, uint32_t hCll)
 {
