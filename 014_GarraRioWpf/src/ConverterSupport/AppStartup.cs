@@ -49,6 +49,7 @@ using Velbebex.ViewModels.Services.Lifetime;
 using Velbebex.ViewModels.Settings.Shortcuts;
 using Velbebex.ViewModels.SetupByChannelLabel;
 using Velbebex.ViewModels.SetupWizard.TestSelection;
+using Velbebex.ViewModels.SetupWizard.Warnings;
 using Velbebex.ViewModels.Toolbars;
 using Velbebex.ViewModels.VehicleDetails;
 using GarraRio.Wpf.Actions.ActionCallbacks.Options.ExportDecoder;
@@ -70,6 +71,7 @@ using GarraRio.Wpf.SerialDecoding.Wizard.Configuration.AdvancedOptions;
 using GarraRio.Wpf.Settings.Shortcuts;
 using GarraRio.Wpf.SetupByChannelLabel;
 using GarraRio.Wpf.SetupWizard.TestSelection;
+using GarraRio.Wpf.SetupWizard.Warnings;
 using GarraRio.Wpf.Toolbars;
 using GarraRio.Wpf.VehicleDetails;
 
@@ -207,6 +209,9 @@ namespace ConverterSupport
             model.Register<MeasurementEditSettingsViewModel, MeasurementEditSettingsView>();
             model.Register<UpdateDialogViewModel, UpdateDialogView>();
             model.Register<SetupWizardChannelSettingsViewModel, SetupWizardChannelSettingsView>();
+            model.Register<SetupWizardSelectTestViewModel, SetupWizardSelectTestView>();
+            model.Register<SetupWizardWarningsViewModel, SetupWizardWarningsView>();
+            model.Register<AboutBoxViewModel, AboutBoxView>();
             model.Register<FailureLimitsViewModel, FailureLimitsView>();
             model.Register<ExportDecoderCallbackSourcesViewModel, ExportDecoderCallbackSourcesView>();
             model.Register<ShortcutsCategoryViewModel, ShortcutsCategoryView>();

@@ -8,10 +8,12 @@ namespace ConverterSupport
     using Velbebex.Common.Types.Events;
     using NorleFen.UI;
     using Velbebex.MVVM.Base;
+    using Velbebex.MVVM.IoC;
     using Velbebex.MVVM.ViewLocation;
     using Velbebex.Services.Dialogs;
     using Velbebex.Services.EventPublishers;
     using Velbebex.ViewModels.Dialogs;
+    using Velbebex.ViewModels.MainWindow;
 
     /// <summary>
     /// The Dialog service which will show modal/blocking ViewModels by
@@ -165,11 +167,11 @@ namespace ConverterSupport
             else
             {
                 dialog = this.ViewLocator.CreateView(viewModel.GetType(), viewModel);
-                // A view that is not a window cannot be shown non-blocking, so the view model is
-                // disposed here because nothing else will dispose it.
+                // A view that is not a window (a user control such as the usage-statistics consent)
+                // is shown in the main window's lightbox, which closes when the view model ends.
                 if (!(dialog is Window openDialog))
                 {
-                    viewModel.Dispose();
+                    this.Synchronizer.InvokeOnMainThread(() => VelbebexIoC.Default.Resolve<MainWindowViewModel>().ShowLightbox(viewModel));
                     return;
                 }
 

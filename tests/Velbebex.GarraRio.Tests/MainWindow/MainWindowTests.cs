@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Velbebex.Common.Types.Events;
-using Velbebex.MVVM.Base;
 using Velbebex.MVVM.IoC;
 using Velbebex.Services.Layouts;
 using Velbebex.Services.Viewports;
@@ -19,30 +18,33 @@ namespace Velbebex.GarraRio.Tests.MainWindow
     /// </summary>
     public class MainWindowTests
     {
-        private sealed class DialogViewModel : ViewModelBase
-        {
-        }
-
         [Fact]
-        public void TheLightbox_ShowsADialogOverTheWindow_AndTellsTheWindowsWhenItOpensAndCloses()
+        public void TheLightbox_ShowsAToolsDialogOverTheWindow_ClosingItEndsTheDialog_AndADialogThatEndsClosesIt()
         {
             using (var main = new MainWindowUnderTest())
             {
                 var events = new List<object>();
                 main.Events.GetEvent<LightboxOpeningEvent>().Subscribe(events.Add);
                 main.Events.GetEvent<LightboxClosingEvent>().Subscribe(events.Add);
-                var first = new DialogViewModel();
-                var second = new DialogViewModel();
+                void Press(string key) => main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);
 
-                main.ViewModel.ShowLightbox(first);
-                main.ViewModel.ShowLightbox(second);
+                Press("About");
+                Assert.IsType<Velbebex.ViewModels.Dialogs.AboutBoxViewModel>(main.ViewModel.LightboxContent);
+                Press("SetupWizard");
+                var wizard = Assert.IsType<Velbebex.ViewModels.Dialogs.GuidedFlow.TabbedLightboxViewModel>(main.ViewModel.LightboxContent);
+                Assert.Equal(new[] { "Select a test", "Channel settings", "Warnings" }, wizard.Steps.Select(step => step.Title));
+                main.ViewModel.CloseLightbox.Execute(null);
+                main.ViewModel.CloseLightbox.Execute(null);
+                Assert.False(main.ViewModel.IsLightboxOpen);
+                Assert.True(wizard.IsDisposed);
+
+                Press("SetupByChannelLabel");
                 Assert.True(main.ViewModel.IsLightboxOpen);
-                Assert.Same(second, main.ViewModel.LightboxContent);
-                main.ViewModel.CloseLightbox.Execute(null);
-                main.ViewModel.CloseLightbox.Execute(null);
+                ((Velbebex.ViewModels.SetupByChannelLabel.SetupByChannelLabelViewModel)main.ViewModel.LightboxContent).CancelCommand.Execute(null);
 
                 Assert.False(main.ViewModel.IsLightboxOpen);
-                Assert.Collection(events, e => Assert.IsType<LightboxOpeningEvent>(e), e => Assert.IsType<LightboxClosingEvent>(e));
+                Assert.Collection(events, e => Assert.IsType<LightboxOpeningEvent>(e), e => Assert.IsType<LightboxClosingEvent>(e),
+                    e => Assert.IsType<LightboxOpeningEvent>(e), e => Assert.IsType<LightboxClosingEvent>(e));
             }
         }
 

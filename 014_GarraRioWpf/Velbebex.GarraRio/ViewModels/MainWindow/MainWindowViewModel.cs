@@ -63,7 +63,7 @@ namespace Velbebex.ViewModels.MainWindow
                 tool.Pressed += OnToolPressed;
 
             OpenFileCommand = new RelayCommand<string>(OpenFile);
-            CloseLightbox = new RelayCommand(HideLightbox);
+            CloseLightbox = new RelayCommand(() => LightboxContent?.Dispose());
             EnterFullscreen = new RelayCommand(() => IsFullscreen = true);
             ExitFullscreenCommand = new RelayCommand(ExitFullscreen);
             EventHandler runningChanged = (sender, e) => scheduler.Schedule(() => RaisePropertyChanged(nameof(ToolboxCurrentlyBusy)));
@@ -120,18 +120,23 @@ namespace Velbebex.ViewModels.MainWindow
 
         public bool IsLightboxOpen => LightboxContent != null;
 
-        /// <summary>Closes the lightbox.</summary>
+        /// <summary>Closes the lightbox: its dialog ends unanswered.</summary>
         public ICommand CloseLightbox { get; }
 
         /// <summary>
-        /// Shows <paramref name="content"/> in the lightbox over the window, in place of what it showed; the
-        /// windows that listen for it (the main window, the viewport windows) keep their input from the user
-        /// until it closes.
+        /// Shows <paramref name="content"/> in the lightbox over the window, in place of what it showed, until
+        /// the dialog ends (is disposed); the windows that listen for it (the main window, the viewport windows)
+        /// keep their input from the user until it closes.
         /// </summary>
         public void ShowLightbox(ViewModelBase content)
         {
             var wasOpen = IsLightboxOpen;
             LightboxContent = content;
+            content.WhenDisposing.Subscribe(_ =>
+            {
+                if (LightboxContent == content)
+                    HideLightbox();
+            });
             if (!wasOpen)
                 _eventPublisher.Publish(new LightboxOpeningEvent());
         }

@@ -18,6 +18,11 @@ namespace Velbebex.ViewModels.Dialogs.GuidedFlow
         public string TitleResourceId { get; }
 
         /// <summary>
+        /// The step's title, as its tab shows it.
+        /// </summary>
+        public string Title => Velbebex.Resources.ResourceProvider.GetResourceString(TitleResourceId);
+
+        /// <summary>
         /// Whether the user has given what the step asks, so that the flow may go past it.
         /// </summary>
         public virtual bool IsComplete => true;
