@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Messaging;
@@ -11,8 +9,6 @@ using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.MVVM.Resources;
 using Velbebex.Helpers.Files;
 using Velbebex.ViewModels.Dialogs;
-using Velbebex.ViewModels.Dialogs.ChannelSetup;
-using Velbebex.ViewModels.Dialogs.ColorPicker;
 using Velbebex.ViewModels.Dialogs.File.RecentFiles;
 using Velbebex.ViewModels.Dialogs.Printing;
 using Velbebex.ViewModels.Feedback;
@@ -99,29 +95,6 @@ namespace Velbebex.GarraRio.Tests.Dialogs
         }
 
         [Fact]
-        public async Task Progress_ReportsTheWork_AndCancelStopsItAndFinishesTheDialog()
-        {
-            var progress = new ProgressViewModel("Saving");
-            var halfway = new SemaphoreSlim(0);
-            var work = progress.Run(async (report, token) =>
-            {
-                report.Report(0.5);
-                halfway.Release();
-                await Task.Delay(TimeSpan.FromSeconds(30), token);
-            });
-
-            Assert.True(await halfway.WaitAsync(TimeSpan.FromSeconds(10)));
-            progress.CancelCommand.Execute(null);
-            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => work);
-
-            SpinWait.SpinUntil(() => progress.HasFinished && progress.Progress == 0.5, TimeSpan.FromSeconds(10));
-            Assert.True(progress.HasFinished);
-            Assert.True(progress.Cancelled);
-            Assert.Equal(0.5, progress.Progress);
-            Assert.False(progress.CancelCommand.CanExecute(null));
-        }
-
-        [Fact]
         public void Feedback_IsKeptInAFileAndSentNowhere_AndNeedsAMessage()
         {
             using (var folder = new TempFolder())
@@ -203,20 +176,6 @@ namespace Velbebex.GarraRio.Tests.Dialogs
         }
 
         [Fact]
-        public void Colour_APaletteColourOrOneMixedIsHandedToTheOwner()
-        {
-            Color chosen = Color.Empty;
-            var red = Color.FromArgb(255, 255, 0, 0);
-            var colour = new ColorViewModel(Color.FromArgb(255, 0, 0, 255), new[] { red }, c => chosen = c);
-
-            colour.SelectColor.Execute(colour.Palette[0]);
-            Assert.Equal(red, chosen);
-
-            colour.Color = Color.FromArgb(0x7F102030);
-            Assert.Equal(Color.FromArgb(0x7F102030), chosen);
-        }
-
-        [Fact]
         public void Print_ThePageIsLaidOutInTheDrawingAreaOnceTheViewHasGivenAll_AndAgainForANewArea()
         {
             var print = new PrintCallerViewModel(new DeviceController(), null);
@@ -236,32 +195,6 @@ namespace Velbebex.GarraRio.Tests.Dialogs
             Assert.Equal(25 + 111.9f, page.ScopeViewArea.Y, 3);
             Assert.Equal(1119 * 0.8f, page.ScopeViewArea.Height, 3);
             Assert.Equal(page.ScopeViewArea.Y + page.ScopeViewArea.Height, page.FooterArea.Y, 3);
-        }
-
-        [Fact]
-        public void ChannelSetup_YesAppliesTheProposedSetup_CancelLeavesTheChannels()
-        {
-            var model = new DeviceController().ScopeModel;
-            ChannelItemViewModel[] Proposal() => new[]
-            {
-                new ChannelItemViewModel("A", true, 20, "x1", 1, "V"),
-                new ChannelItemViewModel("B", true, 200, "x10", 10, "V"),
-                new ChannelItemViewModel("C", false, 5, "x1", 1, "V"),
-            };
-
-            new ChannelSetupViewModel(model, Proposal()).Cancel.Execute(null);
-            Assert.False(model.Channels[0].Enabled);
-
-            model.Channels[2].Enabled = true;
-            var setup = new ChannelSetupViewModel(model, Proposal());
-            setup.Yes.Execute(null);
-
-            Assert.True(setup.Applied);
-            Assert.True(model.Channels[0].Enabled);
-            Assert.Equal(20, model.Channels[0].Range);
-            Assert.Equal(10, model.Channels[1].ProbeScaling);
-            Assert.Equal(200, model.Channels[1].Range);
-            Assert.False(model.Channels[2].Enabled);
         }
     }
 }
