@@ -3,6 +3,7 @@ using System.IO;
 using Velbebex.MVVM.Resources;
 using Velbebex.Services.Themes;
 using Velbebex.ViewModels.Settings;
+using Velbebex.ViewModels.Settings.Shortcuts;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.Settings
@@ -70,6 +71,37 @@ namespace Velbebex.GarraRio.Tests.Settings
             {
                 layout.PanelsPositionChanged -= moves.Add;
                 layout.PanelsPosition = before;
+            }
+        }
+
+        [Fact]
+        public void Shortcuts_ACombinationStartsOneActionOnly_AndTheUsersAreKeptForTheNextStart()
+        {
+            using (var folder = new TempFolder())
+            {
+                var definitions = new[]
+                {
+                    new ShortcutDefinition("Capture", "StartStop", "Space"),
+                    new ShortcutDefinition("Capture", "SingleCapture", "Ctrl+Space"),
+                    new ShortcutDefinition("File", "Save", "Ctrl+S"),
+                };
+                var shortcuts = new ShortcutsSettingsViewModel(new SettingsStore(folder.File("GarraRio.Settings")), definitions);
+                var save = shortcuts.Categories[1].Items[0];
+
+                save.KeyCombination = "Space";
+                Assert.True(save.HasConflict);
+                Assert.Equal("Ctrl+S", save.KeyCombination);
+
+                save.KeyCombination = "Ctrl+Shift+S";
+                Assert.False(save.HasConflict);
+                Assert.Equal("Save", shortcuts.FindAction("Ctrl+Shift+S"));
+                Assert.Null(shortcuts.FindAction("Ctrl+S"));
+
+                var nextStart = new ShortcutsSettingsViewModel(new SettingsStore(folder.File("GarraRio.Settings")), definitions);
+                Assert.Equal("Save", nextStart.FindAction("Ctrl+Shift+S"));
+
+                nextStart.ResetCommand.Execute(null);
+                Assert.Equal("Save", new ShortcutsSettingsViewModel(new SettingsStore(folder.File("GarraRio.Settings")), definitions).FindAction("Ctrl+S"));
             }
         }
     }
