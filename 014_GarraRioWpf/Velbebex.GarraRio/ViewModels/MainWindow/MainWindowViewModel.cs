@@ -269,6 +269,9 @@ namespace Velbebex.ViewModels.MainWindow
                 case DeepMeasureToolsPanelViewModel _:
                     OptionsPanel.Show(new DeepMeasureOptionsPanelViewModel());
                     break;
+                case SerialDecodingToolsPanelViewModel _:
+                    OptionsPanel.Show(new SerialDecodingOptionsPanelViewModel());
+                    break;
                 case ActionsToolsPanelViewModel _:
                     OptionsPanel.Show(new ActionOptionsPanelViewModel());
                     break;

@@ -8,6 +8,7 @@ using Velbebex.ViewModels.DeepMeasure;
 using Velbebex.ViewModels.MathsChannels;
 using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.ReferenceWaveforms;
+using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.SignalGenerator;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
@@ -67,6 +68,17 @@ namespace Velbebex.ViewModels.OptionsPanel
         public SignalGeneratorOptionsPanelViewModel()
         {
             Options = VelbebexIoC.Default.Resolve<SignalGeneratorGroupViewModel>();
+        }
+    }
+
+    /// <summary>
+    /// The serial-decoding wizard, opened from the Serial Decoding tool.
+    /// </summary>
+    public sealed partial class SerialDecodingOptionsPanelViewModel : OptionsPanelViewModelBase
+    {
+        public SerialDecodingOptionsPanelViewModel()
+        {
+            Options = VelbebexIoC.Default.Resolve<SerialDecodingWizardViewModel>();
         }
     }
 

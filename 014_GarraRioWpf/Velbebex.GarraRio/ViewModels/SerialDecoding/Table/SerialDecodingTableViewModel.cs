@@ -15,6 +15,7 @@ using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.GarraRio.Reactive.SerialDecoding.Table;
 using Velbebex.Helpers.SerialDecoding;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.SerialDecoding.Table.Controls.Fields;
 using Velbebex.ViewModels.SerialDecoding.Table.Controls.Filter;
 
@@ -57,6 +58,9 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             _backend = tables.GetOrCreateTableBackend(MemberId);
             _backend.UpdateColumns(columns);
             ShouldDispose(_backend.RequestsSender.SortingChanged.Subscribe(request => Sort(request.ColumnIndex, request.Direction)));
+            EventHandler captured = (sender, e) => AreaSynchronizer.OnMainThread(Refresh);
+            scope.WaveformChanged += captured;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => scope.WaveformChanged -= captured));
             Refresh();
         }
 
@@ -103,9 +107,10 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         public IReadOnlyList<ITableRow> Rows { get; private set; } = new ITableRow[0];
 
         /// <summary>
-        /// Decodes the newest buffer of the capture the scope shows; no packets without a capture.
+        /// Decodes the newest buffer of the capture the scope shows; no packets without a capture. Runs again as
+        /// each capture arrives and each file is loaded.
         /// </summary>
-        public void Refresh()
+        private void Refresh()
         {
             var buffer = _scope.Waveform?.LatestBuffer;
             _packets = buffer == null ? new List<DecodedPacket>() : Decoder.Decode(buffer);

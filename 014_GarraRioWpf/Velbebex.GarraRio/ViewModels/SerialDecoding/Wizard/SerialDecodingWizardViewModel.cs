@@ -11,6 +11,9 @@ using Velbebex.GarraRio;
 using Velbebex.GarraRio.ProtocolDecoderPlugins;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.SerialDecoding.Table;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Decoders;
@@ -37,6 +40,8 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
             Decoders = new SerialDecodingDecodersViewModel(plugins);
             ShouldDispose(Decoders.AttachMethodUp(() => Decoders.SelectedDecoder, decoder => Configure(decoder, null)));
             _finish = new RelayCommand(() => AddDecoder(), () => Configuration != null);
+            OpenTemplateFile = new RelayCommand(() => VelbebexIoC.Default.Resolve<IDialogService>().ShowModal(
+                new OpenTemplateFileDialogViewModel(paths => OpenTemplate(paths.Single()))));
         }
 
         public SerialDecodingDecodersViewModel Decoders { get; }
@@ -63,6 +68,9 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
         {
             Configuration.Settings.Save(path);
         }
+
+        /// <summary>Asks for a template in the template dialog, and opens the one chosen.</summary>
+        public ICommand OpenTemplateFile { get; }
 
         /// <summary>
         /// Opens a template: its decoder is chosen and set up as the template says.

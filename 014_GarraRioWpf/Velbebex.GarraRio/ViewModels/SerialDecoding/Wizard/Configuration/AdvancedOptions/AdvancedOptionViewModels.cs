@@ -139,17 +139,24 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOption
         }
     }
 
-    /// <summary>A choice among many, picked from a list.</summary>
+    /// <summary>A choice among many, picked from a list of those holding the characters typed.</summary>
     public sealed partial class LongEnumAdvancedOptionViewModel : EnumAdvancedOptionViewModelBase
     {
         public LongEnumAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings,
             IReadOnlyList<KeyValuePair<string, string>> choices, string defaultValue, Action<string> chosen = null)
             : base(header, key, settings, choices, defaultValue, chosen)
         {
+            ShouldDispose(Characters.AttachMethodUp(() => Characters.CharacterInput, typed => RaisePropertyChanged(nameof(Matches))));
         }
+
+        /// <summary>The characters typed to find a choice.</summary>
+        public CharactersAdvancedOptionViewModel Characters { get; } = new CharactersAdvancedOptionViewModel();
+
+        /// <summary>The choices whose text holds the characters typed (ignoring case); all while none are.</summary>
+        public IReadOnlyList<string> Matches => Choices.Where(choice => choice.IndexOf(Characters.CharacterInput ?? string.Empty, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
     }
 
-    /// <summary>Text typed in, with the caret and selection the characters view keeps.</summary>
+    /// <summary>Text typed in (a long choice's search), with the caret and selection the characters view keeps.</summary>
     public sealed partial class CharactersAdvancedOptionViewModel : ViewModelBase
     {
         private string _characterInput;
