@@ -7,6 +7,12 @@ using Velbebex.Common.Types.DataPresentation;
 using Velbebex.Common.Types;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.GarraRio.Tests.Dialogs;
+using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.File;
+using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.SerialDecoding.Table;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
@@ -19,7 +25,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
 {
     /// <summary>
     /// Serial decoding through its view models: a decoder chosen among the plug-ins in the output folder, set up
-    /// in the wizard, decodes the capture the scope model shows into its table.
+    /// in the wizard the Serial Decoding tool opens, decodes the capture the scope model shows into its table.
     /// </summary>
     public class SerialDecodingTests : IDisposable
     {
@@ -27,6 +33,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         private const double Interval = 0.2e-6;
 
         private readonly Tables _tables = new Tables();
+        private readonly DialogServiceStandIn _dialogs = new DialogServiceStandIn();
         private readonly TempFolder _folder = new TempFolder();
 
         public SerialDecodingTests()
@@ -40,36 +47,41 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         [Fact]
-        public void ADecoderChosenAndSetUpInTheWizard_TablesThePacketsOfTheCapture_ThroughItsFilter()
+        public void TheSerialDecodingTool_OpensTheWizard_WhoseDecodersTableEachCaptureThatArrives_ThroughTheirFilters()
         {
             var uart = Line(UartFrame('H') + "11" + UartFrame('i') + "11" + UartFrame('!') + "11", 100, 3.3, 0);
             var can = Line(CanFrame(0x123, false, false, new byte[] { 0xDE, 0xAD }) + CanFrame(0x12345678, true, false, new byte[] { 0x01 })
                            + CanFrame(0x456, false, true, new byte[0]), 10, 2.5, 3.5);
-            var wizard = Wizard(ScopeShowing(uart, can));
+            using (var main = MainWindow())
+            {
+                var wizard = PressTheTool(main);
+                var configuration = Choose(wizard, "RS232/UART");
+                Assert.Equal("A", configuration.Inputs.Single().Source);
+                configuration.Inputs[0].Threshold = 1.5;
+                Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+                wizard.Finish.Execute(null);
+                configuration = Choose(wizard, "CAN High");
+                configuration.Inputs[0].DataSources.Single(source => source.Name == "B").Choose.Execute(null);
+                wizard.Finish.Execute(null);
+                var uartTable = wizard.Tables[0];
+                Assert.Empty(uartTable.Rows);
 
-            var configuration = Choose(wizard, "RS232/UART");
-            Assert.Equal("A", configuration.Inputs.Single().Source);
-            configuration.Inputs[0].Threshold = 1.5;
-            Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
-            wizard.Finish.Execute(null);
-            configuration = Choose(wizard, "CAN High");
-            configuration.Inputs[0].DataSources.Single(source => source.Name == "B").Choose.Execute(null);
-            wizard.Finish.Execute(null);
+                main.Model.AddBuffer(Buffer(uart, can));
 
-            var uartTable = wizard.Tables[0];
-            Assert.Equal(new[] { "Start time (s)", "Packet", "Start Bit", "Data bytes", "Parity Bits", "Stop Bits", "Error" }, uartTable.Fields.Fields.Select(field => field.Name));
-            Assert.Equal(new[] { "0x48", "0x69", "0x21" }, Cells(uartTable, "Data bytes"));
-            // What the table's view shows: the rows its backend has.
-            Assert.Equal(uartTable.Rows, _tables.Backend(uartTable.MemberId).Rows);
-            uartTable.DisplayType = "ASCII";
-            AddFilter(uartTable, "Data bytes", ComparisonKind.NotEqual, "i");
-            Assert.Equal(new[] { "H", "!" }, Cells(uartTable, "Data bytes"));
+                Assert.Equal(new[] { "Start time (s)", "Packet", "Start Bit", "Data bytes", "Parity Bits", "Stop Bits", "Error" }, uartTable.Fields.Fields.Select(field => field.Name));
+                Assert.Equal(new[] { "0x48", "0x69", "0x21" }, Cells(uartTable, "Data bytes"));
+                // What the table's view shows: the rows its backend has.
+                Assert.Equal(uartTable.Rows, _tables.Backend(uartTable.MemberId).Rows);
+                uartTable.DisplayType = "ASCII";
+                AddFilter(uartTable, "Data bytes", ComparisonKind.NotEqual, "i");
+                Assert.Equal(new[] { "H", "!" }, Cells(uartTable, "Data bytes"));
 
-            var canTable = wizard.Tables[1];
-            Assert.Equal(new[] { "Data", "Extended Data", "Remote" }, Cells(canTable, "Packet"));
-            AddFilter(canTable, "ID", ComparisonKind.GreaterThan, "0x400");
-            Assert.Equal(new[] { "Extended Data", "Remote" }, Cells(canTable, "Packet"));
-            Assert.Equal(new[] { "0x48D", "0x456" }, Cells(canTable, "ID"));
+                var canTable = wizard.Tables[1];
+                Assert.Equal(new[] { "Data", "Extended Data", "Remote" }, Cells(canTable, "Packet"));
+                AddFilter(canTable, "ID", ComparisonKind.GreaterThan, "0x400");
+                Assert.Equal(new[] { "Extended Data", "Remote" }, Cells(canTable, "Packet"));
+                Assert.Equal(new[] { "0x48D", "0x456" }, Cells(canTable, "ID"));
+            }
         }
 
         [Fact]
@@ -120,35 +132,44 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         [Fact]
-        public void ADecoderSetUpSavedAsATemplate_OpensAgainSetUpAlike()
+        public void ADecoderSetUpSavedAsATemplate_OpensAgainFromTheTemplateDialog_SetUpAlike()
         {
             // RS232 levels on B: a 1 is the low level, so the decoder is inverted; even parity, one parity bit.
             var rs232 = Line(UartFrame(0x41, "0") + "11" + UartFrame(0x43, "0") + "11", 100, -5, 5);
-            var scope = ScopeShowing(Line("1", 100, 0, 0), rs232);
-            var wizard = Wizard(scope);
-            var configuration = Choose(wizard, "RS232/UART");
-            configuration.Inputs[0].Source = "B";
-            configuration.Inputs[0].Threshold = 0;
-            Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
-            Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value = true;
-            Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value = 1;
-            Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice = "Even";
             var path = _folder.File("rs232" + SerialDecoderSettings.TemplateExtension);
-            wizard.SaveTemplate(path);
+            using (var main = MainWindow())
+            {
+                var configuration = Choose(PressTheTool(main), "RS232/UART");
+                configuration.Inputs[0].Source = "B";
+                configuration.Inputs[0].Threshold = 0;
+                Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+                Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value = true;
+                Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value = 1;
+                Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice = "Even";
+                main.ViewModel.SerialDecoding.SaveTemplate(path);
 
-            var opened = Wizard(scope);
-            opened.OpenTemplate(path);
-            configuration = opened.Configuration;
-            Assert.Equal("RS232/UART", opened.Decoders.SelectedDecoder.Name);
-            Assert.Equal("B", configuration.Inputs[0].Source);
-            Assert.Equal(0, configuration.Inputs[0].Threshold);
-            Assert.Equal(50000, Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value);
-            Assert.True(Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value);
-            Assert.Equal(1, Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value);
-            Assert.Equal("Even", Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice);
-            opened.Finish.Execute(null);
-            Assert.Equal(new[] { "0x41", "0x43" }, Cells(opened.Tables[0], "Data bytes"));
-            Assert.Equal(new[] { "", "Error: Even Parity" }, Cells(opened.Tables[0], "Error"));
+                main.Restart();
+                var opened = PressTheTool(main);
+                _dialogs.User = dialog =>
+                {
+                    var open = Assert.IsType<OpenTemplateFileDialogViewModel>(dialog);
+                    open.FilePath = path;
+                    open.Execute.Execute(null);
+                };
+                opened.OpenTemplateFile.Execute(null);
+                configuration = opened.Configuration;
+                Assert.Equal("RS232/UART", opened.Decoders.SelectedDecoder.Name);
+                Assert.Equal("B", configuration.Inputs[0].Source);
+                Assert.Equal(0, configuration.Inputs[0].Threshold);
+                Assert.Equal(50000, Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value);
+                Assert.True(Option<BoolAdvancedOptionViewModel>(configuration, "Invert").Value);
+                Assert.Equal(1, Option<IntegerAdvancedOptionViewModel>(configuration, "Parity bits").Value);
+                Assert.Equal("Even", Option<ShortEnumAdvancedOptionViewModel>(configuration, "Parity").SelectedChoice);
+                opened.Finish.Execute(null);
+                main.Model.AddBuffer(Buffer(Line("1", 100, 0, 0), rs232));
+                Assert.Equal(new[] { "0x41", "0x43" }, Cells(opened.Tables[0], "Data bytes"));
+                Assert.Equal(new[] { "", "Error: Even Parity" }, Cells(opened.Tables[0], "Error"));
+            }
         }
 
         [Fact]
@@ -234,17 +255,20 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return ("11" + bits).SelectMany(bit => Enumerable.Repeat(bit == '1' ? one : zero, samplesPerBit)).ToArray();
         }
 
-        /// <summary>
-        /// A scope model showing a capture of one buffer, a channel (A, B ...) a line, each held at its last level
-        /// to the length of the longest.
-        /// </summary>
+        /// <summary>A buffer of a channel (A, B ...) a line, each held at its last level to the length of the longest.</summary>
+        private static WaveformBuffer Buffer(params double[][] lines)
+        {
+            int length = lines.Max(line => line.Length);
+            var channels = lines.Select((line, i) => new ChannelSamples(((char)('A' + i)).ToString(), "V", line.Concat(Enumerable.Repeat(line.Last(), length - line.Length)).ToArray()));
+            return new WaveformBuffer(Interval, 0, channels.ToList());
+        }
+
+        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>.</summary>
         private static ScopeModel ScopeShowing(params double[][] lines)
         {
             var scope = new DeviceController().ScopeModel;
-            int length = lines.Max(line => line.Length);
-            var channels = lines.Select((line, i) => new ChannelSamples(((char)('A' + i)).ToString(), "V", line.Concat(Enumerable.Repeat(line.Last(), length - line.Length)).ToArray()));
             var waveform = new WaveformItem(scope.GetSettings(), 1);
-            waveform.Buffers.Add(new WaveformBuffer(Interval, 0, channels.ToList()));
+            waveform.Buffers.Add(Buffer(lines));
             scope.Waveform = waveform;
             return scope;
         }
@@ -252,6 +276,24 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         private SerialDecodingWizardViewModel Wizard(ScopeModel scope)
         {
             return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory), _tables);
+        }
+
+        /// <summary>The main window as the program makes it, with the tables' backends and the dialogs of the test's.</summary>
+        private MainWindowUnderTest MainWindow()
+        {
+            var main = new MainWindowUnderTest();
+            VelbebexIoC.Default.Register<ITableBackendStore, Tables>().Factory(type => _tables);
+            VelbebexIoC.Default.Register<IDialogService, DialogServiceStandIn>().Factory(type => _dialogs);
+            return main;
+        }
+
+        /// <summary>Presses the Serial Decoding tool: the options panel shows the main window's wizard.</summary>
+        private static SerialDecodingWizardViewModel PressTheTool(MainWindowUnderTest main)
+        {
+            main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "SerialDecoding").PressButton.Execute(null);
+            var panel = Assert.IsType<SerialDecodingOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
+            Assert.Same(main.ViewModel.SerialDecoding, panel.Options);
+            return main.ViewModel.SerialDecoding;
         }
 
         private static SerialDecodingConfigurationViewModel Choose(SerialDecodingWizardViewModel wizard, string decoder)
