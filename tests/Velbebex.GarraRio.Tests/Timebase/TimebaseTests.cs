@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using NorleFen.Timebase;
 using Velbebex.GarraRio.Reactive;
+using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Timebase;
 using Xunit;
 
@@ -14,11 +16,14 @@ namespace Velbebex.GarraRio.Tests.Timebase
         public void TheChoicesRunIn125Steps_AndTheTimebaseSetsTheCapturesSamples()
         {
             using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
             {
-                var controller = new DeviceController();
+                // The panel the timebase toolbar opens, over the controller the start makes.
+                var controller = main.Controller;
                 controller.ScopeModel.Channels[0].Enabled = true;
                 controller.Connect(scope.Device);
-                var options = new TimebaseOptionsViewModel(controller);
+                main.ViewModel.ToolbarTray.Timebase.ShowPanel.Execute(null);
+                var options = (TimebaseOptionsViewModel)((TimebaseOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
                 var choices = options.Collection.Choices;
 
                 // 1-2-5 steps, 10 ns to 5 ks a division.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using NorleFen.Timebase;
 using Velbebex.Common.Types.Engineering;
@@ -79,7 +80,9 @@ namespace Velbebex.ViewModels.Timebase
 
         public TimebaseCollectionConfigViewModel Collection { get; }
 
-        public IReadOnlyList<SampleMode> SampleModes { get; } = (SampleMode[])Enum.GetValues(typeof(SampleMode));
+        /// <summary>The ways the samples are set, by name, as the sample mode's buttons take them.</summary>
+        public ReadOnlyObservableCollection<string> SampleModes { get; } =
+            new ReadOnlyObservableCollection<string>(new ObservableCollection<string>(Enum.GetNames(typeof(SampleMode))));
 
         public SampleMode SampleMode
         {
