@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using GarraRio.ViewModels;
 using NorleFen.Triggers;
+using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.Triggers;
 using Xunit;
 
@@ -13,13 +15,16 @@ namespace Velbebex.GarraRio.Tests.Triggers
         public void TheSimpleTriggerReachesTheCapture_AndTheAdvancedDigitalAndLogicTriggersTheModel()
         {
             using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
             {
-                var controller = new DeviceController();
+                // The panel the trigger toolbar opens, over the controller the start makes.
+                var controller = main.Controller;
                 var model = controller.ScopeModel;
                 model.Channels[0].Enabled = true;
                 model.Channels[0].Range = 2;
                 model.Channels[1].Range = 1;
-                var trigger = new TriggerOptionsViewModel(controller);
+                main.ViewModel.ToolbarTray.TriggerOptions.ShowPanel.Execute(null);
+                var trigger = (TriggerOptionsViewModel)((TriggerOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
 
                 // Simple: A rising through 0.5 V; 3 V is outside A's ±2 V and is refused, as the device's channel refuses it.
                 trigger.Source = "A";
@@ -35,7 +40,7 @@ namespace Velbebex.GarraRio.Tests.Triggers
                 Assert.Equal(new[] { 0.0, 1.0 }, new[] { buffer.Channels[0].Samples[499], buffer.Channels[0].Samples[500] }.Select(v => Math.Round(v, 2)));
 
                 // Advanced: a window has its own directions and a second threshold; the device's level trigger does not take it.
-                trigger.Type = TriggerType.Window;
+                trigger.SelectType.Execute(TriggerType.Window);
                 Assert.Equal(new[] { ReactiveTriggerThresholdDirection.Enter, ReactiveTriggerThresholdDirection.Exit, ReactiveTriggerThresholdDirection.EnterOrExit }, trigger.Directions);
                 Assert.Equal(ReactiveTriggerThresholdDirection.Enter, model.Trigger.ThresholdDirection);
                 trigger.Level2 = -0.5;
@@ -48,7 +53,7 @@ namespace Velbebex.GarraRio.Tests.Triggers
                 Assert.Equal(new[] { 1.0, -0.5 }, new[] { model.Trigger.Level, model.Trigger.Level2 });
 
                 // Digital: D3 rising, D0 low (a toggle on from don't care); a letter that is no condition is refused.
-                trigger.Type = TriggerType.Digital;
+                trigger.SelectType.Execute(TriggerType.Digital);
                 trigger.Digital.Entries[3].Text = "r";
                 trigger.Digital.Entries[0].Toggle.Execute(null);
                 Assert.Throws<ArgumentException>(() => trigger.Digital.Entries[1].Text = "Q");
@@ -56,7 +61,7 @@ namespace Velbebex.GarraRio.Tests.Triggers
                     model.Trigger.DigitalConditions.Take(4).ToArray());
 
                 // Logic: B low, NOR-ed.
-                trigger.Type = TriggerType.Logic;
+                trigger.SelectType.Execute(TriggerType.Logic);
                 trigger.Logic.Sources[1].Include.Execute(null);
                 trigger.Logic.IncludedSources.Single().Direction = "Low";
                 trigger.Logic.Gate = LogicTriggerGate.Nor;
@@ -64,7 +69,7 @@ namespace Velbebex.GarraRio.Tests.Triggers
                 Assert.Equal(new[] { "B" }, model.Trigger.LogicSources.Keys);
 
                 // Back to the simple edge: the device triggers again, except in mode None.
-                trigger.Type = TriggerType.SimpleEdge;
+                trigger.SelectType.Execute(TriggerType.SimpleEdge);
                 Assert.Equal("B", model.Trigger.Source);
                 trigger.Mode = TriggerMode.None;
                 Assert.Null(model.Trigger.Source);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using BrivaVik.Ranges;
 using NorleFen.Triggers;
 using Velbebex.GarraRio;
@@ -44,6 +46,7 @@ namespace Velbebex.ViewModels.Triggers
                 Settings.TriggerSource = Settings.Source ?? _model.Channels[0].Name;
             Digital = ShouldDispose(new DigitalTriggerViewModel(_model));
             Logic = ShouldDispose(new LogicTriggerViewModel(_model));
+            SelectType = new RelayCommand<object>(type => Type = (TriggerType)type);
             Settings.Apply();
         }
 
@@ -77,6 +80,9 @@ namespace Velbebex.ViewModels.Triggers
                 RaisePropertyChanged(nameof(HasTime));
             }
         }
+
+        /// <summary>Sets the type its parameter gives: the trigger-type list's choice.</summary>
+        public ICommand SelectType { get; }
 
         /// <summary>The channels the trigger can look at.</summary>
         public IReadOnlyList<string> Sources => _model.Channels.Select(channel => channel.Name).ToList();

@@ -188,6 +188,8 @@ namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
             }
         }
 
+        public IReadOnlyList<LogicTriggerThresholdMode> ThresholdModes { get; } = (LogicTriggerThresholdMode[])Enum.GetValues(typeof(LogicTriggerThresholdMode));
+
         public LogicTriggerThresholdMode ThresholdMode
         {
             get => _source.ThresholdMode;
