@@ -43,6 +43,13 @@ namespace Velbebex.GarraRio
         public PS4000A Device { get; private set; }
 
         /// <summary>
+        /// True when the open device has digital inputs, whose ports and groups the properties sheet then offers.
+        /// 015's PS4000A, the device the controller opens, has none: the model's digital settings
+        /// (<see cref="ScopeModel.Digital"/>) reach no device.
+        /// </summary>
+        public bool HasDigitalInputs => false;
+
+        /// <summary>
         /// Sets the timebase's sample rate and count within the limits of the device, when one is there (its
         /// fastest rate and its memory for the channels it has on).
         /// </summary>

@@ -7,7 +7,11 @@ using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.DigitalChannels;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.OptionsPanel;
 using Velbebex.ViewModels.ChannelOptions;
+using Velbebex.ViewModels.MainWindow;
+using Velbebex.ViewModels.OptionsPanel;
 
 namespace Velbebex.ViewModels.DigitalChannels
 {
@@ -63,6 +67,9 @@ namespace Velbebex.ViewModels.DigitalChannels
         }
 
         internal DigitalPinViewModel Find(DigitalPin pin) => Pins.First(p => p.Pin == pin);
+
+        /// <summary>Shows a panel in the main window's options panel, or closes it when it is shown.</summary>
+        internal static void Show(OptionsPanelViewModelBase panel) => VelbebexIoC.Default.Resolve<MainWindowViewModel>().OptionsPanel.Show(panel);
 
         internal void Delete(DigitalGroupViewModel group)
         {
@@ -126,12 +133,10 @@ namespace Velbebex.ViewModels.DigitalChannels
     /// <summary>A port: eight pins that share a threshold and hysteresis.</summary>
     public sealed partial class DigitalPortViewModel : SettingsViewModelBase
     {
-        private bool _isPanelShown;
-
         internal DigitalPortViewModel(DigitalPort port)
         {
             Port = port;
-            ShowPanel = new RelayCommand(() => IsPanelShown = !IsPanelShown);
+            ShowPanel = new RelayCommand(() => DigitalChannelsViewModel.Show(new DigitalChannelsOptionsPanelViewModel()));
         }
 
         internal DigitalPort Port { get; }
@@ -182,13 +187,7 @@ namespace Velbebex.ViewModels.DigitalChannels
             }
         }
 
-        public bool IsPanelShown
-        {
-            get => _isPanelShown;
-            set => SetProperty(ref _isPanelShown, value);
-        }
-
-        /// <summary>Shows the port's options, or hides them.</summary>
+        /// <summary>Shows the digital channels' options in the main window's options panel, or closes them.</summary>
         public ICommand ShowPanel { get; }
 
         internal void Refresh() => RaisePropertyChanged(nameof(Enabled));
@@ -212,6 +211,7 @@ namespace Velbebex.ViewModels.DigitalChannels
             MovePinDown = new RelayCommand<object>(parameter => Move((DigitalPinViewModel)parameter, 1));
             RemovePin = new RelayCommand<object>(parameter => Remove((DigitalPinViewModel)parameter));
             Delete = new RelayCommand(() => owner.Delete(this));
+            ShowOptions = new RelayCommand(() => DigitalChannelsViewModel.Show(new DigitalGroupOptionsPanelViewModel(this)));
         }
 
         internal DigitalGroup Group { get; }
@@ -269,6 +269,9 @@ namespace Velbebex.ViewModels.DigitalChannels
         public ICommand RemovePin { get; }
 
         public ICommand Delete { get; }
+
+        /// <summary>Shows the group's options in the main window's options panel, or closes them.</summary>
+        public ICommand ShowOptions { get; }
 
         private void Move(DigitalPinViewModel pin, int by)
         {

@@ -1,6 +1,8 @@
 using System.Linq;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.ViewModels.DigitalChannels;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Toolbars;
 using Velbebex.ViewModels.ViewModels.MainView.Properties;
@@ -14,17 +16,22 @@ namespace Velbebex.ViewModels.ViewModels.MainView
     /// </summary>
     public sealed partial class PropertiesSheetViewModel : ViewModelBase
     {
-        public PropertiesSheetViewModel(ScopeModel model, OptionsPanelViewModel optionsPanel, ToolsPanelViewModel toolsPanel)
+        public PropertiesSheetViewModel(DeviceController controller, OptionsPanelViewModel optionsPanel, ToolsPanelViewModel toolsPanel)
         {
             ToolsPanel = toolsPanel;
-            ChannelProperties = new PropertiesGroupViewModel(model.Channels.Select(channel =>
+            ChannelProperties = new PropertiesGroupViewModel(controller.ScopeModel.Channels.Select(channel =>
                 ShouldDispose(new ChannelPropertiesViewModel(channel, optionsPanel))));
+            DigitalChannels = controller.HasDigitalInputs ? VelbebexIoC.Default.Resolve<DigitalChannelsViewModel>() : null;
         }
 
         /// <summary>The input channels.</summary>
         public PropertiesGroupViewModel ChannelProperties { get; }
 
-        public PropertiesGroupViewModel DigitalChannelsProperties { get; } = new PropertiesGroupViewModel();
+        /// <summary>
+        /// The digital inputs of a device that has them: an entry a port (opening the digital channels' options),
+        /// then one a group made of them (opening the group's); null while the device has none.
+        /// </summary>
+        public DigitalChannelsViewModel DigitalChannels { get; }
 
         public PropertiesGroupViewModel MathsChannelProperties { get; } = new PropertiesGroupViewModel();
 
@@ -33,8 +40,6 @@ namespace Velbebex.ViewModels.ViewModels.MainView
         public PropertiesGroupViewModel SerialDecoderProperties { get; } = new PropertiesGroupViewModel();
 
         public PropertiesGroupViewModel DeepMeasureProperties { get; } = new PropertiesGroupViewModel();
-
-        public PropertiesGroupViewModel DigitalGroupProperties { get; } = new PropertiesGroupViewModel();
 
         public PropertiesGroupViewModel MasksGroupProperties { get; } = new PropertiesGroupViewModel();
 

@@ -58,7 +58,7 @@ namespace Velbebex.ViewModels.MainWindow
             ToolsPanel = ShouldDispose(new ToolsPanelViewModel(layout));
             ToolbarTray = ShouldDispose(new ToolbarTrayViewModel(controller, OptionsPanel, ShowMoreTools, scheduler));
             FavouritesToolbarTray = ShouldDispose(new FavouritesToolbarTrayViewModel(ToolsPanel));
-            PropertiesSheet = ShouldDispose(new PropertiesSheetViewModel(controller.ScopeModel, OptionsPanel, ToolsPanel));
+            PropertiesSheet = ShouldDispose(new PropertiesSheetViewModel(controller, OptionsPanel, ToolsPanel));
             foreach (var tool in ToolsPanel.Tools.Append(ToolsPanel.MoreToolsToolsPanelViewModel))
                 tool.Pressed += OnToolPressed;
 

@@ -5,6 +5,7 @@ using Velbebex.Services.OptionsPanel;
 using Velbebex.Services.Themes;
 using Velbebex.ViewModels.Actions;
 using Velbebex.ViewModels.DeepMeasure;
+using Velbebex.ViewModels.DigitalChannels;
 using Velbebex.ViewModels.MathsChannels;
 using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.ReferenceWaveforms;
@@ -71,17 +72,30 @@ namespace Velbebex.ViewModels.OptionsPanel
     }
 
     /// <summary>
-    /// The digital channels' options.
+    /// The digital channels' options (ports, pins, a new group), opened from a digital port's entry in the
+    /// properties sheet.
     /// </summary>
     public sealed partial class DigitalChannelsOptionsPanelViewModel : OptionsPanelViewModelBase
     {
+        public DigitalChannelsOptionsPanelViewModel()
+        {
+            Options = VelbebexIoC.Default.Resolve<DigitalChannelsViewModel>();
+        }
     }
 
     /// <summary>
-    /// The options of a group of digital channels.
+    /// The options of a group of digital channels, opened from the group's entry in the properties sheet.
     /// </summary>
     public sealed partial class DigitalGroupOptionsPanelViewModel : OptionsPanelViewModelBase
     {
+        public DigitalGroupOptionsPanelViewModel(DigitalGroupViewModel group)
+        {
+            Options = group;
+        }
+
+        /// <inheritdoc />
+        public override bool IsSamePanel(OptionsPanelViewModelBase other) =>
+            other is DigitalGroupOptionsPanelViewModel groupPanel && groupPanel.Options == Options;
     }
 
     /// <summary>
