@@ -100,5 +100,15 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 Assert.Same(window.Spectrum, Assert.IsType<TimebaseOptionsPanelViewModel>(window.OptionsPanel.Panel).SpectrumOptions);
             }
         }
+
+        [Fact]
+        public void AnAreasGroup_ShowsItsPanel_AsItsToolDoes()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.MaskGroup.ShowPanel.Execute(null);
+                Assert.Same(main.ViewModel.Masks, Assert.IsType<MaskOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel).Options);
+            }
+        }
     }
 }

@@ -110,5 +110,7 @@ namespace Velbebex.ViewModels.DeepMeasure
     public sealed partial class DeepMeasureGroupViewModel : PanelGroupViewModelBase
     {
         public override string TitleResourceId => "DeepMeasure_Title";
+
+        protected override string ToolKey => "DeepMeasure";
     }
 }

@@ -97,5 +97,7 @@ namespace Velbebex.ViewModels.Masks
     public sealed partial class MaskGroupViewModel : PanelGroupViewModelBase
     {
         public override string TitleResourceId => "Masks_Title";
+
+        protected override string ToolKey => "Masks";
     }
 }

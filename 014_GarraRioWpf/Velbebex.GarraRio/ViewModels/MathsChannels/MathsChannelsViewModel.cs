@@ -88,5 +88,7 @@ namespace Velbebex.ViewModels.MathsChannels
     public sealed partial class MathsChannelGroupViewModel : PanelGroupViewModelBase
     {
         public override string TitleResourceId => "MathsChannels_Title";
+
+        protected override string ToolKey => "MathChannels";
     }
 }

@@ -88,5 +88,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
     public sealed partial class ReferenceWaveformGroupViewModel : PanelGroupViewModelBase
     {
         public override string TitleResourceId => "ReferenceWaveforms_Title";
+
+        protected override string ToolKey => "ReferenceWaveforms";
     }
 }
