@@ -21,7 +21,6 @@ namespace Velbebex.ViewModels.ChannelOptions
             container.Register<TimebaseOptionsViewModel>().Factory(type => new TimebaseOptionsViewModel(Controller));
             container.Register<TriggerOptionsViewModel>().Factory(type => new TriggerOptionsViewModel(Controller));
             container.Register<SignalGeneratorOptionsViewModel>().Factory(type => Viewports.UtilityViewports.UtilityViewportOpens.ShowOnArbitrary(new SignalGeneratorOptionsViewModel(Controller)));
-            container.Register<SignalGeneratorGroupViewModel>().Factory(type => new SignalGeneratorGroupViewModel(container.Resolve<SignalGeneratorOptionsViewModel>()));
             container.Register<AwgViewModel>().Factory(type => new AwgViewModel(Controller, container.Resolve<SignalGeneratorOptionsViewModel>()));
         }
 

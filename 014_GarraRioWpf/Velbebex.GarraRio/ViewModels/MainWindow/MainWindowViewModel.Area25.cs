@@ -2,15 +2,14 @@ using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Awg;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.DigitalChannels;
-using Velbebex.ViewModels.SignalGenerator;
 using Velbebex.ViewModels.Timebase;
 using Velbebex.ViewModels.Triggers;
 
 namespace Velbebex.ViewModels.MainWindow
 {
     /// <summary>
-    /// The main window's panels of the channels, digital channels, timebase, trigger, signal generator and AWG
-    /// editor, resolved when first shown.
+    /// The main window's panels of the channels, digital channels, timebase, trigger and AWG editor, resolved
+    /// when first shown.
     /// </summary>
     public sealed partial class MainWindowViewModel
     {
@@ -21,8 +20,6 @@ namespace Velbebex.ViewModels.MainWindow
         public TimebaseOptionsViewModel Timebase => VelbebexIoC.Default.Resolve<TimebaseOptionsViewModel>();
 
         public TriggerOptionsViewModel Trigger => VelbebexIoC.Default.Resolve<TriggerOptionsViewModel>();
-
-        public SignalGeneratorGroupViewModel SignalGenerator => VelbebexIoC.Default.Resolve<SignalGeneratorGroupViewModel>();
 
         public AwgViewModel Awg => VelbebexIoC.Default.Resolve<AwgViewModel>();
     }

@@ -60,13 +60,13 @@ namespace Velbebex.ViewModels.OptionsPanel
     }
 
     /// <summary>
-    /// The signal generator's options.
+    /// The signal generator's options, opened from its button in the toolbar tray.
     /// </summary>
     public sealed partial class SignalGeneratorOptionsPanelViewModel : OptionsPanelViewModelBase
     {
         public SignalGeneratorOptionsPanelViewModel()
         {
-            Options = VelbebexIoC.Default.Resolve<SignalGeneratorGroupViewModel>();
+            Options = VelbebexIoC.Default.Resolve<SignalGeneratorOptionsViewModel>();
         }
     }
 

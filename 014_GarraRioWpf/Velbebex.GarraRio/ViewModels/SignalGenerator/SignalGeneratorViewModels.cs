@@ -156,15 +156,13 @@ namespace Velbebex.ViewModels.SignalGenerator
 
     }
 
-    /// <summary>The signal generator's button: whether it is on; a click shows its options panel.</summary>
+    /// <summary>The signal generator's button in the toolbar tray: whether it is on; a click shows its options panel.</summary>
     public sealed partial class SignalGeneratorGroupViewModel : ViewModelBase
     {
-        private bool _isPanelShown;
-
-        public SignalGeneratorGroupViewModel(SignalGeneratorOptionsViewModel options)
+        public SignalGeneratorGroupViewModel(SignalGeneratorOptionsViewModel options, Action showPanel)
         {
             Options = options;
-            ShowPanel = new RelayCommand(() => IsPanelShown = !IsPanelShown);
+            ShowPanel = new RelayCommand(showPanel);
             System.ComponentModel.PropertyChangedEventHandler onChanged = (sender, e) =>
             {
                 if (e.PropertyName == nameof(SignalGeneratorOptionsViewModel.Enabled))
@@ -177,12 +175,6 @@ namespace Velbebex.ViewModels.SignalGenerator
         public SignalGeneratorOptionsViewModel Options { get; }
 
         public bool Enabled => Options.Enabled;
-
-        public bool IsPanelShown
-        {
-            get => _isPanelShown;
-            set => SetProperty(ref _isPanelShown, value);
-        }
 
         public ICommand ShowPanel { get; }
     }

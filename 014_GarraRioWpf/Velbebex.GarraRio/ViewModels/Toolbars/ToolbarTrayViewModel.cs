@@ -4,14 +4,16 @@ using System.Reactive.Concurrency;
 using GarraRio.ViewModels;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.MoreTools.Toolbar;
 using Velbebex.ViewModels.OptionsPanel;
+using Velbebex.ViewModels.SignalGenerator;
 
 namespace Velbebex.ViewModels.Toolbars
 {
     /// <summary>
-    /// The main window's toolbars: capture mode, run/stop, buffers, timebase, trigger and More Tools. The
-    /// buffers, timebase and trigger toolbars open their options in the options panel.
+    /// The main window's toolbars: capture mode, run/stop, buffers, timebase, trigger, signal generator and More
+    /// Tools. The buffers, timebase, trigger and signal generator toolbars open their options in the options panel.
     /// </summary>
     public sealed partial class ToolbarTrayViewModel : ViewModelBase
     {
@@ -24,8 +26,10 @@ namespace Velbebex.ViewModels.Toolbars
                 () => optionsPanel.Show(new WaveformNavigatorOptionsPanelViewModel(model)), scheduler));
             Timebase = ShouldDispose(new TimebaseToolbarViewModel(controller, () => optionsPanel.Show(new TimebaseOptionsPanelViewModel(model))));
             TriggerOptions = ShouldDispose(new TriggerOptionsToolbarViewModel(model, () => optionsPanel.Show(new TriggerOptionsPanelViewModel(model))));
+            SignalGenerator = ShouldDispose(new SignalGeneratorGroupViewModel(VelbebexIoC.Default.Resolve<SignalGeneratorOptionsViewModel>(),
+                () => optionsPanel.Show(new SignalGeneratorOptionsPanelViewModel())));
             MoreTools = ShouldDispose(new MoreToolsToolbarViewModel(showMoreTools));
-            Toolbars = new ObservableCollection<ViewModelBase> { CaptureMode, CapturePlayback, WaveformBuffer, Timebase, TriggerOptions, MoreTools };
+            Toolbars = new ObservableCollection<ViewModelBase> { CaptureMode, CapturePlayback, WaveformBuffer, Timebase, TriggerOptions, SignalGenerator, MoreTools };
 
             // The timebase and the trigger are set in their options panels too: the toolbars read them again
             // as a panel closes.
@@ -52,6 +56,9 @@ namespace Velbebex.ViewModels.Toolbars
         public TimebaseToolbarViewModel Timebase { get; }
 
         public TriggerOptionsToolbarViewModel TriggerOptions { get; }
+
+        /// <summary>The signal generator's button: whether it is on; a click opens its options.</summary>
+        public SignalGeneratorGroupViewModel SignalGenerator { get; }
 
         public MoreToolsToolbarViewModel MoreTools { get; }
     }
