@@ -5,10 +5,14 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Awg;
+using Velbebex.Common.Types.File;
 using Velbebex.GarraRio.Reactive.Awg.Enumerated;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Awg.OptionsPanel.BitStream;
 using Velbebex.ViewModels.Awg.ZoomOverview;
+using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.SignalGenerator;
 
 namespace Velbebex.ViewModels.Awg
@@ -50,8 +54,8 @@ namespace Velbebex.ViewModels.Awg
             Clear = new RelayCommand(() => Waveform.Clear());
             Undo = new RelayCommand(() => Waveform.Undo(), () => Waveform.CanUndo);
             Redo = new RelayCommand(() => Waveform.Redo(), () => Waveform.CanRedo);
-            Import = new RelayCommand<object>(parameter => Waveform.Import((string)parameter));
-            Export = new RelayCommand<object>(parameter => Waveform.Export((string)parameter));
+            Import = new RelayCommand(() => ChooseFile(new SelectFileOpenDialogViewModel(null, "any_file_filter", false, files => Waveform.Import(files[0]))));
+            Export = new RelayCommand(() => ChooseFile(new SelectFileSaveDialogViewModel<AwgWaveform>(Waveform, null, SaveFilters.AnyFilesFilter, files => Waveform.Export(files[0]))));
             ResetZoom = new RelayCommand(() => SetVisible(0, Waveform.Count));
             GenerateShape = new RelayCommand(() => Waveform.Generate(Shape, NumberOfCycles, DutyCycle, MinimumWaveValue, MaximumWaveValue));
             FlipHorizontal = new RelayCommand(() => Waveform.FlipHorizontal());
@@ -84,9 +88,18 @@ namespace Velbebex.ViewModels.Awg
             get => _interactionMode;
             set
             {
-                if (SetProperty(ref _interactionMode, value))
-                    Graph.RaiseCursors();
+                if (!SetProperty(ref _interactionMode, value))
+                    return;
+                RaisePropertyChanged(nameof(IsPanning));
+                Graph.RaiseCursors();
             }
+        }
+
+        /// <summary>The pan mode's switch: true while <see cref="InteractionMode"/> is pan, false while it is draw.</summary>
+        public bool IsPanning
+        {
+            get => InteractionMode == AwgInteractionMode.Pan;
+            set => InteractionMode = value ? AwgInteractionMode.Pan : AwgInteractionMode.Draw;
         }
 
         public bool ZoomOverviewShowing
@@ -104,10 +117,10 @@ namespace Velbebex.ViewModels.Awg
 
         public ICommand Redo { get; }
 
-        /// <summary>Reads a waveform from the file its parameter names.</summary>
+        /// <summary>Reads a waveform from the file the user chooses in the program's open dialog.</summary>
         public ICommand Import { get; }
 
-        /// <summary>Writes the waveform to the file its parameter names.</summary>
+        /// <summary>Writes the waveform to the file the user chooses in the program's save dialog.</summary>
         public ICommand Export { get; }
 
         public ICommand ResetZoom { get; }
@@ -253,6 +266,12 @@ namespace Velbebex.ViewModels.Awg
             _controller.ScopeModel.SignalGenerator.Enabled = true;
             _generator.Apply();
             _generator.Invalidate();
+        }
+
+        private static void ChooseFile(FileDialogViewModelBase dialog)
+        {
+            using (dialog)
+                VelbebexIoC.Default.Resolve<IDialogService>().ShowModal(dialog);
         }
 
         internal void Pan(int samples) => SetVisible(VisibleStart + samples, VisibleCount);
