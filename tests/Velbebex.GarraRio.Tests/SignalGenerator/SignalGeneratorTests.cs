@@ -5,8 +5,14 @@ using System.Runtime.InteropServices;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Drivers;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
+using Velbebex.GarraRio.Tests.Dialogs;
+using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Awg;
+using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.SignalGenerator;
+using Velbebex.ViewModels.Viewports.UtilityViewports.Awg;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.SignalGenerator
@@ -24,26 +30,44 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
             return Math.Round(volts, 3);
         }
 
+        /// <summary>Presses the generator's button in the toolbar tray: its options, in the options panel.</summary>
+        private static SignalGeneratorOptionsViewModel OpenPanel(MainWindowUnderTest main)
+        {
+            main.ViewModel.ToolbarTray.SignalGenerator.ShowPanel.Execute(null);
+            return Assert.IsType<SignalGeneratorOptionsViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
+        }
+
+        /// <summary>Chooses the arbitrary wave: the AWG editor the scope display then shows.</summary>
+        private static AwgViewModel ChooseArbitrary(MainWindowUnderTest main, SignalGeneratorOptionsViewModel generator)
+        {
+            generator.WaveType = SignalGeneratorWaveType.Arbitrary;
+            return Assert.IsType<AwgMemberHeaderViewModel>(main.ViewModel.MainViewportGrid.Members.Last()).Awg;
+        }
+
         [Fact]
-        public void TheGeneratorsWave_AndAWaveformDrawnOrLoadedInTheEditor_ReachTheDeviceAtTheirFrequencyAndAmplitude()
+        public void TheGeneratorsPanel_AndTheWaveformTheEditorDrawsOrImports_ReachTheDeviceAtTheirFrequencyAndAmplitude()
         {
             using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            using (var folder = new TempFolder())
             {
-                var controller = new DeviceController();
-                controller.Connect(scope.Device);
-                var generator = new SignalGeneratorOptionsViewModel(controller);
+                main.Controller.Connect(scope.Device);
+                var dialogs = new DialogServiceStandIn();
+                VelbebexIoC.Default.Register<IDialogService>().Factory(type => dialogs);
+                var generator = OpenPanel(main);
 
                 // A 1 kHz sine of 2 V peak to peak, 0.5 V up: a quarter period in, 1.5 V.
                 generator.Frequency = 1000;
                 generator.Amplitude = 2;
                 generator.Offset = 0.5;
                 generator.Enabled = true;
+                Assert.True(main.ViewModel.ToolbarTray.SignalGenerator.Enabled);
                 Assert.Null(generator.Error);
                 Assert.Equal(new[] { 1.5, -0.5 }, new[] { Output(scope, 0.25e-3), Output(scope, 0.75e-3) });
                 Assert.Throws<ArgumentOutOfRangeException>(() => generator.Amplitude = 4);
 
                 // Drawn: +1 V for the first half, -1 V for the second (the graph is +2 V at its top, -2 V at its foot).
-                var awg = new AwgViewModel(controller, generator);
+                var awg = ChooseArbitrary(main, generator);
                 awg.Graph.Size = new Size(101, 41);
                 awg.Graph.MousePosition = new Point(0, 10);
                 awg.Graph.MouseLeftButtonDown.Execute(null);
@@ -53,25 +77,27 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
                 awg.Graph.MouseLeftButtonUp.Execute(null);
                 awg.Frequency = 2000;
                 awg.Apply.Execute(null);
-                Assert.Equal(SignalGeneratorWaveType.Arbitrary, controller.ScopeModel.SignalGenerator.WaveType);
                 Assert.Equal(new[] { 2.0, 0.0 }, new[] { generator.Amplitude, generator.Offset });
                 Assert.Equal(new[] { 1.0, -1.0 }, new[] { Output(scope, 0.2 / 2000), Output(scope, 0.8 / 2000) });
                 Assert.Equal(101 * 41 * 4, awg.Graph.Image.GetPixelData().Length);
 
-                // Loaded: a ramp from 0 to 1.5 V of four samples, played at 2 kHz.
-                var path = Path.GetTempFileName();
-                try
+                // Imported from the file chosen in the open dialog: a ramp from 0 to 1.5 V of four samples, played at
+                // 2 kHz; exported to the file chosen in the save dialog.
+                void Choose(string path) => dialogs.User = dialog =>
                 {
-                    File.WriteAllLines(path, new[] { "# ramp", "0", "0.5", "1", "1.5" });
-                    awg.Import.Execute(path);
-                }
-                finally
-                {
-                    File.Delete(path);
-                }
-
+                    ((FileDialogViewModelBase)dialog).FilePath = path;
+                    ((FileDialogViewModelBase)dialog).Execute.Execute(null);
+                };
+                File.WriteAllLines(folder.File("ramp.txt"), new[] { "# ramp", "0", "0.5", "1", "1.5" });
+                Choose(folder.File("ramp.txt"));
+                awg.Import.Execute(null);
                 awg.Apply.Execute(null);
                 Assert.Equal(new[] { 0.0, 0.5, 1.0, 1.5 }, Enumerable.Range(0, 4).Select(i => Output(scope, (i + 0.5) / 4 / 2000)));
+                Choose(folder.File("exported.txt"));
+                awg.Export.Execute(null);
+                Assert.Equal(new[] { "0", "0.5", "1", "1.5" }, File.ReadAllLines(folder.File("exported.txt")));
+                Assert.IsType<SelectFileOpenDialogViewModel>(dialogs.Shown[0]);
+                Assert.True(dialogs.Shown.All(dialog => dialog.IsDisposed));
 
                 // Undone, the drawn waveform is back.
                 awg.Undo.Execute(null);
@@ -80,23 +106,26 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
         }
 
         [Fact]
-        public void ABitStreamMakesTheWaveform_AndWhatIsWrongWithItIsKeptAsItsErrors()
+        public void ABitStreamMakesTheEditorsWaveform_AndWhatIsWrongWithItIsKeptAsItsErrors()
         {
-            var awg = new AwgViewModel(new DeviceController(), new SignalGeneratorOptionsViewModel(new DeviceController()));
-            awg.NumberOfSamples = 8;
-            var hex = awg.HexBitStream;
+            using (var main = new MainWindowUnderTest())
+            {
+                var awg = ChooseArbitrary(main, OpenPanel(main));
+                awg.NumberOfSamples = 8;
+                var hex = awg.HexBitStream;
 
-            hex.BitStream = "A5";
-            hex.LogicLowValue = -1;
-            hex.Generate.Execute(null);
-            Assert.Equal(new double[] { 1, -1, 1, -1, -1, 1, -1, 1 }, awg.Waveform.Samples);
+                hex.BitStream = "A5";
+                hex.LogicLowValue = -1;
+                hex.Generate.Execute(null);
+                Assert.Equal(new double[] { 1, -1, 1, -1, -1, 1, -1, 1 }, awg.Waveform.Samples);
 
-            hex.BitStream = "A5G";
-            hex.LogicHighValue = 3;
-            Assert.Equal(new[] { nameof(hex.BitStream), nameof(hex.PeakToPeakVoltage) }, new[] { "BitStream", "PeakToPeakVoltage" }.Where(name => hex.GetErrors(name).Cast<string>().Any()));
-            Assert.False(hex.Generate.CanExecute(null));
-            hex.ResetErrors(nameof(hex.PeakToPeakVoltage));
-            Assert.True(hex.HasErrors);
+                hex.BitStream = "A5G";
+                hex.LogicHighValue = 3;
+                Assert.Equal(new[] { nameof(hex.BitStream), nameof(hex.PeakToPeakVoltage) }, new[] { "BitStream", "PeakToPeakVoltage" }.Where(name => hex.GetErrors(name).Cast<string>().Any()));
+                Assert.False(hex.Generate.CanExecute(null));
+                hex.ResetErrors(nameof(hex.PeakToPeakVoltage));
+                Assert.True(hex.HasErrors);
+            }
         }
     }
 }
