@@ -1,7 +1,8 @@
 using System;
-using Velbebex.GarraRio.Spectrum;
+using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.GarraRio.Tests.Measurements;
-using Velbebex.ViewModels.Measurements;
+using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Spectrum;
 using Xunit;
 
@@ -10,30 +11,39 @@ namespace Velbebex.GarraRio.Tests.Spectrum
     public class SpectrumTests
     {
         [Fact]
-        public void TheSpectrumOfAChannel_FollowsTheWindowAndBinCountOffered()
+        public void InTheSpectrumMode_TheTimebasePanelSetsTheSpectrum_AndTheGraphShowsIt()
         {
-            // As the program's start registers them: the maths classes over the picoipp stand-in.
-            MeasurementsRegistrations.RegisterMaths();
-            var controller = new DeviceController();
-            var spectrum = new SpectrumViewModel(controller) { Channel = "B", YAxisScale = SpectrumAxisScale.Linear };
-            // B: 1 V at 62.5 kHz (16 samples a period), bin 64 of 512 bins of 976.5625 Hz.
-            controller.ScopeModel.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(1024, 8, 1), TestWaveforms.Sine(1024, 16, 1)));
-            spectrum.BinCount = 512;
-
-            foreach (var window in spectrum.WindowFunctions)
+            using (var main = new MainWindowUnderTest())
             {
-                spectrum.WindowFunction = window;
-                Assert.Equal(64, spectrum.Result.PeakBin);
-                Assert.Equal(62500, spectrum.Result.FrequencyAt(64), 6);
-                Assert.Equal(1 / Math.Sqrt(2), spectrum.Values[64], 3);
-            }
+                main.ViewModel.ToolbarTray.CaptureMode.Select.Execute(CaptureMode.Spectrum);
+                main.ViewModel.ToolbarTray.Timebase.ShowPanel.Execute(null);
+                var spectrum = Assert.IsType<SpectrumViewModel>(Assert.IsType<TimebaseOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel).SpectrumOptions);
+                spectrum.Channel = "B";
+                spectrum.YAxisScale = SpectrumAxisScale.Linear;
+                // B: 1 V at 62.5 kHz (16 samples a period), bin 64 of 512 bins of 976.5625 Hz.
+                main.Model.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(1024, 8, 1), TestWaveforms.Sine(1024, 16, 1)));
+                spectrum.BinCount = 512;
 
-            Assert.Equal(1.024e-3, spectrum.CollectionTime, 12);
-            spectrum.YAxisScale = SpectrumAxisScale.Logarithmic;
-            Assert.Equal("dBV", spectrum.ValueUnit);
-            Assert.Equal(-3.01, spectrum.Values[64], 2);
-            Assert.Throws<ArgumentOutOfRangeException>(() => spectrum.BinCount = 500);
-            Assert.Equal(512, spectrum.BinCount);
+                var graph = main.ViewModel.MainViewportGrid.SelectedGraph;
+                foreach (var window in spectrum.WindowFunctions)
+                {
+                    spectrum.WindowFunction = window;
+                    Assert.Equal(64, spectrum.Result.PeakBin);
+                    Assert.Equal(62500, graph.Buffer.TimeAt(64), 6);
+                    Assert.Equal(1 / Math.Sqrt(2), graph.Buffer.Channels[0].Samples[64], 3);
+                }
+
+                Assert.Equal(1.024e-3, spectrum.CollectionTime, 12);
+                spectrum.YAxisScale = SpectrumAxisScale.Logarithmic;
+                Assert.Equal("dBV", graph.Buffer.Channels[0].Unit);
+                Assert.Equal(-3.01, graph.Buffer.Channels[0].Samples[64], 2);
+                Assert.Throws<ArgumentOutOfRangeException>(() => spectrum.BinCount = 500);
+                Assert.Equal(512, spectrum.BinCount);
+
+                // Back in the scope mode the graph shows the capture.
+                main.ViewModel.ToolbarTray.CaptureMode.Select.Execute(CaptureMode.Scope);
+                Assert.Same(main.Model.SelectedBuffer, graph.Buffer);
+            }
         }
     }
 }

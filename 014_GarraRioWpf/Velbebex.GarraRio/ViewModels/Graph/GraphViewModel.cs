@@ -9,11 +9,13 @@ using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Annotations;
 using Velbebex.ViewModels.Rulers;
+using Velbebex.ViewModels.Spectrum;
 
 namespace Velbebex.ViewModels.Graph
 {
@@ -34,6 +36,7 @@ namespace Velbebex.ViewModels.Graph
         public const double MaxZoomY = 1000;
 
         private readonly IScheduler _scheduler;
+        private readonly SpectrumViewModel _spectrum;
         private readonly HashSet<string> _hiddenChannels = new HashSet<string>();
         private Size _size;
         private IImage _image;
@@ -49,10 +52,12 @@ namespace Velbebex.ViewModels.Graph
         {
         }
 
-        internal GraphViewModel(ScopeModel model, IScheduler scheduler)
+        /// <param name="spectrum">The spectrum the graph shows in the spectrum mode (the program's).</param>
+        internal GraphViewModel(ScopeModel model, IScheduler scheduler, SpectrumViewModel spectrum = null)
         {
             Model = model;
             _scheduler = scheduler;
+            _spectrum = spectrum;
             Rulers = ShouldDispose(new RulersViewModel(this));
             ZoomOverview = ShouldDispose(new ZoomOverviewViewModel(this));
             RequestRedraw = new RelayCommand(Redraw);
@@ -61,12 +66,23 @@ namespace Velbebex.ViewModels.Graph
             CreateInputCommands();
 
             EventHandler changed = (sender, e) => _scheduler.Schedule(OnBufferChanged);
+            System.ComponentModel.PropertyChangedEventHandler spectrumChanged = (sender, e) =>
+            {
+                if (e.PropertyName == nameof(SpectrumViewModel.Values))
+                    changed(sender, e);
+            };
             model.WaveformChanged += changed;
             model.SelectedBufferChanged += changed;
+            model.CaptureModeChanged += changed;
+            if (spectrum != null)
+                spectrum.PropertyChanged += spectrumChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() =>
             {
                 model.WaveformChanged -= changed;
                 model.SelectedBufferChanged -= changed;
+                model.CaptureModeChanged -= changed;
+                if (spectrum != null)
+                    spectrum.PropertyChanged -= spectrumChanged;
             }));
         }
 
@@ -79,8 +95,13 @@ namespace Velbebex.ViewModels.Graph
             set => SetProperty(ref _name, value);
         }
 
-        /// <summary>The buffer drawn: the one the scope shows; null without a capture.</summary>
-        public WaveformBuffer Buffer => Model.SelectedBuffer;
+        /// <summary>
+        /// The buffer drawn: the one the scope shows, or in the spectrum mode the spectrum (frequency across); null
+        /// without a capture.
+        /// </summary>
+        public WaveformBuffer Buffer => ShowsSpectrum ? _spectrum.Buffer : Model.SelectedBuffer;
+
+        private bool ShowsSpectrum => _spectrum != null && Model.CaptureMode == CaptureMode.Spectrum;
 
         public RulersViewModel Rulers { get; }
 
@@ -271,8 +292,8 @@ namespace Velbebex.ViewModels.Graph
 
         public double PixelToValue(double y, double range) => (PixelToFractionY(y) * 2 - 1) * range;
 
-        /// <summary>The range (±) of a channel by name: its settings in the scope model.</summary>
-        public double RangeOf(string channel) =>
+        /// <summary>The range (±) of a channel by name: its settings in the scope model (the spectrum's own in the spectrum mode).</summary>
+        public double RangeOf(string channel) => ShowsSpectrum ? _spectrum.Range :
             Model.Channels.FirstOrDefault(settings => settings.Name == channel)?.Range ?? 1;
 
         internal double PixelToFractionX(double x) => OffsetX + x / Math.Max(1, Size.Width - 1) / ZoomX;

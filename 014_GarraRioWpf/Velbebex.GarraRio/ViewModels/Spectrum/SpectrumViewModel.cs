@@ -210,6 +210,15 @@ namespace Velbebex.ViewModels.Spectrum
         /// <summary>Each bin's value in the vertical axis's unit; empty without a spectrum.</summary>
         public double[] Values => Result?.Magnitudes.Select(ToAxisUnit).ToArray() ?? new double[0];
 
+        /// <summary>
+        /// The spectrum as a graph draws it: a sample a bin, the bins' width apart (hertz across), in the vertical
+        /// axis's unit; null without a spectrum.
+        /// </summary>
+        public WaveformBuffer Buffer => Result == null ? null : new WaveformBuffer(Result.BinWidth, 0, new[] { new ChannelSamples(Channel, ValueUnit, Values) });
+
+        /// <summary>The span (±) a graph shows the values over: the largest finite value's size.</summary>
+        public double Range => Values.Where(value => !double.IsInfinity(value)).Select(Math.Abs).DefaultIfEmpty(1).Max();
+
         public void Refresh()
         {
             var buffers = (_scope.Waveform?.Buffers ?? Enumerable.Empty<WaveformBuffer>())

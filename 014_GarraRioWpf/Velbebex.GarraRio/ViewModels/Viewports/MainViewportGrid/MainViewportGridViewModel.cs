@@ -11,6 +11,7 @@ using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Graph;
+using Velbebex.ViewModels.Spectrum;
 using Velbebex.ViewModels.Viewports.GraphMember;
 using Velbebex.ViewModels.Viewports.UtilityViewports.WaveformNavigator;
 using Velbebex.ViewModels.WaveformNavigator;
@@ -25,19 +26,22 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
     public sealed partial class MainViewportGridViewModel : ViewModelBase
     {
         private readonly IScheduler _scheduler;
+        private readonly Func<SpectrumViewModel> _spectrum;
         private readonly List<MemberHeaderViewModel> _undocked = new List<MemberHeaderViewModel>();
         private GraphViewModel _selectedGraph;
 
         /// <summary>The scope display of the scope model the program started, drawn on the main thread.</summary>
         public MainViewportGridViewModel(ScopeModel model)
-            : this(model, VelbebexIoC.Default.Resolve<ISynchronizer>().MainScheduler)
+            : this(model, VelbebexIoC.Default.Resolve<ISynchronizer>().MainScheduler, () => VelbebexIoC.Default.Resolve<SpectrumViewModel>())
         {
         }
 
-        internal MainViewportGridViewModel(ScopeModel model, IScheduler scheduler)
+        /// <param name="spectrum">Gives the spectrum the graphs show in the spectrum mode.</param>
+        internal MainViewportGridViewModel(ScopeModel model, IScheduler scheduler, Func<SpectrumViewModel> spectrum = null)
         {
             Model = model;
             _scheduler = scheduler;
+            _spectrum = spectrum;
             MainGrid = new ViewportGridViewModel(this, false);
             ViewportGrids.Add(MainGrid);
             AddView = new RelayCommand<ViewportMemberType>(type => Show(type));
@@ -128,7 +132,7 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
             var number = 1;
             while (names.Contains("Scope " + number))
                 number++;
-            return new GraphMemberHeaderViewModel(new GraphViewModel(Model, _scheduler) { Name = "Scope " + number });
+            return new GraphMemberHeaderViewModel(new GraphViewModel(Model, _scheduler, _spectrum?.Invoke()) { Name = "Scope " + number });
         }
 
         /// <summary>Tears a view off into a window (a grid) of its own.</summary>
