@@ -7,13 +7,15 @@ using Velbebex.GarraRio.DeepMeasure;
 using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements;
+using Velbebex.ViewModels.Rulers;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.DeepMeasure
 {
     /// <summary>
     /// Deep measure: while enabled, a table of every cycle of the cycle decoder's input channel in the capture's
-    /// latest buffer (or only those between the time rulers), made again on each capture, file loaded and change
-    /// of its options.
+    /// latest buffer (or only those between the time rulers of the scope display's selected graph), made again on
+    /// each capture, file loaded and change of its options or of those rulers.
     /// </summary>
     public sealed partial class DeepMeasureViewModel : ViewModelBase
     {
@@ -26,11 +28,32 @@ namespace Velbebex.ViewModels.DeepMeasure
         private double _rulerEnd;
         private IReadOnlyList<DeepMeasureCycle> _cycles = new DeepMeasureCycle[0];
 
-        public DeepMeasureViewModel(DeviceController controller)
+        /// <param name="display">The scope display whose selected graph's time rulers give <see cref="RulerStart"/> and <see cref="RulerEnd"/>.</param>
+        public DeepMeasureViewModel(DeviceController controller, MainViewportGridViewModel display = null)
         {
             _scope = controller.ScopeModel;
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(Refresh);
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Refresh);
+            if (display == null)
+                return;
+            RulersViewModel rulers = null;
+            EventHandler moved = (sender, e) => ReadTimeRulers(rulers);
+            void Follow()
+            {
+                if (rulers != null)
+                    rulers.Changed -= moved;
+                rulers = display.SelectedGraph?.Rulers;
+                if (rulers != null)
+                    rulers.Changed += moved;
+                ReadTimeRulers(rulers);
+            }
+
+            display.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(display.SelectedGraph))
+                    Follow();
+            };
+            Follow();
         }
 
         public bool Enabled
@@ -97,6 +120,15 @@ namespace Velbebex.ViewModels.DeepMeasure
                 : DeepMeasureCycle.Find(buffer, Channel, Hysteresis);
         }
 
+        /// <summary>Takes the times of the time rulers while both are on the graph.</summary>
+        private void ReadTimeRulers(RulersViewModel rulers)
+        {
+            if (!(rulers?.Get(RulerKind.Time, null, 0) is double start) || !(rulers.Get(RulerKind.Time, null, 1) is double end))
+                return;
+            RulerStart = start;
+            RulerEnd = end;
+        }
+
         private void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (SetProperty(ref field, value, propertyName))
@@ -105,10 +137,15 @@ namespace Velbebex.ViewModels.DeepMeasure
     }
 
     /// <summary>
-    /// Deep measure's entry among the options panel's groups.
+    /// Deep measure's entry in the properties sheet while it is enabled: pressing it shows deep measure's panel.
     /// </summary>
     public sealed partial class DeepMeasureGroupViewModel : PanelGroupViewModelBase
     {
+        public DeepMeasureGroupViewModel(Action showPanel)
+            : base(showPanel)
+        {
+        }
+
         public override string TitleResourceId => "DeepMeasure_Title";
     }
 }

@@ -1,6 +1,8 @@
 using System.Linq;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.ViewModels.DeepMeasure;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Toolbars;
 using Velbebex.ViewModels.ViewModels.MainView.Properties;
@@ -19,6 +21,18 @@ namespace Velbebex.ViewModels.ViewModels.MainView
             ToolsPanel = toolsPanel;
             ChannelProperties = new PropertiesGroupViewModel(model.Channels.Select(channel =>
                 ShouldDispose(new ChannelPropertiesViewModel(channel, optionsPanel))));
+            var deepMeasure = VelbebexIoC.Default.Resolve<DeepMeasureViewModel>();
+            var deepMeasureGroup = ShouldDispose(new DeepMeasureGroupViewModel(() => optionsPanel.Show(new DeepMeasureOptionsPanelViewModel())));
+            System.ComponentModel.PropertyChangedEventHandler enabled = (sender, e) =>
+            {
+                if (e.PropertyName != nameof(DeepMeasureViewModel.Enabled))
+                    return;
+                DeepMeasureProperties.Items.Remove(deepMeasureGroup);
+                if (deepMeasure.Enabled)
+                    DeepMeasureProperties.Items.Add(deepMeasureGroup);
+            };
+            deepMeasure.PropertyChanged += enabled;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => deepMeasure.PropertyChanged -= enabled));
         }
 
         /// <summary>The input channels.</summary>
@@ -32,6 +46,7 @@ namespace Velbebex.ViewModels.ViewModels.MainView
 
         public PropertiesGroupViewModel SerialDecoderProperties { get; } = new PropertiesGroupViewModel();
 
+        /// <summary>Deep measure's entry, while it is enabled.</summary>
         public PropertiesGroupViewModel DeepMeasureProperties { get; } = new PropertiesGroupViewModel();
 
         public PropertiesGroupViewModel DigitalGroupProperties { get; } = new PropertiesGroupViewModel();

@@ -31,8 +31,6 @@ namespace Velbebex.ViewModels.MainWindow
 
         public DeepMeasureViewModel DeepMeasure => VelbebexIoC.Default.Resolve<DeepMeasureViewModel>();
 
-        public DeepMeasureGroupViewModel DeepMeasureGroup => VelbebexIoC.Default.Resolve<DeepMeasureGroupViewModel>();
-
         public NotesViewModel Notes => VelbebexIoC.Default.Resolve<NotesViewModel>();
 
         public SpectrumViewModel Spectrum => VelbebexIoC.Default.Resolve<SpectrumViewModel>();

@@ -12,6 +12,7 @@ using Velbebex.ViewModels.Notes;
 using Velbebex.ViewModels.ReferenceWaveforms;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.Spectrum;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 using Velbebex.ViewModels.Viewports.UtilityViewports;
 
 namespace Velbebex.ViewModels.Measurements
@@ -34,7 +35,7 @@ namespace Velbebex.ViewModels.Measurements
             container.Register<MasksViewModel>().Factory(type => UtilityViewportOpens.ShowOnAdd(new MasksViewModel(Controller())));
             container.Register<MathsChannelsViewModel>();
             container.Register<ReferenceWaveformAddSectionViewModel>().Factory(type => new ReferenceWaveformAddSectionViewModel(Controller()));
-            container.Register<DeepMeasureViewModel>().Factory(type => new DeepMeasureViewModel(Controller()));
+            container.Register<DeepMeasureViewModel>().Factory(type => new DeepMeasureViewModel(Controller(), container.Resolve<MainViewportGridViewModel>()));
             container.Register<NotesViewModel>().Factory(type => new NotesViewModel(Controller()));
             container.Register<SpectrumViewModel>().Factory(type => new SpectrumViewModel(Controller()));
             // The export action writes the serial decoding's tables (area 27's wizard), resolved when it runs.
@@ -47,7 +48,6 @@ namespace Velbebex.ViewModels.Measurements
             container.Register<MaskGroupViewModel>();
             container.Register<MathsChannelGroupViewModel>();
             container.Register<ReferenceWaveformGroupViewModel>();
-            container.Register<DeepMeasureGroupViewModel>();
         }
 
         /// <summary>

@@ -17,6 +17,12 @@ namespace Velbebex.ViewModels.Measurements
             ShowPanel = new RelayCommand(() => IsPanelShown = true);
         }
 
+        /// <param name="showPanel">Shows the area's panel in the options panel.</param>
+        protected PanelGroupViewModelBase(System.Action showPanel)
+        {
+            ShowPanel = new RelayCommand(showPanel);
+        }
+
         /// <summary>Whether the area's panel is shown; the options panel follows it.</summary>
         public bool IsPanelShown
         {
@@ -28,5 +34,8 @@ namespace Velbebex.ViewModels.Measurements
 
         /// <summary>The key of the group's title among the program's strings.</summary>
         public abstract string TitleResourceId { get; }
+
+        /// <summary>The group's title, as the group's view shows it.</summary>
+        public string Title => Velbebex.MVVM.Resources.Localizer.Text(TitleResourceId);
     }
 }
