@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Dialogs.File;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.ExportDecoder
 {
@@ -10,6 +12,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Expo
     /// </summary>
     public sealed partial class ExportDecoderCallbackLocationViewModel : CallbackFilePathViewModelBase
     {
+        protected override FileDialogViewModelBase CreateDialog(Action<IReadOnlyList<string>> chosen) =>
+            new ExportDecoderActionDialogViewModel(chosen);
     }
 
     /// <summary>

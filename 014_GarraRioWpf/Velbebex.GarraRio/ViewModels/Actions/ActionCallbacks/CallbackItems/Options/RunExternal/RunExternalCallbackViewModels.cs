@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Dialogs.File;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.RunExternal
 {
@@ -7,6 +10,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.RunE
     /// </summary>
     public sealed partial class RunExternalCallbackLocationViewModel : CallbackFilePathViewModelBase
     {
+        protected override FileDialogViewModelBase CreateDialog(Action<IReadOnlyList<string>> chosen) =>
+            new OpenActionDialogViewModel(FileCategory.Report, chosen);
     }
 
     /// <summary>

@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using Velbebex.Common.Types.File;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Dialogs.File;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Save
 {
@@ -18,6 +21,8 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Save
     /// </summary>
     public sealed partial class SaveCallbackLocationViewModel : CallbackFilePathViewModelBase
     {
+        protected override FileDialogViewModelBase CreateDialog(Action<IReadOnlyList<string>> chosen) =>
+            new SaveFileActionDialogViewModel(SaveFilters.DecoderData, chosen);
     }
 
     /// <summary>

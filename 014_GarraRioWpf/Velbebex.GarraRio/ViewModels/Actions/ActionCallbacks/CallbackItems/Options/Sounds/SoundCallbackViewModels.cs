@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
 using GarraRio.Core.Preferences.SystemPreferences.UserPreferences.Options.Sound;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Base;
+using Velbebex.ViewModels.Dialogs.File;
 
 namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Sounds
 {
@@ -42,5 +44,7 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
     /// <summary>The sound file of the user's that an action plays.</summary>
     public sealed partial class SoundCustomFilePreferenceViewModel : CallbackFilePathViewModelBase
     {
+        protected override FileDialogViewModelBase CreateDialog(Action<IReadOnlyList<string>> chosen) =>
+            new OpenActionDialogViewModel(FileCategory.Log, chosen);
     }
 }
