@@ -8,6 +8,7 @@ using Velbebex.GarraRio.Masks;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.Measurements;
 using Velbebex.Services.Helpers;
+using Velbebex.ViewModels.MoreTools.ToolsPanel;
 using Velbebex.ViewModels.Viewports;
 using Velbebex.ViewModels.Viewports.GraphMember;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
@@ -74,13 +75,19 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
         }
 
         [Fact]
-        public void EachGraph_ShowsTheChannelsChosenForIt()
+        public void EachGraph_ShowsTheChannelsChosenForIt_InTheViewportsPanel()
         {
-            using (var display = new MainViewportGridViewModel(MadeCaptures.Model(), ImmediateScheduler.Instance))
+            using (var main = new MainWindowUnderTest())
             {
+                main.Model.Channels[0].Enabled = main.Model.Channels[1].Enabled = true;
+                main.Model.Channels[0].Range = main.Model.Channels[1].Range = 2;
+                main.Model.AddBuffer(MadeCaptures.Buffer());
+                var display = main.ViewModel.MainViewportGrid;
                 display.AddView.Execute(ViewportMemberType.Graph);
+                main.ViewModel.ToolsPanel.Tools.OfType<ViewportsToolsPanelViewModel>().Single().PressButton.Execute(null);
+                var views = Assert.IsType<ViewportsOptionsViewModel>(main.ViewModel.OptionsPanel.Panel.Options).Views;
                 var headers = display.MainGrid.Members.Cast<GraphMemberHeaderViewModel>().ToList();
-                var toggles = headers[1].ViewChannels.Channels;
+                var toggles = views[1].ViewChannels.Channels;
                 Assert.Equal(new[] { true, true, false, false }, toggles.Select(t => t.IsAvailable));
 
                 toggles.Single(t => t.Name == "B").IsChecked = false;

@@ -7,6 +7,8 @@ using GarraRio.Common.ViewModels.Viewports;
 using NorleFen.Viewports.Enums;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Graph;
+using Velbebex.ViewModels.Viewports.GraphMember;
+using Velbebex.ViewModels.Viewports.UtilityViewports.ViewChannel;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.Viewports
@@ -160,5 +162,8 @@ namespace GarraRio.Common.ViewModels.Viewports
         }
 
         public ICommand Close { get; }
+
+        /// <summary>The channels a graph shows, to turn on and off; null for a view of another kind.</summary>
+        public ViewChannelViewModel ViewChannels => (_member as GraphMemberHeaderViewModel)?.ViewChannels;
     }
 }

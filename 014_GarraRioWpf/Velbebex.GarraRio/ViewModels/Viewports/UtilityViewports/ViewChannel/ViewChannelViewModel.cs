@@ -32,7 +32,7 @@ namespace Velbebex.ViewModels.Viewports.UtilityViewports.ViewChannel
         public GraphViewModel Graph { get; }
 
         /// <summary>The title over the toggles.</summary>
-        public string Title => "Channels";
+        public string Title => Velbebex.MVVM.Resources.Localizer.Text("ViewChannel_Title");
 
         public ObservableCollection<DataSourceToggleItemViewModel> Channels { get; } = new ObservableCollection<DataSourceToggleItemViewModel>();
 
