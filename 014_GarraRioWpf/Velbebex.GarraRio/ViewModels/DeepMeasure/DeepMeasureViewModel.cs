@@ -29,13 +29,11 @@ namespace Velbebex.ViewModels.DeepMeasure
         private IReadOnlyList<DeepMeasureCycle> _cycles = new DeepMeasureCycle[0];
 
         /// <param name="display">The scope display whose selected graph's time rulers give <see cref="RulerStart"/> and <see cref="RulerEnd"/>.</param>
-        public DeepMeasureViewModel(DeviceController controller, MainViewportGridViewModel display = null)
+        public DeepMeasureViewModel(DeviceController controller, MainViewportGridViewModel display)
         {
             _scope = controller.ScopeModel;
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(Refresh);
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Refresh);
-            if (display == null)
-                return;
             RulersViewModel rulers = null;
             EventHandler moved = (sender, e) => ReadTimeRulers(rulers);
             void Follow()
