@@ -3,6 +3,7 @@ using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.DigitalChannels;
+using Velbebex.ViewModels.DeepMeasure;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Toolbars;
 using Velbebex.ViewModels.ViewModels.MainView.Properties;
@@ -22,6 +23,18 @@ namespace Velbebex.ViewModels.ViewModels.MainView
             ChannelProperties = new PropertiesGroupViewModel(controller.ScopeModel.Channels.Select(channel =>
                 ShouldDispose(new ChannelPropertiesViewModel(channel, optionsPanel))));
             DigitalChannels = controller.HasDigitalInputs ? VelbebexIoC.Default.Resolve<DigitalChannelsViewModel>() : null;
+            var deepMeasure = VelbebexIoC.Default.Resolve<DeepMeasureViewModel>();
+            var deepMeasureGroup = ShouldDispose(new DeepMeasureGroupViewModel());
+            System.ComponentModel.PropertyChangedEventHandler enabled = (sender, e) =>
+            {
+                if (e.PropertyName != nameof(DeepMeasureViewModel.Enabled))
+                    return;
+                DeepMeasureProperties.Items.Remove(deepMeasureGroup);
+                if (deepMeasure.Enabled)
+                    DeepMeasureProperties.Items.Add(deepMeasureGroup);
+            };
+            deepMeasure.PropertyChanged += enabled;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => deepMeasure.PropertyChanged -= enabled));
         }
 
         /// <summary>The input channels.</summary>
@@ -39,6 +52,7 @@ namespace Velbebex.ViewModels.ViewModels.MainView
 
         public PropertiesGroupViewModel SerialDecoderProperties { get; } = new PropertiesGroupViewModel();
 
+        /// <summary>Deep measure's entry, while it is enabled.</summary>
         public PropertiesGroupViewModel DeepMeasureProperties { get; } = new PropertiesGroupViewModel();
 
         public PropertiesGroupViewModel MasksGroupProperties { get; } = new PropertiesGroupViewModel();

@@ -27,5 +27,8 @@ namespace Velbebex.ViewModels.Measurements
 
         /// <summary>The key of the group's title among the program's strings.</summary>
         public abstract string TitleResourceId { get; }
+
+        /// <summary>The group's title, as the group's view shows it.</summary>
+        public string Title => Velbebex.MVVM.Resources.Localizer.Text(TitleResourceId);
     }
 }
