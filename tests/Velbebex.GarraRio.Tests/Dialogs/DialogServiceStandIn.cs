@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Velbebex.MVVM.Base;
 using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.File;
 
 namespace Velbebex.GarraRio.Tests.Dialogs
 {
@@ -14,6 +15,14 @@ namespace Velbebex.GarraRio.Tests.Dialogs
         public List<ViewModelBase> Shown { get; } = new List<ViewModelBase>();
 
         public Action<ViewModelBase> User { get; set; } = viewModel => { };
+
+        /// <summary>Answers a file dialog as the user who picks <paramref name="path"/> in it.</summary>
+        public static Action<ViewModelBase> Picks(string path) => viewModel =>
+        {
+            var dialog = (FileDialogViewModelBase)viewModel;
+            dialog.FilePath = path;
+            dialog.Execute.Execute(null);
+        };
 
         public Result ShowModal(ViewModelBase viewModel)
         {

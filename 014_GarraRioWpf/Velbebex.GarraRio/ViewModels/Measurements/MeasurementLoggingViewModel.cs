@@ -4,7 +4,12 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.File;
 
 namespace Velbebex.ViewModels.Measurements
 {
@@ -24,6 +29,12 @@ namespace Velbebex.ViewModels.Measurements
         private int _loggedCaptures;
         private DateTime _started;
         private string _heading;
+
+        public MeasurementLoggingViewModel()
+        {
+            ChooseFilePath = new RelayCommand(() => VelbebexIoC.Default.Resolve<IDialogService>()
+                .ShowModal(new MeasurementsLoggingFilePathDialogViewModel(files => FilePath = files[0]) { FilePath = FilePath }));
+        }
 
         /// <summary>Enabling starts a new log: the counts and the time limit start again.</summary>
         public bool Enabled
@@ -45,6 +56,9 @@ namespace Velbebex.ViewModels.Measurements
             get => _filePath;
             set => SetProperty(ref _filePath, value ?? string.Empty);
         }
+
+        /// <summary>Asks for <see cref="FilePath"/> in the save dialog, which opens on the file chosen before.</summary>
+        public ICommand ChooseFilePath { get; }
 
         public bool CaptureLimitEnabled
         {
