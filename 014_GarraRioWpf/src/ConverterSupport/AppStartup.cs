@@ -178,6 +178,7 @@ namespace ConverterSupport
             // result type needs its own line here.
             model.Register<SelectFileSaveDialogViewModel<VcdsResultSet>, SaveFileDialogAdapter<VcdsResultSet>>();
             model.Register<SelectFileSaveDialogViewModel<DbcImportResultViewModel>, SaveFileDialogAdapter<DbcImportResultViewModel>>();
+            model.Register<SelectFileSaveDialogViewModel<Velbebex.ViewModels.Masks.MaskViewModel>, SaveFileDialogAdapter<Velbebex.ViewModels.Masks.MaskViewModel>>();
             model.Register<PrintCallerViewModel, PrintCallerView>();
             model.Register<SelectFileOpenDialogViewModel, SelectFileOpenDialog>();
             model.Register<TabbedLightboxViewModel, TabbedLightboxView>();

@@ -7,8 +7,8 @@ using Velbebex.ViewModels.Rulers;
 namespace Velbebex.ViewModels.Graph
 {
     /// <summary>
-    /// Draws a graph: the grid of ten divisions across and eight up, each channel shown as a line through its
-    /// samples, the rulers and the zoom rectangle being marked out.
+    /// Draws a graph: the grid of ten divisions across and eight up, each channel, maths channel and reference
+    /// waveform shown as a line through its samples, the rulers and the zoom rectangle being marked out.
     /// </summary>
     internal static class GraphRenderer
     {
@@ -18,6 +18,8 @@ namespace Velbebex.ViewModels.Graph
         public static readonly Color TimeRulerColour = Color.FromArgb(255, 230, 230, 230);
         public static readonly Color PhaseRulerColour = Color.FromArgb(255, 200, 120, 255);
         public static readonly Color ZoomColour = Color.FromArgb(255, 255, 255, 255);
+        public static readonly Color MathsColour = Color.FromArgb(255, 255, 150, 40);
+        public static readonly Color ReferenceColour = Color.FromArgb(255, 150, 200, 220);
 
         /// <summary>The colour of a channel's trace and rulers: A blue, B red, C green, D yellow; others grey.</summary>
         public static Color ChannelColour(string channel)
@@ -47,8 +49,17 @@ namespace Velbebex.ViewModels.Graph
             if (buffer != null)
             {
                 foreach (var channel in graph.ShownChannels)
-                    DrawChannel(graph, image, buffer, channel);
+                    DrawTrace(graph, image, channel.Samples.Length, buffer.TimeAt, i => channel.Samples[i], graph.RangeOf(channel.Name), ChannelColour(channel.Name));
+                // A maths channel spans its own range, its middle level where the channels' zero is.
+                foreach (var (channel, samples) in graph.MathsChannels)
+                {
+                    var (minimum, maximum) = channel.RangeOver(samples.Samples);
+                    DrawTrace(graph, image, samples.Samples.Length, buffer.TimeAt, i => samples.Samples[i] - (minimum + maximum) / 2, (maximum - minimum) / 2, MathsColour);
+                }
             }
+
+            foreach (var reference in graph.ShownReferences)
+                DrawTrace(graph, image, reference.Samples.Length, reference.TimeAt, reference.ValueAt, graph.RangeOf(reference.Source), ReferenceColour);
 
             DrawRulers(graph, image);
             if (graph.ZoomRectangle.HasValue)
@@ -95,16 +106,14 @@ namespace Velbebex.ViewModels.Graph
                 image.DrawVerticalLine((int)Math.Round(graph.TimeToPixel(0)), AxisColour, 2);
         }
 
-        private static void DrawChannel(GraphViewModel graph, GraphImage image, WaveformBuffer buffer, ChannelSamples channel)
+        /// <summary>A line through <paramref name="count"/> samples, each at its time and its value within ±<paramref name="range"/>.</summary>
+        private static void DrawTrace(GraphViewModel graph, GraphImage image, int count, Func<int, double> time, Func<int, double> value, double range, Color colour)
         {
-            var colour = ChannelColour(channel.Name);
-            var range = graph.RangeOf(channel.Name);
-            var samples = channel.Samples;
-            double X(int i) => graph.TimeToPixel(buffer.TimeAt(i));
-            double Y(int i) => graph.ValueToPixel(samples[i], range);
-            if (samples.Length == 1)
+            double X(int i) => graph.TimeToPixel(time(i));
+            double Y(int i) => graph.ValueToPixel(value(i), range);
+            if (count == 1)
                 image.SetPixel((int)Math.Round(X(0)), (int)Math.Round(Y(0)), colour);
-            image.DrawLines(samples.Length, X, Y, colour);
+            image.DrawLines(count, X, Y, colour);
         }
 
         private static void DrawRulers(GraphViewModel graph, GraphImage image)

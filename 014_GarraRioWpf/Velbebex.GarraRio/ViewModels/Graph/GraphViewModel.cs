@@ -9,18 +9,21 @@ using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.ReferenceWaveforms;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Annotations;
+using Velbebex.ViewModels.MathsChannels;
+using Velbebex.ViewModels.ReferenceWaveforms;
 using Velbebex.ViewModels.Rulers;
 
 namespace Velbebex.ViewModels.Graph
 {
     /// <summary>
     /// A scope graph: the buffer of the capture shown (the scope model's selected buffer), each channel it
-    /// shows drawn against time, zoomed and panned, with its rulers and text annotations, drawn into an image of
-    /// the size its view asks for.
+    /// shows drawn against time with the maths channels computed on it and the capture's reference waveforms,
+    /// zoomed and panned, with its rulers and text annotations, drawn into an image of the size its view asks for.
     /// </summary>
     /// <remarks>
     /// Times are seconds from the trigger. Across, the graph spans the buffer (with no capture, the timebase's
@@ -34,6 +37,7 @@ namespace Velbebex.ViewModels.Graph
         public const double MaxZoomY = 1000;
 
         private readonly IScheduler _scheduler;
+        private readonly MathsChannelsViewModel _maths;
         private readonly HashSet<string> _hiddenChannels = new HashSet<string>();
         private Size _size;
         private IImage _image;
@@ -49,10 +53,14 @@ namespace Velbebex.ViewModels.Graph
         {
         }
 
-        internal GraphViewModel(ScopeModel model, IScheduler scheduler)
+        /// <param name="maths">The maths channels the graph computes and draws; none when null.</param>
+        /// <param name="references">The reference waveforms' panel, whose changes the graph draws; the references
+        /// drawn are the capture's.</param>
+        internal GraphViewModel(ScopeModel model, IScheduler scheduler, MathsChannelsViewModel maths = null, ReferenceWaveformAddSectionViewModel references = null)
         {
             Model = model;
             _scheduler = scheduler;
+            _maths = maths;
             Rulers = ShouldDispose(new RulersViewModel(this));
             ZoomOverview = ShouldDispose(new ZoomOverviewViewModel(this));
             RequestRedraw = new RelayCommand(Redraw);
@@ -63,10 +71,19 @@ namespace Velbebex.ViewModels.Graph
             EventHandler changed = (sender, e) => _scheduler.Schedule(OnBufferChanged);
             model.WaveformChanged += changed;
             model.SelectedBufferChanged += changed;
+            EventHandler tracesChanged = (sender, e) => _scheduler.Schedule(Redraw);
+            if (maths != null)
+                maths.Changed += tracesChanged;
+            if (references != null)
+                references.Changed += tracesChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() =>
             {
                 model.WaveformChanged -= changed;
                 model.SelectedBufferChanged -= changed;
+                if (maths != null)
+                    maths.Changed -= tracesChanged;
+                if (references != null)
+                    references.Changed -= tracesChanged;
             }));
         }
 
@@ -147,6 +164,14 @@ namespace Velbebex.ViewModels.Graph
             Rulers.Update();
             Redraw();
         }
+
+        /// <summary>The maths channels that are on, computed on the buffer drawn.</summary>
+        public IReadOnlyList<(MathLibraryChannelViewModel Channel, ChannelSamples Samples)> MathsChannels =>
+            Buffer == null || _maths == null ? new List<(MathLibraryChannelViewModel, ChannelSamples)>() : _maths.Compute(Buffer);
+
+        /// <summary>The capture's reference waveforms that are shown.</summary>
+        public IReadOnlyList<ReferenceWaveform> ShownReferences =>
+            Model.Waveform?.References.Where(reference => reference.Visible).ToList() ?? new List<ReferenceWaveform>();
 
         #endregion
 

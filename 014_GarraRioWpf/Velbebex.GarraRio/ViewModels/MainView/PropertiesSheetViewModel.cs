@@ -19,6 +19,7 @@ namespace Velbebex.ViewModels.ViewModels.MainView
             ToolsPanel = toolsPanel;
             ChannelProperties = new PropertiesGroupViewModel(model.Channels.Select(channel =>
                 ShouldDispose(new ChannelPropertiesViewModel(channel, optionsPanel))));
+            ShowAreaGroups(toolsPanel);
         }
 
         /// <summary>The input channels.</summary>

@@ -19,15 +19,9 @@ namespace Velbebex.ViewModels.MainWindow
 
         public MasksViewModel Masks => VelbebexIoC.Default.Resolve<MasksViewModel>();
 
-        public MaskGroupViewModel MaskGroup => VelbebexIoC.Default.Resolve<MaskGroupViewModel>();
-
         public MathsChannelsViewModel MathsChannels => VelbebexIoC.Default.Resolve<MathsChannelsViewModel>();
 
-        public MathsChannelGroupViewModel MathsChannelGroup => VelbebexIoC.Default.Resolve<MathsChannelGroupViewModel>();
-
         public ReferenceWaveformAddSectionViewModel ReferenceWaveforms => VelbebexIoC.Default.Resolve<ReferenceWaveformAddSectionViewModel>();
-
-        public ReferenceWaveformGroupViewModel ReferenceWaveformGroup => VelbebexIoC.Default.Resolve<ReferenceWaveformGroupViewModel>();
 
         public DeepMeasureViewModel DeepMeasure => VelbebexIoC.Default.Resolve<DeepMeasureViewModel>();
 

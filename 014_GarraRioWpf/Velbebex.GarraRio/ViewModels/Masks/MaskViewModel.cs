@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
@@ -92,10 +93,18 @@ namespace Velbebex.ViewModels.Masks
     }
 
     /// <summary>
-    /// The masks' entry among the options panel's groups.
+    /// The masks' entry in the properties sheet, with each mask's lozenge.
     /// </summary>
     public sealed partial class MaskGroupViewModel : PanelGroupViewModelBase
     {
+        internal MaskGroupViewModel(ObservableCollection<MaskViewModel> masks, ICommand showPanel)
+            : base(showPanel)
+        {
+            Masks = masks;
+        }
+
+        public ObservableCollection<MaskViewModel> Masks { get; }
+
         public override string TitleResourceId => "Masks_Title";
     }
 }

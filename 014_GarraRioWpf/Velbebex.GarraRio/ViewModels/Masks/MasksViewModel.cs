@@ -6,10 +6,14 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common.Types.File;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Masks;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Masks
@@ -28,8 +32,11 @@ namespace Velbebex.ViewModels.Masks
             _controller = controller;
             Creator = new MaskCreatorViewModel(this);
             Graph = new MasksGraphViewModel(this);
-            ImportCommand = new RelayCommand<object>(path => Import((string)path), path => path is string);
-            ExportCommand = new RelayCommand<object>(path => Export(Selected, (string)path), path => path is string && Selected != null);
+            ImportCommand = new RelayCommand(() => VelbebexIoC.Default.Resolve<IDialogService>()
+                .ShowModal(new OpenMaskFileDialogViewModel(files => Import(files[0]))));
+            ExportCommand = new RelayCommand(() => VelbebexIoC.Default.Resolve<IDialogService>()
+                .ShowModal(new SelectFileSaveDialogViewModel<MaskViewModel>(Selected, null, SaveFilters.AnyFilesFilter, files => Export(Selected, files[0]))),
+                () => Selected != null);
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(() => Test(buffer));
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Recount);
         }
@@ -45,8 +52,10 @@ namespace Velbebex.ViewModels.Masks
             get => _selected;
             set
             {
-                if (SetProperty(ref _selected, value))
-                    Graph.Redraw();
+                if (!SetProperty(ref _selected, value))
+                    return;
+                Graph.Redraw();
+                ((RelayCommand)ExportCommand).NotifyCanExecuteChanged();
             }
         }
 
@@ -60,10 +69,10 @@ namespace Velbebex.ViewModels.Masks
         /// <summary>The capture the scope shows; null before the first.</summary>
         internal WaveformItem Waveform => _controller.ScopeModel.Waveform;
 
-        /// <summary>Imports the mask file the parameter names.</summary>
+        /// <summary>Imports the mask file the user picks in the open dialog.</summary>
         public ICommand ImportCommand { get; }
 
-        /// <summary>Exports <see cref="Selected"/> to the file the parameter names.</summary>
+        /// <summary>Exports <see cref="Selected"/> to the file the user names in the save dialog.</summary>
         public ICommand ExportCommand { get; }
 
         /// <summary>Adds a mask, tested at once against the capture's buffers, and selects it.</summary>

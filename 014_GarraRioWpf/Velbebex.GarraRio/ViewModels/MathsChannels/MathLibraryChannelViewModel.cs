@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
@@ -23,6 +25,7 @@ namespace Velbebex.ViewModels.MathsChannels
             IsLibrary = isLibrary;
             EditCommand = new RelayCommand(() => owner.Edit(this));
             RemoveCommand = new RelayCommand(() => owner.Remove(this), () => !IsLibrary);
+            PropertyChanged += (sender, e) => owner.OnChanged();
         }
 
         public MathsChannel Channel { get; }
@@ -68,6 +71,18 @@ namespace Velbebex.ViewModels.MathsChannels
         public ICommand EditCommand { get; }
 
         public ICommand RemoveCommand { get; }
+
+        /// <summary>
+        /// The values a graph spans, bottom to top: the range set, or (automatic) the largest size of
+        /// <paramref name="values"/> either side of zero.
+        /// </summary>
+        public (double Minimum, double Maximum) RangeOver(IEnumerable<double> values)
+        {
+            if (!AutoRange)
+                return (RangeMinimum, RangeMaximum);
+            var largest = values.Select(Math.Abs).DefaultIfEmpty().Max();
+            return largest > 0 ? (-largest, largest) : (-1, 1);
+        }
 
         /// <summary>The channel's values on <paramref name="buffer"/>, scaled and offset.</summary>
         public ChannelSamples Compute(WaveformBuffer buffer)

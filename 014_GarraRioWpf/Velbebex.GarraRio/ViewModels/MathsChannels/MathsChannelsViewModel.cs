@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -23,7 +24,11 @@ namespace Velbebex.ViewModels.MathsChannels
             Library = new ReadOnlyCollection<MathLibraryChannelViewModel>(new[] { "A+B", "A-B", "A*B", "-A", "-B" }
                 .Select(formula => new MathLibraryChannelViewModel(this, new MathsChannel(formula, formula, "V"), true)).ToList());
             NewChannelCommand = new RelayCommand(() => Editor = new MathsChannelEditViewModel(this, null));
+            Channels.CollectionChanged += (sender, e) => OnChanged();
         }
+
+        /// <summary>Raised when a channel is added, replaced or removed, turned on or off, scaled or offset.</summary>
+        public event EventHandler Changed;
 
         /// <summary>The ready-made channels, each off until the user turns it on.</summary>
         public IReadOnlyList<MathLibraryChannelViewModel> Library { get; }
@@ -42,15 +47,17 @@ namespace Velbebex.ViewModels.MathsChannels
         public ICommand NewChannelCommand { get; }
 
         /// <summary>
-        /// The channels that are on, computed on <paramref name="buffer"/>; one that reads a channel the buffer
-        /// lacks is left out.
+        /// The channels that are on, each with its values computed on <paramref name="buffer"/>; one that reads a
+        /// channel the buffer lacks is left out.
         /// </summary>
-        public IReadOnlyList<ChannelSamples> Compute(WaveformBuffer buffer)
+        public IReadOnlyList<(MathLibraryChannelViewModel Channel, ChannelSamples Samples)> Compute(WaveformBuffer buffer)
         {
             return Library.Concat(Channels)
                 .Where(channel => channel.Active == true && channel.Channel.Inputs.All(input => buffer.Channels.Any(c => c.Name == input)))
-                .Select(channel => channel.Compute(buffer)).ToList();
+                .Select(channel => (channel, channel.Compute(buffer))).ToList();
         }
+
+        internal void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
 
         internal void Edit(MathLibraryChannelViewModel channel)
         {
@@ -83,10 +90,15 @@ namespace Velbebex.ViewModels.MathsChannels
     }
 
     /// <summary>
-    /// The maths channels' entry among the options panel's groups.
+    /// The maths channels' entry in the properties sheet.
     /// </summary>
     public sealed partial class MathsChannelGroupViewModel : PanelGroupViewModelBase
     {
+        internal MathsChannelGroupViewModel(ICommand showPanel)
+            : base(showPanel)
+        {
+        }
+
         public override string TitleResourceId => "MathsChannels_Title";
     }
 }

@@ -44,9 +44,6 @@ namespace Velbebex.ViewModels.Measurements
                 DecoderNames = () => container.Resolve<SerialDecodingWizardViewModel>().DecoderNames,
                 DecoderExporter = (decoders, path) => container.Resolve<SerialDecodingWizardViewModel>().Export(decoders, path)
             });
-            container.Register<MaskGroupViewModel>();
-            container.Register<MathsChannelGroupViewModel>();
-            container.Register<ReferenceWaveformGroupViewModel>();
             container.Register<DeepMeasureGroupViewModel>();
         }
 

@@ -5,16 +5,17 @@ using Velbebex.MVVM.Base;
 namespace Velbebex.ViewModels.Measurements
 {
     /// <summary>
-    /// An area's entry among the options panel's groups (masks, maths channels, reference waveforms, deep
+    /// An area's entry among the properties sheet's groups (masks, maths channels, reference waveforms, deep
     /// measure): clicking it shows the area's panel.
     /// </summary>
     public abstract partial class PanelGroupViewModelBase : ViewModelBase
     {
         private bool _isPanelShown;
 
-        protected PanelGroupViewModelBase()
+        /// <param name="showPanel">Shows the area's panel (its tool's press); without it, clicking sets <see cref="IsPanelShown"/>.</param>
+        protected PanelGroupViewModelBase(ICommand showPanel = null)
         {
-            ShowPanel = new RelayCommand(() => IsPanelShown = true);
+            ShowPanel = showPanel ?? new RelayCommand(() => IsPanelShown = true);
         }
 
         /// <summary>Whether the area's panel is shown; the options panel follows it.</summary>

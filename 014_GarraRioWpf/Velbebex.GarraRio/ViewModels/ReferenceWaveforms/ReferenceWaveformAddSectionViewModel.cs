@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -23,7 +24,11 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
             _controller = controller;
             Sources = controller.ScopeModel.Channels.Select(settings => settings.Name).Select(channel => new ReferenceWaveformDataSourceViewModel(this, channel)).ToList();
             controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(Reload);
+            References.CollectionChanged += (sender, e) => OnChanged();
         }
+
+        /// <summary>Raised when a reference is added or removed, or one's name, visibility, scale, offset or delay changes.</summary>
+        public event EventHandler Changed;
 
         /// <summary>The channels a reference can be copied from.</summary>
         public IReadOnlyList<ReferenceWaveformDataSourceViewModel> Sources { get; }
@@ -56,6 +61,8 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
             if (References.Remove(reference))
                 reference.Dispose();
         }
+
+        internal void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
 
         /// <summary>Lists the references of the capture the scope shows, unless the list holds them already.</summary>
         public void Reload()

@@ -18,6 +18,7 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         {
             Reference = reference;
             RemoveCommand = new RelayCommand(() => owner.Remove(this));
+            PropertyChanged += (sender, e) => owner.OnChanged();
         }
 
         public ReferenceWaveform Reference { get; }
@@ -83,10 +84,15 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
     }
 
     /// <summary>
-    /// The reference waveforms' entry among the options panel's groups.
+    /// The reference waveforms' entry in the properties sheet.
     /// </summary>
     public sealed partial class ReferenceWaveformGroupViewModel : PanelGroupViewModelBase
     {
+        internal ReferenceWaveformGroupViewModel(ICommand showPanel)
+            : base(showPanel)
+        {
+        }
+
         public override string TitleResourceId => "ReferenceWaveforms_Title";
     }
 }

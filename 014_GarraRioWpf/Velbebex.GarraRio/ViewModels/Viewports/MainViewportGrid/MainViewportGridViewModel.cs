@@ -11,6 +11,8 @@ using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Graph;
+using Velbebex.ViewModels.MathsChannels;
+using Velbebex.ViewModels.ReferenceWaveforms;
 using Velbebex.ViewModels.Viewports.GraphMember;
 using Velbebex.ViewModels.Viewports.UtilityViewports.WaveformNavigator;
 using Velbebex.ViewModels.WaveformNavigator;
@@ -25,19 +27,27 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
     public sealed partial class MainViewportGridViewModel : ViewModelBase
     {
         private readonly IScheduler _scheduler;
+        private readonly MathsChannelsViewModel _maths;
+        private readonly ReferenceWaveformAddSectionViewModel _references;
         private readonly List<MemberHeaderViewModel> _undocked = new List<MemberHeaderViewModel>();
         private GraphViewModel _selectedGraph;
 
-        /// <summary>The scope display of the scope model the program started, drawn on the main thread.</summary>
+        /// <summary>
+        /// The scope display of the scope model the program started, drawn on the main thread, its graphs with the
+        /// program's maths channels and reference waveforms.
+        /// </summary>
         public MainViewportGridViewModel(ScopeModel model)
-            : this(model, VelbebexIoC.Default.Resolve<ISynchronizer>().MainScheduler)
+            : this(model, VelbebexIoC.Default.Resolve<ISynchronizer>().MainScheduler,
+                   VelbebexIoC.Default.Resolve<MathsChannelsViewModel>(), VelbebexIoC.Default.Resolve<ReferenceWaveformAddSectionViewModel>())
         {
         }
 
-        internal MainViewportGridViewModel(ScopeModel model, IScheduler scheduler)
+        internal MainViewportGridViewModel(ScopeModel model, IScheduler scheduler, MathsChannelsViewModel maths = null, ReferenceWaveformAddSectionViewModel references = null)
         {
             Model = model;
             _scheduler = scheduler;
+            _maths = maths;
+            _references = references;
             MainGrid = new ViewportGridViewModel(this, false);
             ViewportGrids.Add(MainGrid);
             AddView = new RelayCommand<ViewportMemberType>(type => Show(type));
@@ -128,7 +138,7 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
             var number = 1;
             while (names.Contains("Scope " + number))
                 number++;
-            return new GraphMemberHeaderViewModel(new GraphViewModel(Model, _scheduler) { Name = "Scope " + number });
+            return new GraphMemberHeaderViewModel(new GraphViewModel(Model, _scheduler, _maths, _references) { Name = "Scope " + number });
         }
 
         /// <summary>Tears a view off into a window (a grid) of its own.</summary>
