@@ -181,6 +181,7 @@ namespace ConverterSupport
             model.Register<SelectFileSaveDialogViewModel<VcdsResultSet>, SaveFileDialogAdapter<VcdsResultSet>>();
             model.Register<SelectFileSaveDialogViewModel<DbcImportResultViewModel>, SaveFileDialogAdapter<DbcImportResultViewModel>>();
             model.Register<SelectFileSaveDialogViewModel<Velbebex.GarraRio.Reactive.Awg.AwgWaveform>, SaveFileDialogAdapter<Velbebex.GarraRio.Reactive.Awg.AwgWaveform>>();
+            model.Register<SelectFileSaveDialogViewModel<Velbebex.ViewModels.Masks.MaskViewModel>, SaveFileDialogAdapter<Velbebex.ViewModels.Masks.MaskViewModel>>();
             model.Register<PrintCallerViewModel, PrintCallerView>();
             model.Register<SelectFileOpenDialogViewModel, SelectFileOpenDialog>();
             model.Register<TabbedLightboxViewModel, TabbedLightboxView>();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Windows.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.DeepMeasure;
 using Velbebex.Measurements;
@@ -139,8 +140,11 @@ namespace Velbebex.ViewModels.DeepMeasure
     /// </summary>
     public sealed partial class DeepMeasureGroupViewModel : PanelGroupViewModelBase
     {
-        public override string TitleResourceId => "DeepMeasure_Title";
+        internal DeepMeasureGroupViewModel(ICommand showPanel)
+            : base(showPanel)
+        {
+        }
 
-        protected override string ToolKey => "DeepMeasure";
+        public override string TitleResourceId => "DeepMeasure_Title";
     }
 }

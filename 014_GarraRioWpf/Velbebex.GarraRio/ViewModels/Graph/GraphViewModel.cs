@@ -10,10 +10,13 @@ using Velbebex.Common.Types.Drawing.Interfaces;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.GarraRio.ReferenceWaveforms;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Annotations;
+using Velbebex.ViewModels.MathsChannels;
+using Velbebex.ViewModels.ReferenceWaveforms;
 using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.Spectrum;
 
@@ -21,8 +24,8 @@ namespace Velbebex.ViewModels.Graph
 {
     /// <summary>
     /// A scope graph: the buffer of the capture shown (the scope model's selected buffer), each channel it
-    /// shows drawn against time, zoomed and panned, with its rulers and text annotations, drawn into an image of
-    /// the size its view asks for.
+    /// shows drawn against time with the maths channels computed on it and the capture's reference waveforms,
+    /// zoomed and panned, with its rulers and text annotations, drawn into an image of the size its view asks for.
     /// </summary>
     /// <remarks>
     /// Times are seconds from the trigger. Across, the graph spans the buffer (with no capture, the timebase's
@@ -37,6 +40,7 @@ namespace Velbebex.ViewModels.Graph
 
         private readonly IScheduler _scheduler;
         private readonly SpectrumViewModel _spectrum;
+        private readonly MathsChannelsViewModel _maths;
         private readonly HashSet<string> _hiddenChannels = new HashSet<string>();
         private Size _size;
         private IImage _image;
@@ -53,11 +57,16 @@ namespace Velbebex.ViewModels.Graph
         }
 
         /// <param name="spectrum">The spectrum the graph shows in the spectrum mode (the program's).</param>
-        internal GraphViewModel(ScopeModel model, IScheduler scheduler, SpectrumViewModel spectrum = null)
+        /// <param name="maths">The maths channels the graph computes and draws; none when null.</param>
+        /// <param name="references">The reference waveforms' panel, whose changes the graph draws; the references
+        /// drawn are the capture's.</param>
+        internal GraphViewModel(ScopeModel model, IScheduler scheduler, SpectrumViewModel spectrum = null,
+            MathsChannelsViewModel maths = null, ReferenceWaveformAddSectionViewModel references = null)
         {
             Model = model;
             _scheduler = scheduler;
             _spectrum = spectrum;
+            _maths = maths;
             Rulers = ShouldDispose(new RulersViewModel(this));
             ZoomOverview = ShouldDispose(new ZoomOverviewViewModel(this));
             RequestRedraw = new RelayCommand(Redraw);
@@ -76,6 +85,11 @@ namespace Velbebex.ViewModels.Graph
             model.CaptureModeChanged += changed;
             if (spectrum != null)
                 spectrum.PropertyChanged += spectrumChanged;
+            EventHandler tracesChanged = (sender, e) => _scheduler.Schedule(Redraw);
+            if (maths != null)
+                maths.Changed += tracesChanged;
+            if (references != null)
+                references.Changed += tracesChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() =>
             {
                 model.WaveformChanged -= changed;
@@ -83,6 +97,10 @@ namespace Velbebex.ViewModels.Graph
                 model.CaptureModeChanged -= changed;
                 if (spectrum != null)
                     spectrum.PropertyChanged -= spectrumChanged;
+                if (maths != null)
+                    maths.Changed -= tracesChanged;
+                if (references != null)
+                    references.Changed -= tracesChanged;
             }));
         }
 
@@ -168,6 +186,14 @@ namespace Velbebex.ViewModels.Graph
             Rulers.Update();
             Redraw();
         }
+
+        /// <summary>The maths channels that are on, computed on the buffer drawn.</summary>
+        public IReadOnlyList<(MathLibraryChannelViewModel Channel, ChannelSamples Samples)> MathsChannels =>
+            Buffer == null || _maths == null ? new List<(MathLibraryChannelViewModel, ChannelSamples)>() : _maths.Compute(Buffer);
+
+        /// <summary>The capture's reference waveforms that are shown.</summary>
+        public IReadOnlyList<ReferenceWaveform> ShownReferences =>
+            Model.Waveform?.References.Where(reference => reference.Visible).ToList() ?? new List<ReferenceWaveform>();
 
         #endregion
 

@@ -3,7 +3,6 @@ using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.DigitalChannels;
-using Velbebex.ViewModels.DeepMeasure;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Toolbars;
 using Velbebex.ViewModels.ViewModels.MainView.Properties;
@@ -23,18 +22,7 @@ namespace Velbebex.ViewModels.ViewModels.MainView
             ChannelProperties = new PropertiesGroupViewModel(controller.ScopeModel.Channels.Select(channel =>
                 ShouldDispose(new ChannelPropertiesViewModel(channel, optionsPanel))));
             DigitalChannels = controller.HasDigitalInputs ? VelbebexIoC.Default.Resolve<DigitalChannelsViewModel>() : null;
-            var deepMeasure = VelbebexIoC.Default.Resolve<DeepMeasureViewModel>();
-            var deepMeasureGroup = ShouldDispose(new DeepMeasureGroupViewModel());
-            System.ComponentModel.PropertyChangedEventHandler enabled = (sender, e) =>
-            {
-                if (e.PropertyName != nameof(DeepMeasureViewModel.Enabled))
-                    return;
-                DeepMeasureProperties.Items.Remove(deepMeasureGroup);
-                if (deepMeasure.Enabled)
-                    DeepMeasureProperties.Items.Add(deepMeasureGroup);
-            };
-            deepMeasure.PropertyChanged += enabled;
-            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => deepMeasure.PropertyChanged -= enabled));
+            ShowAreaGroups(toolsPanel);
         }
 
         /// <summary>The input channels.</summary>
