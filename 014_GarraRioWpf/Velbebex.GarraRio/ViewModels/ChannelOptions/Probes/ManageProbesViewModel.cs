@@ -35,7 +35,11 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes
             Save = new RelayCommand(() => SaveProbe());
             Delete = new RelayCommand(() => DeleteProbe(), () => _editing != null);
             Close = new RelayCommand(() => IsOpen = false);
-            AddRange = new RelayCommand<object>(parameter => Ranges.Add(Convert.ToDouble(parameter, CultureInfo.InvariantCulture)));
+            AddRange = new RelayCommand<object>(parameter =>
+            {
+                if (ProbesScalingTableViewModel.TryParse(Convert.ToString(parameter, CultureInfo.CurrentCulture), out double range))
+                    Ranges.Add(range);
+            });
             RemoveRange = new RelayCommand<object>(parameter => Ranges.Remove(Convert.ToDouble(parameter, CultureInfo.InvariantCulture)));
         }
 
@@ -91,7 +95,7 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes
 
         public ICommand Close { get; }
 
-        /// <summary>Adds the range its parameter gives.</summary>
+        /// <summary>Adds the range its parameter gives (a number, or the text of one); other text adds none.</summary>
         public ICommand AddRange { get; }
 
         public ICommand RemoveRange { get; }

@@ -91,7 +91,7 @@ namespace Velbebex.ViewModels.ChannelOptions.Probes.ValidatingTabs.Scaling
             Rows.Add(new ProbeScalingRowViewModel());
         }
 
-        private static bool TryParse(string text, out double value)
+        internal static bool TryParse(string text, out double value)
         {
             return double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value) && !double.IsNaN(value) && !double.IsInfinity(value);
         }
