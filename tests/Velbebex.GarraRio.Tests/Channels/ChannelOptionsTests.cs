@@ -4,6 +4,7 @@ using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ChannelOptions;
+using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.Channels
@@ -12,15 +13,15 @@ namespace Velbebex.GarraRio.Tests.Channels
     public class ChannelOptionsTests
     {
         [Fact]
-        public void ChannelOptionsReachTheCapture_AProbeFromTheList_ACustomTableProbe_AndARangeItCannotReach()
+        public void AChannelsOptionsPanel_SetsRangeProbeAndFilter_AndTheCaptureReadsThem()
         {
             using (var scope = new ScopeStandIn())
             using (var main = new MainWindowUnderTest())
             {
-                // The main window's panel, over the controller the start makes.
+                // Channel A's entry in the properties sheet opens its panel, whose tabs show A's options.
+                main.ViewModel.PropertiesSheet.ChannelProperties.Items.Cast<ChannelPropertiesViewModel>().First().ShowOptions.Execute(null);
+                var a = Assert.IsType<ChannelOptionsViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
                 var controller = main.Controller;
-                var panel = main.ViewModel.ChannelOptions;
-                var a = panel.Channels[0];
                 var settings = controller.ScopeModel.Channels[0];
 
                 a.Enabled = true;
@@ -32,8 +33,8 @@ namespace Velbebex.GarraRio.Tests.Channels
                 Assert.Equal(ChannelCouplings.AC, settings.Coupling);
                 a.Coupling = ChannelCouplings.DC;
                 Assert.Equal(0, settings.Offset);
-                Assert.True(panel.ChannelGroups[0].Enabled);
-                Assert.Equal("\u00B12 V", panel.ChannelGroups[0].RangeText);
+                Assert.True(main.ViewModel.ChannelOptions.ChannelGroups[0].Enabled);
+                Assert.Equal("\u00B12 V", main.ViewModel.ChannelOptions.ChannelGroups[0].RangeText);
 
                 // The x10 probe from the list: its ranges run ten times higher.
                 a.Probe.BuiltIn.Children.Single(child => child.Name == "x10").Select.Execute(null);
@@ -54,18 +55,26 @@ namespace Velbebex.GarraRio.Tests.Channels
                 editor.Table.Rows[1].Output = "0";
                 editor.Table.RebuildTableRows.Execute(null);
                 editor.AutoRanges = false;
-                editor.AddRange.Execute(100);
-                editor.AddRange.Execute(5000);
+                editor.AddRange.Execute("100");
+                editor.AddRange.Execute("5000");
                 editor.Save.Execute(null);
 
                 Assert.Null(editor.Error);
                 Assert.Equal("Pressure", a.Probe.Probe.Name);
-                Assert.Equal("Pressure", a.Probe.Custom.Children.Single(child => child.IsSelected).Name);
+                var pressure = a.Probe.Custom.Children.Single(child => child.IsSelected);
+                Assert.Equal("Pressure", pressure.Name);
                 Assert.Equal(new[] { true, false }, a.Ranges.Select(range => range.IsAvailable));
                 Assert.False(a.Ranges[1].Select.CanExecute(null));
                 Assert.Throws<ArgumentOutOfRangeException>(() => a.Range = 5000);
                 Assert.Equal(100, a.Range);
                 Assert.Equal(5, settings.RangeInVolts, 9);
+
+                // Edited so that its reading falls as the input rises, the probe is not saved again.
+                pressure.Edit.Execute(null);
+                editor.Table.Rows[1].Output = "-5";
+                Assert.Null(editor.SaveProbe());
+                Assert.NotNull(editor.Error);
+                Assert.Equal(100, a.Probe.Custom.Children.Single().Probe.ToProbeUnits(5), 9);
 
                 // The capture, untriggered from the input's start, reads the square wave of A (0 and 1 V, rising
                 // at sample 100 of each 200) through the table: 0 and 20 bar.
@@ -74,6 +83,12 @@ namespace Velbebex.GarraRio.Tests.Channels
                 Assert.Equal("bar", samples.Unit);
                 for (var k = 0; k < samples.Samples.Length; k++)
                     Assert.Equal(20 * scope.AfterRisingEdge(0, k - 100), samples.Samples[k], 1);
+
+                // The DSP tab's low-pass filter, at a cut-off whose time constant is one sample, halves each step.
+                a.LowPassFilter = true;
+                a.LowPassFilterFrequency = 1 / (2 * Math.PI * ScopeStandIn.Interval);
+                Assert.True(settings.LowPassFilter);
+                Assert.Contains(controller.Capture(TimeSpan.FromSeconds(5)).Channels[0].Samples, sample => Math.Abs(sample - 10) < 0.1);
             }
         }
 
@@ -96,24 +111,6 @@ namespace Velbebex.GarraRio.Tests.Channels
             Assert.Equal(expected.Length, actual.Length);
             for (var i = 0; i < expected.Length; i++)
                 Assert.Equal(expected[i], actual[i], 9);
-        }
-
-        [Fact]
-        public void ACustomProbeWhoseTableDoesNotRiseIsNotSaved()
-        {
-            var panel = new ChannelOptionsPanelViewModel(new DeviceController());
-            var probes = panel.Channels[1].Probe;
-            probes.ManageProbes.Open(null);
-            probes.ManageProbes.Name = "Bent";
-            probes.ManageProbes.UseTable = true;
-            probes.ManageProbes.Table.Rows[0].Input = "1";
-            probes.ManageProbes.Table.Rows[0].Output = "10";
-            probes.ManageProbes.Table.Rows.Add(new Velbebex.ViewModels.ChannelOptions.Probes.ValidatingTabs.Scaling.ProbeScalingRowViewModel("2", "5"));
-
-            Assert.Null(probes.ManageProbes.SaveProbe());
-            Assert.NotNull(probes.ManageProbes.Error);
-            Assert.Empty(probes.Custom.Children);
-            Assert.Equal("x1", probes.Probe.Name);
         }
     }
 }
