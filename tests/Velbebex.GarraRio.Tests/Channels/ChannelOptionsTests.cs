@@ -79,14 +79,15 @@ namespace Velbebex.GarraRio.Tests.Channels
                 // The capture, untriggered from the input's start, reads the square wave of A (0 and 1 V, rising
                 // at sample 100 of each 200) through the table: 0 and 20 bar.
                 controller.Connect(scope.Device);
-                var samples = controller.Capture(TimeSpan.FromSeconds(5)).Channels[0];
+                var buffer = controller.Capture(TimeSpan.FromSeconds(5));
+                var samples = buffer.Channels[0];
                 Assert.Equal("bar", samples.Unit);
                 for (var k = 0; k < samples.Samples.Length; k++)
                     Assert.Equal(20 * scope.AfterRisingEdge(0, k - 100), samples.Samples[k], 1);
 
                 // The DSP tab's low-pass filter, at a cut-off whose time constant is one sample, halves each step.
                 a.LowPassFilter = true;
-                a.LowPassFilterFrequency = 1 / (2 * Math.PI * ScopeStandIn.Interval);
+                a.LowPassFilterFrequency = 1 / (2 * Math.PI * buffer.SampleInterval);
                 Assert.True(settings.LowPassFilter);
                 Assert.Contains(controller.Capture(TimeSpan.FromSeconds(5)).Channels[0].Samples, sample => Math.Abs(sample - 10) < 0.1);
             }
