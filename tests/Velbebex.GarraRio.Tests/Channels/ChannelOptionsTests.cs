@@ -17,9 +17,9 @@ namespace Velbebex.GarraRio.Tests.Channels
             using (var scope = new ScopeStandIn())
             using (var main = new MainWindowUnderTest())
             {
-                // The main window's panel, over the controller the start makes.
+                // The channels' options as the channel's options panel resolves them, over the controller the start makes.
                 var controller = main.Controller;
-                var panel = main.ViewModel.ChannelOptions;
+                var panel = Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<ChannelOptionsPanelViewModel>();
                 var a = panel.Channels[0];
                 var settings = controller.ScopeModel.Channels[0];
 

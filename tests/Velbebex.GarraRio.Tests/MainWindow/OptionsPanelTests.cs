@@ -82,12 +82,15 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                     return window.OptionsPanel.Panel.Options;
                 }
 
-                Assert.Same(window.Measurements, OptionsOf<MeasurementsToolsPanelViewModel>());
-                Assert.Same(window.Masks, OptionsOf<MasksToolsPanelViewModel>());
-                Assert.Same(window.MathsChannels, OptionsOf<MathChannelsToolsPanelViewModel>());
-                Assert.Same(window.ReferenceWaveforms, OptionsOf<ReferenceWaveformsToolsPanelViewModel>());
-                Assert.Same(window.DeepMeasure, OptionsOf<DeepMeasureToolsPanelViewModel>());
-                Assert.Same(window.Actions, OptionsOf<ActionsToolsPanelViewModel>());
+                // Each area's view model as its registration gives it to the program.
+                T Resolved<T>() => Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<T>();
+
+                Assert.Same(Resolved<Velbebex.ViewModels.Measurements.MeasurementsViewModel>(), OptionsOf<MeasurementsToolsPanelViewModel>());
+                Assert.Same(Resolved<Velbebex.ViewModels.Masks.MasksViewModel>(), OptionsOf<MasksToolsPanelViewModel>());
+                Assert.Same(Resolved<Velbebex.ViewModels.MathsChannels.MathsChannelsViewModel>(), OptionsOf<MathChannelsToolsPanelViewModel>());
+                Assert.Same(Resolved<Velbebex.ViewModels.ReferenceWaveforms.ReferenceWaveformAddSectionViewModel>(), OptionsOf<ReferenceWaveformsToolsPanelViewModel>());
+                Assert.Same(Resolved<Velbebex.ViewModels.DeepMeasure.DeepMeasureViewModel>(), OptionsOf<DeepMeasureToolsPanelViewModel>());
+                Assert.Same(Resolved<Velbebex.ViewModels.Actions.ActionsViewModel>(), OptionsOf<ActionsToolsPanelViewModel>());
                 Assert.Same(window.MainViewportGrid.SelectedGraph.Rulers, OptionsOf<RulersToolsPanelViewModel>());
                 Assert.IsType<SettingsViewModel>(OptionsOf<SettingsToolsPanelViewModel>());
                 var viewports = Assert.IsType<ViewportsOptionsViewModel>(OptionsOf<ViewportsToolsPanelViewModel>());
@@ -97,7 +100,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 var navigator = Assert.IsType<WaveformNavigatorOptionsViewModel>(window.OptionsPanel.Panel.Options);
                 window.ToolbarTray.Timebase.ShowPanel.Execute(null);
                 Assert.True(navigator.IsDisposed);
-                Assert.Same(window.Spectrum, Assert.IsType<TimebaseOptionsPanelViewModel>(window.OptionsPanel.Panel).SpectrumOptions);
+                Assert.Same(Resolved<Velbebex.ViewModels.Spectrum.SpectrumViewModel>(), Assert.IsType<TimebaseOptionsPanelViewModel>(window.OptionsPanel.Panel).SpectrumOptions);
             }
         }
     }

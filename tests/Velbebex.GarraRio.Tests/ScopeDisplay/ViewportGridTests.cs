@@ -137,12 +137,16 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 Velbebex.MVVM.IoC.VelbebexIoC.Default.Register<NorleFen.Table.ITableBackendStore, SerialDecoding.SerialDecodingTests.Tables>()
                     .Factory(type => new SerialDecoding.SerialDecodingTests.Tables());
                 var window = main.ViewModel;
+                // Each area's view model as its registration gives it to the program.
+                T Resolved<T>() => Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<T>();
+                var measurements = Resolved<Velbebex.ViewModels.Measurements.MeasurementsViewModel>();
+                var masks = Resolved<Velbebex.ViewModels.Masks.MasksViewModel>();
                 foreach (var tool in window.ToolsPanel.Tools.Where(tool => tool.Key == "Notes" || tool.Key == "ChannelLabels"))
                     tool.PressButton.Execute(null);
                 window.ToolsPanel.Tools.Single(tool => tool.Key == "Notes").PressButton.Execute(null);
-                window.Measurements.Add(MeasurementType.Frequency);
-                window.Measurements.Add(MeasurementType.Maximum);
-                window.Masks.Add(new Mask("Mask 1", "A", new[] { new MaskPoint(0, 1), new MaskPoint(1, 1) }, new[] { new MaskPoint(0, -1), new MaskPoint(1, -1) }));
+                measurements.Add(MeasurementType.Frequency);
+                measurements.Add(MeasurementType.Maximum);
+                masks.Add(new Mask("Mask 1", "A", new[] { new MaskPoint(0, 1), new MaskPoint(1, 1) }, new[] { new MaskPoint(0, -1), new MaskPoint(1, -1) }));
                 var wizard = window.SerialDecoding;
                 foreach (var decoder in new[] { "RS232/UART", "CAN High" })
                 {
@@ -161,7 +165,8 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 }, members.Select(member => member.MemberType).ToArray());
                 Assert.Equal(new object[]
                 {
-                    window.ChannelOptions.ChannelLabels, window.Notes, window.Measurements.MainGrid, window.Masks, wizard.Tables[0], wizard.Tables[1], window.Awg
+                    Resolved<Velbebex.ViewModels.ChannelOptions.ChannelOptionsPanelViewModel>().ChannelLabels, Resolved<Velbebex.ViewModels.Notes.NotesViewModel>(),
+                    measurements.MainGrid, masks, wizard.Tables[0], wizard.Tables[1], Resolved<Velbebex.ViewModels.Awg.AwgViewModel>()
                 }, members.Skip(1).Select(member => member.Body.MemberContent));
             }
         }
