@@ -32,7 +32,6 @@ namespace Velbebex.ViewModels.Viewports
             Owner = owner;
             IsUtilityViewportGrid = isUtilityViewportGrid;
             CloseGrid = new RelayCommand(() => owner.CloseGrid(this));
-            ChooseLayout = new RelayCommand<Size>(size => SetLayout((int)size.Width, (int)size.Height));
         }
 
         public MainViewportGridViewModel Owner { get; }
@@ -60,9 +59,6 @@ namespace Velbebex.ViewModels.Viewports
 
         /// <summary>Closes the grid's window: its views go back to the main window.</summary>
         public ICommand CloseGrid { get; }
-
-        /// <summary>Chooses a layout: columns (Width) by rows (Height).</summary>
-        public ICommand ChooseLayout { get; }
 
         public double ScaleFactorX { get; private set; } = 1;
 

@@ -394,7 +394,10 @@ namespace GarraRio.Wpf.Viewports.Grid
         /// <param name="obj">The drop that was just received.</param>
         private void OnDrop(ViewsDropEvent obj)
         {
+            // The overlay follows the drag while active and commits the side chosen once the drag is over.
+            this.Overlay.IsOverlayActive = false;
             this.Overlay.UpdateOverlayState(obj.ToBeDocked as HeaderElement);
+            this.Overlay.IsOverlayActive = true;
         }
 
         /// <summary>
