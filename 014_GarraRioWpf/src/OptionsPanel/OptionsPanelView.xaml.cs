@@ -23,18 +23,24 @@ namespace GarraRio.Wpf.OptionsPanel
         {
             InitializeComponent();
 
-            // Without a main window, no click-outside handling is attached and the panel never
-            // closes itself this way.
-            var mainView = ViewLocator.MainView as Window;
-            if (mainView == null) return;
-
             DataContextChanged += OptionsPanelView_DataContextChanged;
-            mainView.MouseLeftButtonUp += OptionsPanelView_MouseLeftButtonUp;
+            // The main window is the view locator's once it is built (App sets it after the window's
+            // constructor, which makes this view), so the click-outside close is hooked when loaded.
+            Loaded += OptionsPanelView_Loaded;
         }
 
         #endregion
 
         #region Methods
+
+        private void OptionsPanelView_Loaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= OptionsPanelView_Loaded;
+            // Without a main window, no click-outside handling is attached and the panel never
+            // closes itself this way.
+            if (ViewLocator.MainView is Window mainView)
+                mainView.MouseLeftButtonUp += OptionsPanelView_MouseLeftButtonUp;
+        }
 
         private void OptionsPanelView_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
