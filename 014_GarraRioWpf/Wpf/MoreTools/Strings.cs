@@ -4,7 +4,8 @@ using Velbebex.MVVM.Resources;
 namespace GarraRio.Wpf.MoreTools
 {
     /// <summary>
-    /// The texts the More Tools' help views show (x:Static in their XAML), from the program's strings.
+    /// The texts the views read by key (x:Static in their XAML: the More Tools' help views, the main window, the
+    /// rulers' panel, the AWG and masks toolbars, the maths channel editor), from the program's strings.
     /// </summary>
     internal static class Strings
     {
@@ -31,6 +32,38 @@ namespace GarraRio.Wpf.MoreTools
         public static string Instructions_SetupLabels_5 => Get(nameof(Instructions_SetupLabels_5));
 
         public static string Instructions_SetupLabels_6 => Get(nameof(Instructions_SetupLabels_6));
+
+        public static string MainWindow_ExitFullscreen => Get(nameof(MainWindow_ExitFullscreen));
+
+        public static string Rulers_AddTimeRulers => Get(nameof(Rulers_AddTimeRulers));
+
+        public static string Rulers_AddPhaseRulers => Get(nameof(Rulers_AddPhaseRulers));
+
+        public static string Rulers_AddSignalRulers => Get(nameof(Rulers_AddSignalRulers));
+
+        public static string Rulers_ClearRulers => Get(nameof(Rulers_ClearRulers));
+
+        public static string Button_Apply => Get(nameof(Button_Apply));
+
+        public static string Button_Undo => Get(nameof(Button_Undo));
+
+        public static string Button_Redo => Get(nameof(Button_Redo));
+
+        public static string Button_Export => Get(nameof(Button_Export));
+
+        public static string Button_Import => Get(nameof(Button_Import));
+
+        public static string Button_Clear => Get(nameof(Button_Clear));
+
+        public static string Button_Finish => Get(nameof(Button_Finish));
+
+        public static string Button_Cancel => Get(nameof(Button_Cancel));
+
+        public static string MathsChannel_Details => Get(nameof(MathsChannel_Details));
+
+        public static string MathsChannel_Formula => Get(nameof(MathsChannel_Formula));
+
+        public static string MathsChannel_Range => Get(nameof(MathsChannel_Range));
 
         private static string Get(string key) => VelbebexIoC.Default.Resolve<Localizer>().GetString(key);
     }

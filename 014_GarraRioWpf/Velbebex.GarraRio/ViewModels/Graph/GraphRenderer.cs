@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.Services.Helpers;
 using Velbebex.ViewModels.Rulers;
 
 namespace Velbebex.ViewModels.Graph
@@ -19,22 +21,15 @@ namespace Velbebex.ViewModels.Graph
         public static readonly Color PhaseRulerColour = Color.FromArgb(255, 200, 120, 255);
         public static readonly Color ZoomColour = Color.FromArgb(255, 255, 255, 255);
 
-        /// <summary>The colour of a channel's trace and rulers: A blue, B red, C green, D yellow; others grey.</summary>
+        /// <summary>
+        /// The colour of a channel's trace and rulers: channels A to H take the program's channel colours
+        /// (<see cref="ColorsHelper.CreateChannelColorButtons"/>, which the colour choices offer too); others grey.
+        /// </summary>
         public static Color ChannelColour(string channel)
         {
-            switch (channel)
-            {
-                case "A":
-                    return Color.FromArgb(255, 40, 120, 255);
-                case "B":
-                    return Color.FromArgb(255, 240, 50, 50);
-                case "C":
-                    return Color.FromArgb(255, 50, 200, 60);
-                case "D":
-                    return Color.FromArgb(255, 240, 210, 40);
-                default:
-                    return Color.FromArgb(255, 170, 170, 170);
-            }
+            var index = channel?.Length == 1 ? channel[0] - 'A' : -1;
+            var colours = ColorsHelper.CreateChannelColorButtons().ToList();
+            return index >= 0 && index < colours.Count ? colours[index] : Color.FromArgb(255, 170, 170, 170);
         }
 
         public static GraphImage Render(GraphViewModel graph)
