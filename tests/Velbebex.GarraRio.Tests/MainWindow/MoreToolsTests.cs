@@ -1,6 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Velbebex.Common.Interfaces;
+using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.GarraRio.Reactive.SaveLoad;
+using Velbebex.GarraRio.Tests.Dialogs;
+using Velbebex.Helpers.Files;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
+using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.MoreTools;
 using Velbebex.ViewModels.MoreTools.OptionsPanel;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
@@ -11,6 +19,62 @@ namespace Velbebex.GarraRio.Tests.MainWindow
 {
     public class MoreToolsTests
     {
+        private sealed class Clipboard : IClipboard
+        {
+            public string Text { get; private set; }
+
+            public IImage Image { get; private set; }
+
+            public void SetText(string text) => Text = text;
+
+            public void SetImage(IImage image) => Image = image;
+        }
+
+        [Fact]
+        public void TheFileTools_OpenACaptureChosen_AndCopyTheGraphAndItsBuffer_AndTheAnnotationsToolNotesTheGraph()
+        {
+            using (var folder = new TempFolder())
+            using (var main = new MainWindowUnderTest())
+            {
+                var saved = new DeviceController();
+                saved.ScopeModel.Channels[0].Range = 20;
+                var waveform = new WaveformItem(saved.ScopeModel.GetSettings(), 1);
+                waveform.Buffers.Add(new CircularDataBuffer.WaveformBuffer(1e-3, 0, new[] { new CircularDataBuffer.ChannelSamples("A", "V", new[] { 1.0, 2.0 }) }));
+                saved.Reactive.Saver.SetWaveform(waveform);
+                saved.Reactive.Saver.Save(folder.File("capture.pssx"), new FileSaveOptions { FileType = GarraRioFileType.Pssx });
+                var dialogs = new DialogServiceStandIn
+                {
+                    User = dialog =>
+                    {
+                        if (dialog is OpenDialogViewModel open)
+                        {
+                            open.FilePath = folder.File("capture.pssx");
+                            open.Execute.Execute(null);
+                        }
+                    },
+                };
+                var clipboard = new Clipboard();
+                VelbebexIoC.Default.Register<IDialogService>().Factory(type => dialogs);
+                VelbebexIoC.Default.Register<IClipboard>().Factory(type => clipboard);
+                void Press(string key) => main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);
+
+                Press("OpenFile");
+                Assert.IsType<OpenDialogViewModel>(Assert.Single(dialogs.Shown));
+                Assert.Equal(folder.File("capture.pssx"), main.Model.Waveform.FilePath);
+                Assert.Equal(20, main.Model.Channels[0].Range);
+
+                Press("CopyAsText");
+                Assert.Equal(new[] { "Time (s),A (V)", "0,1", "0.001,2" }, clipboard.Text.Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+                var graph = main.ViewModel.MainViewportGrid.SelectedGraph;
+                graph.Size = new Velbebex.Common.Types.Drawing.Size(40, 30);
+                Press("CopyAsImage");
+                Assert.Equal(new[] { 40, 30 }, new[] { clipboard.Image.Width, clipboard.Image.Height });
+
+                Press("Annotations");
+                Assert.Single(graph.TextAnnotations);
+            }
+        }
+
         [Fact]
         public void TheMoreToolsPanel_GroupsEveryTool_AndATool_OpensItsPanel_OrIsPublishedForTheAreaThatOwnsIt()
         {

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.IoC;
 using Velbebex.Services.Dialogs;
@@ -8,6 +10,7 @@ using Velbebex.ViewModels.Feedback;
 using NorleFen.Viewports.Enums;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.ConnectDetect;
+using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.Notes;
 using Velbebex.ViewModels.Viewports;
 using Velbebex.ViewModels.Viewports.UtilityViewports.ChannelLabels;
@@ -24,9 +27,9 @@ namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
     /// Opens the dialog of a tool of the More Tools panel or the favourites toolbar, by the tool's key, the way
-    /// its view shows it: the feedback window through the dialog service, connect-detect, the notes and the channel
-    /// labels as utility views (and the guided steps of a test the setup wizard sets up), the others (user
-    /// controls) in the main window's lightbox.
+    /// its view shows it: the file to open and the feedback window through the dialog service, connect-detect, the
+    /// notes and the channel labels as utility views (and the guided steps of a test the setup wizard sets up), the
+    /// others (user controls) in the main window's lightbox.
     /// </summary>
     public sealed partial class ToolDialogs
     {
@@ -62,6 +65,10 @@ namespace Velbebex.ViewModels.Dialogs
             var model = _controller.ScopeModel;
             switch (toolKey)
             {
+                case "OpenFile":
+                    var open = new OpenDialogViewModel(files => FileHandling.OpenFiles(files.ToArray(), _dialogService(), model));
+                    _dialogService().ShowModal(open);
+                    return open;
                 case "SendFeedback":
                     var feedback = new FeedbackDialogViewModel();
                     _dialogService().ShowModal(feedback);

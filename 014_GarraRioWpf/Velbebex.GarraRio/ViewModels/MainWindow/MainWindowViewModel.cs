@@ -1,21 +1,23 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using GarraRio.ViewModels;
 using Velbebex.Common;
+using Velbebex.Common.Interfaces;
 using Velbebex.Common.Types.Events;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.SaveLoad;
-using Velbebex.Helpers.Files;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.IoC;
 using Velbebex.Services.Dialogs;
 using Velbebex.Services.Layouts;
 using Velbebex.Services.Viewports;
+using Velbebex.ViewModels.Graph;
 using Velbebex.ViewModels.MoreTools;
 using Velbebex.ViewModels.MoreTools.OptionsPanel;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
@@ -215,24 +217,17 @@ namespace Velbebex.ViewModels.MainWindow
 
         private void OpenFile(string fileName)
         {
-            if (string.IsNullOrEmpty(fileName))
-                return;
-            if (ImportSetupHelper.IsImportSetupFile(fileName))
-            {
-                ImportSetupHelper.ImportSetupSettings(fileName, DeviceController.ScopeModel);
-                return;
-            }
-
-            var fileType = GarraRioFileType.NoType;
-            DeviceController.ScopeModel.ProgressiveScopeFileModel.LoadFilterFromLegacyOrSingleFileFormat(
-                LoadFileSettings.CreateFromProgressAndUserPaths(fileName, false, true), ref fileType, true);
+            if (!string.IsNullOrEmpty(fileName))
+                FileHandling.OpenFiles(new[] { fileName }, SetupDialogs, DeviceController.ScopeModel);
         }
 
         private void ShowMoreTools() => OptionsPanel.Show(new MoreToolsOptionsPanelViewModel(ToolsPanel.Tools));
 
         /// <summary>
-        /// Opens the main window's own tools: the panels of the options panel and full screen, and the tools'
-        /// dialogs (<see cref="ToolDialogs"/>). Every press is then published, for the areas that follow it.
+        /// Opens the main window's own tools: the panels of the options panel, full screen, the copies of the
+        /// selected graph (as an image) and of the buffer shown (as text, the CSV a save writes) to the clipboard, a
+        /// text annotation on the selected graph, and the tools' dialogs (<see cref="ToolDialogs"/>). Every press is
+        /// then published, for the areas that follow it.
         /// </summary>
         private void OnToolPressed(MoreToolsViewModelBase tool)
         {
@@ -274,6 +269,17 @@ namespace Velbebex.ViewModels.MainWindow
                     break;
                 case SettingsToolsPanelViewModel _:
                     OptionsPanel.Show(new SettingsOptionsPanelViewModel());
+                    break;
+                case CopyAsImageToolsPanelViewModel _ when MainViewportGrid.SelectedGraph != null:
+                    VelbebexIoC.Default.Resolve<IClipboard>().SetImage(GraphRenderer.Render(MainViewportGrid.SelectedGraph));
+                    break;
+                case CopyAsTextToolsPanelViewModel _ when model.SelectedBuffer != null:
+                    var text = new StringWriter();
+                    SaveFileManager.WriteCsv(text, new[] { model.SelectedBuffer });
+                    VelbebexIoC.Default.Resolve<IClipboard>().SetText(text.ToString());
+                    break;
+                case AnnotationsToolsPanelViewModel _:
+                    MainViewportGrid.SelectedGraph?.AddTextAnnotation.Execute(null);
                     break;
             }
 

@@ -110,7 +110,7 @@ namespace Velbebex.GarraRio.Reactive.SaveLoad
         /// One table a buffer, the tables a blank line apart: the time from the trigger in seconds, then each
         /// channel in its unit.
         /// </summary>
-        private static void WriteCsv(TextWriter writer, IReadOnlyList<WaveformBuffer> buffers)
+        internal static void WriteCsv(TextWriter writer, IReadOnlyList<WaveformBuffer> buffers)
         {
             for (var b = 0; b < buffers.Count; b++)
             {

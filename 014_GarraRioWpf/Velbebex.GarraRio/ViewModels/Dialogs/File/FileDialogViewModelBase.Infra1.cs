@@ -5,7 +5,7 @@ namespace Velbebex.ViewModels.Dialogs.File
     /// <summary>
     /// What the file dialog adapters (ConverterSupport.FileDialogAdapter) read and set.
     /// </summary>
-    public partial class FileDialogViewModelBase
+    public abstract partial class FileDialogViewModelBase
     {
         /// <summary>The file the user chose.</summary>
         public string FilePath { get; set; }

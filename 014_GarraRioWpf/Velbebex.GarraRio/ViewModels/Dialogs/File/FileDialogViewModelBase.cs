@@ -12,12 +12,12 @@ namespace Velbebex.ViewModels.Dialogs.File
     /// handed to the owner's continuation. The dialog adapter runs <c>Execute</c> with a
     /// TaskCompletionSource&lt;bool&gt;, which is completed once the continuation has run.
     /// </summary>
-    public partial class FileDialogViewModelBase : ViewModelBase
+    public abstract partial class FileDialogViewModelBase : ViewModelBase
     {
         private readonly Action<IReadOnlyList<string>> _chosen;
 
         /// <param name="chosen">Runs with the files the user chose.</param>
-        public FileDialogViewModelBase(Action<IReadOnlyList<string>> chosen)
+        protected FileDialogViewModelBase(Action<IReadOnlyList<string>> chosen)
         {
             _chosen = chosen;
             Execute = new RelayCommand<object>(parameter =>
