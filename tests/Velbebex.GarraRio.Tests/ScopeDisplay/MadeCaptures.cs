@@ -14,9 +14,11 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
     {
         public const double Interval = 1e-3;
 
-        public static ScopeModel Model(int buffers = 1)
+        public static ScopeModel Model(int buffers = 1) => Load(new DeviceController().ScopeModel, buffers);
+
+        /// <summary>Gives <paramref name="model"/> (the main window's, say) the made capture.</summary>
+        public static ScopeModel Load(ScopeModel model, int buffers = 1)
         {
-            var model = new DeviceController().ScopeModel;
             model.Channels[0].Enabled = model.Channels[1].Enabled = true;
             model.Channels[0].Range = model.Channels[1].Range = 2;
             var waveform = new WaveformItem(model.GetSettings(), 8);

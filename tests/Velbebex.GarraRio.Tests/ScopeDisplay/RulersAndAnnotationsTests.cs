@@ -2,7 +2,9 @@ using System.Linq;
 using System.Reactive.Concurrency;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Mouse;
+using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.Graph;
+using Velbebex.ViewModels.MoreTools.ToolsPanel;
 using Velbebex.ViewModels.Rulers;
 using Xunit;
 using static Velbebex.GarraRio.Tests.ScopeDisplay.MadeCaptures;
@@ -17,13 +19,22 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
     public class RulersAndAnnotationsTests
     {
         [Fact]
-        public void TheRulers_ReadTheirPositionsAndDifferences_TheChannelsAtTheTimeRulers_AndThePhase()
+        public void TheRulersTool_PlacesRulersThatReadTheirPositionsAndDifferences_TheChannelsAtTheTimeRulers_AndThePhase()
         {
-            using (var graph = new GraphViewModel(Model(), ImmediateScheduler.Instance) { Size = new Size(101, 81) })
+            using (var main = new MainWindowUnderTest())
             {
-                var rulers = graph.Rulers;
+                Load(main.Model);
+                main.ViewModel.ToolsPanel.Tools.OfType<RulersToolsPanelViewModel>().Single().PressButton.Execute(null);
+                var rulers = Assert.IsType<RulersViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
+                var graph = rulers.Graph;
+                graph.Size = new Size(101, 81);
+
+                // The panel's buttons place the pairs; the signal rulers' buttons are the channels shown.
+                rulers.AddTimeRulers.Execute(null);
                 rulers.Set(RulerKind.Time, null, -0.010, 0.015);
-                rulers.AddSignalRulers.Execute("A");
+                Assert.Equal(new[] { "A", "B" }, graph.ShownChannels.Select(channel => channel.Name));
+                rulers.AddSignalRulers.Execute(graph.ShownChannels[0].Name);
+                rulers.AddPhaseRulers.Execute(null);
                 rulers.Set(RulerKind.Phase, null, -0.020, 0.020);
                 rulers.PhaseOptions.Upper = new EngineeringNumber(720, null);
 
@@ -52,6 +63,8 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 Assert.Equal(new[] { "Time", "Phase", "B" }, rows.Select(r => r.Name));
                 rows[0].Remove.Execute(null);
                 Assert.Equal(new[] { "Phase" }, rows.Select(r => r.Name));
+                rulers.ClearRulers.Execute(null);
+                Assert.True(rulers.IsEmpty);
             }
         }
 

@@ -144,6 +144,7 @@ namespace Velbebex.ViewModels.Graph
             if (shown ? !_hiddenChannels.Remove(channel) : !_hiddenChannels.Add(channel))
                 return;
             ShownChannelsChanged?.Invoke(this, EventArgs.Empty);
+            RaisePropertyChanged(nameof(ShownChannels));
             Rulers.Update();
             Redraw();
         }
@@ -324,6 +325,7 @@ namespace Velbebex.ViewModels.Graph
             // A zoom deeper than the new buffer allows is brought within it.
             SetZoom(ZoomX, ZoomY, OffsetX, OffsetY);
             RaisePropertyChanged(nameof(Buffer));
+            RaisePropertyChanged(nameof(ShownChannels));
             Rulers.Update();
             Redraw();
         }

@@ -76,6 +76,9 @@ namespace Velbebex.ViewModels.Rulers
             PhaseOptions = new PhaseRulersUpperOptionViewModel(this);
         }
 
+        /// <summary>The graph the rulers are on: its channels shown each offer signal rulers.</summary>
+        public GraphViewModel Graph => _graph;
+
         /// <summary>Raised when a ruler is added, moved or removed.</summary>
         public event EventHandler Changed;
 
