@@ -52,6 +52,7 @@ namespace GarraRio.Wpf.Toolbars
                 public DataTemplate DeepMeasureTemplate { get; set; }
                 public DataTemplate WaveformManagerTemplate { get; set; }
                 public DataTemplate SetupByChannelLabelTemplate { get; set; }
+                public DataTemplate SetupWizardTemplate { get; set; }
 
 
                 /// <summary>
@@ -96,6 +97,7 @@ namespace GarraRio.Wpf.Toolbars
                                 DeepMeasureToolbarViewModel => DeepMeasureTemplate,
                                 WaveformManagerToolbarViewModel => WaveformManagerTemplate,
                                 SetupByChannelLabelToolbarViewModel => SetupByChannelLabelTemplate,
+                                SetupWizardToolbarViewModel => SetupWizardTemplate,
                                 _ => throw new ArgumentOutOfRangeException(StringVault.GetString(19447))
                         };
                 }

@@ -11,6 +11,7 @@ using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.MoreTools;
 using Velbebex.ViewModels.MoreTools.OptionsPanel;
+using Velbebex.ViewModels.MoreTools.Toolbar;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
 using Velbebex.ViewModels.OptionsPanel;
 using Xunit;
@@ -87,6 +88,11 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 var panel = Assert.IsType<MoreToolsOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
                 var grouped = panel.Groups.SelectMany(g => g.Tools).ToList();
                 Assert.Equal(main.ViewModel.ToolsPanel.Tools.OrderBy(t => t.Key), grouped.OrderBy(t => t.Key));
+                Assert.Equal("Measure and analyse", panel.Groups[0].Title);
+
+                // A tool's heart in the panel makes it a favourite: its button joins the favourites toolbar.
+                grouped.OfType<SetupWizardToolsPanelViewModel>().Single().ToggleFavourite.Execute(null);
+                Assert.IsType<SetupWizardToolbarViewModel>(Assert.Single(main.ViewModel.FavouritesToolbarTray.Items));
 
                 grouped.OfType<RulersToolsPanelViewModel>().Single().PressButton.Execute(null);
                 Assert.IsType<RulersOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);

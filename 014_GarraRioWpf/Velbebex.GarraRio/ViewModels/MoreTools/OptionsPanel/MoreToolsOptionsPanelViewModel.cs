@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.MVVM.Resources;
 using Velbebex.Services.OptionsPanel;
 
 namespace Velbebex.ViewModels.MoreTools.OptionsPanel
@@ -53,6 +55,9 @@ namespace Velbebex.ViewModels.MoreTools.OptionsPanel
         }
 
         public string TitleResourceId { get; }
+
+        /// <summary>The group's title, read from the program's strings by <see cref="TitleResourceId"/>.</summary>
+        public string Title => VelbebexIoC.Default.Resolve<Localizer>().GetString(TitleResourceId);
 
         public ObservableCollection<MoreToolsViewModelBase> Tools { get; }
     }

@@ -216,6 +216,14 @@ namespace Velbebex.ViewModels.MoreTools.Toolbar
         }
     }
 
+    public sealed partial class SetupWizardToolbarViewModel : ToolbarItemViewModelBase
+    {
+        public SetupWizardToolbarViewModel(MoreToolsViewModelBase tool)
+            : base(tool)
+        {
+        }
+    }
+
     public sealed partial class VehicleDetailsToolbarViewModel : ToolbarItemViewModelBase
     {
         public VehicleDetailsToolbarViewModel(MoreToolsViewModelBase tool)

@@ -144,7 +144,7 @@ namespace Velbebex.ViewModels.MoreTools.ToolsPanel
 
     public sealed partial class SetupWizardToolsPanelViewModel : MoreToolsViewModelBase
     {
-        public override ToolbarItemViewModelBase CreateToolbarItem() => null;
+        public override ToolbarItemViewModelBase CreateToolbarItem() => new SetupWizardToolbarViewModel(this);
     }
 
     public sealed partial class VehicleDetailsToolsPanelViewModel : MoreToolsViewModelBase
