@@ -38,6 +38,10 @@ namespace GarraRio.Wpf.Collections
 {
 }
 
+namespace Velbebex.ViewModels.Dialogs.RecentFiles
+{
+}
+
 namespace GarraRio.Wpf.Controls.Android.Integration
 {
 }

@@ -32,7 +32,6 @@ using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.ChannelSetup;
 using Velbebex.ViewModels.Dialogs.File;
-using Velbebex.ViewModels.Dialogs.File.RecentFiles;
 using Velbebex.ViewModels.Dialogs.GuidedFlow;
 using Velbebex.ViewModels.Dialogs.Overvoltage;
 using Velbebex.ViewModels.Dialogs.Printing;
@@ -166,7 +165,6 @@ namespace ConverterSupport
             model.Register<OpenMaskFileDialogViewModel, OpenMaskFileDialog>();
             model.Register<SaveFileActionDialogViewModel, SaveFileActionDialog>();
             model.Register<ExportDecoderActionDialogViewModel, ExportDecoderActionSaveDialog>();
-            model.Register<RecentFilesDialogViewModel, RecentFilesDialogView>();
             model.Register<OvervoltageResetConfirmationViewModel, OvervoltageResetConfirmationView>();
             model.Register<OpenActionDialogViewModel, OpenActionFileDialog>();
             model.Register<MeasurementsLoggingFilePathDialogViewModel, MeasurementsLoggingSaveDialog>();

@@ -13,7 +13,6 @@ using Velbebex.Helpers.Files;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.ChannelSetup;
 using Velbebex.ViewModels.Dialogs.ColorPicker;
-using Velbebex.ViewModels.Dialogs.File.RecentFiles;
 using Velbebex.ViewModels.Dialogs.Printing;
 using Velbebex.ViewModels.Feedback;
 using Velbebex.ViewModels.Settings;
@@ -168,37 +167,6 @@ namespace Velbebex.GarraRio.Tests.Dialogs
 
                 new SettingsUsageStatisticsViewModel(nextStart).AllowStatistics = true;
                 Assert.True(new UsageStatisticsPreferences(new SettingsStore(folder.File("GarraRio.Settings"))).FeatureEnabled);
-            }
-        }
-
-        [Fact]
-        public void RecentFiles_ListTheLatestFirst_AndOpenOneThatIsStillThere()
-        {
-            using (var folder = new TempFolder())
-            {
-                var saved = new DeviceController();
-                saved.ScopeModel.Channels[0].Range = 20;
-                var waveform = new WaveformItem(saved.ScopeModel.GetSettings(), 1);
-                waveform.Buffers.Add(new CircularDataBuffer.WaveformBuffer(1e-3, 0, new[] { new CircularDataBuffer.ChannelSamples("A", "V", new[] { 1.0, 2.0 }) }));
-                saved.Reactive.Saver.SetWaveform(waveform);
-                foreach (var name in new[] { "first.pssx", "second.pssx", "gone.pssx" })
-                    saved.Reactive.Saver.Save(folder.File(name), new FileSaveOptions { FileType = GarraRioFileType.Pssx, PushToRecentFiles = true });
-                File.Delete(folder.File("gone.pssx"));
-
-                var controller = new DeviceController();
-                foreach (var path in saved.Reactive.RecentFiles.Reverse())
-                    controller.Reactive.RecentFiles.Insert(0, path);
-                var dialog = new RecentFilesDialogViewModel(controller);
-
-                Assert.Equal(new[] { "gone.pssx", "second.pssx", "first.pssx" }, dialog.Files.Select(file => file.FileName).ToArray());
-                Assert.False(dialog.Files[0].OpenCommand.CanExecute(null));
-
-                dialog.Files[2].OpenCommand.Execute(null);
-
-                Assert.True(dialog.Opened);
-                Assert.True(dialog.IsDisposed);
-                Assert.Equal(folder.File("first.pssx"), controller.ScopeModel.Waveform.FilePath);
-                Assert.Equal(20, controller.ScopeModel.Channels[0].Range);
             }
         }
 
