@@ -4,8 +4,8 @@ using Velbebex.MVVM.Resources;
 namespace GarraRio.Wpf.MoreTools
 {
     /// <summary>
-    /// The texts the views read by key (x:Static in their XAML: the More Tools' help views, the main window, the
-    /// rulers' panel, the AWG and masks toolbars, the maths channel editor), from the program's strings.
+    /// The texts the views read by key (x:Static in their XAML: the More Tools' help views, and the buttons, tabs and
+    /// choices of the XAML written for this tree), from the program's strings.
     /// </summary>
     internal static class Strings
     {
@@ -64,6 +64,40 @@ namespace GarraRio.Wpf.MoreTools
         public static string MathsChannel_Formula => Get(nameof(MathsChannel_Formula));
 
         public static string MathsChannel_Range => Get(nameof(MathsChannel_Range));
+
+        public static string Button_Save => Get(nameof(Button_Save));
+
+        public static string Button_Yes => Get(nameof(Button_Yes));
+
+        public static string Button_Send => Get(nameof(Button_Send));
+
+        public static string Button_Allow => Get(nameof(Button_Allow));
+
+        public static string Button_Deny => Get(nameof(Button_Deny));
+
+        public static string Button_Continue => Get(nameof(Button_Continue));
+
+        public static string Button_Edit => Get(nameof(Button_Edit));
+
+        public static string Button_Generate => Get(nameof(Button_Generate));
+
+        public static string Measurements_LogMeasurements => Get(nameof(Measurements_LogMeasurements));
+
+        public static string Viewports_AutoArrangeAxes => Get(nameof(Viewports_AutoArrangeAxes));
+
+        public static string Actions_AllowExternalCode => Get(nameof(Actions_AllowExternalCode));
+
+        public static string DeepMeasure_BetweenTimeRulers => Get(nameof(DeepMeasure_BetweenTimeRulers));
+
+        public static string MathsChannel_AutomaticRange => Get(nameof(MathsChannel_AutomaticRange));
+
+        public static string OK => Get(nameof(OK));
+
+        public static string DeepMeasure_Title => Get(nameof(DeepMeasure_Title));
+
+        public static string Measurements_StopAfterCaptures => Get(nameof(Measurements_StopAfterCaptures));
+
+        public static string Measurements_StopAfterSeconds => Get(nameof(Measurements_StopAfterSeconds));
 
         private static string Get(string key) => VelbebexIoC.Default.Resolve<Localizer>().GetString(key);
     }
