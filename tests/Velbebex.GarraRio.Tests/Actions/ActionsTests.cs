@@ -3,11 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Input;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.GarraRio.Tests.Measurements;
 using Velbebex.MVVM.IoC;
-using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Actions;
 using Velbebex.ViewModels.Actions.ActionCallbacks;
 using Velbebex.ViewModels.Dialogs.File;
@@ -32,12 +30,11 @@ namespace Velbebex.GarraRio.Tests.Actions
             using (var main = new MainWindowUnderTest())
             {
                 var controller = main.Controller;
-                var masks = main.ViewModel.Masks;
+                var masks = VelbebexIoC.Default.Resolve<Velbebex.ViewModels.Masks.MasksViewModel>();
                 main.ViewModel.ToolsPanel.Tools.OfType<ActionsToolsPanelViewModel>().Single().PressButton.Execute(null);
                 var actions = Assert.IsType<ActionsViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
                 // Each path is chosen in the program's file dialog, the one its option asks for.
-                var dialogs = new DialogServiceStandIn();
-                VelbebexIoC.Default.Register<IDialogService, DialogServiceStandIn>().Factory(type => dialogs);
+                var dialogs = main.Dialogs;
                 void Choose(ICommand browse, string path)
                 {
                     dialogs.User = dialog =>

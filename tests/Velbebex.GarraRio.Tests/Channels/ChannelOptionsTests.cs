@@ -33,8 +33,9 @@ namespace Velbebex.GarraRio.Tests.Channels
                 Assert.Equal(ChannelCouplings.AC, settings.Coupling);
                 a.Coupling = ChannelCouplings.DC;
                 Assert.Equal(0, settings.Offset);
-                Assert.True(main.ViewModel.ChannelOptions.ChannelGroups[0].Enabled);
-                Assert.Equal("\u00B12 V", main.ViewModel.ChannelOptions.ChannelGroups[0].RangeText);
+                var channels = Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<ChannelOptionsPanelViewModel>();
+                Assert.True(channels.ChannelGroups[0].Enabled);
+                Assert.Equal("\u00B12 V", channels.ChannelGroups[0].RangeText);
 
                 // The x10 probe from the list: its ranges run ten times higher.
                 a.Probe.BuiltIn.Children.Single(child => child.Name == "x10").Select.Execute(null);

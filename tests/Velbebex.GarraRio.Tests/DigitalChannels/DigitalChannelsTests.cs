@@ -17,7 +17,7 @@ namespace Velbebex.GarraRio.Tests.DigitalChannels
             {
                 // A port's entry opens the digital channels' panel, and a group's entry the group's (the properties
                 // sheet lists them for a device with digital inputs, which 015's PS4000A is not).
-                main.ViewModel.DigitalChannels.Ports[0].ShowPanel.Execute(null);
+                Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<DigitalChannelsViewModel>().Ports[0].ShowPanel.Execute(null);
                 var digital = (DigitalChannelsViewModel)((DigitalChannelsOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
                 var model = main.Model.Digital;
 

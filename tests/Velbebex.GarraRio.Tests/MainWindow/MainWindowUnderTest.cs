@@ -2,7 +2,9 @@ using System;
 using System.Reactive.Concurrency;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
+using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
 using Velbebex.Services.EventPublishers;
 using Velbebex.Services.Layouts;
 using Velbebex.ViewModels.MainWindow;
@@ -32,6 +34,9 @@ namespace Velbebex.GarraRio.Tests.MainWindow
 
         public MainWindowViewModel ViewModel { get; private set; }
 
+        /// <summary>The dialog service the program registers at its start, answered as the test's user would.</summary>
+        public DialogServiceStandIn Dialogs { get; } = new DialogServiceStandIn();
+
         public ScopeModel Model => Controller.ScopeModel;
 
         /// <summary>Closes the window (its view model is disposed, as App_Exit does) and starts the program again.</summary>
@@ -58,6 +63,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
             Velbebex.ViewModels.Bootstrap.RegisterModelTypes();
             Velbebex.MVVM.IoC.VelbebexIoC.Default.Register<Velbebex.ViewModels.Settings.SettingsStore>()
                 .Factory(type => new Velbebex.ViewModels.Settings.SettingsStore(_folder.File("GarraRio.Settings")));
+            VelbebexIoC.Default.Register<IDialogService>().Factory(type => Dialogs);
             Events = new EventPublisher();
             return new MainWindowViewModel(Controller, LayoutPreferences.Load(LayoutPath), scheduler ?? ImmediateScheduler.Instance, Events);
         }

@@ -4,8 +4,6 @@ using Velbebex.Common.Types.Drawing;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.GarraRio.Tests.Measurements;
-using Velbebex.MVVM.IoC;
-using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.Masks;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
@@ -27,8 +25,8 @@ namespace Velbebex.GarraRio.Tests.Masks
         {
             using (var main = new MainWindowUnderTest())
             {
-                var dialogs = new DialogServiceStandIn { User = DialogServiceStandIn.Picks(_folder.File("masks.mask")) };
-                VelbebexIoC.Default.Register<IDialogService>().Factory(type => dialogs);
+                var dialogs = main.Dialogs;
+                dialogs.User = DialogServiceStandIn.Picks(_folder.File("masks.mask"));
                 main.Model.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(1000, 100, 1)));
                 main.ViewModel.ToolsPanel.Tools.OfType<MasksToolsPanelViewModel>().Single().PressButton.Execute(null);
                 var masks = Assert.IsType<MasksViewModel>(main.ViewModel.OptionsPanel.Panel.Options);

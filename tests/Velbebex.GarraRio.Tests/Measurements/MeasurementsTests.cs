@@ -4,8 +4,6 @@ using System.Linq;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.Measurements;
-using Velbebex.MVVM.IoC;
-using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.MoreTools.ToolsPanel;
@@ -36,8 +34,7 @@ namespace Velbebex.GarraRio.Tests.Measurements
         {
             using (var main = new MainWindowUnderTest())
             {
-                var dialogs = new DialogServiceStandIn { User = DialogServiceStandIn.Picks(_folder.File("measurements.csv")) };
-                VelbebexIoC.Default.Register<IDialogService>().Factory(type => dialogs);
+                main.Dialogs.User = DialogServiceStandIn.Picks(_folder.File("measurements.csv"));
                 main.ViewModel.ToolsPanel.Tools.OfType<MeasurementsToolsPanelViewModel>().Single().PressButton.Execute(null);
                 var measurements = Assert.IsType<MeasurementsViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
                 var failures = 0;
@@ -54,7 +51,7 @@ namespace Velbebex.GarraRio.Tests.Measurements
                 Assert.True(frequency.ShouldAutoPop);
                 Assert.Equal(MeasurementLozengeViewModel.NoValueText, frequency.ValueText);
                 measurements.Logging.ChooseFilePath.Execute(null);
-                Assert.IsType<MeasurementsLoggingFilePathDialogViewModel>(Assert.Single(dialogs.Shown));
+                Assert.IsType<MeasurementsLoggingFilePathDialogViewModel>(Assert.Single(main.Dialogs.Shown));
                 measurements.Logging.CaptureLimitEnabled = true;
                 measurements.Logging.CaptureLimit = 2;
                 measurements.Logging.Enabled = true;

@@ -7,10 +7,8 @@ using Velbebex.Common.Types.DataPresentation;
 using Velbebex.Common.Types;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.MVVM.IoC;
-using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.SerialDecoding.Table;
@@ -33,7 +31,6 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         private const double Interval = 0.2e-6;
 
         private readonly Tables _tables = new Tables();
-        private readonly DialogServiceStandIn _dialogs = new DialogServiceStandIn();
         private readonly TempFolder _folder = new TempFolder();
 
         public SerialDecodingTests()
@@ -150,7 +147,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
 
                 main.Restart();
                 var opened = PressTheTool(main);
-                _dialogs.User = dialog =>
+                main.Dialogs.User = dialog =>
                 {
                     var open = Assert.IsType<OpenTemplateFileDialogViewModel>(dialog);
                     open.FilePath = path;
@@ -278,12 +275,11 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory), _tables);
         }
 
-        /// <summary>The main window as the program makes it, with the tables' backends and the dialogs of the test's.</summary>
+        /// <summary>The main window as the program makes it, with the tables' backends of the test's.</summary>
         private MainWindowUnderTest MainWindow()
         {
             var main = new MainWindowUnderTest();
             VelbebexIoC.Default.Register<ITableBackendStore, Tables>().Factory(type => _tables);
-            VelbebexIoC.Default.Register<IDialogService, DialogServiceStandIn>().Factory(type => _dialogs);
             return main;
         }
 

@@ -5,10 +5,7 @@ using System.Runtime.InteropServices;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Drivers;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
-using Velbebex.MVVM.IoC;
-using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Awg;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.SignalGenerator;
@@ -52,8 +49,7 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
             using (var folder = new TempFolder())
             {
                 main.Controller.Connect(scope.Device);
-                var dialogs = new DialogServiceStandIn();
-                VelbebexIoC.Default.Register<IDialogService>().Factory(type => dialogs);
+                var dialogs = main.Dialogs;
                 var generator = OpenPanel(main);
 
                 // A 1 kHz sine of 2 V peak to peak, 0.5 V up: a quarter period in, 1.5 V.
