@@ -1,4 +1,9 @@
+using System;
 using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Threading;
+using Velbebex.Common;
+using Velbebex.Common.Crypto;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Enums;
 
@@ -10,11 +15,69 @@ namespace Velbebex.GarraRio
     /// </summary>
     public sealed partial class DeviceController
     {
+        private bool _driverValid;
+
         /// <summary>
-        /// The units the device selection offers. The program accepts a scope driver only past its signature
-        /// check, so a unit comes here opened through 015's device classes (as <see cref="Connect"/> takes it).
+        /// The units the device selection offers, each opened through 015's device classes (as
+        /// <see cref="Connect"/> takes it) by <see cref="FindDevices"/>.
         /// </summary>
         public ObservableCollection<PS4000A> FoundDevices { get; } = new ObservableCollection<PS4000A>();
+
+        /// <summary>
+        /// Looks for units from now on, as MelnoZa's device manager does: the ps4000a driver is taken only past
+        /// its signature check; then a unit is looked for now and each time the driver tells of one plugged in.
+        /// A driver that fails the check (a stand-in does) finds none.
+        /// </summary>
+        public void ListenForDevices()
+        {
+            _driverValid = DigitalSignature.IsModuleValid("ps4000a.dll", string.Empty);
+            if (!_driverValid)
+            {
+                Tracer.WriteLine(TraceLevel.Info, "DeviceController.ListenForDevices(): PS4000A driver invalid signature.", true);
+                return;
+            }
+
+            PS4000A.OnConnection += (sender, e) => FindDevices();
+            FindDevices();
+        }
+
+        /// <summary>
+        /// Opens the next unit the driver has (past the signature check alone); one that opens joins
+        /// <see cref="FoundDevices"/>.
+        /// </summary>
+        public void FindDevices()
+        {
+            if (!_driverValid)
+            {
+                return;
+            }
+
+            var device = new PS4000A();
+            var result = device.BeginOpen();
+            var ended = 0;
+            EventHandler onProgress = null;
+            onProgress = (sender, e) =>
+            {
+                if (!result.IsCompleted || Interlocked.Exchange(ref ended, 1) == 1)
+                {
+                    return;
+                }
+
+                result.ProgressChanged -= onProgress;
+                device.EndOpen(result);
+                if (device.State == DeviceStates.Open)
+                {
+                    FoundDevices.Add(device);
+                }
+                else
+                {
+                    Tracer.WriteLine(TraceLevel.Info, "DeviceController.FindDevices(): Could not open device.", true);
+                    device.Dispose();
+                }
+            };
+            result.ProgressChanged += onProgress;
+            onProgress(result, EventArgs.Empty);
+        }
 
         /// <summary>
         /// Pings the open device. A unit that no longer answers leaves the scope

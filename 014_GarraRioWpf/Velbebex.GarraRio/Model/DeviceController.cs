@@ -19,8 +19,8 @@ namespace Velbebex.GarraRio
     /// and saving of files (<see cref="Reactive"/>).
     /// </summary>
     /// <remarks>
-    /// The controller finds no device itself: the program accepts a scope driver only past its signature check,
-    /// so a device reaches the model opened through 015's device classes and handed to <see cref="Connect"/>.
+    /// A device reaches the model opened through 015's device classes and handed to <see cref="Connect"/>; the
+    /// controller finds units itself only past the driver's signature check (<see cref="ListenForDevices"/>).
     /// Samples are read through 015's ps4000a driver bindings and scaled in plain volts, since the device
     /// class's GetData labels them with the volt unit, a value this source does not include.
     /// </remarks>

@@ -6,6 +6,7 @@ using Velbebex.Devices.Tests;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.GarraRio.Reactive.Probes;
 using Velbebex.GarraRio.Tests.Dialogs;
+using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.Overvoltage;
 using Velbebex.ViewModels.Dialogs.ProbeMismatch;
@@ -18,15 +19,20 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
     public class DeviceDialogTests
     {
         [Fact]
-        public void DeviceSelection_OffersTheUnitFound_AndOpensItForTheScope()
+        public void DeviceSelection_FromItsTool_FindsNoUnitPastTheDriversSignatureCheck_AndOpensTheUnitHandedOver()
         {
             using (var input = new ScopeInput(1e-6, new[] { new double[100] }))
             using (var unit = ScopeStandIn.OpenUnit())
+            using (var main = new MainWindowUnderTest())
             {
-                var controller = new DeviceController();
-                var selection = new DeviceSelectionViewModel(controller);
+                var controller = main.Controller;
+                controller.ListenForDevices();
+                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "ConnectDevice").PressButton.Execute(null);
+                var selection = Assert.IsType<DeviceSelectionViewModel>(main.ViewModel.LightboxContent);
+                selection.RefreshCommand.Execute(null);
                 Assert.Empty(selection.Devices);
 
+                // The stand-in's unit, opened through 015's device class, handed over as a unit found.
                 controller.FoundDevices.Add(unit);
                 var item = Assert.Single(selection.Devices);
                 Assert.Equal(DeviceInstanceState.Closed, item.DeviceState);
@@ -37,7 +43,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
                 Assert.Same(unit, controller.Device);
                 Assert.Equal(DeviceInstanceState.Opened, controller.ScopeModel.State);
                 Assert.Same(item, selection.OpenedDevice);
-                Assert.True(selection.IsDisposed);
+                Assert.False(main.ViewModel.IsLightboxOpen);
             }
         }
 

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Dialogs
 {
@@ -26,7 +27,7 @@ namespace Velbebex.ViewModels.Dialogs
             SerialNumber = information.Batch + "/" + information.Serial;
             CancelCommand = new RelayCommand(GiveUp, () => Stage == DeviceRecoveryStage.Searching);
 
-            NotifyCollectionChangedEventHandler onFound = (sender, e) => LookForTheUnit();
+            NotifyCollectionChangedEventHandler onFound = (sender, e) => AreaSynchronizer.OnMainThread(LookForTheUnit);
             controller.FoundDevices.CollectionChanged += onFound;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.FoundDevices.CollectionChanged -= onFound));
             Stage = DeviceRecoveryStage.Searching;

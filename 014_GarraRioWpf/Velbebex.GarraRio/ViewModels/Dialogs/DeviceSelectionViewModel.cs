@@ -8,12 +8,13 @@ using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.MVVM.Base;
+using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
-    /// Lists the units found (<see cref="DeviceController.FoundDevices"/>) and opens the one the user picks for
-    /// the scope. The dialog ends when a unit is open or the user closes it.
+    /// Lists the units found (<see cref="DeviceController.FoundDevices"/>; Refresh looks for another) and opens
+    /// the one the user picks for the scope. The dialog ends when a unit is open or the user closes it.
     /// </summary>
     public sealed partial class DeviceSelectionViewModel : ViewModelBase
     {
@@ -24,9 +25,13 @@ namespace Velbebex.ViewModels.Dialogs
         public DeviceSelectionViewModel(DeviceController controller)
         {
             _controller = controller;
-            RefreshCommand = new RelayCommand(Refresh, () => !Opening);
+            RefreshCommand = new RelayCommand(() =>
+            {
+                _controller.FindDevices();
+                Refresh();
+            }, () => !Opening);
             CloseCommand = new RelayCommand(Close);
-            NotifyCollectionChangedEventHandler onFound = (sender, e) => Refresh();
+            NotifyCollectionChangedEventHandler onFound = (sender, e) => AreaSynchronizer.OnMainThread(Refresh);
             _controller.FoundDevices.CollectionChanged += onFound;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => _controller.FoundDevices.CollectionChanged -= onFound));
             Refresh();

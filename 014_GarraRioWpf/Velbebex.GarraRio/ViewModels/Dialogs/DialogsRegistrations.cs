@@ -39,7 +39,7 @@ namespace Velbebex.ViewModels.Dialogs
         }
 
         /// <summary>
-        /// Starts watching the scope's unit (the device-lost dialog) and asks for the usage-statistics consent if
+        /// Starts looking for units and watching the scope's unit (the device-lost dialog) and asks for the usage-statistics consent if
         /// the user has not given it.
         /// </summary>
         public static void Start()
@@ -49,6 +49,7 @@ namespace Velbebex.ViewModels.Dialogs
             var controller = Velbebex.GarraRio.Bootstrap.Result?.DeviceController;
             if (controller != null)
             {
+                controller.ListenForDevices();
                 var monitor = new DeviceConnectionMonitor(controller, viewModel => container.Resolve<IDialogService>().Show(viewModel));
                 monitor.Start(container.IsRegistered<ISynchronizer>() ? container.Resolve<ISynchronizer>().MainScheduler : Scheduler.Default);
                 container.Resolve<IApplicationDisposables>().Add(monitor);
