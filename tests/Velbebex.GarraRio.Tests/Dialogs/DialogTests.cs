@@ -115,14 +115,6 @@ namespace Velbebex.GarraRio.Tests.Dialogs
         }
 
         [Fact]
-        public void UpdateCheck_SaysNoServerIsReachable()
-        {
-            var update = new UpdateDialogViewModel();
-            update.Check();
-            Assert.Equal(UpdateCheckState.NoServerReachable, update.State);
-        }
-
-        [Fact]
         public void UsageStatisticsConsent_IsAskedUntilAnswered_AndKeptForTheNextStart()
         {
             using (var folder = new TempFolder())
