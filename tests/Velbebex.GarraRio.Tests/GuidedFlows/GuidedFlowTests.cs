@@ -3,6 +3,7 @@ using System.Linq;
 using Velbebex.Common.Types.SetupWizard;
 using Velbebex.Devices;
 using Velbebex.Devices.Tests;
+using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ConnectDetect;
 using Velbebex.ViewModels.InteractiveTest;
 using Velbebex.ViewModels.SetupByChannelLabel;
@@ -52,22 +53,23 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
         }
 
         [Fact]
-        public void InteractiveTest_TheStepsAreDoneOneAtATime_AndGoingBackUndoesTheStepBefore()
+        public void InteractiveTest_TheTestTheWizardSetsUpShowsBesideTheWaveform_WithItsSummary()
         {
-            var test = new InteractiveTestViewModel(TestType.Compression);
-            test.NextStepCommand.Execute(null);
-            test.NextStepCommand.Execute(null);
-            Assert.Equal(2, test.CurrentStepIndex);
-            Assert.False(test.IsComplete);
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "SetupWizard").PressButton.Execute(null);
+                var wizard = (Velbebex.ViewModels.Dialogs.GuidedFlow.TabbedLightboxViewModel)main.ViewModel.LightboxContent;
+                var selection = (SetupWizardSelectTestViewModel)wizard.CurrentStep;
+                selection.SelectedTest = selection.Tests.Single(test => test.Type == TestType.Compression);
+                wizard.NextCommand.Execute(null);
+                wizard.NextCommand.Execute(null);
+                wizard.FinishCommand.Execute(null);
 
-            test.PreviousStepCommand.Execute(null);
-            Assert.Equal(new[] { true, false, false }, test.Steps.Select(step => step.IsDone).ToArray());
-            Assert.True(test.Steps[1].IsCurrent);
-
-            test.NextStepCommand.Execute(null);
-            test.NextStepCommand.Execute(null);
-            Assert.True(test.IsComplete);
-            Assert.False(test.NextStepCommand.CanExecute(null));
+                var member = main.ViewModel.MainViewportGrid.Members.Single(m => m.MemberType == NorleFen.Viewports.Enums.ViewportMemberType.InteractiveTest);
+                var test = Assert.IsType<InteractiveTestViewModel>(member.Body.MemberContent);
+                Assert.Equal(TestType.Compression, test.Test);
+                Assert.Equal("Starter current and battery voltage while the engine cranks.", test.Summary);
+            }
         }
 
         [Fact]
@@ -92,14 +94,14 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
         }
 
         [Fact]
-        public void ConnectDetect_OnTheStandIn_TellsTheChannelsWithASignalFromTheOpenOnes()
+        public void ConnectDetect_FromItsTool_TellsTheChannelsWithASignalFromTheOpenOnes_AsEachBufferIsCaptured()
         {
             var square = Enumerable.Range(0, 1000).Select(i => i % 100 < 50 ? 0.0 : 1.0).ToArray();
             using (var input = new ScopeInput(1e-6, new[] { square, new double[1000], Enumerable.Repeat(0.5, 1000).ToArray() }))
             using (var unit = ScopeStandIn.OpenUnit())
+            using (var main = new MainWindowUnderTest())
             {
-                var controller = new DeviceController();
-                var model = controller.ScopeModel;
+                var model = main.Model;
                 foreach (var channel in model.Channels.Take(3))
                 {
                     channel.Enabled = true;
@@ -107,13 +109,13 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
                 }
 
                 model.Timebase.SampleCount = 500;
-                controller.Connect(unit);
-                var detect = new ConnectDetectViewModel(model);
-                detect.Detect();
+                main.Controller.Connect(unit);
+                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "ConnectDetect").PressButton.Execute(null);
+                var member = main.ViewModel.MainViewportGrid.Members.Single(m => m.MemberType == NorleFen.Viewports.Enums.ViewportMemberType.ConnectDetect);
+                var detect = Assert.IsType<ConnectDetectViewModel>(member.Body.MemberContent);
                 Assert.Empty(detect.ChannelStatuses);
 
-                controller.Capture(TimeSpan.FromSeconds(5));
-                detect.DetectCommand.Execute(null);
+                main.Controller.Capture(TimeSpan.FromSeconds(5));
 
                 Assert.Equal(new[] { "A:True", "B:False", "C:True" }, detect.ChannelStatuses.Select(status => status.ChannelName + ":" + status.IsConnected).ToArray());
             }

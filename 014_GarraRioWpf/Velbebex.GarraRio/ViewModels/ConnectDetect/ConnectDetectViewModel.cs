@@ -6,12 +6,14 @@ using System.Windows.Input;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Dialogs;
+using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.ConnectDetect
 {
     /// <summary>
     /// Shows, for each channel that is on, whether a signal is connected to it: in the scope's newest buffer
-    /// the channel reads more than 2 % of its range away from zero, or swings by more than that.
+    /// the channel reads more than 2 % of its range away from zero, or swings by more than that. It looks again
+    /// each time the capture shown changes (a buffer captured, a file opened).
     /// </summary>
     public sealed partial class ConnectDetectViewModel : ViewModelBase
     {
@@ -33,7 +35,10 @@ namespace Velbebex.ViewModels.ConnectDetect
                     Ratio = ratio;
                 }
             }, parameter => parameter is double value && value > 0);
-            DetectCommand = new RelayCommand(Detect);
+            EventHandler changed = (sender, e) => AreaSynchronizer.OnMainThread(Detect);
+            model.WaveformChanged += changed;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => model.WaveformChanged -= changed));
+            Detect();
         }
 
         public ObservableCollection<ConnectDetectChannelIndicatorViewModel> ChannelStatuses { get; } = new ObservableCollection<ConnectDetectChannelIndicatorViewModel>();
@@ -49,12 +54,10 @@ namespace Velbebex.ViewModels.ConnectDetect
 
         public ICommand RatioChangeRequest { get; }
 
-        public ICommand DetectCommand { get; }
-
         /// <summary>
         /// Looks at the newest buffer of the capture shown; without one, every indicator goes.
         /// </summary>
-        public void Detect()
+        private void Detect()
         {
             ChannelStatuses.Clear();
             var buffer = _model.Waveform?.LatestBuffer;
