@@ -42,7 +42,7 @@ namespace Velbebex.GarraRio
         }
 
         /// <summary>
-        /// Opens the next unit the driver has (past the signature check alone); one that opens joins
+        /// Opens the next unit the driver has, once the driver has passed its signature check; one that opens joins
         /// <see cref="FoundDevices"/>.
         /// </summary>
         public void FindDevices()

@@ -39,8 +39,8 @@ namespace Velbebex.ViewModels.Dialogs
         }
 
         /// <summary>
-        /// Starts looking for units and watching the scope's unit (the device-lost dialog) and asks for the usage-statistics consent if
-        /// the user has not given it.
+        /// Starts looking for units and watching the scope's unit (the device-lost dialog) and asks for the
+        /// usage-statistics consent if the user has not given it.
         /// </summary>
         public static void Start()
         {
