@@ -15,7 +15,7 @@ namespace Velbebex.ViewModels.SetupWizard
     /// </summary>
     public static partial class SetupWizardFlow
     {
-        /// <param name="testStarted">Gets the guided steps of the test set up, for the interactive-test viewport.</param>
+        /// <param name="testStarted">Gets the test set up, for the interactive-test viewport.</param>
         public static TabbedLightboxViewModel Create(ScopeModel model, Action<InteractiveTestViewModel> testStarted)
         {
             var selection = new SetupWizardSelectTestViewModel(TestSetups.Tests);
