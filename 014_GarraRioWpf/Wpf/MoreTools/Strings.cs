@@ -53,6 +53,11 @@ namespace GarraRio.Wpf.MoreTools
 
         public static string Button_Cancel => Get(nameof(Button_Cancel));
 
+        public static string Button_Refresh => Get(nameof(Button_Refresh));
+
+        /// <summary>The device selection's text while no unit is found.</summary>
+        public static string DeviceSelection_NoDevicesFound => Get(nameof(DeviceSelection_NoDevicesFound));
+
         public static string MathsChannel_Details => Get(nameof(MathsChannel_Details));
 
         public static string MathsChannel_Formula => Get(nameof(MathsChannel_Formula));
