@@ -82,6 +82,10 @@ namespace GarraRio.Wpf.MoreTools
 
         public static string Measurements_LogMeasurements => Get(nameof(Measurements_LogMeasurements));
 
+        public static string Measurements_Logging_ChooseFile => Get(nameof(Measurements_Logging_ChooseFile));
+
+        public static string MathsChannels_New => Get(nameof(MathsChannels_New));
+
         public static string Viewports_AutoArrangeAxes => Get(nameof(Viewports_AutoArrangeAxes));
 
         public static string Actions_AllowExternalCode => Get(nameof(Actions_AllowExternalCode));
