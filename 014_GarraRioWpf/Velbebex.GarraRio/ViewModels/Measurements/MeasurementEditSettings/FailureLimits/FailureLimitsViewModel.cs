@@ -37,6 +37,9 @@ namespace Velbebex.ViewModels.Measurements.MeasurementEditSettings.FailureLimits
         /// <summary>The key of the limit's title among the program's strings.</summary>
         public abstract string TitleResourceId { get; }
 
+        /// <summary>The limit's title, as its view shows it.</summary>
+        public string Title => Velbebex.MVVM.Resources.Localizer.Text(TitleResourceId);
+
         /// <summary>Whether <paramref name="value"/> lies beyond the limit while it is enabled.</summary>
         public abstract bool Fails(double value);
     }
