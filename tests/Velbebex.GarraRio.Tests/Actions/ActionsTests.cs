@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Input;
+using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.GarraRio.Tests.Measurements;
 using Velbebex.MVVM.IoC;
@@ -37,11 +38,7 @@ namespace Velbebex.GarraRio.Tests.Actions
                 var dialogs = main.Dialogs;
                 void Choose(ICommand browse, string path)
                 {
-                    dialogs.User = dialog =>
-                    {
-                        ((FileDialogViewModelBase)dialog).FilePath = path;
-                        ((FileDialogViewModelBase)dialog).Execute.Execute(null);
-                    };
+                    dialogs.User = DialogServiceStandIn.Picks(path);
                     browse.Execute(null);
                 }
 

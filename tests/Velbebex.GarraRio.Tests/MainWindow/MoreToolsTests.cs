@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Velbebex.Common.Interfaces;
 using Velbebex.Common.Types.Drawing.Interfaces;
+using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.Helpers.Files;
 using Velbebex.MVVM.IoC;
@@ -42,14 +43,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 saved.Reactive.Saver.SetWaveform(waveform);
                 saved.Reactive.Saver.Save(folder.File("capture.pssx"), new FileSaveOptions { FileType = GarraRioFileType.Pssx });
                 var dialogs = main.Dialogs;
-                dialogs.User = dialog =>
-                {
-                    if (dialog is OpenDialogViewModel open)
-                    {
-                        open.FilePath = folder.File("capture.pssx");
-                        open.Execute.Execute(null);
-                    }
-                };
+                dialogs.User = DialogServiceStandIn.Picks(folder.File("capture.pssx"));
                 var clipboard = new Clipboard();
                 VelbebexIoC.Default.Register<IClipboard>().Factory(type => clipboard);
                 void Press(string key) => main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);

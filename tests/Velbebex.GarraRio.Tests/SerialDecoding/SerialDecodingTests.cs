@@ -7,6 +7,7 @@ using Velbebex.Common.Types.DataPresentation;
 using Velbebex.Common.Types;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
+using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.Dialogs.File;
@@ -147,13 +148,9 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
 
                 main.Restart();
                 var opened = PressTheTool(main);
-                main.Dialogs.User = dialog =>
-                {
-                    var open = Assert.IsType<OpenTemplateFileDialogViewModel>(dialog);
-                    open.FilePath = path;
-                    open.Execute.Execute(null);
-                };
+                main.Dialogs.User = DialogServiceStandIn.Picks(path);
                 opened.OpenTemplateFile.Execute(null);
+                Assert.IsType<OpenTemplateFileDialogViewModel>(Assert.Single(main.Dialogs.Shown));
                 configuration = opened.Configuration;
                 Assert.Equal("RS232/UART", opened.Decoders.SelectedDecoder.Name);
                 Assert.Equal("B", configuration.Inputs[0].Source);

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Drivers;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
+using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.Awg;
 using Velbebex.ViewModels.Dialogs.File;
@@ -79,17 +80,12 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
 
                 // Imported from the file chosen in the open dialog: a ramp from 0 to 1.5 V of four samples, played at
                 // 2 kHz; exported to the file chosen in the save dialog.
-                void Choose(string path) => dialogs.User = dialog =>
-                {
-                    ((FileDialogViewModelBase)dialog).FilePath = path;
-                    ((FileDialogViewModelBase)dialog).Execute.Execute(null);
-                };
                 File.WriteAllLines(folder.File("ramp.txt"), new[] { "# ramp", "0", "0.5", "1", "1.5" });
-                Choose(folder.File("ramp.txt"));
+                dialogs.User = DialogServiceStandIn.Picks(folder.File("ramp.txt"));
                 awg.Import.Execute(null);
                 awg.Apply.Execute(null);
                 Assert.Equal(new[] { 0.0, 0.5, 1.0, 1.5 }, Enumerable.Range(0, 4).Select(i => Output(scope, (i + 0.5) / 4 / 2000)));
-                Choose(folder.File("exported.txt"));
+                dialogs.User = DialogServiceStandIn.Picks(folder.File("exported.txt"));
                 awg.Export.Execute(null);
                 Assert.Equal(new[] { "0", "0.5", "1", "1.5" }, File.ReadAllLines(folder.File("exported.txt")));
                 Assert.IsType<SelectFileOpenDialogViewModel>(dialogs.Shown[0]);
