@@ -21,7 +21,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
             {
                 var controller = main.Controller;
                 controller.ListenForDevices();
-                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "ConnectDevice").PressButton.Execute(null);
+                main.Press("ConnectDevice");
                 var selection = Assert.IsType<DeviceSelectionViewModel>(main.ViewModel.LightboxContent);
                 selection.RefreshCommand.Execute(null);
                 Assert.Empty(selection.Devices);

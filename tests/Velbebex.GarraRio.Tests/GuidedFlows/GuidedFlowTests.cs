@@ -57,7 +57,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
         {
             using (var main = new MainWindowUnderTest())
             {
-                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "SetupWizard").PressButton.Execute(null);
+                main.Press("SetupWizard");
                 var wizard = (Velbebex.ViewModels.Dialogs.GuidedFlow.TabbedLightboxViewModel)main.ViewModel.LightboxContent;
                 var selection = (SetupWizardSelectTestViewModel)wizard.CurrentStep;
                 selection.SelectedTest = selection.Tests.Single(test => test.Type == TestType.Compression);
@@ -110,7 +110,7 @@ namespace Velbebex.GarraRio.Tests.GuidedFlows
 
                 model.Timebase.SampleCount = 500;
                 main.Controller.Connect(unit);
-                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "ConnectDetect").PressButton.Execute(null);
+                main.Press("ConnectDetect");
                 var member = main.ViewModel.MainViewportGrid.Members.Single(m => m.MemberType == NorleFen.Viewports.Enums.ViewportMemberType.ConnectDetect);
                 var detect = Assert.IsType<ConnectDetectViewModel>(member.Body.MemberContent);
                 Assert.Empty(detect.ChannelStatuses);

@@ -26,11 +26,9 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 var events = new List<object>();
                 main.Events.GetEvent<LightboxOpeningEvent>().Subscribe(events.Add);
                 main.Events.GetEvent<LightboxClosingEvent>().Subscribe(events.Add);
-                void Press(string key) => main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);
-
-                Press("About");
+                main.Press("About");
                 Assert.IsType<Velbebex.ViewModels.Dialogs.AboutBoxViewModel>(main.ViewModel.LightboxContent);
-                Press("SetupWizard");
+                main.Press("SetupWizard");
                 var wizard = Assert.IsType<Velbebex.ViewModels.Dialogs.GuidedFlow.TabbedLightboxViewModel>(main.ViewModel.LightboxContent);
                 Assert.Equal(new[] { "Select a test", "Channel settings", "Warnings" }, wizard.Steps.Select(step => step.Title));
                 main.ViewModel.CloseLightbox.Execute(null);
@@ -38,7 +36,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 Assert.False(main.ViewModel.IsLightboxOpen);
                 Assert.True(wizard.IsDisposed);
 
-                Press("SetupByChannelLabel");
+                main.Press("SetupByChannelLabel");
                 Assert.True(main.ViewModel.IsLightboxOpen);
                 ((Velbebex.ViewModels.SetupByChannelLabel.SetupByChannelLabelViewModel)main.ViewModel.LightboxContent).CancelCommand.Execute(null);
 

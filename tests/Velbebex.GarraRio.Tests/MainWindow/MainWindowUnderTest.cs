@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reactive.Concurrency;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
@@ -38,6 +39,9 @@ namespace Velbebex.GarraRio.Tests.MainWindow
         public DialogServiceStandIn Dialogs { get; } = new DialogServiceStandIn();
 
         public ScopeModel Model => Controller.ScopeModel;
+
+        /// <summary>Presses the tool <paramref name="key"/> in the tools panel.</summary>
+        public void Press(string key) => ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);
 
         /// <summary>Closes the window (its view model is disposed, as App_Exit does) and starts the program again.</summary>
         public void Restart()

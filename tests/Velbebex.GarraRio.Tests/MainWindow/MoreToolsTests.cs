@@ -46,21 +46,20 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 dialogs.User = DialogServiceStandIn.Picks(folder.File("capture.pssx"));
                 var clipboard = new Clipboard();
                 VelbebexIoC.Default.Register<IClipboard>().Factory(type => clipboard);
-                void Press(string key) => main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);
 
-                Press("OpenFile");
+                main.Press("OpenFile");
                 Assert.IsType<OpenDialogViewModel>(Assert.Single(dialogs.Shown));
                 Assert.Equal(folder.File("capture.pssx"), main.Model.Waveform.FilePath);
                 Assert.Equal(20, main.Model.Channels[0].Range);
 
-                Press("CopyAsText");
+                main.Press("CopyAsText");
                 Assert.Equal(new[] { "Time (s),A (V)", "0,1", "0.001,2" }, clipboard.Text.Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
                 var graph = main.ViewModel.MainViewportGrid.SelectedGraph;
                 graph.Size = new Velbebex.Common.Types.Drawing.Size(40, 30);
-                Press("CopyAsImage");
+                main.Press("CopyAsImage");
                 Assert.Equal(new[] { 40, 30 }, new[] { clipboard.Image.Width, clipboard.Image.Height });
 
-                Press("Annotations");
+                main.Press("Annotations");
                 Assert.Single(graph.TextAnnotations);
             }
         }

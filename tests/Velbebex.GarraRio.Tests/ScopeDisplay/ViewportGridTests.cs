@@ -150,7 +150,7 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 var masks = Resolved<Velbebex.ViewModels.Masks.MasksViewModel>();
                 foreach (var tool in window.ToolsPanel.Tools.Where(tool => tool.Key == "Notes" || tool.Key == "ChannelLabels"))
                     tool.PressButton.Execute(null);
-                window.ToolsPanel.Tools.Single(tool => tool.Key == "Notes").PressButton.Execute(null);
+                main.Press("Notes");
                 measurements.Add(MeasurementType.Frequency);
                 measurements.Add(MeasurementType.Maximum);
                 masks.Add(new Mask("Mask 1", "A", new[] { new MaskPoint(0, 1), new MaskPoint(1, 1) }, new[] { new MaskPoint(0, -1), new MaskPoint(1, -1) }));

@@ -283,7 +283,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         /// <summary>Presses the Serial Decoding tool: the options panel shows the main window's wizard.</summary>
         private static SerialDecodingWizardViewModel PressTheTool(MainWindowUnderTest main)
         {
-            main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "SerialDecoding").PressButton.Execute(null);
+            main.Press("SerialDecoding");
             var panel = Assert.IsType<SerialDecodingOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
             Assert.Same(main.ViewModel.SerialDecoding, panel.Options);
             return main.ViewModel.SerialDecoding;
