@@ -79,9 +79,7 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
         {
             using (var main = new MainWindowUnderTest())
             {
-                main.Model.Channels[0].Enabled = main.Model.Channels[1].Enabled = true;
-                main.Model.Channels[0].Range = main.Model.Channels[1].Range = 2;
-                main.Model.AddBuffer(MadeCaptures.Buffer());
+                MadeCaptures.Load(main.Model);
                 var display = main.ViewModel.MainViewportGrid;
                 display.AddView.Execute(ViewportMemberType.Graph);
                 main.ViewModel.ToolsPanel.Tools.OfType<ViewportsToolsPanelViewModel>().Single().PressButton.Execute(null);
