@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Velbebex.Devices.Tests;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.GarraRio.Tests.Dialogs;

@@ -1,13 +1,10 @@
-using System;
 using System.IO;
 using System.Linq;
 using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Messaging;
 using Velbebex.Common.Types.Printing;
-using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.MVVM.Resources;
-using Velbebex.Helpers.Files;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.Printing;
 using Velbebex.ViewModels.Feedback;
