@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Velbebex.Devices.Tests;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.GarraRio.Tests.Dialogs;
@@ -21,7 +20,7 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
             {
                 var controller = main.Controller;
                 controller.ListenForDevices();
-                main.ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == "ConnectDevice").PressButton.Execute(null);
+                main.Press("ConnectDevice");
                 var selection = Assert.IsType<DeviceSelectionViewModel>(main.ViewModel.LightboxContent);
                 selection.RefreshCommand.Execute(null);
                 Assert.Empty(selection.Devices);

@@ -79,9 +79,7 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
         {
             using (var main = new MainWindowUnderTest())
             {
-                main.Model.Channels[0].Enabled = main.Model.Channels[1].Enabled = true;
-                main.Model.Channels[0].Range = main.Model.Channels[1].Range = 2;
-                main.Model.AddBuffer(MadeCaptures.Buffer());
+                MadeCaptures.Load(main.Model);
                 var display = main.ViewModel.MainViewportGrid;
                 display.AddView.Execute(ViewportMemberType.Graph);
                 main.ViewModel.ToolsPanel.Tools.OfType<ViewportsToolsPanelViewModel>().Single().PressButton.Execute(null);
@@ -150,7 +148,7 @@ namespace Velbebex.GarraRio.Tests.ScopeDisplay
                 var masks = Resolved<Velbebex.ViewModels.Masks.MasksViewModel>();
                 foreach (var tool in window.ToolsPanel.Tools.Where(tool => tool.Key == "Notes" || tool.Key == "ChannelLabels"))
                     tool.PressButton.Execute(null);
-                window.ToolsPanel.Tools.Single(tool => tool.Key == "Notes").PressButton.Execute(null);
+                main.Press("Notes");
                 measurements.Add(MeasurementType.Frequency);
                 measurements.Add(MeasurementType.Maximum);
                 masks.Add(new Mask("Mask 1", "A", new[] { new MaskPoint(0, 1), new MaskPoint(1, 1) }, new[] { new MaskPoint(0, -1), new MaskPoint(1, -1) }));
