@@ -65,6 +65,7 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
 
                 // Drawn: +1 V for the first half, -1 V for the second (the graph is +2 V at its top, -2 V at its foot).
                 var awg = ChooseArbitrary(main, generator);
+                Assert.Equal(SignalGeneratorWaveType.Arbitrary, main.Model.SignalGenerator.WaveType);
                 awg.Graph.Size = new Size(101, 41);
                 awg.Graph.MousePosition = new Point(0, 10);
                 awg.Graph.MouseLeftButtonDown.Execute(null);
