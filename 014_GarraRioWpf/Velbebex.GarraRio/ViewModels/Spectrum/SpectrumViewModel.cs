@@ -65,6 +65,8 @@ namespace Velbebex.ViewModels.Spectrum
         private double _zoomStart;
         private double _zoomStop = double.NaN;
         private SpectrumResult _result;
+        private double[] _values = new double[0];
+        private WaveformBuffer _buffer;
         private double _collectionTime = double.NaN;
         private string _unit = "V";
 
@@ -201,6 +203,7 @@ namespace Velbebex.ViewModels.Spectrum
             private set
             {
                 _result = value;
+                ConvertValues();
                 RaisePropertyChanged();
                 RaisePropertyChanged(nameof(Values));
                 RaisePropertyChanged(nameof(ValueUnit));
@@ -208,13 +211,13 @@ namespace Velbebex.ViewModels.Spectrum
         }
 
         /// <summary>Each bin's value in the vertical axis's unit; empty without a spectrum.</summary>
-        public double[] Values => Result?.Magnitudes.Select(ToAxisUnit).ToArray() ?? new double[0];
+        public double[] Values => _values;
 
         /// <summary>
         /// The spectrum as a graph draws it: a sample a bin, the bins' width apart (hertz across), in the vertical
         /// axis's unit; null without a spectrum.
         /// </summary>
-        public WaveformBuffer Buffer => Result == null ? null : new WaveformBuffer(Result.BinWidth, 0, new[] { new ChannelSamples(Channel, ValueUnit, Values) });
+        public WaveformBuffer Buffer => _buffer;
 
         /// <summary>The span (±) a graph shows the values over: the largest finite value's size.</summary>
         public double Range => Values.Where(value => !double.IsInfinity(value)).Select(Math.Abs).DefaultIfEmpty(1).Max();
@@ -241,6 +244,16 @@ namespace Velbebex.ViewModels.Spectrum
                 ? spectra.Max(spectrum => spectrum.Magnitudes[bin])
                 : spectra.Average(spectrum => spectrum.Magnitudes[bin])).ToArray();
             Result = new SpectrumResult(spectra[spectra.Count - 1].BinWidth, magnitudes);
+        }
+
+        /// <summary>
+        /// Puts the spectrum in the vertical axis's unit once, for <see cref="Values"/> and <see cref="Buffer"/>,
+        /// which a graph reads for each sample it draws.
+        /// </summary>
+        private void ConvertValues()
+        {
+            _values = Result?.Magnitudes.Select(ToAxisUnit).ToArray() ?? new double[0];
+            _buffer = Result == null ? null : new WaveformBuffer(Result.BinWidth, 0, new[] { new ChannelSamples(Channel, ValueUnit, _values) });
         }
 
         /// <summary>An RMS amplitude in the vertical axis's unit.</summary>
@@ -272,6 +285,7 @@ namespace Velbebex.ViewModels.Spectrum
         {
             if (!SetProperty(ref field, value, propertyName))
                 return;
+            ConvertValues();
             RaisePropertyChanged(nameof(IsDbmUnit));
             RaisePropertyChanged(nameof(IsLogarithmicVerticalScaleEnabled));
             RaisePropertyChanged(nameof(ValueUnit));
