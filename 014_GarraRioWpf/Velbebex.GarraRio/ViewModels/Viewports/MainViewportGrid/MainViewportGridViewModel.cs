@@ -28,7 +28,7 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
     public sealed partial class MainViewportGridViewModel : ViewModelBase
     {
         private readonly IScheduler _scheduler;
-        private readonly Func<SpectrumViewModel> _spectrum;
+        private readonly SpectrumViewModel _spectrum;
         private readonly MathsChannelsViewModel _maths;
         private readonly ReferenceWaveformAddSectionViewModel _references;
         private readonly List<MemberHeaderViewModel> _undocked = new List<MemberHeaderViewModel>();
@@ -39,13 +39,13 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
         /// program's maths channels and reference waveforms.
         /// </summary>
         public MainViewportGridViewModel(ScopeModel model)
-            : this(model, VelbebexIoC.Default.Resolve<ISynchronizer>().MainScheduler, () => VelbebexIoC.Default.Resolve<SpectrumViewModel>(),
+            : this(model, VelbebexIoC.Default.Resolve<ISynchronizer>().MainScheduler, VelbebexIoC.Default.Resolve<SpectrumViewModel>(),
                    VelbebexIoC.Default.Resolve<MathsChannelsViewModel>(), VelbebexIoC.Default.Resolve<ReferenceWaveformAddSectionViewModel>())
         {
         }
 
-        /// <param name="spectrum">Gives the spectrum the graphs show in the spectrum mode.</param>
-        internal MainViewportGridViewModel(ScopeModel model, IScheduler scheduler, Func<SpectrumViewModel> spectrum = null,
+        /// <param name="spectrum">The spectrum the graphs show in the spectrum mode.</param>
+        internal MainViewportGridViewModel(ScopeModel model, IScheduler scheduler, SpectrumViewModel spectrum = null,
             MathsChannelsViewModel maths = null, ReferenceWaveformAddSectionViewModel references = null)
         {
             Model = model;
@@ -143,7 +143,7 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
             var number = 1;
             while (names.Contains("Scope " + number))
                 number++;
-            return new GraphMemberHeaderViewModel(new GraphViewModel(Model, _scheduler, _spectrum?.Invoke(), _maths, _references) { Name = "Scope " + number });
+            return new GraphMemberHeaderViewModel(new GraphViewModel(Model, _scheduler, _spectrum, _maths, _references) { Name = "Scope " + number });
         }
 
         /// <summary>Tears a view off into a window (a grid) of its own.</summary>
