@@ -77,7 +77,7 @@ namespace Velbebex.ViewModels.Graph
             EventHandler changed = (sender, e) => _scheduler.Schedule(OnBufferChanged);
             System.ComponentModel.PropertyChangedEventHandler spectrumChanged = (sender, e) =>
             {
-                if (e.PropertyName == nameof(SpectrumViewModel.Values))
+                if (e.PropertyName == nameof(SpectrumViewModel.Values) && ShowsSpectrum)
                     changed(sender, e);
             };
             model.WaveformChanged += changed;
