@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using NorleFen.Timebase;
 using Velbebex.GarraRio.Reactive;
@@ -53,6 +54,21 @@ namespace Velbebex.GarraRio.Tests.Timebase
                 Assert.True(options.IsStreaming);
                 Assert.Equal(scope.Device.TimeBase.CountLimits.High, options.SampleCount);
                 Assert.Equal(StreamingPreviousBufferMode.ContinuePreviousBuffer, controller.ScopeModel.Timebase.StreamingPreviousBufferMode);
+            }
+        }
+
+        [Fact]
+        public void TheSampleModesButton_SetsTheTimebasesSampleMode()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.ToolbarTray.Timebase.ShowPanel.Execute(null);
+                var options = (TimebaseOptionsViewModel)((TimebaseOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
+
+                // A button clicked sets its name, which the two-way binding turns into the view model's sample mode.
+                var name = options.SampleModes.Last();
+                options.SampleMode = (SampleMode)TypeDescriptor.GetConverter(typeof(SampleMode)).ConvertFrom(name);
+                Assert.Equal(SampleMode.SampleRate, main.Model.Timebase.SampleMode);
             }
         }
     }
