@@ -7,6 +7,7 @@ using Velbebex.Drivers;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.Services.Engineering.NumberFormat;
 using Velbebex.ViewModels.Awg;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.SignalGenerator;
@@ -118,6 +119,23 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
                 Assert.False(hex.Generate.CanExecute(null));
                 hex.ResetErrors(nameof(hex.PeakToPeakVoltage));
                 Assert.True(hex.HasErrors);
+            }
+        }
+
+        [Fact]
+        public void TheAmplitudesBox_TakesWhatIsTypedWithinWhatTheOutputSwingsWithTheOffset()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var generator = OpenPanel(main);
+                generator.Amplitude = 1;
+                generator.Offset = 1;
+
+                // The box's keypad over the members its XAML binds: 3 V typed is cut to 2 V, 1 V + 1 V being the most.
+                var keypad = new CalculatorInputReactor<SignalGeneratorOptionsViewModel>(generator, "AmplitudeNumber", "AmplitudeRange", () => 3);
+                keypad.Reset(true);
+                keypad.Input.OnNext("3");
+                Assert.Equal(2.0, main.Model.SignalGenerator.Amplitude, 6);
             }
         }
     }

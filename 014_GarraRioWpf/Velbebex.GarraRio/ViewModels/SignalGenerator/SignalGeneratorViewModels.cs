@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.ChannelOptions;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.SignalGenerator
 {
@@ -17,6 +21,8 @@ namespace Velbebex.ViewModels.SignalGenerator
     /// </summary>
     public sealed partial class SignalGeneratorOptionsViewModel : SettingsViewModelBase
     {
+        private static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
+
         private readonly DeviceController _controller;
         private string _error;
 
@@ -79,6 +85,53 @@ namespace Velbebex.ViewModels.SignalGenerator
             }
         }
 
+        /// <summary>The frequency as its calculator box takes it.</summary>
+        public EngineeringNumber FrequencyNumber
+        {
+            get => new EngineeringNumber((float)Frequency, Hertz);
+            set
+            {
+                Frequency = Math.Max(FrequencyRange.Min.Value, Math.Min(FrequencyRange.Max.Value, value.Value));
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>From 1 mHz to the built-in waves' highest; the arbitrary waveform's has no highest.</summary>
+        public IRange FrequencyRange => new Range<EngineeringNumber>(new EngineeringNumber(1e-3f, Hertz),
+            new EngineeringNumber(WaveType == SignalGeneratorWaveType.Arbitrary ? float.MaxValue : (float)SignalGeneratorSettings.MaximumFrequency, Hertz));
+
+        /// <summary>The amplitude as its calculator box takes it.</summary>
+        public EngineeringNumber AmplitudeNumber
+        {
+            get => Volts(Amplitude);
+            set
+            {
+                Amplitude = Math.Max(0, Math.Min(MostAmplitude, value.Value));
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>From 0 V to what the output swings with the offset, in the driver's microvolts.</summary>
+        public IRange AmplitudeRange => new Range<EngineeringNumber>(Volts(0), Volts(MostAmplitude), Volts(1e-6));
+
+        /// <summary>The offset as its calculator box takes it.</summary>
+        public EngineeringNumber OffsetNumber
+        {
+            get => Volts(Offset);
+            set
+            {
+                Offset = Math.Max(-MostOffset, Math.Min(MostOffset, value.Value));
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>What the output swings with the amplitude, either way, in the driver's microvolts.</summary>
+        public IRange OffsetRange => new Range<EngineeringNumber>(Volts(-MostOffset), Volts(MostOffset), Volts(1e-6));
+
+        private double MostAmplitude => 2 * (SignalGeneratorSettings.MaximumVolts - Math.Abs(Offset));
+
+        private double MostOffset => SignalGeneratorSettings.MaximumVolts - Amplitude / 2;
+
         public IReadOnlyList<SignalGeneratorTriggerSource> TriggerSources { get; } = (SignalGeneratorTriggerSource[])Enum.GetValues(typeof(SignalGeneratorTriggerSource));
 
         public SignalGeneratorTriggerSource TriggerSource
@@ -105,6 +158,21 @@ namespace Velbebex.ViewModels.SignalGenerator
             get => Settings.ExtTriggerThreshold;
             set => SetSetting(value, v => Settings.ExtTriggerThreshold = v, Settings.ExtTriggerThreshold);
         }
+
+        /// <summary>The external trigger's threshold as its calculator box takes it.</summary>
+        public EngineeringNumber ExtTriggerThresholdNumber
+        {
+            get => Volts(ExtTriggerThreshold);
+            set
+            {
+                ExtTriggerThreshold = Math.Max(short.MinValue / 1000.0, Math.Min(short.MaxValue / 1000.0, value.Value));
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>The volts the driver's threshold holds: its millivolts in 16 bits.</summary>
+        public IRange ExtTriggerThresholdRange { get; } =
+            new Range<EngineeringNumber>(Volts(short.MinValue / 1000.0), Volts(short.MaxValue / 1000.0), Volts(1e-3));
 
         /// <summary>Cycles a trigger gives; 0 for as long as the output runs.</summary>
         /// <exception cref="ArgumentOutOfRangeException">Below 0.</exception>
@@ -147,6 +215,8 @@ namespace Velbebex.ViewModels.SignalGenerator
                 Error = exception.Message;
             }
         }
+
+        private static EngineeringNumber Volts(double value) => new EngineeringNumber((float)value, EngineeringUnit.Volts);
 
         private static void CheckOutput(double amplitude, double offset)
         {

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using NorleFen.Timebase;
 using Velbebex.Common.Types.Engineering;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Enums;
@@ -65,6 +66,9 @@ namespace Velbebex.ViewModels.Timebase
     /// </summary>
     public sealed partial class TimebaseOptionsViewModel : SettingsViewModelBase
     {
+        private static readonly Velbebex.Common.EngineeringUnit Samples = new Velbebex.Common.EngineeringUnit("", "Samples", false);
+        private static readonly Velbebex.Common.EngineeringUnit SamplesPerSecond = new Velbebex.Common.EngineeringUnit("S/s", "Samples per second", true);
+
         private readonly DeviceController _controller;
 
         public TimebaseOptionsViewModel(DeviceController controller)
@@ -115,6 +119,36 @@ namespace Velbebex.ViewModels.Timebase
                 SetSetting(value, v => Timebase.FixedSampleRate = v, Timebase.FixedSampleRate);
             }
         }
+
+        /// <summary>The most samples as the calculator box takes them.</summary>
+        public EngineeringNumber MaximumSamplesNumber
+        {
+            get => new EngineeringNumber(MaximumSamples, Samples);
+            set
+            {
+                MaximumSamples = (int)Math.Max(1, Math.Min(int.MaxValue, Math.Round(value.Value)));
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>From one sample to what the device's memory holds.</summary>
+        public IRange<EngineeringNumber> MaximumSamplesRange => new Range<EngineeringNumber>(new EngineeringNumber(1, Samples),
+            new EngineeringNumber(_controller.Device?.TimeBase.CountLimits.High ?? int.MaxValue, Samples));
+
+        /// <summary>The fixed rate as the calculator box takes it.</summary>
+        public EngineeringNumber FixedSampleRateNumber
+        {
+            get => new EngineeringNumber((float)FixedSampleRate, SamplesPerSecond);
+            set
+            {
+                FixedSampleRate = Math.Max(1, Math.Min(float.MaxValue, value.Value));
+                RaisePropertyChanged();
+            }
+        }
+
+        /// <summary>From 1 S/s to the device's fastest rate.</summary>
+        public IRange<EngineeringNumber> FixedSampleRateRange => new Range<EngineeringNumber>(new EngineeringNumber(1, SamplesPerSecond),
+            new EngineeringNumber((float)(_controller.Device?.TimeBase.RateLimits.High ?? float.MaxValue), SamplesPerSecond));
 
         /// <summary>The rate the capture samples at (current settings).</summary>
         public double SampleRate => Timebase.SampleRate;
