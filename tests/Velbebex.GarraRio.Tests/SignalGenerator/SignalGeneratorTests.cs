@@ -4,11 +4,13 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Drivers;
+using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.SignalGenerator;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.Awg;
 using Velbebex.ViewModels.Dialogs.File;
+using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.SignalGenerator;
 using Velbebex.ViewModels.Viewports.UtilityViewports.Awg;
 using Xunit;
@@ -95,6 +97,25 @@ namespace Velbebex.GarraRio.Tests.SignalGenerator
                 // Undone, the drawn waveform is back.
                 awg.Undo.Execute(null);
                 Assert.Equal(1024, awg.NumberOfSamples);
+            }
+        }
+
+        [Fact]
+        public void ImportFromAChannel_WithTheChoiceOn_TakesOnlyTheSamplesBetweenTheTimeRulers()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                var awg = ChooseArbitrary(main, OpenPanel(main));
+                // A ramp of 100 samples a microsecond apart, triggered at sample 20; the rulers at -10 and 30 µs.
+                var ramp = Enumerable.Range(0, 100).Select(i => i / 100.0).ToArray();
+                main.Model.AddBuffer(new WaveformBuffer(1e-6, 20, new[] { new ChannelSamples("A", "V", ramp) }));
+                main.ViewModel.MainViewportGrid.SelectedGraph.Rulers.Set(RulerKind.Time, null, 30e-6, -10e-6);
+                awg.SelectedChannel = "A";
+                awg.BetweenTimeRulers = true;
+
+                awg.ImportWholeTrace.Execute(null);
+
+                Assert.Equal(ramp.Skip(10).Take(40), awg.Waveform.Samples);
             }
         }
 

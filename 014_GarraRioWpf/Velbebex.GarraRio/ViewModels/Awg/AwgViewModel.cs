@@ -13,7 +13,9 @@ using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Awg.OptionsPanel.BitStream;
 using Velbebex.ViewModels.Awg.ZoomOverview;
 using Velbebex.ViewModels.Dialogs.File;
+using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.SignalGenerator;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.Awg
 {
@@ -38,6 +40,7 @@ namespace Velbebex.ViewModels.Awg
         private double _scale = 2;
         private double _offset = 0.5;
         private string _selectedChannel;
+        private bool _betweenTimeRulers;
 
         public AwgViewModel(DeviceController controller, SignalGeneratorOptionsViewModel generator)
         {
@@ -63,7 +66,7 @@ namespace Velbebex.ViewModels.Awg
             Normalise = new RelayCommand(() => Waveform.Normalise());
             ScaleWaveform = new RelayCommand(() => Waveform.Scale(Scale));
             OffsetWaveform = new RelayCommand(() => Waveform.Offset(Offset));
-            ImportWholeTrace = new RelayCommand(() => Waveform.FromSamples(ChannelSamples()), () => SelectedChannel != null);
+            ImportWholeTrace = new RelayCommand(() => Waveform.FromSamples(ImportedSamples()), () => SelectedChannel != null);
             EventHandler onChanged = (sender, e) => OnWaveformChanged();
             Waveform.Changed += onChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => Waveform.Changed -= onChanged));
@@ -250,7 +253,14 @@ namespace Velbebex.ViewModels.Awg
         /// <summary>The samples of the chosen channel in the capture's newest buffer.</summary>
         public int NumberOfChannelSamples => ChannelSamples()?.Length ?? 0;
 
-        /// <summary>Takes the chosen channel's samples as the waveform.</summary>
+        /// <summary>Whether <see cref="ImportWholeTrace"/> takes only the samples between the time rulers.</summary>
+        public bool BetweenTimeRulers
+        {
+            get => _betweenTimeRulers;
+            set => SetProperty(ref _betweenTimeRulers, value);
+        }
+
+        /// <summary>Takes the chosen channel's samples as the waveform (those between the time rulers when <see cref="BetweenTimeRulers"/>).</summary>
         public ICommand ImportWholeTrace { get; }
 
         #endregion
@@ -295,6 +305,22 @@ namespace Velbebex.ViewModels.Awg
 
         private double[] ChannelSamples() =>
             _controller.ScopeModel.Waveform?.Buffers.LastOrDefault()?.Channels.FirstOrDefault(channel => channel.Name == SelectedChannel)?.Samples;
+
+        /// <summary>
+        /// The chosen channel's samples, or with <see cref="BetweenTimeRulers"/> those between the time rulers of the
+        /// scope display's selected graph while both are on it.
+        /// </summary>
+        private double[] ImportedSamples()
+        {
+            var buffer = _controller.ScopeModel.Waveform?.Buffers.LastOrDefault();
+            var samples = ChannelSamples();
+            var rulers = VelbebexIoC.Default.Resolve<MainViewportGridViewModel>().SelectedGraph?.Rulers;
+            if (samples == null || !BetweenTimeRulers || !(rulers?.Get(RulerKind.Time, null, 0) is double first) || !(rulers.Get(RulerKind.Time, null, 1) is double second))
+                return samples;
+            int Index(double time) => Math.Max(0, (int)Math.Round(time / buffer.SampleInterval) + buffer.TriggerIndex);
+            var start = Index(Math.Min(first, second));
+            return samples.Skip(start).Take(Index(Math.Max(first, second)) - start).ToArray();
+        }
 
         private void OnWaveformChanged()
         {
