@@ -54,6 +54,14 @@ namespace GarraRio.Wpf.Dialogs
             }
         }
 
+        /// <summary>
+        /// The box's OK: its view model ends, so the lightbox closes.
+        /// </summary>
+        private void CheckForUpdatesOnClick(object sender, RoutedEventArgs e)
+        {
+            this.viewModel.Dispose();
+        }
+
         public string AppInfoText()
         {
             var info = new StringBuilder();
