@@ -83,6 +83,34 @@ namespace Velbebex.GarraRio.Tests.DeviceDialogs
         }
 
         [Fact]
+        public void DeviceLost_DismissedFromTheLightbox_GivesUpTheLostUnit()
+        {
+            using (var input = new ScopeInput(1e-6, new[] { new double[100] }))
+            using (var main = new MainWindowUnderTest())
+            {
+                main.Controller.Connect(ScopeStandIn.OpenUnit());
+                var monitor = new DeviceConnectionMonitor(main.Controller, main.ViewModel.ShowLightbox);
+                Environment.SetEnvironmentVariable("VELBEBEX_SCOPE_UNPLUGGED", "1");
+                try
+                {
+                    monitor.Check();
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("VELBEBEX_SCOPE_UNPLUGGED", null);
+                }
+
+                Assert.IsType<DeviceLostViewModel>(main.ViewModel.LightboxContent);
+
+                // A click beside the dialog or Escape.
+                main.ViewModel.CloseLightbox.Execute(null);
+
+                Assert.Null(main.Controller.Device);
+                Assert.Equal(DeviceInstanceState.None, main.Model.State);
+            }
+        }
+
+        [Fact]
         public void AboutBox_ReadsTheUnitsDetailsFromItsDriver()
         {
             Assert.False(new AboutBoxViewModel(new DeviceController()).Connected);

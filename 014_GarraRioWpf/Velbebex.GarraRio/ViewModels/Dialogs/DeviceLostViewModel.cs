@@ -12,7 +12,8 @@ namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
     /// Shown while the scope's unit does not answer: it waits for the same unit (batch and serial) to be found
-    /// again and opens it, or the user gives up and the scope goes on without a unit. Either way it ends.
+    /// again and opens it, or the user gives up (or dismisses it) and the scope goes on without a unit. Either way
+    /// it ends.
     /// </summary>
     public sealed partial class DeviceLostViewModel : ViewModelBase
     {
@@ -30,6 +31,8 @@ namespace Velbebex.ViewModels.Dialogs
             NotifyCollectionChangedEventHandler onFound = (sender, e) => AreaSynchronizer.OnMainThread(LookForTheUnit);
             controller.FoundDevices.CollectionChanged += onFound;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.FoundDevices.CollectionChanged -= onFound));
+            // Dismissed (a click beside the lightbox, Escape), it answers as giving up.
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(GiveUp));
             Stage = DeviceRecoveryStage.Searching;
             LookForTheUnit();
         }
