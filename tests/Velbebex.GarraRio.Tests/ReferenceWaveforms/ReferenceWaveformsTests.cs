@@ -74,5 +74,23 @@ namespace Velbebex.GarraRio.Tests.ReferenceWaveforms
                 Assert.Same(loaded.Reference, main.Model.Waveform.References.Single());
             }
         }
+
+        [Fact]
+        public void TheAddButtons_ShownBeforeACapture_EnableWhenOneArrives()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.Press("ReferenceWaveforms");
+                var add = Assert.IsType<ReferenceWaveformAddSectionViewModel>(main.ViewModel.OptionsPanel.Panel.Options).Sources.Single(source => source.Channel == "A").AddCommand;
+                Assert.False(add.CanExecute(null));
+                var raised = false;
+                add.CanExecuteChanged += (sender, e) => raised = true;
+
+                main.Model.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(200, 50, 1)));
+
+                Assert.True(raised);
+                Assert.True(add.CanExecute(null));
+            }
+        }
     }
 }

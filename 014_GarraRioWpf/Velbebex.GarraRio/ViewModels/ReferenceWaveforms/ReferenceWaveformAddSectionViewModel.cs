@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using CommunityToolkit.Mvvm.Input;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.ReferenceWaveforms;
@@ -23,7 +24,12 @@ namespace Velbebex.ViewModels.ReferenceWaveforms
         {
             _controller = controller;
             Sources = controller.ScopeModel.Channels.Select(settings => settings.Name).Select(channel => new ReferenceWaveformDataSourceViewModel(this, channel)).ToList();
-            controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(Reload);
+            controller.ScopeModel.WaveformChanged += (sender, e) => AreaSynchronizer.OnMainThread(() =>
+            {
+                Reload();
+                foreach (var source in Sources)
+                    ((IRelayCommand)source.AddCommand).NotifyCanExecuteChanged();
+            });
             References.CollectionChanged += (sender, e) => OnChanged();
         }
 
