@@ -65,6 +65,30 @@ namespace Velbebex.GarraRio.Tests.MainWindow
         }
 
         [Fact]
+        public void ResetConfig_GivesTheScopeItsFirstChannelTimebaseAndTriggerSettings()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                string Settings()
+                {
+                    var text = new StringWriter();
+                    main.Model.GetSettings().WriteBlock(text);
+                    return text.ToString();
+                }
+
+                var first = Settings();
+                main.Model.Channels[1].Enabled = true;
+                main.Model.Timebase.TimePerDivision = 2e-6;
+                main.Model.Trigger.TriggerSource = "B";
+                Assert.NotEqual(first, Settings());
+
+                main.Press("ResetConfig");
+
+                Assert.Equal(first, Settings());
+            }
+        }
+
+        [Fact]
         public void FullScreen_FromItsTool_AndBack_ThroughTheFullScreenService()
         {
             using (var main = new MainWindowUnderTest())

@@ -289,6 +289,9 @@ namespace Velbebex.ViewModels.MainWindow
                 case AnnotationsToolsPanelViewModel _:
                     MainViewportGrid.SelectedGraph?.AddTextAnnotation.Execute(null);
                     break;
+                case ResetConfigToolsPanelViewModel _:
+                    model.ApplySettings(new ScopeModel(DeviceController).GetSettings());
+                    break;
             }
 
             ToolDialogs.Open(tool.Key);
