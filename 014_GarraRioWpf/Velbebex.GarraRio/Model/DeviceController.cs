@@ -21,8 +21,10 @@ namespace Velbebex.GarraRio
     /// <remarks>
     /// A device reaches the model opened through 015's device classes and handed to <see cref="Connect"/>; the
     /// controller finds units itself only past the driver's signature check (<see cref="ListenForDevices"/>).
-    /// Samples are read through 015's ps4000a driver bindings and scaled in plain volts, since the device
-    /// class's GetData labels them with the volt unit, a value this source does not include.
+    /// A timebase that streams (<see cref="Reactive.TimebaseSettings.IsStreaming"/>) captures in 015's streaming
+    /// mode, any other in its block mode. Samples are read through 015's ps4000a driver bindings and scaled in
+    /// plain volts, since the device class's GetData labels them with the volt unit, a value this source does not
+    /// include.
     /// </remarks>
     public sealed partial class DeviceController : IPrepareSaveAndSendToServer
     {
@@ -89,7 +91,7 @@ namespace Velbebex.GarraRio
                     try
                     {
                         device.Start();
-                        if (!ready.Wait(timeout))
+                        if (device.CaptureMode == CaptureModes.Block && !ready.Wait(timeout))
                         {
                             device.Stop();
                             throw new TimeoutException("The scope gave no data within " + timeout.TotalSeconds + " s.");
@@ -101,7 +103,7 @@ namespace Velbebex.GarraRio
                     }
                 }
 
-                var buffer = ReadBlock(device);
+                var buffer = ReadBlock(device, timeout);
                 ScopeModel.AddBuffer(buffer);
                 ScopeModel.State = DeviceInstanceState.Opened;
                 return buffer;
@@ -115,7 +117,7 @@ namespace Velbebex.GarraRio
 
         private void Configure(PS4000A device)
         {
-            device.CaptureMode = CaptureModes.Block;
+            device.CaptureMode = ScopeModel.Timebase.IsStreaming ? CaptureModes.Streaming : CaptureModes.Block;
             var channels = ScopeModel.Channels.Take(device.Channel.Count).ToList();
             for (var c = 0; c < channels.Count; c++)
             {
@@ -147,9 +149,9 @@ namespace Velbebex.GarraRio
         }
 
         /// <summary>
-        /// Reads the finished block of every channel that is on, in its probe's unit.
+        /// Reads the finished block, or the stream as it comes, of every channel that is on, in its probe's unit.
         /// </summary>
-        private WaveformBuffer ReadBlock(PS4000A device)
+        private WaveformBuffer ReadBlock(PS4000A device, TimeSpan timeout)
         {
             var count = (int)device.TimeBase.Count;
             var enabled = Enumerable.Range(0, device.Channel.Count).Where(c => device.Channel[c].Enabled).ToList();
@@ -160,7 +162,10 @@ namespace Velbebex.GarraRio
             {
                 for (var i = 0; i < enabled.Count; i++)
                     Check(device, Driver.SetDataBuffer(device.Handle, (Definitions.Channel)enabled[i], counts[i], 0, Definitions.DownSamplingMode.None));
-                Check(device, Driver.GetValues(device.Handle, 0, ref read, 1, Definitions.DownSamplingMode.None, 0, out short overflow));
+                if (device.CaptureMode == CaptureModes.Streaming)
+                    read = Stream(device, read, timeout);
+                else
+                    Check(device, Driver.GetValues(device.Handle, 0, ref read, 1, Definitions.DownSamplingMode.None, 0, out short overflow));
             }
             finally
             {
@@ -177,9 +182,38 @@ namespace Velbebex.GarraRio
                 channels.Add(new ChannelSamples(settings.Name, settings.ProbeUnit, settings.Process(volts, 1 / device.TimeBase.Rate)));
             }
 
-            // A triggered block holds as many samples before the trigger as 015's timebase asks of the driver.
-            var triggerIndex = device.Trigger.Source is NoTrigger ? 0 : (int)Math.Round(count / 2d);
+            // A triggered block holds as many samples before the trigger as 015's timebase asks of the driver; a stream
+            // starts at time zero.
+            var triggerIndex = device.Trigger.Source is NoTrigger || device.CaptureMode == CaptureModes.Streaming ? 0 : (int)Math.Round(count / 2d);
             return new WaveformBuffer(1 / device.TimeBase.Rate, triggerIndex, channels);
+        }
+
+        /// <summary>
+        /// Takes the values the streaming device has sampled into the buffers set, as 015's streaming read does,
+        /// until <paramref name="count"/> have come; then stops the device.
+        /// </summary>
+        /// <returns>The values read.</returns>
+        private static uint Stream(PS4000A device, uint count, TimeSpan timeout)
+        {
+            uint read = 0;
+            Driver.Ps4000aStreamingReady onValues = (handle, values, start, overflow, triggerAt, triggered, autoStop, parameter) => read += (uint)values;
+            var end = DateTime.UtcNow + timeout;
+            try
+            {
+                while (read < count)
+                {
+                    if (DateTime.UtcNow > end)
+                        throw new TimeoutException("The scope streamed " + read + " of " + count + " samples within " + timeout.TotalSeconds + " s.");
+                    Thread.Sleep(10);
+                    Check(device, Driver.GetStreamingLatestValues(device.Handle, onValues, IntPtr.Zero));
+                }
+            }
+            finally
+            {
+                device.Stop();
+            }
+
+            return read;
         }
 
         private static void Check(PS4000A device, StandardDriverStatusCode status)

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using NorleFen.Timebase;
+using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.OptionsPanel;
@@ -18,12 +19,8 @@ namespace Velbebex.GarraRio.Tests.Timebase
             using (var scope = new ScopeStandIn())
             using (var main = new MainWindowUnderTest())
             {
-                // The panel the timebase toolbar opens, over the controller the start makes.
                 var controller = main.Controller;
-                controller.ScopeModel.Channels[0].Enabled = true;
-                controller.Connect(scope.Device);
-                main.ViewModel.ToolbarTray.Timebase.ShowPanel.Execute(null);
-                var options = (TimebaseOptionsViewModel)((TimebaseOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
+                var options = OpenPanel(scope, main);
                 var choices = options.Collection.Choices;
 
                 // 1-2-5 steps, 10 ns to 5 ks a division.
@@ -45,7 +42,7 @@ namespace Velbebex.GarraRio.Tests.Timebase
                 options.FixedSampleRate = 1e12;
                 Assert.Equal(scope.Device.TimeBase.RateLimits.High, options.SampleRate);
 
-                // From 200 ms a division captures stream; a stream goes on from the buffer before when asked. Its 2 s
+                // From 200 ms a division captures stream; the model keeps the previous-buffer mode chosen. Its 2 s
                 // at the fastest rate are more samples than the device's memory holds: they are cut to what it holds.
                 Assert.False(options.IsStreaming);
                 options.Collection.Current = choices.Single(choice => Math.Abs(choice.Value / 0.2 - 1) < 1e-6);
@@ -54,6 +51,40 @@ namespace Velbebex.GarraRio.Tests.Timebase
                 Assert.Equal(scope.Device.TimeBase.CountLimits.High, options.SampleCount);
                 Assert.Equal(StreamingPreviousBufferMode.ContinuePreviousBuffer, controller.ScopeModel.Timebase.StreamingPreviousBufferMode);
             }
+        }
+
+        [Fact]
+        public void ATimebaseThatStreams_CapturesThroughTheStream()
+        {
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                var controller = main.Controller;
+                var options = OpenPanel(scope, main);
+
+                // 200 ms a division streams for 2 s; at a fixed 10 kS/s a value is taken every 100 samples of the file.
+                options.Collection.Current = options.Collection.Choices.Single(choice => Math.Abs(choice.Value / 0.2 - 1) < 1e-6);
+                options.SampleMode = SampleMode.SampleRate;
+                options.FixedSampleRate = 1e4;
+                var buffer = controller.Capture(TimeSpan.FromSeconds(10));
+
+                Assert.Equal(CaptureModes.Streaming, scope.Device.CaptureMode);
+                Assert.Equal(new[] { 1e-4, 20000, 0 }, new[] { Math.Round(buffer.SampleInterval, 12), buffer.SampleCount, buffer.TriggerIndex });
+                var tolerance = controller.ScopeModel.Channels[0].RangeInVolts / 32767 * 1.01;
+                for (var k = 0; k < buffer.SampleCount; k++)
+                    Assert.Equal(scope.AfterRisingEdge(0, 100 * k - 100), buffer.Channels[0].Samples[k], tolerance);
+            }
+        }
+
+        /// <summary>
+        /// The panel the timebase toolbar opens, over the controller the start makes, with A on and the stand-in connected.
+        /// </summary>
+        private static TimebaseOptionsViewModel OpenPanel(ScopeStandIn scope, MainWindowUnderTest main)
+        {
+            main.Controller.ScopeModel.Channels[0].Enabled = true;
+            main.Controller.Connect(scope.Device);
+            main.ViewModel.ToolbarTray.Timebase.ShowPanel.Execute(null);
+            return (TimebaseOptionsViewModel)((TimebaseOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
         }
     }
 }
