@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ChannelOptions;
+using Velbebex.ViewModels.Dialogs.ZeroOffset;
 using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
 
@@ -28,11 +30,10 @@ namespace Velbebex.GarraRio.Tests.Channels
                 a.Coupling = ChannelCouplings.AC;
                 a.Range = 2;
                 a.AnalogOffset = 0.5;
-                a.ZeroOffset.Execute(null);
                 Assert.True(settings.Enabled);
                 Assert.Equal(ChannelCouplings.AC, settings.Coupling);
                 a.Coupling = ChannelCouplings.DC;
-                Assert.Equal(0, settings.Offset);
+                Assert.Equal(0.5, settings.Offset);
                 var channels = Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<ChannelOptionsPanelViewModel>();
                 Assert.True(channels.ChannelGroups[0].Enabled);
                 Assert.Equal("\u00B12 V", channels.ChannelGroups[0].RangeText);
@@ -95,6 +96,37 @@ namespace Velbebex.GarraRio.Tests.Channels
         }
 
         [Fact]
+        public void TheZeroOffsetButton_AfterContinue_SetsEachChannelsOffsetToCancelWhatACaptureReads()
+        {
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                var a = ChannelA(main, scope);
+                a.AnalogOffset = 0.2;
+
+                // Cancel in the confirmation: nothing is measured, the offset stays.
+                main.Dialogs.User = dialog => ((ZeroOffsetConfirmationViewModel)dialog).Cancel.Execute(null);
+                a.ZeroOffset.Execute(null);
+                Assert.Equal(0.2, a.AnalogOffset);
+
+                // Continue: A's square wave (0 and 1 V) reads 0.5 V on average; the results show what was set.
+                main.Dialogs.User = dialog =>
+                {
+                    if (dialog is ZeroOffsetConfirmationViewModel confirmation)
+                    {
+                        confirmation.Continue.Execute(null);
+                        Assert.True(SpinWait.SpinUntil(() => confirmation.HasFinished, TimeSpan.FromSeconds(20)));
+                    }
+                };
+                a.ZeroOffset.Execute(null);
+                var results = Assert.IsType<ZeroOffsetResultsViewModel>(main.Dialogs.Shown.Last()).Results;
+                Assert.Equal(new[] { "A", "B" }, results.Select(result => result.ChannelName));
+                Assert.Equal(0.2, results[0].PreviousOffset);
+                Assert.Equal(-0.5, a.AnalogOffset, 2);
+            }
+        }
+
+        [Fact]
         public void TheChannelsSamplesAreInvertedFilteredAndResolutionEnhanced()
         {
             var settings = new ChannelSettings("A") { Invert = true, ResolutionEnhancement = 1 };
@@ -106,6 +138,15 @@ namespace Velbebex.GarraRio.Tests.Channels
             // A first-order low-pass at 1 / (2 pi) Hz with a sample a second: each sample moves half way.
             settings = new ChannelSettings("A") { LowPassFilter = true, LowPassFilterFrequency = 1 / (2 * Math.PI) };
             AssertSamples(new double[] { 0, 2, 3, 3.5 }, settings.Process(new double[] { 0, 4, 4, 4 }, 1));
+        }
+
+        /// <summary>Channel A's options, opened from its entry in the properties sheet, on the stand-in set up and connected.</summary>
+        private static ChannelOptionsViewModel ChannelA(MainWindowUnderTest main, ScopeStandIn scope)
+        {
+            ScopeStandIn.SetUp(main.Model);
+            main.Controller.Connect(scope.Device);
+            main.ViewModel.PropertiesSheet.ChannelProperties.Items.Cast<ChannelPropertiesViewModel>().First().ShowOptions.Execute(null);
+            return Assert.IsType<ChannelOptionsViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
         }
 
         private static void AssertSamples(double[] expected, double[] actual)

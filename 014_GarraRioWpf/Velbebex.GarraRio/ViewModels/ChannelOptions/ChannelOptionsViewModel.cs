@@ -9,7 +9,10 @@ using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.ChannelOptions.Probes;
+using Velbebex.ViewModels.Dialogs.ZeroOffset;
 
 namespace Velbebex.ViewModels.ChannelOptions
 {
@@ -62,7 +65,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             if (settings.Probe == null)
                 settings.Probe = library.Find(settings.ProbeName) ?? library.X1;
             Ranges = new ObservableCollection<ChannelRangeViewModel>();
-            ZeroOffset = new RelayCommand(() => AnalogOffset = 0, () => AnalogOffset != 0);
+            ZeroOffset = new RelayCommand(() => ZeroOffsets(controller));
             Probe = new ChannelProbeOptionViewModel(this, library);
             RebuildRanges();
         }
@@ -119,14 +122,13 @@ namespace Velbebex.ViewModels.ChannelOptions
         public double AnalogOffset
         {
             get => _settings.Offset;
-            set
-            {
-                if (SetSetting(value, v => _settings.Offset = v, _settings.Offset))
-                    ((IRelayCommand)ZeroOffset).NotifyCanExecuteChanged();
-            }
+            set => SetSetting(value, v => _settings.Offset = v, _settings.Offset);
         }
 
-        /// <summary>Sets the analogue offset back to 0.</summary>
+        /// <summary>
+        /// Asks for the signals to be taken off the channels, sets each channel's offset to cancel what it reads
+        /// on a capture (<see cref="ZeroOffsetConfirmationViewModel"/>) and shows what was set.
+        /// </summary>
         public ICommand ZeroOffset { get; }
 
         public bool BandwidthLimit
@@ -204,6 +206,20 @@ namespace Velbebex.ViewModels.ChannelOptions
             if (digits.Contains(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
                 digits = digits.TrimEnd('0').TrimEnd(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray());
             return digits + text.Substring(space);
+        }
+
+        private void ZeroOffsets(DeviceController controller)
+        {
+            var dialogs = VelbebexIoC.Default.Resolve<IDialogService>();
+            using (var confirmation = new ZeroOffsetConfirmationViewModel(controller))
+            {
+                dialogs.ShowModal(confirmation);
+                if (confirmation.Results != null)
+                    using (var results = new ZeroOffsetResultsViewModel(controller.ScopeModel, confirmation.Results))
+                        dialogs.ShowModal(results);
+            }
+
+            RaisePropertyChanged(nameof(AnalogOffset));
         }
 
         private void RebuildRanges()
