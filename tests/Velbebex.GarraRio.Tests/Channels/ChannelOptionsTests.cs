@@ -6,6 +6,7 @@ using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Dialogs.ZeroOffset;
+using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
 
@@ -123,6 +124,21 @@ namespace Velbebex.GarraRio.Tests.Channels
                 Assert.Equal(new[] { "A", "B" }, results.Select(result => result.ChannelName));
                 Assert.Equal(0.2, results[0].PreviousOffset);
                 Assert.Equal(-0.5, a.AnalogOffset, 2);
+            }
+        }
+
+        [Fact]
+        public void AChannelsPanel_ShowsTheFrequencyCountedOnEachCapture()
+        {
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                var a = ChannelA(main, scope);
+                Assert.Equal(MeasurementLozengeViewModel.NoValueText, a.FrequencyText);
+
+                // A's square wave: 200 samples of a microsecond a period.
+                main.Controller.Capture(TimeSpan.FromSeconds(5));
+                Assert.Equal("5 kHz", a.FrequencyText);
             }
         }
 

@@ -7,12 +7,15 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
+using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.IoC;
 using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.ChannelOptions.Probes;
 using Velbebex.ViewModels.Dialogs.ZeroOffset;
+using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.ChannelOptions
 {
@@ -52,11 +55,13 @@ namespace Velbebex.ViewModels.ChannelOptions
     /// <summary>
     /// The options of one input channel (the channel options panel and its tabs): on or off, range,
     /// coupling, analogue offset, bandwidth limit, inversion, the probe, and the DSP options (low-pass filter,
-    /// resolution enhancement). Each setting goes to the scope model's <see cref="ChannelSettings"/>.
+    /// resolution enhancement). Each setting goes to the scope model's <see cref="ChannelSettings"/>. The
+    /// channel's frequency is counted on each capture.
     /// </summary>
     public sealed partial class ChannelOptionsViewModel : SettingsViewModelBase
     {
         private readonly ChannelSettings _settings;
+        private string _frequencyText = MeasurementLozengeViewModel.NoValueText;
 
         public ChannelOptionsViewModel(DeviceController controller, ChannelSettings settings)
         {
@@ -68,6 +73,9 @@ namespace Velbebex.ViewModels.ChannelOptions
             ZeroOffset = new RelayCommand(() => ZeroOffsets(controller));
             Probe = new ChannelProbeOptionViewModel(this, library);
             RebuildRanges();
+            Action<WaveformBuffer> onCaptured = buffer => AreaSynchronizer.OnMainThread(() => CountFrequency(buffer));
+            controller.ScopeModel.BufferAdded += onCaptured;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.ScopeModel.BufferAdded -= onCaptured));
         }
 
         /// <summary>The channel's letter.</summary>
@@ -130,6 +138,13 @@ namespace Velbebex.ViewModels.ChannelOptions
         /// on a capture (<see cref="ZeroOffsetConfirmationViewModel"/>) and shows what was set.
         /// </summary>
         public ICommand ZeroOffset { get; }
+
+        /// <summary>The channel's frequency on the latest capture, as its view shows it, e.g. "5 kHz".</summary>
+        public string FrequencyText
+        {
+            get => _frequencyText;
+            private set => SetProperty(ref _frequencyText, value);
+        }
 
         public bool BandwidthLimit
         {
@@ -220,6 +235,13 @@ namespace Velbebex.ViewModels.ChannelOptions
             }
 
             RaisePropertyChanged(nameof(AnalogOffset));
+        }
+
+        private void CountFrequency(WaveformBuffer buffer)
+        {
+            var samples = buffer.Channels.FirstOrDefault(channel => channel.Name == Name);
+            var frequency = samples == null ? double.NaN : MeasurementCalculator.Calculate(MeasurementType.Frequency, samples.Samples, buffer.SampleInterval);
+            FrequencyText = double.IsNaN(frequency) ? MeasurementLozengeViewModel.NoValueText : Format(frequency, "Hz");
         }
 
         private void RebuildRanges()
