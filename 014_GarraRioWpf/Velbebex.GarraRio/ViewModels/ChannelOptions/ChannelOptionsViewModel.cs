@@ -7,9 +7,15 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
+using Velbebex.GarraRio.CircularDataBuffer;
 using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
+using Velbebex.MVVM.IoC;
+using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.ChannelOptions.Probes;
+using Velbebex.ViewModels.Dialogs.ZeroOffset;
+using Velbebex.ViewModels.Measurements;
 
 namespace Velbebex.ViewModels.ChannelOptions
 {
@@ -49,11 +55,13 @@ namespace Velbebex.ViewModels.ChannelOptions
     /// <summary>
     /// The options of one input channel (the channel options panel and its tabs): on or off, range,
     /// coupling, analogue offset, bandwidth limit, inversion, the probe, and the DSP options (low-pass filter,
-    /// resolution enhancement). Each setting goes to the scope model's <see cref="ChannelSettings"/>.
+    /// resolution enhancement). Each setting goes to the scope model's <see cref="ChannelSettings"/>. The
+    /// channel's frequency is counted on each capture.
     /// </summary>
     public sealed partial class ChannelOptionsViewModel : SettingsViewModelBase
     {
         private readonly ChannelSettings _settings;
+        private string _frequencyText = MeasurementLozengeViewModel.NoValueText;
 
         public ChannelOptionsViewModel(DeviceController controller, ChannelSettings settings)
         {
@@ -62,9 +70,12 @@ namespace Velbebex.ViewModels.ChannelOptions
             if (settings.Probe == null)
                 settings.Probe = library.Find(settings.ProbeName) ?? library.X1;
             Ranges = new ObservableCollection<ChannelRangeViewModel>();
-            ZeroOffset = new RelayCommand(() => AnalogOffset = 0, () => AnalogOffset != 0);
+            ZeroOffset = new RelayCommand(() => ZeroOffsets(controller));
             Probe = new ChannelProbeOptionViewModel(this, library);
             RebuildRanges();
+            Action<WaveformBuffer> onCaptured = buffer => AreaSynchronizer.OnMainThread(() => CountFrequency(buffer));
+            controller.ScopeModel.BufferAdded += onCaptured;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.ScopeModel.BufferAdded -= onCaptured));
         }
 
         /// <summary>The channel's letter.</summary>
@@ -119,15 +130,21 @@ namespace Velbebex.ViewModels.ChannelOptions
         public double AnalogOffset
         {
             get => _settings.Offset;
-            set
-            {
-                if (SetSetting(value, v => _settings.Offset = v, _settings.Offset))
-                    ((IRelayCommand)ZeroOffset).NotifyCanExecuteChanged();
-            }
+            set => SetSetting(value, v => _settings.Offset = v, _settings.Offset);
         }
 
-        /// <summary>Sets the analogue offset back to 0.</summary>
+        /// <summary>
+        /// Asks for the signals to be taken off the channels, sets each channel's offset to cancel what it reads
+        /// on a capture (<see cref="ZeroOffsetConfirmationViewModel"/>) and shows what was set.
+        /// </summary>
         public ICommand ZeroOffset { get; }
+
+        /// <summary>The channel's frequency on the latest capture, as its view shows it, e.g. "5 kHz".</summary>
+        public string FrequencyText
+        {
+            get => _frequencyText;
+            private set => SetProperty(ref _frequencyText, value);
+        }
 
         public bool BandwidthLimit
         {
@@ -204,6 +221,27 @@ namespace Velbebex.ViewModels.ChannelOptions
             if (digits.Contains(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
                 digits = digits.TrimEnd('0').TrimEnd(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray());
             return digits + text.Substring(space);
+        }
+
+        private void ZeroOffsets(DeviceController controller)
+        {
+            var dialogs = VelbebexIoC.Default.Resolve<IDialogService>();
+            using (var confirmation = new ZeroOffsetConfirmationViewModel(controller))
+            {
+                dialogs.ShowModal(confirmation);
+                if (confirmation.Results != null)
+                    using (var results = new ZeroOffsetResultsViewModel(controller.ScopeModel, confirmation.Results))
+                        dialogs.ShowModal(results);
+            }
+
+            RaisePropertyChanged(nameof(AnalogOffset));
+        }
+
+        private void CountFrequency(WaveformBuffer buffer)
+        {
+            var samples = buffer.Channels.FirstOrDefault(channel => channel.Name == Name);
+            var frequency = samples == null ? double.NaN : MeasurementCalculator.Calculate(MeasurementType.Frequency, samples.Samples, buffer.SampleInterval);
+            FrequencyText = double.IsNaN(frequency) ? MeasurementLozengeViewModel.NoValueText : Format(frequency, "Hz");
         }
 
         private void RebuildRanges()
