@@ -6,9 +6,12 @@ using System.Net.Sockets;
 using SaveAndSendServer;
 using Velbebex.Devices.Tests;
 using Velbebex.GarraRio.FileHandling;
+using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.GarraRio.Tests.ScopeDisplay;
 using Velbebex.ViewModels.SaveFileProcess;
 using Velbebex.ViewModels.Settings;
 using Velbebex.ViewModels.VehicleDetails;
+using Velbebex.ViewModels.Viewports.UtilityViewports.Notes;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.SaveFileProcess
@@ -65,6 +68,27 @@ namespace Velbebex.GarraRio.Tests.SaveFileProcess
                 again.SaveAndUploadCommand.Execute(null);
                 Assert.Equal(SaveFileProcessState.SendFailed, again.State);
                 Assert.True(File.Exists(folder.File("second.pssx")));
+            }
+        }
+
+        [Fact]
+        public void SaveAndSend_KeepsTheNotesWrittenWithTheNotesTool()
+        {
+            using (var folder = new TempFolder())
+            using (var main = new MainWindowUnderTest())
+            {
+                MadeCaptures.Load(main.Model);
+                main.Press("Notes");
+                main.ViewModel.MainViewportGrid.Members.OfType<NotesMemberHeaderViewModel>().Single().Notes.Text = "Misfire on cylinder 3.";
+                main.Press("SaveFile");
+                var process = (SaveFileProcessViewModel)main.ViewModel.LightboxContent;
+                process.Folder = folder.Path;
+                process.SaveAndUploadCommand.Execute(null);
+
+                var header = new FileHeaderReader();
+                using (var stream = File.OpenRead(process.FilePath))
+                    header.Read(stream);
+                Assert.Equal("Misfire on cylinder 3.", header.Settings.GetString("Notes", null));
             }
         }
 

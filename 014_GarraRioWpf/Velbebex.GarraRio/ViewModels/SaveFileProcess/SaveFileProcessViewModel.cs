@@ -57,6 +57,7 @@ namespace Velbebex.ViewModels.SaveFileProcess
             VehicleDetails = vehicleDetails;
             _folder = settings.GetValue(FolderKey, ApplicationPaths.PersonalFolder);
             _fileName = "GarraRio " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss");
+            _notes = controller.ScopeModel.Waveform?.Notes;
             SaveAndUploadCommand = new RelayCommand(SaveAndSend, () => Mistakes.Count == 0);
             CancelCommand = new RelayCommand(Dispose);
         }
@@ -75,6 +76,7 @@ namespace Velbebex.ViewModels.SaveFileProcess
             set => SetProperty(ref _fileName, value);
         }
 
+        /// <summary>The notes saved with the capture: at first the capture's own, as the Notes tool holds them.</summary>
         public string Notes
         {
             get => _notes;
