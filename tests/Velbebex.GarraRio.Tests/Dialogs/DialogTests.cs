@@ -4,6 +4,8 @@ using NorleFen.UI.UIMessages;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.Common.Types.Messaging;
 using Velbebex.Common.Types.Printing;
+using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.GarraRio.Tests.ScopeDisplay;
 using Velbebex.MVVM.Resources;
 using Velbebex.ViewModels.Dialogs;
 using Velbebex.ViewModels.Dialogs.Printing;
@@ -133,25 +135,33 @@ namespace Velbebex.GarraRio.Tests.Dialogs
         }
 
         [Fact]
-        public void Print_ThePageIsLaidOutInTheDrawingAreaOnceTheViewHasGivenAll_AndAgainForANewArea()
+        public void Print_ThePageHoldsTheGraphAsCopyAsImageDrawsIt_LaidOutInTheDrawingAreaOnceTheViewHasGivenAll_AndAgainForANewArea()
         {
-            var print = new PrintCallerViewModel(new DeviceController(), null);
-            print.SetHeader.Execute(new PrintHeaderComponents(null, null));
-            print.SetFooter.Execute(new PrintFooterComponents(print.Timestamp, null, null, null, "GarraRio", string.Empty));
-            print.PageSize = new SizeF(1169, 827);
-            Assert.Empty(print.PrintOut);
+            using (var main = new MainWindowUnderTest())
+            {
+                MadeCaptures.Load(main.Model);
+                main.ViewModel.MainViewportGrid.SelectedGraph.Size = new Size(101, 81);
+                main.Press("Print");
+                var print = (PrintCallerViewModel)main.ViewModel.LightboxContent;
+                print.SetHeader.Execute(new PrintHeaderComponents(null, null));
+                print.SetFooter.Execute(new PrintFooterComponents(print.Timestamp, null, null, null, "GarraRio", string.Empty));
+                print.PageSize = new SizeF(1169, 827);
+                Assert.Empty(print.PrintOut);
 
-            print.DrawArea = new RectangleF(25, 25, 1119, 777);
-            print.SetPortrait.Execute(null);
-            print.PageSize = new SizeF(827, 1169);
-            print.DrawArea = new RectangleF(25, 25, 777, 1119);
+                print.DrawArea = new RectangleF(25, 25, 1119, 777);
+                print.SetPortrait.Execute(null);
+                print.PageSize = new SizeF(827, 1169);
+                print.DrawArea = new RectangleF(25, 25, 777, 1119);
 
-            var page = Assert.Single(print.PrintOut);
-            Assert.False(print.IsLandscape);
-            Assert.Equal(827, page.PageSize.Width);
-            Assert.Equal(25 + 111.9f, page.ScopeViewArea.Y, 3);
-            Assert.Equal(1119 * 0.8f, page.ScopeViewArea.Height, 3);
-            Assert.Equal(page.ScopeViewArea.Y + page.ScopeViewArea.Height, page.FooterArea.Y, 3);
+                var page = Assert.Single(print.PrintOut);
+                Assert.False(print.IsLandscape);
+                Assert.Equal(827, page.PageSize.Width);
+                Assert.Equal(25 + 111.9f, page.ScopeViewArea.Y, 3);
+                Assert.Equal(1119 * 0.8f, page.ScopeViewArea.Height, 3);
+                Assert.Equal(page.ScopeViewArea.Y + page.ScopeViewArea.Height, page.FooterArea.Y, 3);
+                Assert.Equal(new[] { 101, 81 }, new[] { page.ScopeView.Width, page.ScopeView.Height });
+                Assert.True(MadeCaptures.PixelsOf(page.ScopeView, "A") > 50);
+            }
         }
     }
 }

@@ -11,8 +11,10 @@ using NorleFen.Viewports.Enums;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.ConnectDetect;
 using Velbebex.ViewModels.Dialogs.File;
+using Velbebex.ViewModels.Graph;
 using Velbebex.ViewModels.Notes;
 using Velbebex.ViewModels.Viewports;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 using Velbebex.ViewModels.Viewports.UtilityViewports.ChannelLabels;
 using Velbebex.ViewModels.Viewports.UtilityViewports.ConnectDetect;
 using Velbebex.ViewModels.Viewports.UtilityViewports.InteractiveTest;
@@ -92,7 +94,8 @@ namespace Velbebex.ViewModels.Dialogs
                 case "SaveFile":
                     return Lightbox(new SaveFileProcessViewModel(_controller, VehicleDetails, _settings));
                 case "Print":
-                    return Lightbox(new PrintCallerViewModel(_controller, null));
+                    var graph = VelbebexIoC.Default.Resolve<MainViewportGridViewModel>().SelectedGraph;
+                    return Lightbox(new PrintCallerViewModel(_controller, graph == null ? null : GraphRenderer.Render(graph)));
                 default:
                     return null;
             }
