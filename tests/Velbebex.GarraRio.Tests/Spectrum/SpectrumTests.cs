@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
+using Velbebex.Common.Types.Drawing;
 using Velbebex.GarraRio.Reactive.Enums;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.GarraRio.Tests.Measurements;
+using Velbebex.ViewModels.Graph;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Spectrum;
 using Xunit;
@@ -43,6 +46,32 @@ namespace Velbebex.GarraRio.Tests.Spectrum
                 // Back in the scope mode the graph shows the capture.
                 main.ViewModel.ToolbarTray.CaptureMode.Select.Execute(CaptureMode.Scope);
                 Assert.Same(main.Model.SelectedBuffer, graph.Buffer);
+            }
+        }
+
+        [Fact]
+        public void TheSpectrumsFrequencyAxis_IsDrawnOnTheScaleChosen_BetweenTheZoomsStartAndStop()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.ToolbarTray.CaptureMode.Select.Execute(CaptureMode.Spectrum);
+                main.ViewModel.ToolbarTray.Timebase.ShowPanel.Execute(null);
+                var spectrum = (SpectrumViewModel)((TimebaseOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).SpectrumOptions;
+                spectrum.YAxisScale = SpectrumAxisScale.Linear;
+                // A: 1 V at 62.5 kHz, its peak at the top of a graph 101 pixels across.
+                main.Model.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Sine(2048, 16, 1)));
+                var graph = main.ViewModel.MainViewportGrid.SelectedGraph;
+                graph.Size = new Size(101, 41);
+                int PeakColumn() => Enumerable.Range(0, 101).Single(x => ((GraphImage)graph.Image).GetPixel(x, 0) == GraphRenderer.ChannelColour("A"));
+
+                spectrum.ZoomStop = 625e3;
+                Assert.Equal(10, PeakColumn());
+                // 625 Hz to 625 kHz, then 6.25 kHz to 625 kHz.
+                spectrum.NumberOfDecades = 3;
+                spectrum.XAxisScale = SpectrumAxisScale.Logarithmic;
+                Assert.Equal(67, PeakColumn());
+                spectrum.ZoomStart = 6250;
+                Assert.Equal(50, PeakColumn());
             }
         }
     }

@@ -38,6 +38,13 @@ namespace Velbebex.ViewModels.Graph
         /// <summary>The greatest vertical zoom.</summary>
         public const double MaxZoomY = 1000;
 
+        /// <summary>The spectrum's properties a graph showing it draws: its values and its frequency axis.</summary>
+        private static readonly string[] SpectrumDrawn =
+        {
+            nameof(SpectrumViewModel.Values), nameof(SpectrumViewModel.XAxisScale), nameof(SpectrumViewModel.NumberOfDecades),
+            nameof(SpectrumViewModel.ZoomStart), nameof(SpectrumViewModel.ZoomStop)
+        };
+
         private readonly IScheduler _scheduler;
         private readonly SpectrumViewModel _spectrum;
         private readonly MathsChannelsViewModel _maths;
@@ -77,7 +84,7 @@ namespace Velbebex.ViewModels.Graph
             EventHandler changed = (sender, e) => _scheduler.Schedule(OnBufferChanged);
             System.ComponentModel.PropertyChangedEventHandler spectrumChanged = (sender, e) =>
             {
-                if (e.PropertyName == nameof(SpectrumViewModel.Values) && ShowsSpectrum)
+                if (SpectrumDrawn.Contains(e.PropertyName) && ShowsSpectrum)
                     changed(sender, e);
             };
             model.WaveformChanged += changed;
@@ -120,6 +127,9 @@ namespace Velbebex.ViewModels.Graph
         public WaveformBuffer Buffer => ShowsSpectrum ? _spectrum.Buffer : Model.SelectedBuffer;
 
         private bool ShowsSpectrum => _spectrum != null && Model.CaptureMode == CaptureMode.Spectrum;
+
+        /// <summary>Whether the graph shows a spectrum on a logarithmic frequency axis.</summary>
+        private bool IsLogarithmic => ShowsSpectrum && Buffer != null && _spectrum.XAxisScale == SpectrumAxisScale.Logarithmic;
 
         public RulersViewModel Rulers { get; }
 
@@ -220,12 +230,17 @@ namespace Velbebex.ViewModels.Graph
 
         public bool IsZoomed => ZoomX > 1 || ZoomY > 1;
 
-        /// <summary>The first and last time of the buffer (with no capture, of the timebase's samples).</summary>
+        /// <summary>
+        /// The first and last time of the buffer (with no capture, of the timebase's samples); in the spectrum mode
+        /// the frequencies its axis spans (<see cref="SpectrumViewModel.FrequencySpan"/>).
+        /// </summary>
         public (double Start, double End) TimeSpan
         {
             get
             {
                 var buffer = Buffer;
+                if (ShowsSpectrum && buffer != null && buffer.SampleCount > 1)
+                    return _spectrum.FrequencySpan(buffer.TimeAt(buffer.SampleCount - 1));
                 if (buffer != null && buffer.SampleCount > 1)
                     return (buffer.TimeAt(0), buffer.TimeAt(buffer.SampleCount - 1));
                 var timebase = Model.Timebase;
@@ -296,17 +311,19 @@ namespace Velbebex.ViewModels.Graph
 
         #region Coordinates
 
-        /// <summary>A time as a fraction of the buffer's span.</summary>
+        /// <summary>A time as a fraction of the buffer's span (on a logarithmic frequency axis, of its decades; 0 Hz has no place).</summary>
         public double TimeToFraction(double time)
         {
             var (start, end) = TimeSpan;
+            if (IsLogarithmic)
+                return time > 0 ? Math.Log10(time / start) / Math.Log10(end / start) : double.NaN;
             return (time - start) / (end - start);
         }
 
         public double FractionToTime(double fraction)
         {
             var (start, end) = TimeSpan;
-            return start + fraction * (end - start);
+            return IsLogarithmic ? start * Math.Pow(end / start, fraction) : start + fraction * (end - start);
         }
 
         /// <summary>The pixel column of a time.</summary>

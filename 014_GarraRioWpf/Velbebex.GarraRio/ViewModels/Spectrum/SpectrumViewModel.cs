@@ -153,7 +153,7 @@ namespace Velbebex.ViewModels.Spectrum
             set => SetProperty(ref _xAxisScale, value);
         }
 
-        /// <summary>The decades a logarithmic vertical axis spans.</summary>
+        /// <summary>The decades a logarithmic frequency axis spans, up to the zoom's stop.</summary>
         public int NumberOfDecades
         {
             get => _numberOfDecades;
@@ -172,6 +172,17 @@ namespace Velbebex.ViewModels.Spectrum
         {
             get => _zoomStop;
             set => SetProperty(ref _zoomStop, value);
+        }
+
+        /// <summary>
+        /// The frequencies a graph spans across, the spectrum reaching <paramref name="highest"/>: from the zoom's
+        /// start to its stop (NaN: <paramref name="highest"/>), on the logarithmic scale no lower than
+        /// <see cref="NumberOfDecades"/> below the stop.
+        /// </summary>
+        public (double Start, double End) FrequencySpan(double highest)
+        {
+            var stop = double.IsNaN(ZoomStop) ? highest : ZoomStop;
+            return (XAxisScale == SpectrumAxisScale.Logarithmic ? Math.Max(ZoomStart, stop / Math.Pow(10, NumberOfDecades)) : ZoomStart, stop);
         }
 
         /// <summary>Whether the dBm load is asked for: the unit is dBm.</summary>
