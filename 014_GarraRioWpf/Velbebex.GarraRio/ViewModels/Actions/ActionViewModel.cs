@@ -40,7 +40,7 @@ namespace Velbebex.ViewModels.Actions
             _actions = actions;
             _name = name;
             Events = ((ActionEventType[])Enum.GetValues(typeof(ActionEventType)))
-                .Select(type => ShouldDispose(new SynchronizedChoiceItemViewModel<ActionEventType>("Actions_Event_" + type, type, _event, value => Event = value)))
+                .Select(type => ShouldDispose(new SynchronizedChoiceItemViewModel<ActionEventType>(Velbebex.MVVM.Resources.Localizer.Text("Actions_Event_" + type), type, _event, value => Event = value)))
                 .ToList();
             Callbacks = new ActionCallbacksViewModel(actions);
             RemoveCommand = new RelayCommand(() => actions.Remove(this));

@@ -188,7 +188,7 @@ namespace Velbebex.ViewModels.Masks
             var buffer = _owner.Waveform?.LatestBuffer;
             if (buffer == null || buffer.Channels.All(channel => channel.Name != Source))
             {
-                Error = "Masks_NoSourceWaveform";
+                Error = Velbebex.MVVM.Resources.Localizer.Text("Masks_NoSourceWaveform");
                 return null;
             }
 

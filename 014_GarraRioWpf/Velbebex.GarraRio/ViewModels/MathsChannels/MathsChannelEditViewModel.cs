@@ -94,13 +94,13 @@ namespace Velbebex.ViewModels.MathsChannels
         {
             if (Name.Trim().Length == 0)
             {
-                ErrorMessage = "MathsChannels_NameRequired";
+                ErrorMessage = Velbebex.MVVM.Resources.Localizer.Text("MathsChannels_NameRequired");
                 return false;
             }
 
             if (!AutoRange && RangeMinimum >= RangeMaximum)
             {
-                ErrorMessage = "MathsChannels_RangeInvalid";
+                ErrorMessage = Velbebex.MVVM.Resources.Localizer.Text("MathsChannels_RangeInvalid");
                 return false;
             }
 

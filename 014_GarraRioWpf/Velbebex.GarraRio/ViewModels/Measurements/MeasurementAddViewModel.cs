@@ -26,6 +26,9 @@ namespace Velbebex.ViewModels.Measurements
 
         public string NameResourceId => Type.ToNameResourceId();
 
+        /// <summary>The measurement's name, as its button shows it.</summary>
+        public string Name => Velbebex.MVVM.Resources.Localizer.Text(NameResourceId);
+
         /// <summary>Whether it is among the basic measurements, shown first.</summary>
         public bool IsBasic { get; }
 
@@ -44,6 +47,9 @@ namespace Velbebex.ViewModels.Measurements
         }
 
         public string GroupNameResourceId { get; }
+
+        /// <summary>The group's name, as its view shows it.</summary>
+        public string GroupName => Velbebex.MVVM.Resources.Localizer.Text(GroupNameResourceId);
 
         /// <summary>The measurements of the group, as MeasurementsControlView lists them.</summary>
         public EventSourceCollection<MeasurementAddViewModel> Measurements { get; } = new EventSourceCollection<MeasurementAddViewModel>();

@@ -74,6 +74,9 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks
 
         public string NameResourceId => "Actions_Callback_" + Type;
 
+        /// <summary>The callback's name, as its button shows it.</summary>
+        public string Name => Velbebex.MVVM.Resources.Localizer.Text(NameResourceId);
+
         public ICommand AddCommand { get; }
     }
 }

@@ -60,6 +60,9 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems
 
         public string NameResourceId => "Actions_Callback_" + Type;
 
+        /// <summary>The callback's name, as its button shows it.</summary>
+        public string Name => Velbebex.MVVM.Resources.Localizer.Text(NameResourceId);
+
         /// <summary>The option view models the item's popup shows (each has its view in AppStartup).</summary>
         public IReadOnlyList<ViewModelBase> Options { get; }
 

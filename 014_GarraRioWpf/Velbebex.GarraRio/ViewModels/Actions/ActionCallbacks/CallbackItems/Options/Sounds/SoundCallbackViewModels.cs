@@ -19,7 +19,7 @@ namespace Velbebex.ViewModels.Actions.ActionCallbacks.CallbackItems.Options.Soun
         public SoundCallbackSoundPreferenceViewModel()
         {
             Preferences = new[] { SoundPreference.Beep, SoundPreference.CustomFile }
-                .Select(preference => ShouldDispose(new SynchronizedChoiceItemViewModel<SoundPreference>("Actions_Sound_" + preference, preference, _preference, value => Preference = value)))
+                .Select(preference => ShouldDispose(new SynchronizedChoiceItemViewModel<SoundPreference>(Velbebex.MVVM.Resources.Localizer.Text("Actions_Sound_" + preference), preference, _preference, value => Preference = value)))
                 .ToList();
         }
 
