@@ -84,6 +84,22 @@ namespace GarraRio.Wpf.MoreTools
 
         public static string Measurements_Logging_ChooseFile => Get(nameof(Measurements_Logging_ChooseFile));
 
+        public static string Measurements_Compact => Get(nameof(Measurements_Compact));
+
+        public static string Measurements_Detailed => Get(nameof(Measurements_Detailed));
+
+        public static string Measurements_Large => Get(nameof(Measurements_Large));
+
+        public static string Measurements_ResetStatistics => Get(nameof(Measurements_ResetStatistics));
+
+        public static string Measurement_Minimum => Get(nameof(Measurement_Minimum));
+
+        public static string Measurement_Maximum => Get(nameof(Measurement_Maximum));
+
+        public static string Measurements_StandardDeviation => Get(nameof(Measurements_StandardDeviation));
+
+        public static string Measurements_Count => Get(nameof(Measurements_Count));
+
         public static string MathsChannels_New => Get(nameof(MathsChannels_New));
 
         public static string Viewports_AutoArrangeAxes => Get(nameof(Viewports_AutoArrangeAxes));

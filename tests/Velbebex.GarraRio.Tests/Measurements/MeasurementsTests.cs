@@ -92,5 +92,26 @@ namespace Velbebex.GarraRio.Tests.Measurements
                 Assert.Equal(new[] { 10e3, 4, 8e-6 }, second, new Tolerance());
             }
         }
+
+        [Fact]
+        public void TheGridsResetButton_StartsEveryMeasurementsStatisticsAgainFromTheLatestCapture()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.ViewModel.ToolsPanel.Tools.OfType<MeasurementsToolsPanelViewModel>().Single().PressButton.Execute(null);
+                var measurements = Assert.IsType<MeasurementsViewModel>(main.ViewModel.OptionsPanel.Panel.Options);
+                foreach (var type in new[] { MeasurementType.PeakToPeak, MeasurementType.Maximum })
+                    measurements.Groups.SelectMany(group => group.Measurements).Single(m => m.Type == type).AddMeasurementCommand.Execute(null);
+                foreach (var high in new[] { 2.0, 4.0, 3.0 })
+                    main.Model.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Trapezoid(1000, 100, high)));
+
+                var grid = Assert.Single(main.ViewModel.MainViewportGrid.Members.OfType<MeasurementsMemberHeaderViewModel>()).Grid;
+                grid.ResetAllMeasurementStatistics.Execute(null);
+                main.Model.AddBuffer(TestWaveforms.Buffer(TestWaveforms.Trapezoid(1000, 100, 1)));
+
+                // Only the capture shown at the reset (3 V) and the one after it (1 V) count.
+                Assert.All(grid.AllLozenges, lozenge => Assert.Equal((2, 1.0, 3.0), (lozenge.Statistics.Count, lozenge.Statistics.Minimum, lozenge.Statistics.Maximum)));
+            }
+        }
     }
 }

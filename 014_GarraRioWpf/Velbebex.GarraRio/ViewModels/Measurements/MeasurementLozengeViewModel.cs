@@ -5,6 +5,7 @@ using CommunityToolkit.Mvvm.Input;
 using Velbebex.Common;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.Helpers.Measurements;
 using Velbebex.Measurements;
 using Velbebex.Measurements.ExtensionMethods;
 using Velbebex.MVVM.Base;
@@ -14,7 +15,8 @@ namespace Velbebex.ViewModels.Measurements
 {
     /// <summary>
     /// A measurement on a channel, shown as a lozenge of the measurements' grid: its value in the latest buffer,
-    /// its statistics over the buffers of the capture, and how the value stands against its failure limits.
+    /// its statistics over the buffers of the capture (since they were last reset), and how the value stands
+    /// against its failure limits.
     /// </summary>
     public sealed partial class MeasurementLozengeViewModel : ViewModelBase
     {
@@ -28,6 +30,7 @@ namespace Velbebex.ViewModels.Measurements
         private string _unit = string.Empty;
         private MeasurementLozengeStyle _style;
         private MeasurementEditSettingsViewModel _editSettings;
+        private WaveformBuffer _statisticsStart;
 
         internal MeasurementLozengeViewModel(MeasurementsViewModel owner, MeasurementType type, string channel)
         {
@@ -43,6 +46,9 @@ namespace Velbebex.ViewModels.Measurements
 
         /// <summary>The key of the measurement's name among the program's strings.</summary>
         public string NameResourceId => Type.ToNameResourceId();
+
+        /// <summary>The measurement's name, as its lozenge shows it.</summary>
+        public string Name => Velbebex.MVVM.Resources.Localizer.Text(NameResourceId);
 
         /// <summary>The channel measured; changing it measures again.</summary>
         public string Channel
@@ -85,18 +91,29 @@ namespace Velbebex.ViewModels.Measurements
 
         public string AverageText => Format(Statistics.Average);
 
+        public string MinimumText => Format(Statistics.Minimum);
+
+        public string MaximumText => Format(Statistics.Maximum);
+
+        public string StandardDeviationText => Format(Statistics.StandardDeviation);
+
         /// <summary>How the latest value stands against the failure limits.</summary>
         public MeasurementLozengeStyle Style
         {
             get => _style;
             private set
             {
-                if (SetProperty(ref _style, value))
-                    RaisePropertyChanged(nameof(IsFailed));
+                if (!SetProperty(ref _style, value))
+                    return;
+                RaisePropertyChanged(nameof(IsFailed));
+                RaisePropertyChanged(nameof(StyleTitle));
             }
         }
 
         public bool IsFailed => Style != MeasurementLozengeStyle.Normal;
+
+        /// <summary>How the latest value stands against the failure limits, as the lozenge shows it.</summary>
+        public string StyleTitle => Velbebex.MVVM.Resources.Localizer.Text(MeasurementsLocalisations.LozengeStyleToTitleIdConverter(Style));
 
         /// <summary>Whether the lozenge opens its settings once shown: true for a measurement just added.</summary>
         public bool ShouldAutoPop { get; set; }
@@ -114,6 +131,8 @@ namespace Velbebex.ViewModels.Measurements
             var values = new List<double>();
             foreach (var buffer in waveform?.Buffers ?? Enumerable.Empty<WaveformBuffer>())
             {
+                if (buffer == _statisticsStart)
+                    values.Clear();
                 var samples = buffer.Channels.FirstOrDefault(channel => channel.Name == Channel);
                 if (samples == null)
                     continue;
@@ -123,6 +142,16 @@ namespace Velbebex.ViewModels.Measurements
 
             Statistics = MeasurementStatistics.Of(values);
             UpdateStyle();
+        }
+
+        /// <summary>
+        /// Starts the statistics again from the latest buffer of <paramref name="waveform"/>: the buffers before it
+        /// are no longer counted.
+        /// </summary>
+        internal void ResetStatistics(WaveformItem waveform)
+        {
+            _statisticsStart = waveform?.LatestBuffer;
+            Update(waveform);
         }
 
         private void UpdateStyle()

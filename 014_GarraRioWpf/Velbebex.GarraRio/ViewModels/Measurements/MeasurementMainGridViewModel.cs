@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
@@ -15,9 +16,12 @@ namespace Velbebex.ViewModels.Measurements
         private ValueLozengeStyle _valueLozengeStyle = ValueLozengeStyle.Compact;
         private double _sizeRatio;
 
-        public MeasurementMainGridViewModel()
+        /// <param name="resetStatistics">Starts every measurement's statistics again.</param>
+        public MeasurementMainGridViewModel(Action resetStatistics)
         {
             SizeRatioChangeRequest = new RelayCommand<object>(ratio => SizeRatio = (double)ratio, ratio => ratio is double);
+            SelectValueLozengeStyle = new RelayCommand<ValueLozengeStyle>(style => ValueLozengeStyle = style);
+            ResetAllMeasurementStatistics = new RelayCommand(resetStatistics);
         }
 
         public ObservableCollection<MeasurementLozengeViewModel> AllLozenges { get; } = new ObservableCollection<MeasurementLozengeViewModel>();
@@ -53,5 +57,11 @@ namespace Velbebex.ViewModels.Measurements
 
         /// <summary>Asks for a share of the viewport: the parameter is the ratio.</summary>
         public ICommand SizeRatioChangeRequest { get; }
+
+        /// <summary>Sets the lozenges' style: the parameter is the <see cref="ValueLozengeStyle"/> (the grid's style buttons).</summary>
+        public ICommand SelectValueLozengeStyle { get; }
+
+        /// <summary>Starts every measurement's statistics again (the grid's reset button).</summary>
+        public ICommand ResetAllMeasurementStatistics { get; }
     }
 }

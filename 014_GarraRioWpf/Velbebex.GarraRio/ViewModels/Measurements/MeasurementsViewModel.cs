@@ -25,6 +25,7 @@ namespace Velbebex.ViewModels.Measurements
         public MeasurementsViewModel(DeviceController controller)
         {
             _controller = controller;
+            MainGrid = new MeasurementMainGridViewModel(ResetStatistics);
             Groups = new[]
             {
                 Group("Measurements_Group_Time", MeasurementType.Frequency, MeasurementType.CycleTime, MeasurementType.DutyCycle,
@@ -53,7 +54,7 @@ namespace Velbebex.ViewModels.Measurements
 
         public IReadOnlyList<MeasurementGroupViewModel> Groups { get; }
 
-        public MeasurementMainGridViewModel MainGrid { get; } = new MeasurementMainGridViewModel();
+        public MeasurementMainGridViewModel MainGrid { get; }
 
         public MeasurementLoggingViewModel Logging { get; } = new MeasurementLoggingViewModel();
 
@@ -80,6 +81,13 @@ namespace Velbebex.ViewModels.Measurements
         {
             foreach (var lozenge in MainGrid.AllLozenges)
                 lozenge.Update(_controller.ScopeModel.Waveform);
+        }
+
+        /// <summary>Starts every measurement's statistics again from the latest buffer of the capture shown.</summary>
+        private void ResetStatistics()
+        {
+            foreach (var lozenge in MainGrid.AllLozenges)
+                lozenge.ResetStatistics(_controller.ScopeModel.Waveform);
         }
 
         private void OnCaptured()
