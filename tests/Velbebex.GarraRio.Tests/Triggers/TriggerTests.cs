@@ -3,6 +3,7 @@ using System.Linq;
 using GarraRio.ViewModels;
 using NorleFen.Triggers;
 using Velbebex.GarraRio.Tests.MainWindow;
+using Velbebex.Services.Engineering.NumberFormat;
 using Velbebex.ViewModels.Triggers;
 using Xunit;
 
@@ -73,6 +74,23 @@ namespace Velbebex.GarraRio.Tests.Triggers
                 Assert.Equal("B", model.Trigger.Source);
                 trigger.Mode = TriggerMode.None;
                 Assert.Null(model.Trigger.Source);
+            }
+        }
+
+        [Fact]
+        public void ALevelTypedInTheThresholdBoxReachesTheModel_WithinTheSourcesRange()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.Model.Channels[0].Range = 0.2;
+                main.ViewModel.ToolbarTray.TriggerOptions.ShowPanel.Execute(null);
+                var trigger = (TriggerOptionsViewModel)((TriggerOptionsPanelViewModel)main.ViewModel.OptionsPanel.Panel).Options;
+
+                // The box's keypad over its bindings, as CalculatorTextBox makes it: 5 V is beyond A's ±200 mV, so its end is taken.
+                var keypad = new CalculatorInputReactor<TriggerOptionsViewModel>(trigger, nameof(trigger.LevelNumber), nameof(trigger.LevelRange), () => 3);
+                keypad.Reset(true);
+                keypad.Input.OnNext("5");
+                Assert.Equal(0.2, main.Model.Trigger.Level);
             }
         }
     }

@@ -5,11 +5,16 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
+using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.ChannelOptions.Probes;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.ChannelOptions
 {
@@ -53,11 +58,15 @@ namespace Velbebex.ViewModels.ChannelOptions
     /// </summary>
     public sealed partial class ChannelOptionsViewModel : SettingsViewModelBase
     {
+        private static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
+
         private readonly ChannelSettings _settings;
+        private readonly TimebaseSettings _timebase;
 
         public ChannelOptionsViewModel(DeviceController controller, ChannelSettings settings)
         {
             _settings = settings;
+            _timebase = controller.ScopeModel.Timebase;
             var library = controller.ScopeModel.Probes;
             if (settings.Probe == null)
                 settings.Probe = library.Find(settings.ProbeName) ?? library.X1;
@@ -122,9 +131,18 @@ namespace Velbebex.ViewModels.ChannelOptions
             set
             {
                 if (SetSetting(value, v => _settings.Offset = v, _settings.Offset))
+                {
                     ((IRelayCommand)ZeroOffset).NotifyCanExecuteChanged();
+                    RaisePropertyChanged(nameof(AnalogOffsetNumber));
+                }
             }
         }
+
+        /// <summary>The analogue offset as its calculator box takes it.</summary>
+        public EngineeringNumber AnalogOffsetNumber { get => Number(AnalogOffset, _settings); set => AnalogOffset = value.Value; }
+
+        /// <summary>The offsets the box takes: the channel's range.</summary>
+        public IRange AnalogOffsetRange => RangeOf(_settings);
 
         /// <summary>Sets the analogue offset back to 0.</summary>
         public ICommand ZeroOffset { get; }
@@ -156,9 +174,17 @@ namespace Velbebex.ViewModels.ChannelOptions
             {
                 if (!(value > 0) || double.IsInfinity(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The cut-off is a frequency above 0 Hz.");
-                SetSetting(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency);
+                if (SetSetting(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency))
+                    RaisePropertyChanged(nameof(LowPassFilterFrequencyNumber));
             }
         }
+
+        /// <summary>The cut-off as its calculator box takes it.</summary>
+        public EngineeringNumber LowPassFilterFrequencyNumber { get => new EngineeringNumber((float)LowPassFilterFrequency, Hertz); set => LowPassFilterFrequency = value.Value; }
+
+        /// <summary>The cut-offs the box takes: from one cycle a capture to half the capture's sample rate.</summary>
+        public IRange LowPassFilterFrequencyRange =>
+            new Range<EngineeringNumber>(new EngineeringNumber((float)(1 / _timebase.CollectionTime), Hertz), new EngineeringNumber((float)(_timebase.SampleRate / 2), Hertz));
 
         /// <summary>The bits of resolution enhancement the DSP tab offers: 0 (off) to 4 in half bits.</summary>
         public IReadOnlyList<double> ResolutionEnhancementChoices { get; } = Enumerable.Range(0, 9).Select(i => i / 2d).ToList();
@@ -193,6 +219,13 @@ namespace Velbebex.ViewModels.ChannelOptions
             RaisePropertyChanged(nameof(Range));
             RaisePropertyChanged(nameof(RangeText));
         }
+
+        /// <summary>A value of <paramref name="channel"/> in its probe's unit, as a calculator box shows it.</summary>
+        internal static EngineeringNumber Number(double value, ChannelSettings channel) =>
+            new EngineeringNumber((float)value, new EngineeringUnit(channel.ProbeUnit, channel.ProbeUnit, true));
+
+        /// <summary>The values a calculator box takes in <paramref name="channel"/>'s unit: -Range to +Range.</summary>
+        internal static IRange RangeOf(ChannelSettings channel) => new Range<EngineeringNumber>(Number(-channel.Range, channel), Number(channel.Range, channel));
 
         internal static string Format(double value, string unit)
         {

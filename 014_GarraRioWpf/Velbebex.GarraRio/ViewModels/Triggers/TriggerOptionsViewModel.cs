@@ -5,6 +5,7 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using BrivaVik.Ranges;
 using NorleFen.Triggers;
+using Velbebex.Common;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Channels;
@@ -13,6 +14,8 @@ using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Triggers.Properties.DigitalTrigger;
 using Velbebex.ViewModels.Triggers.Properties.LogicTrigger;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.Triggers
 {
@@ -36,6 +39,8 @@ namespace Velbebex.ViewModels.Triggers
             [TriggerType.WindowDropout] = new[] { ReactiveTriggerThresholdDirection.Inside, ReactiveTriggerThresholdDirection.Outside },
             [TriggerType.Runt] = new[] { ReactiveTriggerThresholdDirection.PositiveRunt, ReactiveTriggerThresholdDirection.NegativeRunt },
         };
+
+        private static readonly EngineeringUnit Seconds = new EngineeringUnit("s", "Seconds", true);
 
         private readonly ScopeModel _model;
 
@@ -101,6 +106,9 @@ namespace Velbebex.ViewModels.Triggers
                 Settings.Level2 = range.Limit(Settings.Level2);
                 RaisePropertyChanged(nameof(Level));
                 RaisePropertyChanged(nameof(Level2));
+                RaisePropertyChanged(nameof(LevelNumber));
+                RaisePropertyChanged(nameof(Level2Number));
+                RaisePropertyChanged(nameof(LevelRange));
             }
         }
 
@@ -125,8 +133,15 @@ namespace Velbebex.ViewModels.Triggers
         public double Level
         {
             get => Settings.Level;
-            set => SetSetting(value, v => Settings.SetLevel(v, Channel(Source)), Settings.Level);
+            set
+            {
+                if (SetSetting(value, v => Settings.SetLevel(v, Channel(Source)), Settings.Level))
+                    RaisePropertyChanged(nameof(LevelNumber));
+            }
         }
+
+        /// <summary>The level as its calculator box takes it; a value the box's float puts past the range's end is brought back within it.</summary>
+        public EngineeringNumber LevelNumber { get => ChannelOptionsViewModel.Number(Level, Channel(Source)); set => Level = Levels.Limit(value.Value); }
 
         /// <summary>The window's lower edge, for the types with a window.</summary>
         /// <exception cref="ArgumentOutOfRangeException">Outside the source channel's range.</exception>
@@ -138,9 +153,15 @@ namespace Velbebex.ViewModels.Triggers
                 var channel = Channel(Source);
                 if (new RangeD(-channel.Range, channel.Range).Excludes(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The level is outside the range of channel " + channel.Name + ".");
-                SetSetting(value, v => Settings.Level2 = v, Settings.Level2);
+                if (SetSetting(value, v => Settings.Level2 = v, Settings.Level2))
+                    RaisePropertyChanged(nameof(Level2Number));
             }
         }
+
+        public EngineeringNumber Level2Number { get => ChannelOptionsViewModel.Number(Level2, Channel(Source)); set => Level2 = Levels.Limit(value.Value); }
+
+        /// <summary>The levels the boxes take: the source channel's range.</summary>
+        public IRange LevelRange => ChannelOptionsViewModel.RangeOf(Channel(Source));
 
         public bool HasSecondThreshold => TriggerLocalisations.HasWindow(Type);
 
@@ -168,8 +189,20 @@ namespace Velbebex.ViewModels.Triggers
         public double Delay
         {
             get => Settings.Delay;
-            set => SetSetting(value, v => Settings.Delay = v, Settings.Delay);
+            set
+            {
+                if (SetSetting(value, v => Settings.Delay = v, Settings.Delay))
+                    RaisePropertyChanged(nameof(DelayNumber));
+            }
         }
+
+        /// <summary>The delay as its calculator box takes it.</summary>
+        public EngineeringNumber DelayNumber { get => new EngineeringNumber((float)Delay, Seconds); set => Delay = value.Value; }
+
+        /// <summary>The delays the box takes: up to the longest capture, in steps of the shortest division.</summary>
+        public IRange DelayRange { get; } = new Velbebex.Common.Types.Ranges.Range<EngineeringNumber>(new EngineeringNumber(0, Seconds),
+            new EngineeringNumber((float)(TimebaseSettings.TimePerDivisionChoices.Last() * TimebaseSettings.Divisions), Seconds),
+            new EngineeringNumber((float)TimebaseSettings.TimePerDivisionChoices[0], Seconds));
 
         /// <summary>The pulse width, interval or dropout time, in seconds.</summary>
         /// <exception cref="ArgumentOutOfRangeException">Not above 0.</exception>
@@ -195,6 +228,8 @@ namespace Velbebex.ViewModels.Triggers
         protected override void OnSettingChanged() => Settings.Apply();
 
         private ChannelSettings Channel(string name) => _model.Channels.FirstOrDefault(channel => channel.Name == name);
+
+        private RangeD Levels => new RangeD(-Channel(Source).Range, Channel(Source).Range);
 
         private static double Percent(double value)
         {

@@ -5,10 +5,15 @@ using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using NorleFen.Triggers;
+using Velbebex.Common;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive;
+using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.ChannelOptions;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.Triggers.Properties.DigitalTrigger
 {
@@ -98,7 +103,7 @@ namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
         internal LogicTriggerViewModel(ScopeModel model)
         {
             _settings = model.Trigger;
-            Sources = model.Channels.Select(channel => ShouldDispose(new LogicTriggerSourceItemViewModel(this, _settings, channel.Name))).ToList().AsReadOnly();
+            Sources = model.Channels.Select(channel => ShouldDispose(new LogicTriggerSourceItemViewModel(this, _settings, channel))).ToList().AsReadOnly();
             IncludedSources = new ObservableCollection<LogicTriggerSourceItemViewModel>(Sources.Where(source => source.IsIncluded));
         }
 
@@ -137,16 +142,20 @@ namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
     /// </summary>
     public sealed partial class LogicTriggerSourceItemViewModel : SettingsViewModelBase
     {
+        private static readonly EngineeringUnit Percent = new EngineeringUnit("%", "Percent", false);
+
         private readonly LogicTriggerViewModel _logic;
         private readonly TriggerSettings _settings;
         private readonly LogicTriggerSource _source;
+        private readonly ChannelSettings _channel;
 
-        internal LogicTriggerSourceItemViewModel(LogicTriggerViewModel logic, TriggerSettings settings, string name)
+        internal LogicTriggerSourceItemViewModel(LogicTriggerViewModel logic, TriggerSettings settings, ChannelSettings channel)
         {
             _logic = logic;
             _settings = settings;
-            Name = name;
-            _source = settings.LogicSources.TryGetValue(name, out var source) ? source : new LogicTriggerSource();
+            _channel = channel;
+            Name = channel.Name;
+            _source = settings.LogicSources.TryGetValue(Name, out var source) ? source : new LogicTriggerSource();
             Include = new RelayCommand(() => IsIncluded = !IsIncluded);
         }
 
@@ -199,20 +208,46 @@ namespace Velbebex.ViewModels.Triggers.Properties.LogicTrigger
         public double Threshold1
         {
             get => _source.Threshold1;
-            set => SetSetting(value, v => _source.Threshold1 = v, _source.Threshold1);
+            set
+            {
+                if (SetSetting(value, v => _source.Threshold1 = v, _source.Threshold1))
+                    RaisePropertyChanged(nameof(Threshold1Number));
+            }
         }
+
+        /// <summary>The threshold as its calculator box takes it.</summary>
+        public EngineeringNumber Threshold1Number { get => ChannelOptionsViewModel.Number(Threshold1, _channel); set => Threshold1 = value.Value; }
 
         public double Threshold2
         {
             get => _source.Threshold2;
-            set => SetSetting(value, v => _source.Threshold2 = v, _source.Threshold2);
+            set
+            {
+                if (SetSetting(value, v => _source.Threshold2 = v, _source.Threshold2))
+                    RaisePropertyChanged(nameof(Threshold2Number));
+            }
         }
+
+        public EngineeringNumber Threshold2Number { get => ChannelOptionsViewModel.Number(Threshold2, _channel); set => Threshold2 = value.Value; }
+
+        /// <summary>The thresholds the boxes take: the source's range.</summary>
+        public IRange ThresholdRange => ChannelOptionsViewModel.RangeOf(_channel);
 
         public double Hysteresis
         {
             get => _source.Hysteresis;
-            set => SetSetting(value, v => _source.Hysteresis = v, _source.Hysteresis);
+            set
+            {
+                if (SetSetting(value, v => _source.Hysteresis = v, _source.Hysteresis))
+                    RaisePropertyChanged(nameof(HysteresisNumber));
+            }
         }
+
+        /// <summary>The hysteresis as its calculator box takes it.</summary>
+        public EngineeringNumber HysteresisNumber { get => new EngineeringNumber((float)Hysteresis, Percent); set => Hysteresis = value.Value; }
+
+        /// <summary>The hysteresis the box takes: 0 to 100 percent of the source's range.</summary>
+        public IRange HysteresisRange { get; } = new Range<EngineeringNumber>(new EngineeringNumber(0, Percent), new EngineeringNumber(100, Percent));
 
     }
 }
