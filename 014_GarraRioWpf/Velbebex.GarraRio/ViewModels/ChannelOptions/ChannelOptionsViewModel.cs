@@ -5,9 +5,12 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.Devices;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.Reactive;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
@@ -16,6 +19,8 @@ using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.ChannelOptions.Probes;
 using Velbebex.ViewModels.Dialogs.ZeroOffset;
 using Velbebex.ViewModels.Measurements;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.ChannelOptions
 {
@@ -60,12 +65,16 @@ namespace Velbebex.ViewModels.ChannelOptions
     /// </summary>
     public sealed partial class ChannelOptionsViewModel : SettingsViewModelBase
     {
+        private static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
+
         private readonly ChannelSettings _settings;
         private string _frequencyText = MeasurementLozengeViewModel.NoValueText;
+        private readonly TimebaseSettings _timebase;
 
         public ChannelOptionsViewModel(DeviceController controller, ChannelSettings settings)
         {
             _settings = settings;
+            _timebase = controller.ScopeModel.Timebase;
             var library = controller.ScopeModel.Probes;
             if (settings.Probe == null)
                 settings.Probe = library.Find(settings.ProbeName) ?? library.X1;
@@ -130,8 +139,18 @@ namespace Velbebex.ViewModels.ChannelOptions
         public double AnalogOffset
         {
             get => _settings.Offset;
-            set => SetSetting(value, v => _settings.Offset = v, _settings.Offset);
+            set
+            {
+                if (SetSetting(value, v => _settings.Offset = v, _settings.Offset))
+                    RaisePropertyChanged(nameof(AnalogOffsetNumber));
+            }
         }
+
+        /// <summary>The analogue offset as its calculator box takes it.</summary>
+        public EngineeringNumber AnalogOffsetNumber { get => Number(AnalogOffset, _settings); set => AnalogOffset = value.Value; }
+
+        /// <summary>The offsets the box takes: the channel's range.</summary>
+        public IRange AnalogOffsetRange => RangeOf(_settings);
 
         /// <summary>
         /// Asks for the signals to be taken off the channels, sets each channel's offset to cancel what it reads
@@ -173,9 +192,17 @@ namespace Velbebex.ViewModels.ChannelOptions
             {
                 if (!(value > 0) || double.IsInfinity(value))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "The cut-off is a frequency above 0 Hz.");
-                SetSetting(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency);
+                if (SetSetting(value, v => _settings.LowPassFilterFrequency = v, _settings.LowPassFilterFrequency))
+                    RaisePropertyChanged(nameof(LowPassFilterFrequencyNumber));
             }
         }
+
+        /// <summary>The cut-off as its calculator box takes it.</summary>
+        public EngineeringNumber LowPassFilterFrequencyNumber { get => new EngineeringNumber((float)LowPassFilterFrequency, Hertz); set => LowPassFilterFrequency = value.Value; }
+
+        /// <summary>The cut-offs the box takes: from one cycle a capture to half the capture's sample rate.</summary>
+        public IRange LowPassFilterFrequencyRange =>
+            new Range<EngineeringNumber>(new EngineeringNumber((float)(1 / _timebase.CollectionTime), Hertz), new EngineeringNumber((float)(_timebase.SampleRate / 2), Hertz));
 
         /// <summary>The bits of resolution enhancement the DSP tab offers: 0 (off) to 4 in half bits.</summary>
         public IReadOnlyList<double> ResolutionEnhancementChoices { get; } = Enumerable.Range(0, 9).Select(i => i / 2d).ToList();
@@ -211,6 +238,13 @@ namespace Velbebex.ViewModels.ChannelOptions
             RaisePropertyChanged(nameof(RangeText));
         }
 
+        /// <summary>A value of <paramref name="channel"/> in its probe's unit, as a calculator box shows it.</summary>
+        internal static EngineeringNumber Number(double value, ChannelSettings channel) =>
+            new EngineeringNumber((float)value, new EngineeringUnit(channel.ProbeUnit, channel.ProbeUnit, true));
+
+        /// <summary>The values a calculator box takes in <paramref name="channel"/>'s unit: -Range to +Range.</summary>
+        internal static IRange RangeOf(ChannelSettings channel) => new Range<EngineeringNumber>(Number(-channel.Range, channel), Number(channel.Range, channel));
+
         internal static string Format(double value, string unit)
         {
             var number = new Velbebex.Common.EngineeringNumber((float)value, new Velbebex.Common.EngineeringUnit(unit, unit, true));
@@ -235,6 +269,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             }
 
             RaisePropertyChanged(nameof(AnalogOffset));
+            RaisePropertyChanged(nameof(AnalogOffsetNumber));
         }
 
         private void CountFrequency(WaveformBuffer buffer)
