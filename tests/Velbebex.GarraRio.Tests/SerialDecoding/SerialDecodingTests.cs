@@ -167,6 +167,31 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         [Fact]
+        public void ASpiDecoder_SamplesOnTheClockEdgeChosen()
+        {
+            // Data A, clock B, chip select C: 0xA5's bits are on the data line at each rising clock edge, 0x3C's at each falling one.
+            var spi = new Wave(Interval).Hold(4, 0, 0, 3.3).Hold(2, 0, 0, 0);
+            foreach (var bit in Wave.Bits(0xA5, 8).Zip(Wave.Bits(0x3C, 8), (rising, falling) => new[] { rising, falling }))
+                spi.Hold(2, bit[0] == '1' ? 3.3 : 0, 0, 0).Hold(2, bit[1] == '1' ? 3.3 : 0, 3.3, 0);
+            spi.Hold(2, 0, 0, 0).Hold(4, 0, 0, 3.3);
+            using (var main = MainWindow("A", "B", "C"))
+            {
+                var wizard = PressTheTool(main);
+                foreach (string edge in new[] { "Rising", "Falling" })
+                {
+                    var configuration = Choose(wizard, "SPI");
+                    configuration.Inputs[2].Source = "C";
+                    Option<ShortEnumAdvancedOptionViewModel>(configuration, "Clock sampling edge").SelectedChoice = edge;
+                    wizard.Finish.Execute(null);
+                }
+
+                main.Model.AddBuffer(Buffer(spi.Samples(0), spi.Samples(1), spi.Samples(2)));
+                Assert.Equal(new[] { "0xA5" }, Cells(wizard.Tables[0], "Data bytes"));
+                Assert.Equal(new[] { "0x3C" }, Cells(wizard.Tables[1], "Data bytes"));
+            }
+        }
+
+        [Fact]
         public void TheTablesOfTheDecodersNamed_ExportAsTheyAreShown()
         {
             var uart = Line(UartFrame('a') + "11" + UartFrame(',') + "11" + UartFrame('"') + "11", 100, 3.3, 0);
@@ -257,7 +282,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return new WaveformBuffer(Interval, 0, channels.ToList());
         }
 
-        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>.</summary>
+        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>, </summary>
         private static ScopeModel ScopeShowing(params double[][] lines)
         {
             var scope = new DeviceController().ScopeModel;
@@ -272,10 +297,12 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory), _tables);
         }
 
-        /// <summary>The main window as the program makes it, with the tables' backends of the test's.</summary>
-        private MainWindowUnderTest MainWindow()
+        /// <summary>The main window as the program makes it, with the tables' backends of the test's and the channels given on.</summary>
+        private MainWindowUnderTest MainWindow(params string[] channels)
         {
             var main = new MainWindowUnderTest();
+            foreach (var channel in main.Model.Channels.Where(channel => channels.Contains(channel.Name)))
+                channel.Enabled = true;
             VelbebexIoC.Default.Register<ITableBackendStore, Tables>().Factory(type => _tables);
             return main;
         }

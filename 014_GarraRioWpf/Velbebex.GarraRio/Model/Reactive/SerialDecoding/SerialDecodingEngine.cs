@@ -27,6 +27,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
         readonly SerialBitOrder busOrder;
         readonly SerialBitEncoding encoding;
         readonly IProtocolBitStuffingDefinition stuffing;
+        readonly Dictionary<int, IPacketCondition> bitValid, starts, ends;
         int[][] levels;
         double interval;
         List<Bit> events;      // bits of the self-clocked or clocked encodings, null for baud-rate timing
@@ -37,7 +38,8 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
         /// </summary>
         /// <param name="plugin">The decoder plug-in.</param>
         /// <param name="options">The user's settings, by name: invert (on|off), order (msb|lsb), threshold (volts),
-        /// threshold.&lt;channel number&gt; (volts, one channel's own: it wins over the plug-in's), baud (bits/s), bits (packet bits), a field's name with an advanced setting (its bits), and the plug-in's
+        /// threshold.&lt;channel number&gt; (volts, one channel's own: it wins over the plug-in's), baud (bits/s), bits (packet bits), a field's name with an advanced setting (its bits),
+        /// a condition's advanced-settings tag (its edge or level, as Falling or High), and the plug-in's
         /// additional settings by id or label (the value's index or text); null for none.</param>
         public SerialDecodingEngine(IProtocolPlugin plugin, IDictionary<string, string> options)
         {
@@ -64,6 +66,24 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
                 : (plugin.BusBitOrder ?? new ProtocolBusBitOrder(SerialBitOrder.MSB, null)).BitOrder;
             encoding = plugin.BitEncoding.BitEncoding;
             stuffing = plugin.BitStuffing;
+            bitValid = Chosen(plugin.BitValidConditions);
+            starts = Chosen(plugin.PacketStartConditions);
+            ends = Chosen(plugin.PacketEndConditions);
+        }
+
+        // A condition the plug-in shows in the advanced settings takes the edge or level chosen (the option under its tag).
+        Dictionary<int, IPacketCondition> Chosen(Dictionary<int, IPacketCondition> conditions)
+        {
+            return conditions?.ToDictionary(c => c.Key, c =>
+            {
+                string tag = c.Value.ShowInAdvancedSettings, value = string.IsNullOrEmpty(tag) ? null : Option(tag);
+                var level = c.Value as PacketSignalLevelCondition;
+                if (value == null)
+                    return c.Value;
+                if (c.Value.Value is SignalEdge)
+                    return new PacketSignalEdgeCondition((SignalEdge)Enum.Parse(typeof(SignalEdge), value, true), tag);
+                return level == null ? c.Value : new PacketSignalLevelCondition((SignalLevel)Enum.Parse(typeof(SignalLevel), value, true), level.TimeDurationMin, level.TimeDurationMax, tag);
+            });
         }
 
         string Option(string name) { string v; return options.TryGetValue(name, out v) ? v : null; }
@@ -119,8 +139,8 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
                     var chained = cursor.Clone();
                     chained.LimitFromStart();
                     if (next == null || next.Count == 0 || chained.Peek() == 'x'
-                        || ConditionBetween(plugin.PacketEndConditions, cursor.LastSample, chained.NextSample)
-                        || ConditionBetween(plugin.PacketStartConditions, cursor.LastSample, chained.NextSample))
+                        || ConditionBetween(ends, cursor.LastSample, chained.NextSample)
+                        || ConditionBetween(starts, cursor.LastSample, chained.NextSample))
                         break;
                     packet = TryTypes(next, ref chained);
                     if (packet != null)
@@ -183,7 +203,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
         List<Bit> ClockedBits(int clockIndex)
         {
             var bits = new List<Bit>();
-            var conditions = plugin.BitValidConditions ?? new Dictionary<int, IPacketCondition>();
+            var conditions = bitValid ?? new Dictionary<int, IPacketCondition>();
             IPacketCondition clockCondition;
             SignalEdge edge = conditions.TryGetValue(clockIndex, out clockCondition) && clockCondition.Value is SignalEdge ? (SignalEdge)clockCondition.Value : SignalEdge.Rising;
             int dataIndex = plugin.ChannelDetails.Keys.Where(k => k != clockIndex).Min();
@@ -278,7 +298,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
         Cursor FindStart(int from, out int next)
         {
             next = from;
-            var conditions = plugin.PacketStartConditions ?? new Dictionary<int, IPacketCondition>();
+            var conditions = starts ?? new Dictionary<int, IPacketCondition>();
             var pattern = conditions.Values.OfType<PacketSignalPatternCondition>().FirstOrDefault();
             var run = conditions.FirstOrDefault(c => c.Value is PacketSignalLevelCondition && (!float.IsNaN(((PacketSignalLevelCondition)c.Value).TimeDurationMin) || !float.IsNaN(((PacketSignalLevelCondition)c.Value).TimeDurationMax)));
             while (true)
@@ -400,7 +420,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
                 names.Add(field.FieldName);
             }
             // A packet cut by an end condition (e.g. an I2C STOP) is not a packet.
-            if (ConditionBetween(plugin.PacketEndConditions, firstSample, cursor.LastSample))
+            if (ConditionBetween(ends, firstSample, cursor.LastSample))
                 return null;
             bytes[PacketKey] = new ProtocolDecodedField(type, type, true);
             bytes[ErrorKey] = new ProtocolDecodedField(string.Empty, string.Empty, true);
@@ -526,7 +546,7 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
                     string user = host.Option("bits");
                     int bits = user != null ? int.Parse(user) : length != null ? length.BitCount : 0;
                     if (bits > 0) limit = Position + bits;
-                    foreach (var condition in host.plugin.PacketStartConditions.Where(c => c.Value is PacketSignalEdgeCondition && c.Key != 0))
+                    foreach (var condition in host.starts.Where(c => c.Value is PacketSignalEdgeCondition && c.Key != 0))
                     {
                         int edge = host.FindEdgeCondition(new Dictionary<int, IPacketCondition> { { condition.Key, new PacketSignalEdgeCondition(SignalEdge.RisingOrFalling) } }, events[Position].Sample + 1, int.MaxValue);
                         int index = edge < 0 ? -1 : events.FindIndex(b => b.Sample >= edge);

@@ -15,7 +15,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration
     /// <summary>
     /// The wizard's set-up of one decoder: the scope channel and threshold of each of the plug-in's inputs, and
     /// the advanced options: the baud rate, and what the plug-in offers among the bit order, the inversion, the
-    /// bits of its packets and fields, and its own settings (from GetAdditionalSettings; a choice goes to
+    /// bits of its packets and fields, the edges and levels of its conditions, and its own settings (from GetAdditionalSettings; a choice goes to
     /// UpdateAdditionalSetting too). Every choice goes into <see cref="Settings"/> as the decode engine's options.
     /// </summary>
     public sealed partial class SerialDecodingConfigurationViewModel : ViewModelBase
@@ -85,6 +85,18 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration
             var fields = Plugin.PacketTypes.SelectMany(Plugin.GetPacketFields).Where(field => !string.IsNullOrEmpty(field.ShowInAdvancedSettings));
             foreach (var field in fields.GroupBy(field => field.FieldName).Select(group => group.First()))
                 yield return new IntegerAdvancedOptionViewModel(SerialDecodingLocalisations.GetString(field.ShowInAdvancedSettings), field.FieldName, Settings, field.BitCount == -1 ? 0 : Math.Abs(field.BitCount));
+
+            var conditions = new[] { Plugin.BitValidConditions, Plugin.PacketStartConditions, Plugin.PacketEndConditions }.Where(set => set != null).SelectMany(set => set.Values)
+                .Where(condition => !string.IsNullOrEmpty(condition.ShowInAdvancedSettings) && (condition.Value is SignalEdge || condition.Value is SignalLevel));
+            foreach (var condition in conditions.GroupBy(condition => condition.ShowInAdvancedSettings).Select(group => group.First()))
+            {
+                // The names are written out: the edges and levels have other spellings, which ToString might give.
+                var names = condition.Value is SignalEdge
+                    ? new[] { nameof(SignalEdge.Rising), nameof(SignalEdge.Falling), nameof(SignalEdge.RisingOrFalling) }
+                    : new[] { nameof(SignalLevel.High), nameof(SignalLevel.Low), nameof(SignalLevel.HighOrLow) };
+                yield return new ShortEnumAdvancedOptionViewModel(SerialDecodingLocalisations.GetString(condition.ShowInAdvancedSettings), condition.ShowInAdvancedSettings, Settings,
+                    names.Select(name => Choice(name, name)).ToList(), names.First(name => Enum.Parse(condition.Value.GetType(), name).Equals(condition.Value)));
+            }
 
             foreach (var setting in Plugin.GetAdditionalSettings() ?? new Dictionary<string, IProtocolAdditionalSetting>())
             {
