@@ -10,6 +10,7 @@ using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.MVVM.IoC;
+using Velbebex.Services.Engineering.NumberFormat;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.SerialDecoding.Table;
@@ -188,6 +189,25 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
                 main.Model.AddBuffer(Buffer(spi.Samples(0), spi.Samples(1), spi.Samples(2)));
                 Assert.Equal(new[] { "0xA5" }, Cells(wizard.Tables[0], "Data bytes"));
                 Assert.Equal(new[] { "0x3C" }, Cells(wizard.Tables[1], "Data bytes"));
+            }
+        }
+
+        [Fact]
+        public void TheDataBitsTypedInTheirCalculatorBox_ReachTheDecoder()
+        {
+            using (var main = MainWindow("A"))
+            {
+                var wizard = PressTheTool(main);
+                var configuration = Choose(wizard, "RS232/UART");
+                Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+                // What the box's keypad does: opened, 7 pressed.
+                var bits = Option<IntegerAdvancedOptionViewModel>(configuration, "Data bits");
+                var keypad = new CalculatorInputReactor<IntegerAdvancedOptionViewModel>(bits, nameof(bits.Number), nameof(bits.NumberRange), () => 0);
+                keypad.Reset(true);
+                keypad.Input.OnNext("7");
+                wizard.Finish.Execute(null);
+                main.Model.AddBuffer(Buffer(Line("0" + Wave.Lsb(0x41, 7) + "1" + "11", 100, 3.3, 0)));
+                Assert.Equal(new[] { "0x41" }, Cells(wizard.Tables[0], "Data bytes"));
             }
         }
 

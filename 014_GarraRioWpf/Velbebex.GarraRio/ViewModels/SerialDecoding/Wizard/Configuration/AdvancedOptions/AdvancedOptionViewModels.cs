@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Velbebex.Common;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.MVVM.Base;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOptions
 {
@@ -84,10 +88,26 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOption
     /// <summary>A whole number (the bits of a packet or a field).</summary>
     public sealed partial class IntegerAdvancedOptionViewModel : AdvancedOptionViewModelBase<int>
     {
+        private static readonly EngineeringUnit Bits = new EngineeringUnit("", "Bits", false);
+
         public IntegerAdvancedOptionViewModel(string header, string key, SerialDecoderSettings settings, int defaultValue)
             : base(header, key, settings, defaultValue, text => int.Parse(text, CultureInfo.InvariantCulture), value => value.ToString(CultureInfo.InvariantCulture))
         {
         }
+
+        /// <summary>The value as the option's calculator box shows and sets it, rounded to a whole number.</summary>
+        public EngineeringNumber Number
+        {
+            get => new EngineeringNumber(Value, Bits);
+            set
+            {
+                if (value != null && !float.IsNaN(value.Value))
+                    Value = (int)Math.Round(value.Value);
+            }
+        }
+
+        /// <summary>The bits the box takes: none to the 64 a value the table shows holds at most.</summary>
+        public IRange NumberRange { get; } = new Range<EngineeringNumber>(new EngineeringNumber(0, Bits), new EngineeringNumber(64, Bits));
     }
 
     /// <summary>
