@@ -13,6 +13,7 @@ using Velbebex.MVVM.IoC;
 using Velbebex.Services.Engineering.NumberFormat;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.OptionsPanel;
+using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.SerialDecoding.Table;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
@@ -51,7 +52,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             var uart = Line(UartFrame('H') + "11" + UartFrame('i') + "11" + UartFrame('!') + "11", 100, 3.3, 0);
             var can = Line(CanFrame(0x123, false, false, new byte[] { 0xDE, 0xAD }) + CanFrame(0x12345678, true, false, new byte[] { 0x01 })
                            + CanFrame(0x456, false, true, new byte[0]), 10, 2.5, 3.5);
-            using (var main = MainWindow())
+            using (var main = MainWindow("A", "B"))
             {
                 var wizard = PressTheTool(main);
                 var configuration = Choose(wizard, "RS232/UART");
@@ -168,6 +169,22 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         [Fact]
+        public void ATableWhoseChannelIsNotInTheCapture_ShowsNoPacketsAndSaysWhy()
+        {
+            using (var main = MainWindow("A"))
+            {
+                var wizard = PressTheTool(main);
+                var configuration = Choose(wizard, "RS232/UART");
+                Assert.Equal(new[] { "A" }, configuration.Inputs[0].DataSources.Select(source => source.Name));
+                wizard.Finish.Execute(null);
+                // A turned off: the next capture holds B alone.
+                main.Model.AddBuffer(new WaveformBuffer(Interval, 0, new[] { new ChannelSamples("B", "V", Line(UartFrame('H'), 100, 3.3, 0)) }));
+                Assert.Equal(new[] { "Channel A is not in the capture." }, Cells(wizard.Tables[0], "Error"));
+                Assert.Equal(new[] { "" }, Cells(wizard.Tables[0], "Data bytes"));
+            }
+        }
+
+        [Fact]
         public void ASpiDecoder_SamplesOnTheClockEdgeChosen()
         {
             // Data A, clock B, chip select C: 0xA5's bits are on the data line at each rising clock edge, 0x3C's at each falling one.
@@ -189,6 +206,22 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
                 main.Model.AddBuffer(Buffer(spi.Samples(0), spi.Samples(1), spi.Samples(2)));
                 Assert.Equal(new[] { "0xA5" }, Cells(wizard.Tables[0], "Data bytes"));
                 Assert.Equal(new[] { "0x3C" }, Cells(wizard.Tables[1], "Data bytes"));
+            }
+        }
+
+        [Fact]
+        public void WithItsChoiceOn_ATableDecodesBetweenTheTimeRulers()
+        {
+            using (var main = MainWindow("A"))
+            {
+                var wizard = PressTheTool(main);
+                Option<BaudRateAdvancedOptionViewModel>(Choose(wizard, "RS232/UART"), "Baud rate").Value = 50000;
+                wizard.Finish.Execute(null);
+                main.Model.AddBuffer(Buffer(Line(UartFrame('H') + "11" + UartFrame('i') + "11" + UartFrame('!') + "11", 100, 3.3, 0)));
+                // A character every 240 µs from 40 µs: the rulers hold the second.
+                main.ViewModel.MainViewportGrid.SelectedGraph.Rulers.Set(RulerKind.Time, null, 400e-6, 200e-6);
+                wizard.Tables[0].BetweenTimeRulers = true;
+                Assert.Equal(new[] { "0x69" }, Cells(wizard.Tables[0], "Data bytes"));
             }
         }
 
@@ -302,10 +335,12 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return new WaveformBuffer(Interval, 0, channels.ToList());
         }
 
-        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>, </summary>
+        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>, its channels on.</summary>
         private static ScopeModel ScopeShowing(params double[][] lines)
         {
             var scope = new DeviceController().ScopeModel;
+            foreach (var channel in scope.Channels.Take(lines.Length))
+                channel.Enabled = true;
             var waveform = new WaveformItem(scope.GetSettings(), 1);
             waveform.Buffers.Add(Buffer(lines));
             scope.Waveform = waveform;

@@ -8,7 +8,6 @@ using Velbebex.GarraRio.DeepMeasure;
 using Velbebex.Measurements;
 using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements;
-using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.DeepMeasure
@@ -35,24 +34,11 @@ namespace Velbebex.ViewModels.DeepMeasure
             _scope = controller.ScopeModel;
             controller.ScopeModel.BufferAdded += buffer => AreaSynchronizer.OnMainThread(Refresh);
             controller.Reactive.Loader.AmResumeRequested += waveforms => AreaSynchronizer.OnMainThread(Refresh);
-            RulersViewModel rulers = null;
-            EventHandler moved = (sender, e) => ReadTimeRulers(rulers);
-            void Follow()
+            display.FollowTimeRulers((start, end) =>
             {
-                if (rulers != null)
-                    rulers.Changed -= moved;
-                rulers = display.SelectedGraph?.Rulers;
-                if (rulers != null)
-                    rulers.Changed += moved;
-                ReadTimeRulers(rulers);
-            }
-
-            display.PropertyChanged += (sender, e) =>
-            {
-                if (e.PropertyName == nameof(display.SelectedGraph))
-                    Follow();
-            };
-            Follow();
+                RulerStart = start;
+                RulerEnd = end;
+            });
         }
 
         public bool Enabled
@@ -117,15 +103,6 @@ namespace Velbebex.ViewModels.DeepMeasure
             Cycles = BetweenTimeRulers
                 ? DeepMeasureCycle.Find(buffer, Channel, Hysteresis, Math.Min(RulerStart, RulerEnd), Math.Max(RulerStart, RulerEnd))
                 : DeepMeasureCycle.Find(buffer, Channel, Hysteresis);
-        }
-
-        /// <summary>Takes the times of the time rulers while both are on the graph.</summary>
-        private void ReadTimeRulers(RulersViewModel rulers)
-        {
-            if (!(rulers?.Get(RulerKind.Time, null, 0) is double start) || !(rulers.Get(RulerKind.Time, null, 1) is double end))
-                return;
-            RulerStart = start;
-            RulerEnd = end;
         }
 
         private void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)

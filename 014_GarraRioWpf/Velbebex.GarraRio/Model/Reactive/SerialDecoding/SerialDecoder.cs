@@ -30,16 +30,17 @@ namespace Velbebex.GarraRio.Reactive.SerialDecoding
         /// Decodes the packets of a buffer from the channels the inputs read, the times counted from the trigger.
         /// An optional input left without a channel ends the inputs given to the engine.
         /// </summary>
-        /// <exception cref="InvalidOperationException">An input reads a channel the buffer does not hold.</exception>
+        /// <exception cref="InvalidOperationException">An input reads a channel the buffer does not hold, or an input
+        /// that is not optional reads none.</exception>
         public List<DecodedPacket> Decode(WaveformBuffer buffer)
         {
             var samples = new List<double[]>();
-            foreach (int number in Plugin.ChannelDetails.Keys.OrderBy(number => number))
+            foreach (var input in Plugin.ChannelDetails.OrderBy(input => input.Key))
             {
-                if (!Settings.Sources.TryGetValue(number, out string source))
+                if (!Settings.Sources.TryGetValue(input.Key, out string source) && input.Value.IsOptional)
                     break;
                 var channel = buffer.Channels.FirstOrDefault(c => c.Name == source)
-                              ?? throw new InvalidOperationException("Channel " + source + " is not in the capture.");
+                              ?? throw new InvalidOperationException(source == null ? input.Value.DisplayName + " reads no channel." : "Channel " + source + " is not in the capture.");
                 samples.Add(channel.Samples);
             }
 

@@ -18,6 +18,7 @@ using Velbebex.MVVM.Base;
 using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.SerialDecoding.Table.Controls.Fields;
 using Velbebex.ViewModels.SerialDecoding.Table.Controls.Filter;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.SerialDecoding.Table
 {
@@ -25,8 +26,10 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
     /// The table of one decoder's packets in the newest buffer of the capture the scope shows: a row a packet
     /// that the filter lets through, in the order the table's view asks for, a cell a column of the fields list
     /// (the start time, the packet, the plug-in's table columns, the error), each shown or hidden. Values are in
-    /// each column's display format (the plug-in's), or in the one <see cref="DisplayType"/> chosen. The table's
-    /// backend, found by <see cref="MemberId"/>, hands the rows and columns to the view and its sort requests back.
+    /// each column's display format (the plug-in's), or in the one <see cref="DisplayType"/> chosen, and only those
+    /// that start between the time rulers while <see cref="BetweenTimeRulers"/> is on. A buffer that does not hold
+    /// the decoder's channels gives one row, whose error says why. The table's backend, found by
+    /// <see cref="MemberId"/>, hands the rows and columns to the view and its sort requests back.
     /// </summary>
     public sealed partial class SerialDecodingTableViewModel : ViewModelBase
     {
@@ -37,13 +40,18 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         private readonly ITableBackend _backend;
         private readonly Dictionary<string, SerialDisplayFormat> _formats;
         private List<DecodedPacket> _packets = new List<DecodedPacket>();
+        private string _message;
+        private bool _betweenTimeRulers;
+        private double _rulerStart;
+        private double _rulerEnd;
         private string _displayType;
         private double _rowHeightRatio;
         private string _sortColumn;
         private bool _sortDescending;
 
         /// <param name="tables">The tables' backends, where the view finds this table's by <see cref="MemberId"/>.</param>
-        public SerialDecodingTableViewModel(ScopeModel scope, SerialDecoder decoder, ITableBackendStore tables)
+        /// <param name="display">The scope display whose selected graph's time rulers bound the packets; null for none.</param>
+        public SerialDecodingTableViewModel(ScopeModel scope, SerialDecoder decoder, ITableBackendStore tables, MainViewportGridViewModel display = null)
         {
             _scope = scope;
             Decoder = decoder;
@@ -61,6 +69,13 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             EventHandler captured = (sender, e) => AreaSynchronizer.OnMainThread(Refresh);
             scope.WaveformChanged += captured;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => scope.WaveformChanged -= captured));
+            display?.FollowTimeRulers((start, end) =>
+            {
+                _rulerStart = Math.Min(start, end);
+                _rulerEnd = Math.Max(start, end);
+                if (BetweenTimeRulers)
+                    Refresh();
+            });
             Refresh();
         }
 
@@ -71,6 +86,17 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
 
         /// <summary>The decoder's name (the plug-in's protocol).</summary>
         public string Name => Decoder.Plugin.Protocol;
+
+        /// <summary>Whether only the packets that start between the time rulers are listed.</summary>
+        public bool BetweenTimeRulers
+        {
+            get => _betweenTimeRulers;
+            set
+            {
+                if (SetProperty(ref _betweenTimeRulers, value))
+                    Refresh();
+            }
+        }
 
         /// <summary>The display types offered for the values of the columns that hold bits.</summary>
         public ObservableCollection<string> AvailableDisplayTypes { get; } = new ObservableCollection<string>
@@ -107,13 +133,24 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
         public IReadOnlyList<ITableRow> Rows { get; private set; } = new ITableRow[0];
 
         /// <summary>
-        /// Decodes the newest buffer of the capture the scope shows; no packets without a capture. Runs again as
-        /// each capture arrives and each file is loaded.
+        /// Decodes the newest buffer of the capture the scope shows; no packets without a capture, or when the buffer
+        /// does not hold the decoder's channels. Runs again as each capture arrives and each file is loaded.
         /// </summary>
         private void Refresh()
         {
             var buffer = _scope.Waveform?.LatestBuffer;
-            _packets = buffer == null ? new List<DecodedPacket>() : Decoder.Decode(buffer);
+            try
+            {
+                _packets = buffer == null ? new List<DecodedPacket>() : Decoder.Decode(buffer)
+                    .Where(packet => !BetweenTimeRulers || (packet.Time >= _rulerStart && packet.Time <= _rulerEnd)).ToList();
+                _message = null;
+            }
+            catch (InvalidOperationException e)
+            {
+                _packets = new List<DecodedPacket>();
+                _message = e.Message;
+            }
+
             UpdateRows();
         }
 
@@ -142,7 +179,8 @@ namespace Velbebex.ViewModels.SerialDecoding.Table
             var packets = _packets.Where(packet => Filter.Items.All(item => Matches(item, packet))).ToList();
             if (_sortColumn != null)
                 packets.Sort((first, second) => (_sortDescending ? -1 : 1) * Compare(first, second, _sortColumn));
-            Rows = packets.Select(packet => (ITableRow)new Row(Fields.Fields.Select(field => Cell(packet, field.Key)).ToArray())).ToList();
+            Rows = packets.Select(packet => (ITableRow)new Row(Fields.Fields.Select(field => Cell(packet, field.Key)).ToArray()))
+                .Concat(_message == null ? new ITableRow[0] : new[] { new Row(Fields.Fields.Select(field => field.Key == ErrorColumn ? _message : string.Empty).ToArray()) }).ToList();
             _backend.UpdateRows(Rows.ToArray(), new int[0]);
             RaisePropertyChanged(nameof(Rows));
         }

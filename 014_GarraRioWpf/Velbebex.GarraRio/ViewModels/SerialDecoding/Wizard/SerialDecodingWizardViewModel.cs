@@ -17,11 +17,12 @@ using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.SerialDecoding.Table;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Decoders;
+using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
 namespace Velbebex.ViewModels.SerialDecoding.Wizard
 {
     /// <summary>
-    /// The serial-decoding wizard: choose a decoder among the plug-ins found, set it up on the scope's channels,
+    /// The serial-decoding wizard: choose a decoder among the plug-ins found, set it up on the scope's channels that are on,
     /// and <see cref="Finish"/> to decode the scope's capture into a table of its packets. A set-up is saved as
     /// a template and opened again.
     /// </summary>
@@ -29,14 +30,17 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
     {
         private readonly ScopeModel _scope;
         private readonly ITableBackendStore _tables;
+        private readonly MainViewportGridViewModel _display;
         private readonly RelayCommand _finish;
         private SerialDecodingConfigurationViewModel _configuration;
 
         /// <param name="tables">The tables' backends, which hand the decode tables to their views.</param>
-        public SerialDecodingWizardViewModel(ScopeModel scope, IEnumerable<IProtocolPlugin> plugins, ITableBackendStore tables)
+        /// <param name="display">The scope display whose time rulers a table may decode between; null for none.</param>
+        public SerialDecodingWizardViewModel(ScopeModel scope, IEnumerable<IProtocolPlugin> plugins, ITableBackendStore tables, MainViewportGridViewModel display = null)
         {
             _scope = scope;
             _tables = tables;
+            _display = display;
             Decoders = new SerialDecodingDecodersViewModel(plugins);
             ShouldDispose(Decoders.AttachMethodUp(() => Decoders.SelectedDecoder, decoder => Configure(decoder, null)));
             _finish = new RelayCommand(() => AddDecoder(), () => Configuration != null);
@@ -109,12 +113,12 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard
         private void Configure(SerialDecoderChoiceViewModel decoder, SerialDecoderSettings settings)
         {
             Configuration = decoder == null ? null
-                : new SerialDecodingConfigurationViewModel((IProtocolPlugin)Activator.CreateInstance(decoder.Plugin.GetType()), _scope.Channels.Select(channel => channel.Name), settings);
+                : new SerialDecodingConfigurationViewModel((IProtocolPlugin)Activator.CreateInstance(decoder.Plugin.GetType()), _scope.Channels.Where(channel => channel.Enabled).Select(channel => channel.Name), settings);
         }
 
         private void AddDecoder()
         {
-            Tables.Add(new SerialDecodingTableViewModel(_scope, new SerialDecoder(Configuration.Plugin, Configuration.Settings), _tables));
+            Tables.Add(new SerialDecodingTableViewModel(_scope, new SerialDecoder(Configuration.Plugin, Configuration.Settings), _tables, _display));
             Decoders.SelectedDecoder = null;
         }
     }

@@ -14,6 +14,7 @@ using Velbebex.ViewModels.Graph;
 using Velbebex.ViewModels.Spectrum;
 using Velbebex.ViewModels.MathsChannels;
 using Velbebex.ViewModels.ReferenceWaveforms;
+using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.Viewports.GraphMember;
 using Velbebex.ViewModels.Viewports.UtilityViewports.WaveformNavigator;
 using Velbebex.ViewModels.WaveformNavigator;
@@ -80,6 +81,36 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
                 var graphs = Members.OfType<GraphMemberHeaderViewModel>().Select(member => member.Graph).ToList();
                 return graphs.Contains(_selectedGraph) ? _selectedGraph : graphs.FirstOrDefault();
             }
+        }
+
+        /// <summary>
+        /// Hands <paramref name="read"/> the times (from the trigger, in seconds) of the <see cref="SelectedGraph"/>'s
+        /// time rulers while both are on it: now, and as they move or another graph is selected.
+        /// </summary>
+        public void FollowTimeRulers(Action<double, double> read)
+        {
+            RulersViewModel rulers = null;
+            EventHandler moved = (sender, e) =>
+            {
+                if (rulers?.Get(RulerKind.Time, null, 0) is double start && rulers.Get(RulerKind.Time, null, 1) is double end)
+                    read(start, end);
+            };
+            void Follow()
+            {
+                if (rulers != null)
+                    rulers.Changed -= moved;
+                rulers = SelectedGraph?.Rulers;
+                if (rulers != null)
+                    rulers.Changed += moved;
+                moved(this, EventArgs.Empty);
+            }
+
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(SelectedGraph))
+                    Follow();
+            };
+            Follow();
         }
 
         /// <summary>Adds a view of the kind given (a graph, or the navigator) to the main window.</summary>
