@@ -86,7 +86,9 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration
             foreach (var field in fields.GroupBy(field => field.FieldName).Select(group => group.First()))
                 yield return new IntegerAdvancedOptionViewModel(SerialDecodingLocalisations.GetString(field.ShowInAdvancedSettings), field.FieldName, Settings, field.BitCount == -1 ? 0 : Math.Abs(field.BitCount));
 
-            var conditions = new[] { Plugin.BitValidConditions, Plugin.PacketStartConditions, Plugin.PacketEndConditions }.Where(set => set != null).SelectMany(set => set.Values)
+            // The start and end conditions only where the plug-in lets the user change them.
+            var conditions = new[] { Plugin.BitValidConditions, Plugin.ShowStartCondition ? Plugin.PacketStartConditions : null, Plugin.ShowEndCondition ? Plugin.PacketEndConditions : null }
+                .Where(set => set != null).SelectMany(set => set.Values)
                 .Where(condition => !string.IsNullOrEmpty(condition.ShowInAdvancedSettings) && (condition.Value is SignalEdge || condition.Value is SignalLevel));
             foreach (var condition in conditions.GroupBy(condition => condition.ShowInAdvancedSettings).Select(group => group.First()))
             {
