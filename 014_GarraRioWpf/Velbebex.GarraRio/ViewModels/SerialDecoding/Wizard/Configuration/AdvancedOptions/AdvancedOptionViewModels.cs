@@ -106,7 +106,7 @@ namespace Velbebex.ViewModels.SerialDecoding.Wizard.Configuration.AdvancedOption
             }
         }
 
-        /// <summary>The bits the box takes: none to the 64 a value the table shows holds at most.</summary>
+        /// <summary>The bits the box takes: from none to 64, the most that a value the table shows as a number holds.</summary>
         public IRange NumberRange { get; } = new Range<EngineeringNumber>(new EngineeringNumber(0, Bits), new EngineeringNumber(64, Bits));
     }
 
