@@ -10,8 +10,10 @@ using Velbebex.GarraRio.Reactive.SerialDecoding;
 using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.MVVM.IoC;
+using Velbebex.Services.Engineering.NumberFormat;
 using Velbebex.ViewModels.Dialogs.File;
 using Velbebex.ViewModels.OptionsPanel;
+using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.SerialDecoding.Table;
 using Velbebex.ViewModels.SerialDecoding.Wizard;
 using Velbebex.ViewModels.SerialDecoding.Wizard.Configuration;
@@ -50,7 +52,7 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             var uart = Line(UartFrame('H') + "11" + UartFrame('i') + "11" + UartFrame('!') + "11", 100, 3.3, 0);
             var can = Line(CanFrame(0x123, false, false, new byte[] { 0xDE, 0xAD }) + CanFrame(0x12345678, true, false, new byte[] { 0x01 })
                            + CanFrame(0x456, false, true, new byte[0]), 10, 2.5, 3.5);
-            using (var main = MainWindow())
+            using (var main = MainWindow("A", "B"))
             {
                 var wizard = PressTheTool(main);
                 var configuration = Choose(wizard, "RS232/UART");
@@ -167,6 +169,82 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
         }
 
         [Fact]
+        public void ATableWhoseChannelIsNotInTheCapture_ShowsNoPacketsAndSaysWhy()
+        {
+            using (var main = MainWindow("A"))
+            {
+                var wizard = PressTheTool(main);
+                var configuration = Choose(wizard, "RS232/UART");
+                Assert.Equal(new[] { "A" }, configuration.Inputs[0].DataSources.Select(source => source.Name));
+                wizard.Finish.Execute(null);
+                // A turned off: the next capture holds B alone.
+                main.Model.AddBuffer(new WaveformBuffer(Interval, 0, new[] { new ChannelSamples("B", "V", Line(UartFrame('H'), 100, 3.3, 0)) }));
+                Assert.Equal(new[] { "Channel A is not in the capture." }, Cells(wizard.Tables[0], "Error"));
+                Assert.Equal(new[] { "" }, Cells(wizard.Tables[0], "Data bytes"));
+            }
+        }
+
+        [Fact]
+        public void ASpiDecoder_SamplesOnTheClockEdgeChosen()
+        {
+            // Data A, clock B, chip select C: 0xA5's bits are on the data line at each rising clock edge, 0x3C's at each falling one.
+            var spi = new Wave(Interval).Hold(4, 0, 0, 3.3).Hold(2, 0, 0, 0);
+            foreach (var bit in Wave.Bits(0xA5, 8).Zip(Wave.Bits(0x3C, 8), (rising, falling) => new[] { rising, falling }))
+                spi.Hold(2, bit[0] == '1' ? 3.3 : 0, 0, 0).Hold(2, bit[1] == '1' ? 3.3 : 0, 3.3, 0);
+            spi.Hold(2, 0, 0, 0).Hold(4, 0, 0, 3.3);
+            using (var main = MainWindow("A", "B", "C"))
+            {
+                var wizard = PressTheTool(main);
+                foreach (string edge in new[] { "Rising", "Falling" })
+                {
+                    var configuration = Choose(wizard, "SPI");
+                    configuration.Inputs[2].Source = "C";
+                    Option<ShortEnumAdvancedOptionViewModel>(configuration, "Clock sampling edge").SelectedChoice = edge;
+                    wizard.Finish.Execute(null);
+                }
+
+                main.Model.AddBuffer(Buffer(spi.Samples(0), spi.Samples(1), spi.Samples(2)));
+                Assert.Equal(new[] { "0xA5" }, Cells(wizard.Tables[0], "Data bytes"));
+                Assert.Equal(new[] { "0x3C" }, Cells(wizard.Tables[1], "Data bytes"));
+            }
+        }
+
+        [Fact]
+        public void WithItsChoiceOn_ATableDecodesBetweenTheTimeRulers()
+        {
+            using (var main = MainWindow("A"))
+            {
+                var wizard = PressTheTool(main);
+                Option<BaudRateAdvancedOptionViewModel>(Choose(wizard, "RS232/UART"), "Baud rate").Value = 50000;
+                wizard.Finish.Execute(null);
+                main.Model.AddBuffer(Buffer(Line(UartFrame('H') + "11" + UartFrame('i') + "11" + UartFrame('!') + "11", 100, 3.3, 0)));
+                // A character every 240 µs from 40 µs: the rulers hold the second.
+                main.ViewModel.MainViewportGrid.SelectedGraph.Rulers.Set(RulerKind.Time, null, 400e-6, 200e-6);
+                wizard.Tables[0].BetweenTimeRulers = true;
+                Assert.Equal(new[] { "0x69" }, Cells(wizard.Tables[0], "Data bytes"));
+            }
+        }
+
+        [Fact]
+        public void TheDataBitsTypedInTheirCalculatorBox_ReachTheDecoder()
+        {
+            using (var main = MainWindow("A"))
+            {
+                var wizard = PressTheTool(main);
+                var configuration = Choose(wizard, "RS232/UART");
+                Option<BaudRateAdvancedOptionViewModel>(configuration, "Baud rate").Value = 50000;
+                // What the box's keypad does: opened, 7 pressed.
+                var bits = Option<IntegerAdvancedOptionViewModel>(configuration, "Data bits");
+                var keypad = new CalculatorInputReactor<IntegerAdvancedOptionViewModel>(bits, nameof(bits.Number), nameof(bits.NumberRange), () => 0);
+                keypad.Reset(true);
+                keypad.Input.OnNext("7");
+                wizard.Finish.Execute(null);
+                main.Model.AddBuffer(Buffer(Line("0" + Wave.Lsb(0x41, 7) + "1" + "11", 100, 3.3, 0)));
+                Assert.Equal(new[] { "0x41" }, Cells(wizard.Tables[0], "Data bytes"));
+            }
+        }
+
+        [Fact]
         public void TheTablesOfTheDecodersNamed_ExportAsTheyAreShown()
         {
             var uart = Line(UartFrame('a') + "11" + UartFrame(',') + "11" + UartFrame('"') + "11", 100, 3.3, 0);
@@ -257,10 +335,12 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return new WaveformBuffer(Interval, 0, channels.ToList());
         }
 
-        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>.</summary>
+        /// <summary>A scope model showing a capture of one buffer, <see cref="Buffer"/>, its channels on.</summary>
         private static ScopeModel ScopeShowing(params double[][] lines)
         {
             var scope = new DeviceController().ScopeModel;
+            foreach (var channel in scope.Channels.Take(lines.Length))
+                channel.Enabled = true;
             var waveform = new WaveformItem(scope.GetSettings(), 1);
             waveform.Buffers.Add(Buffer(lines));
             scope.Waveform = waveform;
@@ -272,10 +352,12 @@ namespace Velbebex.GarraRio.Tests.SerialDecoding
             return new SerialDecodingWizardViewModel(scope, ProtocolPluginDiscovery.Discover(AppDomain.CurrentDomain.BaseDirectory), _tables);
         }
 
-        /// <summary>The main window as the program makes it, with the tables' backends of the test's.</summary>
-        private MainWindowUnderTest MainWindow()
+        /// <summary>The main window as the program makes it, with the tables' backends of the test's and the channels given on.</summary>
+        private MainWindowUnderTest MainWindow(params string[] channels)
         {
             var main = new MainWindowUnderTest();
+            foreach (var channel in main.Model.Channels.Where(channel => channels.Contains(channel.Name)))
+                channel.Enabled = true;
             VelbebexIoC.Default.Register<ITableBackendStore, Tables>().Factory(type => _tables);
             return main;
         }
