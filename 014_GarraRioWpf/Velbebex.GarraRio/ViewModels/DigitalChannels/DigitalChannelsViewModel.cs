@@ -4,6 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Velbebex.Common;
+using Velbebex.Common.Types.Ranges;
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Reactive.DigitalChannels;
 using Velbebex.MVVM.Base;
@@ -12,6 +14,8 @@ using Velbebex.Services.OptionsPanel;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.MainWindow;
 using Velbebex.ViewModels.OptionsPanel;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
+using IRange = Velbebex.Common.Types.Engineering.IRange<Velbebex.Common.Types.Engineering.EngineeringNumber>;
 
 namespace Velbebex.ViewModels.DigitalChannels
 {
@@ -158,9 +162,16 @@ namespace Velbebex.ViewModels.DigitalChannels
             {
                 if (!(Math.Abs(value) <= 5))
                     throw new ArgumentOutOfRangeException(nameof(value), value, "A digital threshold is within ±5 V.");
-                SetSetting(value, v => Port.Threshold = v, Port.Threshold);
+                if (SetSetting(value, v => Port.Threshold = v, Port.Threshold))
+                    RaisePropertyChanged(nameof(ThresholdNumber));
             }
         }
+
+        /// <summary>The threshold as its calculator box takes it.</summary>
+        public EngineeringNumber ThresholdNumber { get => new EngineeringNumber((float)Threshold, EngineeringUnit.Volts); set => Threshold = value.Value; }
+
+        /// <summary>The thresholds the box takes: ±5 V.</summary>
+        public IRange ThresholdRange { get; } = new Range<EngineeringNumber>(new EngineeringNumber(-5, EngineeringUnit.Volts), new EngineeringNumber(5, EngineeringUnit.Volts));
 
         /// <exception cref="ArgumentOutOfRangeException">Below 0 V.</exception>
         public double Hysteresis
