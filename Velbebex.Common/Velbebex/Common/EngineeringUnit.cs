@@ -6,6 +6,8 @@ namespace Velbebex.Common
         public static readonly EngineeringUnit Volts = new EngineeringUnit("V", "Volts", true);
         public static readonly EngineeringUnit Amps = new EngineeringUnit("A", "Amps", true);
         public static readonly EngineeringUnit Ohms = new EngineeringUnit("\u03A9", "Ohms", true);
+        public static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
+        public static readonly EngineeringUnit Seconds = new EngineeringUnit("s", "Seconds", true);
 
         /// <param name="symbol">Shown after the number, e.g. "V".</param>
         /// <param name="name">The unit's name, e.g. "Volts".</param>

@@ -65,8 +65,6 @@ namespace Velbebex.ViewModels.ChannelOptions
     /// </summary>
     public sealed partial class ChannelOptionsViewModel : SettingsViewModelBase
     {
-        private static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
-
         private readonly ChannelSettings _settings;
         private string _frequencyText = MeasurementLozengeViewModel.NoValueText;
         private readonly TimebaseSettings _timebase;
@@ -198,11 +196,11 @@ namespace Velbebex.ViewModels.ChannelOptions
         }
 
         /// <summary>The cut-off as its calculator box takes it.</summary>
-        public EngineeringNumber LowPassFilterFrequencyNumber { get => new EngineeringNumber((float)LowPassFilterFrequency, Hertz); set => LowPassFilterFrequency = value.Value; }
+        public EngineeringNumber LowPassFilterFrequencyNumber { get => new EngineeringNumber((float)LowPassFilterFrequency, EngineeringUnit.Hertz); set => LowPassFilterFrequency = value.Value; }
 
         /// <summary>The cut-offs the box takes: from one cycle a capture to half the capture's sample rate.</summary>
         public IRange LowPassFilterFrequencyRange =>
-            new Range<EngineeringNumber>(new EngineeringNumber((float)(1 / _timebase.CollectionTime), Hertz), new EngineeringNumber((float)(_timebase.SampleRate / 2), Hertz));
+            new Range<EngineeringNumber>(new EngineeringNumber((float)(1 / _timebase.CollectionTime), EngineeringUnit.Hertz), new EngineeringNumber((float)(_timebase.SampleRate / 2), EngineeringUnit.Hertz));
 
         /// <summary>The bits of resolution enhancement the DSP tab offers: 0 (off) to 4 in half bits.</summary>
         public IReadOnlyList<double> ResolutionEnhancementChoices { get; } = Enumerable.Range(0, 9).Select(i => i / 2d).ToList();

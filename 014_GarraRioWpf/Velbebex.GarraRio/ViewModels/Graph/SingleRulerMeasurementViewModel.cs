@@ -17,11 +17,10 @@ namespace Velbebex.ViewModels.Graph
     /// </summary>
     public sealed partial class SingleRulerMeasurementViewModel : ViewModelBase
     {
-        private static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
         private static readonly EngineeringUnit Degrees = new EngineeringUnit("\u00B0", "Degrees", false);
 
         private readonly RulersViewModel _rulers;
-        private EngineeringUnit _unit = new EngineeringUnit("s", "Seconds", true);
+        private EngineeringUnit _unit = EngineeringUnit.Seconds;
         private EngineeringNumber _first;
         private EngineeringNumber _second;
         private EngineeringNumber _diff;
@@ -120,7 +119,7 @@ namespace Velbebex.ViewModels.Graph
             if (Kind != RulerKind.Time || IsReading)
                 return;
             var period = Math.Abs((second - first) ?? 0);
-            Frequency = period > 0 ? new EngineeringNumber((float)(1 / period), Hertz) : null;
+            Frequency = period > 0 ? new EngineeringNumber((float)(1 / period), EngineeringUnit.Hertz) : null;
             Rpm = period > 0 ? (float)(60 / period) : 0;
         }
 

@@ -21,8 +21,6 @@ namespace Velbebex.ViewModels.SignalGenerator
     /// </summary>
     public sealed partial class SignalGeneratorOptionsViewModel : SettingsViewModelBase
     {
-        private static readonly EngineeringUnit Hertz = new EngineeringUnit("Hz", "Hertz", true);
-
         private readonly DeviceController _controller;
         private string _error;
 
@@ -88,7 +86,7 @@ namespace Velbebex.ViewModels.SignalGenerator
         /// <summary>The frequency as its calculator box takes it.</summary>
         public EngineeringNumber FrequencyNumber
         {
-            get => new EngineeringNumber((float)Frequency, Hertz);
+            get => new EngineeringNumber((float)Frequency, EngineeringUnit.Hertz);
             set
             {
                 Frequency = Math.Max(FrequencyRange.Min.Value, Math.Min(FrequencyRange.Max.Value, value.Value));
@@ -97,8 +95,8 @@ namespace Velbebex.ViewModels.SignalGenerator
         }
 
         /// <summary>From 1 mHz to the built-in waves' highest; the arbitrary waveform's has no highest.</summary>
-        public IRange FrequencyRange => new Range<EngineeringNumber>(new EngineeringNumber(1e-3f, Hertz),
-            new EngineeringNumber(WaveType == SignalGeneratorWaveType.Arbitrary ? float.MaxValue : (float)SignalGeneratorSettings.MaximumFrequency, Hertz));
+        public IRange FrequencyRange => new Range<EngineeringNumber>(new EngineeringNumber(1e-3f, EngineeringUnit.Hertz),
+            new EngineeringNumber(WaveType == SignalGeneratorWaveType.Arbitrary ? float.MaxValue : (float)SignalGeneratorSettings.MaximumFrequency, EngineeringUnit.Hertz));
 
         /// <summary>The amplitude as its calculator box takes it.</summary>
         public EngineeringNumber AmplitudeNumber

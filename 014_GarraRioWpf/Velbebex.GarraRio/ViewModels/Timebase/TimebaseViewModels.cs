@@ -19,9 +19,6 @@ namespace Velbebex.ViewModels.Timebase
     /// </summary>
     public sealed partial class TimebaseCollectionConfigViewModel : ViewModelBase
     {
-        /// <summary>The unit of the choices.</summary>
-        public static readonly Velbebex.Common.EngineeringUnit Seconds = new Velbebex.Common.EngineeringUnit("s", "Seconds", true);
-
         private readonly TimebaseOptionsViewModel _options;
         private readonly Dictionary<EngineeringNumber, double> _values = new Dictionary<EngineeringNumber, double>();
 
@@ -29,7 +26,7 @@ namespace Velbebex.ViewModels.Timebase
         {
             _options = options;
             foreach (var value in TimebaseSettings.TimePerDivisionChoices)
-                _values.Add(new EngineeringNumber((float)value, Seconds), value);
+                _values.Add(new EngineeringNumber((float)value, Velbebex.Common.EngineeringUnit.Seconds), value);
             Choices = _values.Keys.ToList();
         }
 

@@ -40,8 +40,6 @@ namespace Velbebex.ViewModels.Triggers
             [TriggerType.Runt] = new[] { ReactiveTriggerThresholdDirection.PositiveRunt, ReactiveTriggerThresholdDirection.NegativeRunt },
         };
 
-        private static readonly EngineeringUnit Seconds = new EngineeringUnit("s", "Seconds", true);
-
         private readonly ScopeModel _model;
 
         public TriggerOptionsViewModel(DeviceController controller)
@@ -197,12 +195,12 @@ namespace Velbebex.ViewModels.Triggers
         }
 
         /// <summary>The delay as its calculator box takes it.</summary>
-        public EngineeringNumber DelayNumber { get => new EngineeringNumber((float)Delay, Seconds); set => Delay = value.Value; }
+        public EngineeringNumber DelayNumber { get => new EngineeringNumber((float)Delay, EngineeringUnit.Seconds); set => Delay = value.Value; }
 
         /// <summary>The delays the box takes: up to the longest capture, in steps of the shortest division.</summary>
-        public IRange DelayRange { get; } = new Velbebex.Common.Types.Ranges.Range<EngineeringNumber>(new EngineeringNumber(0, Seconds),
-            new EngineeringNumber((float)(TimebaseSettings.TimePerDivisionChoices.Last() * TimebaseSettings.Divisions), Seconds),
-            new EngineeringNumber((float)TimebaseSettings.TimePerDivisionChoices[0], Seconds));
+        public IRange DelayRange { get; } = new Velbebex.Common.Types.Ranges.Range<EngineeringNumber>(new EngineeringNumber(0, EngineeringUnit.Seconds),
+            new EngineeringNumber((float)(TimebaseSettings.TimePerDivisionChoices.Last() * TimebaseSettings.Divisions), EngineeringUnit.Seconds),
+            new EngineeringNumber((float)TimebaseSettings.TimePerDivisionChoices[0], EngineeringUnit.Seconds));
 
         /// <summary>The pulse width, interval or dropout time, in seconds.</summary>
         /// <exception cref="ArgumentOutOfRangeException">Not above 0.</exception>
