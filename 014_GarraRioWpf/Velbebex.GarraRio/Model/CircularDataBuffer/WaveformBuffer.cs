@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Velbebex.GarraRio.CircularDataBuffer
@@ -30,6 +31,9 @@ namespace Velbebex.GarraRio.CircularDataBuffer
         {
             return (index - TriggerIndex) * SampleInterval;
         }
+
+        /// <summary>The sample nearest a time in seconds from the trigger (it may lie outside the buffer).</summary>
+        public int IndexAt(double time) => (int)Math.Round(time / SampleInterval) + TriggerIndex;
     }
 
     /// <summary>

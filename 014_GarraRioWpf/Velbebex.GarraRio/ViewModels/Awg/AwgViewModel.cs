@@ -13,7 +13,6 @@ using Velbebex.Services.Dialogs;
 using Velbebex.ViewModels.Awg.OptionsPanel.BitStream;
 using Velbebex.ViewModels.Awg.ZoomOverview;
 using Velbebex.ViewModels.Dialogs.File;
-using Velbebex.ViewModels.Rulers;
 using Velbebex.ViewModels.SignalGenerator;
 using Velbebex.ViewModels.Viewports.MainViewportGrid;
 
@@ -314,12 +313,12 @@ namespace Velbebex.ViewModels.Awg
         {
             var buffer = _controller.ScopeModel.Waveform?.Buffers.LastOrDefault();
             var samples = ChannelSamples();
-            var rulers = VelbebexIoC.Default.Resolve<MainViewportGridViewModel>().SelectedGraph?.Rulers;
-            if (samples == null || !BetweenTimeRulers || !(rulers?.Get(RulerKind.Time, null, 0) is double first) || !(rulers.Get(RulerKind.Time, null, 1) is double second))
+            var rulers = VelbebexIoC.Default.Resolve<MainViewportGridViewModel>().TimeRulers;
+            if (samples == null || !BetweenTimeRulers || rulers == null)
                 return samples;
-            int Index(double time) => Math.Max(0, (int)Math.Round(time / buffer.SampleInterval) + buffer.TriggerIndex);
-            var start = Index(Math.Min(first, second));
-            return samples.Skip(start).Take(Index(Math.Max(first, second)) - start).ToArray();
+            var (first, second) = rulers.Value;
+            var start = Math.Max(0, buffer.IndexAt(Math.Min(first, second)));
+            return samples.Skip(start).Take(Math.Max(0, buffer.IndexAt(Math.Max(first, second))) - start).ToArray();
         }
 
         private void OnWaveformChanged()

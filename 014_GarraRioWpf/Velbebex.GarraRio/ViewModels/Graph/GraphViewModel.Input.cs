@@ -189,7 +189,7 @@ namespace Velbebex.ViewModels.Graph
             if (buffer == null || buffer.SampleCount == 0)
                 return;
             var time = PixelToTime(point.X);
-            var index = (int)Math.Round(time / buffer.SampleInterval) + buffer.TriggerIndex;
+            var index = buffer.IndexAt(time);
             index = Math.Max(0, Math.Min(buffer.SampleCount - 1, index));
             var text = new StringBuilder(Format(buffer.TimeAt(index), "s"));
             foreach (var channel in ShownChannels)

@@ -83,6 +83,12 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
             }
         }
 
+        /// <summary>The times (from the trigger, in seconds) of the <see cref="SelectedGraph"/>'s time rulers while both are on it.</summary>
+        public (double Start, double End)? TimeRulers =>
+            SelectedGraph?.Rulers.Get(RulerKind.Time, null, 0) is double start && SelectedGraph.Rulers.Get(RulerKind.Time, null, 1) is double end
+                ? (start, end)
+                : ((double, double)?)null;
+
         /// <summary>
         /// Hands <paramref name="read"/> the times (from the trigger, in seconds) of the <see cref="SelectedGraph"/>'s
         /// time rulers while both are on it: now, and as they move or another graph is selected.
@@ -92,8 +98,9 @@ namespace Velbebex.ViewModels.Viewports.MainViewportGrid
             RulersViewModel rulers = null;
             EventHandler moved = (sender, e) =>
             {
-                if (rulers?.Get(RulerKind.Time, null, 0) is double start && rulers.Get(RulerKind.Time, null, 1) is double end)
-                    read(start, end);
+                var times = TimeRulers;
+                if (times != null)
+                    read(times.Value.Start, times.Value.End);
             };
             void Follow()
             {
