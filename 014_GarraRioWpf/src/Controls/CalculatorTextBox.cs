@@ -756,44 +756,44 @@ namespace GarraRio.Wpf.Controls
 
         private void OnButtonClick(object sender, RoutedEventArgs e)
         {
-            if (sender is not Button b || !b.Name.StartsWith("_Editor-"))
+            if (sender is not Button b || !b.Name.StartsWith("Button"))
             {
                 return;
             }
 
-            // Everything after "_Editor-" is sent as input. For example, a button named
-            // "_Editor-7" sends "7".
-            Regex r = new Regex(@"_Editor-(.*)$");
+            // Everything after "Button" is sent as input, the key the reactor reads. For example,
+            // "Button7" sends "7", "ButtonDot" "Dot", "ButtonBackspace" "Backspace", "ButtonM2" "M2".
+            Regex r = new Regex(@"Button(.*)$");
             MatchCollection mc = r.Matches(b.Name);
             if (mc.Count > 0)
             {
                 foreach (Match m in mc)
                 {
-                    _reactor?.Input.OnNext(m.ToString().Replace(@"_Editor-", ""));
+                    _reactor?.Input.OnNext(m.ToString().Replace(@"Button", ""));
                     return;
                 }
             }
-            else if (b.Name == "_Editor-Dot")
+            else if (b.Name == "ButtonDot")
             {
                 _reactor?.Input.OnNext(_decimalSign);
                 return;
             }
-            else if (b.Name == "_Editor-Clear")
+            else if (b.Name == "ButtonClear")
             {
                 _reactor?.Input.OnNext("CLR");
                 return;
             }
-            else if (b.Name == "_Editor-Neg")
+            else if (b.Name == "ButtonNeg")
             {
                 _reactor?.Input.OnNext("NEG");
                 return;
             }
-            else if (b.Name.StartsWith("_Editor-M"))
+            else if (b.Name.StartsWith("ButtonM"))
             {
-                // The magnitude index comes from the name, so "_Editor-M2" gives 2. With fewer
+                // The magnitude index comes from the name, so "ButtonM2" gives 2. With fewer
                 // than three magnitudes it becomes 1 and sends "MAG-1". With no reactor the
                 // comparison is false and nothing is sent.
-                int v = int.Parse(b.Name.Replace(@"_Editor-M", ""));
+                int v = int.Parse(b.Name.Replace(@"ButtonM", ""));
                 if (_reactor?.Magnitudes.Count < 3)
                 {
                     v -= 1;
