@@ -553,6 +553,7 @@ namespace GarraRio.Wpf.Controls
                 return;
             }
 
+            _hasReactor = true;
             _reactor.ValueChanged += OnExpressionValueChanged;
             _subscriptions.Add((IDisposable)_reactor);
             // Disposing this detaches the handlers attached here, which lets a reactor be
