@@ -103,6 +103,22 @@ namespace Velbebex.GarraRio.Tests.MainWindow
         }
 
         [Fact]
+        public void TheFullScreenService_LeavesAViewsFullScreen_WhileOneShows_AndLeavesTheWindowsAsItWas()
+        {
+            using (var main = new MainWindowUnderTest())
+            {
+                main.Press("FullscreenMode");
+                // As the full-screen button on a view's tab asks for it; its body's view then opens the full-screen window.
+                var body = main.ViewModel.MainViewportGrid.Members[0].Body;
+                body.EnterFullscreen.Execute(null);
+
+                VelbebexIoC.Default.Resolve<IFullscreenModeService>(nameof(IFullscreenModeService)).ExitFullscreen();
+                Assert.False(body.ShouldFullscreen);
+                Assert.True(main.ViewModel.IsFullscreen);
+            }
+        }
+
+        [Fact]
         public void TheWindowsLayoutAndThePanelsState_AreKeptBetweenStarts()
         {
             using (var main = new MainWindowUnderTest())

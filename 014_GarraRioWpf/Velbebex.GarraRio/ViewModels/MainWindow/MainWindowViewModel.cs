@@ -166,8 +166,15 @@ namespace Velbebex.ViewModels.MainWindow
 
         public ICommand ExitFullscreenCommand { get; }
 
-        /// <inheritdoc />
-        public void ExitFullscreen() => IsFullscreen = false;
+        /// <summary>Leaves the full screen that shows: a view's (its body's full-screen window) while one is, else the window's.</summary>
+        public void ExitFullscreen()
+        {
+            var view = MainViewportGrid.Members.FirstOrDefault(member => member.Body.ShouldFullscreen);
+            if (view != null)
+                view.Body.LeaveFullscreen.Execute(null);
+            else
+                IsFullscreen = false;
+        }
 
         #endregion
 
