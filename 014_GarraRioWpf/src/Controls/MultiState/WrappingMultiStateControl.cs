@@ -4,6 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using ConverterSupport;
 using Velbebex.MVVM.Extensions;
@@ -16,6 +17,17 @@ namespace GarraRio.Wpf.Controls.MultiState
     /// </summary>
     internal abstract class WrappingMultiStateControl : UserControl, IWrappingMultiStateControl
     {
+        /// <summary>
+        /// The buttons' ItemsControl is the control's content from the start, its panel a UniformGrid
+        /// of Columns columns, so the buttons are built whenever ItemsSource arrives.
+        /// </summary>
+        protected WrappingMultiStateControl()
+        {
+            var factory = new FrameworkElementFactory(typeof(UniformGrid));
+            factory.SetBinding(UniformGrid.ColumnsProperty, new Binding(nameof(this.Columns)) { Source = this });
+            this.Content = new ItemsControl { ItemsPanel = new ItemsPanelTemplate(factory) };
+        }
+
         /// <summary>
         /// Defaults to 2 columns; any change triggers a forced RefreshState so the layout is
         /// rebuilt.
@@ -137,12 +149,11 @@ namespace GarraRio.Wpf.Controls.MultiState
         public abstract void RefreshState(bool forceResize = true);
 
         /// <summary>
-        /// Does nothing if no ItemsControl has been found in the visual tree yet, leaving
-        /// ChildrenCount unchanged.
+        /// Does nothing if the content is not an ItemsControl, leaving ChildrenCount unchanged.
         /// </summary>
         protected void ClearItems()
         {
-            var itemscontrol = VisualTreeSearch.FindDescendantOfType<ItemsControl>(this);
+            var itemscontrol = this.Content as ItemsControl;
             if (itemscontrol is null)
             {
                 return;
@@ -161,15 +172,15 @@ namespace GarraRio.Wpf.Controls.MultiState
         }
 
         /// <summary>
-        /// Throws if no ItemsControl descendant exists yet, so call only after the template or
-        /// content is in place.
+        /// Adds to the ItemsControl the constructor makes the content, before or after it is in the
+        /// visual tree.
         /// </summary>
         protected void AddChild(UIElement element)
         {
             // Reads the count before adding; for example 3 existing children become 4 once the add
             // succeeds.
             var count = this.ChildrenCount;
-            VisualTreeSearch.FindDescendantOfType<ItemsControl>(this).Items.Add(element);
+            ((ItemsControl)this.Content).Items.Add(element);
             this.ChildrenCount = count + 1;
         }
     }
