@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive.Subjects;
 using Velbebex.MVVM.Base;
@@ -19,7 +20,7 @@ namespace Velbebex.ViewModels.Measurements
         {
             Lozenge = lozenge;
             _channel = new BehaviorSubject<string>(lozenge.Channel);
-            ChannelChoices = channels.Select(name => ShouldDispose(new SynchronizedChoiceItemViewModel<string>(name, name, _channel, value => Channel = value))).ToList();
+            ChannelChoices = new ObservableCollection<SynchronizedChoiceItemViewModel<string>>(channels.Select(name => ShouldDispose(new SynchronizedChoiceItemViewModel<string>(name, name, _channel, value => Channel = value))));
             ShouldDispose(lozenge.AttachMethodUp(() => lozenge.Channel, channel =>
             {
                 _channel.OnNext(channel);
@@ -30,8 +31,8 @@ namespace Velbebex.ViewModels.Measurements
 
         public MeasurementLozengeViewModel Lozenge { get; }
 
-        /// <summary>The channel buttons (the view's ChannelMultiStateControl), the measured channel selected.</summary>
-        public IReadOnlyList<SynchronizedChoiceItemViewModel<string>> ChannelChoices { get; }
+        /// <summary>The channel buttons (the view's ChannelMultiStateControl, whose ItemsSource takes a collection that tells its changes), the measured channel selected.</summary>
+        public ObservableCollection<SynchronizedChoiceItemViewModel<string>> ChannelChoices { get; }
 
         public string Channel
         {
