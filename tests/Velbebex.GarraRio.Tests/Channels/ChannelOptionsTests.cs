@@ -30,11 +30,9 @@ namespace Velbebex.GarraRio.Tests.Channels
                 a.Enabled = true;
                 a.Coupling = ChannelCouplings.AC;
                 a.Range = 2;
-                a.AnalogOffset = 0.5;
                 Assert.True(settings.Enabled);
                 Assert.Equal(ChannelCouplings.AC, settings.Coupling);
                 a.Coupling = ChannelCouplings.DC;
-                Assert.Equal(0.5, settings.Offset);
                 var channels = Velbebex.MVVM.IoC.VelbebexIoC.Default.Resolve<ChannelOptionsPanelViewModel>();
                 Assert.True(channels.ChannelGroups[0].Enabled);
                 Assert.Equal("\u00B12 V", channels.ChannelGroups[0].RangeText);

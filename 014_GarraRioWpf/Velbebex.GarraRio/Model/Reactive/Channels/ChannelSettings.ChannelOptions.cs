@@ -55,7 +55,8 @@ namespace Velbebex.GarraRio.Reactive.Channels
 
         /// <summary>
         /// Turns the volts read at the scope's input into the channel's samples: the probe's reading, inverted,
-        /// low-pass filtered and resolution enhanced as set.
+        /// moved by the offset, low-pass filtered and resolution enhanced as set. The offset is added after the
+        /// inversion, so the trace shown moves by it whether the channel is inverted or not.
         /// </summary>
         /// <param name="volts">The volts read, one a sample.</param>
         /// <param name="interval">Seconds between samples.</param>
@@ -65,7 +66,7 @@ namespace Velbebex.GarraRio.Reactive.Channels
             for (var i = 0; i < volts.Length; i++)
             {
                 var reading = _probe?.ToProbeUnits(volts[i]) ?? volts[i] * ProbeScaling;
-                samples[i] = Invert ? -reading : reading;
+                samples[i] = (Invert ? -reading : reading) + Offset;
             }
 
             if (LowPassFilter && LowPassFilterFrequency > 0 && samples.Length > 0)

@@ -27,8 +27,9 @@ namespace Velbebex.GarraRio.Reactive.Channels
         public ChannelCouplings Coupling { get; set; } = ChannelCouplings.DC;
 
         /// <summary>
-        /// The analogue offset in the probe's unit. The device classes set a channel's offset only when they
-        /// make it, so it is kept with the settings and the file and sent to no device.
+        /// The analogue offset in the probe's unit, added to each of the channel's samples (<see cref="Process"/>),
+        /// so the trace moves by it. The device classes set a channel's offset only when they make it, so it is
+        /// sent to no device.
         /// </summary>
         public double Offset { get; set; }
 
