@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Velbebex.Common;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
 using Velbebex.GarraRio.Tests.MainWindow;
@@ -9,6 +10,7 @@ using Velbebex.ViewModels.Dialogs.ZeroOffset;
 using Velbebex.ViewModels.Measurements;
 using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
+using EngineeringNumber = Velbebex.Common.Types.Engineering.EngineeringNumber;
 
 namespace Velbebex.GarraRio.Tests.Channels
 {
@@ -95,20 +97,23 @@ namespace Velbebex.GarraRio.Tests.Channels
         }
 
         [Fact]
-        public void TheZeroOffsetButton_AfterContinue_SetsEachChannelsOffsetToCancelWhatACaptureReads()
+        public void TheOffsetTyped_MovesTheReadings_AndTheZeroOffsetButton_SetsTheOffsetThatCancelsWhatACaptureReads()
         {
             using (var scope = new ScopeStandIn())
             using (var main = new MainWindowUnderTest())
             {
+                // The offset typed in A's box moves its readings: the square wave (0 and 1 V) averages 0.75 V.
                 var a = ChannelA(main, scope);
-                a.AnalogOffset = 0.2;
+                a.AnalogOffsetNumber = new EngineeringNumber(0.25f, EngineeringUnit.Volts);
+                Assert.Equal(0.75, main.Controller.Capture(TimeSpan.FromSeconds(5)).Channels[0].Samples.Average(), 2);
 
                 // Cancel in the confirmation: nothing is measured, the offset stays.
                 main.Dialogs.User = dialog => ((ZeroOffsetConfirmationViewModel)dialog).Cancel.Execute(null);
                 a.ZeroOffset.Execute(null);
-                Assert.Equal(0.2, a.AnalogOffset);
+                Assert.Equal(0.25, a.AnalogOffset);
 
-                // Continue: A's square wave (0 and 1 V) reads 0.5 V on average; the results show what was set.
+                // Continue: A reads 0.75 V on average with the offset then set, so -0.5 V cancels it; the results
+                // show what was set, and the same input now reads 0 V on average.
                 main.Dialogs.User = dialog =>
                 {
                     if (dialog is ZeroOffsetConfirmationViewModel confirmation)
@@ -120,8 +125,9 @@ namespace Velbebex.GarraRio.Tests.Channels
                 a.ZeroOffset.Execute(null);
                 var results = Assert.IsType<ZeroOffsetResultsViewModel>(main.Dialogs.Shown.Last()).Results;
                 Assert.Equal(new[] { "A", "B" }, results.Select(result => result.ChannelName));
-                Assert.Equal(0.2, results[0].PreviousOffset);
+                Assert.Equal(0.25, results[0].PreviousOffset);
                 Assert.Equal(-0.5, a.AnalogOffset, 2);
+                Assert.Equal(0, main.Controller.Capture(TimeSpan.FromSeconds(5)).Channels[0].Samples.Average(), 2);
             }
         }
 

@@ -13,7 +13,8 @@ namespace Velbebex.ViewModels.Dialogs.ZeroOffset
 {
     /// <summary>
     /// Asks the user to take the signals off the channels that are on, then measures what each channel reads
-    /// with no signal (one capture, untriggered) and sets its offset to cancel it. The dialog finishes when the
+    /// with no signal (one capture, untriggered) and sets its offset to cancel it: the capture reads with the
+    /// offset then set, so the new offset is that one less the capture's mean. The dialog finishes when the
     /// measurement ends or the user cancels; <see cref="Results"/> then holds what was set.
     /// </summary>
     public sealed partial class ZeroOffsetConfirmationViewModel : MessageViewModelBase
@@ -69,7 +70,7 @@ namespace Velbebex.ViewModels.Dialogs.ZeroOffset
                 {
                     var channel = model.Channels.First(c => c.Name == samples.Name);
                     var previous = channel.Offset;
-                    channel.Offset = -samples.Samples.Average();
+                    channel.Offset = previous - samples.Samples.Average();
                     results.Add(new ZeroOffsetResult(channel.Name, previous, channel.Offset));
                 }
 
