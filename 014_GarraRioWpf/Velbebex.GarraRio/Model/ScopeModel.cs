@@ -66,7 +66,7 @@ namespace Velbebex.GarraRio
         public void ApplySettings(FileSettings settings)
         {
             foreach (var channel in Channels)
-                channel.Read(settings);
+                channel.Read(settings, Probes);
             Timebase.Read(settings);
             Trigger.Read(settings);
         }

@@ -1,5 +1,6 @@
 using Velbebex.Devices;
 using Velbebex.GarraRio.FileHandling;
+using Velbebex.GarraRio.Reactive.Probes;
 
 namespace Velbebex.GarraRio.Reactive.Channels
 {
@@ -51,7 +52,11 @@ namespace Velbebex.GarraRio.Reactive.Channels
             settings.Set(prefix + "ProbeUnit", ProbeUnit);
         }
 
-        internal void Read(FileSettings settings)
+        /// <summary>
+        /// Takes the channel's settings from a file's header; its probe is the one of <paramref name="probes"/>
+        /// the header names, or none (the header's scaling and unit) when it names none of them.
+        /// </summary>
+        internal void Read(FileSettings settings, ProbeLibrary probes)
         {
             var prefix = "Channel." + Name + ".";
             Enabled = settings.GetBool(prefix + "Enabled", Enabled);
@@ -61,6 +66,7 @@ namespace Velbebex.GarraRio.Reactive.Channels
             ProbeName = settings.GetString(prefix + "ProbeName", ProbeName);
             ProbeScaling = settings.GetDouble(prefix + "ProbeScaling", ProbeScaling);
             ProbeUnit = settings.GetString(prefix + "ProbeUnit", ProbeUnit);
+            Probe = probes.Find(ProbeName);
         }
     }
 }
