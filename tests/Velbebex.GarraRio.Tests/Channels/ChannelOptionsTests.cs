@@ -143,6 +143,26 @@ namespace Velbebex.GarraRio.Tests.Channels
         }
 
         [Fact]
+        public void ResetConfig_TakesTheProbeAndTheOptionsChosenOffTheChannels()
+        {
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                var a = ChannelA(main, scope);
+                a.Probe.BuiltIn.Children.Single(child => child.Name == "x10").Select.Execute(null);
+                a.Invert = true;
+
+                main.Press("ResetConfig");
+                a.Enabled = true;
+
+                // A's square wave as the x1 input reads it, not inverted: 0 and 1 V.
+                var samples = main.Controller.Capture(TimeSpan.FromSeconds(5)).Channels[0].Samples;
+                Assert.Equal(0, samples.Min(), 1);
+                Assert.Equal(1, samples.Max(), 1);
+            }
+        }
+
+        [Fact]
         public void TheChannelsSamplesAreInvertedFilteredAndResolutionEnhanced()
         {
             var settings = new ChannelSettings("A") { Invert = true, ResolutionEnhancement = 1 };
