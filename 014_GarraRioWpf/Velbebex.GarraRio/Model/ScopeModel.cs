@@ -60,6 +60,9 @@ namespace Velbebex.GarraRio
             return settings;
         }
 
+        /// <summary>Raised when <see cref="ApplySettings"/> has given the scope new settings.</summary>
+        public event System.EventHandler SettingsApplied;
+
         /// <summary>
         /// Takes the settings that a file's header holds; those it lacks stay as they are.
         /// </summary>
@@ -69,6 +72,7 @@ namespace Velbebex.GarraRio
                 channel.Read(settings, Probes);
             Timebase.Read(settings);
             Trigger.Read(settings);
+            SettingsApplied?.Invoke(this, System.EventArgs.Empty);
         }
 
         /// <summary>

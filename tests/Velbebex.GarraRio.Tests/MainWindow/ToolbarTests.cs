@@ -1,14 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Threading;
 using GarraRio.ViewModels;
 using NorleFen.Triggers;
 using Velbebex.GarraRio.Reactive.Enums;
+using Velbebex.GarraRio.Reactive.SaveLoad;
+using Velbebex.GarraRio.Tests.Dialogs;
+using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.MoreTools.Toolbar;
 using Velbebex.ViewModels.OptionsPanel;
 using Velbebex.ViewModels.Toolbars;
+using Velbebex.ViewModels.ViewModels.MainView.Properties.Channels;
 using Xunit;
 
 namespace Velbebex.GarraRio.Tests.MainWindow
@@ -153,6 +159,36 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 Assert.False(trigger.Down.CanExecute(null));
                 trigger.ShowPanel.Execute(null);
                 Assert.IsType<TriggerOptionsPanelViewModel>(main.ViewModel.OptionsPanel.Panel);
+            }
+        }
+
+        [Fact]
+        public void ASetupImported_ShowsAtOnceInTheTriggerToolbarAndTheChannelsButtons()
+        {
+            using (var folder = new TempFolder())
+            using (var main = new MainWindowUnderTest())
+            {
+                var saved = new DeviceController();
+                saved.ScopeModel.Trigger.Level = 0.25;
+                saved.ScopeModel.Channels[1].Range = 20;
+                var manager = new SaveFileManager();
+                manager.SetWaveform(new WaveformItem(saved.ScopeModel.GetSettings(), 1));
+                manager.Save(folder.File("setup.pssettings"), new FileSaveOptions());
+
+                // What each shows as it tells its view to read again.
+                var shown = new List<string>();
+                var trigger = main.ViewModel.ToolbarTray.TriggerOptions;
+                var entry = (ChannelPropertiesViewModel)main.ViewModel.PropertiesSheet.ChannelProperties.Items[1];
+                var button = VelbebexIoC.Default.Resolve<Velbebex.ViewModels.ChannelOptions.ChannelOptionsPanelViewModel>().ChannelGroups[1];
+                trigger.PropertyChanged += (sender, e) => shown.Add("trigger " + trigger.Level.ToString(CultureInfo.InvariantCulture));
+                entry.PropertyChanged += (sender, e) => shown.Add("entry " + entry.RangeText);
+                button.PropertyChanged += (sender, e) => shown.Add("button " + button.RangeText);
+                main.Dialogs.User = DialogServiceStandIn.Picks(folder.File("setup.pssettings"));
+                main.Press("OpenFile");
+
+                Assert.Contains("trigger 0.25", shown);
+                Assert.Contains("entry \u00B120 V", shown);
+                Assert.Contains("button \u00B120 V", shown);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
@@ -93,6 +94,14 @@ namespace Velbebex.ViewModels.ChannelOptions
             Channels = controller.ScopeModel.Channels.Select(settings => ShouldDispose(new ChannelOptionsViewModel(controller, settings))).ToList().AsReadOnly();
             ChannelGroups = new ObservableCollection<ChannelGroupViewModel>(Channels.Select(channel => ShouldDispose(new ChannelGroupViewModel(channel))));
             ChannelLabels = ShouldDispose(new ChannelLabelsViewportMemberViewModel(ChannelGroups));
+            // The channels' buttons read their channels again as settings are applied (a reset, a file opened).
+            EventHandler applied = (sender, e) =>
+            {
+                foreach (var group in ChannelGroups)
+                    group.Invalidate();
+            };
+            controller.ScopeModel.SettingsApplied += applied;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.ScopeModel.SettingsApplied -= applied));
         }
 
         public ReadOnlyCollection<ChannelOptionsViewModel> Channels { get; }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Velbebex.GarraRio;
 using Velbebex.MVVM.Base;
@@ -21,6 +22,14 @@ namespace Velbebex.ViewModels.ViewModels.MainView
             ToolsPanel = toolsPanel;
             ChannelProperties = new PropertiesGroupViewModel(controller.ScopeModel.Channels.Select(channel =>
                 ShouldDispose(new ChannelPropertiesViewModel(channel, optionsPanel))));
+            // The channels' entries read their channels again as settings are applied (a reset, a file opened).
+            EventHandler applied = (sender, e) =>
+            {
+                foreach (var item in ChannelProperties.Items)
+                    item.Invalidate();
+            };
+            controller.ScopeModel.SettingsApplied += applied;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.ScopeModel.SettingsApplied -= applied));
             DigitalChannels = controller.HasDigitalInputs ? VelbebexIoC.Default.Resolve<DigitalChannelsViewModel>() : null;
             ShowAreaGroups(toolsPanel);
         }

@@ -31,8 +31,8 @@ namespace Velbebex.ViewModels.Toolbars
             MoreTools = ShouldDispose(new MoreToolsToolbarViewModel(showMoreTools));
             Toolbars = new ObservableCollection<ViewModelBase> { CaptureMode, CapturePlayback, WaveformBuffer, Timebase, TriggerOptions, SignalGenerator, MoreTools };
 
-            // The timebase and the trigger are set in their options panels too: the toolbars read them again
-            // as a panel closes.
+            // The timebase and the trigger are set in their options panels too, and by the settings applied from
+            // a reset or a file: the toolbars read them again as a panel closes and as settings are applied.
             System.ComponentModel.PropertyChangedEventHandler panelChanged = (sender, e) =>
             {
                 if (e.PropertyName != nameof(OptionsPanelViewModel.Panel))
@@ -42,6 +42,13 @@ namespace Velbebex.ViewModels.Toolbars
             };
             optionsPanel.PropertyChanged += panelChanged;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => optionsPanel.PropertyChanged -= panelChanged));
+            EventHandler applied = (sender, e) =>
+            {
+                Timebase.Invalidate();
+                TriggerOptions.Invalidate();
+            };
+            model.SettingsApplied += applied;
+            ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => model.SettingsApplied -= applied));
         }
 
         /// <summary>The toolbars, in the order the tray shows them.</summary>
