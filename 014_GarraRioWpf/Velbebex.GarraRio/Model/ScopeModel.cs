@@ -60,15 +60,19 @@ namespace Velbebex.GarraRio
             return settings;
         }
 
+        /// <summary>Raised when <see cref="ApplySettings"/> has given the scope new settings.</summary>
+        public event System.EventHandler SettingsApplied;
+
         /// <summary>
         /// Takes the settings that a file's header holds; those it lacks stay as they are.
         /// </summary>
         public void ApplySettings(FileSettings settings)
         {
             foreach (var channel in Channels)
-                channel.Read(settings);
+                channel.Read(settings, Probes);
             Timebase.Read(settings);
             Trigger.Read(settings);
+            SettingsApplied?.Invoke(this, System.EventArgs.Empty);
         }
 
         /// <summary>
