@@ -50,8 +50,8 @@ namespace Velbebex.GarraRio.Reactive.Channels
         /// <summary>The largest volts at the scope's input that <see cref="Range"/> needs.</summary>
         public double RangeInVolts => _probe?.InputVolts(Range) ?? Range / ProbeScaling;
 
-        /// <summary>The volts at the scope's input that give the probe's reading <paramref name="reading"/>.</summary>
-        public double ToVolts(double reading) => _probe?.ToVolts(reading) ?? reading / ProbeScaling;
+        /// <summary>The volts at the scope's input that give the channel's reading <paramref name="reading"/>, its offset taken off.</summary>
+        public double ToVolts(double reading) => _probe?.ToVolts(reading - Offset) ?? (reading - Offset) / ProbeScaling;
 
         /// <summary>
         /// Turns the volts read at the scope's input into the channel's samples: the probe's reading, inverted,
