@@ -4,6 +4,8 @@ using System.Threading;
 using Velbebex.Common;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
+using Velbebex.GarraRio.Reactive.SaveLoad;
+using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Dialogs.ZeroOffset;
@@ -163,6 +165,36 @@ namespace Velbebex.GarraRio.Tests.Channels
                 var samples = main.Controller.Capture(TimeSpan.FromSeconds(5)).Channels[0].Samples;
                 Assert.Equal(0, samples.Min(), 1);
                 Assert.Equal(1, samples.Max(), 1);
+            }
+        }
+
+        [Fact]
+        public void ASetupOpened_ScalesTheNextCaptureThroughTheProbesItsHeaderNames_KnownOrNot()
+        {
+            using (var folder = new TempFolder())
+            using (var scope = new ScopeStandIn())
+            using (var main = new MainWindowUnderTest())
+            {
+                var a = ChannelA(main, scope);
+                var settings = main.Model.GetSettings();
+                settings.Set("Channel.A.ProbeName", "clamp-z");
+                settings.Set("Channel.A.ProbeScaling", 5.0);
+                settings.Set("Channel.A.ProbeUnit", "A");
+                settings.Set("Channel.A.Range", 10.0);
+                settings.Set("Channel.B.ProbeName", "x1");
+                var manager = new SaveFileManager();
+                manager.SetWaveform(new WaveformItem(settings, 1));
+                manager.Save(folder.File("setup.pssettings"), new FileSaveOptions());
+                main.Dialogs.User = DialogServiceStandIn.Picks(folder.File("setup.pssettings"));
+                main.Press("OpenFile");
+
+                // A's square wave (0 and 1 V) through the probe the program does not know, by the header's
+                // scaling: 0 and 5 A; B's sine of 0.4 V through the x1 input, not the x10 probe set before.
+                var capture = main.Controller.Capture(TimeSpan.FromSeconds(5));
+                Assert.Equal(5, capture.Channels[0].Samples.Max(), 1);
+                Assert.Equal(0.4, capture.Channels[1].Samples.Max(), 1);
+                Assert.Equal("A", a.Unit);
+                Assert.Equal(10, a.Ranges.Single(range => range.IsSelected).Range);
             }
         }
 

@@ -163,13 +163,14 @@ namespace Velbebex.GarraRio.Tests.MainWindow
         }
 
         [Fact]
-        public void ASetupImported_ShowsAtOnceInTheTriggerToolbarAndTheChannelsButtons()
+        public void ASetupImported_ShowsAtOnceInTheToolbarsAndTheChannelsButtons()
         {
             using (var folder = new TempFolder())
             using (var main = new MainWindowUnderTest())
             {
                 var saved = new DeviceController();
                 saved.ScopeModel.Trigger.Level = 0.25;
+                saved.ScopeModel.Timebase.TimePerDivision = 1e-3;
                 saved.ScopeModel.Channels[1].Range = 20;
                 var manager = new SaveFileManager();
                 manager.SetWaveform(new WaveformItem(saved.ScopeModel.GetSettings(), 1));
@@ -180,13 +181,16 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 var trigger = main.ViewModel.ToolbarTray.TriggerOptions;
                 var entry = (ChannelPropertiesViewModel)main.ViewModel.PropertiesSheet.ChannelProperties.Items[1];
                 var button = VelbebexIoC.Default.Resolve<Velbebex.ViewModels.ChannelOptions.ChannelOptionsPanelViewModel>().ChannelGroups[1];
+                var timebase = main.ViewModel.ToolbarTray.Timebase;
                 trigger.PropertyChanged += (sender, e) => shown.Add("trigger " + trigger.Level.ToString(CultureInfo.InvariantCulture));
+                timebase.PropertyChanged += (sender, e) => shown.Add("timebase " + timebase.TimePerDivision.ToString(CultureInfo.InvariantCulture));
                 entry.PropertyChanged += (sender, e) => shown.Add("entry " + entry.RangeText);
                 button.PropertyChanged += (sender, e) => shown.Add("button " + button.RangeText);
                 main.Dialogs.User = DialogServiceStandIn.Picks(folder.File("setup.pssettings"));
                 main.Press("OpenFile");
 
                 Assert.Contains("trigger 0.25", shown);
+                Assert.Contains("timebase 0.001", shown);
                 Assert.Contains("entry \u00B120 V", shown);
                 Assert.Contains("button \u00B120 V", shown);
             }

@@ -21,6 +21,10 @@ namespace Velbebex.GarraRio.Reactive
             settings.Set("Timebase.SampleRate", SampleRate);
             settings.Set("Timebase.SampleCount", SampleCount);
             settings.Set("Timebase.BufferCount", BufferCount);
+            settings.Set("Timebase.TimePerDivision", TimePerDivision);
+            settings.Set("Timebase.SampleMode", SampleMode);
+            settings.Set("Timebase.MaximumSamples", MaximumSamples);
+            settings.Set("Timebase.FixedSampleRate", FixedSampleRate);
         }
 
         internal void Read(FileSettings settings)
@@ -28,6 +32,10 @@ namespace Velbebex.GarraRio.Reactive
             SampleRate = settings.GetDouble("Timebase.SampleRate", SampleRate);
             SampleCount = settings.GetInt("Timebase.SampleCount", SampleCount);
             BufferCount = settings.GetInt("Timebase.BufferCount", BufferCount);
+            TimePerDivision = settings.GetDouble("Timebase.TimePerDivision", TimePerDivision);
+            SampleMode = settings.GetEnum("Timebase.SampleMode", SampleMode);
+            MaximumSamples = settings.GetInt("Timebase.MaximumSamples", MaximumSamples);
+            FixedSampleRate = settings.GetDouble("Timebase.FixedSampleRate", FixedSampleRate);
         }
     }
 }

@@ -25,6 +25,10 @@ namespace Velbebex.GarraRio.Reactive
             settings.Set("Trigger.Direction", Direction);
             settings.Set("Trigger.Level", Level);
             settings.Set("Trigger.AutoTrigger", AutoTrigger);
+            settings.Set("Trigger.Mode", Mode);
+            settings.Set("Trigger.Type", Type);
+            settings.Set("Trigger.TriggerSource", TriggerSource ?? string.Empty);
+            settings.Set("Trigger.ThresholdDirection", ThresholdDirection);
         }
 
         internal void Read(FileSettings settings)
@@ -34,6 +38,11 @@ namespace Velbebex.GarraRio.Reactive
             Direction = settings.GetEnum("Trigger.Direction", Direction);
             Level = settings.GetDouble("Trigger.Level", Level);
             AutoTrigger = settings.GetDouble("Trigger.AutoTrigger", AutoTrigger);
+            Mode = settings.GetEnum("Trigger.Mode", Mode);
+            Type = settings.GetEnum("Trigger.Type", Type);
+            var chosen = settings.GetString("Trigger.TriggerSource", TriggerSource);
+            TriggerSource = string.IsNullOrEmpty(chosen) ? null : chosen;
+            ThresholdDirection = settings.GetEnum("Trigger.ThresholdDirection", ThresholdDirection);
         }
     }
 }

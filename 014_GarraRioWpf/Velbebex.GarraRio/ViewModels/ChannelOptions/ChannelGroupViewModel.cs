@@ -94,9 +94,11 @@ namespace Velbebex.ViewModels.ChannelOptions
             Channels = controller.ScopeModel.Channels.Select(settings => ShouldDispose(new ChannelOptionsViewModel(controller, settings))).ToList().AsReadOnly();
             ChannelGroups = new ObservableCollection<ChannelGroupViewModel>(Channels.Select(channel => ShouldDispose(new ChannelGroupViewModel(channel))));
             ChannelLabels = ShouldDispose(new ChannelLabelsViewportMemberViewModel(ChannelGroups));
-            // The channels' buttons read their channels again as settings are applied (a reset, a file opened).
+            // The channels' options and buttons read their channels again as settings are applied (a reset, a file opened).
             EventHandler applied = (sender, e) =>
             {
+                foreach (var channel in Channels)
+                    channel.OnSettingsApplied();
                 foreach (var group in ChannelGroups)
                     group.Invalidate();
             };

@@ -236,6 +236,14 @@ namespace Velbebex.ViewModels.ChannelOptions
             RaisePropertyChanged(nameof(RangeText));
         }
 
+        /// <summary>Settings applied to the channel (a reset, a file opened): its probe's ranges and mark and every value are read again.</summary>
+        internal void OnSettingsApplied()
+        {
+            RebuildRanges();
+            Probe.MarkSelected();
+            Invalidate();
+        }
+
         /// <summary>A value of <paramref name="channel"/> in its probe's unit, as a calculator box shows it.</summary>
         internal static EngineeringNumber Number(double value, ChannelSettings channel) =>
             new EngineeringNumber((float)value, new EngineeringUnit(channel.ProbeUnit, channel.ProbeUnit, true));

@@ -297,18 +297,7 @@ namespace Velbebex.ViewModels.MainWindow
                     MainViewportGrid.SelectedGraph?.AddTextAnnotation.Execute(null);
                     break;
                 case ResetConfigToolsPanelViewModel _:
-                    // A file's header holds no channel options: the new model's channels give them.
-                    var first = new ScopeModel(DeviceController);
-                    foreach (var (channel, start) in model.Channels.Zip(first.Channels, (channel, start) => (channel, start)))
-                    {
-                        channel.Invert = start.Invert;
-                        channel.BandwidthLimit = start.BandwidthLimit;
-                        channel.LowPassFilter = start.LowPassFilter;
-                        channel.LowPassFilterFrequency = start.LowPassFilterFrequency;
-                        channel.ResolutionEnhancement = start.ResolutionEnhancement;
-                    }
-
-                    model.ApplySettings(first.GetSettings());
+                    model.ApplySettings(new ScopeModel(DeviceController).GetSettings());
                     break;
             }
 

@@ -1,3 +1,4 @@
+using NorleFen.Probes;
 using Velbebex.Devices;
 using Velbebex.GarraRio.FileHandling;
 using Velbebex.GarraRio.Reactive.Probes;
@@ -51,11 +52,16 @@ namespace Velbebex.GarraRio.Reactive.Channels
             settings.Set(prefix + "ProbeName", ProbeName);
             settings.Set(prefix + "ProbeScaling", ProbeScaling);
             settings.Set(prefix + "ProbeUnit", ProbeUnit);
+            settings.Set(prefix + "Invert", Invert);
+            settings.Set(prefix + "BandwidthLimit", BandwidthLimit);
+            settings.Set(prefix + "LowPassFilter", LowPassFilter);
+            settings.Set(prefix + "LowPassFilterFrequency", LowPassFilterFrequency);
+            settings.Set(prefix + "ResolutionEnhancement", ResolutionEnhancement);
         }
 
         /// <summary>
         /// Takes the channel's settings from a file's header; its probe is the one of <paramref name="probes"/>
-        /// the header names, or none (the header's scaling and unit) when it names none of them.
+        /// the header names, or, when it names none of them, a probe of the header's name, unit and scaling.
         /// </summary>
         internal void Read(FileSettings settings, ProbeLibrary probes)
         {
@@ -67,7 +73,12 @@ namespace Velbebex.GarraRio.Reactive.Channels
             ProbeName = settings.GetString(prefix + "ProbeName", ProbeName);
             ProbeScaling = settings.GetDouble(prefix + "ProbeScaling", ProbeScaling);
             ProbeUnit = settings.GetString(prefix + "ProbeUnit", ProbeUnit);
-            Probe = probes.Find(ProbeName);
+            Probe = probes.Find(ProbeName) ?? new ProbeDefinition(ProbeName, ProbeUnit, ProbeGroup.Unknown, ProbeScaling);
+            Invert = settings.GetBool(prefix + "Invert", Invert);
+            BandwidthLimit = settings.GetBool(prefix + "BandwidthLimit", BandwidthLimit);
+            LowPassFilter = settings.GetBool(prefix + "LowPassFilter", LowPassFilter);
+            LowPassFilterFrequency = settings.GetDouble(prefix + "LowPassFilterFrequency", LowPassFilterFrequency);
+            ResolutionEnhancement = settings.GetDouble(prefix + "ResolutionEnhancement", ResolutionEnhancement);
         }
     }
 }
