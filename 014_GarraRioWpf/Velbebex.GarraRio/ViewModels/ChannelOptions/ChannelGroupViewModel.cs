@@ -23,7 +23,7 @@ namespace Velbebex.ViewModels.ChannelOptions
             ShowPanel = new RelayCommand(() => IsPanelShown = !IsPanelShown);
             PropertyChangedEventHandler onChanged = (sender, e) =>
             {
-                if (e.PropertyName == nameof(ChannelOptionsViewModel.Enabled) || e.PropertyName == nameof(ChannelOptionsViewModel.RangeText))
+                if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(ChannelOptionsViewModel.Enabled) || e.PropertyName == nameof(ChannelOptionsViewModel.RangeText))
                     RaisePropertyChanged(e.PropertyName);
             };
             options.PropertyChanged += onChanged;
@@ -94,13 +94,12 @@ namespace Velbebex.ViewModels.ChannelOptions
             Channels = controller.ScopeModel.Channels.Select(settings => ShouldDispose(new ChannelOptionsViewModel(controller, settings))).ToList().AsReadOnly();
             ChannelGroups = new ObservableCollection<ChannelGroupViewModel>(Channels.Select(channel => ShouldDispose(new ChannelGroupViewModel(channel))));
             ChannelLabels = ShouldDispose(new ChannelLabelsViewportMemberViewModel(ChannelGroups));
-            // The channels' options and buttons read their channels again as settings are applied (a reset, a file opened).
+            // The channels' options, and through them their buttons, read their channels again as settings are applied
+            // (a reset, a file opened).
             EventHandler applied = (sender, e) =>
             {
                 foreach (var channel in Channels)
                     channel.OnSettingsApplied();
-                foreach (var group in ChannelGroups)
-                    group.Invalidate();
             };
             controller.ScopeModel.SettingsApplied += applied;
             ShouldDispose(System.Reactive.Disposables.Disposable.Create(() => controller.ScopeModel.SettingsApplied -= applied));
