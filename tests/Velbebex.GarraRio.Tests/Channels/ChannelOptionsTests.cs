@@ -4,8 +4,6 @@ using System.Threading;
 using Velbebex.Common;
 using Velbebex.Devices;
 using Velbebex.GarraRio.Reactive.Channels;
-using Velbebex.GarraRio.Reactive.SaveLoad;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.GarraRio.Tests.MainWindow;
 using Velbebex.ViewModels.ChannelOptions;
 using Velbebex.ViewModels.Dialogs.ZeroOffset;
@@ -182,11 +180,7 @@ namespace Velbebex.GarraRio.Tests.Channels
                 settings.Set("Channel.A.ProbeUnit", "A");
                 settings.Set("Channel.A.Range", 10.0);
                 settings.Set("Channel.B.ProbeName", "x1");
-                var manager = new SaveFileManager();
-                manager.SetWaveform(new WaveformItem(settings, 1));
-                manager.Save(folder.File("setup.pssettings"), new FileSaveOptions());
-                main.Dialogs.User = DialogServiceStandIn.Picks(folder.File("setup.pssettings"));
-                main.Press("OpenFile");
+                main.OpenSetup(settings, folder.File("setup.pssettings"));
 
                 // A's square wave (0 and 1 V) through the probe the program does not know, by the header's
                 // scaling: 0 and 5 A; B's sine of 0.4 V through the x1 input, not the x10 probe set before.

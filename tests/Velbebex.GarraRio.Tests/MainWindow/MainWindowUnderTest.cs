@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Reactive.Concurrency;
+using Velbebex.GarraRio.FileHandling;
+using Velbebex.GarraRio.Reactive.SaveLoad;
 using Velbebex.MVVM.Base;
 using Velbebex.MVVM.Interfaces;
 using Velbebex.GarraRio.Tests.Dialogs;
@@ -42,6 +44,16 @@ namespace Velbebex.GarraRio.Tests.MainWindow
 
         /// <summary>Presses the tool <paramref name="key"/> in the tools panel.</summary>
         public void Press(string key) => ViewModel.ToolsPanel.Tools.Single(tool => tool.Key == key).PressButton.Execute(null);
+
+        /// <summary>Saves <paramref name="settings"/> as the setup file <paramref name="path"/> and opens it with the OpenFile tool.</summary>
+        public void OpenSetup(FileSettings settings, string path)
+        {
+            var manager = new SaveFileManager();
+            manager.SetWaveform(new WaveformItem(settings, 1));
+            manager.Save(path, new FileSaveOptions());
+            Dialogs.User = DialogServiceStandIn.Picks(path);
+            Press("OpenFile");
+        }
 
         /// <summary>Closes the window (its view model is disposed, as App_Exit does) and starts the program again.</summary>
         public void Restart()

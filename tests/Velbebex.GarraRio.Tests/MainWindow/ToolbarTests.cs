@@ -8,8 +8,6 @@ using System.Threading;
 using GarraRio.ViewModels;
 using NorleFen.Triggers;
 using Velbebex.GarraRio.Reactive.Enums;
-using Velbebex.GarraRio.Reactive.SaveLoad;
-using Velbebex.GarraRio.Tests.Dialogs;
 using Velbebex.MVVM.IoC;
 using Velbebex.ViewModels.MoreTools.Toolbar;
 using Velbebex.ViewModels.OptionsPanel;
@@ -172,9 +170,6 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 saved.ScopeModel.Trigger.Level = 0.25;
                 saved.ScopeModel.Timebase.TimePerDivision = 1e-3;
                 saved.ScopeModel.Channels[1].Range = 20;
-                var manager = new SaveFileManager();
-                manager.SetWaveform(new WaveformItem(saved.ScopeModel.GetSettings(), 1));
-                manager.Save(folder.File("setup.pssettings"), new FileSaveOptions());
 
                 // What each shows as it tells its view to read again.
                 var shown = new List<string>();
@@ -186,8 +181,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 timebase.PropertyChanged += (sender, e) => shown.Add("timebase " + timebase.TimePerDivision.ToString(CultureInfo.InvariantCulture));
                 entry.PropertyChanged += (sender, e) => shown.Add("entry " + entry.RangeText);
                 button.PropertyChanged += (sender, e) => shown.Add("button " + button.RangeText);
-                main.Dialogs.User = DialogServiceStandIn.Picks(folder.File("setup.pssettings"));
-                main.Press("OpenFile");
+                main.OpenSetup(saved.ScopeModel.GetSettings(), folder.File("setup.pssettings"));
 
                 Assert.Contains("trigger 0.25", shown);
                 Assert.Contains("timebase 0.001", shown);
