@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace QuavoRix.Windows.Forms
@@ -19,7 +20,10 @@ namespace QuavoRix.Windows.Forms
                 control.BeginInvoke((MethodInvoker)(() => action.Invoke()));
                 return ExecuteOnUiThreadResult.Queued;
             }
-            if (control.InvokeRequired)
+            // Without a handle InvokeRequired is false on every thread; a thread with no
+            // synchronization context (a worker) cannot be the one that made the control.
+            if (control.InvokeRequired
+                || (!control.IsHandleCreated && SynchronizationContext.Current == null))
                 return ExecuteOnUiThreadResult.CouldNotBeQueuedOrExecuted;
 
             // This is reached on the owning thread, so the action runs synchronously.
