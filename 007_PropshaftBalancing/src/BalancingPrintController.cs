@@ -107,6 +107,8 @@ public abstract class BalancingPrintController : PrintControllerBase, IBalanceHo
         return null;
     }
 
+    private bool _configDialogShown;
+
     /// <summary>
     /// Return the control object
     /// </summary>
@@ -116,9 +118,13 @@ public abstract class BalancingPrintController : PrintControllerBase, IBalanceHo
         {
             lock (syncLock)
             {
-                // Every read of Control reruns the dialog loop; the lock keeps concurrent reads
-                // from overlapping.
-                BalanceControlShown(this, EventArgs.Empty);
+                // Only the first read of Control runs the dialog loop; the lock keeps concurrent
+                // reads from overlapping.
+                if (!_configDialogShown)
+                {
+                    _configDialogShown = true;
+                    BalanceControlShown(this, EventArgs.Empty);
+                }
                 if (converter != null && this._balanceControl.Config != null)
                 {
                     // The converter is applied only when both a converter and a chosen config

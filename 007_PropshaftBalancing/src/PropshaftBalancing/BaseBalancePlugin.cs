@@ -31,6 +31,7 @@ namespace PropshaftBalancing
         private Action<IConverter> converterChanged;
         private IBalanceConfig config;
         private bool disposed;
+        private bool selectionShown;
         private IBalanceDialog balanceSelection;
 
         protected BaseBalancePlugin(IMelnoZaPluginDescriptor descriptor)
@@ -73,8 +74,8 @@ namespace PropshaftBalancing
         }
         
         /// <summary>
-        /// Every read of Control opens the balance-selection dialog before the UI comes back, so
-        /// the getter blocks until the user closes it.
+        /// The first read of Control opens the balance-selection dialog before the UI comes back,
+        /// so the getter blocks until the user closes it; later reads return the UI as is.
         /// </summary>
         public override Control Control
         {
@@ -82,7 +83,11 @@ namespace PropshaftBalancing
             {
                 lock (this.locker)
                 {
-                    this.OnManualBalanceClick(this, EventArgs.Empty);
+                    if (!this.selectionShown)
+                    {
+                        this.selectionShown = true;
+                        this.OnManualBalanceClick(this, EventArgs.Empty);
+                    }
                     // The analyser exists only after a config has been chosen, so the converter is
                     // handed over here as well as in the Converter setter.
                     if (this.converter != null && this.ui.Analyser != null)
