@@ -54,7 +54,7 @@ namespace PropshaftBalancing.Analyser.NoPhase
                     InbalanceLowThresh = Config.InbalanceLowThresh,
                     WeightPlacement = WeightPlacement,
                     Passed = WeightPlacement.IsFinalImbalanceTooLow(finalvector.Magnitude),
-                    NoBalanceRequired = FinalImbalanceVector == null
+                    NoBalanceRequired = FinalImbalanceVector == null && WeightPlacement.IsFinalImbalanceTooLow(finalvector.Magnitude)
                 };
             }
         }
