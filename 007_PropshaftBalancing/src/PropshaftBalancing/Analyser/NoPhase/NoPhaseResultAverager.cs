@@ -15,9 +15,9 @@ namespace PropshaftBalancing.Analyser.NoPhase
 
             while (!Validate(results, tolerance, out magnitude))
             {
-                // Sorts by signed distance, so RemoveAt(0) drops the value furthest below the
-                // mean, not the furthest overall.
-                results.Sort((first, second) => (first - magnitude).CompareTo(second - magnitude));
+                // Sorts by absolute distance, largest first, so RemoveAt(0) drops the value
+                // furthest from the mean.
+                results.Sort((first, second) => Math.Abs(second - magnitude).CompareTo(Math.Abs(first - magnitude)));
                 results.RemoveAt(0);
             }
             return magnitude;
