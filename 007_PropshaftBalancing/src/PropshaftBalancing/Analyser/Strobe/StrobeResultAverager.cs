@@ -15,9 +15,10 @@ namespace PropshaftBalancing.Analyser.Strobe
             double mean;
             while (!PhasesAreWithinTolerance(results, tolerance, out mean))
             {
-                // The sort is on the raw phase difference, not the wrapped one, so the capture
-                // removed is the one furthest below the mean, not always the furthest from it.
-                results.Sort((a, b) => (a.Phase - mean).CompareTo(b.Phase - mean));
+                // The sort is on the wrapped phase difference, descending, so the capture
+                // removed is the one furthest from the mean in either direction.
+                Vector meanVector = Vector.PolarVector(mean, 1);
+                results.Sort((a, b) => b.PhaseDifference(meanVector).CompareTo(a.PhaseDifference(meanVector)));
                 results.RemoveAt(0);
             }
 
