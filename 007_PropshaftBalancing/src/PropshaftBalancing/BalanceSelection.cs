@@ -334,7 +334,8 @@ namespace PropshaftBalancing
                         StartNumber = 1,
                         MaxNumberOfNutsToStack = (Int32)_maxNutsToStack.Value,
                         NumberOfPositions2 = (Int32)_dualNumNuts.Value,
-                        StartNumber2 = 1
+                        StartNumber2 = 1,
+                        NumberingDirection2 = _dualNutDirection.SelectedIndex == 0 ? NumberingDirection.CounterClockwise : NumberingDirection.Clockwise
                     };
                 }
                 else if (_freeRadioButton.Checked)
