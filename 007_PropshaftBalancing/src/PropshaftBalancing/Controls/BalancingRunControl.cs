@@ -446,7 +446,7 @@ namespace PropshaftBalancing.Controls
 
             // if rpmValue is in accepted tolerance level draw it across the band
             // else draw close to either the top rpm value display or bottom rpm value display
-            if (CurrentRPM < topRPMValueWithOffset && CurrentRPM > bottomRPMValueWithOffset)
+            if (CurrentRPM <= topRPMValueWithOffset && CurrentRPM >= bottomRPMValueWithOffset)
             {
                 // In band, the height maps linearly from 35% to 75% of the bar. For a 100-pixel
                 // bar at 3500 in 3375 to 3625, this gives 35 + 40 × 0.5 = 55.
