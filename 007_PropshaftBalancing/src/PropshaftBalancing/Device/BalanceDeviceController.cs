@@ -260,13 +260,16 @@ namespace PropshaftBalancing.Device {
         }
 
         /// <summary>
-        /// Clears the field directly and does not go through the Converter setter, so handlers stay
-        /// attached and Start is not called.
+        /// Clears the field directly and does not go through the Converter setter, so handlers are
+        /// detached here and Start is not called.
         /// </summary>
         private void ResetOnAnotherThread(object state) {
             lock (syncRoot) {
                 Stop();
                 if (converter != null) {
+                    converter.DataReady -= OnDataReady;
+                    tmrDeviceWatchDog.Tick -= WatchDogTick;
+                    converter.Disconnected -= OnConverterDisconnected;
                     converter.Close();
                 }
                 converter = null;
