@@ -254,6 +254,7 @@ namespace PropshaftBalancing
                         var baseConfig = btn.Tag as BaseBalanceConfig;
                         if (baseConfig != null)
                         {
+                            var previousConfig = Config;
                             Config = baseConfig;
                             // With the wizard feature off, the selected config is returned
                             // directly with OK.
@@ -271,6 +272,7 @@ namespace PropshaftBalancing
                                     DialogResult = _wizard.ShowDialog(this);
                                     _wizard.Dispose();
                                     _wizard = null;
+                                    if (DialogResult == DialogResult.Cancel) Config = previousConfig;
                                 }
                             }
                             else
