@@ -95,7 +95,7 @@ namespace PropshaftBalancing.Printing {
             var resultLabel = new SimpleLabel(string.Format("{0}Result: {1}", Environment.NewLine, result.Passed ? Resources.MessagePass : Resources.MessageFail), headerFont);
 
             // Imbalance threshold label
-            var thresholdLabel = new SimpleLabelEx(result.WeightPlacement.IsFinalImbalanceTooHigh(result.OriginalImbalanceVector.Magnitude)
+            var thresholdLabel = new SimpleLabelEx(result.WeightPlacement.IsFinalImbalanceTooHigh(result.NoBalanceRequired ? result.OriginalImbalanceVector.Magnitude : result.FinalImbalanceVector.Magnitude)
                                                        ? AppResources.GetString("Message_Warning_Imbalance_Exceeds", true)
                                                        : string.Format(AppResources.GetString("PropshaftBalancingPlugin_CurrentImbalanceBelowMinimum", true),
                                                                        result.WeightPlacement.FormatImbalance(result.NoBalanceRequired ? result.OriginalImbalanceVector.Magnitude : result.FinalImbalanceVector.Magnitude),
