@@ -134,7 +134,7 @@ internal class StrobeDualPlaneBalancer : StrobeBalanceAnalyser, IExtendedBalance
                                                                                WeightCalculator.Transform(
                                                                                    pointVectorMag), false, null);
         CurrentPhasePoints2[BalancingVectorType.Realtime] = new BalancingVector(BalancingVectorType.Realtime,
-                                                                                WeightCalculator.Transform(
+                                                                                _strobeWeightCalculator.Transform(
                                                                                     pointVectorMag2), false, null);
 
         // Samples count only while a step is running and the speed is in range; samples taken
@@ -481,22 +481,12 @@ internal class StrobeDualPlaneBalancer : StrobeBalanceAnalyser, IExtendedBalance
         Tracer.WriteLine(TraceLevel.Info, String.Format("Final front Offset Found to be {0}. Weight {1}",AverageVector,imbalanceMagFront), true);
         Tracer.WriteLine(TraceLevel.Info, String.Format("Final rear Offset Found to be {0}. Weight {1}", _roughBalanceStageTwoResultRear, imbalanceMagRear), true);
 
-        // When either plane is below the threshold, the step passes and the other plane is not
-        // checked.
-        if (WeightPlacement.IsFinalImbalanceTooLow(imbalanceMagFront))
+        // The step passes only when both planes are below the threshold.
+        if (WeightPlacement.IsFinalImbalanceTooLow(imbalanceMagFront) && RearWeightPlacement.IsFinalImbalanceTooLow(imbalanceMagRear))
         {
             Display.ShowBelowMinimumWeight(WeightPlacement.FormatImbalance(imbalanceMagFront),
                                            WeightPlacement.FormatImbalanceNoScale(
                                                Config.InbalanceLowThresh));
-
-            Tracer.WriteLine(TraceLevel.Info, Resources.MessageBellowThreshold, true);
-
-            PrintDataAvailable = true;
-            return true;
-        }
-
-        if (RearWeightPlacement.IsFinalImbalanceTooLow(imbalanceMagRear))
-        {
             Display.ShowBelowMinimumWeight(RearWeightPlacement.FormatImbalance(imbalanceMagRear),
                                            RearWeightPlacement.FormatImbalanceNoScale(
                                                Config.InbalanceLowThresh));
@@ -535,12 +525,12 @@ internal class StrobeDualPlaneBalancer : StrobeBalanceAnalyser, IExtendedBalance
     private bool FreeRunFinished()
     {
         Vector v = WeightCalculator.TransformScaled(AverageVector);
-        // Both rear vectors are scaled with the front WeightCalculator, while the rear markers
-        // below use _strobeWeightCalculator.
-        Vector vRear = WeightCalculator.TransformScaled(_roughBalanceStageTwoResultRear);
+        // Both rear vectors are scaled with _strobeWeightCalculator, as are the rear markers
+        // below.
+        Vector vRear = _strobeWeightCalculator.TransformScaled(_roughBalanceStageTwoResultRear);
 
         Vector v2 = WeightCalculator.TransformScaled(FinalImbalance);
-        Vector vRear2 = WeightCalculator.TransformScaled(_roughBalanceStageThreeResultRear);
+        Vector vRear2 = _strobeWeightCalculator.TransformScaled(_roughBalanceStageThreeResultRear);
 
         //Calculate amount weight reduced by
         double reductionWeightFront = v2.Magnitude - v.Magnitude;
