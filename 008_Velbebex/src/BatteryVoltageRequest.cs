@@ -1,3 +1,4 @@
+using System.Globalization;
 using Velbebex.Automotive.OBD.ELM327;
 
 /// <summary>
@@ -40,12 +41,12 @@ internal class BatteryVoltageRequest : IElmOutputRequest<float>
     {
         if (line.Length > 0)
         {
-            // Only replies of one or two characters are parsed. Anything longer, for example a
-            // reading with a decimal point and a unit, returns false.
-            if (line.Length <= 2)
+            // A reading may carry a decimal point and a trailing unit; the unit is removed before parsing.
+            string value = line.Trim().TrimEnd('V', 'v');
+            if (value.Length > 0)
             {
                 float result;
-                if (float.TryParse(line, out result))
+                if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     this.Result = result;
                     return true;
