@@ -157,6 +157,8 @@ internal class EcuDetector
         // Always remove all pre-existing filters.
         ClearEcuDetectionFilters();
 
+        bool anyInstalled = false;
+
         // Try adding filters now, while there are some ECU's left in the range.
         while (!_ecuRangeFiltersEnumerator.EnumerationIsComplete)
         {
@@ -168,6 +170,7 @@ internal class EcuDetector
 
             if (result.Value == PassThruError.NoError)
             {
+                anyInstalled = true;
                 _ecuRangeFiltersEnumerator.MoveNext();
             }
             else if (result.Value == PassThruError.ExceededLimit)
@@ -188,7 +191,7 @@ internal class EcuDetector
             }
         }
 
-        return true;
+        return anyInstalled;
     }
 
     private void ClearEcuDetectionFilters()
