@@ -934,8 +934,8 @@ internal class J2534ObdiiDevice
 			}
 		}
 
-		// Because of the "||", an active UDS protocol takes this branch even when the UdsOnCan
-		// flag is not set.
+		// An active UDS protocol takes this branch even when the UdsOnCan flag is not set. With the
+		// flag set, other protocols try it too (ISO 15765 reads DID F190; the others give null).
 		if ((vinAcquisitionMethods.HasFlag(VinAcquisitionMethods.WwhObd) && IsWwhObdProtocol) || (vinAcquisitionMethods.HasFlag(VinAcquisitionMethods.UdsOnCan) || IsUdsProtocol))
 		{
 			var usesWwhObd = IsWwhObdProtocol;
@@ -944,8 +944,8 @@ internal class J2534ObdiiDevice
 			//Only try to get the VIN with WWH-OBD or UDS if we didn't succeed using the previous method(s).
 			if (!vinAcquired)
 			{
-				// _protocol can be null here if the earlier reconnect failed, which would throw.
-				var vinResult = _protocol.AcquireVin();
+				// _protocol can be null here if the earlier reconnect failed.
+				var vinResult = _protocol?.AcquireVin();
 
 				if (vinResult != null)
 				{
@@ -967,7 +967,7 @@ internal class J2534ObdiiDevice
 			//Only try to get the VIN if we didn't succeed using the previous method(s).
 			if (!vinAcquired)
 			{
-				var udsPinResult = _protocol.AcquireValvivelPinViaUds();
+				var udsPinResult = _protocol?.AcquireValvivelPinViaUds();
 
 				if (udsPinResult != null)
 				{
@@ -989,7 +989,7 @@ internal class J2534ObdiiDevice
 			//Only try to get the VIN if we didn't succeed using the previous method(s).
 			if (!vinAcquired)
 			{
-				var kwpPinResult = _protocol.AcquireValvivelPinViaKwp2000();
+				var kwpPinResult = _protocol?.AcquireValvivelPinViaKwp2000();
 
 				if (kwpPinResult != null)
 				{
