@@ -88,6 +88,15 @@ namespace Velbebex.Automotive.Tests
         }
 
         [Fact]
+        public void CrossingPointCalculatorFindsTheEdgesOfASignalAroundZero()
+        {
+            // -2 V / +2 V square wave: the threshold is the midpoint, 0 V.
+            var data = Enumerable.Range(0, 300).Select(i => (i / 50) % 2 == 0 ? 2f : -2f).ToArray();
+
+            Assert.Equal(new[] { 50, 100, 150, 200, 250 }, new CrossingPointCalculator(data).CrossingPointsAbsolute());
+        }
+
+        [Fact]
         public void FftUnitFindsTheSineAtItsFrequencyAsRms()
         {
             // 100 Hz, amplitude 1, sampled at 1024 Hz: exactly 100 cycles in 1024 samples.

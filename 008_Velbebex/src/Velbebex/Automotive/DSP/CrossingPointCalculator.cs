@@ -88,9 +88,8 @@ namespace Velbebex.Automotive.DSP
 			float yMax;
 			SimpleIoC.Current.Resolve<ILevels>().MinMax(yData, out yMin, out yMax);
 			float yStd = SimpleIoC.Current.Resolve<IMaths>().StandardDeviation(yData);
-			// This is half the peak-to-peak span, not the midpoint between min and max. The two
-			// are equal only when yMin is 0.
-			yOffset = (yMax - yMin) / 2.0f;
+			// This is the midpoint between min and max.
+			yOffset = (yMax + yMin) / 2.0f;
 			// The hysteresis is a fifth of the standard deviation. For example, a standard
 			// deviation of 1.0 gives a band of ±0.2.
 			yApertureSize = yStd / 5.0f;
