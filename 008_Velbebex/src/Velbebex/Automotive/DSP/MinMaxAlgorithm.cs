@@ -14,8 +14,8 @@ namespace Velbebex.Automotive.DSP
       short max = 0;
       for (int n = 0; n < outLen; n++)
       {
-        // Each window starts at n * step and does not add start.
-        SimpleIoC.Current.Resolve<ILevels>().MinMax((n) * step, step, data, ref min, ref max);
+        // Each window starts at start + n * step.
+        SimpleIoC.Current.Resolve<ILevels>().MinMax(start + (n) * step, step, data, ref min, ref max);
         minMaxPairs[2 * n] = max;
         minMaxPairs[2 * n + 1] = min;
       }
