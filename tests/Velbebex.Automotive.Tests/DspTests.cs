@@ -3,6 +3,7 @@ using System.Linq;
 using BrivaVik.Signals;
 using BrivaVik.Units;
 using Velbebex.Automotive.DSP;
+using Velbebex.Automotive.DSP.Resample;
 using Velbebex.Automotive.DSP.Spectrum;
 using Xunit;
 using FrequencyMeasurement = Velbebex.Automotive.Signal_Measurements.Frequency;
@@ -94,6 +95,12 @@ namespace Velbebex.Automotive.Tests
             var data = Enumerable.Range(0, 300).Select(i => (i / 50) % 2 == 0 ? 2f : -2f).ToArray();
 
             Assert.Equal(new[] { 50, 100, 150, 200, 250 }, new CrossingPointCalculator(data).CrossingPointsAbsolute());
+        }
+
+        [Fact]
+        public void LinearResampleKeepsTheEndSamplesWhenUpsampling()
+        {
+            Assert.Equal(new float[] { 0, 0.5f, 1, 1.5f, 2, 2.5f, 3, 3 }, LinearResample.Resample(new float[] { 0, 1, 2, 3 }, 8));
         }
 
         [Fact]

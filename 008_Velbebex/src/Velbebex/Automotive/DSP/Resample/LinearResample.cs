@@ -22,16 +22,16 @@ namespace Velbebex.Automotive.DSP.Resample
                 int pt2 = pt1 + 1;
 
                 // When upsampling, the last positions can map to pt2 == signal.Length. Those
-                // positions are skipped and stay 0 until the edge copies.
-                if (pt1 < signal.Length && pt2 < signal.Length)
+                // positions use the last input sample as their second point.
+                if (pt1 < signal.Length)
                 {
-                    resample[i] = InterpolatePoint(signal[pt1], signal[pt1 + 1], mu);
+                    resample[i] = InterpolatePoint(signal[pt1], signal[Math.Min(pt2, signal.Length - 1)], mu);
                 }
             }
-            // Both ends repeat their neighbour, so the first and last input samples are not kept
+            // Both ends take the first and last input samples, so they are kept
             // as they are.
-            resample[resample.Length - 1] = resample[resample.Length - 2];
-            resample[0] = resample[1];
+            resample[resample.Length - 1] = signal[signal.Length - 1];
+            resample[0] = signal[0];
 
             return resample;
         }
