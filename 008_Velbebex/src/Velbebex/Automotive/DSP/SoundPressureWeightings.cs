@@ -15,10 +15,13 @@ namespace Velbebex.Automotive.DSP
         private float[] ks0 = null;
         private float[] ks1 = null;
         private float[] ks2 = null;
+        private double ks0Scale;
+        private double ks1Scale;
+        private double ks2Scale;
 
         /// <summary>
-        /// Weights a single value, not a spectrum. The weighting is taken at index 0, so the
-        /// frequency term is 0 * scaleX whatever scaleX is.
+        /// Weights a single value, not a spectrum. The weighting is taken at index 1, so the
+        /// frequency term is 1 * scaleX, that is scaleX.
         /// </summary>
         public static double ApplyWeighting(double valueInVolts, double scaleX, SPLWeighting splWeighting)
         {
@@ -28,13 +31,13 @@ namespace Velbebex.Automotive.DSP
             switch (splWeighting)
             {
                 case SPLWeighting.DbA:
-                    dbWeighted = dbNonWeighted + WeightingA(0, scaleX);
+                    dbWeighted = dbNonWeighted + WeightingA(1, scaleX);
                     break;
                 case SPLWeighting.DbB:
-                    dbWeighted = dbNonWeighted + WeightingB(0, scaleX);
+                    dbWeighted = dbNonWeighted + WeightingB(1, scaleX);
                     break;
                 case SPLWeighting.DbC:
-                    dbWeighted = dbNonWeighted + WeightingC(0, scaleX);
+                    dbWeighted = dbNonWeighted + WeightingC(1, scaleX);
                     break;
                 default:
                     // Do nothing for SoundPressureWeighting.DbF and for None.
@@ -114,15 +117,16 @@ namespace Velbebex.Automotive.DSP
         }
 
         /// <summary>
-        /// The table is rebuilt only when it is missing or shorter than length. A longer table is
-        /// returned as is, and it is not rebuilt when frequencyScaleX changes.
+        /// The table is rebuilt only when it is missing, shorter than length, or built for another
+        /// frequencyScaleX. A longer table for the same frequencyScaleX is returned as is.
         /// </summary>
         private float[] GetWeightingA(int length, double frequencyScaleX)
         {
             // Generate a frequency weighting
-            if (ks0 == null || ks0.Length < length)
+            if (ks0 == null || ks0.Length < length || ks0Scale != frequencyScaleX)
             {
                 ks0 = new float[length];
+                ks0Scale = frequencyScaleX;
                 for (int i = 0; i < length; i++)
                 {
                     ks0[i] = WeightingA(i, frequencyScaleX);
@@ -134,9 +138,10 @@ namespace Velbebex.Automotive.DSP
         private float[] GetWeightingB(int length, double frequencyScaleX)
         {
             // Generate a frequency weighting
-            if (ks1 == null || ks1.Length < length)
+            if (ks1 == null || ks1.Length < length || ks1Scale != frequencyScaleX)
             {
                 ks1 = new float[length];
+                ks1Scale = frequencyScaleX;
                 for (int i = 0; i < length; i++)
                 {
                     ks1[i] = WeightingB(i, frequencyScaleX);
@@ -148,9 +153,10 @@ namespace Velbebex.Automotive.DSP
         private float[] GetWeightingC(int length, double frequencyScaleX)
         {
             // Generate a frequency weigthing
-            if (ks2 == null || ks2.Length < length)
+            if (ks2 == null || ks2.Length < length || ks2Scale != frequencyScaleX)
             {
                 ks2 = new float[length];
+                ks2Scale = frequencyScaleX;
                 for (int i = 0; i < length; i++)
                 {
                     ks2[i] = WeightingC(i, frequencyScaleX);
