@@ -43,7 +43,7 @@ namespace Velbebex.Automotive.DSP
                     // ConvertX can land at or past the last bin near the upper edge, so that case
                     // reads as 0 instead of indexing out of range.
                     float mag = (sampleIndex >= spectrum.Length ? 0 : spectrum.Data[sampleIndex]);
-                    spike = new FrequencySpikeEx(index, (float)frequency, mag);
+                    spike = new FrequencySpikeEx(sampleIndex, (float)frequency, mag);
                 }
                 else
                 {
