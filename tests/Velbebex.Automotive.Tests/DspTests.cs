@@ -104,6 +104,19 @@ namespace Velbebex.Automotive.Tests
         }
 
         [Fact]
+        public void MinMaxOfASpanStartingAfterTheFirstSample()
+        {
+            float[] data = { 2, 4, 4, 4, 5, 5, 7, 9 };
+
+            // Indices 2 to 4: 4, 4, 5.
+            StatsClass.MinMax(data, out float min, out float max, 2, 5);
+            Assert.Equal(4f, min);
+            Assert.Equal(5f, max);
+            // Windows of two from index 4: (5, 5) and (7, 9), each as max then min.
+            Assert.Equal(new short[] { 5, 5, 9, 7 }, MinMaxAlgorithm.MinMaxData(data.Select(v => (short)v).ToArray(), 4, 8, 2));
+        }
+
+        [Fact]
         public void FftUnitFindsTheSineAtItsFrequencyAsRms()
         {
             // 100 Hz, amplitude 1, sampled at 1024 Hz: exactly 100 cycles in 1024 samples.

@@ -113,9 +113,8 @@ namespace Velbebex.Automotive.DSP
         /// <param name="end">The point from which to start and end the calculation</param>
         public static void MinMax(float[] data, out float min, out float max, int start, int end)
         {
-            // Unlike the other overloads, end is passed straight through as the count argument,
-            // not as end - start.
-            Velbebex.SimpleIoC.Current.Resolve<ILevels>().MinMax(start, end, data, out min, out max);
+            // Like the other overloads, the count argument passed on is end - start.
+            Velbebex.SimpleIoC.Current.Resolve<ILevels>().MinMax(start, end - start, data, out min, out max);
         }
 
         /// <summary>
