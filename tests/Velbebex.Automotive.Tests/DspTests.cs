@@ -117,6 +117,16 @@ namespace Velbebex.Automotive.Tests
         }
 
         [Fact]
+        public void VectorScaledByANegativeNumberPointsTheOtherWay()
+        {
+            var scaled = Vector.CartesianVector(2, 0) * -1.5;
+
+            Assert.Equal(3.0, scaled.Magnitude, 9);
+            Assert.Equal(-3.0, scaled.X, 9);
+            Assert.Equal(-1.0, scaled.Normalize().X, 9);
+        }
+
+        [Fact]
         public void FftUnitFindsTheSineAtItsFrequencyAsRms()
         {
             // 100 Hz, amplitude 1, sampled at 1024 Hz: exactly 100 cycles in 1024 samples.

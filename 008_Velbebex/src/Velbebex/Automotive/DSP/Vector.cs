@@ -102,6 +102,11 @@ namespace Velbebex.Automotive.DSP
         /// <returns>A new instance of the Vector class.</returns>
         public static Vector operator *(Vector vector, double scaler)
         {
+            if (scaler < 0)
+            {
+                return PolarVector(vector.Phase + Math.PI, vector.Magnitude * -scaler);
+            }
+
             return PolarVector(vector.Phase, vector.Magnitude * scaler);
         }
 
