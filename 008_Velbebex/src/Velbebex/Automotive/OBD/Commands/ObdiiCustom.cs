@@ -390,7 +390,7 @@ namespace Velbebex.Automotive.OBD.Commands
                                 else
                                 {
                                     // Throws FormatException for text other than "True" or
-                                    // "False"; only ExpressionCompileException is caught below.
+                                    // "False", which is caught below.
                                     var visibleTime = Convert.ToBoolean(isVisible);
                                     pid = new ObdiiCustom((byte)pidParsed, formula, shortDescription, shortUnits, visibleTime);
                                 }
@@ -400,6 +400,11 @@ namespace Velbebex.Automotive.OBD.Commands
                                 pid = null;
                                 nodeErrorDetails.Type = ObdiiCustomXmlErrorType.InvalidFormula;
                                 //there was probably an invalid character in the formula
+                            }
+                            catch (FormatException)
+                            {
+                                pid = null;
+                                nodeErrorDetails.Type = ObdiiCustomXmlErrorType.MissingData;
                             }
                         }
                         else
@@ -465,7 +470,7 @@ namespace Velbebex.Automotive.OBD.Commands
                 {
                     // Context.Variables.Count stops binding at the declared variables, so extra
                     // response bytes are ignored.
-                    for (var index = 2; index < response.Length && index < Context.Variables.Count; index++)
+                    for (var index = 2; index < response.Length && index - NumNonResponseDataBytes < Context.Variables.Count; index++)
                     {
                         var formulaVariableName = ((char)('a' + (index - 2))).ToString();
                         Context.Variables[formulaVariableName] = (int)response[index];
