@@ -243,7 +243,7 @@ namespace Velbebex.Automotive.OBD
 		{
 			// Where graph is ObdiiCustom, need to update the Active ObdiiCommandList 
 
-			lock (_activeCommandList)
+			lock (_activeCommandListLock)
 			{
 				var index = _activeCommandList.FindIndex(a => a.Equals(pid));
 
