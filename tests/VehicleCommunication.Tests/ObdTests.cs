@@ -103,6 +103,21 @@ namespace VehicleCommunication.Tests
         }
 
         [Fact]
+        public void Elm327_ReadsTheBatteryVoltageAndKeepsThePortAfterNoData()
+        {
+            using (var device = ElmDevice.ConnectToVehicleCommunicationInterface(new VciAndProtocol(DetectElm(), "Automatically detected"), () => false))
+            {
+                // The adapter answers "12.6V".
+                device.CheckVehicleBattery();
+                Assert.ThrowsAny<Exception>(() => device.SendPidRequest(new ObdiiCustom(0x05, "A-40", "Coolant (custom)", "°C")));
+
+                var speed = new ObdiiCustom(0x0D, "A", "Speed (custom)", "km/h");
+                speed.InterpretRawResponseData(device.SendPidRequest(speed));
+                Assert.Equal(SimulatedVehicle.SpeedKph, speed.Result);
+            }
+        }
+
+        [Fact]
         public void J2534_WithoutObdVinCapture_TakesTheVinFromUdsDidF190()
         {
             var listener = new HandlerListener();

@@ -630,10 +630,12 @@ namespace Velbebex.Automotive.OBD.ELM327
                     int bytesRead = 0;
                     do
                     {
-                        // Reads only the bytes already waiting. The buffer is fixed at 256 bytes,
-                        // so a longer reply would make Read throw, and that exception is then
-                        // handled in the catch below.
-                        bytesRead += this.serialPort.Read(bResponse, bytesRead, this.serialPort.BytesToRead);
+                        // Reads only the bytes already waiting. The buffer starts at 256 bytes
+                        // and grows when a longer reply arrives.
+                        int bytesWaiting = this.serialPort.BytesToRead;
+                        if (bytesRead + bytesWaiting > bResponse.Length)
+                            Array.Resize(ref bResponse, Math.Max(bResponse.Length * 2, bytesRead + bytesWaiting));
+                        bytesRead += this.serialPort.Read(bResponse, bytesRead, bytesWaiting);
                         // Checked after every read, so cancelling stops the wait within one poll
                         // and gives null.
                         if (cancellationToken.IsCancellationRequested)
@@ -660,12 +662,12 @@ namespace Velbebex.Automotive.OBD.ELM327
                 catch (Exception ex)
                 {
                     VciCommunicationHandler.TraceException("Error in port write/read", ex);
-                    // Any exception here, including NoDataException, closes the port. After that,
+                    // Any exception here other than NoDataException closes the port. After that,
                     // later requests throw CommunicationInterfaceException until the device is
                     // reconnected.
-                    DisposeOfSerialPort();
                     if (ex is NoDataException)
                         throw;
+                    DisposeOfSerialPort();
                 }
 
                 return null;
