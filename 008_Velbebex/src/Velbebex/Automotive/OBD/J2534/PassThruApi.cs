@@ -82,6 +82,7 @@ namespace Velbebex.Automotive.OBD.J2534
             if (_hModule != IntPtr.Zero) {
                 FreeLibrary(_hModule);
                 _hModule = IntPtr.Zero;
+                _types.Clear();
             }
 
             // With an absolute path, this flag makes Windows search the library's own folder for
