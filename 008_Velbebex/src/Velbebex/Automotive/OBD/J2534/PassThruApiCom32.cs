@@ -241,7 +241,7 @@ namespace Velbebex.Automotive.OBD.J2534 {
       var error = (PassThruError)_comType.InvokeMember("Ioctl", BindingFlags, null, _comObject, p, new[] { modifiers }, null, null);
 
       var result = (byte[])p[3];
-      Array.Copy(result, output, result.Length);
+      Array.Copy(result, output, Math.Min(result.Length, output.Length));
       return error;
     }
 
@@ -287,14 +287,14 @@ namespace Velbebex.Automotive.OBD.J2534 {
 
       var ret = (PassThruError)_comType.InvokeMember("IoctlMsg", BindingFlags, null, _comObject, p, new[] { mods }, null, null);
 
-      input = PassThruMessage.FromXml(inputString);
-      output = PassThruMessage.FromXml(outputString);
+      input = PassThruMessage.FromXml((string)p[2]);
+      output = PassThruMessage.FromXml((string)p[3]);
       return ret;
     }
 
     /// <summary>
     /// Both SConfig arrays are serialized to XML. After the call they are refilled from the string
-    /// arrays as sent, which keeps their lengths.
+    /// arrays the bridge returns, up to their own lengths.
     /// </summary>
     PassThruError IoctlSConfig(uint channelId, IoCtlId ioctlId, SConfig[] input, SConfig[] output) {
       var inputStrings = input.Select(m => m.ToXml()).ToArray();
@@ -305,8 +305,10 @@ namespace Velbebex.Automotive.OBD.J2534 {
 
       var ret = (PassThruError)_comType.InvokeMember("IoctlSCfg", BindingFlags, null, _comObject, p, new[] { mods }, null, null);
 
-      Array.Copy(inputStrings.Select(SConfig.FromXml).ToArray(), input, inputStrings.Length);
-      Array.Copy(outputStrings.Select(SConfig.FromXml).ToArray(), output, outputStrings.Length);
+      var inputResult = (string[])p[2];
+      var outputResult = (string[])p[3];
+      Array.Copy(inputResult.Select(SConfig.FromXml).ToArray(), input, Math.Min(inputResult.Length, input.Length));
+      Array.Copy(outputResult.Select(SConfig.FromXml).ToArray(), output, Math.Min(outputResult.Length, output.Length));
 
       return ret;
     }
