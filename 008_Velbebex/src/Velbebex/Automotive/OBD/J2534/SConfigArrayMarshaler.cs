@@ -50,7 +50,7 @@ namespace Velbebex.Automotive.OBD.J2534
             {
                 // Each element lies at base address plus index times the struct size, e.g. element
                 // 2 of an 8-byte struct is at +16.
-                Marshal.PtrToStructure(new IntPtr(data[1] + (p_index * Marshal.SizeOf(typeof(SConfig)))), result[p_index]);
+                result[p_index] = (SConfig)Marshal.PtrToStructure(new IntPtr(data[1] + (p_index * Marshal.SizeOf(typeof(SConfig)))), typeof(SConfig));
             }
 
             return result;
