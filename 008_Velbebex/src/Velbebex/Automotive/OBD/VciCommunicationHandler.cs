@@ -41,6 +41,7 @@ namespace Velbebex.Automotive.OBD
         private readonly object _activeObdiiCommandsLock = new object();
         private readonly object _obdiiLibraryLock = new object();
         private readonly object _j1939MessageLock = new object();
+        private readonly object _computationStateLock = new object();
 
         private readonly ManualResetEvent _wizardCompleteEvent = new ManualResetEvent(false);
         private readonly ManualResetEvent _garraRioOpenEvent = new ManualResetEvent(false);
@@ -166,10 +167,22 @@ namespace Velbebex.Automotive.OBD
             get { return _computationState; }
             set
             {
-                if (_computationState != value)
+                bool stateChanged;
+                lock (_computationStateLock)
                 {
+                    // While a unit update is pending, a new state is kept as the state to resume
+                    // into, so the pending update is not lost.
+                    if (_computationState == VciStateMachineState.UpdateRoadSpeedUnits && value != VciStateMachineState.UpdateRoadSpeedUnits)
+                    {
+                        _resumeComputationStateMachineState = value;
+                        return;
+                    }
+                    stateChanged = _computationState != value;
                     _computationState = value;
-                    RaiseVciStateMachineStateListenerEvents(_computationState);
+                }
+                if (stateChanged)
+                {
+                    RaiseVciStateMachineStateListenerEvents(value);
                 }
             }
         }
@@ -386,16 +399,25 @@ namespace Velbebex.Automotive.OBD
             // before the loop applies the first one would otherwise save UpdateRoadSpeedUnits as
             // its own resume state. That would trip the exception in
             // ExecuteStateMachineEventToUpdateRoadSpeedUnits.
-            if (_computationState != VciStateMachineState.UpdateRoadSpeedUnits)
+            bool stateChanged;
+            lock (_computationStateLock)
             {
-                _resumeComputationStateMachineState = _computationState;
+                stateChanged = _computationState != VciStateMachineState.UpdateRoadSpeedUnits;
+                if (stateChanged)
+                {
+                    _resumeComputationStateMachineState = _computationState;
+                }
+                // The loop thread reads this later, so a clone is kept. The caller's instance may
+                // change after the call.
+                _updatedRoadSpeedUnits = (UnitBase)unitBase.Clone();
+                // Setting this state only flags the update. The loop thread applies it at the start of
+                // its next pass and then restores the saved state.
+                _computationState = VciStateMachineState.UpdateRoadSpeedUnits;
             }
-            // The loop thread reads this later, so a clone is kept. The caller's instance may
-            // change after the call.
-            _updatedRoadSpeedUnits = (UnitBase)unitBase.Clone();
-            // Setting this state only flags the update. The loop thread applies it at the start of
-            // its next pass and then restores the saved state.
-            ComputationState = VciStateMachineState.UpdateRoadSpeedUnits;
+            if (stateChanged)
+            {
+                RaiseVciStateMachineStateListenerEvents(VciStateMachineState.UpdateRoadSpeedUnits);
+            }
         }
 
         public void ResetVisibility()
@@ -1157,18 +1179,34 @@ namespace Velbebex.Automotive.OBD
             {
                 // Both the loop's working list and the stored active list are updated, so the
                 // units survive a later swap of the active list.
-                obdiiCommands.SetRoadSpeedUnitsForAllCommandObjects(_updatedRoadSpeedUnits);
+                UnitBase units;
+                lock (_computationStateLock)
+                {
+                    units = _updatedRoadSpeedUnits;
+                }
+                obdiiCommands.SetRoadSpeedUnitsForAllCommandObjects(units);
                 lock (_activeObdiiCommandsLock)
                 {
-                    _customObdiiStoringClass.SetRoadSpeedUnitsForAllCommandObjects(_updatedRoadSpeedUnits);
+                    _customObdiiStoringClass.SetRoadSpeedUnitsForAllCommandObjects(units);
                 }
-                // This guards against resuming into the update state itself, which would repeat
-                // the update on every pass.
-                if (_resumeComputationStateMachineState == _computationState)
+                VciStateMachineState resumeState;
+                lock (_computationStateLock)
                 {
-                    throw new Exception("OBD Decoder resume state was set incorrectly.");
+                    // A newer unit change arrived meanwhile; it is applied on the next pass.
+                    if (!ReferenceEquals(units, _updatedRoadSpeedUnits))
+                    {
+                        return;
+                    }
+                    // This guards against resuming into the update state itself, which would repeat
+                    // the update on every pass.
+                    if (_resumeComputationStateMachineState == _computationState)
+                    {
+                        throw new Exception("OBD Decoder resume state was set incorrectly.");
+                    }
+                    resumeState = _resumeComputationStateMachineState;
+                    _computationState = resumeState;
                 }
-                ComputationState = _resumeComputationStateMachineState;
+                RaiseVciStateMachineStateListenerEvents(resumeState);
             }
         }
 
