@@ -518,6 +518,18 @@ namespace Velbebex.Automotive.VehicleTypeDefinitions.UnifiedDiagnosticServices
 			if (value is UInt64 valueAsUInt64)
 				return (Int64) valueAsUInt64;
 
+			if (value is Int16 valueAsInt16)
+				return valueAsInt16;
+
+			if (value is UInt16 valueAsUInt16)
+				return valueAsUInt16;
+
+			if (value is Byte valueAsUInt8)
+				return valueAsUInt8;
+
+			if (value is SByte valueAsInt8)
+				return valueAsInt8;
+
 			return 0;
 		}
 
