@@ -564,9 +564,13 @@ namespace Velbebex.Automotive.VehicleTypeDefinitions.UnifiedDiagnosticServices
             int upperLimitIndex;
             if (SizeInBytes != null)
             {
-                // With offset 2 and size 4, bytes 2..5 are read. Indexes are not checked against
-                // the response length here.
+                // With offset 2 and size 4, bytes 2..5 are read. A response too short for that
+                // range yields an error result.
                 upperLimitIndex = StartByteOffset + SizeInBytes.Value - 1;
+                if (upperLimitIndex >= responseData.Length)
+                {
+                    return new EvaluatedDidResponse(0.0D, DidEvaluationError.SizeOfReceivedResponseDataInsufficient, this);
+                }
             }
             else
             {
