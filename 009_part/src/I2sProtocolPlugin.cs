@@ -7,7 +7,7 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
 {
     public override string Protocol { get { return "I2S"; } }
     public override IProtocolBaudRate BaudRate { get { return new ProtocolBaudRate(1, float.NaN, false); } }
-    public override IProtocolBusBitOrder BusBitOrder { get { return new ProtocolBusBitOrder(SerialBitOrder.LeastSignificantBitFirst, "SerialDecoding.Tag_BusBitOrder"); } }
+    public override IProtocolBusBitOrder BusBitOrder { get { return new ProtocolBusBitOrder(SerialBitOrder.MSB, "SerialDecoding.Tag_BusBitOrder"); } }
     public override IProtocolBitEncoding BitEncoding { get { return new ProtocolBitEncoding(SerialBitEncoding.HighIsOne); } }
     public override IProtocolBitEncodingTransformation BitTransformations { get { return null; } }
     public override IProtocolInvertPacketSettings InvertPacketBits { get { return new ProtocolInvertPacketSettings(false, ""); } }

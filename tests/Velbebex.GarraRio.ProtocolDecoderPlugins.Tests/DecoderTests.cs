@@ -214,6 +214,23 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal(new[] { "0x1234", "0xABCD", "0x0F0F", "0x2222" }, packets.Take(4).Select(p => p.Values["Data"]));
         }
 
+        [Fact]
+        public void I2s_DecodesMostSignificantBitFirstByDefault()
+        {
+            int[] words = { 0x1111, 0x1234, 0xABCD, 0x0F0F };
+            string data = string.Concat(words.Select(w => Wave.Bits(w, 16)));
+            var wave = new Wave(1e-6);
+            for (int j = 0; j < data.Length; j++)
+            {
+                double ws = ((j + 1) / 16 % 2 == 1) ? 3.3 : 0, d = data[j] == '1' ? 3.3 : 0;
+                wave.Hold(2, d, 0, ws).Hold(2, d, 3.3, ws);
+            }
+
+            var packets = wave.Decode(new I2sProtocolPlugin());
+
+            Assert.Equal(new[] { "0x1234", "0xABCD" }, packets.Take(2).Select(p => p.Values["Data"]));
+        }
+
         // ---------- USB ----------
 
         static string UsbPacket(int pid, string payload)
