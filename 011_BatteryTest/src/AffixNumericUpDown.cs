@@ -43,6 +43,7 @@ internal class AffixNumericUpDown : NumericUpDown
     /// </summary>
     protected override void ValidateEditText()
     {
+        RemoveAffixes();
         ParseEditText();
         UpdateEditText();
     }
@@ -52,11 +53,30 @@ internal class AffixNumericUpDown : NumericUpDown
 
         if (this.UserEdit)
         {
+            RemoveAffixes();
             ParseEditText();
         }
 
         // ChangingText stops the new text from being treated as a user edit.
         this.ChangingText = true;
         this.Text = String.Format("{0}{1}{2}", Prefix, Value, Suffix);
+    }
+
+    private void RemoveAffixes()
+    {
+        string text = this.Text ?? String.Empty;
+        if (!String.IsNullOrEmpty(Prefix) && text.StartsWith(Prefix, StringComparison.Ordinal))
+        {
+            text = text.Substring(Prefix.Length);
+        }
+        if (!String.IsNullOrEmpty(Suffix) && text.EndsWith(Suffix, StringComparison.Ordinal))
+        {
+            text = text.Substring(0, text.Length - Suffix.Length);
+        }
+        if (text != this.Text)
+        {
+            this.ChangingText = true;
+            this.Text = text;
+        }
     }
 }
