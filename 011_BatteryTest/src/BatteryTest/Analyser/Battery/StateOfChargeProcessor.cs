@@ -108,12 +108,12 @@ namespace BatteryTest.Analyser.Battery
         private static double createLinearSOCTable(VoltageStateOfCharge[] table, double batteryVoltage)
         {
             if (batteryVoltage < table[0].Voltage)
-                return (int)table[0].StateOfCharge;
+                return table[0].StateOfCharge;
 
             for (int i = 1; i < table.Length; i++)
             {
                 if (batteryVoltage == table[i].Voltage)
-                    return (int)table[i].StateOfCharge;
+                    return table[i].StateOfCharge;
 
                 if (batteryVoltage < table[i].Voltage)
                 {
@@ -124,7 +124,7 @@ namespace BatteryTest.Analyser.Battery
                 }
             }
 
-            return (int)table[table.Length - 1].StateOfCharge;
+            return table[table.Length - 1].StateOfCharge;
         }
 
         private static VoltageStateOfCharge[] createTemeratureAjustedTable(Battery battery, double temperature)
