@@ -42,6 +42,7 @@ namespace BatteryTest.Analyser.Battery
         public void Run(BatteryTestAnalyser analyzer)
 		{
 			// Needs both resting and lowest voltage, so both must run before this step.
+			Error = true;
 			if (analyzer.InitialVoltage.Error || analyzer.LowestVoltage.Error)
 				return;
 
