@@ -57,6 +57,41 @@ namespace BatteryTest.Tests
 		}
 
 		[Fact]
+		public void ChargingStepsGiveNoResultWhenTheCaptureEndsAtTheCrank()
+		{
+			// The capture stops 5 ms after the crank ends and the voltage reaches the charging level:
+			// too little is left to measure charging, so the steps report an error, not a grade.
+			var analyser = new BatteryTestAnalyser { Args = Crank.Args() };
+			var signal = new SignalF(Enumerable.Repeat(14.2f, 6000).ToArray()) { ScaleX = Crank.SampleInterval };
+			analyser.Signals.BatteryVoltage = signal;
+			analyser.Signals.BatteryVoltageLP = signal;
+			analyser.Signals.BatteryCurrentLLP = new SignalF(new float[6000]) { ScaleX = Crank.SampleInterval };
+			analyser.CrankingTimes.Stop = new Time(5.995);
+			analyser.CrossingPoints.FullyCharging = new Time(5.995);
+
+			analyser.ChargingVoltage.Run(analyser);
+			analyser.ChargingCurrent.Run(analyser);
+			analyser.ChargingRipple.Run(analyser);
+
+			Assert.True(analyser.ChargingVoltage.Error);
+			Assert.True(analyser.ChargingCurrent.Error);
+			Assert.True(analyser.ChargingRipple.Error);
+		}
+
+		[Fact]
+		public void ChargingCurrentWithoutAChargingCrossingGivesNoResult()
+		{
+			// The voltage never rose through the charging level after the crank (the engine did not start).
+			var analyser = new BatteryTestAnalyser { Args = Crank.Args() };
+			analyser.Signals.BatteryCurrentLLP = new SignalF(new float[6000]) { ScaleX = Crank.SampleInterval };
+			analyser.CrankingTimes.Stop = new Time(3);
+
+			analyser.ChargingCurrent.Run(analyser);
+
+			Assert.True(analyser.ChargingCurrent.Error);
+		}
+
+		[Fact]
 		public void TooShortCaptureStopsWithNotEnoughData()
 		{
 			BatteryTestAnalyser result = Analyse(Crank.Args(seconds: 4));

@@ -74,9 +74,10 @@ namespace BatteryTest.Analyser.Charging
 
         public void Run(BatteryTestAnalyser analyzer)
         {
-            // The window starts at the FullyCharging crossing, which this check does not test for
+            // The window starts at the FullyCharging crossing, which this check also tests for
             // null.
-            if (analyzer.Signals.BatteryCurrentLLP == null || analyzer.CrankingTimes.Stop == null)
+            if (analyzer.Signals.BatteryCurrentLLP == null || analyzer.CrankingTimes.Stop == null ||
+                analyzer.CrossingPoints.FullyCharging == null)
             {
                 return;
             }
