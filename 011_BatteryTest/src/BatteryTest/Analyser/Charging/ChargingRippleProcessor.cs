@@ -88,9 +88,13 @@ namespace BatteryTest.Analyser.Charging
             SignalF signal = new SignalF(analyzer.Signals.BatteryVoltage, chargingWindow.Low,
                 chargingWindow.High);
             signal.Subtract(new SignalF(analyzer.Signals.BatteryVoltageLP, chargingWindow.Low, chargingWindow.High));
-            // A 1 s window gives 100 slices; a window under 10 ms gives zero slices, and the
-            // divide below then gives NaN.
+            // A 1 s window gives 100 slices; a window under 10 ms gives zero slices, and no
+            // result is produced.
             RangeD[] ranges = new RangeD[(int)(chargingWindow.Length / 0.01)];
+            if (ranges.Length == 0)
+            {
+                return;
+            }
             double sum = 0;
             for (int jj = 0; jj < ranges.Length; ++jj)
             {
