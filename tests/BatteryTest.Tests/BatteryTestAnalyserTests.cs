@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading;
 using BatteryTest.Analyser;
 using BatteryTest.Interfaces;
+using BrivaVik.Signals;
+using BrivaVik.Units;
 using Xunit;
 
 namespace BatteryTest.Tests

@@ -96,6 +96,10 @@ namespace BatteryTest.Analyser.Charging
                 (int)
                     Math.Floor((analyzer.Signals.BatteryCurrentLLP.Length - dataPoint)/
                                10.0);
+            if (numSamplesPerSegment < 1)
+            {
+                return;
+            }
             List<double> segmentAverages = new List<double>(10);
             // Boundaries hold eleven times: the start plus the end of each segment.
             List<double> segmentBoundaries =
@@ -111,8 +115,7 @@ namespace BatteryTest.Analyser.Charging
                 {
                     sum += analyzer.Signals.BatteryCurrentLLP.Data[dataPoint++];
                 }
-                // If fewer than ten samples remain, numSamplesPerSegment is 0 and each average is
-                // 0/0, which is NaN.
+                // Each segment holds at least one sample here, so the average is always defined.
                 segmentAverages.Add(sum/numSamplesPerSegment);
                 segmentBoundaries.Add(analyzer.Signals.BatteryCurrentLLP.ConvertX(dataPoint));
             }

@@ -91,6 +91,10 @@ namespace BatteryTest.Analyser.Charging
             // samples are dropped.
             int numSamplesPerRange =
                 (int)Math.Floor((analyzer.Signals.BatteryVoltageLP.Length - dataPoint) / 10.0);
+            if (numSamplesPerRange < 1)
+            {
+                return;
+            }
             List<double> averageVoltages = new List<double>(10);
 
             for (int segment = 0; segment < 10; ++segment)
@@ -101,7 +105,7 @@ namespace BatteryTest.Analyser.Charging
                     sum += analyzer.Signals.BatteryVoltageLP.Data[dataPoint++];
                 }
 
-                // With fewer than ten samples left, every average is 0/0, which is NaN.
+                // Each segment holds at least one sample here, so the average is always defined.
                 averageVoltages.Add(sum/numSamplesPerRange);
             }
 
