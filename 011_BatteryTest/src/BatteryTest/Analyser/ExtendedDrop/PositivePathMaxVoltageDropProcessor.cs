@@ -26,11 +26,11 @@ namespace BatteryTest.Analyser.ExtendedDrop
         #region Constructors
 
         /// <summary>
-        /// Unlike the other steps, Error is not set here, so it starts as the bool default, false,
-        /// before Run.
+        /// Like the other steps, Error starts as true and is cleared only when Run completes.
         /// </summary>
         public PositivePathMaxVoltageDropProcessor()
         {
+            Error = true;
         }
 
         #endregion
