@@ -145,9 +145,8 @@ class BatteryTestPrintDocument : MelnoZaPrintDocument
 
 
 
-            // The last channel is not copied, and channels 2 to 5 are used below, so the source
-            // view needs at least six channels.
-            for (int i = 0; i < splotch.ChannelCount - 1; i++)
+            // Channels 2 to 5 are used below, so the source view needs at least six channels.
+            for (int i = 0; i < splotch.ChannelCount; i++)
             {
                 splotch.Channel[i].Pen = svc[i].Pen;
                 splotch.Channel[i].Visible = svc[i].Visible;
@@ -176,7 +175,7 @@ class BatteryTestPrintDocument : MelnoZaPrintDocument
 
             for (int j = 0; j < this.signalView.AxesY.Count - 1; j++)
             {
-                // As with the channels, the last Y axis of the source view is not copied.
+                // The last Y axis of the source view is not copied.
                 splotch.AxesY.Add(this.signalView.AxesY[j].Visible, this.signalView.AxesY[j].Position, this.signalView.AxesY[j].Font, this.signalView.AxesY[j].Color, this.signalView.AxesY[j].TextAlign);
                 splotch.AxesY[j].RangeY.High = this.signalView.AxesY[j].RangeY.High;
                 splotch.AxesY[j].RangeY.Low = this.signalView.AxesY[j].RangeY.Low;
