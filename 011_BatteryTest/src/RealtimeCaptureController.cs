@@ -390,7 +390,7 @@ internal partial class RealtimeCaptureController
                     // its extreme dips more than 2 V; the last qualifying period wins.
                     RangeD[] rangesFirstLong = _StartOfDischargeCurrent > 0
                                                    ? RangeFinder.InRange(_VoltageSignal, new RangeD(Double.NegativeInfinity, _StartOfDischargeCurrent - 1))
-                                                   : RangeFinder.InRange(_VoltageSignal, new RangeD(Double.NegativeInfinity, _StartOfDischargeCurrent + 1));
+                                                   : RangeFinder.InRange(_VoltageSignal, new RangeD(_StartOfDischargeCurrent + 1, Double.PositiveInfinity));
                     RangeD firstLong = null;
                     for (Int32 index = 0; index < rangesFirstLong.Length; index++)
                     {
