@@ -261,16 +261,16 @@ public sealed partial class StartTestControl : PrintableControlBase, IBounds, IW
         || this.m_oResult.DetectedLeds.BatteryPresence.Length <= 0) {
       return;
     }
-    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.ACDetect_1].Signal = (SignalTrace)this.m_oResult.DetectedLeds.BatteryPresence[0];
-    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.BatteryManage1_1].Signal = (SignalTrace)this.m_oResult.DetectedLeds.AdapterPresence[0];
+    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.ACDetect_1].Signal = (SignalTrace)this.m_oResult.DetectedLeds.AdapterPresence[0];
+    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.BatteryManage1_1].Signal = (SignalTrace)this.m_oResult.DetectedLeds.BatteryPresence[0];
 
     if (this.m_oResult.DetectedLeds.AdapterPresence.Length <= 1
         || this.m_oResult.DetectedLeds.BatteryPresence.Length <= 1) {
       return;
     }
 
-    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.ACDetect_2].Signal = (SignalTrace)this.m_oResult.DetectedLeds.BatteryPresence[1];
-    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.BatteryManage1_2].Signal = (SignalTrace)this.m_oResult.DetectedLeds.AdapterPresence[1];
+    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.ACDetect_2].Signal = (SignalTrace)this.m_oResult.DetectedLeds.AdapterPresence[1];
+    this.m_oRealTimeArea.RealTimeUi[SignalChartKind.BatteryManage1_2].Signal = (SignalTrace)this.m_oResult.DetectedLeds.BatteryPresence[1];
   }
 
   /// <summary>
