@@ -85,6 +85,26 @@ namespace AtfxTools.Tests
         }
 
         [Fact]
+        public void Save_BareFileNames_WritesIntoTheCurrentFolder()
+        {
+            Directory.CreateDirectory(folder);
+            var previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                AtfxFileWriter.Save(new AtfxFilenames("recording.atfx", "recording.bin"),
+                    MakeMeasurement(new[] { 1.0 }, new[] { 2.0 }), new AtfxFileMetaData());
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+            }
+
+            Assert.True(File.Exists(Path.Combine(folder, "recording.atfx")));
+            Assert.True(File.Exists(Path.Combine(folder, "recording.bin")));
+        }
+
+        [Fact]
         public void Save_MeasurementWithoutNvhBox_FailsTheRelationCheck()
         {
             // The test equipment must hold at least one NVH box.

@@ -19,12 +19,12 @@ namespace AtfxTools
 
         /// <summary>
         /// Path.GetDirectoryName returns null for a root path and an empty string for a bare file
-        /// name. A null result is skipped, and an empty one goes on to CreateDirectory.
+        /// name. A null or empty result is skipped, so CreateDirectory is not called.
         /// </summary>
         public static void CreateParentDirectoryIfNecessary(string filename)
         {
             var parentDir = Path.GetDirectoryName(filename);
-            if (parentDir != null)
+            if (!String.IsNullOrEmpty(parentDir))
             {
                 Directory.CreateDirectory(parentDir);
             }
