@@ -70,8 +70,8 @@ internal class EnvironmentElement : ElementBase
     }
 
     /// <summary>
-    /// Description and DateCreated are written only when not null, so an instance with neither
-    /// carries just the five fixed fields.
+    /// Description, DateCreated and TimeZone are written only when not null, so an instance with none
+    /// of them carries just the five fixed fields.
     /// </summary>
     protected override XElement GetXmlForInstance()
     {
@@ -91,6 +91,10 @@ internal class EnvironmentElement : ElementBase
             // The date is passed through the base-model date conversion rather than written as a
             // .NET date string.
             envElement.Add(NewXElement("DateCreated", AtfxTypeConversion.ConvertDateTimeToTDate((DateTime)m_dateCreated)));
+        }
+        if (m_timeZone != null)
+        {
+            envElement.Add(NewXElement("TimeZone", m_timeZone));
         }
         return envElement;
     }

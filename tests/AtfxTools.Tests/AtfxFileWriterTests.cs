@@ -105,6 +105,17 @@ namespace AtfxTools.Tests
         }
 
         [Fact]
+        public void Save_WritesTheEnvironmentTimeZone()
+        {
+            var filenames = new AtfxFilenames(Path.Combine(folder, "recording.atfx"), Path.Combine(folder, "recording.bin"));
+
+            AtfxFileWriter.Save(filenames, MakeMeasurement(new[] { 1.0 }, new[] { 2.0 }), new AtfxFileMetaData());
+
+            var environment = XDocument.Load(filenames.AftxFilename).Root.Element(Ods + "instance_data").Element(Ods + "Environment");
+            Assert.Equal("GMT", environment.Element(Ods + "TimeZone")?.Value);
+        }
+
+        [Fact]
         public void Save_MeasurementWithoutNvhBox_FailsTheRelationCheck()
         {
             // The test equipment must hold at least one NVH box.
