@@ -93,6 +93,6 @@ internal class ObdiiPidElement : ElementBase
 			ElementBase.NewXElement("Formula", this.pidFormula),
 			ElementBase.NewXElement("Unit", this.unitId),
 			ElementBase.NewXElement("ObdiiScanTool", this.scanToolId),
-			ElementBase.NewXElement("MeasurementQuantity", this.measurementQuantityId));
+			this.measurementQuantityId != 0 ? ElementBase.NewXElement("MeasurementQuantity", this.measurementQuantityId) : null);
 	}
 }
