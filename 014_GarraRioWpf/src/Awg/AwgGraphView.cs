@@ -195,6 +195,11 @@ internal sealed partial class AwgGraphView : UserControl
 
     private void GridStylusLeave(object sender, StylusEventArgs args)
     {
+        if (stylusActive)
+        {
+            viewModel.TouchUp.Execute(null);
+            stylusActive = false;
+        }
         args.Handled = true;
     }
 
