@@ -75,6 +75,11 @@ namespace GarraRio.Wpf.Awg.ZoomOverview
             var width = (int)Math.Ceiling(w * dpiFactorWidth);
             var height = (int)Math.Ceiling(h * dpiFactorHeight);
 
+            if (_vm is null)
+            {
+                return;
+            }
+
             _vm.Size = new Velbebex.Common.Types.Drawing.Size(width, height);
         }
     }
