@@ -38,12 +38,11 @@ namespace GarraRio.Wpf.ChannelOptions
 				// Otherwise it will lead to a crash while modifying the size of channel window 
 				ChannelLabelsViewportMemberViewModel NewViewModel = e.NewValue as ChannelLabelsViewportMemberViewModel;
 
-				// Disposing a CompositeDisposable is permanent: anything added afterwards is
-				// disposed at once, so after a second view model the resize handler added below is
-				// removed again straight away.
+				// Only the resize handler of the previous view model is detached; the set is not
+				// disposed, so the DataContext handler stays and later additions remain active.
 				if (this._ViewModel != null && NewViewModel != null)
 				{
-					this._CompositeDisposable.Dispose();
+					this.ChannelControl.listView.SizeChanged -= this.OnChannelViewportMemberResized;
 				}
 
 				if (NewViewModel == null)
