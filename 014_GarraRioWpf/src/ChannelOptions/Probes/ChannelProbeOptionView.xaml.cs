@@ -67,6 +67,11 @@ namespace GarraRio.Wpf.ChannelOptions.Probes
             double offsetY;
             
             var scrollViewer = VisualTreeSearch.FindAncestor<ScrollViewer>(this);
+            if (scrollViewer == null)
+            {
+                return;
+            }
+
             var selectedChannelButtons = VisualTreeSearch.ListDescendantsOfType<SelectedButton>(this);
             // Hidden buttons are dropped so positions are taken only from buttons that are laid
             // out.
@@ -136,8 +141,8 @@ namespace GarraRio.Wpf.ChannelOptions.Probes
                 }
 
                 var current = original as DependencyObject;
-                // Walks the logical parents up to the list; any editor found on the way keeps the
-                // wheel event.
+                // Walks the logical parents, or visual parents where no logical one exists, up to
+                // the list; any editor found on the way keeps the wheel event.
                 while (current != null && current != sender)
                 {
                     if (current is CalculatorTextBox || current is UpDownGroup)
@@ -145,7 +150,8 @@ namespace GarraRio.Wpf.ChannelOptions.Probes
                         return;
                     }
 
-                    current = LogicalTreeHelper.GetParent(current);
+                    current = LogicalTreeHelper.GetParent(current)
+                              ?? (current is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(current) : null);
                 }
             }
 
