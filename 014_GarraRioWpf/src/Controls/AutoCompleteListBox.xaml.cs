@@ -507,8 +507,9 @@ namespace GarraRio.Wpf.Controls
 			if (NotComboListView.SelectedItem != null)
 			{
 				// The filter is emptied and refreshed with filtering off, so the full list shows
-				// and the selected item is present for ScrollIntoView. Filtering is switched back
-				// on afterwards.
+				// and the selected item is present for ScrollIntoView. The previous filtering
+				// setting is restored afterwards.
+				var filterWasAllowed = FilteredCombo.AllowFilter;
 				FilteredCombo.AllowFilter = false;
 				FilteredCombo.Text = string.Empty;
 				FilteredCombo.RefreshFilter();
@@ -519,7 +520,7 @@ namespace GarraRio.Wpf.Controls
 					SelectedItem = (AutoCompleteListBoxListItem)NotComboListView.SelectedItem;
 				}
 
-				FilteredCombo.AllowFilter = true;
+				FilteredCombo.AllowFilter = filterWasAllowed;
 				NotComboListView.ScrollIntoView(NotComboListView.SelectedItem);
 			}
 			// Focus goes to the text box so typing filters at once after opening.
