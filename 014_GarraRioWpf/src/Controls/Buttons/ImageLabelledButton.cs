@@ -244,7 +244,7 @@ namespace GarraRio.Wpf.Controls.Buttons
 		{
 			// Releases the culture subscription so an unloaded button no longer reacts to language
 			// changes.
-			Disposable.Dispose();
+			Disposable.Clear();
 		}
 
 		/// <summary>
@@ -272,6 +272,7 @@ namespace GarraRio.Wpf.Controls.Buttons
 		/// </summary>
 		private void OnLoaded( object sender, RoutedEventArgs routedEventArgs)
 		{
+			SubscribeToLocalizer();
 			UpdateLabel();
 		}
 

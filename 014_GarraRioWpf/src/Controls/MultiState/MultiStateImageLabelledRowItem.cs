@@ -123,17 +123,16 @@ namespace GarraRio.Wpf.Controls.MultiState
 
         private void OnUnloaded(Object sender, RoutedEventArgs e)
         {
-            // Unloading disposes the whole CompositeDisposable, and a disposed CompositeDisposable
-            // disposes anything added later straight away; after this, only a change of
-            // LabelResourceId calls SubscribeLocalizer again, and that subscription is then
-            // dropped at once.
-            Dispose();
+            // Clear drops the culture subscription but leaves the set usable; the next Loaded
+            // subscribes again.
+            Subscriptions.Clear();
         }
 
         private void OnLoaded(Object sender, RoutedEventArgs e)
         {
             // The label is built on load rather than when the resource id is set, so the text
             // reflects the culture current when the item appears.
+            SubscribeLocalizer();
             CreateLabel();
         }
 
