@@ -26,10 +26,11 @@ namespace GarraRio.Wpf.Controls.Buttons
         {
             // A null command or one that reports it cannot run makes the click do nothing;
             // comparing with true covers both cases.
-            if (ToggleCommand?.CanExecute(null) != true) return;
+            var parameter = IsChecked == true ? CheckedCommandParameter : UncheckedCommandParameter;
+            if (ToggleCommand?.CanExecute(parameter) != true) return;
 
-            // The command always gets a null parameter here, whatever the checked state is.
-            ToggleCommand?.Execute(null);
+            // The command gets the parameter that matches the current checked state.
+            ToggleCommand?.Execute(parameter);
         }
 
         public static DependencyProperty ToggleCommandProperty = DependencyProperty.Register(
