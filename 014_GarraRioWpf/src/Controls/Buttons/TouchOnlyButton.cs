@@ -77,7 +77,7 @@ namespace GarraRio.Wpf.Controls.Buttons
         private bool IsVisibleInWindow()
         {
             DependencyObject dependencyObject = this;
-            while ((dependencyObject != null) & ((DependencyObject)VisualTreeHelper.GetParent(dependencyObject) != null || !(dependencyObject is Window)))
+            while ((dependencyObject != null) && ((DependencyObject)VisualTreeHelper.GetParent(dependencyObject) != null || !(dependencyObject is Window)))
             {
                 if (dependencyObject is UIElement uIElement && (uIElement.Visibility == Visibility.Hidden || uIElement.Visibility == Visibility.Collapsed))
                 {
