@@ -38,10 +38,14 @@ namespace GarraRio.Wpf.Controls.Buttons
         {
             if (obj is ZoomButton service)
             {
-                // Unsubscribes from the current RepeatCommand and disposes the old service before
-                // a new one is built. Because the property already holds the new value, the
-                // unsubscribe targets the new command.
-                service.Dispose();
+                // Unsubscribes from the previous RepeatCommand and disposes the old service before
+                // a new one is built. The property already holds the new value, so the old
+                // command is taken from the change arguments.
+                if (e.OldValue is ICommand oldCommand)
+                {
+                    oldCommand.CanExecuteChanged -= service.OnRepeatCommandCanExecuteChanged;
+                    service.RepeatService?.Dispose();
+                }
             }
 
             if (!(obj is ZoomButton zoomButton))
