@@ -211,7 +211,7 @@ namespace GarraRio.Wpf.Controls
             {
                 // Until the binding has resolved its source, this retries at ContextIdle priority
                 // instead of failing, so the source property name is read only once it exists.
-                Dispatcher?.Invoke(() => OnLoaded(sender, e), DispatcherPriority.ContextIdle);
+                Dispatcher?.InvokeAsync(() => OnLoaded(sender, e), DispatcherPriority.ContextIdle);
                 return;
             }
 
