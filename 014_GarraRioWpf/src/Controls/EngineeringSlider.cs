@@ -13,6 +13,7 @@ using Velbebex.MVVM.Interfaces;
 using Velbebex.MVVM.Resources;
 using System.Windows.Data;
 using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
 
 namespace GarraRio.Wpf.Controls
 {
@@ -48,8 +49,7 @@ namespace GarraRio.Wpf.Controls
       // visible.
       bool? isVisible = e.NewValue as bool?;
       bool? isHidden = isVisible != null ? isVisible.Value == false : (bool?)null;
-      // isSynchronizing is static, so this setting applies to every EngineeringSlider, not only
-      // this one.
+      // isSynchronizing belongs to this slider, so this setting applies only to this one.
       isSynchronizing = isHidden.GetValueOrDefault();
 
       var number = GetValue(NumberProperty) as EngineeringNumber;
@@ -108,7 +108,7 @@ namespace GarraRio.Wpf.Controls
     /// <summary>
     /// Synchronization backing field.
     /// </summary>
-    private static bool isSynchronizing = true;
+    private bool isSynchronizing = true;
 
     /// <summary>
     /// Occurs when binding value to slider.
@@ -118,7 +118,7 @@ namespace GarraRio.Wpf.Controls
     private static void OnNumberPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       // While synchronizing, changes to Number from the binding do not move the thumb.
-      if (isSynchronizing)
+      if (d is EngineeringSlider synchronizingSlider && synchronizingSlider.isSynchronizing)
       {
         return;
       }
@@ -243,13 +243,26 @@ namespace GarraRio.Wpf.Controls
     {
       viewModelBase = e.NewValue as ViewModelBase;
 
+      isLoaded = false;
+      // Clearing disposes the existing subscriptions, so a replaced or disposed view model no
+      // longer drives this slider.
+      disposables.Clear();
+
       if (viewModelBase == null || viewModelBase.IsDisposed)
       {
         // New DataContext is not VM
-        isLoaded = false;
-        // Clearing disposes the existing subscriptions, so a replaced or disposed view model no
-        // longer drives this slider.
-        disposables.Clear();
+        return;
+      }
+
+      if (IsLoaded)
+      {
+        Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+        {
+          if (IsLoaded)
+          {
+            OnLoaded(this, null);
+          }
+        }));
       }
     }
 
@@ -287,7 +300,7 @@ namespace GarraRio.Wpf.Controls
         .Subscribe(_ => UpdateRanges(this, Range)));
 
       // Marks the subscription as made, so repeated Loaded events do not add duplicates until
-      // Unloaded or a non-view-model DataContext resets the flag.
+      // Unloaded or a DataContext change resets the flag.
       isLoaded = true;
     }
 
