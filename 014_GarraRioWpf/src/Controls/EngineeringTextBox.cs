@@ -199,7 +199,7 @@ namespace GarraRio.Wpf.Controls
         private void OnUnloaded(object sender, RoutedEventArgs e)
 #pragma warning restore RCS1163 // Unused parameter.
         {
-            if (viewModel is not null)
+            if (disposables.Count > 0)
                 disposables.Clear();
         }
 
