@@ -33,6 +33,26 @@ namespace GarraRio.Wpf.Controls
         private string _checkTextFocusOut = string.Empty;
         private readonly AutoCompleteListBoxComparer _comparer = new AutoCompleteListBoxComparer();
 
+        public FilteredComboBoxControl()
+        {
+            this.Loaded += new RoutedEventHandler(this.OnLoadedAttachFilter);
+            this.Unloaded += new RoutedEventHandler(this.OnUnloadedDetachFilter);
+        }
+
+        private void OnLoadedAttachFilter(object sender, RoutedEventArgs e)
+        {
+            if (this.ItemsSource == null || !(CollectionViewSource.GetDefaultView((object) this.ItemsSource) is ICollectionView view))
+                return;
+            view.Filter -= new Predicate<object>(this.FilterItem);
+            view.Filter += new Predicate<object>(this.FilterItem);
+        }
+
+        private void OnUnloadedDetachFilter(object sender, RoutedEventArgs e)
+        {
+            if (this.ItemsSource != null && CollectionViewSource.GetDefaultView((object) this.ItemsSource) is ICollectionView view)
+                view.Filter -= new Predicate<object>(this.FilterItem);
+        }
+
         protected TextBox? EditableTextBox => this.GetTemplateChild("PART_EditableTextBox") as TextBox;
 
         public bool AllowFilter
