@@ -976,6 +976,13 @@ namespace GarraRio.Wpf.Controls
 			NameStringProperty = DependencyProperty.Register(
 				ExpressionExtensions.GetPropertyNameFromTypedExpression<FloatingContainer>(d => d.NameString),
 				typeof(string), typeof(FloatingContainer));
+
+			// Visibility and IsClosed changes are watched through type metadata. The handlers are
+			// static and cast the sender.
+			UIElement.VisibilityProperty.OverrideMetadata(typeof(FloatingContainer),
+				new PropertyMetadata((d, args) => FloatingContainerVisibilityChanged(d, EventArgs.Empty)));
+			IsClosedProperty.OverrideMetadata(typeof(FloatingContainer),
+				new PropertyMetadata(false, (d, args) => FloatingContainerIsClosedChanged(d, EventArgs.Empty)));
 		}
 
 		public FloatingContainer()
@@ -999,12 +1006,6 @@ namespace GarraRio.Wpf.Controls
 			this.IsRestored = true;
 			this.Cursor = Cursors.Arrow;
 
-			// Visibility and IsClosed changes are watched per instance through descriptors. The
-			// handlers are static and cast the sender.
-			DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, typeof(FloatingContainer))
-				.AddValueChanged(this, FloatingContainerVisibilityChanged);
-			DependencyPropertyDescriptor.FromProperty(IsClosedProperty, typeof(FloatingContainer))
-				.AddValueChanged(this, FloatingContainerIsClosedChanged);
 		}
 
 		#endregion
@@ -2067,7 +2068,7 @@ namespace GarraRio.Wpf.Controls
 			}
 			set
 			{
-				if(this.Body != null)
+				if(this.Body != null && this.parentContainer != null)
 				{
 					// This reads the current Margin through the getter, not the passed value. The
 					// width check includes the left offset, but the height check below does not
@@ -2112,10 +2113,10 @@ namespace GarraRio.Wpf.Controls
 				// Each axis is resolved in this order: the left/top anchor, then right/bottom
 				// turned into left/top, then the remembered position if positive, then the passed
 				// value.
-				this.Margin = new Thickness(this.IsLeftAnchorOn == true ? this.LeftAnchor : this.IsRightAnchorOn == true ?
+				this.Margin = new Thickness(this.IsLeftAnchorOn == true ? this.LeftAnchor : this.IsRightAnchorOn == true && this.parentContainer != null ?
 					 this.parentContainer.ActualWidth - this.RightAnchor - this.ActualWidth :
 					 this.newLeftPhysically > 0 ? this.newLeftPhysically : value.Left,
-					 this.IsTopAnchorOn == true ? this.TopAnchor : this.IsBottomAnchorOn == true ?
+					 this.IsTopAnchorOn == true ? this.TopAnchor : this.IsBottomAnchorOn == true && this.parentContainer != null ?
 					 this.parentContainer.ActualHeight - this.BottomAnchor - this.ActualHeight :
 					 this.newTopPhysically > 0 ? this.newTopPhysically : value.Top,
 					 value.Right, value.Bottom);
