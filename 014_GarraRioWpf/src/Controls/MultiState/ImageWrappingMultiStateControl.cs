@@ -96,7 +96,7 @@ namespace GarraRio.Wpf.Controls.MultiState {
                 return;
             using( var enumerator = images.GetEnumerator() ) {
                 while( enumerator.MoveNext() ) {
-                    enumerator.Current.CurrentState = newValue;
+                    enumerator.Current.SetCurrentValue( ThemedImageBase.CurrentStateProperty, newValue );
                 }
             }
         }
