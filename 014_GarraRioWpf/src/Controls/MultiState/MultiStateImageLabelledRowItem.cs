@@ -224,6 +224,10 @@ namespace GarraRio.Wpf.Controls.MultiState
             // than one localizer listener, and this also re-subscribes after an unload has
             // disposed the previous one.
             self.SubscribeLocalizer();
+            if (self.IsLoaded)
+            {
+                self.CreateLabel();
+            }
         }
 
         protected void SubscribeLocalizer()
