@@ -25,7 +25,7 @@ namespace GarraRio.Wpf.Controls.Buttons
         /// Resolved once when the type is first used and shared by every instance. Every label in
         /// the app therefore follows the same localizer.
         /// </summary>
-        protected static Localizer Localizer = VelbebexIoC.Default.Resolve<Localizer>( "VelbebexIoC.DefaultInstanceName");
+        protected static Localizer Localizer = VelbebexIoC.Default.Resolve<Localizer>();
 
         /// <summary>
         /// LabelString Dependency Property Key

@@ -16,7 +16,7 @@ namespace GarraRio.Wpf.Controls.MultiState
     internal class MultiStateRowItem : MultiStateRowItemBase
     {
         protected static readonly ISynchronizer Synchronizer =
-            VelbebexIoC.Default.Resolve<ISynchronizer>("VelbebexIoC.DefaultInstanceName");
+            VelbebexIoC.Default.Resolve<ISynchronizer>();
 
         internal static readonly DependencyProperty PanelOrientationProperty = DependencyProperty.Register(
             ExpressionExtensions.GetPropertyNameFromTypedExpression<MultiStateRowItem>(obj => obj.PanelOrientation),
@@ -45,6 +45,21 @@ namespace GarraRio.Wpf.Controls.MultiState
 
         public MultiStateRowItem()
         {
+            // The culture subscription lives only while the item is loaded; it is restored and the
+            // label rebuilt when the item is loaded again.
+            Loaded += (sender, args) =>
+            {
+                if (DataContext is String && _labelSubscription == null)
+                {
+                    _labelSubscription = Localizer.CultureChanged.ObserveOn(Synchronizer.MainScheduler).Subscribe(c => { this.CreateLabel(); });
+                    this.CreateLabel();
+                }
+            };
+            Unloaded += (sender, args) =>
+            {
+                _labelSubscription?.Dispose();
+                _labelSubscription = null;
+            };
             DataContextChanged += (sender, args) =>
             {
                 // Any data context that is not a string counts as no item; the label is cleared
