@@ -36,10 +36,11 @@ namespace GarraRio.Wpf.Controls.MultiState
 
 			this.Unloaded += (sender, args) =>
 			{
-				// After unloading, the item subscriptions stay empty until RefreshState runs
-				// again.
+				// After unloading, the item subscriptions stay empty until the next Loaded
+				// rebuilds them.
 				_subscription.Clear();
 			};
+			this.Loaded += (sender, args) => RefreshState(false);
 		}
 
 		public override void RefreshState(bool forced = true)
@@ -51,8 +52,8 @@ namespace GarraRio.Wpf.Controls.MultiState
 			if (ItemsSource is IEnumerable<SynchronizedChoiceItemViewModelBase> enumerable)
 				_itemsSourceCache = enumerable.ToList();
 			// A non-forced refresh skips the rebuild when the items have the same Guids in the
-			// same order.
-			if (!forced && ItemsListIsEqual(previousItems, _itemsSourceCache))
+			// same order and their subscriptions are still held.
+			if (!forced && _subscription.Count == _itemsSourceCache.Count && ItemsListIsEqual(previousItems, _itemsSourceCache))
 				return;
 			_subscription.Clear();
 			ClearItems();
@@ -103,7 +104,7 @@ namespace GarraRio.Wpf.Controls.MultiState
 		{
 			// True only when the control is enabled and every item is enabled; with no items, All
 			// yields true.
-			GroupEnabled = IsEnabled && (ItemsSource as IEnumerable<SynchronizedChoiceItemViewModelBase>)
+			GroupEnabled = IsEnabled && (_itemsSourceCache ?? new List<SynchronizedChoiceItemViewModelBase>())
 				.All(x => x.IsEnabled);
 		}
 	}
