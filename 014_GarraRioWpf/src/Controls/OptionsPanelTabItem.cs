@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -86,14 +87,15 @@ namespace GarraRio.Wpf.Controls
 		public static readonly DependencyProperty TabChangedCommandProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<OptionsPanelTabItem>(c => c.TabChangedCommand), typeof(ICommand), typeof(OptionsPanelTabItem), new PropertyMetadata((a, b) =>
 		{
 			// The type pattern with an empty property pattern also rejects null.
-			if (a is OptionsPanelTabItem { } && b.NewValue is ICommand command)
+			if (a is OptionsPanelTabItem { } tabItem && b.NewValue is ICommand command)
 			{
 				// Watching IsSelected through a property descriptor avoids overriding selection
-				// handling; the handler holds a strong reference to this item until the process
-				// ends.
-				DependencyPropertyDescriptor
-					.FromProperty(TabItem.IsSelectedProperty, typeof(OptionsPanelTabItem))
-					.AddValueChanged(a, (sender, _) =>
+				// handling; the handler is removed when this item unloads and added again when it
+				// loads.
+				var descriptor = DependencyPropertyDescriptor
+					.FromProperty(TabItem.IsSelectedProperty, typeof(OptionsPanelTabItem));
+				EventHandler handler = null;
+				descriptor.AddValueChanged(a, handler = (sender, _) =>
 					{
 						if (sender is OptionsPanelTabItem { } item)
 						{
@@ -107,6 +109,12 @@ namespace GarraRio.Wpf.Controls
 							}
 						}
 					});
+				tabItem.Loaded += (s, e) =>
+				{
+					descriptor.RemoveValueChanged(a, handler);
+					descriptor.AddValueChanged(a, handler);
+				};
+				tabItem.Unloaded += (s, e) => descriptor.RemoveValueChanged(a, handler);
 			}
 		}));
 
