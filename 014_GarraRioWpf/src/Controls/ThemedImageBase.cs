@@ -17,6 +17,10 @@ namespace GarraRio.Wpf.Controls
         /// </summary>
         private readonly Action<Action> onCacheChangedUnsubscribe;
 
+        private readonly Action<Action> onCacheChangedSubscribe;
+
+        private bool isSubscribedToCache;
+
         #endregion Fields
 
         #region Properties
@@ -67,11 +71,14 @@ namespace GarraRio.Wpf.Controls
             {
                 onCacheChangedSubscribe(RefreshImage);
                 this.onCacheChangedUnsubscribe = onCacheChangedUnsubscribe;
+                this.onCacheChangedSubscribe = onCacheChangedSubscribe;
+                isSubscribedToCache = true;
             }
 
-            // This handler removes itself after the first Unloaded, so the cache subscription is
-            // dropped once and is not restored if the control is loaded again.
+            // The cache subscription is dropped on Unloaded and restored if the control is
+            // loaded again.
             Unloaded += Image_Unloaded;
+            Loaded += Image_Loaded;
         }
 
         #endregion Properties
@@ -115,8 +122,17 @@ namespace GarraRio.Wpf.Controls
         {
             // The same RefreshImage method group is passed here as in the constructor, so delegate
             // equality lets the event removal find the handler.
+            if (!isSubscribedToCache) return;
             onCacheChangedUnsubscribe?.Invoke(RefreshImage);
-            Unloaded -= Image_Unloaded;
+            isSubscribedToCache = false;
+        }
+
+        private void Image_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (isSubscribedToCache || onCacheChangedSubscribe == null) return;
+            onCacheChangedSubscribe(RefreshImage);
+            isSubscribedToCache = true;
+            RefreshImage();
         }
 
         /// <summary>
