@@ -40,7 +40,7 @@ namespace GarraRio.Wpf.Controls
 		/// </summary>
 		private void OnClick(object sender, RoutedEventArgs e)
 		{
-			Process.Start(new ProcessStartInfo(URI));
+			Process.Start(new ProcessStartInfo(URI) { UseShellExecute = true });
 			// Marking the click handled stops it from bubbling to parent controls.
 			e.Handled = true;
 		}
