@@ -195,8 +195,8 @@ namespace ConverterSupport
         {
             void updateRows()
             {
-                UpdateRowsInternal(rows);
-                UpdateSearchResults(searchResults);
+                UpdateRowsInternal(rows ?? new ITableRow[0]);
+                UpdateSearchResults(searchResults ?? new int[0]);
             }
 
             if (_dataGrid == null)
