@@ -166,7 +166,7 @@ namespace ConverterSupport
             }
             else
             {
-                dialog = this.ViewLocator.CreateView(viewModel.GetType(), viewModel);
+                dialog = this.CreateDialog(viewModel);
                 // A view that is not a window (a user control such as the usage-statistics consent)
                 // is shown in the main window's lightbox, which closes when the view model ends.
                 if (!(dialog is Window openDialog))
