@@ -71,10 +71,10 @@ namespace ConverterSupport
 			double itemHeight = ItemHeight;
 			double accumulatedMinor = 0.0;
 			double itemMajor = ((Orientation == Orientation.Horizontal) ? itemWidth : itemHeight);
-			// A negative ItemWidth or ItemHeight counts as unset, so the largest child size is
-			// used instead.
-			bool itemWidthSet = !FloatingPointComparer.IsNegative(itemWidth);
-			bool itemHeightSet = !FloatingPointComparer.IsNegative(itemHeight);
+			// A NaN (the default) or negative ItemWidth or ItemHeight counts as unset, so
+			// the largest child size is used instead.
+			bool itemWidthSet = !double.IsNaN(itemWidth) && !FloatingPointComparer.IsNegative(itemWidth);
+			bool itemHeightSet = !double.IsNaN(itemHeight) && !FloatingPointComparer.IsNegative(itemHeight);
 			LineExtent currentLine = new LineExtent(Orientation);
 			LineExtent finalExtent = new LineExtent(Orientation, finalSize.Width, finalSize.Height);
 			bool useItemMajor = ((Orientation == Orientation.Horizontal) ? itemWidthSet : itemHeightSet);
