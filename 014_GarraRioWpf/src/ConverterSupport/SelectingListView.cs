@@ -26,12 +26,15 @@ namespace ConverterSupport
         }
         
         /// <summary>
-        /// Swallowing all presses stops the default selection on mouse down, so selection only
+        /// Swallowing presses on items stops the default selection on mouse down, so selection only
         /// happens on release.
         /// </summary>
         protected override void OnPreviewMouseDown(MouseButtonEventArgs a)
         {
-            a.Handled = true;
+            if (a.OriginalSource is Visual visual && ContainerFromElement(visual) is ListBoxItem)
+            {
+                a.Handled = true;
+            }
         }
     }
 }
