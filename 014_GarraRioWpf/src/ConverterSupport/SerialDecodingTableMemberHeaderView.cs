@@ -22,17 +22,20 @@ internal sealed class SerialDecodingTableMemberHeaderView(SerialDecodingTableMem
    {
       _serialDecodingTableViewModel = _serialDecodingTableMemberHeaderViewModel.Body.MemberContent as SerialDecodingTableViewModel;
 
-      // RenderSize is cast to int, so fractional sizes are truncated; a zero size would give an
-      // empty bitmap.
+      // RenderSize is cast to int, so fractional sizes are truncated; a zero size takes no
+      // snapshot and leaves the live table in place.
       var size = MemberBody.RenderSize;
-      var renderTargetBitmap = new RenderTargetBitmap((int)size.Width, (int)size.Height, 96.0, 96.0, PixelFormats.Default);
-      renderTargetBitmap.Render(MemberBody);
-
-      var image = new Image
+      if ((int)size.Width > 0 && (int)size.Height > 0)
       {
-         Source = renderTargetBitmap
-      };
-      MemberBody.ContentControl.Content = image;
+         var renderTargetBitmap = new RenderTargetBitmap((int)size.Width, (int)size.Height, 96.0, 96.0, PixelFormats.Default);
+         renderTargetBitmap.Render(MemberBody);
+
+         var image = new Image
+         {
+            Source = renderTargetBitmap
+         };
+         MemberBody.ContentControl.Content = image;
+      }
 
       base.OnPreviewMouseDown(sender, e);
    }
@@ -42,7 +45,11 @@ internal sealed class SerialDecodingTableMemberHeaderView(SerialDecodingTableMem
    /// </summary>
    protected override void OnMouseUp(object sender, MouseButtonEventArgs e)
    {
-      MemberBody.ContentControl.Content = new GarraRio.Wpf.SerialDecoding.Table.SerialDecodingTableView { DataContext = _serialDecodingTableViewModel };
+      if (_serialDecodingTableViewModel != null)
+      {
+         MemberBody.ContentControl.Content = new GarraRio.Wpf.SerialDecoding.Table.SerialDecodingTableView { DataContext = _serialDecodingTableViewModel };
+         _serialDecodingTableViewModel = null;
+      }
       base.OnMouseUp(sender, e);
    }
 }
