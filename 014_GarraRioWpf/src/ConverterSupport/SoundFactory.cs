@@ -105,12 +105,13 @@ namespace ConverterSupport
         public void Play()
         {
             this.player.Play();
-            timer.Start();
+            timer?.Start();
         }
 
         public void Stop()
         {
             this.player.Stop();
+            timer?.Stop();
             // Stopping reports completion at once rather than waiting for the timer.
             var callback = playbackCompleted;
             callback?.Invoke();
@@ -146,8 +147,11 @@ namespace ConverterSupport
         public void Dispose()
         {
             this.player.Dispose();
-            timer.Elapsed -= this.TimerExpired;
-            timer.Dispose();
+            if (timer != null)
+            {
+                timer.Elapsed -= this.TimerExpired;
+                timer.Dispose();
+            }
         }
     }
 
@@ -245,8 +249,6 @@ namespace ConverterSupport
         private void StopCore()
         {
             this.player.Stop();
-            // Close releases the opened media after stopping.
-            this.player.Close();
             this.ReportPlaybackCompleted();
         }
 
@@ -261,6 +263,8 @@ namespace ConverterSupport
         {
             this.player.MediaEnded -= this.MediaEnded;
             this.player.MediaFailed -= this.MediaEnded;
+            // Close releases the opened media after stopping.
+            this.player.Close();
         }
 
         #endregion
