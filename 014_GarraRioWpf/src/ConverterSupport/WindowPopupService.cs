@@ -70,7 +70,7 @@ namespace ConverterSupport
         public override void ShowPopup(ViewModelBase a, IPopupSettings b, PopupRelation c = default(PopupRelation))
         {
             // Don't create the same popup window twice
-            if (OpenPopups.Any(d => d.Key == a.GetType()))
+            if (OpenPopups.Any(d => d.Key == a.GetType()) || !((ConcurrentDictionary<Type, object>)OpenPopups).TryAdd(a.GetType(), null))
             {
                 return;
             }
@@ -94,21 +94,24 @@ namespace ConverterSupport
                 }
             };
 
-            // Create the view in the background
+            // Create the view from the background on the ui thread
             _synchronizer.InvokeInBackground(() =>
             {
-                // Create the popup view
-                var view = _viewLocator.CreateView(a.GetType(), new object[] { a });
-                // Without a view nothing is shown and OpenPopups gets no entry, so a later call
-                // can try again.
-                if (view == null)
-                {
-                    return;
-                }
-
                 // Show the popup on the ui thread
                 _synchronizer.InvokeOnMainThread(() =>
                 {
+                    // Create the popup view
+                    var view = _viewLocator.CreateView(a.GetType(), new object[] { a });
+                    // Without a view nothing is shown and the reserved OpenPopups entry is
+                    // removed again, so a later call can try again.
+                    if (view == null)
+                    {
+                        object removed;
+                        ((ConcurrentDictionary<Type, object>)OpenPopups).TryRemove(a.GetType(), out removed);
+                        return;
+                    }
+
+                    ((ConcurrentDictionary<Type, object>)OpenPopups).TryUpdate(a.GetType(), view, null);
                     var controller = new PopupWindowController(localSettings, () => view, () => null, () => null);
                     // Removing the entry on close lets the same view model type be shown again.
                     controller.ClosedOrDismissed += () =>
@@ -118,8 +121,6 @@ namespace ConverterSupport
                     };
                     controller.ParentClick();
                 });
-
-                ((ConcurrentDictionary<Type, object>)OpenPopups).TryAdd(a.GetType(), view);
             }, "ShowPopup");
         }
 
@@ -315,6 +316,9 @@ namespace ConverterSupport
             {
                 // A position that can't be resolved yields null, and the popup is not added to the
                 // visible list.
+                _reParent(popUpWindow);
+                _windowParents.Remove(popUpWindow.Guid);
+                popUpWindow.Close();
                 return null;
             }
             return popUpWindow;
