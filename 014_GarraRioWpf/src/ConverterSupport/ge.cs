@@ -117,14 +117,14 @@ namespace ConverterSupport
 	{
 		internal static void SetWindowFlags(this Window window, WindowFlags value)
 		{
-			// Index -12 is the value passed as nIndex to the native window-long calls;
-			// GetWindowFlags reads back the same slot.
-			NativeWindowMethods2.SetWindowLongWithErrorCheck(WindowZOrderExtensions.GetWindowHandle(window), -12, (IntPtr)((int)value));
+			// Index -20 (GWL_EXSTYLE) is the extended-style slot that the WS_EX_* flags belong
+			// to; GetWindowFlags reads back the same slot.
+			NativeWindowMethods2.SetWindowLongWithErrorCheck(WindowZOrderExtensions.GetWindowHandle(window), -20, (IntPtr)((int)value));
 		}
 
 		internal static WindowFlags GetWindowFlags(this Window window)
 		{
-			return (WindowFlags)((int)NativeWindowMethods2.GetWindowLong(WindowZOrderExtensions.GetWindowHandle(window), -12));
+			return (WindowFlags)((int)NativeWindowMethods2.GetWindowLong(WindowZOrderExtensions.GetWindowHandle(window), -20));
 		}
 
 		internal static ShowCommand GetShowCommand(this Window window)
