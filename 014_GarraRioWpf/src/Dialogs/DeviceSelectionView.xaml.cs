@@ -116,6 +116,7 @@ namespace GarraRio.Wpf.Dialogs
         _viewModel.DialogOpen = true;
       }
 
+      _serviceViewModelSubscription.Clear();
       _serviceViewModelSubscription.Add(ViewModelBaseExtensions.AttachMethodUp(_viewModel, () => _viewModel.DialogOpen, OnDialogOpenChanged));
       _serviceViewModelSubscription.Add(_viewModel.WhenDisposing.Subscribe((x) => OnViewModelDisposing()));
       _serviceViewModelSubscription.Add(ViewModelBaseExtensions.AttachMethodUp(_viewModel, () => _viewModel.Opening, OnViewModelOpeningChanged));
@@ -124,7 +125,7 @@ namespace GarraRio.Wpf.Dialogs
     private void OnViewModelDisposing()
     {
       // Both subscriptions end here because the view has no other point at which it releases them.
-      _serviceViewModelSubscription.Dispose();
+      _serviceViewModelSubscription.Clear();
       _deviceItemSubscription?.Dispose();
     }
 
