@@ -190,7 +190,7 @@ namespace GarraRio.Wpf.Dialogs.Printing
 
 			// Queues are shown sorted by name. The default printer is preselected only when its
 			// name appears in the list.
-			using var server = new PrintServer(PrintSystemDesiredAccess.AdministrateServer);
+			using var server = new PrintServer();
 			var printQueues = server.GetPrintQueues(new[]
 			{
 				EnumeratedPrintQueueTypes.Local,
@@ -394,8 +394,8 @@ namespace GarraRio.Wpf.Dialogs.Printing
 				var hdc = graphics.GetHdc();
 				try
 				{
-					drawAreaXUnits = GetDeviceCaps(hdc, 110);
-					drawAreaYUnits = GetDeviceCaps(hdc, 111);
+					drawAreaXUnits = GetDeviceCaps(hdc, 112);
+					drawAreaYUnits = GetDeviceCaps(hdc, 113);
 					drawAreaWidthUnits = GetDeviceCaps(hdc, 8);
 					drawAreaHeightUnits = GetDeviceCaps(hdc, 10);
 				}
@@ -573,7 +573,7 @@ namespace GarraRio.Wpf.Dialogs.Printing
 				nint num = DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, IntPtr.Zero, pDevModeInput1, 0);
 				nint intPtr = Marshal.AllocHGlobal(num);
 
-				DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, intPtr, pDevModeInput1, 2);
+				DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, intPtr, pDevModeInput1, 14);
 
 				GlobalUnlock(hdevmode);
 				// The edited DEVMODE is applied both to the printer settings and to their default
