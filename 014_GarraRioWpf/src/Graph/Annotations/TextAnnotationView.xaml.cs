@@ -190,7 +190,7 @@ namespace GarraRio.Wpf.Graph.Annotations {
 		public bool ActiveDown => ArrowButtonRowIndex == 0;
 
 		public void SelectAnnotation () {
-			Selected = false;
+			Selected = true;
 		}
 
 		/// <summary>
@@ -551,7 +551,8 @@ namespace GarraRio.Wpf.Graph.Annotations {
 		protected override void OnRender (DrawingContext drawingContext) {
 			base.OnRender (drawingContext);
 
-			RepositionButtons ();
+			if (FullSizeCanvas != null)
+				RepositionButtons ();
 
 			if (selectedOnFirstRender)
 				return;
@@ -637,11 +638,11 @@ namespace GarraRio.Wpf.Graph.Annotations {
 					// caret is collapsed again afterwards.
 					AnnotationTextBox.Select (e.Offset, e.AddedLength);
 					// A lone carriage return is widened to "\r\n". The caret is then moved past
-					// the added text plus the one extra character from the widening.
-					if (AnnotationTextBox.SelectedText.Contains ("\r")) {
-						AnnotationTextBox.SelectedText =
-							AnnotationTextBox.SelectedText.Replace ("\r", "\r\n");
-						AnnotationTextBox.Select (e.Offset + e.AddedLength + "\r\n".Length-1, 0);
+					// the widened text.
+					if (AnnotationTextBox.SelectedText.Replace ("\r\n", "").Contains ("\r")) {
+						var widened = AnnotationTextBox.SelectedText.Replace ("\r\n", "\r").Replace ("\r", "\r\n");
+						AnnotationTextBox.SelectedText = widened;
+						AnnotationTextBox.Select (e.Offset + widened.Length, 0);
 					}
 					else
 						AnnotationTextBox.Select (e.Offset + e.AddedLength, 0);
