@@ -137,8 +137,9 @@ namespace GarraRio.Wpf.Graph
         private void ResizeBoundsAndImage(double width, double height)
         {
             // Rounds up so a fractional DIP size still covers the last partial device pixel. For
-            // example, 100.4 DIP at scale 1.25 is 125.5, which becomes 126 px. ViewModel must be
-            // set before this runs; it is dereferenced without a check.
+            // example, 100.4 DIP at scale 1.25 is 125.5, which becomes 126 px. Nothing is done
+            // while no ViewModel is set.
+            if (ViewModel == null) return;
             var pixelWidth = Math.Ceiling(width * ViewModel.ScaleFactorX);
             var pixelHeight = Math.Ceiling(height * ViewModel.ScaleFactorY);
 
@@ -450,7 +451,7 @@ namespace GarraRio.Wpf.Graph
             // For stylus-promoted mouse events during a tool operation, marking the preview
             // handled keeps the grid's bubbling handlers from running, unless the sender is a
             // FloatingContainer.
-            if (ViewModel.IsToolInProgress && !(sender is FloatingContainer))
+            if (ViewModel?.IsToolInProgress == true && !(sender is FloatingContainer))
             {
                 e.Handled = true;
             }
@@ -670,8 +671,8 @@ namespace GarraRio.Wpf.Graph
         {
             // Converts DIP to device pixels, truncating. For example, 100.7 DIP at scale 1.5 is
             // 151.05, which becomes 151. GetPoint does the inverse.
-            return new Velbebex.Common.Types.Drawing.Point((int)(location.X * ViewModel.ScaleFactorX),
-                (int)(location.Y * ViewModel.ScaleFactorY));
+            return new Velbebex.Common.Types.Drawing.Point((int)(location.X * (ViewModel?.ScaleFactorX ?? 1)),
+                (int)(location.Y * (ViewModel?.ScaleFactorY ?? 1)));
         }
 
         private void ReferenceClickHandler(object sender, MouseButtonEventArgs e)
