@@ -62,6 +62,13 @@ namespace GarraRio.Wpf.Graph
       // found by walking the visual tree once the control is loaded.
       WrapPanel grid = GetChildOfName( this, "LayoutRootLeft" ) as WrapPanel;
 
+      if ( _viewModel != null && _eventSubscriptions.Count == 0 )
+      {
+        _eventSubscriptions.Add( _viewModel.AttachMethodUp( () => _viewModel.IsCompact, OnMeasurementViewStatusChanged ) );
+        _eventSubscriptions.Add( _viewModel.AttachMethodUp( () => _viewModel.IsDetailed, OnMeasurementViewStatusChanged ) );
+        _eventSubscriptions.Add( _viewModel.AttachMethodUp( () => _viewModel.IsLarge, OnMeasurementViewStatusChanged ) );
+      }
+
       if ( grid != null )
       {
         _layoutRootLeft = grid;
@@ -147,7 +154,7 @@ namespace GarraRio.Wpf.Graph
     {
       Size size1;
 
-      if ( _layoutRootLeft.Children.Count <= 0 )
+      if ( _layoutRootLeft == null || _layoutRootLeft.Children.Count <= 0 || MeasurementLozengeViewControls.ActualWidth <= 0 )
       {
         return 0;
       }
