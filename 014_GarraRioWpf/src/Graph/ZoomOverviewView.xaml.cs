@@ -113,9 +113,14 @@ namespace GarraRio.Wpf.Graph
                 return;
             }
 
+            if (this.viewModel is null)
+            {
+                return;
+            }
+
             this.width = workingWidth;
             this.height = workingHeight;
-            // This line throws if Scale runs before a ZoomOverviewViewModel is set as DataContext.
+            // A ZoomOverviewViewModel is set as DataContext when this line runs.
             this.viewModel.Size = new Size(this.width, this.height);
         }
 
@@ -453,6 +458,10 @@ namespace GarraRio.Wpf.Graph
             // keeps no handles of its own.
             this.viewModel.ShouldDispose(this.viewModel.AttachMethodUp(() => this.viewModel.Image, this.DrawImage));
             this.viewModel.ShouldDispose(this.viewModel.AttachMethodUp(() => this.viewModel.Cursor, this.ChangeCursor));
+
+            this.width = 0;
+            this.height = 0;
+            this.Scale(this.ZoomOverviewCanvas.ActualWidth, this.ZoomOverviewCanvas.ActualHeight);
         }
 
         /// <summary>
