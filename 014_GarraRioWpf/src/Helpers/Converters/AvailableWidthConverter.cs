@@ -39,10 +39,10 @@ namespace GarraRio.Wpf.Helpers.Converters
             }
 
             // Clamps at a floor so the result never drops below it. Note that this branch returns
-            // an int, not a double.
+            // the floor as a double.
             if (availableWidth < IntLookup.bqz(3))
             {
-                return IntLookup.bqz(3);
+                return (double)IntLookup.bqz(3);
             }
 
             return availableWidth;
