@@ -16,9 +16,9 @@ namespace GarraRio.Wpf.Helpers.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
 
-            // Only string values are formatted; a number bound here is treated as null and the
+            // Any value is formatted; when the value is null the
             // format string itself is shown.
-            var val = value as string;
+            var val = value;
             var format = parameter as string;
 
             if (val == null && format == null)
@@ -30,7 +30,7 @@ namespace GarraRio.Wpf.Helpers.Converters
             if (format == null)
                 return val;
                 
-            // The format is applied to the string, so numeric specifiers such as F3 have no effect
+            // The format is applied to the value, so numeric specifiers such as F3 take effect
             // on it.
             return string.Format(format, val);
         }
