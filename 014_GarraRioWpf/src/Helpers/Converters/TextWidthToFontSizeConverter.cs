@@ -58,7 +58,7 @@ internal sealed class TextWidthToFontSizeConverter : IMultiValueConverter
         }
         var min = fontSize / 8;
         // With a true parameter the size drops by 8 each pass until the text fits on its lines. If
-        // nothing fits, the last tried size is returned.
+        // nothing fits, the last tried size is returned, or the desired size when none was tried.
         for (fontSize -= 8; fontSize > min && fontSize > 8; fontSize -= 8)
         {
             ft.MaxTextWidth = 3.0;
@@ -71,7 +71,7 @@ internal sealed class TextWidthToFontSizeConverter : IMultiValueConverter
                 continue;
             return fontSize;
         }
-        return fontSize;
+        return fontSize + 8;
     }
     public object[] ConvertBack(object? value, Type?[] targetTypes, object? parameter, CultureInfo culture) => throw new InvalidOperationException();
     #endregion
