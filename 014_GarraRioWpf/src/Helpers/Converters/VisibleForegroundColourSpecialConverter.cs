@@ -70,8 +70,9 @@ internal sealed class VisibleForegroundColourSpecialConverter : IMultiValueConve
                 continue;
             if (values[i + 1] is not SolidColorBrush oValue)
                 continue;
-            // Brushes are keyed by their ToString text. A repeated match brush makes Add throw.
-            kvmappings.Add(oName.ToString(), oValue);
+            // Brushes are keyed by their ToString text. The first pair for a repeated match brush is kept.
+            if (!kvmappings.ContainsKey(oName.ToString()))
+                kvmappings.Add(oName.ToString(), oValue);
         }
         var keyName = o.ToString();
         // A matching override wins over the luminance rule.
