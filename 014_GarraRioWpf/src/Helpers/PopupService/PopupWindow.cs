@@ -1069,6 +1069,8 @@ namespace GarraRio.Wpf.Helpers.PopupService
             // with no content.
             DependencyPropertyDescriptor.FromProperty(ContentControl.ContentProperty, typeof(ContentControl))
                 .AddValueChanged(BodyContentControl, ClearBodyOnNoContent);
+            base.Closed += (s, e) => DependencyPropertyDescriptor.FromProperty(ContentControl.ContentProperty, typeof(ContentControl))
+                .RemoveValueChanged(BodyContentControl, ClearBodyOnNoContent);
             Activated += PopupWindow_Activated;
             // Captured after the resize mode has been chosen from the settings. Restore and
             // mouse-up return to this value after maximize or minimize have changed it.
