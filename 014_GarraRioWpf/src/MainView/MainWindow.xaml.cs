@@ -77,6 +77,8 @@ namespace GarraRio.Wpf.MainView
                 lightboxOpeningSubscriber?.Dispose();
                 lightboxClosingSubscriber?.Dispose();
             }
+
+            base.OnClosing(e);
         }
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
@@ -172,6 +174,8 @@ namespace GarraRio.Wpf.MainView
                 // the repeated Close passes straight through.
                 bool show = !forceClosing;
                 e.Cancel = show;
+                if (!show)
+                    return;
                 ShowOpenFileWhilstBusy(() =>
                 {
                     forceClosing = true;
@@ -186,6 +190,8 @@ namespace GarraRio.Wpf.MainView
             // The busy path always asks, whatever the feature switch says; only a confirmed prompt
             // sets forceClosing and lets the next Close through.
             e.Cancel = !forceClosing;
+            if (forceClosing)
+                return;
             ShowConnectToDeviceWhilstBusy(() =>
             {
                 forceClosing = true;
