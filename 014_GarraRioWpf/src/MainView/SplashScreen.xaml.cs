@@ -24,8 +24,8 @@ namespace GarraRio.Wpf.MainView
 		/// <summary>
 		/// The default value comes from SplashScreenHelper when the property is registered.
 		/// </summary>
-		public readonly DependencyProperty ShowVersionProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<SplashScreen>(x => x.ShowVersion), typeof(bool), typeof(SplashScreen), new PropertyMetadata(SplashScreenHelper.ShowVersion));
-		public readonly DependencyProperty VersionNumberProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<SplashScreen>(x => x.VersionNumber), typeof(string), typeof(SplashScreen), new PropertyMetadata(SplashScreenHelper.VersionNumber));
+		public static readonly DependencyProperty ShowVersionProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<SplashScreen>(x => x.ShowVersion), typeof(bool), typeof(SplashScreen), new PropertyMetadata(SplashScreenHelper.ShowVersion));
+		public static readonly DependencyProperty VersionNumberProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<SplashScreen>(x => x.VersionNumber), typeof(string), typeof(SplashScreen), new PropertyMetadata(SplashScreenHelper.VersionNumber));
 
 		public SplashScreen()
 		{
