@@ -47,7 +47,11 @@ namespace GarraRio.Wpf.MathsChannels.FormulaEditor
                 _viewModel = viewModel;
                 // The view's subscriptions are tied to the view model's lifetime, so they are
                 // disposed with it.
-                _viewModel.ShouldDispose(System.Reactive.Disposables.Disposable.Create(Dispose));
+                _viewModel.ShouldDispose(System.Reactive.Disposables.Disposable.Create(() =>
+                {
+                    if (ReferenceEquals(_viewModel, viewModel))
+                        Dispose();
+                }));
 
                 // The old view model's subscriptions end before new ones are made, so the box
                 // never feeds two view models at once.
