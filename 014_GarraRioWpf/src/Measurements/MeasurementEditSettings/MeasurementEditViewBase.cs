@@ -12,17 +12,15 @@ namespace GarraRio.Wpf.Measurements.MeasurementEditSettings
 		/// </summary>
 		public static readonly DependencyProperty HeaderResourceIdProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<MeasurementEditViewBase>(view => view.HeaderResourceId), typeof(string), typeof(MeasurementEditViewBase), new PropertyMetadata(string.Empty));
 
-		private string headerResourceId;
-
 		public string HeaderResourceId
 		{
 			get
 			{
-				return headerResourceId;
+				return (string)GetValue(HeaderResourceIdProperty);
 			}
 			set
 			{
-				headerResourceId = value;
+				SetValue(HeaderResourceIdProperty, value);
 			}
 		}
 	}
