@@ -83,14 +83,14 @@ internal sealed partial class ChannelOptionsPanelView
         double maximumHeightOfAllScrollableProbeControls =
             this.SecondaryProbeOptionsViewMinimumHeight(
                 primaryProbeOptionsView.ActualHeight,
-                secondaryProbeOptionsChannelStatusView.ActualHeight);
+                secondaryProbeOptionsView.ActualHeight);
 
         // Example: 40 + 30 + 120 + 60 = 250 requested; against 300 - 40 = 260 available, it is not
         // cut off.
         double totalScrollablePanelHeightRequested =
             ManageProbesButtonSpacingAndMargins +
             primaryProbeOptionsChannelStatusView.ActualHeight +
-            secondaryProbeOptionsView.ActualHeight +
+            secondaryProbeOptionsChannelStatusView.ActualHeight +
             maximumHeightOfAllScrollableProbeControls;
 
         double totalHeightAvailable = channelOptionsDockPanel.ActualHeight -
