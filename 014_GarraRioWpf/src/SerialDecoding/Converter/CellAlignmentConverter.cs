@@ -24,8 +24,8 @@ namespace GarraRio.Wpf.SerialDecoding.Converter
             }
 
             var textAlignments = values[0] as Velbebex.Common.Types.DataPresentation.TextAlignment[];
-            // This unboxes without a type check, so values[1] has to be a boxed int.
-            var index = (int)values[1];
+            // Anything other than a boxed int gives -1, which falls outside the array.
+            var index = values[1] is int i ? i : -1;
             if (textAlignments == null)
             {
                 return TextAlignment.Left;
