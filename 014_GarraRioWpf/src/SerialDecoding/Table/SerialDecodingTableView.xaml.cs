@@ -132,6 +132,11 @@ namespace GarraRio.Wpf.SerialDecoding.Table
         /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            Unloaded -= OnUnloaded;
+            Unloaded += OnUnloaded;
+            DataContextChanged -= OnDataContextChanged;
+            DataContextChanged += OnDataContextChanged;
+
             // Seeding the previous font size here makes the scaling handler act only on later
             // changes. Before this runs the field is null and the handler returns early.
             _previousTableFontSize = DecoderTable.FontSize;
@@ -150,7 +155,6 @@ namespace GarraRio.Wpf.SerialDecoding.Table
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             Unloaded -= OnUnloaded;
-            Loaded -= OnLoaded;
             DataContextChanged -= OnDataContextChanged;
         }
 
