@@ -62,9 +62,15 @@ namespace GarraRio.Wpf.SerialDecoding.Wizard.Configuration.AdvancedOptions
 
             m_ViewModel = localOldVar;
 
-            // The view model owns this view's lifetime: disposing it disposes both the DataContext
-            // subscription and the current bindings.
-            m_ViewModel.ShouldDispose(global::System.Reactive.Disposables.Disposable.Create(() => this.OnDispose()));
+            // The view model owns this view's lifetime while it is current: disposing it disposes
+            // both the DataContext subscription and the current bindings.
+            m_ViewModel.ShouldDispose(global::System.Reactive.Disposables.Disposable.Create(() =>
+            {
+                if (ReferenceEquals(this.m_ViewModel, localOldVar))
+                {
+                    this.OnDispose();
+                }
+            }));
 
             // Bindings from a previous view model are dropped first, so only one view model is
             // ever driven by the text box.
