@@ -31,10 +31,10 @@ namespace GarraRio.Wpf.Spectrum.Options
             bool hasFrequencyAxisScale = (bool)values[1];
             bool isLogarithmicVerticalScaleEnabled = (bool)values[2];
 
-            // The field is collapsed only for (false, true, true). This is not the exact inverse
-            // of the dBm converter: with (true, true, true) both fields are visible. With (false,
+            // The field is collapsed only for (true, true, true). This is the exact inverse
+            // of the dBm converter: exactly one of the two fields is visible. With (false,
             // false, false) this field is visible and the dBm field is collapsed.
-            return dbmControlIsVisible || !hasFrequencyAxisScale || !isLogarithmicVerticalScaleEnabled
+            return !dbmControlIsVisible || !hasFrequencyAxisScale || !isLogarithmicVerticalScaleEnabled
                 ? Visibility.Visible
                 : Visibility.Collapsed;
         }
