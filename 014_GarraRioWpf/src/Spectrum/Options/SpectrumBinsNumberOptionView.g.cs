@@ -28,8 +28,8 @@ namespace GarraRio.Wpf.Spectrum.Options {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GarraRio.Wpf;V7.1.39.4025;component/main/spectrum/options/spectrumbinssizeoptionvi" +
-                    "ew.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/GarraRio.Wpf;V7.1.39.4025;component/main/spectrum/options/spectrumbinsnumberoptio" +
+                    "nview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\..\..\Main\Spectrum\Options\SpectrumBinSizeOptionView.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);
