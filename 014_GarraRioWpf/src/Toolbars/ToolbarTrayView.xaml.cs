@@ -20,6 +20,8 @@ internal sealed partial class ToolbarTrayView : UserControl
             return;
         }
 
+        ToolbarTray.Children.Clear();
+
         foreach (var toolbar in viewModel.Toolbars)
         {
             // Picks the first DataTemplate whose DataType is exactly the toolbar's runtime type;
@@ -35,8 +37,8 @@ internal sealed partial class ToolbarTrayView : UserControl
             }
 
             toolbarView.DataContext = toolbar;
-            // Children are never cleared, so a second data context change appends duplicate
-            // toolbars.
+            // Children are cleared before the toolbars are added, so a data context change
+            // replaces the previous toolbars.
             ToolbarTray.Children.Add(toolbarView);
         }
 
