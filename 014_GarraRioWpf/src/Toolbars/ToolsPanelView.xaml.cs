@@ -27,6 +27,8 @@ namespace GarraRio.Wpf.Toolbars
 
         private readonly CompositeDisposable compositeDisposable = new CompositeDisposable();
 
+        private readonly SerialDisposable favouritesSubscription = new SerialDisposable();
+
         #endregion // Data Members 
         #region ** Dependency Properties ** 
         /// <summary>
@@ -79,6 +81,7 @@ namespace GarraRio.Wpf.Toolbars
         /// </summary>
         public ToolsPanelView()
         {
+            SetValue(FavouriteToolsPropertyKey, new ObservableCollection<ViewModelBase>());
             this.InitializeComponent();
             compositeDisposable.Add(Observable.FromEventPattern<DependencyPropertyChangedEventHandler,
                                 DependencyPropertyChangedEventArgs>(
@@ -115,9 +118,9 @@ namespace GarraRio.Wpf.Toolbars
                 if (viewModel is not null)
                 {
                     viewModel.FilteredFavouritesList.CollectionChanged -= FilteredFavouritesListOnCollectionChanged;
-                    // Clear disposes every subscription, including the size and DataContext ones
-                    // added in the constructor.
-                    compositeDisposable.Clear();
+                    // Only the favourites subscription is disposed; the size and DataContext ones
+                    // added in the constructor stay.
+                    favouritesSubscription.Disposable = null;
                     viewModel = null;
                 }
 
@@ -125,6 +128,7 @@ namespace GarraRio.Wpf.Toolbars
 
             }
             viewModel = newViewModel;
+            FavouriteTools.Clear();
             // The "more tools" entry always sits at index 0; the rest of this class relies on that
             // position.
             FavouriteTools.Add(viewModel.MoreToolsToolsPanelViewModel);
@@ -135,12 +139,14 @@ namespace GarraRio.Wpf.Toolbars
             {
                 FavouriteTools.Add(filteredFavorite);
             }
-            compositeDisposable.Add(Observable.FromEventPattern<NotifyCollectionChangedEventHandler,
+            var subscription = Observable.FromEventPattern<NotifyCollectionChangedEventHandler,
                                 NotifyCollectionChangedEventArgs>(
                                 h => h.Invoke,
                                 h => newViewModel.FilteredFavouritesList.CollectionChanged += h,
                                 h => newViewModel.FilteredFavouritesList.CollectionChanged -= h)
-                            .Subscribe(args => FilteredFavouritesListOnCollectionChanged(args.Sender, args.EventArgs)));
+                            .Subscribe(args => FilteredFavouritesListOnCollectionChanged(args.Sender, args.EventArgs));
+            favouritesSubscription.Disposable = subscription;
+            newViewModel.ShouldDispose(subscription);
 
             // Every subscription held so far, including the size and DataContext ones, is handed
             // to the new view model.
