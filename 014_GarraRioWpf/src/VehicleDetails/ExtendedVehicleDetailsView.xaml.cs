@@ -73,7 +73,10 @@ namespace GarraRio.Wpf.VehicleDetails
 				// happen on the UI thread.
 				subscriptions.Add(viewModel.WhenDisposing.ObserveOn(synchronizer.MainScheduler).Subscribe(delegate
 				{
-					Cleanup();
+					if (ReferenceEquals(viewModel, extendedVehicleDetailsViewModel))
+					{
+						Cleanup();
+					}
 				}));
 			}
 		}
