@@ -79,12 +79,13 @@ internal sealed class MainViewportGridView : UserControl
             }
             return;
          }
-         // Reset is handled with OldItems like Remove; the null-forgiving access assumes OldItems
-         // is set for both.
+         // Reset is handled like Remove; when Reset carries no OldItems, every shown grid is
+         // removed.
          case NotifyCollectionChangedAction.Remove:
          case NotifyCollectionChangedAction.Reset:
          {
-            foreach (var viewportGridViewModel in e.OldItems!.OfType<ViewportGridViewModel>())
+            foreach (var viewportGridViewModel in e.OldItems?.OfType<ViewportGridViewModel>()
+                     ?? _utilityGridWindows.Select(x => x.ViewModel).Append(_utilityGridViewModel).ToList())
             {
                RemoveGrid(viewportGridViewModel);
             }
