@@ -246,9 +246,9 @@ internal sealed partial class ViewportGridSplitterView
 
     private void OnTouchDown(object? sender, TouchEventArgs e)
     {
-        // The handlers on any earlier device are removed first, even if this press is then
-        // ignored, so one device never drives the splitter twice.
-        if (_touchDevice is not null)
+        // The handlers on any earlier device are removed when no drag is active, so one device
+        // never drives the splitter twice.
+        if (_touchDevice is not null && !_previousPosition.HasValue)
         {
             _touchDevice.Deactivated -= OnTouchDeactivated;
             _touchDevice.Updated     -= OnTouchMoved;
