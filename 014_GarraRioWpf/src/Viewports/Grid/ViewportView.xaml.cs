@@ -79,9 +79,8 @@ namespace GarraRio.Wpf.Viewports.Grid
         /// <param name="e">The new value of the DataContext, in this case it must be a <see cref="ViewportViewModel"/>.</param>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // This only unhooks CollectionChanged. Subscriptions in compositeDisposable are
-            // released only in OnDetached, so each DataContext change adds another grab
-            // subscription and, for a non-null view model, move and drop subscriptions too.
+            // This releases the subscriptions in compositeDisposable, unhooks CollectionChanged and
+            // the overlay handlers, and empties the panels of the previous view model.
             this.DetachViewModel(); // No matter what this is a good place to clean up.
 
             this.viewModel = e.NewValue as ViewportViewModel;
@@ -135,12 +134,17 @@ namespace GarraRio.Wpf.Viewports.Grid
         /// </summary>
         private void DetachViewModel()
         {
+            this.compositeDisposable.Clear();
             if (this.viewModel == null)
             {
                 return;
             }
 
             this.viewModel.MemberHeaders.CollectionChanged -= this.OnMemberHeadersCollectionChanged;
+            this.Overlay.DockRequested -= this.OnDockRequested;
+            this.Overlay.Hovered -= this.OnHovered;
+            this.HeadersPanel.Children.Clear();
+            this.BodiesPanel.Children.Clear();
         }
 
         /// <summary>
@@ -163,16 +167,19 @@ namespace GarraRio.Wpf.Viewports.Grid
                         }
 
                         break;
-                    // Reset is handled together with Remove, so it relies on OldItems. A plain
-                    // ObservableCollection Clear raises Reset with OldItems null, which makes
-                    // OfType throw here.
                     case NotifyCollectionChangedAction.Remove:
-                    case NotifyCollectionChangedAction.Reset:
                         foreach (var header in e.OldItems.OfType<MemberHeaderViewModel>())
                         {
                             this.RemoveHeader(header);
                         }
 
+                        break;
+
+                    // A plain ObservableCollection Clear raises Reset with OldItems null, so both
+                    // panels are emptied instead.
+                    case NotifyCollectionChangedAction.Reset:
+                        this.HeadersPanel.Children.Clear();
+                        this.BodiesPanel.Children.Clear();
                         break;
 
                     // Replace and Move leave the panels unchanged.
@@ -320,15 +327,14 @@ namespace GarraRio.Wpf.Viewports.Grid
         /// </summary>
         private void AttachEvents()
         {
-            // The grab subscription and the overlay handlers are attached even when the view model
-            // is null. OnDockRequested and OnHovered then dereference a null view model if the
-            // overlay raises them.
+            // The grab subscription is attached even when the view model is null. The overlay
+            // handlers are attached only for a non-null view model.
             this.compositeDisposable.Add(this.eventPublisher.GetEvent<ViewsGrabEvent>().Subscribe(this.OnGrabbed));
-            this.Overlay.DockRequested += this.OnDockRequested;
-            this.Overlay.Hovered += this.OnHovered;
 
             if (this.viewModel != null)
             {
+                this.Overlay.DockRequested += this.OnDockRequested;
+                this.Overlay.Hovered += this.OnHovered;
                 this.compositeDisposable.Add(this.eventPublisher.GetEvent<ViewsMoveEvent>().Subscribe(this.OnMoved));
                 this.compositeDisposable.Add(this.eventPublisher.GetEvent<ViewsDropEvent>().Subscribe(this.OnDrop));
 
