@@ -184,8 +184,7 @@ namespace GarraRio.Wpf.WaveformNavigator
 
         private void OnDisposing(IDisposable disposable)
         {
-            // Unhooks every handler attached in the constructor and XAML, except Loaded and the
-            // scrollbar value handler.
+            // Unhooks every handler attached in the constructor and XAML, except Loaded.
             SizeChanged -= UserControl_SizeChanged;
             IsVisibleChanged -= OnIsVisibleChanged;
             TouchSurface.MouseWheel -= WaveformNavigatorViewer_MouseWheel;
@@ -197,6 +196,7 @@ namespace GarraRio.Wpf.WaveformNavigator
             PanelScrollBar.GotMouseCapture -= PanelScrollBarGotMouseCapture;
             TouchSurface.PreviewMouseUp -= PanelScrollBarGotMouseCapture;
             TouchSurface.TouchUp -= TouchSurface_TouchUp;
+            DependencyPropertyDescriptor.FromProperty(ThemedScrollBarBase.ValueProperty, typeof(UserControl)).RemoveValueChanged(PanelScrollBar, PanelScrollBar_ValueChanged);
 
             if (_viewModel is not null)
             {
@@ -227,7 +227,7 @@ namespace GarraRio.Wpf.WaveformNavigator
             }
 
             int dragValue = GetDragValue(PanelScrollBar.Value);
-            Surface.Margin = new Thickness(Math.Max(0, dragValue), 0, 0, 0);
+            Surface.Margin = new Thickness(Math.Min(0, dragValue), 0, 0, 0);
             EnableTheScrollBar();
         }
 
@@ -512,8 +512,10 @@ namespace GarraRio.Wpf.WaveformNavigator
             if (dependencyObject is WaveformNavigatorPanel c)
             {
                 // Same re-entry as the thumbnail count: the setter sees an equal value and
-                // returns.
+                // returns, so the layout is recomputed here.
                 c.ThumbnailActualSize = (Size)e.NewValue;
+                c.UpdateViewPortSize();
+                c.OnParameterChanged();
             }
         }
 
