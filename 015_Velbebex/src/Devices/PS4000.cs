@@ -651,9 +651,9 @@ namespace Velbebex.Devices
       BrivaVik.Signals.SignalS[] signals = new BrivaVik.Signals.SignalS[ this._channels.Length ];
       // Each returned point covers aggregation sample periods.
       Double intervalSeconds = ( 1.0/timeBase.Rate )*samplesPerChannel;
-      // Time zero is placed at the trigger: the first point sits preTriggerSamples-1 intervals
+      // Time zero is placed at the trigger: the first point sits preTriggerSamples sample periods
       // before it.
-      Double windowStart = -( intervalSeconds*(timeBase.preTriggerSamples-1) );
+      Double windowStart = -( ( 1.0/timeBase.Rate )*timeBase.preTriggerSamples );
       for( int channelIndex = 0 ; channelIndex<channelCount ; channelIndex++ ) {
         BrivaVik.Signals.SignalS signal = null;
         if( _channels[ channelIndex ].Enabled ) {
@@ -1610,12 +1610,12 @@ namespace Velbebex.Devices
             _probe = value;
             if( !( oldProbe is TPS4000ChannelProbe ) )
               oldProbe = null;
-            // When the new probe is a vibration sensor and the old probe was none or not a
-            // built-in, the code is shifted up into the sensor band.
-            if( oldProbe == null  &&  _probe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)_probe ).Type == PS4000Probes.VibrationSensor ) {
+            // When the new probe is a vibration sensor and the old probe was not, the code is
+            // shifted up into the sensor band.
+            if( !( oldProbe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)oldProbe ).Type == PS4000Probes.VibrationSensor )  &&  _probe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)_probe ).Type == PS4000Probes.VibrationSensor ) {
               _hardwareRange = (ChannelRange)( (int)_hardwareRange + 18 );
             }
-            else if( _probe == null  &&  oldProbe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)oldProbe ).Type == PS4000Probes.VibrationSensor ) {
+            else if( !( _probe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)_probe ).Type == PS4000Probes.VibrationSensor )  &&  oldProbe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)oldProbe ).Type == PS4000Probes.VibrationSensor ) {
               _hardwareRange = (ChannelRange)( (int)_hardwareRange - 18 );
             }
           }
@@ -1840,6 +1840,12 @@ namespace Velbebex.Devices
 
           if( direction != d )
             direction = d;
+
+          for( int i = 0 ; i < device._channels.Length ; i++ )
+            device._channels[ i ]._direction =
+              d == Definitions.ThresholdDirection.FALLING
+                ? Velbebex.Common.Dal.Settings.TriggerThresholdDirection.Falling
+                : Velbebex.Common.Dal.Settings.TriggerThresholdDirection.Rising;
         }
       }
       public Double AutoTrigger

@@ -931,8 +931,8 @@ namespace Velbebex.Devices
 
 		double signalSampling = frequency * time.Aggregation;
 		// Time zero is put at the trigger point. Example: with 1000 samples, PreTrigger is 500,
-		// and at 1 MS/s with no aggregation the offset is -499 µs.
-		double signalOffset = -(signalSampling * (time.PreTrigger - 1));
+		// and at 1 MS/s the offset is -500 µs; PreTrigger counts raw samples.
+		double signalOffset = -(frequency * time.PreTrigger);
 
 		for (int c = 0; c < activeChannels; c++)
 		{

@@ -311,9 +311,9 @@ namespace Velbebex.Devices
         {
             get { return probe; }
 
-            // The range index is moved by VIBRATION_SENSOR_RANGE_OFFSET only when switching
-            // between a vibration sensor and no AProbe. Replacing one AProbe with another leaves
-            // the index unchanged. Nothing is sent to the device here.
+            // The range index is moved by VIBRATION_SENSOR_RANGE_OFFSET whenever a vibration
+            // sensor is swapped for any other probe or none, and back. Nothing is sent to the
+            // device here.
             set
             {
                 var oldProbe = probe;
@@ -326,11 +326,11 @@ namespace Velbebex.Devices
                     if (!(oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe))
                         oldProbe = null;
 
-                    if ((oldProbe == null) && (probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
+                    if (!((oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor)) && (probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
                     {
                         deviceChannelRange = (ChannelRange)((int)deviceChannelRange + VIBRATION_SENSOR_RANGE_OFFSET);
                     }
-                    else if ((probe == null) && (oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
+                    else if (!((probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor)) && (oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
                     {
                         deviceChannelRange = (ChannelRange)((int)deviceChannelRange - VIBRATION_SENSOR_RANGE_OFFSET);
                     }
