@@ -280,7 +280,12 @@ namespace Velbebex.Devices
         public void Set(BrivaVik.Ranges.RangeD range, ChannelCouplings coupling)
         {
             HardwareRange = PS4000ARanges.ToRange(ConvertToDeviceChannelRange(range));
-            dcCoupled = (coupling == ChannelCouplings.DC);
+            bool newDcCoupled = (coupling == ChannelCouplings.DC);
+            if (dcCoupled != newDcCoupled)
+            {
+                dcCoupled = newDcCoupled;
+                SetChannel();
+            }
         }
 
         public void Enable()
