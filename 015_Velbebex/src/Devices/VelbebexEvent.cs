@@ -117,7 +117,9 @@ namespace Velbebex.Devices
             var tcs = new TaskCompletionSource<Object>();
             // A one-shot timer completes the task after ct milliseconds. The period of -1 stops it
             // from repeating.
-            new System.Threading.Timer(_ => tcs.SetResult(null)).Change(ct, -1);
+            System.Threading.Timer timer = null;
+            timer = new System.Threading.Timer(_ => { tcs.SetResult(null); timer.Dispose(); });
+            timer.Change(ct, -1);
             return tcs.Task;
         }
 
