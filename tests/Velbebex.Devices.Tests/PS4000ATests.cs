@@ -110,6 +110,23 @@ namespace Velbebex.Devices.Tests
         }
 
         [Fact]
+        public void TriggerConditions_AnEmptyListClearsThem()
+        {
+            using (new ScopeInput(Interval, new[] { new double[] { 0 } }))
+            {
+                var device = Open();
+                try
+                {
+                    Assert.Equal(StandardDriverStatusCode.Ok, Velbebex.Drivers.PS4000A.SetTriggerChannelConditions(device.Handle, new TriggerConditionBlock[0]));
+                }
+                finally
+                {
+                    device.Dispose();
+                }
+            }
+        }
+
+        [Fact]
         public void Streaming_DeliversTheInputInOrderThroughDataReady()
         {
             const double interval = 1e-5;

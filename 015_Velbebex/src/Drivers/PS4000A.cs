@@ -391,8 +391,8 @@ namespace Velbebex.Drivers
 			short j = 0;
 			StandardDriverStatusCode res;
 
-			// An empty, non-null array still takes the CLEAR|ADD path and indexes element 0.
-			var cndInfo = driverConditions == null ? PS4000A_ConditionInfo.PS4000A_CLEAR : PS4000A_ConditionInfo.PS4000A_CLEAR | PS4000A_ConditionInfo.PS4000A_ADD;
+			// A null or empty array takes the pure CLEAR path.
+			var cndInfo = numConditionBlocks == 0 ? PS4000A_ConditionInfo.PS4000A_CLEAR : PS4000A_ConditionInfo.PS4000A_CLEAR | PS4000A_ConditionInfo.PS4000A_ADD;
 
 			do
 			{
