@@ -114,10 +114,10 @@ internal class AccelerationViewGraph : SignalViewGearChange, IChannelAxisView {
                 // A zero-based axis keeps both limits starting at 0. For example, G gives 0..40 as
                 // the maximum and 0..0.005 as the minimum.
                 double lowerMax = StartsAtZero ? 0 : -maxGa;
-                MaximumRange = isGorA ? new RangeD(lowerMax, maxGa) : new RangeD(-max_other, max_other);
+                MaximumRange = isGorA ? new RangeD(lowerMax, maxGa) : new RangeD(StartsAtZero ? 0 : -max_other, max_other);
                 double lowerMin = StartsAtZero ? 0 : -minGa;
-                // Other units may shrink to ±0.0001.
-                MinimumRange = isGorA ? new RangeD(lowerMin, minGa) : new RangeD(-0.0001, 0.0001);
+                // Other units may shrink to ±0.0001, or 0..0.0001 on a zero-based axis.
+                MinimumRange = isGorA ? new RangeD(lowerMin, minGa) : new RangeD(StartsAtZero ? 0 : -0.0001, 0.0001);
             }
         }
     }
