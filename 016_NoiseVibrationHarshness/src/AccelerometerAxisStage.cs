@@ -189,9 +189,11 @@ internal class AccelerometerAxisStage : BaseStepNoHelp
         if (e.Direction == BaseWizard.StepDirection.Forward) {
             if (this.IsSensorBypassed || sensor.IsMicrophone) {
                 // A bypassed or microphone sensor leaves the buttons as they are; if this is the
-                // last step, the wizard closes.
+                // last step, the wizard closes, otherwise it steps on to the next step.
                 if (this.IsFinishStep) {
                     this.Wizard.Close();
+                } else {
+                    this.Wizard.MoveNext();
                 }
 
                 return;
