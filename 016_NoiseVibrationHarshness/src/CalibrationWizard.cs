@@ -152,6 +152,7 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
         // Finished is raised only if a calibration was started at some point.
         if (calibrationProcessor != null)
         {
+            calibrationProcessor.Stop();
             RaiseFinished();
         }
 
