@@ -125,8 +125,14 @@ class DataRequestQueue : IDisposable
                     // The lock is released while the work runs so other workers and Enqueue can
                     // proceed, then taken again before the queue is touched.
                     Monitor.Exit(_workQueueLock);
-                    qt.Run();
-                    Monitor.Enter(_workQueueLock);
+                    try
+                    {
+                        qt.Run();
+                    }
+                    finally
+                    {
+                        Monitor.Enter(_workQueueLock);
+                    }
                 }
             }
         }
