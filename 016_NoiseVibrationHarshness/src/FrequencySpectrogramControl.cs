@@ -202,6 +202,7 @@ internal class FrequencySpectrogramControl : TrackerItemBase
         lock (ResultsLock)
         {
             requests.ForEach(r => r.Cancel());
+            requests.Clear();
         }
     }
 
