@@ -46,8 +46,9 @@ namespace NoiseVibrationHarshness.CaptureController
         private readonly List<IConverterListener> converterListeners;
 
         /// <summary>
-        /// captureMode is written only by the capture thread; requestedMode is set under lockData
-        /// by callers. Both are volatile so reads outside the lock see current values.
+        /// captureMode is written under lockData by the capture thread, or by the Converter setter when
+        /// a running device is replaced; requestedMode is set under lockData by callers. Both are
+        /// volatile so reads outside the lock see current values.
         /// </summary>
         private volatile CaptureMode captureMode = CaptureMode.Stopped;
 
@@ -94,7 +95,25 @@ namespace NoiseVibrationHarshness.CaptureController
 
             set
             {
-                this.converter = value;
+                lock (this.lockData)
+                {
+                    if (this.captureMode == CaptureMode.Running && this.converter != null && this.converter != value)
+                    {
+                        try
+                        {
+                            this.converter.Stop();
+                        }
+                        catch (ConverterException)
+                        {
+                            Tracer.WriteLine(TraceLevel.Info, "CaptureControl::Converter stop of previous device failed");
+                        }
+
+                        this.captureMode = CaptureMode.Stopped;
+                    }
+
+                    this.converter = value;
+                }
+
                 if (this.converter != null)
                 {
                     // Listeners are notified on the thread that sets the converter, including the
@@ -249,7 +268,15 @@ namespace NoiseVibrationHarshness.CaptureController
                             // waiting in SetMode is released and does not retry.
                             if (this.converter != null)
                             {
-                                this.converter.Stop();
+                                try
+                                {
+                                    this.converter.Stop();
+                                }
+                                catch (ConverterException)
+                                {
+                                    Tracer.WriteLine(TraceLevel.Info, "CaptureControl::Converter stop failed");
+                                }
+
                                 this.captureMode = CaptureMode.Stopped;
                             }
 
@@ -293,8 +320,8 @@ namespace NoiseVibrationHarshness.CaptureController
             foreach (int vibChannelIndex in this.deviceChannelIndexes)
             {
                 // If any chosen vibration channel is still empty, the whole frame is dropped and
-                // sent on a later poll. A channel index beyond the data length throws here.
-                if (deviceChannels[vibChannelIndex].Length <= 0)
+                // sent on a later poll. A channel index beyond the data length counts as empty.
+                if (vibChannelIndex >= deviceChannels.Length || deviceChannels[vibChannelIndex].Length <= 0)
                 {
                     return;
                 }
