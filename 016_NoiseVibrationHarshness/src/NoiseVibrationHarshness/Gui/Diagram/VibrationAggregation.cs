@@ -184,17 +184,21 @@ namespace NoiseVibrationHarshness.Gui.Diagram
                                                  vibrationRows))
                                        .ToList();
 
-            // Distinct collapses a channel title that several rows added; values are placed by
-            // position, so a row whose channels differ from the column order lands under the wrong
-            // heading.
+            // Distinct collapses a channel title that several rows added; each amplitude is placed
+            // under the column named by its own channel title.
             DataColumn[] dataTableColumns = frequencyDictionaryColumnNames.Distinct()
                                                                         .Select(x => new DataColumn(x))
                                                                         .ToArray();
             vibrationDataTable.Columns.AddRange(dataTableColumns);
-            foreach (List<string> tableRowValues in tableRowsColumnValues)
+            int rowIndex = 0;
+            foreach (IGrouping<Vibration, VibrationEntry> vibrationRows in tableRows)
             {
+                List<string> tableRowValues = tableRowsColumnValues[rowIndex++];
                 DataRow dataTableRow = vibrationDataTable.NewRow();
-                for (int i = 0; i < tableRowValues.Count; i++) dataTableRow[i] = tableRowValues[i];
+                dataTableRow[0] = tableRowValues[0];
+                dataTableRow[1] = tableRowValues[1];
+                int valueIndex = 2;
+                foreach (VibrationEntry entry in vibrationRows) dataTableRow[entry.ChannelTitle] = tableRowValues[valueIndex++];
                 vibrationDataTable.Rows.Add(dataTableRow);
             }
 
