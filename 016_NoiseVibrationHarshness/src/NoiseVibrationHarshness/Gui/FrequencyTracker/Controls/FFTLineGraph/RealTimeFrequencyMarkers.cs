@@ -23,7 +23,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
 
                 // TryGetValue leaves the out value null when the id is absent, so the assignments
                 // below need an existing entry.
-                _frequencyMarkers.TryGetValue(id, out BobbingHarmonicMarker bobbingHarmonicMarker);
+                if (_frequencyMarkers.TryGetValue(id, out BobbingHarmonicMarker bobbingHarmonicMarker))
                 {
 
 
