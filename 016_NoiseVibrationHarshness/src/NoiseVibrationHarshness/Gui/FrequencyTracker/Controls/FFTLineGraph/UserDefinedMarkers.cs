@@ -38,8 +38,11 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
                 yield return mh;
             }
 
-            // The harmonic handle is always yielded, even when HarmonicMarker is null.
-            yield return Tuple.Create(new MarkerHandle() { Marker = HarmonicMarker }, xAxis);
+            // The harmonic handle is yielded only when a HarmonicMarker is set.
+            if (HarmonicMarker != null)
+            {
+                yield return Tuple.Create(new MarkerHandle() { Marker = HarmonicMarker }, xAxis);
+            }
         }
 
         /// <summary>
