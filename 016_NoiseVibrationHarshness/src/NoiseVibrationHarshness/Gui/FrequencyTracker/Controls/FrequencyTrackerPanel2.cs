@@ -157,10 +157,11 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
                 }
                 finally
                 {
-                    // Always clears the pending request, even after an early return or an
-                    // exception in ShowResults, so IsCalculationComplete reports true and the next
-                    // RequestData is not skipped.
-                    _lastRequest = null;
+                    // Clears the pending request when this result belongs to it, even after an
+                    // early return or an exception in ShowResults, so IsCalculationComplete reports
+                    // true and the next RequestData is not skipped.
+                    if (ReferenceEquals(request, _lastRequest))
+                        _lastRequest = null;
                     Initialize();
                 }
             }
