@@ -86,6 +86,19 @@ namespace NoiseVibrationHarshness.Tests
                 Assert.Single(archive.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), e => e.Name.EndsWith(".wav"));
         }
 
+        /// <summary>A steady level resampled up or down keeps that level to the last output sample.</summary>
+        [Fact]
+        public void ResamplingKeepsASteadyLevelToTheLastSample()
+        {
+            var steady = Enumerable.Repeat(1f, 10).ToArray();
+            var up = NoiseVibrationHarshness.Gui.FrequencyTrackerBasic.AudioTools.PerformBasicAudioResampling(steady, 1.0, 1.4);
+            Assert.Equal(13, up.Length);
+            Assert.All(up, v => Assert.Equal(1.0, v, 4));
+            var down = NoiseVibrationHarshness.Gui.FrequencyTrackerBasic.AudioTools.PerformBasicAudioResampling(steady, 3.0, 2.0);
+            Assert.Equal(7, down.Length);
+            Assert.All(down, v => Assert.Equal(1.0, v, 4));
+        }
+
         /// <summary>
         /// ATFX: the recording is consolidated as AtfxExporter's write step does and saved through 012's
         /// writer. (AtfxExporter itself takes the plug-in object, whose constructor stops at BrivaVik's Grid:

@@ -206,9 +206,9 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
             double originalSourceInterval = sourceSampleRateInHz / requiredSampleRateInHz;
 
             // The output spans exactly the first to the last source sample. For example, 3 samples
-            // upsampled from 1 Hz to 2 Hz give ceil(2 * 2) + 1 = 5 outputs, at source positions 0,
+            // upsampled from 1 Hz to 2 Hz give floor(2 * 2) + 1 = 5 outputs, at source positions 0,
             // 0.5, 1, 1.5 and 2.
-            int outputLength = (int)Math.Ceiling(((double)sourceSamples.Length - 1) * incrementalSourceInterval) + 1;
+            int outputLength = Math.Max(0, (int)Math.Floor(((double)sourceSamples.Length - 1) * incrementalSourceInterval) + 1);
             var outputSamples = new float[outputLength];
 
             for (int i = 0; i < outputLength; i++)
@@ -328,7 +328,9 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
                 int nextUpperSampleBoundary = (int)nextUpperSampleBoundaryAsDouble;
                 double nextUpperSampleValue = GetSafeSourceIndex(sourceSamples, nextUpperSampleBoundary);
 
-                double nextUpperSampleContribution = nextSourceInterval - nextUpperSampleBoundaryAsDouble;
+                // A boundary past the last source sample adds no weight, so the last output is
+                // not blended with zero.
+                double nextUpperSampleContribution = nextUpperSampleBoundary < sourceSamples.Length ? nextSourceInterval - nextUpperSampleBoundaryAsDouble : 0.0;
                 nextUpperSampleValue *= nextUpperSampleContribution;
 
                 outputSampleValue += nextUpperSampleValue;
@@ -338,7 +340,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
                 // between the lower and upper boundaries by summing up those
                 // values based on the integral values of the current and next
                 // sample boundaries.
-                for (int k = currentLowerSampleBoundary + 1; k < nextUpperSampleBoundary; k++) 
+                for (int k = currentLowerSampleBoundary + 1; k < nextUpperSampleBoundary && k < sourceSamples.Length; k++) 
                 {
                     double sample = GetSafeSourceIndex(sourceSamples, k);
 
@@ -357,8 +359,8 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
                 }
                 else
                 {
-                    // Dividing by the total weight keeps out-of-range positions, which read as 0,
-                    // from pulling the average toward zero.
+                    // Dividing by the total weight of the in-range samples gives their weighted
+                    // average.
                     double finalOutputSample = outputSampleValue / packingDensity;
                     outputSamples[i] = (float)finalOutputSample;
                 }
