@@ -61,7 +61,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
 		public void Rewind()
 		{
 			StopPlayback();
-			m_Time = m_SignalHistory.Range.Low;
+			m_Time = m_SignalHistory.RangeX.Low;
 			ScrollData(m_Time);
 		}
 
