@@ -64,5 +64,18 @@ namespace NoiseVibrationHarshness.Tests
                 Assert.Equal(1.5, handed.RangeX.High, 2);
             }
         }
+
+        /// <summary>The function generator swept to a frequency over no time goes straight to that frequency.</summary>
+        [Fact]
+        public void FunctionGeneratorSweepOverNoTimeEndsAtItsTarget()
+        {
+            using (var generator = new NoiseVibrationHarshness.Gui.FunctionGenerator.FunctionGenerator(null))
+            {
+                generator.StartSweepFromCurrentFrequency(300, TimeSpan.Zero);
+                generator.UpdateFrequencyForSweep();
+                Assert.Equal(300f, generator.FrequencyInHz);
+                Assert.False(generator.PerformingSweep);
+            }
+        }
     }
 }

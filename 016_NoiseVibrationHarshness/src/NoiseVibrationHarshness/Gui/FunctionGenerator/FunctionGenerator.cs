@@ -41,6 +41,7 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
         private double rpm;
         private int gear;
         private WaveFileWriter waveFileWriter;
+        private readonly object waveFileLock = new object();
         private EventHandler sweepComplete;
         private EventHandler<FrequencyChangeEventArgs> frequencyReadyForUiUpdate;
         private EventHandler mutedStateChanged;
@@ -420,8 +421,7 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
 
             // The sweep length is counted in samples at the output rate and rounded up. For
             // example, 2.5 s at 44100 Hz gives 110250 samples. A zero TimeSpan gives 0, and the
-            // first update then divides by zero in float, giving NaN or infinity. This is avoided
-            // only if the caller passes a positive time.
+            // first update then jumps straight to the final frequency.
             totalSweepSampleCount = (int)Math.Ceiling(WaveFormat.SampleRate * sweepTime.TotalSeconds);
             initialSweepFrequency = FrequencyInHz;
 
@@ -440,8 +440,10 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
             // going from 100 to 300 Hz over 200 samples, sample 50 gives 100 + 200*50/200 = 150
             // Hz.
             var totalChange = finalSweepFrequency - initialSweepFrequency;
-            var newFrequency = initialSweepFrequency
-                               + totalChange * currentSweepSampleCount / totalSweepSampleCount;
+            var newFrequency = totalSweepSampleCount > 0
+                ? initialSweepFrequency
+                  + totalChange * currentSweepSampleCount / totalSweepSampleCount
+                : finalSweepFrequency;
 
             FrequencyInHz = newFrequency;
 
@@ -572,15 +574,18 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
         /// </summary>
         public void StopWaveFileCapturing()
         {
-            if (WaveFileCaptureActive)
+            lock (waveFileLock)
             {
-                // The field is cleared before disposal so Read on the audio thread stops writing
-                // to it. A Read already past the null check may still use it.
-                var currContext = waveFileWriter;
+                if (WaveFileCaptureActive)
+                {
+                    // The field is cleared before disposal, under the same lock that Read holds
+                    // while writing, so the audio thread never writes to a disposed writer.
+                    var currContext = waveFileWriter;
 
-                waveFileWriter = null;
+                    waveFileWriter = null;
 
-                currContext.Dispose();
+                    currContext.Dispose();
+                }
             }
         }
 
@@ -756,7 +761,10 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
             // Samples are recorded after generation, so the file gets exactly what was sent to the
             // card, including silence while muted. The capture writer is 16-bit mono, so
             // WriteSamples converts from float.
-            waveFileWriter?.WriteSamples(buffer, offset, sampleCount);
+            lock (waveFileLock)
+            {
+                waveFileWriter?.WriteSamples(buffer, offset, sampleCount);
+            }
 
             // This always returns the full count, so playback never sees an end of stream.
             return sampleCount;
