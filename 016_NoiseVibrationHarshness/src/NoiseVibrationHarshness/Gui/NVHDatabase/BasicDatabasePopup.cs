@@ -360,8 +360,8 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
         }
 
         /// <summary>
-        /// The model's final drive, transfer and differential ratios are assigned here directly,
-        /// not only through Apply.
+        /// The final drive, transfer and differential ratio controls are cleared here as well. The
+        /// model changes only through Apply.
         /// </summary>
         private void ClearPulleyRatios()
         {
@@ -374,10 +374,10 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
             {
                 _customPulleyUpDowns[i].Value = 0;
             }
-            _transmission.FinalDriveRatio1to4 = 0.0;
-            _transmission.FinalDriveRatio5to6 = 0.0;
-            _transmission.TransferRatio = 0.0;
-            _transmission.DifferentialRatio = 0.0;
+            numericUpDownFinalDriveAxle1_4.Value = 0;
+            numericUpDownFinalDriveAxle5_6.Value = 0;
+            TransferRatio.Value = 0;
+            RearDifRatio.Value = 0;
         }
 
         private void ClearGearRatios()
