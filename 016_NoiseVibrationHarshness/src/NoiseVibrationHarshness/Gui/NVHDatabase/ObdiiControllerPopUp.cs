@@ -1168,11 +1168,14 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
 
                 // PIDs already in the capture list stay bound in the library grid but are hidden.
                 // This is why the selection and export code filters rows on Visible.
-                var toHide = LibraryDataGrid.Rows.Cast<DataGridViewRow>().Select(r => new { LibraryRow = r, ObdII = r.DataBoundItem as ObdiiBase<double> }).Where(s => s.ObdII != null && _inUsePids.Contains(s.ObdII)).Select(r => r.LibraryRow);
+                var toHide = LibraryDataGrid.Rows.Cast<DataGridViewRow>().Select(r => new { LibraryRow = r, ObdII = r.DataBoundItem as ObdiiBase<double> }).Where(s => s.ObdII != null && _inUsePids.Contains(s.ObdII)).Select(r => r.LibraryRow).ToList();
+                var libraryManager = (CurrencyManager)LibraryDataGrid.BindingContext[LibraryDataGrid.DataSource];
+                libraryManager.SuspendBinding();
                 foreach (var row in toHide)
                 {
                     LibraryDataGrid.Rows[row.Index].Visible = false;
                 }
+                libraryManager.ResumeBinding();
 
                 // UpdateDataGrid cleared all columns, so the live value column has to be added
                 // again on every rebuild. It is not a bound column, so its cells start empty.
@@ -1329,20 +1332,21 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
                         double value = obdii.Result;
                         var cell = CapturingDataGridView.Rows[index].Cells[LiveDataValueColunm];
                         // A NaN result marks a failed evaluation. The cell is nulled so the
-                        // column's NullValue text shows, and the reason goes into ErrorText. The
-                        // cast to ObdiiCustom assumes every PID reaching this branch is custom.
+                        // column's NullValue text shows, and the reason goes into ErrorText. Only
+                        // custom PIDs carry a result error and state.
                         if (double.IsNaN(value))
                         {
                             cell.Value = null;
+                            var custom = obdii as ObdiiCustom;
                             var exception =
-                                ((ObdiiCustom)obdii).CustomResultError;
+                                custom?.CustomResultError;
                             var message = string.Empty;
                             if (exception != null)
                             {
                                 message = exception.Message;
                             }
 
-                            cell.ErrorText = VciCommunicationHandler.GetErrorMessageForResultState(((ObdiiCustom)obdii).CustomResultState, message, true);
+                            cell.ErrorText = VciCommunicationHandler.GetErrorMessageForResultState(custom?.CustomResultState, message, true);
                         }
                         else
                         {
