@@ -58,7 +58,7 @@ namespace NoiseVibrationHarshness.Gui
 
         /// <summary>
         /// X maps linearly across graphArea: with width 500 and rangeX 0..10, x = 4 lands at 200
-        /// px. Y is divided by the axis length with no offset, so y = 0 sits on the bottom edge.
+        /// px. Y maps likewise over channel 2's Y axis range, so its low bound sits on the bottom edge.
         /// </summary>
         public void PaintSignalViewGearChange(Graphics g, Rectangle graphArea)
         {
@@ -82,7 +82,7 @@ namespace NoiseVibrationHarshness.Gui
                         float x =
                             (float) (graphArea.Width*(xy.X - rangeX.Low)/
                                      rangeX.Length);
-                        float yPos = (float) (graphArea.Height*(1 - (y)/AxesY[2].RangeY.Length));
+                        float yPos = (float) (graphArea.Height*(1 - (y - AxesY[2].RangeY.Low)/AxesY[2].RangeY.Length));
                         PaintGearChange(g,new PointF(x + graphArea.Left, yPos + graphArea.Top),
                                         (int) xy.Y);
                     }
