@@ -300,9 +300,9 @@ namespace NoiseVibrationHarshness.Gui.TimeDomainGraph {
             }
 
             // Zero-based parameters keep the lower bound fixed at the minimum range's low value.
-            // Otherwise the low end is moved by the delta and kept at or below zero.
-            var low = customPid.MinValue == 0.0 ? MinimumRange.Low : Math.Min(0, preClickChannelRange.Low - deltaClick);
-            // The high end is kept at or above zero, so zero always stays inside the new range.
+            // Otherwise the low end is moved by the delta.
+            var low = customPid.MinValue == 0.0 ? MinimumRange.Low : preClickChannelRange.Low - deltaClick;
+            // The high end is kept at or above zero.
             var high = Math.Max(0, preClickChannelRange.High + deltaClick);
             var newRangeY = new RangeD(low, high);
 
