@@ -86,6 +86,19 @@ namespace NoiseVibrationHarshness.Tests
                 Assert.Single(archive.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), e => e.Name.EndsWith(".wav"));
         }
 
+        /// <summary>Every CSV row carries its own sample time.</summary>
+        [Fact]
+        public void ExportedRowsKeepTheirTime()
+        {
+            var manager = Record(out var settings, out _, out _);
+            Directory.CreateDirectory(folder);
+            var csv = Path.Combine(folder, "times.csv");
+            using (var exporter = new TimeDomainCsvDataExporter(manager, settings))
+                exporter.CreateFile(csv);
+            var rows = File.ReadAllLines(csv);
+            Assert.NotEqual(rows[1].Substring(0, rows[1].IndexOf('"', 1)), rows[2].Substring(0, rows[2].IndexOf('"', 1)));
+        }
+
         /// <summary>A steady level resampled up or down keeps that level to the last output sample.</summary>
         [Fact]
         public void ResamplingKeepsASteadyLevelToTheLastSample()

@@ -79,7 +79,7 @@ namespace NoiseVibrationHarshness.Gui.TimeSignal
 				var signalTime = signal.ConvertX(index);
 				
 				// Time
-				csvLine.Append($"\"{signalTime:F1}\"");
+				csvLine.Append($"\"{signalTime}\"");
 
 				// time domain values
 				for (var j = 0; j < channelNumbers.Count; j++)
