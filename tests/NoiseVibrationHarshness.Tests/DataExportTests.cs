@@ -99,6 +99,18 @@ namespace NoiseVibrationHarshness.Tests
             Assert.NotEqual(rows[1].Substring(0, rows[1].IndexOf('"', 1)), rows[2].Substring(0, rows[2].IndexOf('"', 1)));
         }
 
+        /// <summary>A recording trimmed to a selection that starts after the last gear change still starts with that gear.</summary>
+        [Fact]
+        public void TrimmedRecordingKeepsTheGearEngagedBeforeTheSelection()
+        {
+            var manager = Record(out var settings, out _, out _);
+            Assert.NotEmpty(manager.SignalHistory.Gears);
+            Assert.True(manager.SignalHistory.Gears.Last().X < 0.5);
+            manager.ScrollData(0.5, 0.5);
+            var trimmed = new TimeDomainPddataExporter(manager, settings).GetSavableSignalHistoryForSelectedRegion();
+            Assert.Equal(manager.SignalHistory.Gears.Last().Y, trimmed.Gears.First().Y);
+        }
+
         /// <summary>A steady level resampled up or down keeps that level to the last output sample.</summary>
         [Fact]
         public void ResamplingKeepsASteadyLevelToTheLastSample()

@@ -62,7 +62,7 @@ namespace NoiseVibrationHarshness.Gui.TimeSignal
 			var subPoints = SubDataAtSelectedRegion(points, selectionStart, selectionDuration);
 			// Points from time -1 up to the selection start, i.e. the gear values recorded before
 			// the selection.
-			var subPointsBefore = SubDataAtSelectedRegion(points, -1.0, selectionStart);
+			var subPointsBefore = SubDataAtSelectedRegion(points, -1.0, selectionStart + 1.0);
 
 			if (!subPointsBefore.Any())
 			{
