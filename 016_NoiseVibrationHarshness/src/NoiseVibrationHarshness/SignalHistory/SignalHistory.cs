@@ -505,8 +505,8 @@ namespace NoiseVibrationHarshness.SignalHistory
                                   signalArray.NotNull().ToArray().Length == 1; // At v5
             
             // This method is now at version 5, since microphone support added in v4, so check if the version
-            // loaded is version 5 and if the microphone was used.
-            if (version == 5 && usesMicrophone)
+            // loaded is version 5 or later and if the microphone was used.
+            if (version >= 5 && usesMicrophone)
             {
                 vibrationSettings.NvhHardwareConfiguration.UsesMicrophone = usesMicrophone;
             }
@@ -799,13 +799,14 @@ namespace NoiseVibrationHarshness.SignalHistory
                 return;
             }
             
+            var time = MaxRpmXrange;
             lock (CapturingPidListLockObject)
             {
                 int foundObd2Request = CapturingPidList.FindIndex(x=>x.ObdiiCustom.Equals(request));
                 if (foundObd2Request >= 0)
                 {
                     ObdiiCustomPidArray updatePidSamples = CapturingPidList[foundObd2Request];
-                    updatePidSamples.RecordedPidData = updatePidSamples.RecordedPidData.Add(new PointD(MaxRpmXrange,request.Result));
+                    updatePidSamples.RecordedPidData = updatePidSamples.RecordedPidData.Add(new PointD(time,request.Result));
                 }
             }
         }
@@ -1157,15 +1158,14 @@ namespace NoiseVibrationHarshness.SignalHistory
         }
 
         /// <summary>
-        /// Get the peak total value across the configured vibration channels.
+        /// Get the peak total value across the enabled microphone channels.
         /// (With zipping, the total of all channels is considered together at each samples time, so
         /// this may not be exactly right but is close.)
         /// </summary>
         /// <returns>peak total intensity</returns>
         public double PeakTotalMicrophoneIntensity()
         {
-            var enabledMicChannels = _vibrationSettings.ChannelConfig.ConfigurationBehaviour
-                .GetEnabledAndDisabledVibrationChannels().Select(c => _vibrationSettings.ChannelConfig.GetChannelIndex(c.ChannelNo.ToString()[0]));
+            var enabledMicChannels = GetEnabledMicChannelIndexes();
             
             // A channel is included when its index is in the channel list and its slot has a
             // signal.
