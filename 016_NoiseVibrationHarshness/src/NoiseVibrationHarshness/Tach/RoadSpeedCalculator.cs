@@ -64,7 +64,7 @@ namespace NoiseVibrationHarshness.Tach
                 {
                     break;
                 }
-                else if (i + 1 == gearRatios.Count - 1 || ratio >= gearRatios[i + 1])
+                else if (i + 1 == gearRatios.Count - 1 || gearRatios[i + 2] <= 0 || ratio >= gearRatios[i + 1])
                 {
                     // Example: with ratios 3.0 and 2.0 the tolerance is 0.25, so 2.9 gives gear 1,
                     // 2.1 gives gear 2, and 2.5 gives no gear.
@@ -174,7 +174,8 @@ namespace NoiseVibrationHarshness.Tach
             //
             double circumference = m_vibrationController.RelevantWheelCircumferenceForTransmissionDriveType;
 
-            // Get the wheel frequency and work out speed in miles per hours.
+            // Get the wheel frequency and work out speed in miles per hours. The wheel Calculate is
+            // per minute, so WheelFrequency is revolutions per hour and this gives miles per hour.
             return WheelFrequency(rpm, -1, gear) * circumference / FeetInMile;
         }
 
