@@ -343,12 +343,11 @@ namespace NoiseVibrationHarshness.Tach
                 lock (CaptureLock)
                     CaptureBuffer = null;
 
-                // The handler is disposed without unsubscribing this object or telling handler
-                // listeners, unlike RemoveAndDisposeOfAnyVciCommunicationHandler.
+                // Any handler is torn down as in DisconnectVci, so handler listeners are told and
+                // the connected state is reset.
                 if (VciHandler != null)
                 {
-                    VciHandler.Dispose();
-                    VciHandler = null;
+                    DisconnectVci();
                 }
             }
         }
