@@ -45,7 +45,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
                 var shortNameAttr = customNode.Attributes["ShortName"];
                 // If parsing fails or an attribute is missing, the pulley keeps empty names and a
                 // value of 0.
-                if (double.TryParse(customNode.InnerText.Trim(), out var value) && nameAttr != null && shortNameAttr != null)
+                if (double.TryParse(customNode.InnerText.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var value) && nameAttr != null && shortNameAttr != null)
                 {
                     _name = nameAttr.Value;
                     _shortName = shortNameAttr.Value;
@@ -304,7 +304,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
         public Engine(IEngine source)
             :this(source.Code,source.Type,source.CylinderCount,source.Configuration,source.Position)
         {
-
+            PulleyValues.CopyFrom(source.PulleyValues);
         }
 
         public Engine(EngineType engine, int cylinders, EngineConfiguration configuration)
