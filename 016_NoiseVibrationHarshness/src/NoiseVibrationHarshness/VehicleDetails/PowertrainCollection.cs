@@ -160,10 +160,19 @@ namespace NoiseVibrationHarshness.VehicleDetails
                {   
                   // so the database was created with a difference set of  hardcoded powertrains, 
                   // we need to  update the powertrains with the most recent Database values
+                  System.Globalization.CultureInfo previous = System.Threading.Thread.CurrentThread.CurrentCulture;
+                  System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                  try
+                  {
                   AddDistinctPowertains(PowertrainCollectionLoader.Load(tireCorrectionFactorsLookup));
                  
                   // Update the database to the new values
                   SaveXml();
+                  }
+                  finally
+                  {
+                     System.Threading.Thread.CurrentThread.CurrentCulture = previous;
+                  }
                }
             }
             catch (XmlException)
