@@ -26,10 +26,10 @@ namespace MelnoZa.Common
 			}
 
 			// A node that is missing or empty gives the default. Text that cannot be converted
-			// makes Convert.ChangeType throw, using the current culture.
+			// makes Convert.ChangeType throw; numbers are read with the invariant culture.
 			return ((node == null) || (string.IsNullOrEmpty(node.InnerText)))
 				? defaultValue
-				: (T)Convert.ChangeType(node.InnerText, typeof(T));
+				: (T)Convert.ChangeType(node.InnerText, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static XmlNodeList ReadNodes(XmlNode rootNode, string xpath)

@@ -4,6 +4,7 @@ using NoiseVibrationHarshness.VibrationSettings;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -224,12 +225,12 @@ namespace NoiseVibrationHarshness.VehicleDetails
             writer.WriteStartElement("PullyParameter");
             // The type is written as an attribute, not an element.
             writer.WriteAttributeString("MeasurementType", ToString(PulleyValuesMeasurementType));
-            // The numbers are written with current-culture ToString.
-            writer.WriteElementString("Crank", Crankshaft.ToString());
-            writer.WriteElementString("WaterPump", WaterPump.ToString());
-            writer.WriteElementString("Alternator", Alternator.ToString());
-            writer.WriteElementString("PowerSteeringPump", PowerSteering.ToString());
-            writer.WriteElementString("ACPump", AirCompressor.ToString());
+            // The numbers are written with invariant-culture ToString.
+            writer.WriteElementString("Crank", Crankshaft.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("WaterPump", WaterPump.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("Alternator", Alternator.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("PowerSteeringPump", PowerSteering.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("ACPump", AirCompressor.ToString(CultureInfo.InvariantCulture));
             CustomPulleys.WriteXml(writer);
             writer.WriteEndElement();
         }
@@ -293,11 +294,11 @@ namespace NoiseVibrationHarshness.VehicleDetails
         {
             XmlNode xmlNode = node.SelectSingleNode("PullyParameter");
             ((XmlElement)xmlNode).SetAttribute("MeasurementType", ToString(_pulleyValuesMeasurementType));
-            xmlNode.SelectSingleNode("Crank").InnerText = _crankshaft.ToString();
-            xmlNode.SelectSingleNode("WaterPump").InnerText = _waterPump.ToString();
-            xmlNode.SelectSingleNode("Alternator").InnerText = _alternator.ToString();
-            xmlNode.SelectSingleNode("PowerSteeringPump").InnerText = _powerSteering.ToString();
-            xmlNode.SelectSingleNode("ACPump").InnerText = _airCompressor.ToString();
+            xmlNode.SelectSingleNode("Crank").InnerText = _crankshaft.ToString(CultureInfo.InvariantCulture);
+            xmlNode.SelectSingleNode("WaterPump").InnerText = _waterPump.ToString(CultureInfo.InvariantCulture);
+            xmlNode.SelectSingleNode("Alternator").InnerText = _alternator.ToString(CultureInfo.InvariantCulture);
+            xmlNode.SelectSingleNode("PowerSteeringPump").InnerText = _powerSteering.ToString(CultureInfo.InvariantCulture);
+            xmlNode.SelectSingleNode("ACPump").InnerText = _airCompressor.ToString(CultureInfo.InvariantCulture);
             CustomPulleys.UpdatePullyParametersXmlNode(xmlNode);
         }
 
