@@ -96,9 +96,9 @@ namespace NoiseVibrationHarshness.VehicleDetails
 
         public Tire(BinaryReader reader, bool includeCorrectionFactor, TireCorrectionFactorsLookup correctionFactorsLookup)
         {
-            RimDiameterField = reader.ReadInt32();
             WidthField = reader.ReadInt32();
             ProfileField = reader.ReadInt32();
+            RimDiameterField = reader.ReadInt32();
 
             TireCorrection = includeCorrectionFactor ? reader.ReadDouble() : correctionFactorsLookup.GetTireCorrectionValue(ToString());
         }
@@ -177,11 +177,11 @@ namespace NoiseVibrationHarshness.VehicleDetails
             writer.WriteStartElement("Tyre");
             writer.WriteElementString("TyreWidth", Width.ToString());
             writer.WriteElementString("TyreProfile", Profile.ToString());
-            writer.WriteElementString("TyreSize", RimDiameter.ToString());
+            writer.WriteElementString("TyreSize", RimDiameter.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             if (UsingJustDiameterString)
             {
-                writer.WriteElementString("TyreDiameter", Diameter.ToString());
+                writer.WriteElementString("TyreDiameter", Diameter.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
 
             writer.WriteEndElement();
@@ -249,12 +249,12 @@ namespace NoiseVibrationHarshness.VehicleDetails
 
             if (subNodeIndexObj.SelectSingleNode("TyreDiameter") != null)
             {
-                return new Tire(Convert.ToDouble(subNodeIndexObj.SelectSingleNode("TyreDiameter").InnerText), tireCorrectionFactorsLookup);
+                return new Tire(Convert.ToDouble(subNodeIndexObj.SelectSingleNode("TyreDiameter").InnerText.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture), tireCorrectionFactorsLookup);
             }
 
             var width = Convert.ToInt32(subNodeIndexObj.SelectSingleNode("TyreWidth").InnerText);
             var profile = Convert.ToInt32(subNodeIndexObj.SelectSingleNode("TyreProfile").InnerText);
-            var rimDiameter = Convert.ToDouble(subNodeIndexObj.SelectSingleNode("TyreSize").InnerText);
+            var rimDiameter = Convert.ToDouble(subNodeIndexObj.SelectSingleNode("TyreSize").InnerText.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 
             return width == 0 || profile == 0 || rimDiameter == 0d
                                        ? new Tire(tireCorrectionFactorsLookup)
