@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -42,24 +43,23 @@ namespace NoiseVibrationHarshness.VehicleDetails
 
             GearRatios = new ObservableCollection<double>(gearRatios);
 
-            // Each end ratio is taken only when gearRatios is long enough. endGearRatios must be
-            // at least as long as that index needs.
-            if( gearRatios.Length > 3 )
+            // Each end ratio is taken only when endGearRatios is long enough to hold it.
+            if( endGearRatios.Length > 3 )
             {
                 DifferentialRatio = endGearRatios[3];
             }
 
-            if( gearRatios.Length > 2 )
+            if( endGearRatios.Length > 2 )
             {
                 TransferRatio = endGearRatios[2];
             }
 
-            if( gearRatios.Length > 0 )
+            if( endGearRatios.Length > 0 )
             {
                 FinalDriveRatio1to4 = endGearRatios[0];
             }
 
-            if( gearRatios.Length > 1 )
+            if( endGearRatios.Length > 1 )
             {
                 FinalDriveRatio5to6 = endGearRatios[1];
             }
@@ -74,6 +74,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
             : this()
         {
             GearRatios = new ObservableCollection<double>();
+            GearRatios.CollectionChanged += notifyTransmissionChanged;
             ReadBinary(reader, minor, fileVersion);
         }
 
@@ -81,6 +82,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
             : this()
         {
             GearRatios = new ObservableCollection<double>();
+            GearRatios.CollectionChanged += notifyTransmissionChanged;
             ReadXml(reader);
         }
 
@@ -312,14 +314,14 @@ namespace NoiseVibrationHarshness.VehicleDetails
             foreach (XmlNode transferGearNode in gearRatiosNode)
             {
                 // Commas are turned into dots before parsing.
-                transferGearsList.Add(Convert.ToDouble(transferGearNode.InnerText.Replace(',', '.')));
+                transferGearsList.Add(Convert.ToDouble(transferGearNode.InnerText.Replace(',', '.'), CultureInfo.InvariantCulture));
             }
 
             var endGearsNode = element.SelectSingleNode("TransferGearing").SelectNodes("TransferGears");
             var endGearsList = new List<double>();
             foreach (XmlNode gearNode in endGearsNode)
             {
-                endGearsList.Add(Convert.ToDouble(gearNode.InnerText.Replace(',', '.')));
+                endGearsList.Add(Convert.ToDouble(gearNode.InnerText.Replace(',', '.'), CultureInfo.InvariantCulture));
             }
 
             GearRatios.Clear();
