@@ -239,8 +239,8 @@ namespace NoiseVibrationHarshness.VibrationSettings
                 if (_lowThreshold != value)
                 {
                     // A threshold change marks the filter as changed only while some filter is
-                    // enabled. Otherwise the flag is set to false, which drops any pending change.
-                    FilterChanged = (HighpassEnable || LowpassEnable || BandRejectEnable || BandpassEnable );
+                    // enabled. Otherwise the flag keeps its current value.
+                    FilterChanged = FilterChanged || (HighpassEnable || LowpassEnable || BandRejectEnable || BandpassEnable );
                     _lowThreshold = value;
                     OnAdvancedOptionsChanged();
                 }
@@ -254,7 +254,7 @@ namespace NoiseVibrationHarshness.VibrationSettings
             {
                 if (_highThreshold != value)
                 {
-                    FilterChanged = (HighpassEnable || LowpassEnable || BandRejectEnable || BandpassEnable );
+                    FilterChanged = FilterChanged || (HighpassEnable || LowpassEnable || BandRejectEnable || BandpassEnable );
                     _highThreshold = value;
                     OnAdvancedOptionsChanged();
                 }
