@@ -46,7 +46,7 @@ namespace NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes
             _displayName = copy._displayName;
             // Copies into this instance's own array so later edits to the copy's axes do not reach
             // the source.
-            Array.Copy(copy._axes, _axes, 3);
+            Array.Copy(copy.Axes, _axes, 3);
         }
 
         public string Name { get; set; }
@@ -121,9 +121,8 @@ namespace NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes
                 var hashCode = 1892733588;
                 hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(Name);
                 hashCode = (hashCode * -1521134295) + HardwareOutputCount.GetHashCode();
-                // The default comparer hashes the array reference, while Equals compares contents,
-                // so equal interfaces can hash differently.
-                hashCode = (hashCode * -1521134295) + EqualityComparer<bool[]>.Default.GetHashCode(Axes);
+                // The axis contents are hashed so that interfaces equal under Equals hash alike.
+                hashCode = (hashCode * -1521134295) + Axes.Aggregate(0, (h, a) => (h * 2) + (a ? 1 : 0));
                 hashCode = (hashCode * -1521134295) + AxesCount.GetHashCode();
                 return hashCode;
             }
