@@ -529,9 +529,8 @@ namespace NoiseVibrationHarshness.VibrationSettings
             }
             else
             {
-                // forTimeDomain is not passed on here, so a dB g setting gives decibel units even
-                // for the time domain.
-                return GetAccelerationUnit(AdvancedOptions.AccelerationUnitType);
+                // forTimeDomain is passed on, so a dB g setting gives linear g for the time domain.
+                return GetAccelerationUnit(AdvancedOptions.AccelerationUnitType, forTimeDomain);
             }
         }
 
