@@ -211,14 +211,14 @@ namespace NoiseVibrationHarshness.Vibrations
             {
                 // Repeated passes write a custom vibration only once its base is non-custom or
                 // already written, so loading can resolve bases in file order. A custom vibration
-                // whose base is a custom one missing from the list is never written, and the while
-                // loop then never ends.
+                // whose base is a custom one missing from the list is written as if its base were
+                // non-custom.
                 foreach (var vibration in customVibrations)
                 {
                     Vibration baseVibration = vibration.BaseVibration;
 
                     // Base vibration is not custom (base and null vibrations are both acceptable) or has already been saved
-                    if (!(baseVibration is CustomVibration) || savedVibrations.Contains(baseVibration))
+                    if (!(baseVibration is CustomVibration) || savedVibrations.Contains(baseVibration) || !customVibrations.Contains(baseVibration))
                     {
                         if (!savedVibrations.Contains(vibration))
                         {
@@ -362,8 +362,8 @@ namespace NoiseVibrationHarshness.Vibrations
 						// We have to find them by the index position, as Equals only fails where it shouldn't
 						baseVibration = _vibrations.FirstOrDefault(v => v.IndexPosition == baseVibrationIndexPosition);
 					}
-					// Second, we try to find non-custom vibrations, if we don't have base vibration type 0
-					else if (baseVibrationType != VibrationType.WheelVibration)
+					// Second, we try to find non-custom vibrations, if a base vibration was saved
+					else if (baseVibrationID != 0)
 					{
 						float order = (baseVibrationID >> IdOffset) / 2f;
 
@@ -398,9 +398,9 @@ namespace NoiseVibrationHarshness.Vibrations
                 _vibrations.Remove(item);
 			}
 
-			// Renumbers from the first removed item's old position onward; an empty list throws
-			// because FirstOrDefault returns null.
-			ReArrangeVibrationsStartingAtIndex(customVibrations.FirstOrDefault().IndexPosition);
+			// Renumbers from the lowest removed item's old position onward; an empty list throws
+			// because Min has no element to return.
+			ReArrangeVibrationsStartingAtIndex(customVibrations.Min(x => x.IndexPosition));
         }
 
 		public void ResetCustomVibrationsToDefault(IEnumerable<CustomVibration> customVibrationsToReset)
@@ -422,12 +422,13 @@ namespace NoiseVibrationHarshness.Vibrations
             string shortName, int indexPosition, double fixedFrequency)
 		{
 			// The replacement keeps the enabled state of the entry it replaces.
+			var replacedVibration = this._vibrations[indexPosition];
 			this._vibrations[indexPosition] = new CustomVibration(this, vibration,
                 correctionFactor, displayName, shortName, indexPosition, fixedFrequency) { Enabled = this._vibrations[indexPosition].Enabled };
 
 			// While this operation is actually quite expensive, this addresses an error we discovered where the linked custom vibrations were not being updated.
 			// There's no other way to do this without potentially breaking other parts of the application that reference a CV.
-			foreach (var linkedCustomVibration in _vibrations.Where(x => ((x as CustomVibration)?.BaseVibration?.Equals(this._vibrations[indexPosition]) ?? false)))
+			foreach (var linkedCustomVibration in _vibrations.Where(x => ((x as CustomVibration)?.BaseVibration?.Equals(replacedVibration) ?? false)))
 			{
 				((CustomVibration)linkedCustomVibration).BaseVibration = this._vibrations[indexPosition];
 			}
