@@ -104,6 +104,7 @@ public partial class VehicleInformationStageViewModel : ObservableObject
         // Later changes to the current vehicle are pushed back into the selections.
         this.powertrain.Model.ModelChanged += OnModelChanged;
         this.powertrain.Engine.EngineChanged += OnEngineChanged;
+        this.powertrain.Transmission.TransmissionChanged += OnTransmissionChanged;
 
         powertrainDatabase.CollectionChanged += PowertrainDatabaseChanged;
         makes.AddRange(powertrainDatabase.GetMakes());
