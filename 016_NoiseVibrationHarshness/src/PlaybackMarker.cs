@@ -108,7 +108,7 @@ internal class PlaybackMarker : VerticalBand, IVisible, System.IDisposable
                 if (!_receivingValidRpm())
                 {
                     // 12 by 12 px icon, 16 px below the band top. Its bounds are kept for HitTest.
-                    _crossRectangle = new RectangleF(markerX + 15 + System.Math.Max(captionRPMSize.Width, displayXAxisSize.Width), screenY.Low + 16, 12, 12);
+                    _crossRectangle = new RectangleF(strLocationX < markerX ? strLocationX - 17 : strLocationX + 5 + System.Math.Max(captionRPMSize.Width, displayXAxisSize.Width), screenY.Low + 16, 12, 12);
                     graphics.DrawImage(NoiseVibrationHarshness.Properties.Resources.EditIcon, _crossRectangle);
                     return;
                 }
