@@ -157,6 +157,8 @@ internal class PowertrainEditorView
                 _frontTireEditorView.DataContext = value.FrontTireEditor;
                 _rearTireEditorView.DataContext = value.RearTireEditor;
 
+                // The view model's flags are named for the other table: FinalDriveRatioVisible is
+                // set where the differential ratio drives the wheels (see RoadSpeedCalculator).
                 _finalDriveRatioTable.Visible = value.RearDifferentialRatioVisible;
                 _rearDiffRatioTable.Visible = value.FinalDriveRatioVisible;
 
@@ -449,11 +451,11 @@ internal class PowertrainEditorView
                 break;
 
             case "RearDifferentialRatioVisible":
-                _rearDiffRatioTable.Visible = ViewModel.FinalDriveRatioVisible;
+                _finalDriveRatioTable.Visible = ViewModel.RearDifferentialRatioVisible;
                 break;
 
             case "FinalDriveRatioVisible":
-                _finalDriveRatioTable.Visible = ViewModel.RearDifferentialRatioVisible;
+                _rearDiffRatioTable.Visible = ViewModel.FinalDriveRatioVisible;
                 break;
             case "EnginePosition":
                 _UpdateEngineVies( ViewModel.EnginePosition );
