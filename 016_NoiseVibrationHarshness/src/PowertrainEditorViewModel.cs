@@ -30,10 +30,12 @@ internal sealed partial class PowertrainEditorViewModel : ObservableObject, IDis
 	[ObservableProperty]
 	[NotifyPropertyChangedFor("FinalDriveRatio")]
 	[NotifyPropertyChangedFor("FinalDriveRatioVisible")]
+	[NotifyPropertyChangedFor("RearDifferentialRatioVisible")]
 	private TachInputTypes tachInputType;
 
 	[ObservableProperty]
 	[NotifyPropertyChangedFor("RearDifferentialRatioVisible")]
+	[NotifyPropertyChangedFor("FinalDriveRatioVisible")]
 	private EnginePosition enginePosition;
 
 	private readonly EngineEditorViewModel engineEditor;
@@ -69,9 +71,10 @@ internal sealed partial class PowertrainEditorViewModel : ObservableObject, IDis
 		this.vibrationSummary = new TransmissionRatiosViewModel(this.powertrain, this.vibrationSettings);
 		this.engineSummary = new DriveTypeViewModel(this.powertrain);
 		this.powertrainSummary = new GearboxViewModel(this.powertrain, this.vibrationSettings);
-		// Runs before subscribing, so EnginePosition starts at the engine's position; transmission
-		// values are only filled by the first TransmissionChanged.
+		// Runs before subscribing, so EnginePosition starts at the engine's position and the
+		// transmission values start at the transmission's values.
 		OnEngineChanged(this, EventArgs.Empty);
+		OnTransmissionChanged(this, EventArgs.Empty);
 		powertrain.Transmission.TransmissionChanged += new EventHandler(OnTransmissionChanged);
 		powertrain.Engine.EngineChanged += new EventHandler(OnEngineChanged);
 	}
