@@ -80,9 +80,9 @@ internal class PropshaftVibration2 : Vibration
 
 	public static double CalculatePropshaftFrequency(VibrationController controller, double rpm, int gear, float order)
 	{
-		// This static path scales the wheel frequency by order here and again below, whereas
-		// Calculate uses an order-1 wheel.
-		double wheelFrequency = WheelVibration.CalculateWheelFrequency(controller, rpm, gear, order);
+		// Like Calculate, this static path uses an order-1 wheel frequency and applies the order
+		// once below.
+		double wheelFrequency = WheelVibration.CalculateWheelFrequency(controller, rpm, gear, 1);
 		double normalFrequency = order * Ratio(wheelFrequency, controller.Powertrain.Transmission.DifferentialRatio, controller.Powertrain.Engine.Position, controller.Powertrain.Transmission.DriveType);
 
 		return !double.IsNaN(normalFrequency) ? normalFrequency : -1d;
