@@ -495,6 +495,13 @@ internal class SimpleVibrationReportControl : FrequencyTrackerPanel2
 			PrintListView(grouping, listView, graph, fftResults, group);
 			group++;
 		}
+
+		for (int row = group; row < listView.Items.Count; row++)
+		{
+			listView.Items[row].SubItems.Clear();
+			listView.Items[row].Text = row.ToString();
+			listView.Items[row].Tag = null;
+		}
 	}
 
 	private void OnChildEnabledChanged(bool enabled)
