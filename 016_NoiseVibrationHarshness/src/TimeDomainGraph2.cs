@@ -801,6 +801,10 @@ internal class TimeDomainGraph2 : FrequencyTrackerPanel2, ITimeDomainGraph
                     for (int length = signal.Data.Length, index = 0; index < length; index++)
                     {
                         double value = signal.Data[index].Y;
+                        if (double.IsNaN(value))
+                        {
+                            continue;
+                        }
                         low = Math.Min(low, value);
                         high = Math.Max(high, value);
                     }
@@ -841,6 +845,7 @@ internal class TimeDomainGraph2 : FrequencyTrackerPanel2, ITimeDomainGraph
 
     private void LayoutGraphs()
     {
+        signalViewContainer.RowStyles.Clear();
         signalViewContainer.RowCount = labelsShown.Count + pidsShown.Count;
         // Graphs are placed by their Index, and the list is stored in that order. Saved scale
         // indices depend on this order.
