@@ -1608,14 +1608,14 @@ namespace Velbebex.Devices
           IProbe oldProbe = _probe;
           if( _probe != value ) {
             _probe = value;
-            if( !( oldProbe is TPS4000ChannelProbe ) )
-              oldProbe = null;
+            bool wasSensor = oldProbe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)oldProbe ).Type == PS4000Probes.VibrationSensor;
+            bool isSensor = _probe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)_probe ).Type == PS4000Probes.VibrationSensor;
             // When the new probe is a vibration sensor and the old probe was not, the code is
             // shifted up into the sensor band.
-            if( !( oldProbe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)oldProbe ).Type == PS4000Probes.VibrationSensor )  &&  _probe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)_probe ).Type == PS4000Probes.VibrationSensor ) {
+            if( isSensor  &&  !wasSensor ) {
               _hardwareRange = (ChannelRange)( (int)_hardwareRange + 18 );
             }
-            else if( !( _probe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)_probe ).Type == PS4000Probes.VibrationSensor )  &&  oldProbe is TPS4000ChannelProbe  &&  ( (TPS4000ChannelProbe)oldProbe ).Type == PS4000Probes.VibrationSensor ) {
+            else if( wasSensor  &&  !isSensor ) {
               _hardwareRange = (ChannelRange)( (int)_hardwareRange - 18 );
             }
           }

@@ -326,16 +326,14 @@ namespace Velbebex.Devices
                 if (probe != value)
                 {
                     probe = value;
-                    // A previous probe that is not an AProbe is treated as no probe, so the offset
-                    // logic sees only AProbes.
-                    if (!(oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe))
-                        oldProbe = null;
+                    bool wasSensor = (oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor);
+                    bool isSensor = (probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor);
 
-                    if (!((oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor)) && (probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
+                    if (isSensor && !wasSensor)
                     {
                         deviceChannelRange = (ChannelRange)((int)deviceChannelRange + VIBRATION_SENSOR_RANGE_OFFSET);
                     }
-                    else if (!((probe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)probe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor)) && (oldProbe is PS4000.PS4000Channel.TPS4000ChannelProbe) && (((PS4000.PS4000Channel.TPS4000ChannelProbe)oldProbe).Type == PS4000.PS4000Channel.PS4000Probes.VibrationSensor))
+                    else if (wasSensor && !isSensor)
                     {
                         deviceChannelRange = (ChannelRange)((int)deviceChannelRange - VIBRATION_SENSOR_RANGE_OFFSET);
                     }
