@@ -70,7 +70,7 @@ namespace ConverterSupport
         public override void ShowPopup(ViewModelBase a, IPopupSettings b, PopupRelation c = default(PopupRelation))
         {
             // Don't create the same popup window twice
-            if (OpenPopups.Any(d => d.Key == a.GetType()) || !((ConcurrentDictionary<Type, object>)OpenPopups).TryAdd(a.GetType(), null))
+            if (!((ConcurrentDictionary<Type, object>)OpenPopups).TryAdd(a.GetType(), null))
             {
                 return;
             }

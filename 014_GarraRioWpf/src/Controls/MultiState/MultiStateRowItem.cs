@@ -51,7 +51,7 @@ namespace GarraRio.Wpf.Controls.MultiState
             {
                 if (DataContext is String && _labelSubscription == null)
                 {
-                    _labelSubscription = Localizer.CultureChanged.ObserveOn(Synchronizer.MainScheduler).Subscribe(c => { this.CreateLabel(); });
+                    SubscribeToCulture();
                     this.CreateLabel();
                 }
             };
@@ -76,15 +76,19 @@ namespace GarraRio.Wpf.Controls.MultiState
                 // One culture subscription per item, created on the first string context and
                 // reused for later ones; RemoveLabel sets this to null so the next string
                 // subscribes again.
-                if (_labelSubscription == null)
-                {
-                    // Culture changes are observed on the main scheduler because CreateLabel
-                    // writes Content, which must happen on the UI thread.
-                    _labelSubscription = Localizer.CultureChanged.ObserveOn(Synchronizer.MainScheduler).Subscribe(c => { this.CreateLabel(); });
-                }
-
+                SubscribeToCulture();
                 this.CreateLabel();
             };
+        }
+
+        private void SubscribeToCulture()
+        {
+            if (_labelSubscription == null)
+            {
+                // Culture changes are observed on the main scheduler because CreateLabel
+                // writes Content, which must happen on the UI thread.
+                _labelSubscription = Localizer.CultureChanged.ObserveOn(Synchronizer.MainScheduler).Subscribe(c => { this.CreateLabel(); });
+            }
         }
 
         public Orientation PanelOrientation
