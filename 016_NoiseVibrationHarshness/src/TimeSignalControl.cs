@@ -317,13 +317,20 @@ internal class TimeSignalControl : UserControl, IPrintable
         {
         }
         signalMarkers = signalHistory.SignalMarkers;
-        // Markers are only re-added when the count differs. This adds every mark again without
-        // removing existing ones, so a mismatch can leave duplicates.
+        // Markers are only re-added when the count differs. Existing time markers are removed
+        // first, then every mark is added again.
         if (signalView.Marker.Count((Marker m) => m is NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker) != signalMarkers.Count)
         {
+            foreach (NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker oldMarker in signalView.Marker.OfType<NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker>().ToArray())
+            {
+                signalView.Marker.Remove(oldMarker);
+            }
             foreach (NoiseVibrationHarshness.SignalHistory.SignalMark item in signalMarkers)
             {
-                AddMarker(item);
+                signalView.Marker.Add(new NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker(item)
+                {
+                    SetLineForeColor = Color.Green
+                });
             }
         }
         RefreshSafe();
@@ -397,9 +404,9 @@ internal class TimeSignalControl : UserControl, IPrintable
 
     internal void SetRoadSpeedUnit(UnitBase unit)
     {
-        // Reading Name assumes both units are non-null. roadSpeedUnit stays null when no common
+        // A null stored unit counts as different. roadSpeedUnit stays null when no common
         // options are registered.
-        if (unit.Name != roadSpeedUnit.Name)
+        if (roadSpeedUnit == null || unit.Name != roadSpeedUnit.Name)
         {
             roadSpeedUnit = unit;
             RefreshSelection();
