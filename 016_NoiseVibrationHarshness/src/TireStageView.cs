@@ -123,7 +123,7 @@ internal class TireStageView : BaseStepNoHelp, IMoveToTabNotifier
 	private void OnViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 	{
 		// Only this notification updates the checkbox and the rear editor's read-only state.
-		if (e.PropertyName == "UpdateRearTireWithFrontTire")
+		if (e.PropertyName == nameof(TireLinkViewModel.IsLinked))
 		{
 			_updateRearTireCheckbox.Checked = ViewModel.IsLinked;
 			_rearTireEditor.ReadOnly = ViewModel.IsLinked;
