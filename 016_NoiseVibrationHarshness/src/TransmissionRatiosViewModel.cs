@@ -79,7 +79,7 @@ internal sealed partial class TransmissionRatiosViewModel :
     {
         // Notified before the values are refreshed so enable state changes reach the view first.
         OnPropertyChanged(nameof(StageIsActive));
-        OnPropertyChanged(nameof(DifferentialRatio));
+        OnPropertyChanged(nameof(DifferentialRatioEnabled));
 
         OnPropertyChanged(nameof(FinalDriveRatiosEnabled));
 
