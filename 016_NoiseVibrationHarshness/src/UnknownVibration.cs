@@ -45,7 +45,7 @@ internal class UnknownVibration : Vibration
 	{
 		// Order divides here, unlike the other types. Order 0 gives infinity, which is not mapped
 		// to -1.
-		double normalFrequency = (engineRpm * 60d) / Order;
+		double normalFrequency = engineRpm / Order;
 
 		return double.IsNaN(normalFrequency) ? -1 : normalFrequency;
 	}
