@@ -227,7 +227,7 @@ internal class VehicleInformationStageView : BaseStepNoHelp, IMoveToTabNotifier
         // 
         // comboBoxEngineType
         // 
-        comboBoxEngineType.DataBindings.Add(new Binding("Text", vehicleInformationStageViewModelBindingSource, "SelectedEngineCode", true, DataSourceUpdateMode.OnPropertyChanged));
+        comboBoxEngineType.DataBindings.Add(new Binding("SelectedItem", vehicleInformationStageViewModelBindingSource, "SelectedEngineCode", true, DataSourceUpdateMode.OnPropertyChanged));
         comboBoxEngineType.DataSource = engineCodesBindingSource;
         comboBoxEngineType.DropDownStyle = ComboBoxStyle.DropDownList;
         comboBoxEngineType.FormattingEnabled = true;
