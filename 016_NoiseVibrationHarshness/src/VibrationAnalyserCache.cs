@@ -304,6 +304,9 @@ class VibrationAnalyserCache : IDisposable
     {
         if (disposing)
         {
+            _settings.PerformCancellationRequest -= _dataRequestQueue.CancelPending;
+            _settings.AdvancedOptions.AdvancedOptionsChanged -= AdvancedOptionsChanged;
+            _controller.Changed -= _controller_Changed;
             _dataRequestQueue.Dispose();
         }
     }
