@@ -88,7 +88,7 @@ internal class VibrationBarGraphView : BarGraphView<Vibration>
                 {
                     OffsetReferenceRangeY(offset);
                     // Raised for every non-zero step, so handlers run many times during one drag.
-                    _rectMoved();
+                    _rectMoved?.Invoke();
                 }
                 // Tracks the last point so each move applies only the increment since the previous
                 // event.
@@ -103,9 +103,13 @@ internal class VibrationBarGraphView : BarGraphView<Vibration>
     {
         if (e.Button == MouseButtons.Left)
         {
+            bool wasMoving = _isMoving;
             _isMoving = false;
             // True signals the drag has ended; OnMouseDown raises false when it starts.
-            _moveEnded(true);
+            if (wasMoving)
+            {
+                _moveEnded?.Invoke(true);
+            }
         }
     }
 
@@ -149,7 +153,7 @@ internal class VibrationBarGraphView : BarGraphView<Vibration>
                     // changes.
                     _isRectMoving = clickedMicAxisY;
                     _previousMovingPoint = new Point(e.X, e.Y);
-                    _moveEnded(false);
+                    _moveEnded?.Invoke(false);
                 }
                 _magnitudeTooltip.Hide();
             }
@@ -176,6 +180,10 @@ internal class VibrationBarGraphView : BarGraphView<Vibration>
         var graphDataGroup = DataByGroup.FirstOrDefault();
         int accelIndicatorOffset = 0;
         int micIndicatorOffset = 0;
+        if (graphDataGroup == null)
+        {
+            return;
+        }
          
         foreach (var data in graphDataGroup)
         {
