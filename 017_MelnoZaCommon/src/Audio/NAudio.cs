@@ -6,6 +6,7 @@ using MelnoZa.Common.Interfaces;
 using NAudio;
 using NAudio.Utils;
 using NAudio.Wave;
+using NAudio.Wave.SampleProviders;
 
 namespace MelnoZa.Common.Audio
 {
@@ -75,6 +76,11 @@ namespace MelnoZa.Common.Audio
             {
                 // The provider has no end, so the tone plays until Stop is called.
                 SquareWaveProvider provider = new SquareWaveProvider(frequency);
+                if (_frequencyWaveOut != null)
+                {
+                    _frequencyWaveOut.Stop();
+                    _frequencyWaveOut.Dispose();
+                }
                 _frequencyWaveOut = new WaveOutEvent();
                 _frequencyWaveOut.Init(provider);
                 _frequencyWaveOut.Play();
@@ -128,7 +134,10 @@ namespace MelnoZa.Common.Audio
             WaveStream stream = OpenPcmStream(filename);
             if (stream != null)
             {
-                return ReadAudioData(new BlockAlignReductionStream(stream));
+                using (WaveStream alignedStream = new BlockAlignReductionStream(stream))
+                {
+                    return ReadAudioData(alignedStream);
+                }
             }
             INAudioData emptyData = new NullNAudioData();
             return emptyData;
@@ -191,19 +200,22 @@ namespace MelnoZa.Common.Audio
         private static INAudioData ReadAudioData(WaveStream stream)
         {
             byte[] buffer = new byte[4096];
+            // Samples of other bit depths are converted to 16 bit before they are read.
+            IWaveProvider source = stream.WaveFormat.BitsPerSample == 16
+                ? (IWaveProvider)stream
+                : new SampleToWaveProvider16(stream.ToSampleProvider());
             INAudioData audioData;
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 int bytesRead;
                 // Reads to the end, so the whole file is held in memory before conversion.
-                while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
+                while ((bytesRead = source.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     memoryStream.Write(buffer, 0, bytesRead);
                 }
-                // The samples keep only the first channel, though the channel count is reported
-                // unchanged.
+                // The samples keep only the first channel, so the data is reported as mono.
                 audioData = new NAudioData(ToSamples(memoryStream.ToArray(), stream.WaveFormat.Channels),
-                    stream.WaveFormat.SampleRate, stream.WaveFormat.Channels, stream.TotalTime);
+                    stream.WaveFormat.SampleRate, 1, stream.TotalTime);
             }
             return audioData;
         }
@@ -252,8 +264,7 @@ namespace MelnoZa.Common.Audio
             {
                 bytes.AddRange(sampleBytes);
             }
-            // The sample rate and channel count come from the data, so data loaded from a file
-            // with several channels plays with that channel count.
+            // The sample rate and channel count come from the data.
             return new RawSourceWaveStream(new MemoryStream(bytes.ToArray()), new WaveFormat(data.SampleRate, 16, data.Channels));
         }
     }
