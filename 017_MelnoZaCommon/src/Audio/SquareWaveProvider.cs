@@ -21,9 +21,9 @@ namespace MelnoZa.Common.Audio
         public override int Read(short[] buffer, int offset, int sampleCount)
         {
             int sampleRate = WaveFormat.SampleRate;
-            // Samples per half period; for example 44100 / 1000 * 2 gives 88, so a 1000 Hz request
-            // flips every 88 samples.
-            _toggleInterval = (int)(sampleRate / Frequency * 2f);
+            // Samples per half period; for example 44100 / 1000 / 2 gives 22, so a 1000 Hz request
+            // flips every 22 samples.
+            _toggleInterval = (int)(sampleRate / Frequency / 2f);
             for (int i = 0; i < sampleCount; i++)
             {
                 // Full scale output, the loudest possible square wave.
