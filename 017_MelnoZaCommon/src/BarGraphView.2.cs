@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -49,12 +50,12 @@ namespace MelnoZa.Common
 
         private readonly Font minMaxFont;
 
-        private readonly int[] counterOverSnapshot;
+        private int[] counterOverSnapshot;
 
-        private readonly double[] variationMax;
+        private double[] variationMax;
         private double[] variationMin;
 
-        private readonly int[] counterValueSnapshot;
+        private int[] counterValueSnapshot;
 
         private Font statsFont;
 
@@ -846,6 +847,13 @@ namespace MelnoZa.Common
             {
                 return;
             }
+            if (variationMax.Length < Data.Count)
+            {
+                Array.Resize(ref counterOverSnapshot, Data.Count);
+                Array.Resize(ref counterValueSnapshot, Data.Count);
+                Array.Resize(ref variationMax, Data.Count);
+                variationMin = variationMin.Concat(Enumerable.Repeat(1d, Data.Count - variationMin.Length)).ToArray();
+            }
 
             // Every item gets an equal cell. The bar fills 70% of it and stays centred. Example: a
             // width of 600 with 4 items gives a cell of 150, a bar of 105 and a strip of 10.
@@ -887,9 +895,9 @@ namespace MelnoZa.Common
 
             }
 
-            // This check is made whether or not ValuesVisible is set. Captions are turned on
+            // This check is made only when ValuesVisible is set. Captions are turned on
             // whenever the current DataCaptionFont already fits the bar less 2 pixels.
-            if (MeasureBarTextMax(args.Graphics, DataCaptionFont).Width < barSize - 2)
+            if (valuesVisible && MeasureBarTextMax(args.Graphics, DataCaptionFont).Width < barSize - 2)
                 displayDataCaption = true;
 
             for (int i = 0; i < Data.Count; i++)
@@ -913,7 +921,7 @@ namespace MelnoZa.Common
                         // Dictionary.Add throws if the same BarGraphData instance appears twice in
                         // Data.
                         BarRectangles.Add(Data[i], barRectangle);
-                        PaintBar(args, Data[i].Value, Data[i].Color, barRectangle, displayDataCaption, Data[i].CounterValue, Data[i].CounterOver, false, DataCaptionFont);
+                        PaintBar(args, Data[i].Value, Data[i].Color, barRectangle, displayDataCaption, Data[i].CounterValue, Data[i].CounterOver, false, DataCaptionFont, Data[i].IsMic == true);
                     }
                     else
                     {
@@ -922,7 +930,7 @@ namespace MelnoZa.Common
                         int barOffset = posx + (int)Math.Round(barSize * Data[i].ValueWidth);
                         Rectangle barRectangle = new Rectangle(posx, posy, barOffset - posx, area.Bottom - posy);
                         BarRectangles.Add(Data[i], barRectangle);
-                        PaintBar(args, Data[i].Value, Data[i].Color, barRectangle, displayDataCaption, Data[i].CounterValue, Data[i].CounterOver, true, DataCaptionFont);
+                        PaintBar(args, Data[i].Value, Data[i].Color, barRectangle, displayDataCaption, Data[i].CounterValue, Data[i].CounterOver, true, DataCaptionFont, Data[i].IsMic == true);
                         // The counter pair is captured again only when CounterValue moves. So
                         // counterOverSnapshot holds CounterOver as it stood at the last change of
                         // CounterValue.
@@ -954,15 +962,15 @@ namespace MelnoZa.Common
                         Paint2Bars(args, Data[i].Color2, new Rectangle(barOffset, posy2, barSize - barOffset + posx, area.Bottom - posy2), displayDataCaption, statsFont, "");
                     }
 
-                    // The variation and snapshot arrays hold 12 entries, so this loop indexes past
-                    // them when Data has more than 12 items.
+                    // The variation and snapshot arrays are grown above to hold one entry per
+                    // item.
                     if (Data[i].CounterOver < 10)
                     {
                         // A CounterOver below 10 resets the tracked extremes for every bar, not
                         // just this one. Min starts at 1 and max at 0, so the first Variation
                         // always replaces both.
-                        Array.Clear(variationMax, 0, 12);
-                        variationMin = new double[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+                        Array.Clear(variationMax, 0, variationMax.Length);
+                        variationMin = Enumerable.Repeat(1d, variationMax.Length).ToArray();
                     }
 
                     // variationMax and variationMin only widen over time. They record the widest
@@ -984,8 +992,8 @@ namespace MelnoZa.Common
                     else
                     {
                         // One item without Variation also resets the tracked extremes of all bars.
-                        Array.Clear(variationMax, 0, 12);
-                        variationMin = new double[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+                        Array.Clear(variationMax, 0, variationMax.Length);
+                        variationMin = Enumerable.Repeat(1d, variationMax.Length).ToArray();
                     }
 
                     if (DisplayMinMax && Data[i].MinMaxRange != null)
@@ -1009,9 +1017,9 @@ namespace MelnoZa.Common
             {
                 Pen pen = Pens.Black;
                 double length = AccelAxisY.Range.Length;
-                // The grid lines are placed from zero on the acceleration axis and ignore
-                // Range.Low, so they match the bar positions only when Low is 0.
-                int posy = (int)(area.Bottom - value * area.Height / length);
+                // The grid lines are placed from Range.Low on the acceleration axis, so they
+                // match the bar positions.
+                int posy = (int)(area.Bottom - (value - AccelAxisY.Range.Low) * area.Height / length);
                 args.Graphics.DrawLine(pen, area.Left, posy, area.Right, posy);
             }
         }
