@@ -50,18 +50,17 @@ namespace MelnoZa.Common.Capture
             {
                 // A fresh thread is created only when the previous one has ended, so calling Start
                 // again while it runs is a no-op.
-                _captureControllerThread = new Thread(_captureController.Run) { Name = CaptureControllerThreadName };
+                // Background is set before start so this thread does not keep the process alive
+                // once the foreground threads exit.
+                _captureControllerThread = new Thread(_captureController.Run) { Name = CaptureControllerThreadName, IsBackground = true };
                 _captureControllerThread.Start();
-                // Spins until the new thread reports alive, so Running is true as soon as Start
-                // returns.
-                while (!_captureControllerThread.IsAlive)
+                // Spins until the new thread has left the unstarted state, so Running reflects
+                // the thread as soon as Start returns.
+                while ((_captureControllerThread.ThreadState & ThreadState.Unstarted) != 0)
                 {
                     //Wait for thread to create
                     Thread.Sleep(0);
                 }
-                // Background is set after start so this thread does not keep the process alive
-                // once the foreground threads exit.
-                _captureControllerThread.IsBackground = true;
 
             }
         }
