@@ -103,7 +103,7 @@ namespace MelnoZa.Common
             }
 
             // Assume the argument is in the format of /(a)type:value
-            string[] splitValues = argument.Split(':');
+            string[] splitValues = argument.Split(new[] { ':' }, 2);
             if (splitValues.Length == 2)
             {
                 string leadingToken = splitValues[0];

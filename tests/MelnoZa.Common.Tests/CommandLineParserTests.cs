@@ -32,6 +32,12 @@ namespace MelnoZa.Common.Tests
         }
 
         [Fact]
+        public void NotesFile_GivenWithADrive_KeepsTheWholePath()
+        {
+            Assert.Equal(@"C:\notes\run.txt", EntryDomain.Run("commandline", @"/N:C:\notes\run.txt").Split('|')[2]);
+        }
+
+        [Fact]
         public void AtfxConversion_IntoAFolder_NamesTheOutputAfterTheSource()
         {
             string source = Path.Combine(folder, "run.pddata");
