@@ -16,13 +16,13 @@ namespace MelnoZa.Common.Controls
 
         public uint ConvertAxis(double value)
         {
-            var cv = (value / Length) * _size;
+            var cv = ((value - Low) / Length) * _size;
             return (uint)cv;
         }
 
         public bool Contains(double value)
         {
-            var cv = ConvertAxis(value);
+            var cv = ((value - Low) / Length) * _size;
             return (cv >=0 && cv < _size);
         }
     }
