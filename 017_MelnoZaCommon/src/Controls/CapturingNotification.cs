@@ -96,7 +96,10 @@ namespace MelnoZa.Common.Controls
                             midColour = Color.Green;
                             startColour = Color.LimeGreen;
                             if (!capturing)
+                            {
                                 timer.Stop();
+                                BackColor = Color.Gray;
+                            }
                         }
                     }
                 }
