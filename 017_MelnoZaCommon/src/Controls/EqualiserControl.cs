@@ -230,7 +230,10 @@ namespace MelnoZa.Common.Controls
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            e.Graphics.DrawImage(img, 0, 0); // Draws the image to the screen
+            lock (_valueLock)
+            {
+                e.Graphics.DrawImage(img, 0, 0); // Draws the image to the screen
+            }
         }
 
         /// <summary>
@@ -304,6 +307,7 @@ namespace MelnoZa.Common.Controls
                 // Oldest first, so newer bars draw on top and the last entry is the newest, which
                 // the fade uses as its reference.
                 this.values.Sort((a, b) => a.CreateTime.CompareTo(b.CreateTime));
+                this.img?.Dispose();
                 this.img = new Bitmap(this.Width, this.Height);
                 using (var g = Graphics.FromImage(img))
                 {
