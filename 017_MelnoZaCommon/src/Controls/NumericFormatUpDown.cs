@@ -34,9 +34,9 @@ namespace MelnoZa.Common.Controls
 
         protected override void UpdateEditText()
         {
-            // Keeps only digits and '.', then clamps to Minimum..Maximum and rounds to
+            // Keeps only digits, '-' and '.', then clamps to Minimum..Maximum and rounds to
             // DecimalPlaces. For example, "12.345 V" with one decimal place gives 12.3.
-            if (decimal.TryParse(new string(Text.ToCharArray().Where(a => Char.IsDigit(a) || a.Equals('.')).ToArray()), out decimal value))
+            if (decimal.TryParse(new string(Text.ToCharArray().Where(a => Char.IsDigit(a) || a.Equals('.') || a.Equals('-')).ToArray()), out decimal value))
             {
                 Value = Decimal.Round(Math.Min(Maximum, Math.Max(Minimum, value)), DecimalPlaces);
             }
