@@ -80,11 +80,16 @@ namespace MelnoZa.Common.Controls
             base.OnKeyPress(e);
             if (e.KeyChar == '\r')
             {                
-                // Keeps digits only, so "1500 cc" gives 1500. Enter updates the shown text, not
-                // Value.
-                unit.Value = Convert.ToDouble(System.Text.RegularExpressions.Regex.Replace(Text, @"[^0-9]", String.Empty));
-                Text = unit.Value.ToString();               
-                Text = unit.ToString();
+                // Keeps digits and the decimal separator, so "1500 cc" gives 1500. Enter updates the
+                // shown text, not Value.
+                double parsed;
+                string separator = System.Text.RegularExpressions.Regex.Escape(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+                if (double.TryParse(System.Text.RegularExpressions.Regex.Replace(Text, @"[^0-9" + separator + "]", String.Empty), out parsed))
+                {
+                    unit.Value = parsed;
+                    Text = unit.Value.ToString();               
+                    Text = unit.ToString();
+                }
             }
         }
     }
