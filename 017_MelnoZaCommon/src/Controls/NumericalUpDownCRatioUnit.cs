@@ -53,9 +53,13 @@ namespace MelnoZa.Common.Controls
             {                
                 // Removes a colon together with the one digit after it, so "10.5:1" becomes 10.5.
                 // Enter updates the shown text, not Value.
-                unit.Value = Convert.ToDouble(System.Text.RegularExpressions.Regex.Replace(Text, @"[:][0-9]", String.Empty));
-                Text = unit.Value.ToString();               
-                Text = unit.ToString();
+                double parsed;
+                if (double.TryParse(System.Text.RegularExpressions.Regex.Replace(Text, @"[:][0-9]", String.Empty), out parsed))
+                {
+                    unit.Value = parsed;
+                    Text = unit.Value.ToString();               
+                    Text = unit.ToString();
+                }
             }
         }
     }
