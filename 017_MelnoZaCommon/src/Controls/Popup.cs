@@ -145,9 +145,9 @@ namespace MelnoZa.Common.Controls {
                 p.Y = p.Y - Size.Height;
             }
 
-            // Clamping to zero keeps a tall popup flipped upward from starting off the top edge.
-            if (p.Y < 0) {
-                p.Y = 0;
+            // Clamping to the working-area top keeps a tall popup flipped upward from starting off the top edge.
+            if (p.Y < screen.Top) {
+                p.Y = screen.Top;
             }
 
             Show(p.X, p.Y);
