@@ -154,7 +154,7 @@ namespace MelnoZa.Common.Controls
                     var width = ColumnSizes(fromRow, toRow)[i].Width;
                     DrawAlignedText(
                         drawingContext,
-                        data.Columns[i].ToString(),
+                        data.Columns[i].Caption,
                         Brushes.Black,
                         titleFont,
                         width,
@@ -201,10 +201,10 @@ namespace MelnoZa.Common.Controls
             int l;
             // Shortens the text by one character per pass with an ellipsis before the last four;
             // very narrow widths can run this on text of fewer than four characters.
-            while (g.MeasureString(text, font).Width > width)
+            while (text.Length > 0 && g.MeasureString(text, font).Width > width)
             {
                 l = text.Length;
-                text = text.Insert(text.Length - 4, "...").Remove(l - 1);
+                text = l > 4 ? text.Insert(l - 4, "...").Remove(l - 1) : text.Remove(l - 1);
             }
             if (alignment != HorizontalAlignment.Left)
             {
