@@ -23,8 +23,8 @@ namespace IgnitionAnalyser.Controls
         private readonly static FiringOrder[] tenCylList = { FiringOrder.VTenCyl1_1_10_94365872, FiringOrder.VTenCyl2_165_10_273849 };
         private readonly static FiringOrder[] twelveCylList = { FiringOrder.V12Cyl_175_11_396_12_284_10 };
         /// <summary>
-        /// Indexed by cylinder count; null marks a count with no standard list, and opening the
-        /// pop-up for such a count fails on the null array.
+        /// Indexed by cylinder count; null marks a count with no standard list, for which the
+        /// pop-up offers only the Custom entry.
         /// </summary>
         private readonly static FiringOrder[][] fo = {
             null, null, null, threeCylList, fourCylList, fiveCylList, sixCylList,
@@ -131,7 +131,7 @@ namespace IgnitionAnalyser.Controls
             p.Y += Height;
             // The pop-up is positioned from the point just below the button; the form then shifts
             // itself up by its own height.
-            SelectFiringOrderForm sfof = new SelectFiringOrderForm(this, p, this.Size, fo[cylCount], firingOrder);
+            SelectFiringOrderForm sfof = new SelectFiringOrderForm(this, p, this.Size, fo[cylCount] ?? new FiringOrder[0], firingOrder);
             sfof.Show();
         }
 
