@@ -51,15 +51,15 @@ namespace MelnoZa.Common
             // Search for other satellite culture DLLs:
             foreach (string cultureDirectory in GetCultureDirectories(Application.StartupPath))
             {
-                // Each directory name is taken as a culture name, so a folder whose name matches
-                // the pattern but is not a culture makes the constructor throw.
-                CultureInfo localCulture = new CultureInfo(cultureDirectory);
-                // Neutral cultures such as "fr" are mapped to their first specific culture so the
-                // list holds a region-qualified code.
-                CultureInfo displayCulture = localCulture.IsNeutralCulture ? FindSpecificCulture(localCulture) : localCulture;
-
                 try
                 {
+                    // Each directory name is taken as a culture name, so a folder whose name matches
+                    // the pattern but is not a culture makes the constructor throw.
+                    CultureInfo localCulture = new CultureInfo(cultureDirectory);
+                    // Neutral cultures such as "fr" are mapped to their first specific culture so the
+                    // list holds a region-qualified code.
+                    CultureInfo displayCulture = localCulture.IsNeutralCulture ? FindSpecificCulture(localCulture) : localCulture;
+
                     // Does the satellite assembly exist?
                     Assembly.GetExecutingAssembly().GetSatelliteAssembly(localCulture);
                     var display = GetDisplayNameForLanguageAndCulture(displayCulture);
@@ -79,6 +79,10 @@ namespace MelnoZa.Common
                 {
                     // If the satellite assebly uses an OLD culture then ignore.
                     Tracer.WriteException(TraceLevel.Warning, "Obsolete culture detected (" + cultureDirectory + ")", exception, true);
+                }
+                catch (ArgumentException)
+                {
+                    // The directory name is not a culture name, so it is not a language pack.
                 }
             }
 
