@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace MelnoZa.Common
 {
@@ -28,13 +29,13 @@ namespace MelnoZa.Common
         public bool Equals(ListItem<T> other)
         {
             // Only the values are compared and the display text is ignored. Throws
-            // NullReferenceException when Value is null or other is null.
-            return Value.Equals(other.Value);
+            // NullReferenceException when other is null.
+            return EqualityComparer<T>.Default.Equals(Value, other.Value);
         }
 
         public bool Equals(T other)
         {
-            return Value.Equals(other);
+            return EqualityComparer<T>.Default.Equals(Value, other);
         }
 
         public override bool Equals(object obj)
