@@ -84,13 +84,14 @@ namespace MelnoZa.Common
                     // an anchor at the very start is never removed.
                     if (i >= 3)
                     {
-                        // Any tag beginning "<a" stops copying, including "<abbr>" or "<address>".
-                        // Matching is case-sensitive, so "<A" is kept.
-                        if (html[i] == '<' && html[i + 1] == 'a')
+                        // Only an anchor tag ("<a" followed by whitespace or '>') stops copying.
+                        // Matching is case-insensitive, so "<A" is removed too.
+                        if (html[i] == '<' && char.ToLowerInvariant(html[i + 1]) == 'a'
+                            && (i + 2 >= html.Length || html[i + 2] == '>' || char.IsWhiteSpace(html[i + 2])))
                         {
                             addchar = false;
                         }
-                        else if (!addchar && html[i - 1] == '>' && html[i - 2] == 'a' && html[i - 3] == '/')
+                        else if (!addchar && html[i - 1] == '>' && char.ToLowerInvariant(html[i - 2]) == 'a' && html[i - 3] == '/')
                         {
                             addchar = true;
                         }
