@@ -307,7 +307,7 @@ namespace MelnoZa.Common
                 if (_previousChannelProbeStatuses.All(status => status == null)
                     || _previousChannelProbeStatuses.Any(previous => previous != null
                         && AllowedIntelligentProbes?.IsAllowedProbeNull(previous.Channel) == false
-                        && !channelProbeStatuses[previous.Channel].Equals(previous)))
+                        && !object.Equals(channelProbeStatuses[previous.Channel], previous)))
                 {
                     StopCollecting();
                 }
