@@ -309,7 +309,7 @@ namespace MelnoZa.Common
                 m_rootControl.Location.X,
                 content.PointToRoot(content.Location).Y + content.Size.Height + 30,
                 m_rootControl.Size.Width,
-                content.PointToRoot(notes.Location).Y - (content.PointToRoot(content.Location).Y + content.Size.Height)
+                content.PointToRoot(notes.Location).Y - (content.PointToRoot(content.Location).Y + content.Size.Height) - 30
                 );
 
             bool hasMorePages;
