@@ -62,6 +62,7 @@ namespace MelnoZa.Common.Options
 		public override Control CreateControl()
 		{
 			m_control = new VehicleMakeComboBox();
+			m_control.Enabled = Enabled;
 			m_control.SelectedIndexChanged += Control_SelectedIndexChanged;
 			m_control.SelectedMake = m_value;
 			return m_control;
@@ -85,11 +86,12 @@ namespace MelnoZa.Common.Options
 		#region Protected Methods
 
 		/// <summary>
-		/// Throws NullReferenceException if Enabled changes before CreateControl.
+		/// Before CreateControl only the flag is kept; CreateControl applies it.
 		/// </summary>
 		protected override void OnEnabledChanged()
 		{
-			m_control.Enabled = Enabled;
+			if(m_control != null)
+				m_control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 
@@ -112,6 +114,7 @@ namespace MelnoZa.Common.Options
 			{
 				TraceValueChangedByUI(m_value, m_control.SelectedMake);
 				m_value = m_control.SelectedMake;
+				OnChanged();
 			}
 		}
 
