@@ -56,6 +56,39 @@ namespace MelnoZa.Common.Tests
             }
         }
 
+        [Fact]
+        public void OptionsDialog_KeepsTextTypedIntoAStringOption()
+        {
+            var year = new StringOption("Year", "2019");
+            using (var form = new OptionsForm("Options", new Option[] { year }))
+            {
+                form.Show();
+                Application.DoEvents();
+                Descendants(form).OfType<TextBox>().Single().Text = "2021";
+                Descendants(form).OfType<Button>().Single(b => b.Text == Properties.Resources.Caption_Ok).PerformClick();
+
+                Assert.Equal("2021", year.Value);
+            }
+        }
+
+        [Fact]
+        public void OptionsDialog_ShowsAnEnumOptionsValue_AndKeepsTheEntryChosen()
+        {
+            var day = new EnumOption<DayOfWeek>("Day", DayOfWeek.Monday) { Value = DayOfWeek.Tuesday };
+            using (var form = new OptionsForm("Options", new Option[] { day }))
+            {
+                form.Show();
+                Application.DoEvents();
+                var combo = Descendants(form).OfType<ComboBox>().Single();
+                Assert.Equal("Tuesday", combo.Text);
+
+                combo.SelectedItem = "Friday";
+                Descendants(form).OfType<Button>().Single(b => b.Text == Properties.Resources.Caption_Ok).PerformClick();
+
+                Assert.Equal(DayOfWeek.Friday, day.Value);
+            }
+        }
+
         private static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }

@@ -59,13 +59,16 @@ namespace MelnoZa.Common.Options
 
 		public override object DefaultValue
 		{
-			// DefaultValue is read back as the enum member whose name is the list entry at the
-			// stored index.
-			get { return (T) Enum.Parse(typeof (T), List[m_defaultIndex]); }
+			// DefaultValue is read back as the enum member whose name (or display name, with a
+			// resource table) is the list entry at the stored index.
+			get { return m_da != null ? (object) m_da.FindKey(List[m_defaultIndex]) : (T) Enum.Parse(typeof (T), List[m_defaultIndex]); }
 			set
 			{
 				if(value is int)
+				{
 					base.DefaultValue = (int) value;
+					m_defaultIndex = (int) value;
+				}
 				else if(value is T)
 				{
 					var val = (T) value;
@@ -101,9 +104,9 @@ namespace MelnoZa.Common.Options
 				if(value is int)
 				{
 					var index = (int) value;
-					// An int is a list position: m_value becomes the entry string, not a T. An
+					// An int is a list position: m_value becomes the enum member of that entry. An
 					// out-of-range position throws IndexOutOfRangeException.
-					m_value = List[index];
+					m_value = m_da != null ? (object) m_da.FindKey(List[index]) : Enum.Parse(typeof (T), List[index]);
 					m_listIndex = index;
 				} else if(value is T)
 				{
@@ -162,13 +165,25 @@ namespace MelnoZa.Common.Options
 			List = l.ToArray();
 			return;
 		}
+
+		/// <summary>
+		/// Selects this option's own list position; ListOption's version reads its own index,
+		/// which an enum option never sets, and so reset the value to the first entry.
+		/// </summary>
+		public override void UpdateControl()
+		{
+			ComboBox control = Control as ComboBox;
+			if(control != null && m_listIndex >= 0 && m_listIndex < control.Items.Count)
+				control.SelectedIndex = m_listIndex;
+		}
 		#endregion Public Methods
 
 		#region Protected Methods
 
 		protected override void OnEnabledChanged()
 		{
-			Control.Enabled = Enabled;
+			if(Control != null)
+				Control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 
@@ -181,8 +196,8 @@ namespace MelnoZa.Common.Options
 				TraceValueChangedByUI(List[m_listIndex], List[control.SelectedIndex]);
 				m_listIndex = control.SelectedIndex;
 				// Maps the chosen display string back to its enum member through the resource
-				// table.
-				m_value = m_da.FindKey(List[m_listIndex]);
+				// table, or by name when there is none.
+				m_value = m_da != null ? (object) m_da.FindKey(List[m_listIndex]) : Enum.Parse(typeof (T), List[m_listIndex]);
 			}
 		}
 
