@@ -94,6 +94,7 @@ namespace MelnoZa.Common.Options
 		public override Control CreateControl()
 		{
 			m_control = new VehicleModelComboBox();
+			m_control.Enabled = Enabled;
 			m_control.SelectedIndexChanged += m_control_SelectedIndexChanged;
 			m_control.SelectedModel = m_value;
 			return m_control;
@@ -118,7 +119,8 @@ namespace MelnoZa.Common.Options
 
 		protected override void OnEnabledChanged()
 		{
-			m_control.Enabled = Enabled;
+			if(m_control != null)
+				m_control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 

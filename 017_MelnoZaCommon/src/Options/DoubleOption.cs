@@ -129,6 +129,7 @@ namespace MelnoZa.Common.Options
 		public override Control CreateControl()
 		{
 			Control = new TextBox();
+			Control.Enabled = Enabled;
 			UpdateControl();
 			Control.LostFocus += Control_LostFocus;
 			return Control;
@@ -148,7 +149,8 @@ namespace MelnoZa.Common.Options
 
 		protected override void OnEnabledChanged()
 		{
-			Control.Enabled = Enabled;
+			if(Control != null)
+				Control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 

@@ -133,6 +133,7 @@ namespace MelnoZa.Common.Options
 		public override Control CreateControl()
 		{
 			Control = new TextBox();
+			Control.Enabled = Enabled;
 			UpdateControl();
 			Control.LostFocus += control_LostFocus;
 			return Control;
@@ -152,7 +153,8 @@ namespace MelnoZa.Common.Options
 
 		protected override void OnEnabledChanged()
 		{
-			Control.Enabled = Enabled;
+			if(Control != null)
+				Control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 

@@ -99,7 +99,8 @@ namespace MelnoZa.Common.Options
 
 		protected override void OnEnabledChanged()
 		{
-			Control.Enabled = Enabled;
+			if(Control != null)
+				Control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 
