@@ -76,6 +76,7 @@ namespace MelnoZa.Common.Options
 					DropDownStyle = ComboBoxStyle.DropDownList
 				};
 			control.Items.AddRange(List);
+			control.Enabled = Enabled;
 			control.SelectedIndexChanged += Control_SelectedIndexChanged;
 			Control = control;
 			return control;
@@ -136,7 +137,8 @@ namespace MelnoZa.Common.Options
 
 		protected override void OnEnabledChanged()
 		{
-			Control.Enabled = Enabled;
+			if(Control != null)
+				Control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 
