@@ -57,7 +57,7 @@ namespace MelnoZa.Common.Options
 					UpdateControl();
 
 				// Changed fires on every assignment, even with the same text. Typing in the box
-				// never updates the value, because no handler is attached.
+				// updates the value through the TextChanged handler.
 				OnChanged();
 			}
 		}
@@ -69,7 +69,9 @@ namespace MelnoZa.Common.Options
 		public override Control CreateControl()
 		{
 			m_control = new TextBox();
+			m_control.Enabled = Enabled;
 			UpdateControl();
+			m_control.TextChanged += delegate { Value = m_control.Text; };
 			return m_control;
 		}
 
@@ -93,7 +95,8 @@ namespace MelnoZa.Common.Options
 
 		protected override void OnEnabledChanged()
 		{
-			m_control.Enabled = Enabled;
+			if(m_control != null)
+				m_control.Enabled = Enabled;
 			base.OnEnabledChanged();
 		}
 
