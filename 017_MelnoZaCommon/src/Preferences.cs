@@ -83,8 +83,8 @@ namespace MelnoZa.Common {
 				// fetched.
 				doc.XmlResolver = null;
 				doc.Load(file);
-				// A wrong root element throws a plain Exception, which the XmlException handler
-				// does not catch, so it propagates to the caller.
+				// A wrong root element throws an XmlException, which the handler below turns into
+				// null.
 				if (doc.DocumentElement != null && doc.DocumentElement.Name == "melnoza.preferences") {
 					foreach (XmlNode node in doc.DocumentElement.ChildNodes) {
 
@@ -96,8 +96,10 @@ namespace MelnoZa.Common {
 						values.AddOrUpdate(node.Name, node.InnerText, (n, v) => node.InnerText);
 					}
 				} else
-					throw new Exception("Expected element: melnoza.preferences");
+					throw new XmlException("Expected element: melnoza.preferences");
 			} catch (XmlException) {
+				return null;
+			} catch (IOException) {
 				return null;
 			}
 
