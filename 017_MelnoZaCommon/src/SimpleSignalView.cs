@@ -72,7 +72,7 @@ namespace MelnoZa.Common
             colors = [ForeColor, Color.Blue, Color.Red, Color.Yellow, Color.Green];
             // The pen is chosen by signal index. pens[0] follows ForeColor and is replaced in
             // OnForeColorChanged.
-            pens = [new Pen(colors[0]), new Pen(colors[1]), new Pen(colors[2]), new Pen(colors[3])];
+            pens = [new Pen(colors[0]), new Pen(colors[1]), new Pen(colors[2]), new Pen(colors[3]), new Pen(colors[4])];
             rngX = new RangeD();
             rngX.Changed += RangeX1_Changed;
             // There is always at least one Y range. rngY[0] drives RangeY, vertical zoom,
@@ -587,9 +587,12 @@ namespace MelnoZa.Common
             }
 
             Int32 n = signalSet.Count;
-            // The range being dropped by the resize is unsubscribed first, so it cannot raise
-            // RangeYChanged afterwards.
-            rngY[rngY.Length - 1].Changed -= rangeYItemChanged;
+            // The removed signal's range is unsubscribed first, so it cannot raise
+            // RangeYChanged afterwards. The later ranges move down only when the list shrank; a
+            // replacement (indexer set) keeps the count and ItemAdded refills the slot.
+            rngY[e.Index].Changed -= rangeYItemChanged;
+            if (n < rngY.Length)
+                Array.Copy(rngY, e.Index + 1, rngY, e.Index, rngY.Length - e.Index - 1);
             // Keeps at least one Y range even when the list is empty, since rngY[0] is read in
             // many places.
             Array.Resize(ref rngY, Math.Max(n, 1));
@@ -628,6 +631,7 @@ namespace MelnoZa.Common
             if (autosRangeY)
             {
                 UpdateRangeY(e.Index);
+                autosRangeY = true;
             }
 
             // X is updated again after the Y range is set, so a second auto-X pass sees the newly
@@ -709,7 +713,7 @@ namespace MelnoZa.Common
             {
                 if (drawn[index])
                 {
-                    args.Graphics.DrawPath(pens[index], paths[index]);
+                    args.Graphics.DrawPath(pens[index % pens.Length], paths[index]);
                     return;
                 }
             }
@@ -751,7 +755,7 @@ namespace MelnoZa.Common
                         if (paths[index] != null)
                         {
                             drawn[index] = paths[index] != null;
-                            args.Graphics.DrawPath(pens[index], paths[index]);
+                            args.Graphics.DrawPath(pens[index % pens.Length], paths[index]);
                         }
                         else
                         {
@@ -771,7 +775,7 @@ namespace MelnoZa.Common
                         if (paths[index] != null)
                         {
                             drawn[index] = paths[index] != null;
-                            args.Graphics.DrawPath(pens[index], paths[index]);
+                            args.Graphics.DrawPath(pens[index % pens.Length], paths[index]);
                         }
                         else
                         {
@@ -791,7 +795,7 @@ namespace MelnoZa.Common
                         if (paths[index] != null)
                         {
                             drawn[index] = true;
-                            args.Graphics.DrawPath(pens[index], paths[index]);
+                            args.Graphics.DrawPath(pens[index % pens.Length], paths[index]);
                         }
                         else
                         {
@@ -811,7 +815,7 @@ namespace MelnoZa.Common
                         if (paths[index] != null)
                         {
                             drawn[index] = true;
-                            args.Graphics.DrawPath(pens[index], paths[index]);
+                            args.Graphics.DrawPath(pens[index % pens.Length], paths[index]);
                         }
                         else
                         {
@@ -824,7 +828,7 @@ namespace MelnoZa.Common
 
                 try
                 {
-                    signal.Draw(args.Graphics, ClientRectangle, args.ClipRectangle, pens[index], DrawingMethods.Fast);
+                    signal.Draw(args.Graphics, ClientRectangle, args.ClipRectangle, pens[index % pens.Length], DrawingMethods.Fast);
                 }
                 catch (Exception e)
                 {
@@ -836,7 +840,7 @@ namespace MelnoZa.Common
                 try
                 {
                     // Other signal types receive both ranges and scale themselves.
-                    signal.Draw(args.Graphics, ClientRectangle, rngX, rngY[index], args.ClipRectangle, pens[index], DrawingMethods.Fast);
+                    signal.Draw(args.Graphics, ClientRectangle, rngX, rngY[index], args.ClipRectangle, pens[index % pens.Length], DrawingMethods.Fast);
                 }
                 catch (Exception e)
                 {
