@@ -151,9 +151,10 @@ namespace MelnoZa.Common
 			{
 				SearchAndFixModel(Text);
 				args.Handled = true;
-                // No null check is made here, so pressing Return needs ModelComboBox to have been
+                // Focus moves on to the model combo only when ModelComboBox has been
                 // assigned.
-                _modelComboBox.Focus();
+                if (_modelComboBox != null)
+                    _modelComboBox.Focus();
 			}
 			else if (args.KeyCode == Keys.Back || args.KeyCode == Keys.Delete)
 			{
