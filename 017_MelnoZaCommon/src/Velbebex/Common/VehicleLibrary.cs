@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using MelnoZa.Common.Properties;
@@ -10,7 +11,8 @@ namespace Velbebex.Common
     {
         #region Constants
         /// <summary>
-        /// Version written by Save; a loaded file must match it exactly to stay writable.
+        /// Version written by Save unless a 2.x file was loaded; a loaded 1.x file must match it
+        /// exactly to stay writable.
         /// </summary>
         private static readonly Version _currentFileVersion = new Version(1, 0, 0, 0);
         #endregion
@@ -34,8 +36,7 @@ namespace Velbebex.Common
         /// </summary>
         public static MakeCollection Makes { get; } = new MakeCollection();
         /// <summary>
-        /// Once set, Save becomes a no-op. Nothing shown resets it to false, so a later successful
-        /// Load keeps the library read-only.
+        /// Once set, Save becomes a no-op. Each Load resets it to false before parsing.
         /// </summary>
         public static bool Readonly { get; private set; } = false;
         #endregion
@@ -52,6 +53,7 @@ namespace Velbebex.Common
             // Load_1 and Load_2 assign a new list at the end, but Load_0 appends, so this clear is
             // what keeps it from duplicating makes.
             _makes.Clear();
+            Readonly = false;
 
             Version loadedFileVersion;
             bool loadedFileWasAnOldVersion = false;
@@ -141,7 +143,10 @@ namespace Velbebex.Common
             {
                 // XmlTextWriter opens the target file for writing at once, so a failure partway
                 // leaves a truncated file; there is no temp file or swap.
-                Save_1_0_0_0(filename);
+                if (_loadedFileVersion != null && _loadedFileVersion.Major == 2)
+                    Save_2_0_0_0(filename);
+                else
+                    Save_1_0_0_0(filename);
             }
             catch (Exception ex)
             {
@@ -293,7 +298,10 @@ namespace Velbebex.Common
                                                                                 // but its end tag; ReadEndElement throws on any
                                                                                 // content.
                                                                                 if (!reader.IsEmptyElement)
+                                                                                {
+                                                                                    reader.ReadStartElement();
                                                                                     reader.ReadEndElement();
+                                                                                }
                                                                                 else
                                                                                     reader.Read();
                                                                             }
@@ -386,7 +394,10 @@ namespace Velbebex.Common
                                                                                 }
                                                                                 reader.MoveToElement();
                                                                                 if (!reader.IsEmptyElement)
+                                                                                {
+                                                                                    reader.ReadStartElement();
                                                                                     reader.ReadEndElement();
+                                                                                }
                                                                                 else
                                                                                     reader.Read();
                                                                                 // Moves past whitespace so the while condition sees
@@ -778,10 +789,10 @@ namespace Velbebex.Common
                                             xtw.WriteString("string");
                                         xtw.WriteEndAttribute();
                                         xtw.WriteStartAttribute("value");
-                                        // Uses the current culture, so a double like 9.5 can be
-                                        // written as "9,5" and fail ReadContentAsDouble on load. A
-                                        // null value throws here.
-                                        xtw.WriteString(pair.Value.ToString());
+                                        // Written with the invariant culture, so a double like 9.5 is
+                                        // "9.5" as ReadContentAsDouble expects on load; a null
+                                        // value is written as empty text.
+                                        xtw.WriteString(Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
                                         xtw.WriteEndAttribute();
                                         xtw.WriteEndElement();
                                     }
