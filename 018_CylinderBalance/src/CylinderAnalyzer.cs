@@ -121,6 +121,7 @@ internal sealed class CylinderAnalyzer
                 catch (Exception ex)
                 {
                     Tracer.WriteException(TraceLevel.Error, "Error:", ex, true);
+                    results.Exception = ex;
                     return results;
                 }
             }
@@ -542,21 +543,22 @@ internal sealed class CylinderAnalyzer
      
         var idcTurnigPoint = PreprocessEngineSpeedSignal(results.EngineSpeed);
         results.Times = AnalysisHelpers.GetRisingTimes(idcTurnigPoint);
+        int cycleCount = idcTurnigPoint.Length / (cylinderCount * 2);
         double[][] separatedEvents;
         if (results.TriggerEvents != null)
         {
             separatedEvents = fireOrder!=null?SeparateCylinderContributions(idcTurnigPoint, results.TriggerEvents, fireOrder, 0):
-                SeparateCylinderContributions(cylinderCount, idcTurnigPoint, results.TriggerEvents);
+                SeparateCylinderContributions(cycleCount, idcTurnigPoint, results.TriggerEvents);
         }
         else
         {
             if (_virtualTriggers == null)
             {
-                separatedEvents = SeparateCylinderContributions(cylinderCount, idcTurnigPoint);
+                separatedEvents = SeparateCylinderContributions(cycleCount, idcTurnigPoint);
             }
             else
             {
-                separatedEvents = SeparateCylinderContributions(cylinderCount, idcTurnigPoint, _virtualTriggers, fireOrder);
+                separatedEvents = SeparateCylinderContributions(cycleCount, idcTurnigPoint, _virtualTriggers, fireOrder);
             }
         }
         float[] events = new float[_cylinderCount+1];
@@ -745,7 +747,7 @@ internal sealed class CylinderAnalyzer
     }
 
     /// <summary>
-    /// Each trigger starts one cycle; pairs here step by one index, not two, and take absolute
+    /// Each trigger starts one cycle; pairs step by two indices, minimum then maximum, and take absolute
     /// differences. Any error stops processing and leaves the remaining cycles zero.
     /// </summary>
     private double[][] SeparateCylinderContributions(int cycleCount,TurningPoint[] turningPointsClassified, double[] triggers)
@@ -768,8 +770,8 @@ internal sealed class CylinderAnalyzer
                 int cyleBase = GetNextDetection(turningPointsClassified, trigger, _cylinderCount);
                 for (int j = 0; j < _cylinderCount; j++)
                 {
-                    int minIndex = cyleBase + j;
-                    int maxIndex = cyleBase + j + 1;
+                    int minIndex = cyleBase + j*2;
+                    int maxIndex = cyleBase + j*2 + 1;
                     double diff = Math.Abs(turningPointsClassified[maxIndex].Y - turningPointsClassified[minIndex].Y);
                     rawSignalAverage[j][i] = diff;
                 }
