@@ -381,16 +381,16 @@ namespace CylinderBalance
                     ClearResult();
                     ResetAnalyzeEngines();
                     // Analyze the signal piecewise.
-                    short[] data = _signalB.Data;
+                    short[] data = _signalB?.Data;
                     // Each chunk covers CylinderCount/10 of the signal's x range. For example, 4
                     // cylinders over a 2.0 range with 100000 samples gives 100000 * 0.4 / 2.0 =
                     // 20000 samples per chunk, so the loop runs 5 times.
                     double chunkFactor = CylinderSelector.CylinderCount / 10d;
-                    int chunk = (int)(data.Length * chunkFactor / _signalB.RangeX.Length);
+                    int chunk = data == null ? 0 : (int)(data.Length * chunkFactor / _signalB.RangeX.Length);
 
                     // Integer division drops any trailing partial chunk, so the last samples
                     // beyond a whole multiple of the chunk size are not analyzed.
-                    for (int i = 0; i < data.Length / chunk; i++)
+                    for (int i = 0; chunk > 0 && i < data.Length / chunk; i++)
                     {
                         SignalS signalChunk = new SignalS(_signalB, i * chunk, Math.Min((i + 1) * chunk, data.Length));
                         _rippleAnalysis = _batteryAnalyze.Analyze(
@@ -494,7 +494,10 @@ namespace CylinderBalance
         /// </summary>
         private void DeviceOnDisconnected(object sender, EventArgs e)
         {
-            _velbebex.Disconnected -= DeviceOnDisconnected;
+            if (_velbebex != null)
+            {
+                _velbebex.Disconnected -= DeviceOnDisconnected;
+            }
             _velbebex = null;
             DeviceConnected = false;
             Control.Invoke(new MethodInvoker(StopCapture));
@@ -1253,6 +1256,10 @@ namespace CylinderBalance
             if (version >= new Version(1, 2))
             {
                 _signalA = (SignalS)Signal.LoadOne(reader);
+                if (_signalA.Length == 0)
+                {
+                    _signalA = null;
+                }
                 return;
             }
 
