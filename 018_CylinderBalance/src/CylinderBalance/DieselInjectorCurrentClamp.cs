@@ -49,9 +49,9 @@ namespace CylinderBalance
 			{
 				if (peakSquareRL[i] > minMax.High * 0.8)
 				{
-					// Keeps the peak two before the end of the long gap, e.g. gap index 3 (peaks 3
-					// to 4) adds peak 2.
-					npListNRL.Add(events[i - 1]);
+					// Keeps the peak that starts the long gap, e.g. gap index 3 (peaks 3
+					// to 4) adds peak 3.
+					npListNRL.Add(events[i]);
 				}
 			}
 
