@@ -57,8 +57,11 @@ internal class CylinderDataSet
         this.rpm = rpmValue;
         this.engineSpeed = engineSpeedValue;
         this._cylinderMaxMisfireIndex = maxMisfireIndex;
-        this.CycleIndex = this.channelData[0].Count - 2;
-        this.BuildSnapshots();
+        if (this.channelData[0].Count > 0)
+        {
+            this.CycleIndex = this.channelData[0].Count - 2;
+            this.BuildSnapshots();
+        }
     }
 
     public int CycleIndex
