@@ -33,7 +33,7 @@ namespace Velbebex.Automotive.CrankSensor
                 // than 0.1 ms apart are merged, and the crossing edge depends on the sign of
                 // ScaleY.
                 zeroCs = DetectCrossings(crankSignal.Data, (short)(-crankSignal.OffsetY / crankSignal.ScaleY),
-                (short)(crankSignal.RangeY.Length / 8 / crankSignal.ScaleY), (int)(0.0001 / crankSignal.ScaleX)
+                (short)Math.Abs(crankSignal.RangeY.Length / 8 / crankSignal.ScaleY), (int)(0.0001 / crankSignal.ScaleX)
                 , crankSignal.ScaleY > 0 ? CrankSignal.CrossingTypes.Negative : CrankSignal.CrossingTypes.Positive);
                 diffs = GetDiffsPeaks(zeroCs);
 
@@ -45,7 +45,7 @@ namespace Velbebex.Automotive.CrankSensor
                     s = crankSignal.CloneWithGarbageCollection();
                     crankSignal.Invert();
                     zeroCs = DetectCrossings(crankSignal.Data, (short)(-crankSignal.OffsetY / crankSignal.ScaleY),
-                        (short)(0.02 / crankSignal.ScaleY), (int)(0.0001 / crankSignal.ScaleX),
+                        (short)Math.Abs(0.02 / crankSignal.ScaleY), (int)(0.0001 / crankSignal.ScaleX),
                         crankSignal.ScaleY > 0 ? CrankSignal.CrossingTypes.Negative : CrankSignal.CrossingTypes.Positive);
                     diffs = GetDiffsPeaks(zeroCs);
                 }
