@@ -1,4 +1,7 @@
+using System;
+using BrivaVik.Signals;
 using Velbebex.Automotive;
+using Velbebex.Automotive.CrankSensor;
 using Xunit;
 
 namespace CylinderBalance.Tests
@@ -34,6 +37,26 @@ namespace CylinderBalance.Tests
             Assert.Equal(Properties.Resources.ExceptionMessageAmplitudeLow, result.Exception.Message);
             Assert.Null(dataSet.Snapshots);
             Assert.Equal("No Signal detected on chA", dataSet.StatusMessage);
+        }
+
+        [Fact]
+        public void CrankSensorEngineSpeedIsInRpm()
+        {
+            // A 60-2 crank wheel at 1200 rpm sampled at 100 kS/s: one sine per tooth, flat over
+            // the two missing teeth.
+            const double interval = 1e-5;
+            var data = new short[100000];
+            for (int i = 0; i < data.Length; i++)
+            {
+                double teeth = i * interval * 1200;
+                data[i] = Math.Floor(teeth) % 60 < 58 ? (short)Math.Round(16000 * Math.Sin(2 * Math.PI * teeth)) : (short)0;
+            }
+
+            var converter = new CrankSignalToEngSpeedFilter();
+            var speed = SignalF.Convert(converter.Run(new SignalS(data.Length, interval, 1.0 / 32767, data)));
+
+            Assert.InRange(converter.Rpm, 1190, 1210);
+            Assert.InRange(SignalF.Average(speed), 1190, 1210);
         }
     }
 }

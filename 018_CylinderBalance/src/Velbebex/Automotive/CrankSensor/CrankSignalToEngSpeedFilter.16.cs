@@ -64,13 +64,12 @@ namespace Velbebex.Automotive.CrankSensor
                 // + 1 tooth pitches.
                 if (info.ToothIndex[i + 1] == 0)
                 {
-                    // Result is revolutions per second (pitches / seconds / teeth), not per
-                    // minute.
-                    rpmTmp[i] = (float)((info.MissingToothCount + 1) / (info.CrossingTime[i + 1] - info.CrossingTime[i]) / info.ToothCount);
+                    // Result is revolutions per minute (pitches / seconds / teeth * 60).
+                    rpmTmp[i] = (float)((info.MissingToothCount + 1) / (info.CrossingTime[i + 1] - info.CrossingTime[i]) / info.ToothCount * 60);
                 }
                 else
                 {
-                    rpmTmp[i] = (float)((1) / (info.CrossingTime[i + 1] - info.CrossingTime[i]) / info.ToothCount);
+                    rpmTmp[i] = (float)((1) / (info.CrossingTime[i + 1] - info.CrossingTime[i]) / info.ToothCount * 60);
                 }
             }
             // The last interval has no next crossing, so it repeats the value before it. This
