@@ -132,12 +132,18 @@ namespace MelnoZa
                 int count = 0;
                 int progress = 0;
 
-                // Reads the list without taking _syncRoot and assumes it has been created; reading
-                // this before any connection handler has run meets a null list.
-                for (int i = 0; i < _openingDevice.Count; i++)
+                // Reads the list under _syncRoot; before any connection handler has run the list is
+                // null, which counts as no pending opens.
+                lock (_syncRoot)
                 {
-                    progress += _openingDevice[i].Progress;
-                    count++;
+                    if (_openingDevice != null)
+                    {
+                        for (int i = 0; i < _openingDevice.Count; i++)
+                        {
+                            progress += _openingDevice[i].Progress;
+                            count++;
+                        }
+                    }
                 }
 
                 if (count == 0)
