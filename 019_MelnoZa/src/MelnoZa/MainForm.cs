@@ -699,6 +699,7 @@ namespace MelnoZa
 					Tracer.WriteException(TraceLevel.Error,
 						"Warning:MainForm.InitializeDrivers(): ps3000.dll threw EntryPointNotFoundException.", exception,
 						true);
+					ps3KSupported = DigitalSignature.IsModuleValid("ps3000.dll", string.Empty);
 				}
 				catch (DllNotFoundException exception)
 				{
@@ -762,6 +763,7 @@ namespace MelnoZa
 					Tracer.WriteException(TraceLevel.Error,
 						"Warning:MainForm.InitializeDrivers(): ps4000.dll threw EntryPointNotFoundException.", exception,
 						true);
+					ps4KSupported = DigitalSignature.IsModuleValid("ps4000.dll", string.Empty);
 				}
 				catch (DllNotFoundException exception)
 				{
@@ -812,6 +814,7 @@ namespace MelnoZa
 					Tracer.WriteException(TraceLevel.Error,
 						"Warning:MainForm.InitializeDrivers(): ps4000A.dll threw EntryPointNotFoundException.", exception,
 						true);
+					ps4KASupported = DigitalSignature.IsModuleValid("ps4000a.dll", string.Empty);
 				}
 				catch (DllNotFoundException exception)
 				{
@@ -2554,6 +2557,7 @@ namespace MelnoZa
 		{
 			Tracer.WriteLine(TraceLevel.Info, "menuFileSave_Click()", true);
 			Cursor cursor = Cursor;
+			string savingFileName = null;
 			try
 			{
 				Application.DoEvents();
@@ -2589,7 +2593,8 @@ namespace MelnoZa
 					Cursor = Cursors.WaitCursor;
 					Application.DoEvents();
 
-					SavePdDataFile(SaveFileDialog.FileName);
+					savingFileName = SaveFileDialog.FileName;
+					SavePdDataFile(savingFileName);
 				}
 				else if (saveAfterProgressTracking)
 				{
@@ -2607,17 +2612,20 @@ namespace MelnoZa
 						throw;
 					}
 
-					SavePdDataFile(Path.Combine(directory, temporaryFileName));
+					savingFileName = Path.Combine(directory, temporaryFileName);
+					SavePdDataFile(savingFileName);
 				}
 			}
 			catch (Exception exception)
 			{
 				Tracer.WriteException(TraceLevel.Error, "File saving exception occurred", exception, true);
 
-				// A failed save deletes the file at the dialog's path. On the automatic path that
-				// is the dialog's last name, not the file just attempted.
-				DeleteFileIfSaveCompromised(SaveFileDialog.FileName,
-					"Unable to delete file following an error during saving: " + SaveFileDialog.FileName);
+				// A failed save deletes the file that was being written, if writing had begun.
+				if (savingFileName != null)
+				{
+					DeleteFileIfSaveCompromised(savingFileName,
+						"Unable to delete file following an error during saving: " + savingFileName);
+				}
 
 				MessageBox.Show(string.Format(Resources.MainForm_UnableToSave, SaveFileDialog.FileName),
 					Application.ProductName,
