@@ -107,7 +107,7 @@ namespace MelnoZa
 
     public Signal SelectedSignal
     {
-      get { return this.signals != null ? this.signals[this.iSelSig] : null; }
+      get { return this.signals != null && this.iSelSig < this.signals.Length ? this.signals[this.iSelSig] : null; }
     }
 
     protected void UpdateSigViews()
