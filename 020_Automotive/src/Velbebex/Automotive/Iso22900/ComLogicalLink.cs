@@ -110,11 +110,18 @@ public sealed class ComLogicalLink : IDisposable
     }
 
     /// <summary>
-    /// The finalizer runs the same teardown as Dispose, including native calls that may throw.
+    /// The finalizer runs the same teardown as Dispose, including native calls that may throw;
+    /// their exceptions are dropped here so they cannot end the process on the finalizer thread.
     /// </summary>
     ~ComLogicalLink()
     {
-        Dispose(disposing: false);
+        try
+        {
+            Dispose(disposing: false);
+        }
+        catch (Exception)
+        {
+        }
     }
 
     [DebuggerStepThrough]
@@ -465,6 +472,10 @@ public sealed class ComLogicalLink : IDisposable
                     this.ResultNotification?.Invoke(this, new ResultEventArgs(result));
                 }
             }
+            catch (PduApiException)
+            {
+                return;
+            }
             finally
             {
                 api.DestroyItem(data);
@@ -480,10 +491,10 @@ public sealed class ComLogicalLink : IDisposable
         {
             return;
         }
-        // The flag is set before SendDestroyEvents so an exception there still prevents a retry on
+        // The flag is set after SendDestroyEvents so an exception there leaves a retry possible on
         // the next Dispose.
-        ReadonlyDispose = true;
         SendDestroyEvents();
+        ReadonlyDispose = true;
         ecuApi = null;
         module = null;
     }

@@ -385,9 +385,8 @@ namespace Velbebex.Automotive.Iso22900
                         continue;
                     }
 
-                    // An error other than NoEventItems is thrown out of the callback. Because the
-                    // throw leaves the loop, any events still queued stay there until the next
-                    // callback.
+                    // An error other than NoEventItems is caught below and ends the callback, so it
+                    // never reaches the driver; any events still queued stay until the next callback.
                     PduApiException.ThrowIfError(status);
                     EventItemStruct updateEvent = pEventItem.ToStruct<EventItemStruct>();
 
@@ -419,6 +418,10 @@ namespace Velbebex.Automotive.Iso22900
                             handler?.Invoke(this, EventArgs.Empty);
                         }
                     }
+                }
+                catch (PduApiException)
+                {
+                    return;
                 }
                 finally
                 {

@@ -406,6 +406,10 @@ namespace Velbebex.Automotive.Iso22900
                         ResultNotification?.Invoke(this, new ResultEventArgs(resultData));
                     }
                 }
+                catch (PduApiException)
+                {
+                    return;
+                }
                 finally
                 {
                     // Every item is released after it is handled, including when a handler throws
