@@ -87,6 +87,7 @@ namespace Velbebex.Automotive.Iso22900 {
 				};
 #pragma warning restore IDE0072 // Add missing cases
 				var converted = structData;
+				this.ExtraValue = structField.Length;
 				this.Value = (T)Convert.ChangeType(converted, typeof(T));
                 return;
 			}
