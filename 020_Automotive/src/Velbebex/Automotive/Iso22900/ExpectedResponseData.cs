@@ -89,14 +89,18 @@ namespace Velbebex.Automotive.Iso22900 {
 		#endregion
 
 		/// <summary>
-		/// Frees all three buffers; pointers are not reset, so calling Dispose twice, or a setter
-		/// after Dispose, frees the same memory again.
+		/// Frees all three buffers and resets the pointers, so the same memory is not freed again.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		public readonly void Dispose() {
+		public void Dispose() {
 			Marshal.FreeHGlobal(this.uniqueResponseIds);
 			Marshal.FreeHGlobal(this.patternData);
 			Marshal.FreeHGlobal(this.maskData);
+			this.uniqueResponseIds = IntPtr.Zero;
+			this.patternData = IntPtr.Zero;
+			this.maskData = IntPtr.Zero;
+			this.uniqueResponseIdLength = 0;
+			this.respMatchHexLength = 0;
 		}
 	}
 }
