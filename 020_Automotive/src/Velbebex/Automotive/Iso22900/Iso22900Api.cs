@@ -62,6 +62,7 @@ namespace Velbebex.Automotive.Iso22900
         private bool isConstructed;
         private readonly IVciFunctionLibrary functionLibrary;
         private Boolean disposeFlag;
+        private PDUEventCallbackFunction eventCallback;
 
         public Iso22900Api(IVciFunctionLibrary functionLibrary, FileInfo moduleDescriptionFile, FileInfo cableDescriptionFile, String name)
         {
@@ -352,7 +353,8 @@ namespace Velbebex.Automotive.Iso22900
             // may call it. 0xFFFFFFFF for both handles registers the callback for all modules and
             // links. This runs after IsConstructed is set, so Dispose still destructs the driver
             // when this call fails.
-            PduApiException.ThrowIfError(this.FunctionLibrary.GetDelegate<PDURegisterEventCallback>()(0xFFFFFFFF, 0xFFFFFFFF, OnEvent));
+            this.eventCallback = OnEvent;
+            PduApiException.ThrowIfError(this.FunctionLibrary.GetDelegate<PDURegisterEventCallback>()(0xFFFFFFFF, 0xFFFFFFFF, this.eventCallback));
         }
 
         private void Destruct()
