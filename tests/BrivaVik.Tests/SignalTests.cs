@@ -85,6 +85,16 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SlidingAverage_AveragesTheWholeWindowAroundEachSample()
+		{
+			float[] a = { 1, 2, 3, 4, 5, 6 };
+
+			Assert.Equal(a, ArrayTools.SlidingAverage(a, 1));
+			// The window is cut at both ends: (1 + 2) / 2 first, (5 + 6) / 2 last.
+			Assert.Equal(new float[] { 1.5f, 2, 3, 4, 5, 5.5f }, ArrayTools.SlidingAverage(a, 3));
+		}
+
+		[Fact]
 		public void SaveAndLoad_BinaryWithGZip_GivesTheSameSignal()
 		{
 			SignalF f = Ramp(1000, 0.0001);

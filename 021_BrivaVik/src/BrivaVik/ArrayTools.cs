@@ -1486,7 +1486,7 @@ namespace BrivaVik
 				if (a1.Length < index1 + length)
 					throw new ArgumentException();
 				if (index0 == index1) 
-					for (int i = index0; i < length; i++)
+					for (int i = index0; i < index0 + length; i++)
 						a0[i] -= a1[i];
 				else
 				{
@@ -2437,7 +2437,7 @@ namespace BrivaVik
 			{
 				if (a == null) throw new ArgumentNullException("Array a is null.");
 				if (x0 > x1) throw new ArgumentOutOfRangeException("Start index larger that end index.");
-				return (int)average(a, x0, x1);
+				return (long)average(a, x0, x1);
 			}
 			//
 			public virtual float Average(float[] a)
@@ -2618,14 +2618,14 @@ namespace BrivaVik
 				}
 				for (; index < a.Length - offsetLEAD; index++)
 				{
-					sum -= a[index - offsetLAG];
 					sum += a[index + offsetLEAD];
 					dst[index] = (short)Math.Round((double)sum / avgCount);
+					sum -= a[index - offsetLAG];
 				}
 				for (; index < a.Length; index++)
 				{
-					sum -= a[index - offsetLAG];
 					dst[index] = (short)Math.Round((double)sum / (a.Length - index + offsetLAG));
+					sum -= a[index - offsetLAG];
 				}
 				return dst;
 			}
@@ -2645,14 +2645,14 @@ namespace BrivaVik
 				}
 				for (; index < a.Length - offsetLEAD; index++)
 				{
-					sum -= a[index - offsetLAG];
 					sum += a[index + offsetLEAD];
 					dst[index] = (int)Math.Round((double)sum / avgCount);
+					sum -= a[index - offsetLAG];
 				}
 				for (; index < a.Length; index++)
 				{
-					sum -= a[index - offsetLAG];
 					dst[index] = (int)Math.Round((double)sum / (a.Length - index + offsetLAG));
+					sum -= a[index - offsetLAG];
 				}
 				return dst;
 			}
@@ -2672,14 +2672,14 @@ namespace BrivaVik
 				}
 				for (; index < a.Length - offsetLEAD; index++)
 				{
-					sum -= a[index - offsetLAG];
 					sum += a[index + offsetLEAD];
 					dst[index] = (float)(sum / avgCount);
+					sum -= a[index - offsetLAG];
 				}
 				for (; index < a.Length; index++)
 				{
-					sum -= a[index - offsetLAG];
 					dst[index] = (float)(sum / (a.Length - index + offsetLAG));
+					sum -= a[index - offsetLAG];
 				}
 				return dst;
 			}
