@@ -156,7 +156,7 @@ public class TimeVector {
 			while (a[num] <= num3) {
 				num += ArrayCache.GetInt32(0);
 			}
-			num2 += Math.Min(Math.Pow(a[num] - num3, ArrayCache.GetDouble(1)), Math.Pow(a[num + ArrayCache.GetInt32(0)] - num3, ArrayCache.GetDouble(1)));
+			num2 += Math.Min(Math.Pow(a[num] - num3, ArrayCache.GetDouble(1)), Math.Pow(a[num - ArrayCache.GetInt32(0)] - num3, ArrayCache.GetDouble(1)));
 		}
 		return num2;
 	}
@@ -173,7 +173,7 @@ public class TimeVector {
 			while (a[num].X <= num3) {
 				num += ArrayCache.GetInt32(0);
 			}
-			num2 += Math.Min(Math.Pow(a[num].X - num3, ArrayCache.GetDouble(1)) / a[num].Y, Math.Pow(a[num + ArrayCache.GetInt32(0)].X - num3, ArrayCache.GetDouble(1)) / a[num + ArrayCache.GetInt32(0)].Y);
+			num2 += Math.Min(Math.Pow(a[num].X - num3, ArrayCache.GetDouble(1)) / a[num].Y, Math.Pow(a[num - ArrayCache.GetInt32(0)].X - num3, ArrayCache.GetDouble(1)) / a[num - ArrayCache.GetInt32(0)].Y);
 		}
 		return num2;
 	}
