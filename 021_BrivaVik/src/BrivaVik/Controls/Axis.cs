@@ -72,7 +72,9 @@ namespace BrivaVik.Controls
             set {
                 if (unit != value) {
                     unit = value;
-                    // Width depends on label text, so a unit change reruns the resize layout.
+                    // Width depends on label text, so a unit change drops the cached layout and
+                    // reruns the resize layout.
+                    lastStateAL = default(AxisLayout);
                     OnResize(null);
                     Parent.InvalidateLayout();
                     Invalidate();
