@@ -48,9 +48,10 @@ namespace BrivaVik.Controls {
 			return new RangeI(FromSignalX(rangeX.Low), FromSignalX(rangeX.High));
 		}
 		public int									FromSignalY(double d) {
-			// There is no range clamp on y, so finite values far outside the view are scaled
-			// directly.
+			// Finite values outside the visible range are clamped just past the edge, like x; the
+			// XOR keeps them on the correct side of the flipped axis.
 			if (Double.IsInfinity(d))    return (Double.IsNegativeInfinity(d) ^ (ScaleY < Lookup.IntConstants.GetDouble(0))) ? (RealScreenY.Low - Lookup.IntConstants.GetInt32(0)) : (RealScreenY.High + Lookup.IntConstants.GetInt32(0));
+			if (VirtualScreenY.Excludes(d))      return ((d < VirtualScreenY.Low) ^ (ScaleY < Lookup.IntConstants.GetDouble(0))) ? (RealScreenY.Low - Lookup.IntConstants.GetInt32(0)) : (RealScreenY.High + Lookup.IntConstants.GetInt32(0));
 			return (int)Math.Round(OffsetY + d * ScaleY);
 		}
 		public RangeI								FromSignalY(RangeD rangeY) {
