@@ -68,6 +68,7 @@ namespace BrivaVik.Controls {
 		private double					y;
 		
 		public HorizontalLine()                                 : base(Color.Transparent, SystemColors.ControlText) {
+			Pen							= Pens.Black;
 	 		Cursor						= Cursors.HSplit; 
 		}
 		public HorizontalLine(double y)							: this() { 
