@@ -23,15 +23,15 @@ namespace BrivaVik.Controls
       /// <summary>
       /// Screen location of mouse move while left button is down
       /// </summary>
-      private Point MouseMoveScreen { get { return mouseMoveScreen; } }
+      public Point MouseMoveScreen { get { return mouseMoveScreen; } }
       /// <summary>
       /// Signal location of mouse left button down
       /// </summary>
-      private PointD MouseDownSignal { get { return mouseDownSignal; } }
+      public PointD MouseDownSignal { get { return mouseDownSignal; } }
       /// <summary>
       /// Signal location of mouse move while left button is down
       /// </summary>
-      private PointD MouseMoveSignal { get { return mouseMoveSignal; } }
+      public PointD MouseMoveSignal { get { return mouseMoveSignal; } }
 
       /// <summary>
       /// Constructor
