@@ -683,7 +683,7 @@ namespace BrivaVik.Controls
 		{
 			get
 			{
-				return channel[MasterYAxis].RangeY;
+				return MasterYAxis < channel.Count ? channel[MasterYAxis].RangeY : channel[0].RangeY;
 			}
 		}
 		#region auto scale
@@ -1301,10 +1301,12 @@ namespace BrivaVik.Controls
 		protected void autoScaleYNow()
 		{
 			RangeD[] autoScaleYRanges = new RangeD[yAxis.Count];
+			bool[] active = new bool[channel.Count];
 			
 			for (int i = 0; i < channel.Count; i++)
 				if (channel[i].AutoScaleYActive)
 				{
+					active[i] = true;
 					#region get yRange
 					RangeD yRange = channel[i].GetSignalRangeY();
 					
@@ -1344,8 +1346,8 @@ namespace BrivaVik.Controls
 						}
 					}
 					
-					// The flag is cleared here, so the second loop below only handles channels
-					// whose flag is still set.
+					// The flag is cleared here; the second loop below uses the copy kept in
+					// active.
 					channel[i].AutoScaleYActive = false;
 					#endregion
 				}
@@ -1355,7 +1357,7 @@ namespace BrivaVik.Controls
 				int axisIndex = yAxis.IndexOf(channel[i].YAxis);
 				// Channels without a registered axis give an index of -1 and are skipped, which
 				// keeps the array access in range.
-				if (channel[i].AutoScaleYActive && axisIndex != -1)
+				if (active[i] && axisIndex != -1)
 				{
 					if (autoScaleYRanges[axisIndex] == null)
 						channel[i].YRange.Set(0, 1);
@@ -2088,8 +2090,9 @@ namespace BrivaVik.Controls
 				if (this.grid != null)
 				{
 					// The horizontal grid follows the y range of the channel whose index is
-					// MasterYAxis, which is an axis index used here as a channel index.
-					this.grid.Draw(dc, channelRectangle, rangeX, channel[MasterYAxis].RangeY, paintRect);
+					// MasterYAxis, which is an axis index used here as a channel index; channel 0
+					// is used when no such channel exists.
+					this.grid.Draw(dc, channelRectangle, rangeX, MasterYAxis < channel.Count ? channel[MasterYAxis].RangeY : channel[0].RangeY, paintRect);
 				}
 			}
 		}
