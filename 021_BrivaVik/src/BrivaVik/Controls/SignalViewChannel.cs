@@ -329,10 +329,10 @@ namespace BrivaVik.Controls
             }
             set {
                 if (YAxis != value) {
-                    // The axis must belong to this channel's own view and be registered in its
+                    // A non-null axis must belong to this channel's own view and be registered in its
                     // axis list. Otherwise an exception is thrown and YAxis stays unchanged.
-                    if (value.signalView != this.parentView) throw new System.Exception(Lookup.Strings.a(8122) + parentView.GetType().Name);
-                    if (!parentView.yAxis.Contains(value)) throw new System.Exception(Lookup.Strings.a(8020) + parentView.GetType().Name);
+                    if (value != null && value.signalView != this.parentView) throw new System.Exception(Lookup.Strings.a(8122) + parentView.GetType().Name);
+                    if (value != null && !parentView.yAxis.Contains(value)) throw new System.Exception(Lookup.Strings.a(8020) + parentView.GetType().Name);
                     YAxis = value;
                     // Only YAxis is swapped here. YRange is not rebound, unlike in AxisYIndex.
                     OnAxisYChanged(null);
