@@ -177,9 +177,14 @@ namespace BrivaVik.Controls
     /// </summary>
     public void Clear()
     {
-      // Unlike RemoveAt, this does not reset the channels' AxisY.
+      // Like RemoveAt, this resets the channels' AxisY.
       foreach (SignalViewAxis axis in signalView.yAxis)
       {
+        ISignalViewChannel[] channels = axis.Channels;
+        for (int chIx = 0; chIx < channels.Length; chIx++)
+        {
+          ((SignalViewChannel)channels[chIx]).AxisY = null;
+        }
 		  signalView.simpleControls.Remove(axis.axis);
       }
       // Cleared after the loop; clearing during the foreach would invalidate the enumerator.
