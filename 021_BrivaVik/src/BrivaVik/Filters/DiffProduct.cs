@@ -18,17 +18,17 @@ namespace BrivaVik.Filters
             {
                 // Negative rises are clamped to zero so peaks and slopes produce no response, only
                 // dips.
-                short v1 = (short)(a[i - x0] - a[i]);
+                int v1 = a[i - x0] - a[i];
                 if (v1 < 0)
                     v1 = 0;
 
-                short v2 = (short)(a[i + x0] - a[i]);
+                int v2 = a[i + x0] - a[i];
                 if (v2 < 0)
                     v2 = 0;
 
-                // Casting the product back to short can wrap: rises of 200 and 300 give 60000,
-                // which does not fit in a short.
-                array[i] = (short)(v1 * v2);
+                // The product can exceed the short range (rises of 200 and 300 give 60000),
+                // so it saturates at short.MaxValue.
+                array[i] = (short)System.Math.Min((long)v1 * v2, short.MaxValue);
             }
 
             return array;
