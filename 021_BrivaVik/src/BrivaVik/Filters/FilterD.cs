@@ -48,7 +48,7 @@ namespace BrivaVik.Filters
             double SamplingFrequency)
         {
             return new FilterD(Phase2.Header, CornerFrequency / SamplingFrequency,
-                               28, WindowTypes.Blackman, true);
+                               29, WindowTypes.Blackman, true);
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace BrivaVik.Filters
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
             return new FilterD(Phase2.Trailer, relativeBand,
-                               28,
+                               29,
                                WindowTypes.Blackman, true);
         }
 

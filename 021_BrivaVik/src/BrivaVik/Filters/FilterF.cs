@@ -75,9 +75,9 @@ namespace BrivaVik.Filters
         public static FilterF HighPass(double CornerFrequency,
             double SamplingFrequency)
         {
-            // High pass always uses 28 taps, whatever the corner frequency.
+            // High pass always uses 29 taps, whatever the corner frequency.
             return new FilterF(Phase2.Header, CornerFrequency / SamplingFrequency,
-                               28, WindowTypes.Blackman, true);
+                               29, WindowTypes.Blackman, true);
         }
 
         /// <summary>
@@ -131,9 +131,10 @@ namespace BrivaVik.Filters
         public static FilterF BandStop(RangeD Band, double SamplingFrequency)
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
-            // Tap count is derived from the lower band edge, like the low pass; at least 7.
+            // Tap count is derived from the lower band edge, like the low pass; at least 7, and
+            // odd, since an even count forces a zero at Nyquist.
             return new FilterF(Phase2.Trailer, relativeBand,
-                               Math.Max((int)(SamplingFrequency / Band.Low / 2), 7),
+                               Math.Max((int)(SamplingFrequency / Band.Low / 2), 7) | 1,
                                WindowTypes.Blackman, true);
         }
 

@@ -47,7 +47,7 @@ namespace BrivaVik.Filters
             double SamplingFrequency)
         {
             return new FilterFD(Phase2.Header, CornerFrequency / SamplingFrequency,
-                               28, WindowTypes.Blackman, true);
+                               29, WindowTypes.Blackman, true);
         }
 
         /// <summary>
@@ -69,9 +69,9 @@ namespace BrivaVik.Filters
         public static FilterFD BandStop(RangeD Band, double SamplingFrequency)
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
-            // Unlike FilterF, band stop here uses a fixed 28 taps.
+            // Unlike FilterF, band stop here uses a fixed 29 taps.
             return new FilterFD(Phase2.Trailer, relativeBand,
-                               28,
+                               29,
                                WindowTypes.Blackman, true);
         }
 
