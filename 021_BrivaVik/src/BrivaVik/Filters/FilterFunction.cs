@@ -26,7 +26,7 @@ namespace BrivaVik.Filters
             int orderD = order * 2;
             float divisor = (float)System.Math.Pow(v, orderD);
             for (int i = 0; i < length; i++)
-                numerator[i] = divisor / (divisor + Pow(i, orderD));
+                numerator[i] = (float)(divisor / (divisor + System.Math.Pow(i, orderD)));
 
             return numerator;
         }
@@ -40,7 +40,7 @@ namespace BrivaVik.Filters
             // The divisor is computed in float even though the result is double.
             float divisor = (float)System.Math.Pow(v, orderD);
             for (int i = 0; i < length; i++)
-                numerator[i] = divisor / (divisor + Pow(i, orderD));
+                numerator[i] = divisor / (divisor + System.Math.Pow(i, orderD));
 
             return numerator;
         }
@@ -54,9 +54,9 @@ namespace BrivaVik.Filters
             float divisor = (float)System.Math.Pow(v, orderD);
             for (int i = 0; i < length; i++)
             {
-                int value = Pow(i, orderD);
-                // The integer over float division is done in float; the value is 0 at i = 0.
-                numerator[i] = value / (value + divisor);
+                double value = System.Math.Pow(i, orderD);
+                // The division is done in double and narrowed to float; the value is 0 at i = 0.
+                numerator[i] = (float)(value / (value + divisor));
             }
 
             return numerator;
@@ -71,7 +71,7 @@ namespace BrivaVik.Filters
             double divisor = System.Math.Pow(v, orderD);
             for (int i = 0; i < length; i++)
             {
-                double value = Pow(i, orderD);
+                double value = System.Math.Pow(i, orderD);
                 numerator[i] = value / (value + divisor);
             }
 
