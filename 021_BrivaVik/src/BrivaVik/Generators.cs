@@ -244,6 +244,8 @@ namespace BrivaVik
 
             int index = 0;
             SignalD cyleq = b[index++].Clone();
+            if (index >= b.Length)
+                index = 0;
             cyleq.ScaleX = 1.0 / SamplingFrequency;
             while (cyleq.RangeX.Length < Length)
             {
