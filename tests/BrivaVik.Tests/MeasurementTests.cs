@@ -52,6 +52,18 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Crossings_WithThresholds_IgnoreNoiseInsideTheBand()
+		{
+			// Rises through 1.0, wobbles around it inside a 0.2 band, then rises clear: one crossing.
+			var data = new double[] { 0, 0, 1.05, 0.95, 1.05, 0.95, 2, 2 };
+			Signal d = new SignalD(data) { ScaleX = 1 };
+			Signal f = SignalF.Convert(d);
+
+			Assert.Equal(new[] { 2.0 }, Crossings.Find(d, 1.0, 0.0, 0.2, CrossingTypes.Positive));
+			Assert.Equal(new[] { 2.0 }, Crossings.Find(f, 1.0, 0.0, 0.2, CrossingTypes.Positive));
+		}
+
+		[Fact]
 		public void TurningPoints_FindTheExtremesAndAlternateMaximaAndMinima()
 		{
 			SignalF s = Sine(2000, 0.001, 2, 3.0);

@@ -434,18 +434,18 @@ namespace BrivaVik.Measurements
         ///<returns>Returns the list indices at <paramref name="value"/> has been crossed in the direction <paramref name="type"/>.</returns>
         public static double[] Find(Signal s, double value, double thresholdX, double thresholdY, CrossingTypes type)
         {
-            // Passes thresholdX, thresholdY in that order to typed overloads whose parameters are
-            // declared as thresholdY, thresholdX; the order must stay matched to those
-            // declarations.
+            // Passes thresholdY, thresholdX in that order to the short and float overloads, whose
+            // parameters are declared as thresholdY, thresholdX; the double overload is declared
+            // as thresholdX, thresholdY. The order must stay matched to those declarations.
             if (s is SignalS)
-                return Find((SignalS)s, value, thresholdX, thresholdY, type);
+                return Find((SignalS)s, value, thresholdY, thresholdX, type);
             if (s is SignalI)
-                return Find(SignalF.Convert(s), value, thresholdX, thresholdY, type);
+                return Find(SignalF.Convert(s), value, thresholdY, thresholdX, type);
             if (s is SignalF)
-                return Find((SignalF)s, value, thresholdX, thresholdY, type);
+                return Find((SignalF)s, value, thresholdY, thresholdX, type);
             if (s is SignalD)
                 return Find((SignalD)s, value, thresholdX, thresholdY, type);
-            return Find(SignalF.Convert(s), value, thresholdX, thresholdY, type);
+            return Find(SignalF.Convert(s), value, thresholdY, thresholdX, type);
         }
 
         ///<summary>Find convert from <see cref="int"/> indices to scaled 
@@ -480,9 +480,9 @@ namespace BrivaVik.Measurements
         ///<returns>Returns the list indices at <paramref name="value"/> has been crossed in the direction <paramref name="type"/>.</returns>
         public static double[] Find(SignalS s, double value, double thresholdY, CrossingTypes type)
         {
-            // ThresholdY goes through ConvertY, so any Y offset is applied to the band width as
-            // well; the sample gap is 0, which keeps all crossings at least one sample apart.
-            int[] cr = Find(s.Data, s.ConvertY(value), s.ConvertY(thresholdY), 0, s.ScaleY < 0 ? Convert(type) : type);
+            // ThresholdY is converted as a width in raw units, without the Y offset; the sample
+            // gap is 0, which keeps all crossings at least one sample apart.
+            int[] cr = Find(s.Data, s.ConvertY(value), (short)System.Math.Round(System.Math.Abs(thresholdY / s.ScaleY)), 0, s.ScaleY < 0 ? Convert(type) : type);
             double[] result = new double[cr.Length];
             for (int i = 0; i < result.Length; ++i)
             {
@@ -504,7 +504,7 @@ namespace BrivaVik.Measurements
         {
             // The X threshold becomes a sample count, rounded. Example: 0.25 / 0.1 gives 3
             // samples.
-            int[] cr = Find(s.Data, s.ConvertY(value), s.ConvertY(thresholdY), (int)System.Math.Round(thresholdX / s.ScaleX), s.ScaleY < 0 ? Convert(type) : type);
+            int[] cr = Find(s.Data, s.ConvertY(value), (short)System.Math.Round(System.Math.Abs(thresholdY / s.ScaleY)), (int)System.Math.Round(thresholdX / s.ScaleX), s.ScaleY < 0 ? Convert(type) : type);
             double[] result = new double[cr.Length];
             for (int i = 0; i < result.Length; ++i)
             {
@@ -627,8 +627,8 @@ namespace BrivaVik.Measurements
         ///<returns>Returns the list indices at <paramref name="value"/> has been crossed in the direction <paramref name="type"/>.</returns>
         public static double[] Find(SignalD s, double value, double thresholdX, double thresholdY, CrossingTypes type)
         {
-            // Both thresholds are ignored here; the plain scan without hysteresis is used.
-            int[] cr = Find(s.Data, value, s.ScaleY < 0 ? Convert(type) : type);
+            // The hysteresis scan is used; the X threshold becomes a rounded sample count.
+            int[] cr = Find(s.Data, value, thresholdY, (int)System.Math.Round(thresholdX / s.ScaleX), s.ScaleY < 0 ? Convert(type) : type);
             double[] result = new double[cr.Length];
             for (int i = 0; i < result.Length; ++i)
             {
