@@ -84,6 +84,14 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void TurningPoints_FindMinAndMax_SignalShorterThanTheSlopeSpan_GivesNone()
+		{
+			SignalF s = Sine(20, 0.001, 25, 1.0);
+
+			Assert.Empty(TurningPoints.FindMinAndMax(s));
+		}
+
+		[Fact]
 		public void PulseWidth_MeasuresTheHighTimeOfEachCompleteCycle()
 		{
 			// Period 20 ms, high for 5 ms.

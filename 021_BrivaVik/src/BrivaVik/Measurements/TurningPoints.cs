@@ -1151,7 +1151,7 @@ namespace BrivaVik.Measurements
             // always alternate.
             int mode = 0;
             // start in a negative mode
-            if (s.Data[startX + 32] - s.Data[startX] < 0)
+            if (countX >= startX && s.Data[startX + 32] - s.Data[startX] < 0)
                 mode = 2;
 
 
