@@ -215,10 +215,9 @@ namespace BrivaVik.Ranges
 				maxType = getIntervalType(str[str.Length - 1]);
 				str = str.Substring(1, str.Length - 2);
 				string[] array = str.Split(new char[1] { ',' });
-				// Numbers are parsed as float and widened, so double precision beyond float is
-				// lost; parsing follows the current culture.
-				double value = float.Parse(array[0]);
-				double value2 = float.Parse(array[1]);
+				// Numbers are parsed as double; parsing follows the current culture.
+				double value = double.Parse(array[0]);
+				double value2 = double.Parse(array[1]);
 				low = value;
 				high = value2;
 				return;
