@@ -355,7 +355,7 @@ namespace BrivaVik.Ranges
                 if (a.Low > high) throw new ArgumentOutOfRangeException("r", "Lower limit of argument range is higher than this.high");
                 if (a.High < low) throw new ArgumentOutOfRangeException("r", "Higher limit of argument range is lower than this.low");
             }
-            return new RangeB((byte)System.Math.Min((double)low, a.Low), (byte)System.Math.Max((double)high, a.High));
+            return new RangeB(checked((byte)System.Math.Min((double)low, a.Low)), checked((byte)System.Math.Max((double)high, a.High)));
         }
         /// <summary>
         /// Same as Union(IRange), except strictness comes from the argument instead of
@@ -368,7 +368,7 @@ namespace BrivaVik.Ranges
                 if (a.Low > high) throw new ArgumentOutOfRangeException("r", "Lower limit of argument range is higher than this.high");
                 if (a.High < low) throw new ArgumentOutOfRangeException("r", "Higher limit of argument range is lower than this.low");
             }
-            return new RangeB((byte)System.Math.Min((double)low, a.Low), (byte)System.Math.Max((double)high, a.High));
+            return new RangeB(checked((byte)System.Math.Min((double)low, a.Low)), checked((byte)System.Math.Max((double)high, a.High)));
         }
     }
 }
