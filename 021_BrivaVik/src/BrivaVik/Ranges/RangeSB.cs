@@ -410,8 +410,10 @@ namespace BrivaVik.Ranges
 			if (high  < other.high
 			&&  low   < other.low)  return -1;
 
-			// Ranges that overlap without both limits moving the same way reach this throw.
-			throw new NotImplementedException();
+			// Ranges that overlap without both limits moving the same way, such as [0,10] and
+			// [2,8], are ordered by Low, then by High.
+			if (low != other.low) return low < other.low ? -1 : 1;
+			return high < other.high ? -1 : 1;
 		}
 
 		// OVERRIDES
