@@ -204,9 +204,10 @@ namespace BrivaVik.Ranges
 		}
 		[DescriptionAttribute("Length of the range")]
 		[Browsable(true)]
-		public sbyte Length
+		public int Length
 		{
-			get {return (sbyte)(high - low);}
+			// This is an int because high - low can reach 255, which an sbyte cannot hold.
+			get {return high - low;}
 		}
 
 		// CONSTRUCTORS
