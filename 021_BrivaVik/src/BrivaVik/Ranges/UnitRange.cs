@@ -30,8 +30,9 @@ namespace BrivaVik.Ranges {
       public UnitRange(BrivaVik.Units.Unit unit) { this.unit = unit.Base; }
       /// <summary>  Constructor of doubles. </summary>
       public UnitRange(double low, double high) {
-         // This constructor does not set unit, so ToString relies on a chaining constructor to
-         // assign one.
+         // This constructor sets unit to StaticUnits.Unit; chaining constructors may then
+         // assign another one.
+         unit = StaticUnits.Unit;
          this.low = low;
          this.high = high;
       }
