@@ -857,7 +857,7 @@ public abstract class Signal : BrivaVik.IChangeable
 			throw new ArgumentException(ResourceTable.GetValue(2192)+dataNode.Name,ResourceTable.GetValue(2237));
 		foreach(XmlElement segment in dataNode.SelectNodes(ResourceTable.GetValue(2230)))
 		{
-			int start = Int32.Parse(segment[ResourceTable.GetValue(2217)].Value);
+			int start = Int32.Parse(segment[ResourceTable.GetValue(2217)].InnerText);
 			string origin = segment[ResourceTable.GetValue(2217)].GetAttribute(ResourceTable.GetValue(2140));
 			if(origin == ResourceTable.GetValue(2139))
 				stream.Seek(start, SeekOrigin.Begin);
@@ -869,22 +869,24 @@ public abstract class Signal : BrivaVik.IChangeable
 				throw new BrivaVikException(ResourceTable.GetValue(2114));
 
 			Stream sourceStream;
-			string compression = segment[ResourceTable.GetValue(2048)].Value;
+			string compression = segment[ResourceTable.GetValue(2048)].InnerText;
 			if(compression == "" || compression == ResourceTable.GetValue(2100))
 				sourceStream = stream;
 			else if(compression == ResourceTable.GetValue(1992))
 				sourceStream = new GZipInputStream(stream);
 			else
 				throw new BrivaVikException(ResourceTable.GetValue(1989) + segment[ResourceTable.GetValue(2048)].Value);
-			int tgtStart = Int32.Parse(segment[ResourceTable.GetValue(2022)].Value);
+			int tgtStart = Int32.Parse(segment[ResourceTable.GetValue(2022)].InnerText);
 			byte[] buffer = new byte[ArrayCache.GetInt32(88)];
 			int i = tgtStart;
 			while(true)
 			{
-				sourceStream.Read(buffer, 0, buffer.Length);
+				int read = sourceStream.Read(buffer, 0, buffer.Length);
+				if(read <= 0)
+					break;
 
-				Buffer.BlockCopy(buffer,0,(_dataArray),i, buffer.Length);
-				i+= buffer.Length;
+				Buffer.BlockCopy(buffer,0,(_dataArray),i, read);
+				i+= read;
 			}
 		}
 	}
