@@ -456,8 +456,8 @@ namespace BrivaVik.Signals
 
 
         /// <summary>
-        /// Sets the scale so that the largest absolute value maps to 127. For example, a range of
-        /// -2 to 5 gives a scale of 5/127.
+        /// Sets the scale so that the largest absolute value lies 127 steps from the zero level,
+        /// which is stored as 128. For example, a range of -2 to 5 gives a scale of 5/127.
         /// </summary>
         public SignalB(SignalF s) : base(s)
 
@@ -467,11 +467,13 @@ namespace BrivaVik.Signals
 
             y.Scale = max / 127;
 
+            y.Offset = -128 * y.Scale;
+
             dataArray = data = new byte[s.Data.Length];
 
             for (int i = 0; i < s.Data.Length; i += 1)
 
-                data[i] = (byte)(s.Data[i] / ScaleY);
+                data[i] = (byte)(s.Data[i] / ScaleY + 128);
 
             updated = false;
 
@@ -491,6 +493,8 @@ namespace BrivaVik.Signals
 
             y.Scale = max / 127;
 
+            y.Offset = -128 * y.Scale;
+
             if (s.Data != null)
 
             {
@@ -499,7 +503,7 @@ namespace BrivaVik.Signals
 
                 for (int i = 0; i < s.Data.Length; i += 1)
 
-                    data[i] = (byte)(s.Data[i] / ScaleY);
+                    data[i] = (byte)(s.Data[i] / ScaleY + 128);
 
             }
 
@@ -663,9 +667,7 @@ namespace BrivaVik.Signals
 
             if (first < 0) throw new ArgumentOutOfRangeException("start");
 
-            if (last == s.data.Length) last -= 1;
-
-            if (last >= s.data.Length) throw new ArgumentOutOfRangeException("end");
+            if (last > s.data.Length) throw new ArgumentOutOfRangeException("end");
 
 
 
@@ -1277,7 +1279,7 @@ namespace BrivaVik.Signals
 
         {
 
-            ExtendLeft(numSamples, (short)ConvertY(value));
+            ExtendLeft(numSamples, (short)unchecked((byte)ConvertY(value)));
 
         }
 
@@ -1319,7 +1321,7 @@ namespace BrivaVik.Signals
 
         {
 
-            ExtendRight(numSamples, (short)ConvertY(value));
+            ExtendRight(numSamples, (short)unchecked((byte)ConvertY(value)));
 
         }
 
@@ -1447,9 +1449,9 @@ namespace BrivaVik.Signals
 
 
 
-            // A null array is written as a count of 0 with no compressed flag, which matches the
-            // reader skipping the flag when the count is not above zero.
-            if (data != null)
+            // A null or empty array is written as a count of 0 with no compressed flag, which
+            // matches the reader skipping the flag when the count is not above zero.
+            if (data != null && data.Length > 0)
 
             {
 
