@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
@@ -164,6 +166,25 @@ namespace BrivaVik.Tests
 			finally
 			{
 				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void Draw_FullMethod_FillsTheCanvasColumns()
+		{
+			var data = new double[1000];
+			for (int i = 0; i < data.Length; i++) data[i] = Math.Sin(i / 30.0);
+			var s = new SignalD(data) { ScaleX = 0.001 };
+			var canvas = new Rectangle(20, 10, 200, 100);
+			using (var bmp = new Bitmap(300, 200))
+			using (var g = Graphics.FromImage(bmp))
+			{
+				s.Draw(g, canvas, s.RangeX, new RangeD(-1.2, 1.2), canvas, Pens.Black, DrawingMethods.full);
+				Func<int, bool> drawn = x => Enumerable.Range(0, bmp.Height).Any(y => bmp.GetPixel(x, y).A > 0);
+
+				Assert.False(drawn(canvas.Left - 1));
+				Assert.True(drawn(canvas.Left));
+				Assert.True(drawn(canvas.Right - 1));
 			}
 		}
 

@@ -223,11 +223,12 @@ namespace BrivaVik.Signals
 		/// <summary>resizes, the <see cref="Array.Resize{T}(ref T[], int)"/> way</summary>
 		public override void Resize(int newSize)
 		{
-			// Resize leaves updated as it was, so after growing (new slots are zero) or shrinking,
-			// RangeY can still report the old extremes until some other call clears updated.
+			// Resize clears updated, since growing (new slots are zero) or shrinking can change
+			// the extremes that RangeY reports.
 			UnwrapC();
 			Array.Resize(ref data,newSize);
 			dataArray=data;
+			updated=false;
 		}
 		#endregion
 		#region drawing
@@ -295,37 +296,36 @@ namespace BrivaVik.Signals
 				if(method==DrawingMethods.full)
 				{
 					// p is the first sample index belonging to the first visible pixel column,
-					// measured in proportion across the clipped pixel range.
-					int p=(int)(rangedXi.Low+(rangedXpc.Low-rangedXp.Low)/((double)rangedXpc.Length)*rangedXi.Length);
+					// measured in proportion across the full pixel range.
+					int p=(int)(rangedXi.Low+(rangedXpc.Low-rangedXp.Low)/((double)rangedXp.Length)*rangedXi.Length);
 					for(int i0=rangedXpc.Low;i0<=rangedXpc.High;i0+=1)
 					{
 						int oldP=p;
-						p=(int)(rangedXi.Low+(i0+1-rangedXp.Low)/((double)rangedXpc.Length)*rangedXi.Length);
+						p=Math.Min((int)(rangedXi.Low+(i0+1-rangedXp.Low)/((double)rangedXp.Length)*rangedXi.Length),data.Length-1);
 						// what to draw
 						RangeD y=st+ArrayTools.Range(data,oldP,p)*stp;
 						int y0=(int)y.Low;
 						int y1=(int)y.High;
 						// correct for rounding errors
-						if(y1-y0<2 && y1-y0>-1) g.DrawLine(pen,canvas.Left+i0,y0,canvas.Left+i0+1,y0);
-						else g.DrawLine(pen,canvas.Left+i0,y0,canvas.Left+i0,y1);
+						if(y1-y0<2 && y1-y0>-1) g.DrawLine(pen,i0,y0,i0+1,y0);
+						else g.DrawLine(pen,i0,y0,i0,y1);
 					}
 				}
 				else if(method==DrawingMethods.middle)
 				{
-					// This path walks the whole canvas width from sample 0 and ignores rangeX and
-					// the clip; indices are clamped to the last sample so it never reads past the
-					// end.
-					int oldP,p=(int)(inc/2);
-					int oldY0,y0=(int)(st+ArrayTools.Average(data,0,p)*stp);
-					for(int i0=1;i0<=canvas.Width;i0+=1)
+					// This path walks the clipped pixel columns starting at the matching sample;
+					// indices are clamped to the last sample so it never reads past the end.
+					int oldP,p=Math.Min(rangedXi.Low+(int)((rangedXpc.Low-rangedXp.Low+0.5f)*inc),data.Length-1);
+					int oldY0,y0=(int)(st+ArrayTools.Average(data,Math.Min(rangedXi.Low+(int)((rangedXpc.Low-rangedXp.Low)*inc),p),p)*stp);
+					for(int i0=rangedXpc.Low+1;i0<=rangedXpc.High;i0+=1)
 					{
 						oldP=Math.Min(p,data.Length-1);
-						p=Math.Min((int)((i0+0.5f)*inc),data.Length-1);
+						p=Math.Min(rangedXi.Low+(int)((i0-rangedXp.Low+0.5f)*inc),data.Length-1);
 						// what to draw
 						oldY0=y0;
 						y0=(int)(st+ArrayTools.Average(data,oldP,p)*stp);
 						// draw
-						g.DrawLine(pen,canvas.Left+i0-1,oldY0,canvas.Left+i0,y0);
+						g.DrawLine(pen,i0-1,oldY0,i0,y0);
 					}
 				}
 				else throw new BrivaVikException("unknown drawing method");
@@ -409,10 +409,10 @@ namespace BrivaVik.Signals
 		public override void Scale(double scale)
 		{
 			ArrayTools.MultiplyI(data,scale);
-			// Multiplying by a negative scale leaves min above max, and nothing here swaps them or
-			// clears updated.
+			// Multiplying by a negative scale leaves min above max, so they are swapped back.
 			max*=scale;
 			min*=scale;
+			if(scale<0){ double tmp=max; max=min; min=tmp;}
 		}
 
 		/// <summary>
@@ -433,21 +433,20 @@ namespace BrivaVik.Signals
 		{
 			if(numPoints<0) throw new ArgumentOutOfRangeException();
 			SignalD ns=new SignalD(numPoints);
-			ns.x.Scale=x.Scale;
+			ns.x.Scale=x.Scale*data.Length/numPoints;
 			ns.x.Offset=x.Offset;
 			ns.Data=new double[numPoints];
-			// Equal length returns an all-zero array of that length, not a copy of the samples.
-			if(numPoints==data.Length) return ns;
+			// Equal length returns a copy of the samples.
+			if(numPoints==data.Length){ Array.Copy(data,ns.data,numPoints); return ns;}
 			// for now, resample whole thing to whatever size. Memory permitting...
 			if(numPoints<data.Length)
 			{
 				// compress into size
 				double st=(double)data.Length/(double)numPoints;
-				// This first value and the min/max set from it are overwritten by the loop, which
-				// recomputes index 0 from a start of (int)(-0.5*st).
+				// The first value averages from sample 0; the loop fills the others.
 				ns.data[0]=ArrayTools.Average(data,0,(int)(st/2));
 				ns.min=ns.max=ns.data[0];
-				for(int i=0;i<numPoints;i+=1)
+				for(int i=1;i<numPoints;i+=1)
 				{
 					ns.data[i]=ArrayTools.Average(data,(int)((i-0.5)*st),(int)((i+0.5)*st));
 				}
@@ -718,7 +717,7 @@ namespace BrivaVik.Signals
 		{
 			if(s==null) throw new ArgumentNullException("s");
 			if(start<0) throw new ArgumentOutOfRangeException("start","start must not be negative");
-			if(end>=s.data.Length) throw new ArgumentOutOfRangeException("end","end must be smaller than the size");
+			if(end>s.data.Length) throw new ArgumentOutOfRangeException("end","end must not be larger than the size");
 			x.Offset=s.x.Offset;
 			x.Scale=s.x.Scale;
 			y.Offset=s.y.Offset;
@@ -737,10 +736,7 @@ namespace BrivaVik.Signals
 			int first=s.ConvertX(start);
 			int last=s.ConvertX(end)+1;
 			if(first<0) throw new ArgumentOutOfRangeException("start");
-			// Lets an end that maps to the last sample still succeed, by dropping that sample
-			// instead of throwing.
-			if(last==s.data.Length) --last;
-			if(last>=s.data.Length) throw new ArgumentOutOfRangeException("end");
+			if(last>s.data.Length) throw new ArgumentOutOfRangeException("end");
 			int l=last-first;
 			dataArray=data=new double[l];
 			max=min=s.data[first];
@@ -785,7 +781,7 @@ namespace BrivaVik.Signals
 			bw.Write((byte)(1));
 			SaveData(bw);
 			#endregion header
-			if(data!=null)
+			if(data!=null && data.Length>0)
 			{
 				bw.Write(data.Length);
 				// Compression is always chosen here, but the flag is still written so a reader can
