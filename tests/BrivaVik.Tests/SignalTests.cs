@@ -188,6 +188,26 @@ namespace BrivaVik.Tests
 			}
 		}
 
+		[Fact]
+		public void DelimitedTextExport_SeparatesTimeAndValue()
+		{
+			// The program's text export: one signal, tab separated.
+			var s = new SignalS(new short[] { 10, 20 }) { ScaleX = 1, OffsetX = 2 };
+			string file = Path.GetTempFileName();
+			try
+			{
+				SignalExport.ToDelimitedTextFile(file, '\t', new Signal1[] { s });
+				string[] lines = File.ReadAllLines(file);
+
+				Assert.Equal(new[] { "2", "10" }, lines[1].Split('\t'));
+				Assert.Equal(new[] { "3", "20" }, lines[2].Split('\t'));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		private static double[] Parse(string line)
 		{
 			string[] parts = line.Split(',');

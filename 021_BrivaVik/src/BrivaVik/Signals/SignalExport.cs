@@ -278,7 +278,7 @@ namespace BrivaVik.Signals
 				{
 					if ( s[0].Data.Length > i )
 					{
-						params1 = ( s[0].OffsetX + i * s[0].ScaleX ) +
+						params1 = ( s[0].OffsetX + i * s[0].ScaleX ).ToString () +
 							delimitor + s[0].GetValue ( i ).ToString ();
 					}
 					else
