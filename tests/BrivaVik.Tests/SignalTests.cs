@@ -135,6 +135,21 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SaveAndLoad_EmptySignalFirst_LeavesTheNextSignalReadable()
+		{
+			var ms = new MemoryStream();
+			var bw = new BinaryWriter(ms);
+			new SignalS(new short[0]).Save(bw);
+			new SignalS(new short[] { 7, 8 }).Save(bw);
+			bw.Flush();
+			ms.Position = 0;
+			var br = new BinaryReader(ms);
+
+			Assert.Empty(new SignalS(br).Data);
+			Assert.Equal(new short[] { 7, 8 }, new SignalS(br).Data);
+		}
+
+		[Fact]
 		public void Load_TruncatedCompressedData_Throws()
 		{
 			var ms = new MemoryStream();

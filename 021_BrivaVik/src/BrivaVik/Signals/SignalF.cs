@@ -1183,7 +1183,7 @@ namespace BrivaVik.Signals
 			SaveData(bw);
 
 			// Save data
-			if(data != null)
+			if(data != null && data.Length > 0)
 			{
 				bw.Write(data.Length);
 

@@ -307,9 +307,11 @@ namespace BrivaVik.Signals
             // The float source is mapped to integers by choosing a Y scale from the largest
             // absolute value, so each raw sample is the source value divided by that scale.
             double m = Math.Max(Math.Abs(s.RangeY.High), Math.Abs(s.RangeY.Low));
+            y.Offset = 0;
             // The Y scale is fixed here before the conversion loop, which divides by ScaleY and
             // therefore depends on this value.
-            y.Scale = m / Numbers.GetDouble(9);
+            if (m > 0)
+                y.Scale = m / Numbers.GetDouble(9);
 
             dataArray = data = new int[s.Data.Length];
 
@@ -323,7 +325,9 @@ namespace BrivaVik.Signals
             : base(s)
         {
             double m = Math.Max(Math.Abs(s.RangeY.High), Math.Abs(s.RangeY.Low));
-            y.Scale = m / Numbers.GetDouble(9);
+            y.Offset = 0;
+            if (m > 0)
+                y.Scale = m / Numbers.GetDouble(9);
 
             dataArray = data = new int[s.Data.Length];
 
@@ -418,7 +422,7 @@ namespace BrivaVik.Signals
             if (start < 0)
                 throw new ArgumentOutOfRangeException(Strings.GetValue(5153), Strings.GetValue(5087));
 
-            if (end >= s.data.Length)
+            if (end > s.data.Length)
                 throw new ArgumentOutOfRangeException(Strings.GetValue(5073), Strings.GetValue(5069));
 
             x.Offset = s.x.Offset;
@@ -450,12 +454,7 @@ namespace BrivaVik.Signals
             if (s0 < 0)
                 throw new ArgumentOutOfRangeException(Strings.GetValue(5119));
 
-            // An end exactly one past the last sample is pulled back to the last index so a range
-            // ending at the signal's right edge is accepted.
-            if (s1 == s.data.Length)
-                s1 -= 1;
-
-            if (s1 >= s.data.Length)
+            if (s1 > s.data.Length)
                 throw new ArgumentOutOfRangeException(Strings.GetValue(5109));
 
             // The copy covers s0 up to but not including s1, so the new signal holds s1 - s0
@@ -708,7 +707,9 @@ namespace BrivaVik.Signals
             if (Data.Length > canvas.Width)
             {
                 // jump is samples per pixel, e.g. 1000 samples on a 250 pixel canvas gives 4.
-                float jump = (float)data.Length / (float)canvas.Width;
+                float jump = (float)(rangeX.Length / x.Scale / canvas.Width);
+                // first is the fractional sample index at the left edge of the canvas.
+                float first = (float)((rangeX.Low - x.Offset) / x.Scale);
 
                 if (method == DrawingMethods.Fill)
                 {
@@ -717,14 +718,14 @@ namespace BrivaVik.Signals
                     int y1;
 
                     int c0;
-                    int c1 = Math.Min((int)(Math.Max(0, clip.Left) * jump), data.Length - 1);
+                    int c1 = Math.Min(Math.Max(0, (int)(first + Math.Max(0, iClip.Low - canvas.Left) * jump)), data.Length - 1);
 
-                    for (int i = Math.Max(0, clip.Left); i <= clip.Right; i++)
+                    for (int i = Math.Max(0, iClip.Low - canvas.Left); i <= iClip.High - canvas.Left; i++)
                     {
                         // Each column spans from the previous column's end index to its own, so
                         // adjacent columns share their boundary sample.
                         c0 = c1;
-                        c1 = Math.Min((int)((i + 1) * jump), data.Length - 1);
+                        c1 = Math.Min(Math.Max(0, (int)(first + (i + 1) * jump)), data.Length - 1);
                         
                         yr = offsetY + ArrayTools.Range(data, c0, c1) * scaleY;
                         y0 = (int)yr.Low;
@@ -741,15 +742,15 @@ namespace BrivaVik.Signals
                 else if (method == DrawingMethods.Segment)
                 {
                     int c0;
-                    int c1 = (int)(jump / Numbers.GetSingle(4));
-                    int y1 = (int)(offsetY + ArrayTools.Average(data, 0, c1) * scaleY);
+                    int c1 = Math.Min(Math.Max(0, (int)(first + jump / Numbers.GetSingle(4))), data.Length - 1);
+                    int y1 = (int)(offsetY + ArrayTools.Average(data, Math.Min(Math.Max(0, (int)first), c1), c1) * scaleY);
                     int y0;
 
                     for (int i = 1; i <= canvas.Width; i++)
                     {
 
                         c0 = Math.Min(c1, data.Length - 1);
-                        c1 = Math.Min((int)((i + Numbers.GetSingle(12)) * jump), data.Length - 1);
+                        c1 = Math.Min(Math.Max(0, (int)(first + (i + Numbers.GetSingle(12)) * jump)), data.Length - 1);
 
                         y0 = y1;
                         y1 = (int)(offsetY + ArrayTools.Average(data, c0, c1) * scaleY);
@@ -843,7 +844,14 @@ namespace BrivaVik.Signals
         /// <param name="s"> Signal to be added.</param>
         public void Add(SignalI s)
         {
+            if (s.y.Offset != y.Offset)
+                throw new ArgumentException(Strings.GetValue(4796), Strings.GetValue(4696));
+
+            if (s.y.Scale != y.Scale)
+                throw new ArgumentException(Strings.GetValue(4690), Strings.GetValue(4717));
+
             ArrayTools.AddI(data, s.data);
+            updated = false;
         }
 
         /// <summary>
@@ -852,7 +860,14 @@ namespace BrivaVik.Signals
         /// <param name="s"> Signal to be subtracted.</param>
         public void Subtract(SignalI s)
         {
+            if (s.y.Offset != y.Offset)
+                throw new ArgumentException(Strings.GetValue(4796), Strings.GetValue(4696));
+
+            if (s.y.Scale != y.Scale)
+                throw new ArgumentException(Strings.GetValue(4690), Strings.GetValue(4717));
+
             ArrayTools.SubtractI(data, s.data);
+            updated = false;
         }
 
         public override void Scale(double scale)
@@ -872,7 +887,9 @@ namespace BrivaVik.Signals
             if (newNs < 0)
                 throw new ArgumentOutOfRangeException();
 
-            SignalI s = new SignalI(newNs, x.Scale, y.Scale);
+            SignalI s = new SignalI(newNs, x.Scale * data.Length / newNs, y.Scale);
+            s.x.Offset = x.Offset;
+            s.y.Offset = y.Offset;
 
             if (newNs != data.Length)
             {
@@ -885,7 +902,7 @@ namespace BrivaVik.Signals
                     s.data[0] = ArrayTools.Average(data, 0, (int)(jump / Numbers.GetSingle(4)));
                     s.min = s.max = s.data[0];
 
-                    for (int i = 0; i < newNs; i++)
+                    for (int i = 1; i < newNs; i++)
                         s.data[i] = ArrayTools.Average(data, (int)((i - Numbers.GetSingle(12)) * jump), (int)((i + Numbers.GetSingle(12)) * jump));
                 }
                 else
@@ -1055,10 +1072,10 @@ namespace BrivaVik.Signals
             // The sample count is written before the compression flag; LoadVersion1 reads the
             // count first and only reads the flag when the count is above zero, so the two methods
             // must keep this order.
-            bw.Write(data.Length);
 
-            if (data != null)
+            if (data != null && data.Length > 0)
             {
+                bw.Write(data.Length);
                 bw.Write(useCompression);
 
                 if (useCompression)

@@ -995,10 +995,10 @@ namespace BrivaVik.Signals
 
             SaveData(bw);
 
-            if (data != null)
+            if (data != null && data.Length > 0)
             {
                 // The sample count is written before the compression flag, the order LoadVersion1
-                // reads them back; a null array writes a count of zero and no flag.
+                // reads them back; a null or empty array writes a count of zero and no flag.
                 bw.Write(data.Length);
                 bw.Write(useCompression);
                 if (useCompression)
