@@ -218,7 +218,7 @@ namespace BrivaVik.Signals
                     else
                         throw new BrivaVikFileErrorException("Unexpected offset record at _" + name[0].ToString() + "_TimeScaleOffsetFactor");                    
                 }
-                else if (name.Length == 47 && name.EndsWith("_TimeScaleScaleFactor"))
+                else if (name.Length == 26 && name.EndsWith("_TimeScaleScaleFactor"))
                 {
                     if (hdr.Phase == Matlab4Precision.Double && hdr.Sequence == 1)
                         GetSignalForRecord(acc, name).ScaleX = br.ReadDouble();
