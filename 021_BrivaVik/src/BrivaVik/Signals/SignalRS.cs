@@ -130,11 +130,8 @@ namespace BrivaVik.Signals
 			int endIndex = (int)((end - s.x.Offset) / x.Scale);
 			if (offsetIndex < 0)
 				throw new ArgumentOutOfRangeException(nameof(start));
-			// An end exactly at the sample count is pulled back one so that it still addresses a
-			// stored sample.
-			if (endIndex == s.data.Length)
-				endIndex -= 1;
-			if (endIndex >= s.data.Length)
+			// The end index is exclusive, so an end exactly at the sample count is allowed.
+			if (endIndex > s.data.Length)
 				throw new ArgumentOutOfRangeException(nameof(end));
 			int l = endIndex - offsetIndex;
 			dataArray = data = new RangeS[l];
@@ -439,7 +436,6 @@ namespace BrivaVik.Signals
 			}
 			else
 			{
-				int start1 = data.Length;
 				RangeS[] dataTemp = new RangeS[sampleCount + s.sampleCount];
 				int end = 0;
 				if (IsWrapped)
@@ -454,14 +450,15 @@ namespace BrivaVik.Signals
 				if (s.IsWrapped)
 				{
 					int e = s.data.Length - s.dataStart;
-					Array.Copy(s.data, s.dataStart, dataTemp, 0, e);
-					Array.Copy(s.data, 0, dataTemp, e, s.sampleCount - e);
+					Array.Copy(s.data, s.dataStart, dataTemp, end, e);
+					Array.Copy(s.data, 0, dataTemp, end + e, s.sampleCount - e);
 				}
 				else
-					Array.Copy(s.data, s.dataStart, dataTemp, 0, s.sampleCount);
-				Array.Resize(ref data, data.Length + s.data.Length);
+					Array.Copy(s.data, s.dataStart, dataTemp, end, s.sampleCount);
+				data = dataTemp;
 				dataArray = data;
-				Array.Copy(s.data, 0, data, start1, s.data.Length);
+				dataStart = 0;
+				sampleCount = dataTemp.Length;
 			}
 			Invalidate();
 		}

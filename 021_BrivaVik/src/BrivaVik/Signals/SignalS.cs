@@ -397,10 +397,7 @@ namespace BrivaVik.Signals
             int index0 = (int)((start - s.x.Offset) / x.Scale);
             int index1 = (int)((end - s.x.Offset) / x.Scale);
             if (index0 < 0) throw new ArgumentOutOfRangeException("start");
-            // An end equal to the sample count is pulled back by one so a range ending exactly at
-            // the last sample is accepted.
-            if (index1 == s.data.Length) index1--;
-            if (index1 >= s.data.Length) throw new ArgumentOutOfRangeException("end");
+            if (index1 > s.data.Length) throw new ArgumentOutOfRangeException("end");
 
             int length = index1 - index0;
             dataArray = data = new short[length];
