@@ -150,6 +150,24 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SaveAndLoad_SignedByteSignal_GivesTheSameSignal()
+		{
+			var sb = new SignalSB(0, 0.5, 1, 2, new sbyte[] { -3, 0, 4, 9 });
+			var ms = new MemoryStream();
+			var bw = new BinaryWriter(ms);
+			sb.Save(bw);
+			bw.Flush();
+			ms.Position = 0;
+
+			var loaded = new SignalSB();
+			loaded.Load(new BinaryReader(ms));
+
+			Assert.Equal(sb.Data, loaded.Data);
+			Assert.Equal(2.0, loaded.ScaleY);
+			Assert.Equal(1.0, loaded.OffsetY);
+		}
+
+		[Fact]
 		public void Load_TruncatedCompressedData_Throws()
 		{
 			var ms = new MemoryStream();

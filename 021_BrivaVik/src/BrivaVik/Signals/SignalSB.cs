@@ -79,9 +79,9 @@ namespace BrivaVik.Signals
 			for (int i = 1; i < l.Length; ++i)
 			{
 				if (l[i - 1].x.Scale != l[i].x.Scale) { convert = true; break; }
-				if (l[i - 1].y.Scale != l[i].y.Scale) { convert = true; break; }
+				if (l[i - 1].y.Scale != l[i].y.Scale || l[i - 1].y.Offset != l[i].y.Offset) { convert = true; break; }
 			}
-			if (convert)
+			if (!convert)
 			{
 				SignalSB c = l[0].Clone();
 				for (int i = 1; i < l.Length; ++i) c.Concatenate(l[i]);
@@ -89,8 +89,8 @@ namespace BrivaVik.Signals
 			}
 			else
 			{
-				// With matching scales, the signals are joined as doubles and then requantized.
-				// The combined result gets a new y.Scale based on its overall peak magnitude.
+				// With differing scales or offsets, the signals are joined as doubles and then
+				// requantized. The combined result gets a new y.Scale based on its overall peak magnitude.
 				SignalD r = SignalD.Convert(l[0]);
 				for (int i = 1; i < l.Length; ++i) r.Concatenate(SignalD.Convert(l[i]));
 				return SignalSB.Convert(r);
@@ -145,6 +145,7 @@ namespace BrivaVik.Signals
 			// The largest magnitude in the source maps to 127. For example, a range of -3..5 gives
 			// a scale of 5/127, so 5 becomes 127 and -3 becomes -76 after truncation.
 			y.Scale = max / sbyte.MaxValue;
+			y.Offset = 0;
 			dataArray = data = new sbyte[s.Data.Length];
 			for (int i = 0; i < s.Data.Length; ++i)
 			{
@@ -156,12 +157,13 @@ namespace BrivaVik.Signals
 		{
 			double max = Math.Max(Math.Abs(s.RangeY.High), Math.Abs(s.RangeY.Low));
 			y.Scale = max / sbyte.MaxValue;
+			y.Offset = 0;
 			if (s.Data != null)
 			{
 				dataArray = data = new sbyte[s.Data.Length];
 				for (int i = 0; i < s.Data.Length; ++i)
 				{
-					data[i] = (sbyte)(s.Data[i] / ScaleY);
+					data[i] = (sbyte)(s.GetValue(i) / ScaleY);
 				}
 			}
 			updated = false;
@@ -239,9 +241,7 @@ namespace BrivaVik.Signals
 			int low = (int)((start - s.x.Offset) / x.Scale);
 			int high = (int)((end - s.x.Offset) / x.Scale);
 			if (low < 0) throw new ArgumentOutOfRangeException("start");
-			// An end exactly one past the last sample is pulled back to the last sample.
-			if (high == s.data.Length) --high;
-			if (high >= s.data.Length) throw new ArgumentOutOfRangeException("end");
+			if (high > s.data.Length) throw new ArgumentOutOfRangeException("end");
 			int m = (int)(high - low);
 			dataArray = data = new sbyte[m];
 			max = min = s.data[low];
@@ -495,14 +495,16 @@ namespace BrivaVik.Signals
 		public SignalSB Resample(int numSamples)
 		{
 			if (numSamples < 1) throw new ArgumentOutOfRangeException();
-			SignalSB result = new SignalSB(numSamples, x.Scale, y.Scale);
-			if (numSamples == data.Length) return result;
+			SignalSB result = new SignalSB(numSamples, x.Scale * data.Length / numSamples, y.Scale);
+			result.x.Offset = x.Offset;
+			result.y.Offset = y.Offset;
+			if (numSamples == data.Length) return Clone();
 			if (numSamples < data.Length)
 			{
 				float samplesPerSample = (float)data.Length / numSamples;
 				result.data[0] = ArrayTools.Average(data, 0, (int)(samplesPerSample / 2F));
 				result.min = result.max = result.data[0];
-				for (int i = 0; i < numSamples; ++i)
+				for (int i = 1; i < numSamples; ++i)
 				{
 					result.data[i] = ArrayTools.Average(data, (int)((i - 0.5F) * samplesPerSample), (int)((i + 0.5F) * samplesPerSample));
 					result.max = Math.Max(result.max, result.data[i]);
@@ -619,7 +621,7 @@ namespace BrivaVik.Signals
 			SaveData(bw);
 			// A count of 0 ends the record, and no compression flag follows it. LoadVersion1
 			// relies on this layout.
-			if (data == null) bw.Write(0);
+			if (data == null || data.Length == 0) bw.Write(0);
 			else
 			{
 				bw.Write(data.Length);
@@ -653,7 +655,7 @@ namespace BrivaVik.Signals
 		public void Load(BinaryReader br)
 		{
 			br.PeekChar();
-			if (br.ReadString() != this.GetType().Name) throw new Exception("Type " + GetType().Name + " cannot read this data");
+			if (br.ReadString().Split(',')[0] != this.GetType().FullName) throw new Exception("Type " + GetType().Name + " cannot read this data");
 			byte majorVer = br.ReadByte();
 			byte minorVer = br.ReadByte();
 			switch (majorVer)
