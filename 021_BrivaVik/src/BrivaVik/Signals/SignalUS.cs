@@ -180,7 +180,7 @@ namespace BrivaVik.Signals
 					equalScales = false;
 					break;
 				}
-				if (l[i-1].y.Scale != l[i].y.Scale)
+				if (l[i-1].y.Scale != l[i].y.Scale || l[i-1].y.Offset != l[i].y.Offset)
 				{
 					equalScales = false;
 					break;
@@ -225,7 +225,7 @@ namespace BrivaVik.Signals
         	{
             		if (copyData)
 			{
-                		dataArray = data = (ushort[])s.data.Clone();
+                		dataArray = data = s.data == null ? null : (ushort[])s.data.Clone();
                 		max = s.max;
 				min = s.min;
 			}
@@ -254,26 +254,27 @@ namespace BrivaVik.Signals
             		// Keeping only the top 16 bits divides each code by 65536, so the scale grows
             		// by the same factor; the low bits are lost.
             		y.Scale = s.ScaleY*65536;
+            		y.Offset = s.OffsetY - 32768*y.Scale;
 			dataArray = data = new ushort[s.Data.Length];
 
 			for (int i = 0; i < s.Data.Length; i++)
 			{
-				data[i] = (ushort)(s.Data[i] >> 16);
+				data[i] = (ushort)((s.Data[i] >> 16) + 32768);
 			}
 			updated = false;
 		}
 
         	public SignalUS(SignalF s) : base(s)
         	{
-            		// The scale is set so the largest magnitude maps to 32768 codes, with no added
-            		// offset.
-            		double m = Math.Max(Math.Abs(s.RangeY.High), Math.Abs(s.RangeY.Low));
-			y.Scale = m / 32768;
+            		// The offset and scale are set so the real range spans the whole code range.
+            		RangeD r = s.RangeY;
+			y.Offset = r.Low;
+			y.Scale = r.Length / 65535;
 			dataArray = data = new ushort[s.Data.Length];
 
 			for (int i = 0; i < s.Data.Length; i++)
 			{
-				data[i] = (ushort)(s.Data[i] / ScaleY);
+				data[i] = ConvertY(s.GetValue(i));
 			}
 
 			updated = false;
@@ -281,8 +282,9 @@ namespace BrivaVik.Signals
 		
 		public SignalUS(SignalD s) : base(s)
         	{
-            		double m = Math.Max(Math.Abs(s.RangeY.High), Math.Abs(s.RangeY.Low));
-			y.Scale = m / 32768;
+            		RangeD r = s.RangeY;
+			y.Offset = r.Low;
+			y.Scale = r.Length / 65535;
 			// A SignalD without data gives a SignalUS whose data is left null.
 			if (s.Data != null)
 			{
@@ -290,7 +292,7 @@ namespace BrivaVik.Signals
 
 				for (int i = 0; i < s.Data.Length; i++)
 				{
-					data[i] = (ushort)(s.Data[i] / ScaleY);
+					data[i] = ConvertY(s.GetValue(i));
 				}
 			}
 
@@ -398,9 +400,7 @@ namespace BrivaVik.Signals
 
 			if (si < 0) throw new ArgumentOutOfRangeException("start");
 
-			// An end that lands exactly one past the last sample is pulled back to the last index.
-			if (ei == s.data.Length) ei--;
-			if (ei >= s.data.Length)
+			if (ei > s.data.Length)
 			{
 				throw new ArgumentOutOfRangeException("end");
 			}
@@ -503,10 +503,11 @@ namespace BrivaVik.Signals
         	public override void Resize(int newSize)
         	{
             		// Done before resizing so the resize acts on the plain array; growing pads
-            		// with code 0 and the cached range is not marked stale.
+            		// with code 0 and the cached range is marked stale.
             		UnwrapC();
             		Array.Resize(ref data, newSize);
 			dataArray = data;
+			updated = false;
 		}
 		#endregion
 
@@ -599,9 +600,10 @@ namespace BrivaVik.Signals
 
                     			// With more samples than pixels each column summarises a bucket of
                     			// samples; otherwise each sample gets a line segment.
-                    			if (data.Length > canvas.Width)
+                    			if (rangeX.Length / x.Scale > canvas.Width)
                     			{
-                        			float ratio = (float)(data.Length) / (float)(canvas.Width);
+                        			double ratio = rangeX.Length / x.Scale / canvas.Width;
+                        			double first = (rangeX.Low - x.Offset) / x.Scale;
                         			int oldx, currx, newy, prevy;
 						switch (drawType)
 						{
@@ -609,11 +611,11 @@ namespace BrivaVik.Signals
 						case DrawingMethods.BestQuallity:
                             				// В четките линии за 1 пиксел попадат повече от една точки:
 
-							currx = Math.Min((int)(Math.Max(0, clip.Left-canvas.Left)*ratio), data.Length-1);
-							for (int I = Math.Max(0, clip.Left-canvas.Left); I <= clip.Right; I++)
+							currx = Math.Min(Math.Max(0, (int)(first + Math.Max(0, clipI.Low-canvas.Left)*ratio)), data.Length-1);
+							for (int I = Math.Max(0, clipI.Low-canvas.Left); I <= clipI.High-canvas.Left; I++)
 							{
 								oldx = currx;
-								currx = Math.Min((int)((I+1)*ratio), data.Length-1);
+								currx = Math.Min(Math.Max(0, (int)(first + (I+1)*ratio)), data.Length-1);
 
 								RangeD temp = offsetPx + ArrayTools.Range(data, oldx, currx)*scalePx;
 								newy = (int)temp.Low;
@@ -639,14 +641,15 @@ namespace BrivaVik.Signals
 						case DrawingMethods.BestPerformance:
 							// Each pixel shows the average of a bucket centred on it, smoothing
 							// spikes away but needing fewer calls than min/max.
-							currx = (int)(ratio / 2f);
+							int p0 = Math.Max(0, clipI.Low-canvas.Left);
+							currx = Math.Min(Math.Max(0, (int)(first + (p0 + 0.5) * ratio)), data.Length-1);
 
 							// Изчертаване на пикселите:
-							prevy = (int)(offsetPx + ArrayTools.Average(data, 0, currx) * scalePx);
-							for (int px = 1; px <= canvas.Width; px++)
+							prevy = (int)(offsetPx + ArrayTools.Average(data, Math.Min(Math.Max(0, (int)(first + p0 * ratio)), currx), currx) * scalePx);
+							for (int px = p0 + 1; px <= clipI.High-canvas.Left; px++)
 							{
 								oldx = Math.Min(currx, data.Length-1);
-								currx = Math.Min((int)((px + 0.5f) * ratio), data.Length-1);
+								currx = Math.Min(Math.Max(0, (int)(first + (px + 0.5) * ratio)), data.Length-1);
 								newy = (int)(offsetPx + ArrayTools.Average(data, oldx, currx) * scalePx);
 								g.DrawLine(pen, canvas.Left+px-1, prevy, canvas.Left+px, newy);
 								prevy = newy;
@@ -759,11 +762,12 @@ namespace BrivaVik.Signals
         	}
         	/// <summary>
         	/// Raw codes are combined directly, which is correct only when both signals share the
-        	/// same y scale and offset; the cached range is not marked stale.
+        	/// same y scale and offset; the cached range is marked stale.
         	/// </summary>
         	public void Add(SignalUS s)
         	{
 			ArrayTools.AddI(data, s.data);
+			updated = false;
 		}
         	public override void Add(double offset)
         	{
@@ -772,6 +776,7 @@ namespace BrivaVik.Signals
         	public void Subtract(SignalUS s)
         	{
 			ArrayTools.SubtractI(data, s.data);
+			updated = false;
 		}
 		
         	public override void Scale(double scale)
@@ -790,7 +795,9 @@ namespace BrivaVik.Signals
             		{
                 		throw new ArgumentOutOfRangeException();
             		}
-            		SignalUS d = new SignalUS(numSamples, x.Scale, y.Scale);
+            		SignalUS d = new SignalUS(numSamples, x.Scale * data.Length / numSamples, y.Scale);
+            		d.x.Offset = x.Offset;
+            		d.y.Offset = y.Offset;
             		if (numSamples != data.Length)
             		{
                 		if (numSamples < data.Length)
@@ -833,6 +840,11 @@ namespace BrivaVik.Signals
 					
 					#endregion
 				}
+			}
+			else
+			{
+				Array.Copy(data, d.data, numSamples);
+				d.updated = false;
 			}
 			return d;
 		}
@@ -959,7 +971,7 @@ namespace BrivaVik.Signals
 
 			SaveData(bw);
 
-			if (data != null)
+			if (data != null && data.Length > 0)
 			{
 				bw.Write(data.Length);
 
@@ -999,7 +1011,7 @@ namespace BrivaVik.Signals
 			}
 			else
 			{
-			    // A count of 0 stands for null data; loading then keeps data as it was.
+			    // A count of 0 stands for null or empty data; loading then keeps data as it was.
 			    bw.Write(0);
 			}
 		}
@@ -1060,6 +1072,7 @@ namespace BrivaVik.Signals
 				    values[i] = (ushort)(raw[2 * i] | (raw[2 * i + 1] << 8));
 				}
 				dataArray = data = values;
+				updated = false;
 			}
 				catch (Exception)
 			{
