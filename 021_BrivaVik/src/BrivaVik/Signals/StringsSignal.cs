@@ -128,7 +128,7 @@ namespace BrivaVik.Signals
       // run, and callers must walk both in order.
       if(range.High>=dataArray.Length)
         return new RangeI[2] { new RangeI(range.Low,dataArray.Length-1),
-          new RangeI(0,range.High-dataArray.Length+1)};
+          new RangeI(0,range.High-dataArray.Length)};
       return new RangeI[1] {range};
     }
 		/// <summary>
@@ -249,9 +249,9 @@ namespace BrivaVik.Signals
       // only the last portion of the values are saved.
       if(count>=dataArray.Length)
       { dataStart = 0;
-        // The x axis origin moves forward by the count of samples written, keeping sample 0 mapped
+        // The x axis origin moves forward by the count of samples dropped, keeping sample 0 mapped
         // to the oldest retained sample.
-        x.Offset+=count*x.Scale;
+        x.Offset+=(sampleCount+count-dataArray.Length)*x.Scale;
         sampleCount = dataArray.Length;
         // Only the last dataArray.Length values are copied: with capacity 4 and count 10 from
         // offset 0, values 6..9 are kept.
@@ -501,7 +501,7 @@ namespace BrivaVik.Signals
 			
 			int start = 0;
 			// First column kept: with y offset 0, scale 0.5 and low 1.5, start is 3.
-			if(low!=rangeY.Low) start = (int)((low-rangeY.Low)/y.Scale);
+			if(newRangeY.Low!=rangeY.Low) start = (int)((newRangeY.Low-rangeY.Low)/y.Scale);
 			// Truncating division, so a partial last step is dropped: length 2.2 with scale 0.5
 			// gives 4 columns.
 			int newHeight = (int)(newRangeY.Length/y.Scale);
@@ -512,8 +512,8 @@ namespace BrivaVik.Signals
 				for(int y=0; y<tempData.GetLength(1); y++)
 					tempData[x,y] = data[x,start+y];
 
-			// The y origin becomes low as requested, not the clamped bound.
-			y.Offset = low;
+			// The y origin becomes the clamped low bound, so a low below the range keeps the old origin.
+			y.Offset = newRangeY.Low;
 			// Goes through the Data setter so dataArray follows the new array and the value range
 			// is recomputed.
 			Data = tempData;
@@ -557,7 +557,7 @@ namespace BrivaVik.Signals
 	    // columns.
 	    Signal2D tempSignal = new Signal2D(this, false);
 			tempSignal.data = new double[capacity, 0];
-			sampleCount = capacity;
+			tempSignal.sampleCount = capacity;
       return tempSignal;
     }
     protected override Signal resample(int numSamples)
@@ -702,7 +702,7 @@ namespace BrivaVik.Signals
       RangeD newRangeY = new RangeD(rangeY.Limit(low),rangeY.Limit(high));
       
       int start = 0;
-      if(low!=rangeY.Low) start = (int)((low-rangeY.Low)/y.Scale);
+      if(newRangeY.Low!=rangeY.Low) start = (int)((newRangeY.Low-rangeY.Low)/y.Scale);
       // Truncating division drops a partial last step, as in Signal2D.TruncateY.
       int newHeight = (int)(newRangeY.Length/y.Scale);
       
@@ -712,7 +712,7 @@ namespace BrivaVik.Signals
         for(int y=0; y<tempData.GetLength(1); y++)
           tempData[x,y] = data[x,start+y];
 
-      y.Offset = low;
+      y.Offset = newRangeY.Low;
       // Goes through the Data setter so dataArray follows and the range is recomputed.
       Data = tempData;
     }
@@ -753,7 +753,7 @@ namespace BrivaVik.Signals
     {
       Signal2F tempSignal = new Signal2F(this, false);
       tempSignal.data = new float[capacity, 0];
-      sampleCount = capacity;
+      tempSignal.sampleCount = capacity;
       return tempSignal;
     }
     protected override Signal resample(int numSamples)
