@@ -30,7 +30,7 @@ namespace BrivaVik.Signals
                 if (dataLength != value)
                 {
                     dataLength = value;
-                    if (dataLength > this.data.Length)
+                    if (this.data == null || dataLength > this.data.Length)
                     {
                         // When the length grows past the array, the array is grown to the new
                         // length plus 71 spare slots, so that later growth does not reallocate on
