@@ -38,9 +38,8 @@ namespace BrivaVik.Signals
             SignalD ph = new SignalD(s.data.Length, s.RangeX);
             for (int index = 0; index < s.data.Length; index++)
             {
-                // Math.Atan of Im/Re gives only -π/2 to π/2, so quadrants are not told apart; a
-                // zero real part gives ±π/2 or, for 0/0, NaN.
-                ph.Data[index] = Math.Atan(s.Data[index].Im / s.Data[index].Re);
+                // Math.Atan2 of Im and Re gives -π to π, so quadrants are told apart.
+                ph.Data[index] = Math.Atan2(s.Data[index].Im, s.Data[index].Re);
             }
             ph.Invalidate();
             return ph;
@@ -233,9 +232,9 @@ namespace BrivaVik.Signals
         {
             ZignalD s = new ZignalD(this, false);
             // The empty copy gets a fresh array of the requested capacity.
-            s.data = new ComplexDouble[capacity];
-            // sampleCount is set on this signal, not on the new copy s.
-            sampleCount = capacity;
+            s.dataArray = s.data = new ComplexDouble[capacity];
+            // sampleCount is set on the new copy s.
+            s.sampleCount = capacity;
             return s;
         }
         protected override Signal resample(int numSamples)
