@@ -406,8 +406,8 @@ namespace BrivaVik.Signals
       {
          // The clone is made without data, then given a zeroed buffer of the requested capacity.
          ZignalF r = new ZignalF(this, false);
-         r.data = new ComplexFloat[capacity];
-         this.sampleCount = capacity;
+         r.dataArray = r.data = new ComplexFloat[capacity];
+         r.sampleCount = capacity;
 
          return r;
       }
