@@ -19,13 +19,13 @@ namespace BrivaVik.Units {
       public static BinaryUnit operator *(BinaryUnit u0, BinaryUnit u1) {
          if ((object)u0 == null) throw new ArgumentException("The first argument in SicUnit multiplication is null.");
          if ((object)u1 == null) throw new ArgumentException("The second argument in SicUnit multiplication is null.");
-         return u0 * u1;
+         return new BinaryUnit((ulong)(u0._value * u1._value));
       }
       /// <summary> Divide the numeric values of the two units to give a dimensionless division of the values. </summary>
       public static BinaryUnit operator /(BinaryUnit u0, BinaryUnit u1) {
                         if ((object)u0 == null) throw new ArgumentException("The first argument in SicUnit multiplication is null.");
          if ((object)u1 == null) throw new ArgumentException("The second argument in SicUnit multiplication is null.");
-         return u0 / u1;
+         return new BinaryUnit((ulong)(u0._value / u1._value));
       }
       /// <summary> Creates a value with an inferred binary scaling. </summary>
       public static explicit operator BinaryUnit(ulong d) {
