@@ -146,8 +146,9 @@ namespace BrivaVik.Units
 			decimal multiplicator = 1;
 			char prefix;
 			if(i < strs.Length) {
-				// 'µ' is mapped to 'u' before the prefix lookup, so both spellings are accepted.
-				if(strs[i] == 'µ') strs[i] = 'u';
+				// 'u' is mapped to 'µ', the micro prefix's symbol, before the prefix lookup, so both
+				// spellings are accepted.
+				if(strs[i] == 'u') strs[i] = 'µ';
 				if(SIPrefix.IsPrefix(strs[i])) {
 					multiplicator = (decimal)SIPrefix.GetPrefix(strs[i]).InvScale;
 				} else if(char.IsLetter(prefix = strs[i])) {
