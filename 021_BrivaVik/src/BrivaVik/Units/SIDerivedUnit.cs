@@ -228,8 +228,8 @@ namespace BrivaVik.Units
 
         public static SIUnit Divide(SIDerivedUnit u0, SIBaseUnit u1)
         {
-            SIBaseUnitBase[] nom = _Multiply(((SIDerivedUnitBase)u0.Base).Mul, (SIBaseUnitBase)u1.Base);
-            SIBaseUnitBase[] denom = ((SIDerivedUnitBase)u0.Base).Div;
+            SIBaseUnitBase[] nom = ((SIDerivedUnitBase)u0.Base).Mul;
+            SIBaseUnitBase[] denom = _Multiply(((SIDerivedUnitBase)u0.Base).Div, (SIBaseUnitBase)u1.Base);
 
             return (SIUnit)SIDerivedUnits.Create(nom, denom).Create(u0.Value / u1.Value);
         }
