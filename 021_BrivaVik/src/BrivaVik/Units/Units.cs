@@ -591,9 +591,9 @@ namespace BrivaVik.Units
 
     public class Power : SIDerivedUnit
     {
-        public static Resistance operator -(Power u)
+        public static Power operator -(Power u)
         {
-            return new Resistance(-u.Value);
+            return new Power(-u.Value);
         }
 
         public static Power operator +(Power u0, Power u1)
