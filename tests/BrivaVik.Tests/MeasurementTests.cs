@@ -124,6 +124,18 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Histogram_SampleAtTheTopOfAWideRange_FallsInTheLastBin()
+		{
+			var data = new float[101];
+			for (int i = 0; i <= 100; i++) data[i] = i;
+
+			var h = (SignalI)Histogram.Calculate(new SignalF(data) { ScaleX = 1 }, new RangeD(0, 100), 10, Histogram.CalculationModes.Normal);
+
+			// Bins are 10.1 wide: 0..10 in the first, 91..100 in the last.
+			Assert.Equal(new[] { 11, 10, 10, 10, 10, 10, 10, 10, 10, 10 }, h.Data);
+		}
+
+		[Fact]
 		public void JobsThatNeedAHiddenConstant_FailWithTheResourceMessage()
 		{
 			// Duty cycles are labelled Percentage, and the square-wave levels are read through a

@@ -52,7 +52,7 @@ namespace BrivaVik
             return new Signals.SignalI(res)
             {
                 ScaleX = s.ScaleY,
-                OffsetX = s.OffsetX + s.ConvertY(short.MinValue),
+                OffsetX = s.ConvertY(short.MinValue),
                 ScaleY = 1.0,
                 OffsetY = 0.0,
             };
@@ -207,10 +207,9 @@ namespace BrivaVik
             {
                 if (targetRangeF.Includes(data[i]))
                 {
-                    // Rounding instead of truncating shifts bin edges by half a bin; a value at
-                    // the top of the range rounds up to index bins and goes past the end of the
-                    // array.
-                    int index = (int)Math.Round((double)((data[i] - minY) * bins / (targetRangeF.Length + 1.0f)));
+                    // Truncating keeps bin edges aligned and a value at the top of the range
+                    // inside the last bin.
+                    int index = (int)Math.Floor((double)((data[i] - minY) * bins / (targetRangeF.Length + 1.0f)));
                     res[index]++;
                 }
             }
@@ -235,7 +234,7 @@ namespace BrivaVik
             {
                 if (targetRangeD.Includes(data[i]))
                 {
-                    int index = (int)Math.Round((double)((data[i] - minY) * bins / (targetRangeD.Length + 1.0)));
+                    int index = (int)Math.Floor((double)((data[i] - minY) * bins / (targetRangeD.Length + 1.0)));
                     res[index]++;
                 }
             }
