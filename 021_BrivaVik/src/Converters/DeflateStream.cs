@@ -466,7 +466,16 @@ namespace Converters
 
             internal void ReadRawBytes(byte[] buffer, int offset, int count)
             {
-                int read = this.stream.Read(buffer, offset, count);
+                int read = 0;
+                while (read < count)
+                {
+                    int n = this.stream.Read(buffer, offset + read, count - read);
+                    if (n <= 0)
+                    {
+                        throw new EndOfStreamException("Unexpected end of compressed data.");
+                    }
+                    read += n;
+                }
                 // Counted by bytes actually read, times 8.
                 this.bitsRead += read << 3;
             }
