@@ -16,17 +16,26 @@ public partial struct DoubleInterval : IInterval {
     }
 
     /// <summary>
-    /// Both ends are scaled and the endpoint types are kept; [1,2] times 3 gives [3,6].
+    /// Both ends are scaled and the endpoint types are kept, swapping ends for a negative factor; [1,2] times 3 gives [3,6].
     /// </summary>
     public static DoubleInterval Multiply(DoubleInterval lhs, double rhs) {
+        if (rhs < 0) {
+            return new DoubleInterval(lhs.highEnd, lhs.high * rhs, lhs.low * rhs, lhs.lowEnd);
+        }
         return new DoubleInterval(lhs.lowEnd, lhs.low * rhs, lhs.high * rhs, lhs.highEnd);
     }
 
     public static DoubleInterval Multiply(double lhs, DoubleInterval rhs) {
+        if (lhs < 0) {
+            return new DoubleInterval(rhs.highEnd, rhs.high * lhs, rhs.low * lhs, rhs.lowEnd);
+        }
         return new DoubleInterval(rhs.lowEnd, rhs.low * lhs, rhs.high * lhs, rhs.highEnd);
     }
 
     public static DoubleInterval Divide(DoubleInterval lhs, double rhs) {
+        if (rhs < 0) {
+            return new DoubleInterval(lhs.highEnd, lhs.high / rhs, lhs.low / rhs, lhs.lowEnd);
+        }
         return new DoubleInterval(lhs.lowEnd, lhs.low / rhs, lhs.high / rhs, lhs.highEnd);
     }
 
