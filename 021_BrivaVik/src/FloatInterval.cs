@@ -16,18 +16,19 @@ public partial struct FloatInterval : IInterval {
     }
 
     /// <summary>
-    /// Both ends are scaled in float and the endpoint types are kept; [1,2] times 3 gives [3,6].
+    /// Both ends are scaled in float and the endpoint types are kept, with ends and types swapped for
+    /// a negative scalar; [1,2] times 3 gives [3,6].
     /// </summary>
     public static FloatInterval Multiply(FloatInterval lhs, float rhs) {
-        return new FloatInterval(lhs.lowEnd, lhs.low * rhs, lhs.high * rhs, lhs.highEnd);
+        return rhs < 0 ? new FloatInterval(lhs.highEnd, lhs.high * rhs, lhs.low * rhs, lhs.lowEnd) : new FloatInterval(lhs.lowEnd, lhs.low * rhs, lhs.high * rhs, lhs.highEnd);
     }
 
     public static FloatInterval Multiply(float lhs, FloatInterval rhs) {
-        return new FloatInterval(rhs.lowEnd, rhs.low * lhs, rhs.high * lhs, rhs.highEnd);
+        return lhs < 0 ? new FloatInterval(rhs.highEnd, rhs.high * lhs, rhs.low * lhs, rhs.lowEnd) : new FloatInterval(rhs.lowEnd, rhs.low * lhs, rhs.high * lhs, rhs.highEnd);
     }
 
     public static FloatInterval Divide(FloatInterval lhs, float rhs) {
-        return new FloatInterval(lhs.lowEnd, lhs.low / rhs, lhs.high / rhs, lhs.highEnd);
+        return rhs < 0 ? new FloatInterval(lhs.highEnd, lhs.high / rhs, lhs.low / rhs, lhs.lowEnd) : new FloatInterval(lhs.lowEnd, lhs.low / rhs, lhs.high / rhs, lhs.highEnd);
     }
 
     public static SimpleFloatInterval ToSimpleFloatInterval(FloatInterval rng) {
