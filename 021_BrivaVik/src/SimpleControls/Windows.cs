@@ -517,6 +517,9 @@ namespace SimpleControls {
                 graphics.SetClip( rect);
                 Paint( new PaintEventArgs( graphics, rect));
                 graphics.Restore( state);
+                if (graphics != this.graphics) {
+                    graphics.Dispose();
+                }
             }
         }
 
