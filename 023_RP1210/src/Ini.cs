@@ -63,7 +63,7 @@ namespace RP1210
                     }
                     else
                     {
-                        entries[line.text.Substring(0, idx)] = line.text.Substring(idx + 1);
+                        entries[line.text.Substring(0, idx).Trim()] = line.text.Substring(idx + 1).Trim();
                     }
                 }
             }

@@ -99,6 +99,18 @@ namespace RP1210.Tests
         }
 
         [Fact]
+        public void Ini_ReadsKeysWrittenWithSpacesAroundTheEqualsSign()
+        {
+            var path = Path.Combine(windowsFolder, "SPACED.ini");
+            File.WriteAllText(path, "[VendorInformation]\r\nName = Spaced Vendor\r\nDevices = 1\r\n");
+
+            var ini = new Ini(path);
+
+            Assert.Equal("Spaced Vendor", ini.GetValue("Name", "VendorInformation"));
+            Assert.Equal("1", ini.GetValue("Devices", "VendorInformation"));
+        }
+
+        [Fact]
         public void FindVendorFiles_WithoutMasterFile_FindsNothing()
         {
             File.Delete(Path.Combine(windowsFolder, "RP121032.ini"));
