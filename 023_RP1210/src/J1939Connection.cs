@@ -20,7 +20,7 @@ namespace RP1210
 
 		private const int MaximumReceiveMessageBufferSize = 1796;
 		/// <summary>
-		/// A read or send that returns this value means another node took our address.
+		/// A send that returns this value, or a read that returns its negation, means another node took our address.
 		/// </summary>
 		private const short AddressLostErrorCode = 153;
 		private const int RequestParameterGroupNumber = 59904;
@@ -255,7 +255,7 @@ namespace RP1210
                     _receiveMessageBuffer,
                     (short)_receiveMessageBuffer.Length, 0);
 
-                if (bytesReturned == AddressLostErrorCode)
+                if (bytesReturned == -AddressLostErrorCode)
                 {
                     _theJ1939AddressIClaimed = null;
                     TryClaimJ1939AddressOneAtATime();
