@@ -105,10 +105,10 @@ namespace RP1210.J1939Messages.Received
             // The capacity is only a size hint; the result never holds more than 17 characters.
             var builder = new StringBuilder(fullMessagePayload.Length);
 
-            for (int pinIndex = 0; pinIndex < pinLength; pinIndex++)
+            for (int pinIndex = 0; pinIndex < pinLength && pinIndex < fullMessagePayload.Length; pinIndex++)
             {
-                // The payload is indexed directly, so it must hold at least 17 bytes unless a '*'
-                // comes earlier.
+                // The payload is indexed directly; a shorter payload ends the number at its last
+                // byte.
                 string pinString = iso88591Encoding.GetString(fullMessagePayload, pinIndex, 1);
                 if (pinString == "*")
                 {
