@@ -115,6 +115,16 @@ namespace RP1210.Tests
         }
 
         [Fact]
+        public void SpeedExtractor_TakesTheFrontAxleSpeedOfEbc2()
+        {
+            // Front axle 0x3200 at 1/256 km/h per bit = 50 km/h; every wheel delta byte 141 = +1 km/h.
+            var buffer = ReceiveBuffer(0xFEBF, 0x00, 0x00, 0xFF, 0x00, 0x32, 141, 141, 141, 141, 141, 141);
+            var ebc2 = ReceivedJ1939Message.ConvertMessageInputBufferContentsToJ1939Message(buffer, buffer.Length, false);
+
+            Assert.Equal(50f, J1939VehicleSpeedExtractor.GetVehicleSpeedFromMessage(ebc2, false));
+        }
+
+        [Fact]
         public void SpeedExtractor_IgnoresLessPreferredTypeWhilePreferredTypeIsFresh()
         {
             // CCVS speed 0x6400 at 1/256 km/h per bit = 100 km/h.

@@ -107,9 +107,8 @@ namespace RP1210.J1939Messages.Received
         /// </summary>
         public float PreferredVehicleSpeedInKph
         {
-            // The preferred speed is the front-axle left wheel, which already includes its delta;
-            // it is not the bare front axle speed.
-            get { return FrontAxleLeftWheelSpeedInKph; }
+            // The preferred speed is the front axle speed, not any single wheel's speed with its delta.
+            get { return FrontAxleSpeedInKph; }
         }
 
         /// <summary>
@@ -117,7 +116,7 @@ namespace RP1210.J1939Messages.Received
         /// </summary>
         public float PreferredVehicleSpeedInMph
         {
-            get { return FrontAxleLeftWheelSpeedInMph; }
+            get { return FrontAxleSpeedInMph; }
         }
 
         /// <summary>
