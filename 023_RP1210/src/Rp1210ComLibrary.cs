@@ -35,9 +35,9 @@ internal sealed class Rp1210ComLibrary : IRp1210Library
     /// <summary>
     /// Each read goes through reflection on the COM object, so the value is not cached.
     /// </summary>
-    public bool IsOpen => (bool)rp1210Type.GetProperty("IsOpen", BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.Instance).GetValue(rp1210Instance);
+    public bool IsOpen => (bool)rp1210Type.InvokeMember("IsOpen", BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.Instance, null, rp1210Instance, new object[] { });
 
-    public string LibraryFilename => (string)rp1210Type.GetProperty("LibraryFilename", BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.Instance).GetValue(rp1210Instance);
+    public string LibraryFilename => (string)rp1210Type.InvokeMember("LibraryFilename", BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.Instance, null, rp1210Instance, new object[] { });
 
     public short ClientConnect(short nDeviceId, string fpchProtocol, int lSendBuffer, int lReceiveBuffer,
         short nIsAppPacketizingIncomingMessages)
