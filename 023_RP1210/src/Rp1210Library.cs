@@ -21,6 +21,8 @@ namespace RP1210
 
         private bool disposed = false;
 
+        private bool ownsLibrary = false;
+
         private Rp1210Delegates.RP1210_ClientConnect clientConnectDelegate;
         private Rp1210Delegates.RP1210_ClientDisconnect clientDisconnectDelegate;
         private Rp1210Delegates.RP1210_SendMessage sendMessageDelegate;
@@ -85,6 +87,8 @@ namespace RP1210
                     innerException);
             }
 
+            this.ownsLibrary = true;
+
             // If any export is missing, or if binding throws, the library is freed again and the
             // exception rethrown. LibraryFilename is set only after everything succeeds.
             try
@@ -110,7 +114,7 @@ namespace RP1210
         {
             this.ThrowIfDisposed();
 
-            if (this.IsOpen)
+            if (this.IsOpen && this.ownsLibrary)
             {
                 // If FreeLibrary fails, this throws before the delegates and handle are cleared,
                 // so IsOpen stays true.
@@ -128,6 +132,7 @@ namespace RP1210
                 this.ClearDelegates();
 
                 library = IntPtr.Zero;
+                this.ownsLibrary = false;
                 this.LibraryFilename = string.Empty;
             }
         }
