@@ -238,6 +238,13 @@ internal class CaptureController
         _recoveryDisplayTimer.Enabled = false;
         IsCapturing = false;
 
+        if (_recordingWindow != null)
+        {
+            _recordingWindow.Cancel -= Cancel;
+            _recordingWindow.Close();
+            _recordingWindow = null;
+        }
+
         if (_converter != null)
         {
             if (_converter.State != DeviceStates.WaitingForTrigger)
