@@ -472,7 +472,7 @@ unsafe public static extern IppStatus ippsIIRFree_64f(IppsIIRState_64f * pState)
 /// for Chebyshev designs.
 /// </summary>
 [SuppressUnmanagedCodeSecurity()]
-[DllImport(libname, EntryPoint = "ippsIIRGenHighpass_64f")]
+[DllImport(libname, EntryPoint = "Velbebex_ippsIIRGenHighpass_64f")]
 unsafe public static extern IppStatus ippsIIRGenHighpass_64f(double rFreq, double ripple, int order, double * pTaps, IppsIIRFilterType filterType);
 [SuppressUnmanagedCodeSecurity()]
 [DllImport(libname, EntryPoint = "Velbebex_ippsIIRGenLowpass_64f")]
@@ -865,10 +865,10 @@ unsafe public static extern IppStatus ippsWinBartlett_32f_I(float * pSrcDst, int
 [DllImport(libname, EntryPoint = "Velbebex_ippsWinBartlett_64f_I")]
 unsafe public static extern IppStatus ippsWinBartlett_64f_I(double * pSrcDst, int len);
 [SuppressUnmanagedCodeSecurity()]
-[DllImport(libname, EntryPoint = "ippsWinBlackmanStd_32f_I")]
+[DllImport(libname, EntryPoint = "Velbebex_ippsWinBlackmanStd_32f_I")]
 unsafe public static extern IppStatus ippsWinBlackmanStd_32f_I(float * pSrcDst, int len);
 [SuppressUnmanagedCodeSecurity()]
-[DllImport(libname, EntryPoint = "ippsWinHamming_32f_I")]
+[DllImport(libname, EntryPoint = "Velbebex_ippsWinHamming_32f_I")]
 unsafe public static extern IppStatus ippsWinHamming_32f_I(float * pSrcDst, int len);
 /// <summary>
 /// The Hann window scales the first and last samples to zero.

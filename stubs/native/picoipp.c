@@ -261,9 +261,8 @@ static IppStatus window_32f(int type, float *pSrcDst, int len)
 
 EXPORT IppStatus Velbebex_ippsWinHann_32f_I(float *p, int len) { return window_32f(ippWinHann, p, len); }
 EXPORT IppStatus Velbebex_ippsWinBartlett_32f_I(float *p, int len) { return window_32f(ippWinBartlett, p, len); }
-/* These two are bound in IppSignal.cs by their plain names, without the Velbebex_ prefix. */
-EXPORT IppStatus ippsWinHamming_32f_I(float *p, int len) { return window_32f(ippWinHamming, p, len); }
-EXPORT IppStatus ippsWinBlackmanStd_32f_I(float *p, int len) { return window_32f(ippWinBlackman, p, len); }
+EXPORT IppStatus Velbebex_ippsWinHamming_32f_I(float *p, int len) { return window_32f(ippWinHamming, p, len); }
+EXPORT IppStatus Velbebex_ippsWinBlackmanStd_32f_I(float *p, int len) { return window_32f(ippWinBlackman, p, len); }
 
 /* ---------------------------------------------------------------- FIR design (windowed sinc) */
 
