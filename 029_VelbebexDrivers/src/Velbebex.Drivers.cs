@@ -78,6 +78,8 @@ namespace Velbebex.Drivers
                     }
                 }
                 ver[ver.Length - 1] = last;
+                if (last.Length == 0 && ver.Length > 1)
+                    Array.Resize(ref ver, ver.Length - 1);
 
                 // Convert to numerical version (ignore revision/build any further digits)
                 if (ver.Length == 1)
