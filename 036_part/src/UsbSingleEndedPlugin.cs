@@ -64,12 +64,12 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		{
 			get
 			{
-				var uz = new Dictionary<int, IProtocolChannelDefinition>();
+				var channelDetails = new Dictionary<int, IProtocolChannelDefinition>();
 
 					// A single channel at index 0 carries the data line. The two NaN values set no
 					// fixed thresholds for it.
-					uz.Add(0, new ProtocolChannelDefinition("D", false, float.NaN, float.NaN));
-					return uz;
+					channelDetails.Add(0, new ProtocolChannelDefinition("D", false, float.NaN, float.NaN));
+					return channelDetails;
 				
 			
 			}
@@ -79,12 +79,12 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		{
 			get
 			{
-				var uz = new Dictionary<int, IPacketCondition>();
+				var startConditions = new Dictionary<int, IPacketCondition>();
 				// The pattern is 8 bits long, matching the 8-bit Sync field that opens every
 				// layout in GetPacketFields.
-				var va = new PacketSignalPatternCondition("00000001", true, null);
-				uz.Add(0, va);
-				return uz;
+				var startCondition = new PacketSignalPatternCondition("00000001", true, null);
+				startConditions.Add(0, startCondition);
+				return startConditions;
 
 			}
 		}
@@ -97,26 +97,26 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		{
 			get
 			{
-				var uz = new List<string>();
-				uz.Add("Token OUT");
-				uz.Add("Token IN");
-				uz.Add("Token SOF");
-				uz.Add("Token SETUP");
-				uz.Add("DATA0");
-				uz.Add("DATA 1");
-				uz.Add("DATA 2");
-				uz.Add("MDATA");
-				uz.Add("Handshake ACK");
-				uz.Add("Handshake NAK");
-				uz.Add("Handshake STALL");
-				uz.Add("Handshake NYET");
-				uz.Add("Special PRE");
-				uz.Add("Special ERR");
-				uz.Add("Special Start SPLIT");
-				uz.Add("Special Complete SPLIT");
-				uz.Add("Special PING");
-				uz.Add("Special Reserved");
-				return uz;
+				var packetTypes = new List<string>();
+				packetTypes.Add("Token OUT");
+				packetTypes.Add("Token IN");
+				packetTypes.Add("Token SOF");
+				packetTypes.Add("Token SETUP");
+				packetTypes.Add("DATA0");
+				packetTypes.Add("DATA 1");
+				packetTypes.Add("DATA 2");
+				packetTypes.Add("MDATA");
+				packetTypes.Add("Handshake ACK");
+				packetTypes.Add("Handshake NAK");
+				packetTypes.Add("Handshake STALL");
+				packetTypes.Add("Handshake NYET");
+				packetTypes.Add("Special PRE");
+				packetTypes.Add("Special ERR");
+				packetTypes.Add("Special Start SPLIT");
+				packetTypes.Add("Special Complete SPLIT");
+				packetTypes.Add("Special PING");
+				packetTypes.Add("Special Reserved");
+				return packetTypes;
 			}
 		}
 		
@@ -129,26 +129,26 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		{
 			get
 			{
-				var uz = new List<string>();
-				uz.Add("Token OUT");
-				uz.Add("Token IN");
-				uz.Add("Token SOF");
-				uz.Add("Token SETUP");
-				uz.Add("DATA0");
-				uz.Add("DATA 1");
-				uz.Add("DATA 2");
-				uz.Add("MDATA");
-				uz.Add("Handshake ACK");
-				uz.Add("Handshake NAK");
-				uz.Add("Handshake STALL");
-				uz.Add("Handshake NYET");
-				uz.Add("Special PRE");
-				uz.Add("Special ERR");
-				uz.Add("Special Start SPLIT");
-				uz.Add("Special Complete SPLIT");
-				uz.Add("Special PING");
-				uz.Add("Special Reserved");
-				return uz;
+				var packetsFollowingStartCondition = new List<string>();
+				packetsFollowingStartCondition.Add("Token OUT");
+				packetsFollowingStartCondition.Add("Token IN");
+				packetsFollowingStartCondition.Add("Token SOF");
+				packetsFollowingStartCondition.Add("Token SETUP");
+				packetsFollowingStartCondition.Add("DATA0");
+				packetsFollowingStartCondition.Add("DATA 1");
+				packetsFollowingStartCondition.Add("DATA 2");
+				packetsFollowingStartCondition.Add("MDATA");
+				packetsFollowingStartCondition.Add("Handshake ACK");
+				packetsFollowingStartCondition.Add("Handshake NAK");
+				packetsFollowingStartCondition.Add("Handshake STALL");
+				packetsFollowingStartCondition.Add("Handshake NYET");
+				packetsFollowingStartCondition.Add("Special PRE");
+				packetsFollowingStartCondition.Add("Special ERR");
+				packetsFollowingStartCondition.Add("Special Start SPLIT");
+				packetsFollowingStartCondition.Add("Special Complete SPLIT");
+				packetsFollowingStartCondition.Add("Special PING");
+				packetsFollowingStartCondition.Add("Special Reserved");
+				return packetsFollowingStartCondition;
 			}
 		}
 		
@@ -161,17 +161,17 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		{
 			get
 			{
-				var uz = new Dictionary<string, IProtocolTableColumn>();
+				var tableColumns = new Dictionary<string, IProtocolTableColumn>();
 
-				uz.Add("Sync", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
-				uz.Add("Packet ID", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
-				uz.Add("Frame Number", new ProtocolTableColumn(SerialDisplayFormat.Decimal, true));
-				uz.Add("Address", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
-				uz.Add("EndPoint", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
-				uz.Add("Data", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
-				uz.Add("CRC", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
-				uz.Add("EOP", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
-				return uz;
+				tableColumns.Add("Sync", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
+				tableColumns.Add("Packet ID", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
+				tableColumns.Add("Frame Number", new ProtocolTableColumn(SerialDisplayFormat.Decimal, true));
+				tableColumns.Add("Address", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				tableColumns.Add("EndPoint", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				tableColumns.Add("Data", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				tableColumns.Add("CRC", new ProtocolTableColumn(SerialDisplayFormat.Hex, true));
+				tableColumns.Add("EOP", new ProtocolTableColumn(SerialDisplayFormat.Binary, true));
+				return tableColumns;
 			
 			}
 		}
@@ -186,227 +186,227 @@ public class UsbSingleEndedPlugin : BaseProtocolPlugin
 		{
 			if (packetName == "Token OUT")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// The Packet ID carries a fixed pattern, and that pattern is what picks this
 				// layout after the Sync. This token totals 8+4+4+7+4+5+3 = 35 bits.
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1000"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1000"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Token IN")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1001"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1001"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Token SOF")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1010"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1010"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// SOF carries an 11-bit frame number in place of Address and EndPoint, giving
 				// 8+4+4+11+5+3 = 35 bits.
-				vb.Add(new ProtocolPacketField("Frame Number", 11, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				fields.Add(new ProtocolPacketField("Frame Number", 11, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Token SETUP")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1011"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1011"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EndPoint", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "DATA0")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1100"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1100"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// The width is -1 instead of a bit count, so this field has no fixed length. The
 				// 16-bit CRC and 3-bit EOP that follow close the packet, so the total is 35 bits
 				// plus the data bits.
-				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				fields.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "DATA 1")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1101"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1101"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "DATA 2")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1110"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1110"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "MDATA")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1111"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "1111"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Data", -1, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 16, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Handshake ACK")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// Handshakes carry no payload or CRC, only Sync, PID, its inverse and EOP, for
 				// 8+4+4+3 = 19 bits.
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0100"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0100"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Handshake NAK")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0101"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0101"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Handshake STALL")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0111"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0111"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Handshake NYET")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0110"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0110"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Special PRE")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0011"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0011"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Special ERR")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0011"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0011"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Special Start SPLIT")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// Start and Complete SPLIT share Packet ID "0001". The SC bit, fixed to "0" here
 				// and "1" in the complete form, is the only fixed value that tells the two apart.
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
 				// Address is 7 bits here, as in the token layouts. The whole
 				// layout totals 8+4+4+7+1+7+1+1+2+5+3 = 43 bits.
-				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "0"}, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Port", 7, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("S", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("E", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Endpoint Type", 2, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				fields.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "0"}, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Port", 7, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("S", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("E", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Endpoint Type", 2, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Special Complete SPLIT")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "1"}, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Port", 7, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("S", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("U", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Endpoint Type", 2, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0001"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Address", 7, null, true, true, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("SC", 1, null, true, false, new List<string> { "1"}, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Port", 7, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("S", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("U", 1, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Endpoint Type", 2, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("CRC", 5, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Special PING")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0010"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0010"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 
 			}
 			if (packetName == "Special Reserved")
 			{
-				var vb = new List<IProtocolPacketField>();
-				vb.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0000"}, null, null, null, true, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				vb.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
-				return vb;
+				var fields = new List<IProtocolPacketField>();
+				fields.Add(new ProtocolPacketField("Sync", 8, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("Packet ID", 4, null, true, true, new List<string> { "0000"}, null, null, null, true, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("PIDInverse", 4, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				fields.Add(new ProtocolPacketField("EOP", 3, null, true, false, null, null, null, null, false, null, null, null, null, null));
+				return fields;
 			}
 			return new List<IProtocolPacketField>();
 
