@@ -73,7 +73,7 @@ public class SpiProtocolPlugin : BaseProtocolPlugin
 			List<string> bytesFollowing = new List<string>();
 			List<int> bytesIgnore = new List<int>();
 			// Data bytes:
-			ProtocolPacketField fieldParams_0_3_0 = new ProtocolPacketField(
+			ProtocolPacketField dataBytesField = new ProtocolPacketField(
 				"Data bytes",
 				-1,
 				null,
@@ -89,7 +89,7 @@ public class SpiProtocolPlugin : BaseProtocolPlugin
 				new PacketFieldIgnoreBitsDefinition(-1, bytesIgnore),
 				new PacketFieldVariableLengthRecogniser("", ""),
 				"");
-			fields.Add(fieldParams_0_3_0);
+			fields.Add(dataBytesField);
 		}
 		return fields;
 	}
