@@ -20,7 +20,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
     get
     {
       // 250000 baud gives 4 µs per bit, so an 11-bit slot lasts 44 µs.
-      return (IProtocolBaudRate) new ProtocolBaudRate(0, 250000f, true);
+      return new ProtocolBaudRate(0, 250000f, true);
     }
   }
 
@@ -28,7 +28,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
   {
     get
     {
-      return (IProtocolBusBitOrder) new ProtocolBusBitOrder(SerialBitOrder.LsbFirst, "SerialDecoding.Tag_BusBitOrder");
+      return new ProtocolBusBitOrder(SerialBitOrder.LsbFirst, "SerialDecoding.Tag_BusBitOrder");
     }
   }
 
@@ -36,7 +36,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
   {
     get
     {
-      return (IProtocolBitEncoding) new ProtocolBitEncoding(SerialBitEncoding.NRZ);
+      return new ProtocolBitEncoding(SerialBitEncoding.NRZ);
     }
   }
 
@@ -48,7 +48,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
       {
         {
           0,
-          (IProtocolChannelDefinition) new ProtocolChannelDefinition("Data", false, float.NaN, float.NaN)
+          new ProtocolChannelDefinition("Data", false, float.NaN, float.NaN)
         }
       };
     }
@@ -62,7 +62,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
       {
         {
           0,
-          (IPacketCondition) new PacketSignalEdgeCondition(SignalEdge.Descending, "SerialDecoding.Tag_PacketStartEdge")
+          new PacketSignalEdgeCondition(SignalEdge.Descending, "SerialDecoding.Tag_PacketStartEdge")
         }
       };
     }
@@ -98,19 +98,19 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
       {
         {
           "Break",
-          (IProtocolTableColumn) new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
+          new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
         },
         {
           "Mark After Break",
-          (IProtocolTableColumn) new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
+          new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
         },
         {
           "Start Code",
-          (IProtocolTableColumn) new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
+          new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
         },
         {
           "Channel Data",
-          (IProtocolTableColumn) new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
+          new ProtocolTableColumn(SerialDisplayFormat.Hex, true)
         }
       };
     }
@@ -128,7 +128,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
       {
         "1"
       }, -1, false);
-      protocolPacketFieldList.Add(new ProtocolPacketField("Break", -1, new SerialBitOrder?(), false, false, (List<string>) null, (string) null, (List<string>) null, (string) null, false, breakEndDefinition, (IPacketFieldInterspaceDefinition) null, (IPacketFieldValidityDefinition) null, (IPacketFieldVariableLengthRecogniser) null, (string) null));
+      protocolPacketFieldList.Add(new ProtocolPacketField("Break", -1, null, false, false, null, null, null, null, false, breakEndDefinition, null, null, null, null));
 
       // Mark After Break runs until the next "0", which is the start bit of the start code slot,
       // so that bit goes to "SC Start" and not to this field.
@@ -136,25 +136,25 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
       {
         "0"
       }, -1, false);
-      protocolPacketFieldList.Add(new ProtocolPacketField("Mark After Break", -1, new SerialBitOrder?(), false, false, (List<string>) null, (string) null, (List<string>) null, (string) null, false, markAfterBreakEndDefinition, (IPacketFieldInterspaceDefinition) null, (IPacketFieldValidityDefinition) null, (IPacketFieldVariableLengthRecogniser) null, (string) null));
+      protocolPacketFieldList.Add(new ProtocolPacketField("Mark After Break", -1, null, false, false, null, null, null, null, false, markAfterBreakEndDefinition, null, null, null, null));
 
       List<string> startCodeStartPatterns = new List<string>()
       {
         "0"
       };
       // This is a single bit that must match "0": the start bit of the start code slot.
-      protocolPacketFieldList.Add(new ProtocolPacketField("SC Start", 1, new SerialBitOrder?(), false, false, startCodeStartPatterns, (string) null, (List<string>) null, (string) null, false, (IPacketFieldEndDefinition) null, (IPacketFieldInterspaceDefinition) null, (IPacketFieldValidityDefinition) null, (IPacketFieldVariableLengthRecogniser) null, (string) null));
+      protocolPacketFieldList.Add(new ProtocolPacketField("SC Start", 1, null, false, false, startCodeStartPatterns, null, null, null, false, null, null, null, null, null));
 
       // Eight start code bits, read in the bus's LsbFirst order.
-      protocolPacketFieldList.Add(new ProtocolPacketField("Start Code", 8, new SerialBitOrder?(), false, false, (List<string>) null, (string) null, (List<string>) null, (string) null, false, (IPacketFieldEndDefinition) null, (IPacketFieldInterspaceDefinition) null, (IPacketFieldValidityDefinition) null, (IPacketFieldVariableLengthRecogniser) null, (string) null));
+      protocolPacketFieldList.Add(new ProtocolPacketField("Start Code", 8, null, false, false, null, null, null, null, false, null, null, null, null, null));
 
       List<string> startCodeStopPatterns = new List<string>()
       {
         "11"
       };
       // Two stop bits that must read "11", so the start code slot is 1 + 8 + 2 = 11 bits.
-      PacketFieldInterspaceDefinition startCodeStopInterspace = new PacketFieldInterspaceDefinition((short) 1, -1, -1);
-      protocolPacketFieldList.Add(new ProtocolPacketField("SC Stop", 2, new SerialBitOrder?(), false, false, startCodeStopPatterns, (string) null, (List<string>) null, (string) null, false, (IPacketFieldEndDefinition) null, startCodeStopInterspace, (IPacketFieldValidityDefinition) null, (IPacketFieldVariableLengthRecogniser) null, (string) null));
+      PacketFieldInterspaceDefinition startCodeStopInterspace = new PacketFieldInterspaceDefinition(1, -1, -1);
+      protocolPacketFieldList.Add(new ProtocolPacketField("SC Stop", 2, null, false, false, startCodeStopPatterns, null, null, null, false, null, startCodeStopInterspace, null, null, null));
 
       // Channel data ends when a whole 11-bit slot is all zeros or all ones, meaning the line is
       // held at one level for a full slot time rather than carrying a framed byte.
@@ -164,7 +164,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
         "11111111111"
       }, -1, false);
       // Channel data repeats in 11-bit slots.
-      PacketFieldInterspaceDefinition channelDataInterspace = new PacketFieldInterspaceDefinition((short) 1, -1, 11);
+      PacketFieldInterspaceDefinition channelDataInterspace = new PacketFieldInterspaceDefinition(1, -1, 11);
       // Positions 0, 9 and 10 are the start bit and the two stop bits of each slot. Removing them
       // leaves the 8 data bits, so 11 - 3 = 8.
       List<int> bitsToEliminate = new List<int>()
@@ -174,7 +174,7 @@ public class Dmx512ProtocolPlugin : BaseProtocolPlugin
         10
       };
       PacketFieldIgnoreBitsDefinition channelDataValidity = new PacketFieldIgnoreBitsDefinition(11, bitsToEliminate);
-      protocolPacketFieldList.Add(new ProtocolPacketField("Channel Data", -1, new SerialBitOrder?(), false, true, (List<string>) null, (string) null, (List<string>) null, (string) null, true, channelDataEndDefinition, channelDataInterspace, channelDataValidity, (IPacketFieldVariableLengthRecogniser) null, (string) null));
+      protocolPacketFieldList.Add(new ProtocolPacketField("Channel Data", -1, null, false, true, null, null, null, null, true, channelDataEndDefinition, channelDataInterspace, channelDataValidity, null, null));
 
       return protocolPacketFieldList;
     }
