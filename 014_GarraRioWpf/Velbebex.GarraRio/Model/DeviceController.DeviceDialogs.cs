@@ -10,7 +10,7 @@ using Velbebex.GarraRio.Reactive.Enums;
 namespace Velbebex.GarraRio
 {
     /// <summary>
-    /// What the device dialogs (area 28) need of the controller: the units on offer and the check that the
+    /// What the device dialogs need of the controller: the units on offer and the check that the
     /// open one still answers.
     /// </summary>
     public sealed partial class DeviceController

@@ -30,7 +30,7 @@ namespace Velbebex.GarraRio.Tests.MainWindow
                 channels[1].ShowOptions.Execute(null);
                 var panelB = Assert.IsType<ChannelOptionsPanelViewModel>(optionsPanel.Panel);
                 Assert.Same(main.Model.Channels[1], panelB.Channel);
-                // Its options are area 25's channel options of channel B.
+                // Its options are the channel options of channel B.
                 Assert.Equal("B", Assert.IsType<ChannelOptionsViewModel>(panelB.Options).Name);
                 Assert.Equal(new[] { "B" }, channels.Where(c => c.IsSelected).Select(c => c.Name));
                 panelB.Selected.Execute(null);

@@ -12,7 +12,7 @@ using Velbebex.ViewModels.Settings;
 namespace Velbebex.ViewModels.Dialogs
 {
     /// <summary>
-    /// What the dialogs, settings and guided flows (area 28) register and start: Bootstrap.Begin calls
+    /// What the dialogs, settings and guided flows register and start: Bootstrap.Begin calls
     /// <see cref="Register"/>, Bootstrap.Initialise calls <see cref="Start"/> once the main window is up.
     /// </summary>
     public static partial class DialogsRegistrations

@@ -18,7 +18,7 @@ using Velbebex.ViewModels.ViewModels.MainView.Properties;
 namespace Velbebex.ViewModels.ViewModels.MainView
 {
     /// <summary>
-    /// Area 26's entries in the sheet: the masks (each mask's lozenge), the maths channels, deep measure and the
+    /// The measurement entries in the sheet: the masks (each mask's lozenge), the maths channels, deep measure and the
     /// reference waveforms, each while its area has one to show; clicking an entry shows the area's panel, as its tool does.
     /// </summary>
     public sealed partial class PropertiesSheetViewModel

@@ -6,7 +6,7 @@ using Velbebex.ViewModels.Settings;
 namespace Velbebex.ViewModels.MainWindow
 {
     /// <summary>
-    /// Area 28's dialogs in the main window: a tool pressed opens its dialog in the lightbox, through the dialog
+    /// The dialogs in the main window: a tool pressed opens its dialog in the lightbox, through the dialog
     /// service or as a utility view of the main viewport grid.
     /// </summary>
     public sealed partial class MainWindowViewModel

@@ -18,7 +18,7 @@ using Velbebex.ViewModels.Viewports.UtilityViewports;
 namespace Velbebex.ViewModels.Measurements
 {
     /// <summary>
-    /// Area 26's registrations: the panels of the measurements, masks, maths channels, reference waveforms, deep
+    /// The registrations of the panels of the measurements, masks, maths channels, reference waveforms, deep
     /// measure, notes, spectrum and actions, each made on first resolve over the device controller (the
     /// measurements' grid and the mask editor show as a measurement or a mask is added), and the maths classes the
     /// spectrum computes with.
@@ -38,7 +38,7 @@ namespace Velbebex.ViewModels.Measurements
             container.Register<DeepMeasureViewModel>().Factory(type => new DeepMeasureViewModel(Controller(), container.Resolve<MainViewportGridViewModel>()));
             container.Register<NotesViewModel>().Factory(type => new NotesViewModel(Controller()));
             container.Register<SpectrumViewModel>().Factory(type => new SpectrumViewModel(Controller()));
-            // The export action writes the serial decoding's tables (area 27's wizard), resolved when it runs.
+            // The export action writes the serial-decoding wizard's tables, resolved when it runs.
             container.Register<ActionsViewModel>().Factory(type => new ActionsViewModel(Controller(),
                 container.Resolve<MeasurementsViewModel>(), container.Resolve<MasksViewModel>())
             {

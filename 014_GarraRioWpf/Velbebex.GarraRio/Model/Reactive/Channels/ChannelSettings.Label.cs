@@ -1,7 +1,7 @@
 namespace Velbebex.GarraRio.Reactive.Channels
 {
     /// <summary>
-    /// What the channel labels (area 28) keep of a channel.
+    /// What the channel labels keep of a channel.
     /// </summary>
     public sealed partial class ChannelSettings
     {

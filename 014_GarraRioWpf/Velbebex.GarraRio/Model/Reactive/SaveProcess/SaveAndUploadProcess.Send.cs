@@ -7,7 +7,7 @@ using Velbebex.Common;
 namespace Velbebex.GarraRio.Reactive.SaveProcess
 {
     /// <summary>
-    /// The sending half of save and send (area 28's save-file process).
+    /// The sending half of save and send (the save-file process).
     /// </summary>
     public sealed partial class SaveAndUploadProcess
     {

@@ -4,7 +4,7 @@ using Velbebex.ViewModels.ChannelOptions;
 namespace Velbebex.ViewModels.Viewports.UtilityViewports.ChannelLabels
 {
     /// <summary>
-    /// The header of the channel-labels view, over its body (area 25's channel labels at a viewport's side).
+    /// The header of the channel-labels view, over its body (the channel labels at a viewport's side).
     /// </summary>
     public sealed partial class ChannelLabelsMemberHeaderViewModel : UtilityViewportViewModelBase
     {
