@@ -139,7 +139,7 @@ namespace Velbebex.ViewModels.Awg
         internal void Render()
         {
             if (_size.Width >= 1 && _size.Height >= 1)
-                Image = WaveformImage.Draw(_owner.Waveform.Samples, _owner.VisibleStart, _owner.VisibleCount, (int)_size.Width, (int)_size.Height, -1, 0);
+                Image = WaveformImage.Draw(_owner.Waveform.Samples, _owner.VisibleStart, _owner.VisibleCount, _size.Width, _size.Height, -1, 0);
         }
 
         private void Press()
@@ -240,7 +240,7 @@ namespace Velbebex.ViewModels.Awg.ZoomOverview
         internal void Render()
         {
             if (_size.Width >= 1 && _size.Height >= 1)
-                Image = WaveformImage.Draw(_owner.Waveform.Samples, 0, _owner.Waveform.Count, (int)_size.Width, (int)_size.Height, _owner.VisibleStart, _owner.VisibleCount);
+                Image = WaveformImage.Draw(_owner.Waveform.Samples, 0, _owner.Waveform.Count, _size.Width, _size.Height, _owner.VisibleStart, _owner.VisibleCount);
         }
     }
 }

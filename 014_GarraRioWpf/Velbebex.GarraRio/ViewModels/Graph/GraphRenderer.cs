@@ -36,7 +36,7 @@ namespace Velbebex.ViewModels.Graph
 
         public static GraphImage Render(GraphViewModel graph)
         {
-            int width = (int)graph.Size.Width, height = (int)graph.Size.Height;
+            int width = graph.Size.Width, height = graph.Size.Height;
             var image = new GraphImage(width, height, Background);
             DrawGrid(graph, image);
 

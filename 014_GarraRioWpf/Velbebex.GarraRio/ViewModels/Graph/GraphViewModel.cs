@@ -78,7 +78,7 @@ namespace Velbebex.ViewModels.Graph
             ZoomOverview = ShouldDispose(new ZoomOverviewViewModel(this));
             RequestRedraw = new RelayCommand(Redraw);
             ResetZoom = new RelayCommand(() => SetZoom(1, 1, 0, 0));
-            AddTextAnnotation = new RelayCommand<Point?>(point => AddAnnotation(point ?? new Point((int)(Size.Width / 3), (int)(Size.Height / 3))));
+            AddTextAnnotation = new RelayCommand<Point?>(point => AddAnnotation(point ?? new Point(Size.Width / 3, Size.Height / 3)));
             CreateInputCommands();
 
             EventHandler changed = (sender, e) => _scheduler.Schedule(OnBufferChanged);

@@ -99,7 +99,7 @@ namespace Velbebex.ViewModels.Graph
             RaisePropertyChanged(nameof(IsVisible));
             RaisePropertyChanged(nameof(ZoomX));
             RaisePropertyChanged(nameof(ZoomY));
-            int width = (int)Size.Width, height = (int)Size.Height;
+            int width = Size.Width, height = Size.Height;
             if (IsDisposed || width < 2 || height < 2)
                 return;
             var image = GraphRenderer.RenderWhole(_graph.Buffer, _graph.ShownChannels, _graph.RangeOf, width, height);

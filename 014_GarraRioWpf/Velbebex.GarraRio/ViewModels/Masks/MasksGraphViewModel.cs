@@ -52,7 +52,7 @@ namespace Velbebex.ViewModels.Masks
 
         internal void Redraw()
         {
-            int width = (int)Size.Width, height = (int)Size.Height;
+            int width = Size.Width, height = Size.Height;
             if (width < 2 || height < 2)
                 return;
             var image = new GraphImage(width, height, Color.FromArgb(0, 0, 0, 0));

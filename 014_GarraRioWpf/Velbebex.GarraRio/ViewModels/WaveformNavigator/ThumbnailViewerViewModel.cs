@@ -100,7 +100,7 @@ namespace Velbebex.ViewModels.WaveformNavigator
         public ICommand RatioChangeRequest { get; }
 
         /// <summary>Rows the thumbnails fill, at least one.</summary>
-        private int Rows => Math.Max(1, (int)ThumbnailMatrixDimensions.Height);
+        private int Rows => Math.Max(1, ThumbnailMatrixDimensions.Height);
 
         internal void Select(WaveformNavigatorThumbnailViewModel thumbnail) => SelectedBufferIndex = thumbnail.BufferIndex;
 

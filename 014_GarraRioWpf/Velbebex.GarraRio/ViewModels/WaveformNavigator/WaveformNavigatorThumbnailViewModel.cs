@@ -89,7 +89,7 @@ namespace Velbebex.ViewModels.WaveformNavigator
 
         private void Redraw()
         {
-            int width = (int)Size.Width, height = (int)Size.Height;
+            int width = Size.Width, height = Size.Height;
             if (IsDisposed || width < 2 || height < 2)
                 return;
             var model = _viewer.Model;
