@@ -307,8 +307,8 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         }
 
         int oneCount = 0;
-        int zeroOneCoumt = 0;
-        int zeroZeroCount = 0;
+        int parityOneCount = 0;
+        int parityZeroCount = 0;
 
         IProtocolDecodedField dataField, parityField;
         string dataBits = bytes.TryGetValue("Data bytes", out dataField) ? dataField.Changed ?? string.Empty : string.Empty;
@@ -328,29 +328,29 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         {
             if(ch == _1)
             {
-                zeroOneCoumt++;
+                parityOneCount++;
             }
             else if(ch == _0)
             {
-                zeroZeroCount++;
+                parityZeroCount++;
             }
         }
 
         // This flag is true when the total count of ones is even. For example, data with 3 ones
         // plus a parity "1" gives 4, so the flag is true. Odd mode treats that as an error and
         // Even mode accepts it.
-        bool oddParity = (oneCount + zeroOneCoumt) % 2 == 0 ? true : false;
+        bool evenParity = (oneCount + parityOneCount) % 2 == 0 ? true : false;
 
         if (_uartParity == UARTParityType.Odd)
         {
-            if(oddParity)
+            if(evenParity)
             {
                 return "Error: Odd Parity";
             }
         }
         else if (_uartParity == UARTParityType.Even)
         {
-            if(!oddParity)
+            if(!evenParity)
             {
                 return "Error: Even Parity";
             }
@@ -359,7 +359,7 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         {
             // Mark requires every parity character to be a logical one. An empty parity string
             // passes because 0 == 0.
-            if(zeroOneCoumt != parityBits.Length)
+            if(parityOneCount != parityBits.Length)
             {
                 return "Error: Mark Parity";
             }
@@ -368,7 +368,7 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         {
             // Space requires every parity character to be a logical zero. A character that is
             // neither _1 nor _0 fails this check.
-            if(zeroZeroCount != parityBits.Length)
+            if(parityZeroCount != parityBits.Length)
             {
                 return "Error: Space Parity";
             }
