@@ -598,9 +598,9 @@ public class LinDecoder : BaseProtocolPlugin
     /// Classic checksum calculation over the data bytes only
     /// </summary>
     /// <param name="data"></param>
-    /// <param name="index"></param>
+    /// <param name="byteCount"></param>
     /// <returns></returns>
-    private string CreateChecksum(string data, int index)
+    private string CreateChecksum(string data, int byteCount)
     {
         string ret = string.Empty;
         
@@ -608,28 +608,28 @@ public class LinDecoder : BaseProtocolPlugin
         //normal checksum calculations are done with whatever the bit value is, BUT
         //since we are inverted, we need to use the original bits
 
-        string fourS = string.Empty;
-        string eightS = string.Empty;
-        int inverted = 0;
-        fourS = data.Substring(0, 8);
+        string dataByte = string.Empty;
+        string nextByte = string.Empty;
+        int sum = 0;
+        dataByte = data.Substring(0, 8);
         // Bytes are summed with an end-around carry: any sum of 256 or more has 255 taken off, so
         // the total never leaves 0..255. Example: 0xF0 + 0x20 = 272, which becomes 17 (0x11).
-        inverted = Convert.ToInt32(fourS, 2);
-        for (int i = 0; i < index - 1; i++)
+        sum = Convert.ToInt32(dataByte, 2);
+        for (int i = 0; i < byteCount - 1; i++)
         {
-            eightS = data.Substring((8 * (i + 1)), 8);
-            inverted += Convert.ToInt32(eightS, 2);
+            nextByte = data.Substring((8 * (i + 1)), 8);
+            sum += Convert.ToInt32(nextByte, 2);
 
-            if (inverted >= 256)
+            if (sum >= 256)
             {
-                inverted -= 255;
+                sum -= 255;
             }
         }
 
         // PadLeft keeps the result at eight characters, so it can be compared as text with the
         // decoded checksum field. An unpadded 17 would give "10001", which would never equal an
         // eight-bit string.
-        ret = Convert.ToString(inverted, 2).PadLeft(8, '0');
+        ret = Convert.ToString(sum, 2).PadLeft(8, '0');
 
         //output (calculation is done not inverted, so the output must also be inverted).
         ret = Invert(ret);
@@ -642,38 +642,38 @@ public class LinDecoder : BaseProtocolPlugin
     /// <param name="data"></param>
     /// <param name="pid"></param>
     /// <returns></returns>
-    private string CreateChecksum(string data, string pid, int index)
+    private string CreateChecksum(string data, string pid, int byteCount)
     {
         string ret = string.Empty;
-        string fourPid = string.Empty;
-        string fourS = string.Empty;
-        int inverted = 0;
+        string pidByte = string.Empty;
+        string dataByte = string.Empty;
+        int sum = 0;
 
         //calculated over ID and data bytes
         //sum first id
-        fourPid = pid;
+        pidByte = pid;
         //get the first data byte
-        fourS = data.Substring(0, 8);
+        dataByte = data.Substring(0, 8);
         //sum first id and first data byte
-        inverted = Convert.ToInt32(fourPid, 2) + Convert.ToInt32(fourS, 2);
-        if (inverted >= 256)
+        sum = Convert.ToInt32(pidByte, 2) + Convert.ToInt32(dataByte, 2);
+        if (sum >= 256)
         {
-            inverted -= 255;
+            sum -= 255;
         }
 
         //iterate from the second byte
-        for (int i = 0; i < index - 1; i++)
+        for (int i = 0; i < byteCount - 1; i++)
         {
-            fourS = data.Substring((8 * (i + 1)), 8);
-            inverted += Convert.ToInt32(fourS, 2);
+            dataByte = data.Substring((8 * (i + 1)), 8);
+            sum += Convert.ToInt32(dataByte, 2);
 
-            if (inverted >= 256)
+            if (sum >= 256)
             {
-                inverted -= 255;
+                sum -= 255;
             }
         }
 
-        ret = Convert.ToString(inverted, 2).PadLeft(8, '0');
+        ret = Convert.ToString(sum, 2).PadLeft(8, '0');
 
         //output (calculation is done not inverted, so the output must also be inverted).
         ret = Invert(ret);
