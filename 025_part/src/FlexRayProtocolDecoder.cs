@@ -235,8 +235,8 @@ public class FlexRayProtocolDecoder : BaseProtocolPlugin
         if (bytes.ContainsKey("TSS") && !string.IsNullOrEmpty(bytes["TSS"].Changed))
         {
             // The TSS field is marked as an error if its decoded bits contain any '1'.
-            int maxSection = bytes["TSS"].Changed.IndexOf('1');
-            if (maxSection != -1)
+            int firstOne = bytes["TSS"].Changed.IndexOf('1');
+            if (firstOne != -1)
             {
                 // An error is only written when the rule supplies the error entry. Otherwise
                 // checking falls through to the next rule.
@@ -304,8 +304,8 @@ public class FlexRayProtocolDecoder : BaseProtocolPlugin
         if (bytes.ContainsKey("Frame ID") && !string.IsNullOrEmpty(bytes["Frame ID"].Changed))
         {
             // Frame ID 0 is invalid: the error is set only when the ID holds no '1' at all.
-            int maxSection = bytes["Frame ID"].Changed.IndexOf('1');
-            if (maxSection == -1)
+            int firstOne = bytes["Frame ID"].Changed.IndexOf('1');
+            if (firstOne == -1)
             {
                 if (bytes.ContainsKey(errorId))
                 {
