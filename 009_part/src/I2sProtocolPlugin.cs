@@ -20,12 +20,12 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
         get
         {
             Dictionary<int, IProtocolChannelDefinition> ch = new Dictionary<int, IProtocolChannelDefinition>();
-            ProtocolChannelDefinition def1 = new ProtocolChannelDefinition("Data", false, float.NaN, float.NaN);
-            ch.Add(0, def1);
-            ProtocolChannelDefinition def2 = new ProtocolChannelDefinition("Clock", false, float.NaN, float.NaN);
-            ch.Add(1, def2);
-            ProtocolChannelDefinition def3 = new ProtocolChannelDefinition("Word Sel", false, float.NaN, float.NaN);
-            ch.Add(2, def3);
+            ProtocolChannelDefinition dataChannel = new ProtocolChannelDefinition("Data", false, float.NaN, float.NaN);
+            ch.Add(0, dataChannel);
+            ProtocolChannelDefinition clockChannel = new ProtocolChannelDefinition("Clock", false, float.NaN, float.NaN);
+            ch.Add(1, clockChannel);
+            ProtocolChannelDefinition wordSelectChannel = new ProtocolChannelDefinition("Word Sel", false, float.NaN, float.NaN);
+            ch.Add(2, wordSelectChannel);
             return ch;
         }
     }
@@ -45,8 +45,8 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
         get
         {
             Dictionary<int, IPacketCondition> bitValidConditions = new Dictionary<int, IPacketCondition>();
-            PacketSignalEdgeCondition def = new PacketSignalEdgeCondition(SignalEdge.Falling, "SerialDecoding.Tag_ClockSamplingEdge");
-            bitValidConditions.Add(1, def);
+            PacketSignalEdgeCondition clockEdge = new PacketSignalEdgeCondition(SignalEdge.Falling, "SerialDecoding.Tag_ClockSamplingEdge");
+            bitValidConditions.Add(1, clockEdge);
             return bitValidConditions;
         }
     }
@@ -60,8 +60,8 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
         get
         {
             Dictionary<int, IPacketCondition> packetStartConditions = new Dictionary<int, IPacketCondition>();
-            PacketSignalEdgeCondition def = new PacketSignalEdgeCondition(SignalEdge.Rising, null);
-            packetStartConditions.Add(2, def);
+            PacketSignalEdgeCondition wordSelectEdge = new PacketSignalEdgeCondition(SignalEdge.Rising, null);
+            packetStartConditions.Add(2, wordSelectEdge);
             return packetStartConditions;
         }
     }
