@@ -110,8 +110,8 @@ public class LinDecoder : BaseProtocolPlugin
         get
         {
             Dictionary<int, IPacketCondition> packetStartConditions = new Dictionary<int, IPacketCondition>();
-            PacketSignalEdgeCondition startCondition0 = new PacketSignalEdgeCondition(SignalEdge.Falling, "SerialDecoding.Tag_PacketStartEdge");
-            packetStartConditions.Add(0, startCondition0);
+            PacketSignalEdgeCondition startCondition = new PacketSignalEdgeCondition(SignalEdge.Falling, "SerialDecoding.Tag_PacketStartEdge");
+            packetStartConditions.Add(0, startCondition);
             return packetStartConditions;
         }
     }
