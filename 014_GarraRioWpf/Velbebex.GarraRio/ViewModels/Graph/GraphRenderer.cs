@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Velbebex.Common.Types.Drawing;
 using Velbebex.GarraRio.CircularDataBuffer;
+using Velbebex.GarraRio.Reactive;
 using Velbebex.Services.Helpers;
 using Velbebex.ViewModels.Rulers;
 
@@ -92,8 +93,8 @@ namespace Velbebex.ViewModels.Graph
         /// </summary>
         private static void DrawGrid(GraphViewModel graph, GraphImage image)
         {
-            for (var i = 0; i <= 10; i++)
-                image.DrawVerticalLine((int)Math.Round(graph.FractionToPixelX(i / 10.0)), GridColour, 2);
+            for (var i = 0; i <= TimebaseSettings.Divisions; i++)
+                image.DrawVerticalLine((int)Math.Round(graph.FractionToPixelX(i / (double)TimebaseSettings.Divisions)), GridColour, 2);
             for (var i = 0; i <= 8; i++)
                 image.DrawHorizontalLine((int)Math.Round(graph.FractionToPixelY(i / 8.0)), i == 4 ? AxisColour : GridColour, 2);
             var (start, end) = graph.TimeSpan;
