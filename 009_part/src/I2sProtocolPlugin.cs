@@ -73,8 +73,7 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
     public override Dictionary<int, IPacketCondition> PacketEndConditions { 
         get 
         {
-            Dictionary<int, IPacketCondition> packetEndConditions = new Dictionary<int, IPacketCondition>();
-            return packetEndConditions;
+            return new Dictionary<int, IPacketCondition>();
         }
     }
 
@@ -107,8 +106,7 @@ public class I2sProtocolPlugin : BaseProtocolPlugin
     {
         get
         {
-            List<string> packetsFollowingStartCondition = new List<string>();
-            return packetsFollowingStartCondition;
+            return new List<string>();
         }
     }
 

@@ -73,8 +73,7 @@ public class OneWireProtocolPlugin : BaseProtocolPlugin
         get
         {
             // Threshold (between Mark and Space) is at 20us from the falling edge of the start bit.
-            ProtocolBitTransformation bitTransformation = new ProtocolBitTransformation(SignalEdge.Falling, 0, 55e-6f, 20e-6f, 65e-6f);
-            return bitTransformation;
+            return new ProtocolBitTransformation(SignalEdge.Falling, 0, 55e-6f, 20e-6f, 65e-6f);
         }
     }
 
@@ -260,9 +259,7 @@ public class OneWireProtocolPlugin : BaseProtocolPlugin
     {
         get
         {
-            List<string> packetFollowStart = new List<string>();
-
-            return packetFollowStart;
+            return new List<string>();
         }
     }
 
@@ -350,9 +347,7 @@ public class OneWireProtocolPlugin : BaseProtocolPlugin
     public override int GetPacketFieldLength(string refFieldName, IProtocolDecodedField refField)
     {
         // No field has a length that depends on another field, so zero is always returned.
-        int refFieldWidth = 0;
-
-        return refFieldWidth;
+        return 0;
     }
 
     #endregion ProtocolPluginInterface methods

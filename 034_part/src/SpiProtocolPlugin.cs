@@ -31,8 +31,8 @@ public class SpiProtocolPlugin : BaseProtocolPlugin
 	/// With no start or end conditions, framing comes only from chip select and the fixed 8-bit
 	/// length, so every run of 8 valid bits forms one word.
 	/// </summary>
-	public override Dictionary<int, IPacketCondition> PacketStartConditions { get { Dictionary<int, IPacketCondition> startConditions = new Dictionary<int, IPacketCondition>();return startConditions; } }
-	public override Dictionary<int, IPacketCondition> PacketEndConditions { get { Dictionary<int, IPacketCondition> endConditions = new Dictionary<int, IPacketCondition>();return endConditions; } }
+	public override Dictionary<int, IPacketCondition> PacketStartConditions { get { return new Dictionary<int, IPacketCondition>(); } }
+	public override Dictionary<int, IPacketCondition> PacketEndConditions { get { return new Dictionary<int, IPacketCondition>(); } }
 	public override bool IsBitValidAtStartCondition { get { return true; } }
 	/// <summary>
 	/// Each word is 8 bits, read most significant bit first as BusBitOrder sets, so bits
@@ -46,7 +46,7 @@ public class SpiProtocolPlugin : BaseProtocolPlugin
 	/// "Data" is the only packet type, and GetPacketFields returns fields only for this exact name.
 	/// </summary>
 	public override List<string> PacketTypes { get { List<string> result = new List<string>(); result.Add("Data"); return result; } }
-	public override List<string> PacketsFollowingStartCondition { get { List<string> result = new List<string>(); return result; } }
+	public override List<string> PacketsFollowingStartCondition { get { return new List<string>(); } }
 	/// <summary>
 	/// The column key "Data bytes" matches the field name built in GetPacketFields, so the decoded
 	/// bytes land in this column.
@@ -58,8 +58,7 @@ public class SpiProtocolPlugin : BaseProtocolPlugin
 	/// </summary>
 	public override List<string> GetPossibleNextPacketTypes(string packetName)
 	{
-		List<string> nextPacketTypes = new List<string>();
-		return nextPacketTypes;
+		return new List<string>();
 	}
 
 	public override List<IProtocolPacketField> GetPacketFields(string packetName)
