@@ -192,7 +192,7 @@ namespace Converters
     /// A concrete quantity for the intensity base unit. IntensityBase creates it, so values of this
     /// base unit come out as this type.
     /// </summary>
-    internal class Intensity2 : BrivaVik.Units.SIBaseUnit
+    internal class Intensity : BrivaVik.Units.SIBaseUnit
     {
         protected override BrivaVik.Units.UnitBase UnitBase
         {
@@ -202,11 +202,11 @@ namespace Converters
             }
         }
 
-        public Intensity2()
+        public Intensity()
         {
         }
 
-        public Intensity2(double value) : base(value)
+        public Intensity(double value) : base(value)
         {
         }
     }
@@ -227,12 +227,12 @@ namespace BrivaVik.Units
 
         public override Unit Create()
         {
-            return new Converters.Intensity2();
+            return new Converters.Intensity();
         }
 
         public override Unit Create(double value)
         {
-            return new Converters.Intensity2(value);
+            return new Converters.Intensity(value);
         }
     }
 
