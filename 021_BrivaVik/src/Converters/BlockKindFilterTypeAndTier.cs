@@ -10,12 +10,12 @@ namespace Converters
 		Dynamic
 	}
 
-	public enum Phase2
+	public enum FilterType
 	{
-		Initial,
-		Header,
-		Body,
-		Trailer
+		LowPass,
+		HighPass,
+		BandPass,
+		BandStop
 	}
 
 	internal enum Tier

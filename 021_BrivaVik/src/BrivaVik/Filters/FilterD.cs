@@ -34,7 +34,7 @@ namespace BrivaVik.Filters
             double SamplingFrequency)
         {
             // Tap count is half the ratio of sampling to corner frequency, at least 7.
-            return new FilterD(Phase2.Initial, CornerFrequency / SamplingFrequency,
+            return new FilterD(FilterType.LowPass, CornerFrequency / SamplingFrequency,
                                Math.Max((int)(SamplingFrequency / CornerFrequency / 2), 7),
                                WindowTypes.Blackman, true);
         }
@@ -47,7 +47,7 @@ namespace BrivaVik.Filters
         public static FilterD HighPass(double CornerFrequency,
             double SamplingFrequency)
         {
-            return new FilterD(Phase2.Header, CornerFrequency / SamplingFrequency,
+            return new FilterD(FilterType.HighPass, CornerFrequency / SamplingFrequency,
                                29, WindowTypes.Blackman, true);
         }
 
@@ -59,7 +59,7 @@ namespace BrivaVik.Filters
         public static FilterD BandPass(RangeD Band, double SamplingFrequency)
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
-            return new FilterD(Phase2.Body, relativeBand, 28, WindowTypes.Blackman, true);
+            return new FilterD(FilterType.BandPass, relativeBand, 28, WindowTypes.Blackman, true);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace BrivaVik.Filters
         public static FilterD BandStop(RangeD Band, double SamplingFrequency)
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
-            return new FilterD(Phase2.Trailer, relativeBand,
+            return new FilterD(FilterType.BandStop, relativeBand,
                                29,
                                WindowTypes.Blackman, true);
         }
@@ -85,7 +85,7 @@ namespace BrivaVik.Filters
         /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
         /// <param name="windowType">Window type.</param>
         /// <param name="normalise">Normalisation.</param>
-        public FilterD(Phase2 type, double rFreq, int tapCount,
+        public FilterD(FilterType type, double rFreq, int tapCount,
             WindowTypes windowType, bool normalise)
         {
             // Relative frequency must lie strictly between 0 and 0.5.
@@ -102,12 +102,12 @@ namespace BrivaVik.Filters
             // This constructor only builds low and high pass.
             switch (type)
             {
-                case Phase2.Initial:
+                case FilterType.LowPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenLowpass(rFreq, h,
                         this.windowType, normalise);
                     break;
 
-                case Phase2.Header:
+                case FilterType.HighPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenHighpass(rFreq, h,
                         this.windowType, normalise);
                     break;
@@ -130,7 +130,7 @@ namespace BrivaVik.Filters
         /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
         /// <param name="windowType">Window type.</param>
         /// <param name="normalise">Normalisation.</param>
-        public FilterD(Phase2 type, RangeD rRange, int tapCount,
+        public FilterD(FilterType type, RangeD rRange, int tapCount,
             WindowTypes windowType, bool normalise)
         {
             // Only Low's lower bound and High's upper bound are checked.
@@ -148,12 +148,12 @@ namespace BrivaVik.Filters
             // This constructor only builds band pass and band stop.
             switch (type)
             {
-                case Phase2.Body:
+                case FilterType.BandPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenBandpass(rRange.Low,
                         rRange.High, h, this.windowType, normalise);
                     break;
 
-                case Phase2.Trailer:
+                case FilterType.BandStop:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenBandstop(rRange.Low,
                         rRange.High, h, this.windowType, normalise);
                     break;

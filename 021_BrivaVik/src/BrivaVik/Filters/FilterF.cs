@@ -36,7 +36,7 @@ namespace BrivaVik.Filters
         {
             // Taps grow as the corner drops relative to sampling: 1000 Hz sampling with a 50 Hz
             // corner gives 10 taps, and never fewer than 7.
-            return new FilterF(Phase2.Initial, CornerFrequency / SamplingFrequency,
+            return new FilterF(FilterType.LowPass, CornerFrequency / SamplingFrequency,
                                Math.Max((int)(SamplingFrequency / CornerFrequency / 2), 7),
                                WindowTypes.Blackman, true);
         }
@@ -48,7 +48,7 @@ namespace BrivaVik.Filters
         /// <param name="size">Number of FIR taps.</param>
         public static FilterF LowPass(double freq, int size)
         {
-            return new FilterF(Phase2.Initial, freq, size, WindowTypes.Blackman, false);
+            return new FilterF(FilterType.LowPass, freq, size, WindowTypes.Blackman, false);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace BrivaVik.Filters
         /// <param name="window">Window type.</param>
         /// <param name="freq">Relative frequency. (0..0.5)</param>
         /// <param name="size">Number of FIR taps.</param>
-        public static FilterF ArbitraryFilter(Phase2 type,
+        public static FilterF ArbitraryFilter(FilterType type,
             WindowTypes window,
             double freq,
             int size)
@@ -76,7 +76,7 @@ namespace BrivaVik.Filters
             double SamplingFrequency)
         {
             // High pass always uses 29 taps, whatever the corner frequency.
-            return new FilterF(Phase2.Header, CornerFrequency / SamplingFrequency,
+            return new FilterF(FilterType.HighPass, CornerFrequency / SamplingFrequency,
                                29, WindowTypes.Blackman, true);
         }
 
@@ -87,7 +87,7 @@ namespace BrivaVik.Filters
         /// <param name="size">Number of FIR taps.</param>
         public static FilterF HighPass(double freq, int size)
         {
-            return new FilterF(Phase2.Header, freq, size, WindowTypes.Blackman, false);
+            return new FilterF(FilterType.HighPass, freq, size, WindowTypes.Blackman, false);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace BrivaVik.Filters
         /// <param name="size">Number of FIR taps.</param>
         public static FilterF BandPass(RangeD band, int size)
         {
-            return new FilterF(Phase2.Body, band, size, WindowTypes.Blackman, false);
+            return new FilterF(FilterType.BandPass, band, size, WindowTypes.Blackman, false);
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace BrivaVik.Filters
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
             // Both band edges are divided by the sampling frequency, so the constructor's limits
             // apply to the relative band.
-            return new FilterF(Phase2.Body, relativeBand, 28, WindowTypes.Blackman, true);
+            return new FilterF(FilterType.BandPass, relativeBand, 28, WindowTypes.Blackman, true);
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace BrivaVik.Filters
         /// <param name="size">Number of FIR taps.</param>
         public static FilterF BandStop(RangeD band, int size)
         {
-            return new FilterF(Phase2.Trailer, band, size, WindowTypes.Blackman, false);
+            return new FilterF(FilterType.BandStop, band, size, WindowTypes.Blackman, false);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace BrivaVik.Filters
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
             // Tap count is derived from the lower band edge, like the low pass; at least 7, and
             // odd, since an even count forces a zero at Nyquist.
-            return new FilterF(Phase2.Trailer, relativeBand,
+            return new FilterF(FilterType.BandStop, relativeBand,
                                Math.Max((int)(SamplingFrequency / Band.Low / 2), 7) | 1,
                                WindowTypes.Blackman, true);
         }
@@ -148,7 +148,7 @@ namespace BrivaVik.Filters
         /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
         /// <param name="windowType">Window type.</param>
         /// <param name="normalise">Normalisation.</param>
-        public FilterF(Phase2 type, double rFreq, int tapCount,
+        public FilterF(FilterType type, double rFreq, int tapCount,
             WindowTypes windowType, bool normalise)
         {
             // Relative frequency must lie strictly between 0 and 0.5, the Nyquist limit.
@@ -166,12 +166,12 @@ namespace BrivaVik.Filters
             // constructor.
             switch (type)
             {
-                case Phase2.Initial:
+                case FilterType.LowPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenLowpass(rFreq, h, this.windowType,
                         normalise);
                     break;
 
-                case Phase2.Header:
+                case FilterType.HighPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenHighpass(rFreq, h, this.windowType,
                         normalise);
                     break;
@@ -199,7 +199,7 @@ namespace BrivaVik.Filters
         /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
         /// <param name="windowType">Window type.</param>
         /// <param name="normalise">Normalisation.</param>
-        public FilterF(Phase2 type, RangeD rRange, int tapCount,
+        public FilterF(FilterType type, RangeD rRange, int tapCount,
             WindowTypes windowType, bool normalise)
         {
             // Only Low's lower bound and High's upper bound are checked; the order of Low and High
@@ -218,12 +218,12 @@ namespace BrivaVik.Filters
             // scalar constructor.
             switch (type)
             {
-                case Phase2.Body:
+                case FilterType.BandPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenBandpass(rRange.Low, rRange.High,
                         h, this.windowType, normalise);
                     break;
 
-                case Phase2.Trailer:
+                case FilterType.BandStop:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenBandstop(rRange.Low, rRange.High,
                         h, this.windowType, normalise);
                     break;

@@ -33,7 +33,7 @@ namespace BrivaVik.Filters
         {
             // Tap count is half the ratio of sampling to corner frequency, at least 7; 1000 Hz and
             // 50 Hz give 10.
-            return new FilterFD(Phase2.Initial, CornerFrequency / SamplingFrequency,
+            return new FilterFD(FilterType.LowPass, CornerFrequency / SamplingFrequency,
                                Math.Max((int)(SamplingFrequency / CornerFrequency / 2), 7),
                                WindowTypes.Blackman, true);
         }
@@ -46,7 +46,7 @@ namespace BrivaVik.Filters
         public static FilterFD HighPass(double CornerFrequency,
             double SamplingFrequency)
         {
-            return new FilterFD(Phase2.Header, CornerFrequency / SamplingFrequency,
+            return new FilterFD(FilterType.HighPass, CornerFrequency / SamplingFrequency,
                                29, WindowTypes.Blackman, true);
         }
 
@@ -58,7 +58,7 @@ namespace BrivaVik.Filters
         public static FilterFD BandPass(RangeD Band, double SamplingFrequency)
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
-            return new FilterFD(Phase2.Body, relativeBand, 28, WindowTypes.Blackman, true);
+            return new FilterFD(FilterType.BandPass, relativeBand, 28, WindowTypes.Blackman, true);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace BrivaVik.Filters
         {
             RangeD relativeBand = new RangeD(Band.Low / SamplingFrequency, Band.High / SamplingFrequency);
             // Unlike FilterF, band stop here uses a fixed 29 taps.
-            return new FilterFD(Phase2.Trailer, relativeBand,
+            return new FilterFD(FilterType.BandStop, relativeBand,
                                29,
                                WindowTypes.Blackman, true);
         }
@@ -85,7 +85,7 @@ namespace BrivaVik.Filters
         /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
         /// <param name="windowType">Window type.</param>
         /// <param name="normalise">Normalisation.</param>
-        public FilterFD(Phase2 type, double rFreq, int tapCount,
+        public FilterFD(FilterType type, double rFreq, int tapCount,
             WindowTypes windowType, bool normalise)
         {
             // Relative frequency must lie strictly between 0 and 0.5.
@@ -101,12 +101,12 @@ namespace BrivaVik.Filters
             double[] h = new double[tapCount];
             switch (type)
             {
-                case Phase2.Initial:
+                case FilterType.LowPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenLowpass(rFreq, h, this.windowType,
                         normalise);
                     break;
 
-                case Phase2.Header:
+                case FilterType.HighPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenHighpass(rFreq, h, this.windowType,
                         normalise);
                     break;
@@ -130,7 +130,7 @@ namespace BrivaVik.Filters
         /// <param name="tapCount">Number of taps of the filter. (>= 3)</param>
         /// <param name="windowType">Window type.</param>
         /// <param name="normalise">Normalisation.</param>
-        public FilterFD(Phase2 type, RangeD rRange, int tapCount,
+        public FilterFD(FilterType type, RangeD rRange, int tapCount,
             WindowTypes windowType, bool normalise)
         {
             // Only Low's lower bound and High's upper bound are checked; the order of Low and High
@@ -147,12 +147,12 @@ namespace BrivaVik.Filters
             double[] h = new double[tapCount];
             switch (type)
             {
-                case Phase2.Body:
+                case FilterType.BandPass:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenBandpass(rRange.Low, rRange.High,
                         h, this.windowType, normalise);
                     break;
 
-                case Phase2.Trailer:
+                case FilterType.BandStop:
                     SimpleIoC.Current.Resolve<IFilters>().FIRGenBandstop(rRange.Low, rRange.High,
                         h, this.windowType, normalise);
                     break;

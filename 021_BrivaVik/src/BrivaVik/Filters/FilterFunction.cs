@@ -10,7 +10,7 @@ namespace BrivaVik.Filters
         }
 
         private FilterKind function;
-        private Phase2 type;
+        private FilterType type;
         private double frequency;
         private int order;
 
@@ -98,7 +98,7 @@ namespace BrivaVik.Filters
             return value * Pow(value, exp - 1);
         }
 
-        public FilterFunction(FilterKind function, Phase2 type, int order,
+        public FilterFunction(FilterKind function, FilterType type, int order,
             double frequency)
         {
             this.function = function;
@@ -116,7 +116,7 @@ namespace BrivaVik.Filters
             if (function == FilterKind.Butterworth)
                 switch (type)
                 {
-                    case Phase2.Initial:
+                    case FilterType.LowPass:
                         return ButterWorthLowPassF(length, frequency / nyquist, order);
                 }
 
@@ -128,7 +128,7 @@ namespace BrivaVik.Filters
             if (function == FilterKind.Butterworth)
                 switch (type)
                 {
-                    case Phase2.Initial:
+                    case FilterType.LowPass:
                         return ButterWorthLowPassD(length, frequency / nyquist, order);
                 }
 
