@@ -13,32 +13,28 @@ namespace BrivaVik.Units
     {
         public InductanceBase() : base((char)Converters.ArrayCache.GetInt32(59), Converters.ResourceTable.GetValue(13652), Converters.ResourceTable.GetValue(13647), Converters.ResourceTable.GetValue(13633))
         {
-            InductanceBase inductanceBase = this;
             // Base units that are multiplied together. Repeating an entry raises that unit to a
             // power, so the count of each entry carries meaning.
-            SIBaseUnitBase[] array = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Mass;
-            array[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
-            array[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Length;
-            inductanceBase.mulBaseUnit = array;
-            InductanceBase inductanceBase2 = this;
+            SIBaseUnitBase[] mul = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            mul[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Mass;
+            mul[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
+            mul[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Length;
+            mulBaseUnit = mul;
             // Base units in the denominator. Here too, a repeated entry counts as a higher power.
-            SIBaseUnitBase[] array2 = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(12)];
-            array2[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Current;
-            array2[Converters.ArrayCache.GetInt32(5)] = StaticUnits.Current;
-            inductanceBase2.divBaseUnit = array2;
-            InductanceBase inductanceBase3 = this;
+            SIBaseUnitBase[] div = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(12)];
+            div[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Current;
+            div[Converters.ArrayCache.GetInt32(5)] = StaticUnits.Current;
+            divBaseUnit = div;
             // The same quantity written in terms of other derived units, which lets it match a
             // product or quotient built from those units.
-            SIUnitBase[] array3 = new SIUnitBase[Converters.ArrayCache.GetInt32(0)];
-            array3[Converters.ArrayCache.GetInt32(1)] = StaticUnits.MagneticFlux;
-            inductanceBase3.mulPrefUnit = array3;
-            InductanceBase inductanceBase4 = this;
-            SIUnitBase[] array4 = new SIUnitBase[Converters.ArrayCache.GetInt32(0)];
-            array4[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Current;
-            inductanceBase4.divPrefUnit = array4;
+            SIUnitBase[] mulPref = new SIUnitBase[Converters.ArrayCache.GetInt32(0)];
+            mulPref[Converters.ArrayCache.GetInt32(1)] = StaticUnits.MagneticFlux;
+            mulPrefUnit = mulPref;
+            SIUnitBase[] divPref = new SIUnitBase[Converters.ArrayCache.GetInt32(0)];
+            divPref[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Current;
+            divPrefUnit = divPref;
         }
 
         /// <summary>
@@ -365,23 +361,20 @@ namespace BrivaVik.Units
         /// </summary>
         public MagneticFluxBase() : base((char)Converters.ArrayCache.GetInt32(63), Converters.ResourceTable.GetValue(13397), Converters.ResourceTable.GetValue(20043), Converters.ResourceTable.GetValue(13382))
         {
-            MagneticFluxBase magneticFluxBase = this;
-            SIBaseUnitBase[] array = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Mass;
-            array[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
-            array[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Length;
-            magneticFluxBase.mulBaseUnit = array;
-            MagneticFluxBase magneticFluxBase2 = this;
-            SIBaseUnitBase[] array2 = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array2[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Current;
-            magneticFluxBase2.divBaseUnit = array2;
-            MagneticFluxBase magneticFluxBase3 = this;
-            SIUnitBase[] array3 = new SIUnitBase[Converters.ArrayCache.GetInt32(2)];
-            array3[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Voltage;
-            array3[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
-            magneticFluxBase3.mulPrefUnit = array3;
+            SIBaseUnitBase[] mul = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            mul[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Mass;
+            mul[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
+            mul[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Length;
+            mulBaseUnit = mul;
+            SIBaseUnitBase[] div = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            div[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Current;
+            divBaseUnit = div;
+            SIUnitBase[] mulPref = new SIUnitBase[Converters.ArrayCache.GetInt32(2)];
+            mulPref[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Voltage;
+            mulPref[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
+            mulPrefUnit = mulPref;
             // An empty array, not null, so code that walks the divisor list needs no null check.
             this.divPrefUnit = new SIUnitBase[Converters.ArrayCache.GetInt32(1)];
         }
@@ -664,26 +657,19 @@ namespace BrivaVik.Units
         /// </summary>
         public PowerBase() : base((char)Converters.ArrayCache.GetInt32(66), Converters.ResourceTable.GetValue(13353), Converters.ResourceTable.GetValue(13274), Converters.ResourceTable.GetValue(13268))
         {
-            PowerBase powerBase = this;
-            SIBaseUnitBase[] array = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Length;
-            array[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
-            array[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Mass;
-            powerBase.mulBaseUnit = array;
-            PowerBase powerBase2 = this;
-            SIBaseUnitBase[] array2 = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array2[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Time;
-            powerBase2.divBaseUnit = array2;
-            PowerBase powerBase3 = this;
-            // The array is typed as SIUnitBase[] so it can be assigned to the prefixed-unit
-            // fields. The same instances stay shared.
-            SIUnitBase[] mulBaseUnit = this.mulBaseUnit;
-            powerBase3.mulPrefUnit = mulBaseUnit;
-            PowerBase powerBase4 = this;
-            mulBaseUnit = divBaseUnit;
-            powerBase4.divPrefUnit = mulBaseUnit;
+            SIBaseUnitBase[] mul = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            mul[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Length;
+            mul[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
+            mul[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Mass;
+            mulBaseUnit = mul;
+            SIBaseUnitBase[] div = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            div[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Time;
+            divBaseUnit = div;
+            // The prefixed-unit fields take the same instances, so they stay shared.
+            mulPrefUnit = mulBaseUnit;
+            divPrefUnit = divBaseUnit;
         }
 
         public override Unit Create()
@@ -760,22 +746,16 @@ namespace BrivaVik.Units
         /// </summary>
         public PressureBase() : base((char)Converters.ArrayCache.GetInt32(67), Converters.ResourceTable.GetValue(13252), Converters.ResourceTable.GetValue(20005), Converters.ResourceTable.GetValue(13296))
         {
-            PressureBase pressureBase = this;
-            SIBaseUnitBase[] array = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(0)];
-            array[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Mass;
-            pressureBase.mulBaseUnit = array;
-            PressureBase pressureBase2 = this;
-            SIBaseUnitBase[] array2 = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array2[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Length;
-            array2[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Time;
-            pressureBase2.divBaseUnit = array2;
-            PressureBase pressureBase3 = this;
-            SIUnitBase[] mulBaseUnit = this.mulBaseUnit;
-            pressureBase3.mulPrefUnit = mulBaseUnit;
-            PressureBase pressureBase4 = this;
-            mulBaseUnit = divBaseUnit;
-            pressureBase4.divPrefUnit = mulBaseUnit;
+            SIBaseUnitBase[] mul = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(0)];
+            mul[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Mass;
+            mulBaseUnit = mul;
+            SIBaseUnitBase[] div = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            div[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Length;
+            div[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Time;
+            divBaseUnit = div;
+            mulPrefUnit = mulBaseUnit;
+            divPrefUnit = divBaseUnit;
         }
 
         public override Unit Create()
@@ -1074,26 +1054,20 @@ namespace BrivaVik.Units
         /// </summary>
         public ResistanceBase() : base((char)Converters.ArrayCache.GetInt32(70), Converters.ResourceTable.GetValue(13115), Converters.ResourceTable.GetValue(13102), Converters.ResourceTable.GetValue(13098))
         {
-            ResistanceBase resistanceBase = this;
-            SIBaseUnitBase[] array = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
-            array[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Length;
-            array[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
-            array[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Mass;
-            resistanceBase.mulBaseUnit = array;
-            ResistanceBase resistanceBase2 = this;
-            SIBaseUnitBase[] array2 = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(3)];
-            array2[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Time;
-            array2[Converters.ArrayCache.GetInt32(5)] = StaticUnits.Current;
-            array2[Converters.ArrayCache.GetInt32(12)] = StaticUnits.Current;
-            resistanceBase2.divBaseUnit = array2;
-            ResistanceBase resistanceBase3 = this;
-            SIUnitBase[] mulBaseUnit = this.mulBaseUnit;
-            resistanceBase3.mulPrefUnit = mulBaseUnit;
-            ResistanceBase resistanceBase4 = this;
-            mulBaseUnit = divBaseUnit;
-            resistanceBase4.divPrefUnit = mulBaseUnit;
+            SIBaseUnitBase[] mul = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(5)];
+            mul[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Length;
+            mul[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Length;
+            mul[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Mass;
+            mulBaseUnit = mul;
+            SIBaseUnitBase[] div = new SIBaseUnitBase[Converters.ArrayCache.GetInt32(3)];
+            div[Converters.ArrayCache.GetInt32(1)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(0)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(2)] = StaticUnits.Time;
+            div[Converters.ArrayCache.GetInt32(5)] = StaticUnits.Current;
+            div[Converters.ArrayCache.GetInt32(12)] = StaticUnits.Current;
+            divBaseUnit = div;
+            mulPrefUnit = mulBaseUnit;
+            divPrefUnit = divBaseUnit;
         }
 
         public override Unit Create()
