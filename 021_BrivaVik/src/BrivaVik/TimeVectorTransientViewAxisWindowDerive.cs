@@ -28,20 +28,20 @@ public class TimeVector {
 	/// </summary>
 	public static double[] Period(double[] aIn) {
 		double[] a = (double[])aIn.Clone();
-		double[] b = ArrayTools.Diff(a);
-		double[] c = (double[])b.Clone();
-		Array.Sort(c);
-		for (int i = c.Length - ArrayCache.GetInt32(0); i >= ArrayCache.GetInt32(1); i -= ArrayCache.GetInt32(0)) {
-			double d = c[i];
+		double[] steps = ArrayTools.Diff(a);
+		double[] sortedSteps = (double[])steps.Clone();
+		Array.Sort(sortedSteps);
+		for (int i = sortedSteps.Length - ArrayCache.GetInt32(0); i >= ArrayCache.GetInt32(1); i -= ArrayCache.GetInt32(0)) {
+			double step = sortedSteps[i];
 			// Find gives a position in the unsorted steps, so the candidate is anchored where that
 			// step actually occurs.
-			int e = ArrayTools.Find(b, d);
-			if (Math.Abs(PeriodDiffSum(a, e, d / ArrayCache.GetDouble(1))) / (d / ArrayCache.GetDouble(1)) < ArrayCache.GetDouble(11)) {
-				a = PeriodRemoveItems(a, e, d / ArrayCache.GetDouble(1));
+			int stepIndex = ArrayTools.Find(steps, step);
+			if (Math.Abs(PeriodDiffSum(a, stepIndex, step / ArrayCache.GetDouble(1))) / (step / ArrayCache.GetDouble(1)) < ArrayCache.GetDouble(11)) {
+				a = PeriodRemoveItems(a, stepIndex, step / ArrayCache.GetDouble(1));
 				return a;
 			}
-			if (PeriodDiffSum(a, e, d) / d < ArrayCache.GetDouble(11)) {
-				a = PeriodRemoveItems(a, e, d);
+			if (PeriodDiffSum(a, stepIndex, step) / step < ArrayCache.GetDouble(11)) {
+				a = PeriodRemoveItems(a, stepIndex, step);
 				return a;
 			}
 		}
@@ -109,35 +109,35 @@ public class TimeVector {
 	/// maxChange. The period is re-derived from every accepted tick, so it follows slow drift.
 	/// </summary>
 	public static double[] Periodize(double[] a, int start, double period, Ranges.RangeD periodLimits, double maxChange) {
-		double num = a[start];
-		double num2 = period;
+		double tick = a[start];
+		double currentPeriod = period;
 		List<double> list = new List<double>();
-		list.Add(num);
-		int num3 = a.Length - ArrayCache.GetInt32(0);
-		for (int i = start; i < num3; i += ArrayCache.GetInt32(0)) {
-			double num4 = num + num2;
-			if (a[i] > num4) {
+		list.Add(tick);
+		int lastIndex = a.Length - ArrayCache.GetInt32(0);
+		for (int i = start; i < lastIndex; i += ArrayCache.GetInt32(0)) {
+			double next = tick + currentPeriod;
+			if (a[i] > next) {
 				// A stamp past the prediction is taken only if it is close enough. Otherwise the
 				// prediction itself is kept as the tick.
-				if ((a[i] - num4) / num2 < maxChange) {
-					num4 = a[i];
+				if ((a[i] - next) / currentPeriod < maxChange) {
+					next = a[i];
 				}
-				num2 = num4 - num;
-				num = num4;
-				list.Add(num);
+				currentPeriod = next - tick;
+				tick = next;
+				list.Add(tick);
 			}
-			else if (a[i] <= num4 && num4 < a[i + ArrayCache.GetInt32(0)]) {
-				if (num4 - a[i] < a[i + ArrayCache.GetInt32(0)] - num4) {
-					if ((num4 - a[i]) / num2 < maxChange) {
-						num4 = a[i];
+			else if (a[i] <= next && next < a[i + ArrayCache.GetInt32(0)]) {
+				if (next - a[i] < a[i + ArrayCache.GetInt32(0)] - next) {
+					if ((next - a[i]) / currentPeriod < maxChange) {
+						next = a[i];
 					}
 				}
-				else if ((a[i + ArrayCache.GetInt32(0)] - num4) / num2 < maxChange) {
-					num4 = a[i + ArrayCache.GetInt32(0)];
+				else if ((a[i + ArrayCache.GetInt32(0)] - next) / currentPeriod < maxChange) {
+					next = a[i + ArrayCache.GetInt32(0)];
 				}
-				num2 = num4 - num;
-				num = num4;
-				list.Add(num);
+				currentPeriod = next - tick;
+				tick = next;
+				list.Add(tick);
 			}
 		}
 		return list.ToArray();
@@ -149,16 +149,16 @@ public class TimeVector {
 	/// existing.
 	/// </summary>
 	protected static double PeriodDiffSum(double[] a, int start, double period, int count) {
-		int num = start;
-		double num2 = ArrayCache.GetDouble(0);
+		int j = start;
+		double sum = ArrayCache.GetDouble(0);
 		for (int i = ArrayCache.GetInt32(1); i < count; i += ArrayCache.GetInt32(0)) {
-			double num3 = a[start] + (double)i * period;
-			while (a[num] <= num3) {
-				num += ArrayCache.GetInt32(0);
+			double tick = a[start] + i * period;
+			while (a[j] <= tick) {
+				j += ArrayCache.GetInt32(0);
 			}
-			num2 += Math.Min(Math.Pow(a[num] - num3, ArrayCache.GetDouble(1)), Math.Pow(a[num - ArrayCache.GetInt32(0)] - num3, ArrayCache.GetDouble(1)));
+			sum += Math.Min(Math.Pow(a[j] - tick, ArrayCache.GetDouble(1)), Math.Pow(a[j - ArrayCache.GetInt32(0)] - tick, ArrayCache.GetDouble(1)));
 		}
-		return num2;
+		return sum;
 	}
 
 	/// <summary>
@@ -166,16 +166,16 @@ public class TimeVector {
 	/// the sum infinite.
 	/// </summary>
 	protected static double PeriodDiffSum(PointD[] a, int start, double period, int count) {
-		int num = start;
-		double num2 = ArrayCache.GetDouble(0);
+		int j = start;
+		double sum = ArrayCache.GetDouble(0);
 		for (int i = ArrayCache.GetInt32(1); i < count; i += ArrayCache.GetInt32(0)) {
-			double num3 = a[start].X + (double)i * period;
-			while (a[num].X <= num3) {
-				num += ArrayCache.GetInt32(0);
+			double tick = a[start].X + i * period;
+			while (a[j].X <= tick) {
+				j += ArrayCache.GetInt32(0);
 			}
-			num2 += Math.Min(Math.Pow(a[num].X - num3, ArrayCache.GetDouble(1)) / a[num].Y, Math.Pow(a[num - ArrayCache.GetInt32(0)].X - num3, ArrayCache.GetDouble(1)) / a[num - ArrayCache.GetInt32(0)].Y);
+			sum += Math.Min(Math.Pow(a[j].X - tick, ArrayCache.GetDouble(1)) / a[j].Y, Math.Pow(a[j - ArrayCache.GetInt32(0)].X - tick, ArrayCache.GetDouble(1)) / a[j - ArrayCache.GetInt32(0)].Y);
 		}
-		return num2;
+		return sum;
 	}
 
 	/// <summary>
@@ -183,25 +183,25 @@ public class TimeVector {
 	/// stamp. It then averages the distance from each tick to its nearer neighbouring stamp.
 	/// </summary>
 	protected static double PeriodDiffSum(double[] a, int index, double diff) {
-		double num = a[index];
-		while (num - diff > a[ArrayCache.GetInt32(1)]) {
-			num -= diff;
+		double tick = a[index];
+		while (tick - diff > a[ArrayCache.GetInt32(1)]) {
+			tick -= diff;
 		}
-		int num2 = ArrayCache.GetInt32(1);
-		double num3 = ArrayCache.GetDouble(0);
+		int count = ArrayCache.GetInt32(1);
+		double sum = ArrayCache.GetDouble(0);
 		for (int i = ArrayCache.GetInt32(1); i < a.Length - ArrayCache.GetInt32(0); i += ArrayCache.GetInt32(0)) {
-			if (num < a[i + ArrayCache.GetInt32(0)]) {
-				if (num - a[i] > a[i + ArrayCache.GetInt32(0)] - num) {
-					num3 += a[i + ArrayCache.GetInt32(0)] - num;
+			if (tick < a[i + ArrayCache.GetInt32(0)]) {
+				if (tick - a[i] > a[i + ArrayCache.GetInt32(0)] - tick) {
+					sum += a[i + ArrayCache.GetInt32(0)] - tick;
 				}
 				else {
-					num3 += num - a[i];
+					sum += tick - a[i];
 				}
-				num2 += ArrayCache.GetInt32(0);
-				num += diff;
+				count += ArrayCache.GetInt32(0);
+				tick += diff;
 			}
 		}
-		return num3 / (double)num2;
+		return sum / count;
 	}
 
 	/// <summary>
@@ -211,76 +211,76 @@ public class TimeVector {
 	/// </summary>
 	protected static double[] PeriodRemoveItems(double[] a, int index, double period) {
 		double firstT = a[ArrayCache.GetInt32(1)];
-		double num = a[a.Length - ArrayCache.GetInt32(0)];
-		double num2 = a[index];
-		int num3 = ArrayCache.GetInt32(1);
-		while (num2 - period > a[ArrayCache.GetInt32(1)]) {
-			num2 -= period;
-			num3 += ArrayCache.GetInt32(0);
+		double lastT = a[a.Length - ArrayCache.GetInt32(0)];
+		double startT = a[index];
+		int indexSlot = ArrayCache.GetInt32(1);
+		while (startT - period > a[ArrayCache.GetInt32(1)]) {
+			startT -= period;
+			indexSlot += ArrayCache.GetInt32(0);
 		}
-		int length = (int)((a[a.Length - ArrayCache.GetInt32(0)] - num2) / period) + ArrayCache.GetInt32(0);
+		int length = (int)((a[a.Length - ArrayCache.GetInt32(0)] - startT) / period) + ArrayCache.GetInt32(0);
 		double[] newT = new double[length];
-		newT[num3] = a[index];
-		int num4 = index;
-		int num5 = num3;
-		while (num5 < newT.Length) {
-			// Stops once the next grid point would pass the last stamp.
-			if (num5 > ArrayCache.GetInt32(1) && newT[num5 - ArrayCache.GetInt32(0)] + period > num) {
+		newT[indexSlot] = a[index];
+		int j = index;
+		int slot = indexSlot;
+		while (slot < newT.Length) {
+			// Stops once the next grid point would pass the last j.
+			if (slot > ArrayCache.GetInt32(1) && newT[slot - ArrayCache.GetInt32(0)] + period > lastT) {
 				break;
 			}
-			if (newT[num5] == ArrayCache.GetDouble(0)) {
-				newT[num5] = newT[num5 - ArrayCache.GetInt32(0)] + period;
+			if (newT[slot] == ArrayCache.GetDouble(0)) {
+				newT[slot] = newT[slot - ArrayCache.GetInt32(0)] + period;
 			}
-			while (num4 + ArrayCache.GetInt32(0) < a.Length && (a[num4] > newT[num5] || newT[num5] > a[num4 + ArrayCache.GetInt32(0)])) {
-				num4 += ArrayCache.GetInt32(0);
+			while (j + ArrayCache.GetInt32(0) < a.Length && (a[j] > newT[slot] || newT[slot] > a[j + ArrayCache.GetInt32(0)])) {
+				j += ArrayCache.GetInt32(0);
 			}
-			if (num4 + ArrayCache.GetInt32(0) >= a.Length) {
+			if (j + ArrayCache.GetInt32(0) >= a.Length) {
 				break;
 			}
-			if (newT[num5] - a[num4] < a[num4 + ArrayCache.GetInt32(0)] - newT[num5]) {
-				if (newT[num5] - a[num4] < ArrayCache.GetDouble(13) * period) {
-					newT[num5] = a[num4];
+			if (newT[slot] - a[j] < a[j + ArrayCache.GetInt32(0)] - newT[slot]) {
+				if (newT[slot] - a[j] < ArrayCache.GetDouble(13) * period) {
+					newT[slot] = a[j];
 				}
 			}
-			else if (a[num4 + ArrayCache.GetInt32(0)] - newT[num5] < ArrayCache.GetDouble(13) * period) {
-				newT[num5] = a[num4 + ArrayCache.GetInt32(0)];
+			else if (a[j + ArrayCache.GetInt32(0)] - newT[slot] < ArrayCache.GetDouble(13) * period) {
+				newT[slot] = a[j + ArrayCache.GetInt32(0)];
 			}
-			num5 += ArrayCache.GetInt32(0);
+			slot += ArrayCache.GetInt32(0);
 		}
-		num4 = index;
-		num5 = num3;
-		while (num5 >= ArrayCache.GetInt32(1)) {
-			// Stops once the previous grid point would fall before the first stamp.
-			if (newT[num5 + ArrayCache.GetInt32(0)] - period < firstT) {
+		j = index;
+		slot = indexSlot;
+		while (slot >= ArrayCache.GetInt32(1)) {
+			// Stops once the previous grid point would fall before the first j.
+			if (newT[slot + ArrayCache.GetInt32(0)] - period < firstT) {
 				break;
 			}
-			if (newT[num5] == ArrayCache.GetDouble(0)) {
-				newT[num5] = newT[num5 + ArrayCache.GetInt32(0)] - period;
+			if (newT[slot] == ArrayCache.GetDouble(0)) {
+				newT[slot] = newT[slot + ArrayCache.GetInt32(0)] - period;
 			}
-			while (num4 >= ArrayCache.GetInt32(1) && (a[num4] > newT[num5] || newT[num5] > a[num4 + ArrayCache.GetInt32(0)])) {
-				num4 -= ArrayCache.GetInt32(0);
+			while (j >= ArrayCache.GetInt32(1) && (a[j] > newT[slot] || newT[slot] > a[j + ArrayCache.GetInt32(0)])) {
+				j -= ArrayCache.GetInt32(0);
 			}
-			if (num4 < ArrayCache.GetInt32(1)) {
+			if (j < ArrayCache.GetInt32(1)) {
 				break;
 			}
-			if (newT[num5] - a[num4] < a[num4 + ArrayCache.GetInt32(0)] - newT[num5]) {
-				if (newT[num5] - a[num4] < ArrayCache.GetDouble(13) * period) {
-					newT[num5] = a[num4];
+			if (newT[slot] - a[j] < a[j + ArrayCache.GetInt32(0)] - newT[slot]) {
+				if (newT[slot] - a[j] < ArrayCache.GetDouble(13) * period) {
+					newT[slot] = a[j];
 				}
 			}
-			else if (a[num4 + ArrayCache.GetInt32(0)] - newT[num5] < ArrayCache.GetDouble(13) * period) {
-				newT[num5] = a[num4 + ArrayCache.GetInt32(0)];
+			else if (a[j + ArrayCache.GetInt32(0)] - newT[slot] < ArrayCache.GetDouble(13) * period) {
+				newT[slot] = a[j + ArrayCache.GetInt32(0)];
 			}
-			num5 -= ArrayCache.GetInt32(0);
+			slot -= ArrayCache.GetInt32(0);
 		}
 		// Moves the filled part to the front when leading slots were never reached by the backward
 		// pass.
-		if (num5 > ArrayCache.GetInt32(1)) {
-			num5 += ArrayCache.GetInt32(0);
-			num4 = num5;
-			while (num4 < newT.Length) {
-				newT[num4 - num5] = newT[num4];
-				num4 += ArrayCache.GetInt32(0);
+		if (slot > ArrayCache.GetInt32(1)) {
+			slot += ArrayCache.GetInt32(0);
+			j = slot;
+			while (j < newT.Length) {
+				newT[j - slot] = newT[j];
+				j += ArrayCache.GetInt32(0);
 			}
 		}
 		return newT;
@@ -320,30 +320,24 @@ public class Transient : IComparable {
 	/// </summary>
 	public static List<Transient> findTransients(Signals.SignalS s, short minDiff) {
 		List<Transient> list = new List<Transient>();
-		for (int num = ArrayCache.GetInt32(0); num < s.Data.Length; num += ArrayCache.GetInt32(0)) {
-			if (Math.Abs(s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)]) > minDiff) {
+		for (int i = ArrayCache.GetInt32(0); i < s.Data.Length; i += ArrayCache.GetInt32(0)) {
+			if (Math.Abs(s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)]) > minDiff) {
 				Transient ts = new Transient();
-				ts.start = s.OffsetX + s.ScaleX * (double)(num - ArrayCache.GetInt32(0));
-				bool flag = s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] > minDiff;
-				int num2 = (int)s.Data[num];
-				while (num < s.Data.Length && Math.Abs(s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)]) > minDiff) {
-					if (flag) {
-						int num3 = num2;
-						short[] data = s.Data;
-						int num4 = num;
-						num = num4 + ArrayCache.GetInt32(0);
-						num2 = Math.Max(num3, (int)data[num4]);
+				ts.start = s.OffsetX + s.ScaleX * (i - ArrayCache.GetInt32(0));
+				bool rising = s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] > minDiff;
+				int extreme = s.Data[i];
+				while (i < s.Data.Length && Math.Abs(s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)]) > minDiff) {
+					if (rising) {
+						extreme = Math.Max(extreme, s.Data[i]);
+						i += ArrayCache.GetInt32(0);
 					}
 					else {
-						int num3 = num2;
-						short[] data = s.Data;
-						int num4 = num;
-						num = num4 + ArrayCache.GetInt32(0);
-						num2 = Math.Min(num3, (int)data[num4]);
+						extreme = Math.Min(extreme, s.Data[i]);
+						i += ArrayCache.GetInt32(0);
 					}
 				}
-				ts.amplitude = (double)num2 * s.ScaleY;
-				ts.end = s.OffsetX + s.ScaleX * (double)num;
+				ts.amplitude = extreme * s.ScaleY;
+				ts.end = s.OffsetX + s.ScaleX * i;
 				list.Add(ts);
 			}
 		}
@@ -359,30 +353,24 @@ public class Transient : IComparable {
 	/// </summary>
 	public static List<Transient> findTransients(Signals.SignalS s, short minDiff, int maxCount) {
 		List<Transient> list = new List<Transient>();
-		for (int num = ArrayCache.GetInt32(0); num < s.Data.Length; num += ArrayCache.GetInt32(0)) {
-			if (Math.Abs(s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)]) > minDiff) {
+		for (int i = ArrayCache.GetInt32(0); i < s.Data.Length; i += ArrayCache.GetInt32(0)) {
+			if (Math.Abs(s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)]) > minDiff) {
 				Transient ts = new Transient();
-				ts.start = s.OffsetX + s.ScaleX * (double)(num - ArrayCache.GetInt32(0));
-				bool flag = s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] > minDiff;
-				int num2 = (int)s.Data[num];
-				while (num < s.Data.Length && Math.Abs(s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)]) > minDiff) {
-					if (flag) {
-						int num3 = num2;
-						short[] data = s.Data;
-						int num4 = num;
-						num = num4 + ArrayCache.GetInt32(0);
-						num2 = Math.Max(num3, (int)data[num4]);
+				ts.start = s.OffsetX + s.ScaleX * (i - ArrayCache.GetInt32(0));
+				bool rising = s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] > minDiff;
+				int extreme = s.Data[i];
+				while (i < s.Data.Length && Math.Abs(s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)]) > minDiff) {
+					if (rising) {
+						extreme = Math.Max(extreme, s.Data[i]);
+						i += ArrayCache.GetInt32(0);
 					}
 					else {
-						int num3 = num2;
-						short[] data = s.Data;
-						int num4 = num;
-						num = num4 + ArrayCache.GetInt32(0);
-						num2 = Math.Min(num3, (int)data[num4]);
+						extreme = Math.Min(extreme, s.Data[i]);
+						i += ArrayCache.GetInt32(0);
 					}
 				}
-				ts.amplitude = (double)num2 * s.ScaleY;
-				ts.end = s.OffsetX + s.ScaleX * (double)num;
+				ts.amplitude = extreme * s.ScaleY;
+				ts.end = s.OffsetX + s.ScaleX * i;
 				list.Add(ts);
 				if (list.Count >= maxCount) {
 					return list;
@@ -401,20 +389,17 @@ public class Transient : IComparable {
 	/// </summary>
 	public static List<Transient> findPosTransients(Signals.SignalS s, short minDiff) {
 		List<Transient> list = new List<Transient>();
-		for (int num = ArrayCache.GetInt32(0); num < s.Data.Length; num += ArrayCache.GetInt32(0)) {
-			if (s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] > minDiff) {
+		for (int i = ArrayCache.GetInt32(0); i < s.Data.Length; i += ArrayCache.GetInt32(0)) {
+			if (s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] > minDiff) {
 				Transient ts = new Transient();
-				ts.start = s.OffsetX + s.ScaleX * (double)(num - ArrayCache.GetInt32(0));
-				int num2 = (int)s.Data[num];
-				while (num < s.Data.Length && s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] > minDiff) {
-					int num3 = num2;
-					short[] data = s.Data;
-					int num4 = num;
-					num = num4 + ArrayCache.GetInt32(0);
-					num2 = Math.Max(num3, (int)data[num4]);
+				ts.start = s.OffsetX + s.ScaleX * (i - ArrayCache.GetInt32(0));
+				int extreme = s.Data[i];
+				while (i < s.Data.Length && s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] > minDiff) {
+					extreme = Math.Max(extreme, s.Data[i]);
+					i += ArrayCache.GetInt32(0);
 				}
-				ts.amplitude = s.ScaleY * (double)num2;
-				ts.end = s.OffsetX + s.ScaleX * (double)num;
+				ts.amplitude = s.ScaleY * extreme;
+				ts.end = s.OffsetX + s.ScaleX * i;
 				list.Add(ts);
 			}
 		}
@@ -427,20 +412,17 @@ public class Transient : IComparable {
 
 	public static List<Transient> findPosTransients(Signals.SignalS s, short minDiff, int maxCount) {
 		List<Transient> list = new List<Transient>();
-		for (int num = ArrayCache.GetInt32(0); num < s.Data.Length; num += ArrayCache.GetInt32(0)) {
-			if (s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] > minDiff) {
+		for (int i = ArrayCache.GetInt32(0); i < s.Data.Length; i += ArrayCache.GetInt32(0)) {
+			if (s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] > minDiff) {
 				Transient ts = new Transient();
-				ts.start = s.OffsetX + s.ScaleX * (double)(num - ArrayCache.GetInt32(0));
-				int num2 = (int)s.Data[num];
-				while (num < s.Data.Length && s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] > minDiff) {
-					int num3 = num2;
-					short[] data = s.Data;
-					int num4 = num;
-					num = num4 + ArrayCache.GetInt32(0);
-					num2 = Math.Max(num3, (int)data[num4]);
+				ts.start = s.OffsetX + s.ScaleX * (i - ArrayCache.GetInt32(0));
+				int extreme = s.Data[i];
+				while (i < s.Data.Length && s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] > minDiff) {
+					extreme = Math.Max(extreme, s.Data[i]);
+					i += ArrayCache.GetInt32(0);
 				}
-				ts.amplitude = s.ScaleY * (double)num2;
-				ts.end = s.OffsetX + s.ScaleX * (double)num;
+				ts.amplitude = s.ScaleY * extreme;
+				ts.end = s.OffsetX + s.ScaleX * i;
 				list.Add(ts);
 				if (list.Count >= maxCount) {
 					return list;
@@ -459,20 +441,17 @@ public class Transient : IComparable {
 	/// </summary>
 	public static List<Transient> findNegTransients(Signals.SignalS s, short minDiff) {
 		List<Transient> list = new List<Transient>();
-		for (int num = ArrayCache.GetInt32(0); num < s.Data.Length; num += ArrayCache.GetInt32(0)) {
-			if (s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] < minDiff) {
+		for (int i = ArrayCache.GetInt32(0); i < s.Data.Length; i += ArrayCache.GetInt32(0)) {
+			if (s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] < minDiff) {
 				Transient ts = new Transient();
-				ts.start = s.ScaleX * (double)(num - ArrayCache.GetInt32(0));
-				int num4 = (int)s.Data[num];
-				while (num < s.Data.Length && s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] < minDiff) {
-					int num5 = num4;
-					short[] data = s.Data;
-					int num6 = num;
-					num = num6 + ArrayCache.GetInt32(0);
-					num4 = Math.Min(num5, (int)data[num6]);
+				ts.start = s.ScaleX * (i - ArrayCache.GetInt32(0));
+				int extreme = s.Data[i];
+				while (i < s.Data.Length && s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] < minDiff) {
+					extreme = Math.Min(extreme, s.Data[i]);
+					i += ArrayCache.GetInt32(0);
 				}
-				ts.amplitude = (double)num4 * s.ScaleY;
-				ts.end = s.ScaleX * (double)num;
+				ts.amplitude = extreme * s.ScaleY;
+				ts.end = s.ScaleX * i;
 				list.Add(ts);
 			}
 		}
@@ -485,20 +464,17 @@ public class Transient : IComparable {
 
 	public static List<Transient> findNegTransients(Signals.SignalS s, short minDiff, int maxCount) {
 		List<Transient> list = new List<Transient>();
-		for (int num = ArrayCache.GetInt32(0); num < s.Data.Length; num += ArrayCache.GetInt32(0)) {
-			if (s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] < minDiff) {
+		for (int i = ArrayCache.GetInt32(0); i < s.Data.Length; i += ArrayCache.GetInt32(0)) {
+			if (s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] < minDiff) {
 				Transient ts = new Transient();
-				ts.start = s.ScaleX * (double)(num - ArrayCache.GetInt32(0));
-				int num4 = (int)s.Data[num];
-				while (num < s.Data.Length && s.Data[num] - s.Data[num - ArrayCache.GetInt32(0)] < minDiff) {
-					int num5 = num4;
-					short[] data = s.Data;
-					int num6 = num;
-					num = num6 + ArrayCache.GetInt32(0);
-					num4 = Math.Min(num5, (int)data[num6]);
+				ts.start = s.ScaleX * (i - ArrayCache.GetInt32(0));
+				int extreme = s.Data[i];
+				while (i < s.Data.Length && s.Data[i] - s.Data[i - ArrayCache.GetInt32(0)] < minDiff) {
+					extreme = Math.Min(extreme, s.Data[i]);
+					i += ArrayCache.GetInt32(0);
 				}
-				ts.amplitude = (double)num4 * s.ScaleY;
-				ts.end = s.ScaleX * (double)num;
+				ts.amplitude = extreme * s.ScaleY;
+				ts.end = s.ScaleX * i;
 				list.Add(ts);
 				if (list.Count >= maxCount) {
 					return list;
@@ -668,36 +644,24 @@ public abstract class Window {
 	/// hold offset plus count elements.
 	/// </summary>
 	public virtual void Apply(float[] a, int offset, int count) {
-		double[] array = ToArray(count);
-		int num = offset;
+		double[] window = ToArray(count);
+		int position = offset;
 		int i = ArrayCache.GetInt32(1);
 		while (i < count) {
-			float[] array2 = a;
-			int num2 = num;
-			num = num2 + ArrayCache.GetInt32(0);
-			ref float ptr = ref array2[num2];
-			float num3 = ptr;
-			double[] array3 = array;
-			int num4 = i;
-			i = num4 + ArrayCache.GetInt32(0);
-			ptr = num3 * (float)array3[num4];
+			a[position] *= (float)window[i];
+			position += ArrayCache.GetInt32(0);
+			i += ArrayCache.GetInt32(0);
 		}
 	}
 
 	public virtual void Apply(double[] a, int offset, int count) {
-		double[] array = ToArray(count);
-		int num = offset;
+		double[] window = ToArray(count);
+		int position = offset;
 		int i = ArrayCache.GetInt32(1);
 		while (i < count) {
-			double[] array2 = a;
-			int num2 = num;
-			num = num2 + ArrayCache.GetInt32(0);
-			ref double ptr = ref array2[num2];
-			double num3 = ptr;
-			double[] array3 = array;
-			int num4 = i;
-			i = num4 + ArrayCache.GetInt32(0);
-			ptr = num3 * array3[num4];
+			a[position] *= window[i];
+			position += ArrayCache.GetInt32(0);
+			i += ArrayCache.GetInt32(0);
 		}
 	}
 
@@ -730,16 +694,16 @@ public class RectangularWindow : Window {
 	/// </summary>
 	public override double[] ToArray(int length, double amplitude, int center, int width) {
 		double[] a = new double[length];
-		int num = width / ArrayCache.GetInt32(2);
-		int num2 = center - num;
-		if (num2 < ArrayCache.GetInt32(1)) {
-			num2 = ArrayCache.GetInt32(1);
+		int halfWidth = width / ArrayCache.GetInt32(2);
+		int low = center - halfWidth;
+		if (low < ArrayCache.GetInt32(1)) {
+			low = ArrayCache.GetInt32(1);
 		}
-		int num3 = center + num;
-		if (num3 >= length) {
-			num3 = length - ArrayCache.GetInt32(0);
+		int high = center + halfWidth;
+		if (high >= length) {
+			high = length - ArrayCache.GetInt32(0);
 		}
-		ArrayTools.SetValue(a, num2, num3, amplitude);
+		ArrayTools.SetValue(a, low, high, amplitude);
 		return a;
 	}
 
@@ -758,9 +722,9 @@ public class TriangularWindow : Window {
 	/// </summary>
 	public override double[] ToArray(int length, double amplitude) {
 		double[] array = new double[length];
-		int num = length / ArrayCache.GetInt32(2);
-		for (int i = num; i >= ArrayCache.GetInt32(1); i -= ArrayCache.GetInt32(0)) {
-			array[length - i - ArrayCache.GetInt32(0)] = (array[i] = amplitude * (double)i / (double)num);
+		int half = length / ArrayCache.GetInt32(2);
+		for (int i = half; i >= ArrayCache.GetInt32(1); i -= ArrayCache.GetInt32(0)) {
+			array[length - i - ArrayCache.GetInt32(0)] = (array[i] = amplitude * i / half);
 		}
 		return array;
 	}
@@ -799,14 +763,14 @@ public class BartlettWindow : Window {
 	/// float precision.
 	/// </summary>
 	public override double[] ToArray(int length, double amplitude) {
-		float[] array = new float[length];
-		ArrayTools.SetValue(array, amplitude);
-		Apply(array);
-		double[] array2 = new double[array.Length];
-		for (int i = ArrayCache.GetInt32(1); i < array.Length; i += ArrayCache.GetInt32(0)) {
-			array2[i] = array[i];
+		float[] window = new float[length];
+		ArrayTools.SetValue(window, amplitude);
+		Apply(window);
+		double[] result = new double[window.Length];
+		for (int i = ArrayCache.GetInt32(1); i < window.Length; i += ArrayCache.GetInt32(0)) {
+			result[i] = window[i];
 		}
-		return array2;
+		return result;
 	}
 
 	public override double[] ToArray(int length, double amplitude, int center, int width) {
@@ -873,14 +837,14 @@ public class HannWindow : Window {
 	}
 
 	public override double[] ToArray(int length, double amplitude) {
-		float[] array = new float[length];
-		ArrayTools.SetValue(array, amplitude);
-		Apply(array);
-		double[] array2 = new double[array.Length];
-		for (int i = ArrayCache.GetInt32(1); i < array.Length; i += ArrayCache.GetInt32(0)) {
-			array2[i] = array[i];
+		float[] window = new float[length];
+		ArrayTools.SetValue(window, amplitude);
+		Apply(window);
+		double[] result = new double[window.Length];
+		for (int i = ArrayCache.GetInt32(1); i < window.Length; i += ArrayCache.GetInt32(0)) {
+			result[i] = window[i];
 		}
-		return array2;
+		return result;
 	}
 
 	public override double[] ToArray(int length, double amplitude, int center, int width) {
@@ -990,40 +954,40 @@ namespace BrivaVik.Filters {
 			if (count % ArrayCache.GetInt32(2) != 0) {
 				throw new ArgumentOutOfRangeException(ResourceTable.GetValue(10234), ResourceTable.GetValue(10221));
 			}
-			int num = count / ArrayCache.GetInt32(2);
-			float[] array = new float[a.Length];
-			float num2 = ArrayCache.GetSingle(0);
-			for (int i = start; i < num; i += ArrayCache.GetInt32(0)) {
-				num2 += a[i];
+			int half = count / ArrayCache.GetInt32(2);
+			float[] smoothed = new float[a.Length];
+			float sum = ArrayCache.GetSingle(0);
+			for (int i = start; i < half; i += ArrayCache.GetInt32(0)) {
+				sum += a[i];
 			}
 			// Grows the window at the start edge, so each early output averages only the samples
 			// available.
-			for (int i = start; i < num; i += ArrayCache.GetInt32(0)) {
-				num2 += a[i + num];
-				array[i] = num2 / (float)(i - start + num + ArrayCache.GetInt32(0));
+			for (int i = start; i < half; i += ArrayCache.GetInt32(0)) {
+				sum += a[i + half];
+				smoothed[i] = sum / (i - start + half + ArrayCache.GetInt32(0));
 			}
-			int num3 = end - num + ArrayCache.GetInt32(0);
-			for (int i = num; i < num3; i += ArrayCache.GetInt32(0)) {
-				num2 -= a[i - num];
-				num2 += a[i + num];
-				array[i] = num2 / (float)count;
+			int edge = end - half + ArrayCache.GetInt32(0);
+			for (int i = half; i < edge; i += ArrayCache.GetInt32(0)) {
+				sum -= a[i - half];
+				sum += a[i + half];
+				smoothed[i] = sum / count;
 			}
 			// Shrinks the window at the end edge, removing samples without adding new ones.
-			for (int i = num3; i <= end; i += ArrayCache.GetInt32(0)) {
-				num2 -= a[i - num];
-				array[i] = num2 / (float)(end - i + num);
+			for (int i = edge; i <= end; i += ArrayCache.GetInt32(0)) {
+				sum -= a[i - half];
+				smoothed[i] = sum / (end - i + half);
 			}
-			float[] array2 = new float[a.Length];
-			num3 = Math.Min(end, a.Length - num - ArrayCache.GetInt32(0));
-			for (int i = Math.Max(start, num); i <= num3; i += ArrayCache.GetInt32(0)) {
+			float[] result = new float[a.Length];
+			edge = Math.Min(end, a.Length - half - ArrayCache.GetInt32(0));
+			for (int i = Math.Max(start, half); i <= edge; i += ArrayCache.GetInt32(0)) {
 				// Index errors at the edges are swallowed, and those outputs are left at zero.
 				try {
-					array2[i] = (array[i + num] - array[i - num]) / (float)count;
+					result[i] = (smoothed[i + half] - smoothed[i - half]) / count;
 				}
 				catch (Exception) {
 				}
 			}
-			return array2;
+			return result;
 		}
 	}
 
@@ -1049,12 +1013,12 @@ public class DeriveFilter {
 	/// </summary>
 	public Signals.SignalF Run(Signals.SignalF s) {
 		Signals.SignalF signalF = s.CloneEmpty();
-		int num = (int)Math.Round(time / (double)s.ScaleX);
-		if (num % ArrayCache.GetInt32(2) != 0) {
-			num += ArrayCache.GetInt32(0);
+		int width = (int)Math.Round(time / s.ScaleX);
+		if (width % ArrayCache.GetInt32(2) != 0) {
+			width += ArrayCache.GetInt32(0);
 		}
-		signalF.Data = Derive.Run(s.Data, ArrayCache.GetInt32(1), s.Data.Length - ArrayCache.GetInt32(0), Derive.DeriveMode.Central, num);
-		signalF.Scale(ArrayCache.GetDouble(2) / (double)s.ScaleX);
+		signalF.Data = Derive.Run(s.Data, ArrayCache.GetInt32(1), s.Data.Length - ArrayCache.GetInt32(0), Derive.DeriveMode.Central, width);
+		signalF.Scale(ArrayCache.GetDouble(2) / s.ScaleX);
 		signalF.Invalidate();
 		return signalF;
 	}
