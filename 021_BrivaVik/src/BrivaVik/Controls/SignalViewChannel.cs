@@ -1544,24 +1544,24 @@ namespace BrivaVik.Controls
             add {
                 // Lock-free add. It retries until no other thread has replaced the delegate
                 // between the read and the CompareExchange.
-                EventHandler @event = this.changed;
-                EventHandler @event2;
+                EventHandler current = this.changed;
+                EventHandler expected;
                 do {
-                    @event2 = @event;
-                    EventHandler event3 = @event2 + value;
-                    @event = System.Threading.Interlocked.CompareExchange(ref this.changed, event3, @event2);
+                    expected = current;
+                    EventHandler updated = expected + value;
+                    current = System.Threading.Interlocked.CompareExchange(ref this.changed, updated, expected);
                 }
-                while (@event != @event2);
+                while (current != expected);
             }
             remove {
-                EventHandler @event = this.changed;
-                EventHandler @event2;
+                EventHandler current = this.changed;
+                EventHandler expected;
                 do {
-                    @event2 = @event;
-                    EventHandler event3 = @event2 - value;
-                    @event = System.Threading.Interlocked.CompareExchange(ref this.changed, event3, @event2);
+                    expected = current;
+                    EventHandler updated = expected - value;
+                    current = System.Threading.Interlocked.CompareExchange(ref this.changed, updated, expected);
                 }
-                while (@event != @event2);
+                while (current != expected);
             }
         }
 
@@ -1571,19 +1571,19 @@ namespace BrivaVik.Controls
         public event EventHandler SignalChanged {
             add {
                 for (; ; ) {
-                    EventHandler largeNumber = signalChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Combine(largeNumber, value);
+                    EventHandler current = signalChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Combine(current, value);
                     // Reference comparison: the swap succeeded only if the field still held the
                     // delegate read at the start of this attempt.
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref signalChanged, value2, largeNumber) == (object)largeNumber)
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref signalChanged, updated, current) == (object)current)
                         break;
                 }
             }
             remove {
                 for (; ; ) {
-                    EventHandler largeNumber = signalChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Remove(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref signalChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = signalChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Remove(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref signalChanged, updated, current) == (object)current)
                         break;
                 }
             }
@@ -1595,17 +1595,17 @@ namespace BrivaVik.Controls
         public event EventHandler RangeXChanged {
             add {
                 for (; ; ) {
-                    EventHandler largeNumber = rangeXChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Combine(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeXChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = rangeXChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Combine(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeXChanged, updated, current) == (object)current)
                         break;
                 }
             }
             remove {
                 for (; ; ) {
-                    EventHandler largeNumber = rangeXChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Remove(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeXChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = rangeXChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Remove(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeXChanged, updated, current) == (object)current)
                         break;
                 }
             }
@@ -1617,17 +1617,17 @@ namespace BrivaVik.Controls
         public event EventHandler RangeYChanged {
             add {
                 for (; ; ) {
-                    EventHandler largeNumber = rangeYChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Combine(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeYChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = rangeYChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Combine(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeYChanged, updated, current) == (object)current)
                         break;
                 }
             }
             remove {
                 for (; ; ) {
-                    EventHandler largeNumber = rangeYChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Remove(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeYChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = rangeYChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Remove(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref rangeYChanged, updated, current) == (object)current)
                         break;
                 }
             }
@@ -1639,17 +1639,17 @@ namespace BrivaVik.Controls
         public event EventHandler AxisYChanged {
             add {
                 for (; ; ) {
-                    EventHandler largeNumber = axisYChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Combine(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref axisYChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = axisYChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Combine(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref axisYChanged, updated, current) == (object)current)
                         break;
                 }
             }
             remove {
                 for (; ; ) {
-                    EventHandler largeNumber = axisYChanged;
-                    EventHandler value2 = (EventHandler)System.Delegate.Remove(largeNumber, value);
-                    if ((object)System.Threading.Interlocked.CompareExchange(ref axisYChanged, value2, largeNumber) == (object)largeNumber)
+                    EventHandler current = axisYChanged;
+                    EventHandler updated = (EventHandler)System.Delegate.Remove(current, value);
+                    if ((object)System.Threading.Interlocked.CompareExchange(ref axisYChanged, updated, current) == (object)current)
                         break;
                 }
             }
