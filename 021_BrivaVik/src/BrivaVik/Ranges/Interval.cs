@@ -214,12 +214,10 @@ namespace BrivaVik.Ranges
 				minType = getIntervalType(str[0]);
 				maxType = getIntervalType(str[str.Length - 1]);
 				str = str.Substring(1, str.Length - 2);
-				string[] array = str.Split(new char[1] { ',' });
+				string[] parts = str.Split(new char[1] { ',' });
 				// Numbers are parsed as double; parsing follows the current culture.
-				double value = double.Parse(array[0]);
-				double value2 = double.Parse(array[1]);
-				low = value;
-				high = value2;
+				low = double.Parse(parts[0]);
+				high = double.Parse(parts[1]);
 				return;
 			}
 			catch (Exception)
@@ -343,10 +341,10 @@ namespace BrivaVik.Ranges
 			// Equality needs both bounds and both endpoint types to match exactly.
 			if (obj is IntervalD)
 			{
-				IntervalD intervalF = (IntervalD)obj;
-				if (intervalF.minType == minType && intervalF.low == low && intervalF.high == high)
+				IntervalD other = (IntervalD)obj;
+				if (other.minType == minType && other.low == low && other.high == high)
 				{
-					return intervalF.maxType == maxType;
+					return other.maxType == maxType;
 				}
 				return false;
 			}
@@ -719,11 +717,9 @@ namespace BrivaVik.Ranges
 				minType = getIntervalType(str[0]);
 				maxType = getIntervalType(str[str.Length - 1]);
 				str = str.Substring(1, str.Length - 2);
-				string[] array = str.Split(new char[1] { ',' });
-				float value = float.Parse(array[0]);
-				float value2 = float.Parse(array[1]);
-				low = value;
-				high = value2;
+				string[] parts = str.Split(new char[1] { ',' });
+				low = float.Parse(parts[0]);
+				high = float.Parse(parts[1]);
 				return;
 			}
 			catch (Exception)
@@ -833,10 +829,10 @@ namespace BrivaVik.Ranges
 		{
 			if (obj is IntervalF)
 			{
-				IntervalF intervalF = (IntervalF)obj;
-				if (intervalF.minType == minType && intervalF.low == low && intervalF.high == high)
+				IntervalF other = (IntervalF)obj;
+				if (other.minType == minType && other.low == low && other.high == high)
 				{
-					return intervalF.maxType == maxType;
+					return other.maxType == maxType;
 				}
 				return false;
 			}

@@ -67,10 +67,10 @@ namespace BrivaVik.Units
             List<SIBaseUnitBase> _a = new List<SIBaseUnitBase>(a);
             List<SIBaseUnitBase> _b = new List<SIBaseUnitBase>(b);
 
-            bool flag = true;
-            while (flag)
+            bool removed = true;
+            while (removed)
             {
-                flag = false;
+                removed = false;
                 for (int i = 0; i < _a.Count; i++)
                 {
                     for (int j = 0; j < _b.Count; j++)
@@ -83,11 +83,11 @@ namespace BrivaVik.Units
                             _a.RemoveAt(i);
                             _b.RemoveAt(j);
 
-                            flag = true;
+                            removed = true;
                             break;
                         }
                     }
-                    if (flag)
+                    if (removed)
                     {
                         break;
                     }

@@ -149,10 +149,10 @@ namespace BrivaVik.Units
                 }
                 // Text without a recognised suffix is accepted only when the whole of it parses as
                 // a double. Anything else reaches the ArgumentException.
-                double num;
-                if (double.TryParse(str, out num))
+                double value;
+                if (double.TryParse(str, out value))
                 {
-                    return new Integer(num);
+                    return new Integer(value);
                 }
                 throw new ArgumentException(Converters.ResourceTable.GetValue(13447));
             }
@@ -558,10 +558,10 @@ namespace BrivaVik.Units
                     }
                     return new Percentage(double.Parse(str.Substring(Converters.ArrayCache.GetInt32(1), str.Length - Name.Length)) / Converters.ArrayCache.GetDouble(26));
                 }
-                double num;
-                if (double.TryParse(str, out num))
+                double value;
+                if (double.TryParse(str, out value))
                 {
-                    return new Percentage(num / Converters.ArrayCache.GetDouble(26));
+                    return new Percentage(value / Converters.ArrayCache.GetDouble(26));
                 }
                 throw new ArgumentException(Converters.ResourceTable.GetValue(13326));
             }
