@@ -397,8 +397,7 @@ namespace AtfxTools
                 dUd.AddRange(distinctUnitsDescriptions);
             }
 
-            var distinctUnitsDescriptions2 = dUd.Distinct().ToArray();
-            return distinctUnitsDescriptions2;
+            return dUd.Distinct().ToArray();
         }
 
         /// <summary>

@@ -58,20 +58,20 @@ namespace AtfxTools.AtfxElements
                 x.Add(ElementBase.NewXElement("datatype", AtfxTypeConversion.ConvertOdsDataTypeToString(dataType.Value)));
             }
 
-            var obligatory2 = obligatory;
+            var effectiveObligatory = obligatory;
             // When no status is passed, an inherited Obligatory status is copied from the base
             // attribute. An inherited Optional status is left out, so no element is written.
-            if (!obligatory2.HasValue && (baseAttribute != null) && (baseAttribute.Obligatory != ObligatoryStatus.Optional))
+            if (!effectiveObligatory.HasValue && (baseAttribute != null) && (baseAttribute.Obligatory != ObligatoryStatus.Optional))
             {
-                obligatory2 = baseAttribute.Obligatory;
+                effectiveObligatory = baseAttribute.Obligatory;
             }
 
-            if (obligatory2.HasValue)
+            if (effectiveObligatory.HasValue)
             {
-                x.Add(ElementBase.NewXElement("obligatory", (obligatory2 == AtfxTools.RelationsAndAttributes.ObligatoryStatus.Obligatory) ? "true" : "false"));
+                x.Add(ElementBase.NewXElement("obligatory", (effectiveObligatory == AtfxTools.RelationsAndAttributes.ObligatoryStatus.Obligatory) ? "true" : "false"));
             }
 
-            // The requested value is tested here, not obligatory2. Explicitly asking for Optional
+            // The requested value is tested here, not effectiveObligatory. Explicitly asking for Optional
             // on an obligatory base attribute is rejected, but that check only runs after the
             // element has been partly built.
             if ((obligatory == AtfxTools.RelationsAndAttributes.ObligatoryStatus.Optional) && (baseAttribute != null) && (baseAttribute.Obligatory == AtfxTools.RelationsAndAttributes.ObligatoryStatus.Obligatory))
