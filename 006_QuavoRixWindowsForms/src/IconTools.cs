@@ -12,8 +12,7 @@ namespace QuavoRix.Windows.Forms
         public static Icon FromBytes(byte[] bytes)
         {
             using var stream = new MemoryStream(bytes);
-            var icon = new Icon(stream);
-            return icon;
+            return new Icon(stream);
         }
     }
 }

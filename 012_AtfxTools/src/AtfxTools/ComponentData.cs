@@ -12,8 +12,7 @@ namespace AtfxTools
 		{
 			// The 8 must equal sizeof(double); a width that does not match the writer would put
 			// wrong offsets in the binary values.
-			var componentData = new ComponentData<double>(name, 8, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
-			return componentData;
+			return new ComponentData<double>(name, 8, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
 		}
 
 		/// <summary>
@@ -22,20 +21,17 @@ namespace AtfxTools
 		/// </summary>
 		public static ComponentData<float> Create(string name, IEnumerable<float> data, bool isTimeData = false, int? obdiiPid = null, string pidDescription = null, string pidFormula = null, string unitsSymbol = null, double startValue = double.NaN, double difference = double.NaN)
 		{
-			var componentData = new ComponentData<float>(name, 4, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
-			return componentData;
+			return new ComponentData<float>(name, 4, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
 		}
 
 		public static ComponentData<short> Create(string name, IEnumerable<short> data, bool isTimeData = false, int? obdiiPid = null, string pidDescription = null, string pidFormula = null, string unitsSymbol = null, double startValue = double.NaN, double difference = double.NaN)
 		{
-			var componentData = new ComponentData<short>(name, 2, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
-			return componentData;
+			return new ComponentData<short>(name, 2, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
 		}
 		
 		public static ComponentData<int> Create(string name, IEnumerable<int> data, bool isTimeData = false, int? obdiiPid = null, string pidDescription = null, string pidFormula = null, string unitsSymbol = null, double startValue = double.NaN, double difference = double.NaN)
 		{
-			var componentData = new ComponentData<int>(name, 4, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
-			return componentData;
+			return new ComponentData<int>(name, 4, data, (a, b) => a.Write(b), obdiiPid, pidDescription, pidFormula, unitsSymbol, isTimeData, startValue, difference);
 		}
 	}
 }
