@@ -226,7 +226,7 @@ namespace BrivaVik
             // normal calculation (old method)
             // there are two width parameters, total with is bins, individual bin width is bins / width
             // bins are centered on actual y-values, edges are at actual y-value +-0.5
-            Ranges.RangeD targetRangeD = (Ranges.RangeD)rangeY;
+            Ranges.RangeD targetRangeD = rangeY;
             double minY = targetRangeD.Low;
             double[] data = s.Data;
             int[] res = new int[bins];
@@ -330,7 +330,7 @@ namespace BrivaVik
             // calculate in overlapping bins (new method)
             // there are two width parameters, total with is bins, individual bin width is 0.5*(bins - 1)
             // bins are centered on actual y-values, edges are at actual y-value +-0.5
-            Ranges.RangeD targetRangeD = (Ranges.RangeD)rangeY;
+            Ranges.RangeD targetRangeD = rangeY;
             double minY = targetRangeD.Low;
             double[] data = s.Data;
             int[] res = new int[bins + bins - 1];

@@ -899,8 +899,8 @@ namespace BrivaVik.Controls
             RangeD rz = s.RangeX.Intersection(rd);
             // Sample indices of the visible part of the signal, truncated from ConvertX.
             RangeI dataRange = new RangeI(
-                (int)s.ConvertX(rz.Low),
-                (int)s.ConvertX(rz.High));
+                s.ConvertX(rz.Low),
+                s.ConvertX(rz.High));
             // Pixel columns covered by the visible part. Example: rangeX 0..10, signal 2..10,
             // client Left 0 and width 500 give pixels 100..500.
             RangeI pixelRange = new RangeI(
@@ -1023,8 +1023,8 @@ namespace BrivaVik.Controls
             if (!s.RangeX.Intersects(rd)) return null;
             RangeD rz = s.RangeX.Intersection(rd);
             RangeI dataRange = new RangeI(
-                (int)s.ConvertX(rz.Low),
-                (int)s.ConvertX(rz.High));
+                s.ConvertX(rz.Low),
+                s.ConvertX(rz.High));
             RangeI pixelRange = new RangeI(
                 (int)(client.Left + (rz.Low - rd.Low) / rd.Length * (client.Right - client.Left)),
                 (int)(client.Left + (rz.High - rd.Low) / rd.Length * (client.Right - client.Left)));
@@ -1120,8 +1120,8 @@ namespace BrivaVik.Controls
             if (!s.RangeX.Intersects(rd)) return null;
             RangeD rz = s.RangeX.Intersection(rd);
             RangeI dataRange = new RangeI(
-                (int)s.ConvertX(rz.Low),
-                (int)s.ConvertX(rz.High));
+                s.ConvertX(rz.Low),
+                s.ConvertX(rz.High));
             RangeI pixelRange = new RangeI(
                 (int)(client.Left + (rz.Low - rd.Low) / rd.Length * (client.Right - client.Left)),
                 (int)(client.Left + (rz.High - rd.Low) / rd.Length * (client.Right - client.Left)));
@@ -1216,8 +1216,8 @@ namespace BrivaVik.Controls
             if (!s.RangeX.Intersects(rd)) return null;
             RangeD rz = s.RangeX.Intersection(rd);
             RangeI dataRange = new RangeI(
-                (int)s.ConvertX(rz.Low),
-                (int)s.ConvertX(rz.High));
+                s.ConvertX(rz.Low),
+                s.ConvertX(rz.High));
             RangeI pixelRange = new RangeI(
                 (int)(client.Left + (rz.Low - rd.Low) / rd.Length * (client.Right - client.Left)),
                 (int)(client.Left + (rz.High - rd.Low) / rd.Length * (client.Right - client.Left)));
@@ -1322,8 +1322,8 @@ namespace BrivaVik.Controls
                 if (!s.RangeX.Intersects(rangeX)) return null;
                 RangeD intersectRange = s.RangeX.Intersection(rangeX);
                 RangeI dataRange = new RangeI(
-                    ((BrivaVik.Signals.Signal)s).ConvertX(intersectRange.Low),
-                    ((BrivaVik.Signals.Signal)s).ConvertX(intersectRange.High));
+                    s.ConvertX(intersectRange.Low),
+                    s.ConvertX(intersectRange.High));
                 RangeI pixelRange = new RangeI(
                     (int)(client.Left + (intersectRange.Low - rangeX.Low) * client.Width / rangeX.Length),
                     (int)(client.Left + (intersectRange.High - rangeX.Low) * client.Width / rangeX.Length));
@@ -1383,14 +1383,14 @@ namespace BrivaVik.Controls
                     //    short.
                     double pixelsPerSample1 = (double)(client.Width) / (double)rangeX.Length;
                     float pixelsPerSample = (float)((double)pixelsPerSample1 * (double)s.ScaleX);
-                    int point1X = client.Left + (int)Math.Round((((BrivaVik.Signals.Signal)s).ConvertX(dataRange.Low) - rangeX.Low) * pixelsPerSample1);
+                    int point1X = client.Left + (int)Math.Round((s.ConvertX(dataRange.Low) - rangeX.Low) * pixelsPerSample1);
                     int point2X;
                     int point2Y;
                     int point3X;
                     int point4Y;
                     if (point1X > client.Left && dataRange.Low > 0) {
                         --dataRange.Low; // draw a sample left to current range (down to a sample)
-                        point1X = client.Left + (int)Math.Round((((BrivaVik.Signals.Signal)s).ConvertX(dataRange.Low) - rangeX.Low) * pixelsPerSample1);
+                        point1X = client.Left + (int)Math.Round((s.ConvertX(dataRange.Low) - rangeX.Low) * pixelsPerSample1);
                     }
                     // draw a sample right to the right (up to a sample)
                     // dataRange is ok according to the method start.
@@ -1428,8 +1428,8 @@ namespace BrivaVik.Controls
                 if (!s.RangeX.Intersects(rd)) return null;
                 RangeD rz = s.RangeX.Intersection(rd);
                 RangeI dataRange = new RangeI(
-                    (int)s.ConvertX(rz.Low),
-                    (int)s.ConvertX(rz.High));
+                    s.ConvertX(rz.Low),
+                    s.ConvertX(rz.High));
                 RangeI pixelRange = new RangeI(
                     (int)(client.Left + (rz.Low - rd.Low) / rd.Length * (client.Right - client.Left)),
                     (int)(client.Left + (rz.High - rd.Low) / rd.Length * (client.Right - client.Left)));

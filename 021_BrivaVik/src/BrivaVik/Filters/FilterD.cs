@@ -169,7 +169,7 @@ namespace BrivaVik.Filters
         ~FilterD()
         {
             if (pState != null)
-                ((IDisposable)pState).Dispose();
+                pState.Dispose();
         }
 
         /// <summary>

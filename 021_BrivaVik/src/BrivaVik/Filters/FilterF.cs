@@ -245,7 +245,7 @@ namespace BrivaVik.Filters
         ~FilterF()
         {
             if (pState != null)
-                ((IDisposable)pState).Dispose();
+                pState.Dispose();
         }
 
         /// <summary>

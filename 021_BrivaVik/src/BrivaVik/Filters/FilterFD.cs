@@ -168,7 +168,7 @@ namespace BrivaVik.Filters
         ~FilterFD()
         {
             if (_pSpec != null)
-                ((IDisposable)_pSpec).Dispose();
+                _pSpec.Dispose();
         }
 
         /// <summary>

@@ -236,8 +236,8 @@ namespace BrivaVik.Ranges {
         /// </summary>
         public void Save(System.IO.BinaryWriter bw) {
             if (low > high) throw new System.Exception("Low limit is greater than High limit for an instance of " + GetType().Name + "!");
-            bw.Write((double)low);
-            bw.Write((double)high);
+            bw.Write(low);
+            bw.Write(high);
         }
 
         /// <summary>

@@ -238,7 +238,7 @@ namespace BrivaVik.Ranges
 			// The third check covers the case where r lies strictly inside this range, so neither
 			// of this range's bounds falls in r. The first two checks already cover the overlap
 			// cases where r's bounds fall inside this range.
-			if (Includes((float)r.high)) return true;
+			if (Includes(r.high)) return true;
 			if (r.Includes(this)) return true;
 			return false;
 		}

@@ -347,7 +347,7 @@ namespace BrivaVik.Ranges
 		{
 			if (!Includes(r.Low))
 				if (!Includes(r.High))
-					return r.Includes((IRange<short>)this);
+					return r.Includes(this);
 
 			return true;
 		}
@@ -441,7 +441,7 @@ namespace BrivaVik.Ranges
 		{
 			// Ranges that differ can share a hash, for example [1,6] and [2,3]. Equals decides the
 			// result.
-			return (int)(low * high);
+			return low * high;
 		}
 
 		public override string ToString()

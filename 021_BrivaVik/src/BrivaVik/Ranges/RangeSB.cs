@@ -342,7 +342,7 @@ namespace BrivaVik.Ranges
 		{
 			if (!Includes(r.Low))
 				if (!Includes(r.High))
-					return r.Includes((IRange<sbyte>)this);
+					return r.Includes(this);
 
 			return true;
 		}
@@ -435,7 +435,7 @@ namespace BrivaVik.Ranges
 		public override int GetHashCode()
 		{
 			// Different ranges can share a hash. Equals decides the result.
-			return (int)(low * high);
+			return low * high;
 		}
 
 		public override string ToString()

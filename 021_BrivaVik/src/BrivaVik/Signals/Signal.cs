@@ -294,7 +294,7 @@ public abstract class Signal : BrivaVik.IChangeable
 		bw.Write(ResourceTable.GetValue(3233));
 		bw.Write(l.Count);
 		foreach(Signal1 item in l)
-			Save(bw, (Signal)item);
+			Save(bw, item);
 	}
 
 	public static void Save(string filename, ICollection<Signal> l)

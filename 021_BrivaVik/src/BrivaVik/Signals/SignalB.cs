@@ -991,7 +991,7 @@ namespace BrivaVik.Signals
 
                             prevA = dataA;
 
-                            dataA = (int)(Math.Min((int)((i + 1) * spread), (this.data.Length - 1)));
+                            dataA = Math.Min((int)((i + 1) * spread), (this.data.Length - 1));
 
                             RangeD range = scaleOffset + ArrayTools.Range(this.data, prevA, dataA) * scale;
 
@@ -1225,9 +1225,9 @@ namespace BrivaVik.Signals
 
                         sample.data[i] = ArrayTools.Average(data, (int)((i - 0.5f) * spread), (int)((i + 0.5f) * spread));
 
-                        sample.max = (byte)Math.Max(sample.max, sample.data[i]);
+                        sample.max = Math.Max(sample.max, sample.data[i]);
 
-                        sample.min = (byte)Math.Min(sample.min, sample.data[i]);
+                        sample.min = Math.Min(sample.min, sample.data[i]);
 
                     }
 

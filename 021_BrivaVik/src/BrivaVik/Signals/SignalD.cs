@@ -384,8 +384,8 @@ namespace BrivaVik.Signals
 			// A null or empty s leaves this signal unchanged; a null data here would still fail at
 			// Array.Resize.
 			if(s.Data==null || s.Data.Length==0) return;
-			int add=(int)s.data.Length;
-			int old=(int)data.Length;
+			int add=s.data.Length;
+			int old=data.Length;
 			Array.Resize(ref data,data.Length+s.data.Length);
 			dataArray=data;
 			Array.Copy(s.data,0,data,old,add);
@@ -801,7 +801,7 @@ namespace BrivaVik.Signals
 							using(BinaryWriter gzbw=new BinaryWriter(gzs))
 							{
 								// prepare throughput
-								for(int i=0;i<data.Length;i+=1) gzbw.Write((double)data[i]);
+								for(int i=0;i<data.Length;i+=1) gzbw.Write(data[i]);
 							}
 							// The compressed length is written ahead of the bytes so the reader
 							// knows how much to take before decompressing.
@@ -810,9 +810,9 @@ namespace BrivaVik.Signals
 						}
 					}
 				}
-				else for(int i=0;i<data.Length;i+=1) bw.Write((double)data[i]);
+				else for(int i=0;i<data.Length;i+=1) bw.Write(data[i]);
 			}
-			else bw.Write((int)0);
+			else bw.Write(0);
 		}
 		#endregion
 

@@ -19,11 +19,11 @@ namespace BrivaVik.Signals
 		}
 		public static void ToCSV ( string filename, params Signal1[] s )
 		{
-			ToDelimitedTextFile ( filename, "", ',', (IList<Signal1>)s );
+			ToDelimitedTextFile ( filename, "", ',', s );
 		}
 		public static void ToCSV ( string filename,  string xTitle, params Signal1 [] s )
 		{
-			ToDelimitedTextFile ( filename, xTitle, ',', (IList<Signal1>)s );
+			ToDelimitedTextFile ( filename, xTitle, ',', s );
 		}
 		public static void ToCSV ( string filename, string xTitle, IList<Signal1> s )
 		{
@@ -43,7 +43,7 @@ namespace BrivaVik.Signals
 		}
 		public static void ToTSV ( string filename, string xTitle, params Signal1 [] s)
 		{
-			ToDelimitedTextFile ( filename, xTitle, '\t', (IList<Signal1>)s );
+			ToDelimitedTextFile ( filename, xTitle, '\t', s );
 		}
 		public static void ToDelimitedTextFile ( string filename, string xTitle, string yTitle, char delimitor, Signal s )
 		{

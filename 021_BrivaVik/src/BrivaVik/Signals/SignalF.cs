@@ -1193,7 +1193,7 @@ namespace BrivaVik.Signals
 				{
 					using(MemoryStream ms = new MemoryStream())
 					{
-						using(GZipOutputStream gzOut = new GZipOutputStream((Stream)ms))
+						using(GZipOutputStream gzOut = new GZipOutputStream(ms))
 						{
 							gzOut.IsStreamOwner = false;
 

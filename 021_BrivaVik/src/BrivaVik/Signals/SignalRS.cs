@@ -60,7 +60,7 @@ namespace BrivaVik.Signals
 		public SignalRS(SignalRS s) : this(s, true)
 		{
 		}
-		protected SignalRS(SignalRS s, bool copyData) : base((Signal1)s)
+		protected SignalRS(SignalRS s, bool copyData) : base(s)
 		{
 			if (copyData)
 			{

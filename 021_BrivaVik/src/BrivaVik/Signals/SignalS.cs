@@ -675,7 +675,7 @@ namespace BrivaVik.Signals
                         nfi = Math.Min(nfi, data.Length - 1);
 						ns0 = nfp;
                         nfp = (int)(k3 + ArrayTools.Average(data, ni, nfi) * k2);
-                        g.DrawLine(pen, (int)(canvas.Left + p - 1), (int)(ns0), (int)(canvas.Left + p), (int)(nfp));
+                        g.DrawLine(pen, canvas.Left + p - 1, ns0, canvas.Left + p, nfp);
 					}
                 }
                 #endregion

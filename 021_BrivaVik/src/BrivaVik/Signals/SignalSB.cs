@@ -23,25 +23,25 @@ namespace BrivaVik.Signals
 		/// Unary minus and ~ do the same thing. Both negate the copy's offset and scale and leave
 		/// the raw samples as they are.
 		/// </summary>
-		public static SignalSB operator -(SignalSB s) { SignalSB c = (SignalSB)s.Clone(); c.Invert(); return c; }
-		public static SignalSB operator ~(SignalSB s) { SignalSB c = (SignalSB)s.Clone(); c.Invert(); return c; }
-		public static SignalSB operator +(SignalSB s0, SignalSB s1) { SignalSB c = (SignalSB)s0.Clone(); c.Add(s1); return c; }
-		public static SignalSB operator +(SignalSB s, double offset) { SignalSB c = (SignalSB)s.Clone(); c.Add(offset); return c; }
-		public static SignalSB operator -(SignalSB s0, SignalSB s1) { SignalSB c = (SignalSB)s0.Clone(); c.Subtract(s1); return c; }
-		public static SignalSB operator &(SignalSB s0, SignalSB s1) { SignalSB c = (SignalSB)s0.Clone(); c.Concatenate(s1); return c; }
-		public static SignalSB operator *(SignalSB s, double scale) { SignalSB c = (SignalSB)s.Clone(); c.Scale(scale); return c; }
+		public static SignalSB operator -(SignalSB s) { SignalSB c = s.Clone(); c.Invert(); return c; }
+		public static SignalSB operator ~(SignalSB s) { SignalSB c = s.Clone(); c.Invert(); return c; }
+		public static SignalSB operator +(SignalSB s0, SignalSB s1) { SignalSB c = s0.Clone(); c.Add(s1); return c; }
+		public static SignalSB operator +(SignalSB s, double offset) { SignalSB c = s.Clone(); c.Add(offset); return c; }
+		public static SignalSB operator -(SignalSB s0, SignalSB s1) { SignalSB c = s0.Clone(); c.Subtract(s1); return c; }
+		public static SignalSB operator &(SignalSB s0, SignalSB s1) { SignalSB c = s0.Clone(); c.Concatenate(s1); return c; }
+		public static SignalSB operator *(SignalSB s, double scale) { SignalSB c = s.Clone(); c.Scale(scale); return c; }
 		/// <summary>
 		/// A scale of 0 makes the copy's y.Scale infinite.
 		/// </summary>
-		public static SignalSB operator /(SignalSB s, double scale) { SignalSB c = (SignalSB)s.Clone(); c.Scale(1.0/scale); return c; }
-		public static SignalSB operator >>(SignalSB s, int i) { SignalSB c = (SignalSB)s.Clone(); c.Shift(i); return c; }
-		public static SignalSB operator <<(SignalSB s, int i) { SignalSB c = (SignalSB)s.Clone(); c.Shift(-i); return c; }
-		public static explicit operator SignalSB(SignalB s) { return Convert(s as Signal); }
-		public static explicit operator SignalSB(SignalS s) { return Convert(s as Signal); }
-		public static explicit operator SignalSB(SignalUS s) { return Convert(s as Signal); }
-		public static explicit operator SignalSB(SignalI s) { return Convert(s as Signal); }
-		public static explicit operator SignalSB(SignalF s) { return Convert(s as Signal); }
-		public static explicit operator SignalSB(SignalD s) { return Convert(s as Signal); }
+		public static SignalSB operator /(SignalSB s, double scale) { SignalSB c = s.Clone(); c.Scale(1.0/scale); return c; }
+		public static SignalSB operator >>(SignalSB s, int i) { SignalSB c = s.Clone(); c.Shift(i); return c; }
+		public static SignalSB operator <<(SignalSB s, int i) { SignalSB c = s.Clone(); c.Shift(-i); return c; }
+		public static explicit operator SignalSB(SignalB s) { return Convert(s); }
+		public static explicit operator SignalSB(SignalS s) { return Convert(s); }
+		public static explicit operator SignalSB(SignalUS s) { return Convert(s); }
+		public static explicit operator SignalSB(SignalI s) { return Convert(s); }
+		public static explicit operator SignalSB(SignalF s) { return Convert(s); }
+		public static explicit operator SignalSB(SignalD s) { return Convert(s); }
 		public static SignalSB Convert(Signal s)
 		{
 			if (s == null) throw new ArgumentNullException("Signal argument is null");
@@ -227,7 +227,7 @@ namespace BrivaVik.Signals
 			x.Scale = s.x.Scale;
 			y.Offset = s.y.Offset;
 			y.Scale = s.y.Scale;
-			int n = (int)(end - start);
+			int n = end - start;
 			dataArray = data = new sbyte[n];
 			Array.Copy(s.data, start, data, 0, n);
 		}
@@ -242,7 +242,7 @@ namespace BrivaVik.Signals
 			int high = (int)((end - s.x.Offset) / x.Scale);
 			if (low < 0) throw new ArgumentOutOfRangeException("start");
 			if (high > s.data.Length) throw new ArgumentOutOfRangeException("end");
-			int m = (int)(high - low);
+			int m = high - low;
 			dataArray = data = new sbyte[m];
 			max = min = s.data[low];
 			int k = 0;
@@ -404,7 +404,7 @@ namespace BrivaVik.Signals
 						int actualres = Math.Min(nres, data.Length - 1);
 						nres = Math.Min((int)((i + 0.5F) * incr), data.Length - 1);
 						int lastYPixel = yPixel;
-						yPixel = (int)(screenOffset + ArrayTools.Average(data, (int)(actualres), (int)(nres)) * screenScale);
+						yPixel = (int)(screenOffset + ArrayTools.Average(data, actualres, nres) * screenScale);
 						g.DrawLine(pen, canvas.Left + i - 1, lastYPixel, canvas.Left + i, yPixel);
 					}
 				}

@@ -17,14 +17,14 @@ namespace BrivaVik.Units {
 
       /// <summary> Multiplies the numeric values of the two units, returning a new unit derived as a product of the inputs. </summary>
       public static BinaryUnit operator *(BinaryUnit u0, BinaryUnit u1) {
-         if ((object)u0 == null) throw new ArgumentException("The first argument in SicUnit multiplication is null.");
-         if ((object)u1 == null) throw new ArgumentException("The second argument in SicUnit multiplication is null.");
+         if (u0 == null) throw new ArgumentException("The first argument in SicUnit multiplication is null.");
+         if (u1 == null) throw new ArgumentException("The second argument in SicUnit multiplication is null.");
          return new BinaryUnit((ulong)(u0._value * u1._value));
       }
       /// <summary> Divide the numeric values of the two units to give a dimensionless division of the values. </summary>
       public static BinaryUnit operator /(BinaryUnit u0, BinaryUnit u1) {
-                        if ((object)u0 == null) throw new ArgumentException("The first argument in SicUnit multiplication is null.");
-         if ((object)u1 == null) throw new ArgumentException("The second argument in SicUnit multiplication is null.");
+                        if (u0 == null) throw new ArgumentException("The first argument in SicUnit multiplication is null.");
+         if (u1 == null) throw new ArgumentException("The second argument in SicUnit multiplication is null.");
          return new BinaryUnit((ulong)(u0._value / u1._value));
       }
       /// <summary> Creates a value with an inferred binary scaling. </summary>
@@ -66,7 +66,7 @@ namespace BrivaVik.Units {
       /// <summary> Copy constructor. </summary>
       public BinaryUnit(BinaryUnit u) { _value = u._value; }
       /// <summary> Cosntructor from an integral value. </summary>
-      public BinaryUnit(ulong value) { _value = (ulong)value; }
+      public BinaryUnit(ulong value) { _value = value; }
       /// <summary> Constructor from a fornat selection. </summary>
       public BinaryUnit(BinaryUnit.PrefixTypes st) { _prefixType = st; }
       /// <summary> Construct from a value and a format selection. </summary>

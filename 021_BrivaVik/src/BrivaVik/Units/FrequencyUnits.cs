@@ -159,7 +159,7 @@ namespace BrivaVik.Units
 		/// </summary>
 		public static void HzToRpm(SignalF spectrum)
 		{
-			((NorleFen.Performance.IMathsConstant)SimpleIoC.Current.Resolve<NorleFen.Performance.IMaths>()).MultiplyConstant(spectrum.Data, 60.0f);
+			SimpleIoC.Current.Resolve<NorleFen.Performance.IMaths>().MultiplyConstant(spectrum.Data, 60.0f);
 			spectrum.Invalidate();
 		}
 
@@ -168,7 +168,7 @@ namespace BrivaVik.Units
 		/// </summary>
 		public static void RpmToHz(SignalF spectrum)
 		{
-			((NorleFen.Performance.IMathsConstant)SimpleIoC.Current.Resolve<NorleFen.Performance.IMaths>()).DivideByConstant(spectrum.Data, 60.0f);
+			SimpleIoC.Current.Resolve<NorleFen.Performance.IMaths>().DivideByConstant(spectrum.Data, 60.0f);
 			spectrum.Invalidate();
 		}
 	}

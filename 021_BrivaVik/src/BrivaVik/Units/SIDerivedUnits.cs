@@ -37,7 +37,7 @@ namespace BrivaVik.Units
             // itself.
             if (div.Length == 0 && mul.Length == 1)
             {
-                return (SIUnitBase)mul[0];
+                return mul[0];
             }
             else
             {

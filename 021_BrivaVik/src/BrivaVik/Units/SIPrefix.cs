@@ -107,7 +107,7 @@ namespace BrivaVik.Units
         /// <summary>
         /// The micro sign used as the short prefix for micro.
         /// </summary>
-        private const char MICRO_CHAR = (char)'µ';
+        private const char MICRO_CHAR = 'µ';
 
         static SIPrefix()
         {
