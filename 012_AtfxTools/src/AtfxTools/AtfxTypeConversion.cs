@@ -36,7 +36,7 @@ namespace AtfxTools
             var dt = ConvertDotNetNumberTypeToOdsType(t);
             // Only the five number types mapped below ever reach this call, so the conversion here
             // never hits its throwing default.
-            return dt.HasValue ? (string)ConvertOdsDataTypeToString(dt.Value) : null;
+            return dt.HasValue ? ConvertOdsDataTypeToString(dt.Value) : null;
         }
 
         /// <summary>
