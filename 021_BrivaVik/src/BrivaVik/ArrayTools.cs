@@ -757,7 +757,7 @@ namespace BrivaVik
 					}
 					if(a.Length > max && showDots)
 					{
-						tmp.Append("...");
+						tmp.Append(CONTINUED);
 						tmp.Append(a[max]);
 					}
 				}
@@ -792,7 +792,7 @@ namespace BrivaVik
 					}
 					if(a.Length > max && showDots)
 					{
-						tmp.Append("...");
+						tmp.Append(CONTINUED);
 						tmp.Append(a[max]);
 					}
 				}
@@ -885,7 +885,7 @@ namespace BrivaVik
 					}
 					if(a.Length > max && showDots)
 					{
-						tmp.Append("...");
+						tmp.Append(CONTINUED);
 						tmp.Append(a[max]);
 					}
 				}
@@ -920,7 +920,7 @@ namespace BrivaVik
 					}
 					if(a.Length > max && showDots)
 					{
-						tmp.Append("...");
+						tmp.Append(CONTINUED);
 						tmp.Append(a[max]);
 					}
 				}
@@ -1013,7 +1013,7 @@ namespace BrivaVik
 					}
 					if(a.Length > max && showDots)
 					{
-						tmp.Append("...");
+						tmp.Append(CONTINUED);
 						tmp.Append(a[max]);
 					}
 				}
@@ -1048,7 +1048,7 @@ namespace BrivaVik
 					}
 					if(a.Length > max && showDots)
 					{
-						tmp.Append("...");
+						tmp.Append(CONTINUED);
 						tmp.Append(a[max]);
 					}
 				}
