@@ -83,9 +83,9 @@ public class TimeVector {
 		int end = ArrayCache.GetInt32(0);
 		double cmin = PeriodDiffSum(a, start, a[end].X - a[start].X, count);
 		double[,] matrix = new double[ArrayCache.GetInt32(25), ArrayCache.GetInt32(25)];
-		string _str = "";
+		string matrixText = "";
 		for (int i = ArrayCache.GetInt32(5); i < ArrayCache.GetInt32(26); i += ArrayCache.GetInt32(0)) {
-			_str += ResourceTable.GetValue(10802);
+			matrixText += ResourceTable.GetValue(10802);
 			for (int j = i + ArrayCache.GetInt32(0); j < i + ArrayCache.GetInt32(25); j += ArrayCache.GetInt32(0)) {
 				double c = PeriodDiffSum(a, i, a[j].X - a[i].X, count) * Math.Abs((a[j].X - a[i].X - ArrayCache.GetDouble(12)) / ArrayCache.GetDouble(12));
 				matrix[i - ArrayCache.GetInt32(5), j - i] = c;
@@ -94,7 +94,7 @@ public class TimeVector {
 					start = i;
 					end = j;
 				}
-				_str = _str + ResourceTable.GetValue(10796) + matrix[i - ArrayCache.GetInt32(5), j - i].ToString();
+				matrixText = matrixText + ResourceTable.GetValue(10796) + matrix[i - ArrayCache.GetInt32(5), j - i].ToString();
 			}
 		}
 		double[] results = new double[ArrayCache.GetInt32(2)];
