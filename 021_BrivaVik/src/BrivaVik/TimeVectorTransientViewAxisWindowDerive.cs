@@ -81,16 +81,16 @@ public class TimeVector {
 		int count = ArrayCache.GetInt32(25);
 		int start = ArrayCache.GetInt32(1);
 		int end = ArrayCache.GetInt32(0);
-		double cmin = PeriodDiffSum(a, start, a[end].X - a[start].X, count);
+		double minCost = PeriodDiffSum(a, start, a[end].X - a[start].X, count);
 		double[,] matrix = new double[ArrayCache.GetInt32(25), ArrayCache.GetInt32(25)];
 		string matrixText = "";
 		for (int i = ArrayCache.GetInt32(5); i < ArrayCache.GetInt32(26); i += ArrayCache.GetInt32(0)) {
 			matrixText += ResourceTable.GetValue(10802);
 			for (int j = i + ArrayCache.GetInt32(0); j < i + ArrayCache.GetInt32(25); j += ArrayCache.GetInt32(0)) {
-				double c = PeriodDiffSum(a, i, a[j].X - a[i].X, count) * Math.Abs((a[j].X - a[i].X - ArrayCache.GetDouble(12)) / ArrayCache.GetDouble(12));
-				matrix[i - ArrayCache.GetInt32(5), j - i] = c;
-				if (c < cmin) {
-					cmin = c;
+				double cost = PeriodDiffSum(a, i, a[j].X - a[i].X, count) * Math.Abs((a[j].X - a[i].X - ArrayCache.GetDouble(12)) / ArrayCache.GetDouble(12));
+				matrix[i - ArrayCache.GetInt32(5), j - i] = cost;
+				if (cost < minCost) {
+					minCost = cost;
 					start = i;
 					end = j;
 				}
