@@ -1,9 +1,9 @@
 /// <summary>
 /// Values start at 1, so 0 is not a valid member.
 /// </summary>
-internal enum OptionKind : uint
+internal enum StructFieldType : uint
 {
-    First = 0x01,
-    Second = 0x02,
-    Third = 0x03,
+    SessionTiming = 0x01,
+    AccessTiming = 0x02,
+    TlsVersionAndCipher = 0x03,
 }

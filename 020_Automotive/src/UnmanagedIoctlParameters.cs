@@ -560,12 +560,12 @@ internal struct ParameterEntry
 }
 
 /// <summary>
-/// Same shape as ExtendedBuffer, except the first word is an OptionKind rather than raw flags.
+/// Same shape as ExtendedBuffer, except the first word is a StructFieldType rather than raw flags.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 internal struct NestedBuffer
 {
-    private OptionKind _detail;
+    private StructFieldType _structType;
 
     private uint _length;
 
@@ -573,16 +573,16 @@ internal struct NestedBuffer
 
     private IntPtr _pointer;
 
-    internal OptionKind Detail
+    internal StructFieldType StructType
     {
         readonly get
         {
-            return this._detail;
+            return this._structType;
         }
 
         set
         {
-            this._detail = value;
+            this._structType = value;
         }
     }
 

@@ -77,12 +77,12 @@ namespace Velbebex.Automotive.Iso22900 {
 				CheckDataType(ParameterDataType.PDU_PT_STRUCTFIELD, param.DataType);
 				var structField = IntPtrTools.ToStruct<NestedBuffer>(param.pData);
 #pragma warning disable IDE0072 // Add missing cases - not really required
-				// An unrecognized Detail yields an empty array rather than an exception, so
+				// An unrecognized StructType yields an empty array rather than an exception, so
 				// callers may see zero entries for a valid parameter.
-				IStructField[] structData = structField.Detail switch {
-					OptionKind.Second => IntPtrTools.ToArray<StructFieldAccessTiming>(structField.Pointer, structField.Count).Cast<IStructField>().ToArray(),
-					OptionKind.First => IntPtrTools.ToArray<StructFieldSessionTiming>(structField.Pointer, structField.Count).Cast<IStructField>().ToArray(),
-					OptionKind.Third => IntPtrTools.ToArray<StructFieldTlsVersionAndCipher>(structField.Pointer, structField.Count).Cast<IStructField>().ToArray(),
+				IStructField[] structData = structField.StructType switch {
+					StructFieldType.AccessTiming => IntPtrTools.ToArray<StructFieldAccessTiming>(structField.Pointer, structField.Count).Cast<IStructField>().ToArray(),
+					StructFieldType.SessionTiming => IntPtrTools.ToArray<StructFieldSessionTiming>(structField.Pointer, structField.Count).Cast<IStructField>().ToArray(),
+					StructFieldType.TlsVersionAndCipher => IntPtrTools.ToArray<StructFieldTlsVersionAndCipher>(structField.Pointer, structField.Count).Cast<IStructField>().ToArray(),
 					_ => Array.Empty<IStructField>(),
 				};
 #pragma warning restore IDE0072 // Add missing cases
@@ -169,17 +169,17 @@ namespace Velbebex.Automotive.Iso22900 {
 
 					if (structType == typeof(StructFieldAccessTiming)) {
 						var structFieldAccTm = structField.Cast<StructFieldAccessTiming>().ToArray();
-						converted3.Detail = OptionKind.Second;
+						converted3.StructType = StructFieldType.AccessTiming;
 						// ExtraValue is passed to ToPtr as an int, so values above int.MaxValue
 						// wrap to negative.
 						converted3.Pointer = structFieldAccTm.ToPtr((int)ExtraValue);
 					} else if (structType == typeof(StructFieldSessionTiming)) {
 						var structFieldSessTm = structField.Cast<StructFieldSessionTiming>().ToArray();
-						converted3.Detail = OptionKind.First;
+						converted3.StructType = StructFieldType.SessionTiming;
 						converted3.Pointer = structFieldSessTm.ToPtr((int)ExtraValue);
 					} else if (structType == typeof(StructFieldTlsVersionAndCipher)) {
 						var structFieldTls = structField.Cast<StructFieldTlsVersionAndCipher>().ToArray();
-						converted3.Detail = OptionKind.Third;
+						converted3.StructType = StructFieldType.TlsVersionAndCipher;
 						converted3.Pointer = structFieldTls.ToPtr((int)ExtraValue);
 					}
 					return converted3.ToPtr();
