@@ -1,9 +1,9 @@
 /// <summary>
-/// These are ParamDataType codes in the 0x807x range. They are not byte sizes.
+/// These are the info codes in the 0x807x range that info event items carry.
 /// </summary>
-internal enum ParamDataType : ushort
+internal enum InfoCode : ushort
 {
-    Word = 0x8070,
-    Long = 0x8071,
-    Bytes = 0x8072,
+    ModuleListChanged = 0x8070,
+    ResourceLockChanged = 0x8071,
+    PhysicalComParameterChanged = 0x8072,
 }

@@ -422,10 +422,10 @@ internal struct UInt32Marshal
 [StructLayout(LayoutKind.Sequential)]
 internal readonly struct PinRecord
 {
-    private readonly ParamDataType _record;
+    private readonly InfoCode _record;
     private readonly uint _number;
 
-    internal ParamDataType Record
+    internal InfoCode Record
     {
         get
         {
@@ -436,9 +436,9 @@ internal readonly struct PinRecord
     /// <summary>
     /// Record under the names the link's and the API's event handlers read it by.
     /// </summary>
-    internal ParamDataType ResStatus => this._record;
+    internal InfoCode ResStatus => this._record;
 
-    internal ParamDataType Change => this._record;
+    internal InfoCode Change => this._record;
 
     internal uint Number
     {

@@ -447,17 +447,17 @@ public sealed class ComLogicalLink : IDisposable
                     ResourceEventStruct resourceState = IntPtrTools.ToStruct<ResourceEventStruct>(eventItem.EventData);
                     switch (resourceState.ResStatus)
                     {
-                        case ParamDataType.Long:
+                        case InfoCode.ResourceLockChanged:
                             this.ResourceLockChanged?.Invoke(this, EventArgs.Empty);
                             break;
-                        case ParamDataType.Bytes:
+                        case InfoCode.PhysicalComParameterChanged:
                             this.PhysicalComParameterChanged?.Invoke(this, EventArgs.Empty);
                             break;
                         default:
                             // return leaves the whole drain loop after the finally, so items still
                             // queued are not read in this callback.
                             return;
-                        case ParamDataType.Word:
+                        case InfoCode.ModuleListChanged:
                             return;
                     }
                 }

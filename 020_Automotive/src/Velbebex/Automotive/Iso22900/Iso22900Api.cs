@@ -411,10 +411,10 @@ namespace Velbebex.Automotive.Iso22900
                     else if (updateEvent.EventType == IoControlCommand.Command12)
                     {
                         ResourceEventStruct errorEvent = updateEvent.EventData.ToStruct<ResourceEventStruct>();
-                        // Only resource events whose Change equals ParamDataType.Word raise
+                        // Only resource events whose Change equals InfoCode.ModuleListChanged raise
                         // ModuleListChanged. Other resource events are read and released without
                         // being reported.
-                        if (errorEvent.Change == ParamDataType.Word)
+                        if (errorEvent.Change == InfoCode.ModuleListChanged)
                         {
                             var handler = this.moduleListChanged;
                             handler?.Invoke(this, EventArgs.Empty);

@@ -390,7 +390,7 @@ namespace Velbebex.Automotive.Iso22900
                     }
                     else if (eventItem.Command == IoControlCommand.Command12)
                     {
-                        if (eventItem.SecondPointer.ToStruct<PinRecord>().Record == ParamDataType.Word)
+                        if (eventItem.SecondPointer.ToStruct<PinRecord>().Record == InfoCode.ModuleListChanged)
                         {
                             LostConnection?.Invoke(this, EventArgs.Empty);
                         }
