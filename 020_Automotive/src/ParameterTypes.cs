@@ -67,7 +67,7 @@ internal struct PduParameterValue : ICommandProvider
         this._dataType = default(ParameterDataType);
         this._parameterClass = default(Types.PduParameterClass);
         this._valuePointer = IntPtr.Zero;
-        this._command = IoControlCommand.Command8;
+        this._command = IoControlCommand.ComParameter;
     }
 
     /// <inheritdoc />
@@ -158,7 +158,7 @@ internal struct PairArrayHolder : ICommandProvider
     {
         this._count = 0;
         this._pairs = IntPtr.Zero;
-        this._command = IoControlCommand.Command14;
+        this._command = IoControlCommand.ResourceConflict;
     }
 
     /// <inheritdoc />
@@ -210,7 +210,7 @@ internal struct ResponseArrayHolder : ICommandProvider
     {
         this._count = 0;
         this._blocks = IntPtr.Zero;
-        this._command = IoControlCommand.Command16;
+        this._command = IoControlCommand.UniqueResponseIdTable;
     }
 
     /// <inheritdoc />

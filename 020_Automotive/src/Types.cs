@@ -90,7 +90,7 @@ internal struct ItemArrayParameter : ICommandProvider
         this._items = IntPtr.Zero;
         // Each holder stamps its own command in the constructor, because the field is read-only
         // and cannot be set later.
-        this._command = IoControlCommand.Command15;
+        this._command = IoControlCommand.ModuleId;
     }
 
     /// <inheritdoc />
@@ -146,7 +146,7 @@ internal struct ElementArrayHolder : ICommandProvider
     {
         this._count = 0;
         this._entries = IntPtr.Zero;
-        this._command = IoControlCommand.Command7;
+        this._command = IoControlCommand.ResourceStatus;
     }
 
     /// <inheritdoc />

@@ -428,7 +428,7 @@ public sealed class ComLogicalLink : IDisposable
                 }
                 PduApiException.ThrowIfError(error);
                 EventItemStruct eventItem = IntPtrTools.ToStruct<EventItemStruct>(data);
-                if (eventItem.EventType == IoControlCommand.Command10)
+                if (eventItem.EventType == IoControlCommand.Status)
                 {
                     Velbebex.Automotive.Iso22900.Types.PduStatus status2 = (Velbebex.Automotive.Iso22900.Types.PduStatus)IntPtrTools.ToStruct<ushort>(eventItem.EventData);
                     // Status values 0x8010 to 0x8014 are treated as primitive states and 0x8050 to
@@ -442,7 +442,7 @@ public sealed class ComLogicalLink : IDisposable
                         this.StateChanged?.Invoke(this, new ComLogicalLinkStateChangedEventArgs((ComLogicalLinkState)status2));
                     }
                 }
-                else if (eventItem.EventType == IoControlCommand.Command12)
+                else if (eventItem.EventType == IoControlCommand.Info)
                 {
                     ResourceEventStruct resourceState = IntPtrTools.ToStruct<ResourceEventStruct>(eventItem.EventData);
                     switch (resourceState.ResStatus)
@@ -461,12 +461,12 @@ public sealed class ComLogicalLink : IDisposable
                             return;
                     }
                 }
-                else if (eventItem.EventType == IoControlCommand.Command11)
+                else if (eventItem.EventType == IoControlCommand.Error)
                 {
                     ErrorStruct errorData = IntPtrTools.ToStruct<ErrorStruct>(eventItem.EventData);
                     this.ErrorNotification?.Invoke(this, new ErrorEventArgs(errorData));
                 }
-                else if (eventItem.EventType == IoControlCommand.Command9)
+                else if (eventItem.EventType == IoControlCommand.Result)
                 {
                     ResultData result = IntPtrTools.ToStruct<ResultData>(eventItem.EventData);
                     this.ResultNotification?.Invoke(this, new ResultEventArgs(result));

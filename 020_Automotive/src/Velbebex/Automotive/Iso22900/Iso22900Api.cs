@@ -392,7 +392,7 @@ namespace Velbebex.Automotive.Iso22900
                     PduApiException.ThrowIfError(status);
                     EventItemStruct updateEvent = pEventItem.ToStruct<EventItemStruct>();
 
-                    if (updateEvent.EventType == IoControlCommand.Command9)
+                    if (updateEvent.EventType == IoControlCommand.Result)
                     {
                         ResultData resultData = updateEvent.EventData.ToStruct<ResultData>();
                         // The handler is copied to a local so that a concurrent unsubscribe cannot
@@ -401,14 +401,14 @@ namespace Velbebex.Automotive.Iso22900
                         handler?.Invoke(this, new ResultEventArgs(resultData));
                     }
 
-                    else if (updateEvent.EventType == IoControlCommand.Command11)
+                    else if (updateEvent.EventType == IoControlCommand.Error)
                     {
                         ErrorStruct errorEvent = updateEvent.EventData.ToStruct<ErrorStruct>();
                         var handler = this.errorNotification;
                         handler?.Invoke(this, new ErrorEventArgs(errorEvent));
                     }
 
-                    else if (updateEvent.EventType == IoControlCommand.Command12)
+                    else if (updateEvent.EventType == IoControlCommand.Info)
                     {
                         ResourceEventStruct errorEvent = updateEvent.EventData.ToStruct<ResourceEventStruct>();
                         // Only resource events whose Change equals InfoCode.ModuleListChanged raise

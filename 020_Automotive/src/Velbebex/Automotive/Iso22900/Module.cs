@@ -378,7 +378,7 @@ namespace Velbebex.Automotive.Iso22900
                     }
                     PduApiException.ThrowIfError(status);
                     DualBufferInfo eventItem = data.ToStruct<DualBufferInfo>();
-                    if (eventItem.Command == IoControlCommand.Command10)
+                    if (eventItem.Command == IoControlCommand.Status)
                     {
                         PduStatus status2 = (PduStatus)eventItem.SecondPointer.ToStruct<ushort>();
                         // Only status values 32864 to 32867 (0x8060 to 0x8063) are turned into
@@ -388,19 +388,19 @@ namespace Velbebex.Automotive.Iso22900
                             StateChanged?.Invoke(this, new ModuleStateChangedEventArgs((ModuleState)status2));
                         }
                     }
-                    else if (eventItem.Command == IoControlCommand.Command12)
+                    else if (eventItem.Command == IoControlCommand.Info)
                     {
                         if (eventItem.SecondPointer.ToStruct<PinRecord>().Record == InfoCode.ModuleListChanged)
                         {
                             LostConnection?.Invoke(this, EventArgs.Empty);
                         }
                     }
-                    else if (eventItem.Command == IoControlCommand.Command11)
+                    else if (eventItem.Command == IoControlCommand.Error)
                     {
                         ErrorEvent errorInfo = eventItem.SecondPointer.ToStruct<ErrorEvent>();
                         ErrorNotification?.Invoke(this, new ErrorEventArgs(errorInfo));
                     }
-                    else if (eventItem.Command == IoControlCommand.Command9)
+                    else if (eventItem.Command == IoControlCommand.Result)
                     {
                         ResultData resultData = eventItem.SecondPointer.ToStruct<ResultData>();
                         ResultNotification?.Invoke(this, new ResultEventArgs(resultData));
