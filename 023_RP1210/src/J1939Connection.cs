@@ -185,21 +185,21 @@ namespace RP1210
 			UseInclusiveFiltering();
 			var filterParameters = new J1939FilterParameters()
 			{
-				ParameterGroupNumber = 65132
+				ParameterGroupNumber = ParameterGroupNumbers.Tachograph
 			};
 
 			AugmentMessageFiltering(filterParameters);
 
-			filterParameters.ParameterGroupNumber = 61444;
+			filterParameters.ParameterGroupNumber = ParameterGroupNumbers.ElectronicEngineController1;
 			AugmentMessageFiltering(filterParameters);
 
-			filterParameters.ParameterGroupNumber = 65215;
+			filterParameters.ParameterGroupNumber = ParameterGroupNumbers.WheelSpeedInformation;
 			AugmentMessageFiltering(filterParameters);
 
-			filterParameters.ParameterGroupNumber = 65265;
+			filterParameters.ParameterGroupNumber = ParameterGroupNumbers.CruiseControlAndVehicleSpeed;
 			AugmentMessageFiltering(filterParameters);
 
-			filterParameters.ParameterGroupNumber = 65134;
+			filterParameters.ParameterGroupNumber = ParameterGroupNumbers.HighResolutionWheelSpeed;
 			AugmentMessageFiltering(filterParameters);
 
 			filterParameters.ParameterGroupNumber = VehicleIdentificationParameterGroupNumber;

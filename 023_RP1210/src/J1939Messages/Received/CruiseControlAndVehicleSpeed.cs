@@ -65,7 +65,7 @@ namespace RP1210.J1939Messages.Received
 
             // Only PGN 0xFEF1 is accepted. Any other PGN, or none at all, returns null without
             // building a message.
-            if (messageType.HasValue && messageType.Value == 0x00FEF1) //Cruise Control/Vehicle Speed (CCVS)
+            if (messageType.HasValue && messageType.Value == ParameterGroupNumbers.CruiseControlAndVehicleSpeed) //Cruise Control/Vehicle Speed (CCVS)
             {
                 return new CruiseControlAndVehicleSpeed(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
             }

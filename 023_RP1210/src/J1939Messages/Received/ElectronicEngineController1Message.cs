@@ -53,7 +53,7 @@ namespace RP1210.J1939Messages.Received
                 echoModeIsOn);
 
             // Only PGN 0xF004 yields a message; anything else returns null.
-            if (messageType.HasValue && messageType.Value == 0x00F004) //Electronic Engine Controller 1 (EEC1)
+            if (messageType.HasValue && messageType.Value == ParameterGroupNumbers.ElectronicEngineController1) //Electronic Engine Controller 1 (EEC1)
             {
                 return new ElectronicEngineController1Message(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
             }

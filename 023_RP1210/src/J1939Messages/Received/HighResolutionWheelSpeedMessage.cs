@@ -118,7 +118,7 @@ namespace RP1210.J1939Messages.Received
             var messageType = RawJ1939MessageTools.GetParameterGroupNumber(messageInputBuffer, numberOfBytesUsedInMessageBuffer,
                 echoModeIsOn);
             // Only PGN 0xFE6E yields a message; anything else returns null.
-            if (messageType.HasValue && messageType.Value == 0xFE6E) //High Resolution Wheel Speed (HRW)
+            if (messageType.HasValue && messageType.Value == ParameterGroupNumbers.HighResolutionWheelSpeed) //High Resolution Wheel Speed (HRW)
             {
                 return new HighResolutionWheelSpeedMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
             }

@@ -85,7 +85,7 @@ namespace RP1210.J1939Messages.Received
             {
                 // Only group 65302 is accepted here. In the dispatch order,
                 // VehicleIdentificationMessage is tried first and also accepts 65302.
-                if (parameterGroupNumber.Value == 65302)
+                if (parameterGroupNumber.Value == ParameterGroupNumbers.ProductIdentificationNumber)
                 {
                     var returnResult = new ProductIdentificationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                     return returnResult;

@@ -69,7 +69,7 @@ namespace RP1210.J1939Messages.Received
             int? parameterGroupNumber = RawJ1939MessageTools.GetParameterGroupNumber(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
             if (parameterGroupNumber.HasValue)
             {
-                if (parameterGroupNumber.Value == 65132)
+                if (parameterGroupNumber.Value == ParameterGroupNumbers.Tachograph)
                 {
                     var returnResult = new TachographMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                     return returnResult;

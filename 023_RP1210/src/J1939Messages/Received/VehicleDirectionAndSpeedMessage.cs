@@ -90,7 +90,7 @@ namespace RP1210.J1939Messages.Received
             int? parameterGroupNumber = RawJ1939MessageTools.GetParameterGroupNumber(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
             if (parameterGroupNumber.HasValue)
             {
-                if (parameterGroupNumber.Value == 65256)
+                if (parameterGroupNumber.Value == ParameterGroupNumbers.VehicleDirectionAndSpeedPgn)
                 {
                     var returnResult = new VehicleDirectionAndSpeedMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                     return returnResult;

@@ -55,7 +55,7 @@ namespace RP1210.J1939Messages.Received
                 // J1939 PGN's for reference
                 // 65260 = VEHICLE IDENTIFICATION - VI, 
                 // 65302 = PRODUCT IDENTIFICATION - PI
-                if (parameterGroupNumber.Value == 65260 || parameterGroupNumber.Value == 65302)
+                if (parameterGroupNumber.Value == ParameterGroupNumbers.VehicleIdentificationNumber || parameterGroupNumber.Value == ParameterGroupNumbers.ProductIdentificationNumber)
                 {
                     var returnResult = new VehicleIdentificationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                     return returnResult;

@@ -141,7 +141,7 @@ namespace RP1210.J1939Messages.Received
             int? parameterGroupNumber = RawJ1939MessageTools.GetParameterGroupNumber(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
             if (parameterGroupNumber.HasValue)
             {
-                if (parameterGroupNumber.Value == 65215)
+                if (parameterGroupNumber.Value == ParameterGroupNumbers.WheelSpeedInformation)
                 {
                     var returnResult = new WheelSpeedInformationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                     return returnResult;
