@@ -32,8 +32,7 @@ class Iso14230Protocol : J2534Protocol
         try
         {
             Velbebex.Automotive.OBD.J2534.PassThruError passThruError2 = iso.StartPassFilterAndInitialize();
-            var result = new J2534VciProtocolConnection(iso, passThruError2);
-            return result;
+            return new J2534VciProtocolConnection(iso, passThruError2);
         }
         catch (ConnectionException ex)
         {
@@ -62,8 +61,7 @@ class Iso14230Protocol : J2534Protocol
         data[2] = 241;
         data[3] = serviceNumber;
         data[4] = pid;
-        var result = new Velbebex.Automotive.OBD.J2534.PassThruMessage?(passThruMessage);
-        return result;
+        return new Velbebex.Automotive.OBD.J2534.PassThruMessage?(passThruMessage);
     }
 
     internal override bool ResponseMatchesServiceNumberAndPid(Velbebex.Automotive.OBD.ObdiiMode serviceNumber, byte pid, Velbebex.Automotive.OBD.J2534.PassThruMessage message)

@@ -87,8 +87,7 @@ namespace RP1210.J1939Messages.Received
                 // VehicleIdentificationMessage is tried first and also accepts 65302.
                 if (parameterGroupNumber.Value == ParameterGroupNumbers.ProductIdentificationNumber)
                 {
-                    var returnResult = new ProductIdentificationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
-                    return returnResult;
+                    return new ProductIdentificationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                 }
             }
 

@@ -71,8 +71,7 @@ namespace RP1210.J1939Messages.Received
             {
                 if (parameterGroupNumber.Value == ParameterGroupNumbers.Tachograph)
                 {
-                    var returnResult = new TachographMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
-                    return returnResult;
+                    return new TachographMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                 }
             }
 

@@ -92,8 +92,7 @@ namespace RP1210.J1939Messages.Received
             {
                 if (parameterGroupNumber.Value == ParameterGroupNumbers.VehicleDirectionAndSpeedPgn)
                 {
-                    var returnResult = new VehicleDirectionAndSpeedMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
-                    return returnResult;
+                    return new VehicleDirectionAndSpeedMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                 }
             }
 

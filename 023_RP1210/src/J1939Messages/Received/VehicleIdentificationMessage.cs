@@ -57,8 +57,7 @@ namespace RP1210.J1939Messages.Received
                 // 65302 = PRODUCT IDENTIFICATION - PI
                 if (parameterGroupNumber.Value == ParameterGroupNumbers.VehicleIdentificationNumber || parameterGroupNumber.Value == ParameterGroupNumbers.ProductIdentificationNumber)
                 {
-                    var returnResult = new VehicleIdentificationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
-                    return returnResult;
+                    return new VehicleIdentificationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                 }
             }
 

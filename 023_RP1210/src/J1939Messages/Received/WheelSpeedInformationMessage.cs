@@ -143,8 +143,7 @@ namespace RP1210.J1939Messages.Received
             {
                 if (parameterGroupNumber.Value == ParameterGroupNumbers.WheelSpeedInformation)
                 {
-                    var returnResult = new WheelSpeedInformationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
-                    return returnResult;
+                    return new WheelSpeedInformationMessage(messageInputBuffer, numberOfBytesUsedInMessageBuffer, echoModeIsOn);
                 }
             }
 

@@ -188,8 +188,7 @@ namespace Velbebex.Automotive.OBD.Commands
 
         private static string ExtractAsciiString(byte[] response)
         {
-            string result = Encoding.ASCII.GetString(response);
-            return result;
+            return Encoding.ASCII.GetString(response);
         }
     }
 }

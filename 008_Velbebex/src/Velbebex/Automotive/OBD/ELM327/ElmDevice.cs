@@ -462,8 +462,7 @@ namespace Velbebex.Automotive.OBD.ELM327
                 }
 
                 // Convert to a hex list. 
-                byte[] result = ParseResponse(response, request);
-                return result;
+                return ParseResponse(response, request);
             }
             finally
             {

@@ -265,8 +265,7 @@ namespace Velbebex.Automotive.OBD.J2534
         {
             // Padding beyond DataSize is dropped so that XML and hex output show only the bytes
             // actually in use.
-            byte[] result = _data.CopyToNewArrayOfLength((int)DataSize);
-            return result;
+            return _data.CopyToNewArrayOfLength((int)DataSize);
         }
 
         /// <summary>
