@@ -31,8 +31,8 @@ class Iso14230Protocol : J2534Protocol
         Iso14230Protocol iso = new Iso14230Protocol(api, channelId, messageSendingThrottle);
         try
         {
-            Velbebex.Automotive.OBD.J2534.PassThruError passThruError2 = iso.StartPassFilterAndInitialize();
-            return new J2534VciProtocolConnection(iso, passThruError2);
+            Velbebex.Automotive.OBD.J2534.PassThruError initializationError = iso.StartPassFilterAndInitialize();
+            return new J2534VciProtocolConnection(iso, initializationError);
         }
         catch (ConnectionException ex)
         {
@@ -104,12 +104,12 @@ class Iso14230Protocol : J2534Protocol
         base.ActiveMessageFilters.Add(new Velbebex.Automotive.OBD.J2534.Protocols.ActiveJ2534MessageFilter(filterId, null));
         // Fast initialisation is tried first and five-baud only when it returns a zero keyword;
         // zero from both is reported as InvalidKeyword.
-        ushort num = this.FastInitialize();
-        if (num == 0)
+        ushort keyword = this.FastInitialize();
+        if (keyword == 0)
         {
-            num = this.FiveBaudInitialize();
+            keyword = this.FiveBaudInitialize();
         }
-        if (num == 0)
+        if (keyword == 0)
         {
             return Velbebex.Automotive.OBD.J2534.PassThruError.InvalidKeyword;
         }
@@ -122,20 +122,20 @@ class Iso14230Protocol : J2534Protocol
     private ushort FastInitialize()
     {
         var passThruMessage = new Velbebex.Automotive.OBD.J2534.PassThruMessage(ProtocolId);
-        var passThruMessage2 = new Velbebex.Automotive.OBD.J2534.PassThruMessage(ProtocolId);
+        var responseMessage = new Velbebex.Automotive.OBD.J2534.PassThruMessage(ProtocolId);
         passThruMessage.Data = new byte[4];
         byte[] data = passThruMessage.Data;
         data[0] = 193;
         data[1] = 51;
         data[2] = 241;
         data[3] = 129;
-        if (base.Api.IoctlMsg(base.ChannelId, Velbebex.Automotive.OBD.J2534.IoCtlId.FastInit, ref passThruMessage, ref passThruMessage2) != 0)
+        if (base.Api.IoctlMsg(base.ChannelId, Velbebex.Automotive.OBD.J2534.IoCtlId.FastInit, ref passThruMessage, ref responseMessage) != 0)
         {
             return 0;
         }
         // The keyword is read from the response bytes at offset 4 and 5, so the response data must
         // be at least six bytes long.
-        return BitConverter.ToUInt16(passThruMessage2.Data, 4);
+        return BitConverter.ToUInt16(responseMessage.Data, 4);
     }
 
     private ushort FiveBaudInitialize()

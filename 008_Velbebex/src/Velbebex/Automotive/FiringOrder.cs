@@ -119,30 +119,30 @@ namespace Velbebex.Automotive
     {
       // Expects the layout written by Save: tag, count, then the zero-based entries. The tag
       // ensures this is a firing order before the count is trusted.
-      int num = reader.ReadInt32();
-      if (num != firingOrderTag)
+      int tag = reader.ReadInt32();
+      if (tag != firingOrderTag)
       {
         throw new FormatException(string.Format("Expected 0x{0:X8}", firingOrderTag));
       }
-      int[] array = new int[reader.ReadInt32()];
-      for (int i = 0; i < array.Length; i++)
+      int[] entries = new int[reader.ReadInt32()];
+      for (int i = 0; i < entries.Length; i++)
       {
-        array[i] = reader.ReadInt32();
+        entries[i] = reader.ReadInt32();
       }
-      return new FiringOrder(array);
+      return new FiringOrder(entries);
     }
 
     public static FiringOrder Parse(string strOrder)
     {
       // Expects dash-separated cylinder numbers such as "1-3-4-2". int.Parse throws on any part
       // that is not a number.
-      string[] array = strOrder.Split('-');
-      int[] array2 = new int[array.Length];
-      for (int i = 0; i < array2.Length; i++)
+      string[] parts = strOrder.Split('-');
+      int[] cylinders = new int[parts.Length];
+      for (int i = 0; i < cylinders.Length; i++)
       {
-        array2[i] = int.Parse(array[i]);
+        cylinders[i] = int.Parse(parts[i]);
       }
-      return new FiringOrder(array2);
+      return new FiringOrder(cylinders);
     }
 
     /// <summary>
@@ -244,8 +244,8 @@ namespace Velbebex.Automotive
       index = new int[order.Length];
       for (int i = 0; i < order.Length; i++)
       {
-        int num = order[i];
-        index[num] = i;
+        int cylinder = order[i];
+        index[cylinder] = i;
       }
     }
   }

@@ -123,8 +123,8 @@ namespace Velbebex.Automotive.DSP
 		{
 			// The G-scale divisor is turned into a divisor per m/s². Example: a scale of 0.1 V/g
 			// becomes about 0.0102 V per m/s².
-			double num = ConvertGScaleValueToSiAccelerationValue(voltageToGScale);
-			((IMathsConstant)SimpleIoC.Current.Resolve<IMaths>()).DivideByConstant(spectrum.Data, (float)num);
+			double siAccelerationScale = ConvertGScaleValueToSiAccelerationValue(voltageToGScale);
+			((IMathsConstant)SimpleIoC.Current.Resolve<IMaths>()).DivideByConstant(spectrum.Data, (float)siAccelerationScale);
 			spectrum.Invalidate();
 		}
 

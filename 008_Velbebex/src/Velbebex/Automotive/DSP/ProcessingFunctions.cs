@@ -341,9 +341,9 @@ namespace Velbebex.Automotive.DSP
 			// hold n+1 values.
 			double o = coefficient[0];
 
-			for (int loc2 = 1; loc2 <= n; loc2++)
+			for (int i = 1; i <= n; i++)
 			{
-				o = o * x + coefficient[loc2];
+				o = o * x + coefficient[i];
 			}
 
 			return o;

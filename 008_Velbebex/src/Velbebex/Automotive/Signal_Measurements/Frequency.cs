@@ -51,7 +51,7 @@ namespace Velbebex.Automotive.Signal_Measurements
                     return 0;
                 }
 
-                int num = 0;
+                int periodCount = 0;
                 double total = 0;
                 // Two crossings make one cycle, so each period spans crossings i and i+2; e.g.
                 // crossings at 0, 0.5 and 1.0 s give one period of 1 s.
@@ -61,11 +61,11 @@ namespace Velbebex.Automotive.Signal_Measurements
                     int ap = Math.Abs(crossings[i + 2]);
                     int sp = Math.Abs(crossings[i]);
                     total += signal.ConvertX(ap) - signal.ConvertX(sp);
-                    num++;
+                    periodCount++;
                 }
-                // With fewer than three crossings num stays 0, so period is NaN and the result is
+                // With fewer than three crossings periodCount stays 0, so period is NaN and the result is
                 // NaN, not 0.
-                double period = total / num;
+                double period = total / periodCount;
 
                 // Frequency is the inverse of period.  Normal thought process is measure the rate within
                 // 1 second, but this method uses the average time between circuit state changes (2 per cycle).

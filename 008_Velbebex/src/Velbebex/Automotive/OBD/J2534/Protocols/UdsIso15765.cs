@@ -157,12 +157,12 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols {
                 }
 
                 if (!charIsLiteral) {
-                    int num = CharTools.ZeroBasedLetterIndex(c);
-                    bool confirmedVariable = num != -1;
+                    int letterIndex = CharTools.ZeroBasedLetterIndex(c);
+                    bool confirmedVariable = letterIndex != -1;
 
                     // A letter that was already seen is not checked again, so each variable is
                     // counted once however often it appears.
-                    if (confirmedVariable && !seenLetters[num]) {
+                    if (confirmedVariable && !seenLetters[letterIndex]) {
                         int indexOfNextChar = x + 1;
                         if (StringTools.IndexIsInRange(formula, indexOfNextChar)) {
                             char nextChar = formula[indexOfNextChar];
@@ -184,7 +184,7 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols {
                         }
 
                         if (confirmedVariable) {
-                            seenLetters[num] = true;
+                            seenLetters[letterIndex] = true;
                             numDetected++;
                         }
                     }
@@ -281,7 +281,7 @@ namespace Velbebex.Automotive.OBD.J2534.Protocols {
             return null;
         }
 
-        internal override PassThruMessage? GetObdiiPidRequestMessageForTransmission(byte testModeToUse, byte pidToUse, bool flag) {
+        internal override PassThruMessage? GetObdiiPidRequestMessageForTransmission(byte testModeToUse, byte pidToUse, bool allowPidRedirection) {
             return null;
         }
 
