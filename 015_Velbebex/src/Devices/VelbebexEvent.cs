@@ -59,21 +59,21 @@ namespace Velbebex.Devices
             string vidPid = target.Properties[DependentId].Value.ToString();
             using (ManagementObject disk = new ManagementObject(vidPid))
             {
-                string b = disk.Path.Path;
-                // The check is n > 0, not n >= 0, so a match at index 0 is ignored. The same holds
-                // for the VID test below.
-                int n = b.IndexOf(DeviceId);
-                if (n > 0)
+                string path = disk.Path.Path;
+                // The check is deviceIdIndex > 0, not >= 0, so a match at index 0 is ignored. The same
+                // holds for the VID test below.
+                int deviceIdIndex = path.IndexOf(DeviceId);
+                if (deviceIdIndex > 0)
                 {
                     // Takes the text between the first pair of double quotes after the device id.
-                    // If the closing quote is missing, n2 is -1 and Substring throws.
-                    int n1 = b.IndexOf('\"', n) + 1;
-                    int n2 = b.IndexOf('\"', n1);
-                    string i = b.Substring(n1, n2 - n1);
-                    int l = i.IndexOf(VID);
-                    if (l > 0)
+                    // If the closing quote is missing, idEnd is -1 and Substring throws.
+                    int idStart = path.IndexOf('\"', deviceIdIndex) + 1;
+                    int idEnd = path.IndexOf('\"', idStart);
+                    string instanceId = path.Substring(idStart, idEnd - idStart);
+                    int vidIndex = instanceId.IndexOf(VID);
+                    if (vidIndex > 0)
                     {
-                        var dev = GetDevSeries(i);
+                        var dev = GetDevSeries(instanceId);
                         if (dev != DeviceSeries.NONE && this.device.Contains(dev))
                         {
                             OnRemove(new VelbebexEventData());
@@ -129,24 +129,24 @@ namespace Velbebex.Devices
             string vidPid = target.Properties[DependentId].Value.ToString();
             using (ManagementObject disk = new ManagementObject(vidPid))
             {
-                string b = disk.Path.Path;
-                int n = b.IndexOf(DeviceId);
-                if (n > 0)
+                string path = disk.Path.Path;
+                int deviceIdIndex = path.IndexOf(DeviceId);
+                if (deviceIdIndex > 0)
                 {
-                    int n1 = b.IndexOf('\"', n) + 1;
-                    int n2 = b.IndexOf('\"', n1);
-                    string i = b.Substring(n1, n2 - n1);
-                    int l = i.IndexOf(VID);
-                    if (l > 0)
+                    int idStart = path.IndexOf('\"', deviceIdIndex) + 1;
+                    int idEnd = path.IndexOf('\"', idStart);
+                    string instanceId = path.Substring(idStart, idEnd - idStart);
+                    int vidIndex = instanceId.IndexOf(VID);
+                    if (vidIndex > 0)
                     {
-                        var dev = GetDevSeries(i);
+                        var dev = GetDevSeries(instanceId);
                         if (dev != DeviceSeries.NONE && this.device.Contains(dev))
                         {
                             // Connect is raised three times: now, after 3 s and after 7 s.
                             // Handlers must cope with repeated connect events for the same
                             // plug-in.
-                            Delay(3000).ContinueWith(VelbebexPlugIn1);
-                            Delay(7000).ContinueWith(VelbebexPlugIn2);
+                            Delay(3000).ContinueWith(OnConnectAfterThreeSeconds);
+                            Delay(7000).ContinueWith(OnConnectAfterSevenSeconds);
                             // Notify
                             OnConnect(null);
                         }
@@ -179,11 +179,11 @@ namespace Velbebex.Devices
         public event EventHandler<VelbebexEventData> Remove;
         #endregion Events
 
-        private void VelbebexPlugIn1(Task obj)
+        private void OnConnectAfterThreeSeconds(Task obj)
         {
             OnConnect(null);
         }
-        private void VelbebexPlugIn2(Task obj)
+        private void OnConnectAfterSevenSeconds(Task obj)
         {
             OnConnect(null);
         }

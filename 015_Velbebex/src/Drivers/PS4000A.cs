@@ -315,9 +315,9 @@ namespace Velbebex.Drivers
 
 			// Capacity comes from the driver's reported size; the second call also overwrites
 			// requredSize.
-			var str2 = new StringBuilder(requredSize);
-			res = GetUnitInfo(handle, str2, requredSize, out requredSize, info);
-			str = str2.ToString();
+			var unitInfo = new StringBuilder(requredSize);
+			res = GetUnitInfo(handle, unitInfo, requredSize, out requredSize, info);
+			str = unitInfo.ToString();
 			return res;
 		}
 
