@@ -189,8 +189,8 @@ namespace Velbebex.Devices.Tests
 
         /// <summary>
         /// The block's signals in volts. The signals carry the volt unit, which is a hidden value
-        /// in this source (BUILD.md decision 1); while GetData fails on it, the same samples are
-        /// read through 015's driver wrapper and scaled the way GetData scales them.
+        /// in this source; while GetData fails on it, the same samples are read through 015's
+        /// driver wrapper and scaled the way GetData scales them.
         /// </summary>
         private static double[][] ReadBlock(PS4000A device, int count)
         {
