@@ -59,7 +59,7 @@ namespace Velbebex.Automotive.OBD.Commands
             for (var varIndex = 0; varIndex < NumOfBytesInFormula; varIndex++)
             {
                 var formulaVariableName = ((char)('a' + varIndex)).ToString();
-                Context.Variables[formulaVariableName] = (int)1;
+                Context.Variables[formulaVariableName] = 1;
             }
 
             Context.Imports.AddType((typeof(CustomObdiiFunctions)));
