@@ -1539,9 +1539,9 @@ namespace Velbebex.Devices
 					}
 				}
 			}
-			catch (Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			// If the call inside the lock threw, error keeps its earlier value, so this check
@@ -1566,9 +1566,9 @@ namespace Velbebex.Devices
 					error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.GetTimebase(this.handle, time.timebase, (int)time.Count, out sampleIndisposed, out maximumSamples, bufferSegmentIndex));
 				}
 			}
-			catch (Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			if (error != StandardDriverStatusCode.VELBEBEX_OK)
@@ -1593,9 +1593,9 @@ namespace Velbebex.Devices
 
 				lock (DriverLock) error =	Velbebex.Drivers.PS4000A.SetTriggerChannelProperties(this.handle, props, (short)(props.Length), (BOOL)false, (int)((trigger as PS4000ATrigger).AutoTrigger * 1000));
 			}
-			catch ( Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			if (error != StandardDriverStatusCode.VELBEBEX_OK)
@@ -1622,9 +1622,9 @@ namespace Velbebex.Devices
 					CheckDriverStatus(Velbebex.Drivers.PS4000A.SetTriggerChannelProperties(this.handle, new Velbebex.Drivers.PS4000A.TriggerChannelProperties2[] {prop} , (short)1, (BOOL)false, 0));
 				}
 			}
-			catch (Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			// The calls in the try block above do not assign error, so this check still sees the
@@ -1641,9 +1641,9 @@ namespace Velbebex.Devices
 					error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.SetTriggerSource(this.handle, (DriverChannel)((PS4000AChannel)(Trigger.Source)).ChannelIndex));
 				}
 			}
-			catch (Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			if (error != StandardDriverStatusCode.VELBEBEX_OK)
@@ -1658,9 +1658,9 @@ namespace Velbebex.Devices
 					error =	CheckDriverStatus(Velbebex.Drivers.PS4000A.SetTriggerDelay(this.handle, 0));
 				}
 			}
-			catch (Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			if (error != StandardDriverStatusCode.VELBEBEX_OK)
@@ -1679,9 +1679,9 @@ namespace Velbebex.Devices
 					error = CheckDriverStatus(Velbebex.Drivers.PS4000A.SetTriggerChannelConditions(this.handle, null));
 				}
 			}
-			catch (Exception error2)
+			catch (Exception exception)
 			{
-				OptimiseExceptions(error2);
+				OptimiseExceptions(exception);
 			}
 
 			if (error != StandardDriverStatusCode.VELBEBEX_OK)
