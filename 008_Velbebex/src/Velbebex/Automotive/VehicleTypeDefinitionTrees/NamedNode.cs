@@ -337,9 +337,9 @@ namespace Velbebex.Automotive.VehicleTypeDefinitionTrees
 			NamedNode? foundNode = null;
 
 			// Returning false stops the search at the first match in depth-first order.
-			ForEachNodeWithPath(path, pathIncludesThisNode, (String foundPath, NamedNode foundNode2, NamedNode[] parentNodes) =>
+			ForEachNodeWithPath(path, pathIncludesThisNode, (String foundPath, NamedNode node, NamedNode[] parentNodes) =>
 			{
-				foundNode = foundNode2;
+				foundNode = node;
 				return false;
 			});
 
@@ -387,9 +387,9 @@ namespace Velbebex.Automotive.VehicleTypeDefinitionTrees
 			List<NamedNode> foundNodes = new List<NamedNode>();
 
 			// Returning true keeps searching so every match is collected in depth-first order.
-			ForEachNodeWithPath(path, pathIncludesThisNode, (String foundPath, NamedNode foundNode2, NamedNode[] parentNodes) =>
+			ForEachNodeWithPath(path, pathIncludesThisNode, (String foundPath, NamedNode foundNode, NamedNode[] parentNodes) =>
 			{
-				foundNodes.Add(foundNode2);
+				foundNodes.Add(foundNode);
 				return true;
 			});
 

@@ -407,7 +407,7 @@ public sealed class ComLogicalLink : IDisposable
         this.Destroyed?.Invoke(this, EventArgs.Empty);
     }
 
-    private void RaiseEvent(LinkMode status, uint clientConnectionHandle, uint objectHandle, IntPtr userDefData, IntPtr callbackData)
+    private void RaiseEvent(LinkMode eventType, uint clientConnectionHandle, uint objectHandle, IntPtr userDefData, IntPtr callbackData)
     {
         // Copied to a local so the loop keeps one api reference even if teardown clears the field
         // mid-drain.
@@ -430,16 +430,16 @@ public sealed class ComLogicalLink : IDisposable
                 EventItemStruct eventItem = IntPtrTools.ToStruct<EventItemStruct>(data);
                 if (eventItem.EventType == IoControlCommand.Status)
                 {
-                    Velbebex.Automotive.Iso22900.Types.PduStatus status2 = (Velbebex.Automotive.Iso22900.Types.PduStatus)IntPtrTools.ToStruct<ushort>(eventItem.EventData);
+                    Velbebex.Automotive.Iso22900.Types.PduStatus status = (Velbebex.Automotive.Iso22900.Types.PduStatus)IntPtrTools.ToStruct<ushort>(eventItem.EventData);
                     // Status values 0x8010 to 0x8014 are treated as primitive states and 0x8050 to
                     // 0x8052 as link states; other values in this event type raise nothing.
-                    if ((ushort)status2 >= 0x8010 && (ushort)status2 <= 0x8014)
+                    if ((ushort)status >= 0x8010 && (ushort)status <= 0x8014)
                     {
-                        this.ComPrimitiveStateChanged?.Invoke(this, new ComPrimitiveStateChangedEventArgs((ComPrimitiveState)status2));
+                        this.ComPrimitiveStateChanged?.Invoke(this, new ComPrimitiveStateChangedEventArgs((ComPrimitiveState)status));
                     }
-                    else if ((ushort)status2 >= 0x8050 && (ushort)status2 <= 0x8052)
+                    else if ((ushort)status >= 0x8050 && (ushort)status <= 0x8052)
                     {
-                        this.StateChanged?.Invoke(this, new ComLogicalLinkStateChangedEventArgs((ComLogicalLinkState)status2));
+                        this.StateChanged?.Invoke(this, new ComLogicalLinkStateChangedEventArgs((ComLogicalLinkState)status));
                     }
                 }
                 else if (eventItem.EventType == IoControlCommand.Info)

@@ -380,12 +380,12 @@ namespace Velbebex.Automotive.Iso22900
                     DualBufferInfo eventItem = data.ToStruct<DualBufferInfo>();
                     if (eventItem.Command == IoControlCommand.Status)
                     {
-                        PduStatus status2 = (PduStatus)eventItem.SecondPointer.ToStruct<ushort>();
+                        PduStatus pduStatus = (PduStatus)eventItem.SecondPointer.ToStruct<ushort>();
                         // Only status values 32864 to 32867 (0x8060 to 0x8063) are turned into
                         // ModuleState. Any other status code is ignored.
-                        if ((ushort)status2 >= 32864 && (ushort)status2 <= 32867)
+                        if ((ushort)pduStatus >= 32864 && (ushort)pduStatus <= 32867)
                         {
-                            StateChanged?.Invoke(this, new ModuleStateChangedEventArgs((ModuleState)status2));
+                            StateChanged?.Invoke(this, new ModuleStateChangedEventArgs((ModuleState)pduStatus));
                         }
                     }
                     else if (eventItem.Command == IoControlCommand.Info)

@@ -23,10 +23,10 @@ namespace Velbebex.Automotive.VehicleTypeDefinitions.General
 			// Value-only nodes are skipped so that only Connection nodes with children are read.
 			var subnodes = node.GetNodesWithPath("VehicleType\\Connection", true).Where(x => !(x is NodeWithValue)).ToArray();
 			foreach (var subnode in subnodes) {
-				ChildNodes subnodes2 = subnode.ChildNodes;
-				string type = subnodes2.GetNodeValue("Type");
+				ChildNodes children = subnode.ChildNodes;
+				string type = children.GetNodeValue("Type");
 				// A missing connection name becomes an empty string rather than null.
-				string subname = subnodes2.GetNodeValue("Name") ?? string.Empty;
+				string subname = children.GetNodeValue("Name") ?? string.Empty;
 				switch (type) {
 					case "PassThru": {
 						var connection = new PassThruConnection(subnode, subname);
