@@ -143,23 +143,23 @@ namespace Velbebex.Automotive.Iso22900 {
 					return IntPtrTools.ToPtr((int)Convert.ChangeType(this.Value, typeof(int)));
 				case ParameterDataType.PDU_PT_BYTEFIELD:
 					byte[] byteField = (byte[])Convert.ChangeType(this.Value, typeof(byte[]));
-					ResponseBlock converted1 = new ResponseBlock {
+					ResponseBlock byteFieldData = new ResponseBlock {
 						Flags = (uint)byteField.Length,
 						Length = ExtraValue,
 						Pointer = byteField.ToPtr(0),
 					};
-					return converted1.ToPtr();
+					return byteFieldData.ToPtr();
 				case ParameterDataType.PDU_PT_LONGFIELD:
 					uint[] longField = (uint[])Convert.ChangeType(this.Value, typeof(uint[]));
-					ConfigBlock converted2 = new ConfigBlock() {
+					ConfigBlock longFieldData = new ConfigBlock() {
 						Flags = (uint)longField.Length,
 						Length = ExtraValue,
 						Pointer = longField.ToPtr(0)
 					};
-					return converted2.ToPtr();
+					return longFieldData.ToPtr();
 				case ParameterDataType.PDU_PT_STRUCTFIELD:
 					IStructField[] structField = ((IStructField[])Convert.ChangeType(this.Value, typeof(IStructField[]))).ToArray();
-					NestedBuffer converted3 = new NestedBuffer {
+					NestedBuffer structFieldData = new NestedBuffer {
 						Count = (uint)structField.Length,
 						Length = ExtraValue
 					};
@@ -169,20 +169,20 @@ namespace Velbebex.Automotive.Iso22900 {
 
 					if (structType == typeof(StructFieldAccessTiming)) {
 						var structFieldAccTm = structField.Cast<StructFieldAccessTiming>().ToArray();
-						converted3.StructType = StructFieldType.AccessTiming;
+						structFieldData.StructType = StructFieldType.AccessTiming;
 						// ExtraValue is passed to ToPtr as an int, so values above int.MaxValue
 						// wrap to negative.
-						converted3.Pointer = structFieldAccTm.ToPtr((int)ExtraValue);
+						structFieldData.Pointer = structFieldAccTm.ToPtr((int)ExtraValue);
 					} else if (structType == typeof(StructFieldSessionTiming)) {
 						var structFieldSessTm = structField.Cast<StructFieldSessionTiming>().ToArray();
-						converted3.StructType = StructFieldType.SessionTiming;
-						converted3.Pointer = structFieldSessTm.ToPtr((int)ExtraValue);
+						structFieldData.StructType = StructFieldType.SessionTiming;
+						structFieldData.Pointer = structFieldSessTm.ToPtr((int)ExtraValue);
 					} else if (structType == typeof(StructFieldTlsVersionAndCipher)) {
 						var structFieldTls = structField.Cast<StructFieldTlsVersionAndCipher>().ToArray();
-						converted3.StructType = StructFieldType.TlsVersionAndCipher;
-						converted3.Pointer = structFieldTls.ToPtr((int)ExtraValue);
+						structFieldData.StructType = StructFieldType.TlsVersionAndCipher;
+						structFieldData.Pointer = structFieldTls.ToPtr((int)ExtraValue);
 					}
-					return converted3.ToPtr();
+					return structFieldData.ToPtr();
 				default:
 					// Any data type not listed yields a null pointer rather than an error.
 					return IntPtr.Zero;
