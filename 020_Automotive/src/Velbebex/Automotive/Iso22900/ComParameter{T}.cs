@@ -86,9 +86,8 @@ namespace Velbebex.Automotive.Iso22900 {
 					_ => Array.Empty<IStructField>(),
 				};
 #pragma warning restore IDE0072 // Add missing cases
-				var converted = structData;
 				this.ExtraValue = structField.Length;
-				this.Value = (T)Convert.ChangeType(converted, typeof(T));
+				this.Value = (T)Convert.ChangeType(structData, typeof(T));
                 return;
 			}
 
