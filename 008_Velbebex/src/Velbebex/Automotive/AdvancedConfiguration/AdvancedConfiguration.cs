@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765.Services;
+using Velbebex.Automotive.OBD;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -264,13 +265,13 @@ namespace Velbebex.Automotive.AdvancedConfiguration
             {
                 StandardPidRequest = new PidRequest
                 {
-                    Pid = 0x0C,
+                    Pid = (byte)ObdiiPid.EngineRpm,
                     ServiceNumber = (byte)ServiceNumber.CurrentData,
                 },
                 ActualTransmittedPidRequest = new PidRequestWithBroadcastAddress
                 {
                     BroadcastAddress = foundConfig.DefaultBroadcastAddress.DeepClone(),
-                    Pid = 0x10,
+                    Pid = (byte)ObdiiPid.MassAirFlowSensor,
                     ServiceNumber = (byte)ServiceNumber.CurrentData
                 }
             };
@@ -279,13 +280,13 @@ namespace Velbebex.Automotive.AdvancedConfiguration
             {
                 StandardPidRequest = new PidRequest
                 {
-                    Pid = 0x10,
+                    Pid = (byte)ObdiiPid.MassAirFlowSensor,
                     ServiceNumber = (byte)ServiceNumber.CurrentData,
                 },
                 ActualTransmittedPidRequest = new PidRequestWithBroadcastAddress
                 {
                     BroadcastAddress = foundConfig.DefaultBroadcastAddress.DeepClone(),
-                    Pid = 0x0C,
+                    Pid = (byte)ObdiiPid.EngineRpm,
                     ServiceNumber = (byte)ServiceNumber.CurrentData
                 }
             };
@@ -301,7 +302,7 @@ namespace Velbebex.Automotive.AdvancedConfiguration
                 {
                     BroadcastAddress = foundConfig.DefaultBroadcastAddress.DeepClone(),
                     Enabled = true,
-                    Pid = 0x0D,
+                    Pid = (byte)ObdiiPid.VehicleSpeed,
                     ServiceNumber = (byte)ServiceNumber.CurrentData
                 }
             };

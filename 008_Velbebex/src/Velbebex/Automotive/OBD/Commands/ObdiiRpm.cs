@@ -30,7 +30,7 @@ namespace Velbebex.Automotive.OBD.Commands
         #region public override byte Pid
         public override byte Pid
         {
-            get { return 0x0C; }
+            get { return (byte)ObdiiPid.EngineRpm; }
         }
         #endregion
 
@@ -76,7 +76,7 @@ namespace Velbebex.Automotive.OBD.Commands
         #region public override bool Equals(object obj)
         public override bool Equals(object obj)
         {
-            if (obj is ObdiiRpm && this.Pid == 0x0C)
+            if (obj is ObdiiRpm && this.Pid == (byte)ObdiiPid.EngineRpm)
             {
                 return true;
             }

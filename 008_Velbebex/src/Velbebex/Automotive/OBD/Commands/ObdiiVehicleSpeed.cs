@@ -35,7 +35,7 @@ namespace Velbebex.Automotive.OBD.Commands
         #region public override byte Pid
         public override byte Pid
         {
-            get { return 0x0D; }
+            get { return (byte)ObdiiPid.VehicleSpeed; }
         }
         #endregion
 
@@ -79,7 +79,7 @@ namespace Velbebex.Automotive.OBD.Commands
         #region public override bool Equals(object obj)
         public override bool Equals(object obj)
         {
-            if (obj is ObdiiVehicleSpeed && this.Pid == 0x0D)
+            if (obj is ObdiiVehicleSpeed && this.Pid == (byte)ObdiiPid.VehicleSpeed)
             {
                 return true;
             }
