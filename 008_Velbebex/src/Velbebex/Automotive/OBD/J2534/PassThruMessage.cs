@@ -378,7 +378,7 @@ namespace Velbebex.Automotive.OBD.J2534
 
                 // Byte 4 follows the four CAN ID bytes; 0x62 is the positive reply to a read by
                 // identifier, with the two-byte DID at 5 and the value from 7.
-                if (cleanData.ValueAtIndexEquals(4, 0x62) && cleanData.IndexIsInRange(7))
+                if (cleanData.ValueAtIndexEquals(4, (byte)UdsResponseServiceId.ReadDataByIdentifier) && cleanData.IndexIsInRange(7))
                 {
                     ushort did      = BigEndianBitConverter.ToUInt16(cleanData, 5);
                     byte[] value    = cleanData.Subarray(7);

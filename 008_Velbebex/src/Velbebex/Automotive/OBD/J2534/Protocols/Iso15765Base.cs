@@ -2,6 +2,7 @@ using QuavoRix;
 using Velbebex.Automotive.AdvancedConfiguration;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
 using Velbebex.Automotive.OBD.J2534.Protocols;
+using Velbebex.Automotive.OBD.J2534.UnifiedDiagnosticServices;
 using Velbebex.Automotive.VehicleTypeDefinitions.PassThru;
 using System;
 using System.Collections.Generic;
@@ -202,7 +203,7 @@ public abstract class Iso15765Base : J2534Protocol
 
         // Service 0x22 followed by the identifier high byte first; for example, 0xF190 gives 22 F1
         // 90.
-        byte[] diagnosticServiceAndIdentifier = new byte[3] { 0x22, UInt16Tools.HighByte((ushort)dataIdentifier), UInt16Tools.LowByte((ushort)dataIdentifier) };
+        byte[] diagnosticServiceAndIdentifier = new byte[3] { (byte)UdsServiceId.ReadDataByIdentifier, UInt16Tools.HighByte((ushort)dataIdentifier), UInt16Tools.LowByte((ushort)dataIdentifier) };
 
         // Message layout: the 4-byte big-endian CAN identifier, then service and identifier, then
         // any optional extra bytes.
@@ -232,7 +233,7 @@ public abstract class Iso15765Base : J2534Protocol
         byte lsb = (byte)(expectedDid & ((1 << 8) - 1));
         byte msb = (byte)((expectedDid >> 8) & ((1 << 8) - 1));
 
-        byte[] expectedBytes = new byte[3] { 0x62, msb, lsb };
+        byte[] expectedBytes = new byte[3] { (byte)UdsResponseServiceId.ReadDataByIdentifier, msb, lsb };
 
         // The positive reply 0x62 and the identifier sit at bytes 4 to 6, after the CAN
         // identifier, so the text starts at index 7.

@@ -1,5 +1,6 @@
 using QuavoRix;
 using Velbebex.Automotive.AdvancedConfiguration.Iso15765;
+using Velbebex.Automotive.OBD.J2534.UnifiedDiagnosticServices;
 using Velbebex.Automotive.OBD.J2534.WwhObd;
 using Velbebex.Common;
 using System;
@@ -349,7 +350,7 @@ namespace Velbebex.Automotive.OBD.J2534.WwhObd
 
                 // Only positive ReadDataByIdentifier replies (0x62) that echo the DID just asked
                 // for are used.
-                if (responseId != 0x62 || responseDid != didSupportDid)
+                if (responseId != (byte)UdsResponseServiceId.ReadDataByIdentifier || responseDid != didSupportDid)
                     continue;
                 uint? receivedMessageCanId = message.ReceivedMessageCanId;
                 // The sender is found by its incoming CAN ID and ID size; replies from ECUs
