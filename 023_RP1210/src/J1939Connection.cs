@@ -23,9 +23,9 @@ namespace RP1210
 		/// A send that returns this value, or a read that returns its negation, means another node took our address.
 		/// </summary>
 		private const short AddressLostErrorCode = 153;
-		private const int RequestParameterGroupNumber = 59904;
-		private const int VehicleIdentificationParameterGroupNumber = 65260;
-		private const int ProductIdentificationParameterGroupNumber = 65302;
+		private const int RequestParameterGroupNumber = ParameterGroupNumbers.Request;
+		private const int VehicleIdentificationParameterGroupNumber = ParameterGroupNumbers.VehicleIdentificationNumber;
+		private const int ProductIdentificationParameterGroupNumber = ParameterGroupNumbers.ProductIdentificationNumber;
 
 		private IRp1210Library _rp1210Library;
 		private bool _disposed;
