@@ -252,19 +252,19 @@ internal struct ResponseArrayHolder : ICommandProvider
 [StructLayout(LayoutKind.Sequential)]
 internal struct ModuleInfoNative
 {
-    private uint _deviceId;
+    private uint _moduleTypeId;
 
-    private uint _deviceAvailable;
+    private uint _moduleHandle;
 
     /// <summary>
     /// LPStr means the native field holds a char pointer; the managed string is a copy made when
     /// marshalling.
     /// </summary>
     [MarshalAs(UnmanagedType.LPStr)]
-    private readonly string _devicePartNumber;
+    private readonly string _vendorModuleName;
 
     [MarshalAs(UnmanagedType.LPStr)]
-    private readonly string _deviceSerial;
+    private readonly string _vendorAdditionalInfo;
 
     private readonly Types.PduStatus _deviceStatus;
 
@@ -272,12 +272,12 @@ internal struct ModuleInfoNative
     {
         readonly get
         {
-            return this._deviceId;
+            return this._moduleTypeId;
         }
 
         set
         {
-            this._deviceId = value;
+            this._moduleTypeId = value;
         }
     }
 
@@ -288,12 +288,12 @@ internal struct ModuleInfoNative
     {
         readonly get
         {
-            return this._deviceAvailable;
+            return this._moduleHandle;
         }
 
         set
         {
-            this._deviceAvailable = value;
+            this._moduleHandle = value;
         }
     }
 
@@ -301,7 +301,7 @@ internal struct ModuleInfoNative
     {
         get
         {
-            return this._devicePartNumber;
+            return this._vendorModuleName;
         }
     }
 
@@ -309,7 +309,7 @@ internal struct ModuleInfoNative
     {
         get
         {
-            return this._deviceSerial;
+            return this._vendorAdditionalInfo;
         }
     }
 

@@ -167,17 +167,17 @@ internal static class VersionCodec
 }
 
 /// <summary>
-/// Request layout handed to the driver. It owns the unmanaged header and expected-response buffers
+/// Request layout handed to the driver. It owns the unmanaged flag and expected-response buffers
 /// and releases both in Dispose.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 internal struct NativeRequest : IDisposable
 {
-    private uint _identifier;
-    private int _mode;
-    private int _priority;
-    private uint _options;
-    private IntPtr _header;
+    private uint _sendFrequency;
+    private int _sendNumber;
+    private int _receiveNumber;
+    private uint _temporaryParameterUpdate;
+    private IntPtr _transmitFlags;
     private uint _responseCount;
     private IntPtr _expectedResponses;
 
@@ -188,12 +188,12 @@ internal struct NativeRequest : IDisposable
     {
         readonly get
         {
-            return this._identifier;
+            return this._sendFrequency;
         }
 
         set
         {
-            this._identifier = value;
+            this._sendFrequency = value;
         }
     }
 
@@ -201,12 +201,12 @@ internal struct NativeRequest : IDisposable
     {
         readonly get
         {
-            return this._mode;
+            return this._sendNumber;
         }
 
         set
         {
-            this._mode = value;
+            this._sendNumber = value;
         }
     }
 
@@ -214,12 +214,12 @@ internal struct NativeRequest : IDisposable
     {
         readonly get
         {
-            return this._priority;
+            return this._receiveNumber;
         }
 
         set
         {
-            this._priority = value;
+            this._receiveNumber = value;
         }
     }
 
@@ -227,12 +227,12 @@ internal struct NativeRequest : IDisposable
     {
         readonly get
         {
-            return this._options;
+            return this._temporaryParameterUpdate;
         }
 
         set
         {
-            this._options = value;
+            this._temporaryParameterUpdate = value;
         }
     }
 
@@ -243,21 +243,21 @@ internal struct NativeRequest : IDisposable
     {
         readonly get
         {
-            return QuavoRix.IntPtrTools.ToStruct<UInt32Marshal>(this._header);
+            return QuavoRix.IntPtrTools.ToStruct<UInt32Marshal>(this._transmitFlags);
         }
 
         set
         {
-            // Releases the earlier header before allocating the new one, so repeated assignment
+            // Releases the earlier flag buffer before allocating the new one, so repeated assignment
             // does not leak.
-            if (this._header != IntPtr.Zero)
+            if (this._transmitFlags != IntPtr.Zero)
             {
-                Marshal.FreeHGlobal(this._header);
+                Marshal.FreeHGlobal(this._transmitFlags);
             }
 
-            // The header is copied into newly allocated unmanaged memory, so later changes to the
+            // The flags are copied into newly allocated unmanaged memory, so later changes to the
             // value passed in do not reach the driver.
-            this._header = QuavoRix.IntPtrTools.ToPtr<UInt32Marshal>(value);
+            this._transmitFlags = QuavoRix.IntPtrTools.ToPtr<UInt32Marshal>(value);
         }
     }
 
@@ -297,7 +297,7 @@ internal struct NativeRequest : IDisposable
     public readonly void Dispose()
     {
         Marshal.FreeHGlobal(this._expectedResponses);
-        Marshal.FreeHGlobal(this._header);
+        Marshal.FreeHGlobal(this._transmitFlags);
     }
 }
 
@@ -308,20 +308,20 @@ internal struct NativeRequest : IDisposable
 [StructLayout(LayoutKind.Sequential)]
 internal struct MarshalBlock
 {
-    private uint _length;
-    private uint _flags;
-    private IntPtr _pointer;
+    private uint _uniqueRespId;
+    private uint _numParams;
+    private IntPtr _parameters;
 
     internal uint UniqueRespId
     {
         readonly get
         {
-            return this._length;
+            return this._uniqueRespId;
         }
 
         set
         {
-            this._length = value;
+            this._uniqueRespId = value;
         }
     }
 
@@ -329,12 +329,12 @@ internal struct MarshalBlock
     {
         readonly get
         {
-            return this._flags;
+            return this._numParams;
         }
 
         set
         {
-            this._flags = value;
+            this._numParams = value;
         }
     }
 
@@ -342,12 +342,12 @@ internal struct MarshalBlock
     {
         readonly get
         {
-            return this._pointer;
+            return this._parameters;
         }
 
         set
         {
-            this._pointer = value;
+            this._parameters = value;
         }
     }
 }
