@@ -18,7 +18,7 @@ namespace BatteryTest.Tests
 	/// <summary>
 	/// The capture over the scope stand-in (stubs/native/ps4000a.c), opened through 015's device class and
 	/// handed over as BatteryTestForm's Converter setter does once the licence check has passed (the form
-	/// itself cannot be built here: its SignalView reads hidden values, BUILD.md decision 1).
+	/// itself cannot be built here: its SignalView reads hidden values).
 	/// </summary>
 	public class RealtimeCaptureControllerTests : IDisposable
 	{

@@ -13,7 +13,7 @@ namespace CylinderBalance.Tests
     /// The result data of a .pddata file: CylinderDataSet.Write as SaveVersion3Dot1 stores it and
     /// CylinderDataSet.Read as LoadFromBinaryReader reads it back. The summary is made by hand in
     /// the form the analysis gives it, because the analysis itself stops at the hidden percentage
-    /// unit (the README's Hidden values).
+    /// unit, whose value is held in a resource this source does not include.
     /// </summary>
     public class DataFileTests
     {

@@ -13,7 +13,7 @@ namespace CylinderBalance.Tests
     /// The plug-in's settings file (CylinderBalance.data under the local user data folder), written
     /// by SaveSettings when the plug-in closes and read by LoadSettings when it is created.
     /// The plug-in's constructor cannot run here (its SignalView, BarGraphView and percentage unit
-    /// read hidden values, BUILD.md decision 1), so the test gives the instance the parts the
+    /// read hidden values), so the test gives the instance the parts the
     /// constructor would build before LoadSettings: the cylinder selector, the options form and the
     /// min/max recorder.
     /// </summary>

@@ -7,7 +7,7 @@ namespace CylinderCompression.Tests
     /// <summary>
     /// The analysis of a capture (CompressionTestAnalyser.Analyze, run by the plug-in's
     /// CompressionAnalysisBackgroundWorker). Past its input checks the analysis writes its trace
-    /// with Voltage values, whose text needs the hidden StaticUnits.Voltage (BUILD.md decision 1),
+    /// with Voltage values, whose text needs the hidden StaticUnits.Voltage,
     /// so the analysis of a whole capture cannot run here.
     /// </summary>
     public class CompressionTestAnalyserTests

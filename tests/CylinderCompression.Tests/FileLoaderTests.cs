@@ -8,7 +8,7 @@ namespace CylinderCompression.Tests
     /// <summary>
     /// The plug-in's file stream (FileLoader, written by CompressionTest.SaveToBinaryWriter). Reading
     /// the saved channels back needs Signal.LoadOne, which reads the hidden ArrayCache.GetInt32(28)
-    /// (BUILD.md decision 1), so only the part of Load before the signals is tested here.
+    /// (a value held in a resource this source does not include), so only the part of Load before the signals is tested here.
     /// </summary>
     public class FileLoaderTests
     {

@@ -7,7 +7,7 @@ namespace StarterTest.Tests
     /// <summary>
     /// The plug-in's own file stream (StarterTestSerializer, written by StarterTestForm.SaveToBinaryWriter).
     /// Reading a whole file back needs Signal.LoadOne, which reads the hidden ArrayCache.GetInt32(28)
-    /// (BUILD.md decision 1), so only the part of Load before the signals is tested here.
+    /// (a value held in a resource this source does not include), so only the part of Load before the signals is tested here.
     /// </summary>
     public class StarterTestSerializerTests
     {
