@@ -36,11 +36,11 @@ internal class CylinderDataSet
     internal CylinderDataSet(int count)
     {
         this.channelData = new CylinderChannelHistory[count];
-        int num = 0;
-        while (num < count)
+        int i = 0;
+        while (i < count)
         {
-            this.channelData[num] = new CylinderChannelHistory();
-            num++;
+            this.channelData[i] = new CylinderChannelHistory();
+            i++;
         }
     }
 
@@ -86,9 +86,8 @@ internal class CylinderDataSet
     {
         get
         {
-            object errorLock = this._errorLock;
             CylinderReading[] result;
-            lock (errorLock)
+            lock (this._errorLock)
             {
                 result = this._snapshots;
             }
@@ -169,9 +168,8 @@ internal class CylinderDataSet
     /// </summary>
     public bool BuildSnapshots()
     {
-        object errorLock = this._errorLock;
         bool result;
-        lock (errorLock)
+        lock (this._errorLock)
         {
             if (++this.CycleIndex >= this.channelData[0].Count)
             {
@@ -207,8 +205,7 @@ internal class CylinderDataSet
     /// </summary>
     public void Update(CylinderBalance.CylinderBalanceAnalyzeResult e, bool force)
     {
-        object errorLock = this._errorLock;
-        lock (errorLock)
+        lock (this._errorLock)
         {
             if (e == null)
             {
@@ -238,7 +235,7 @@ internal class CylinderDataSet
                     CylinderChannelHistory history = this.channelData[i];
                     // Once any cylinder has both a low misfire factor and a low average, IsNormal
                     // becomes false. Nothing here sets it back to true.
-                    if ((double)cylinder.MisfireFactor <= 0.3 && (double)cylinder.Average < 0.3)
+                    if (cylinder.MisfireFactor <= MisfireFactorMinimumValue && cylinder.Average < AverageMinimumValue)
                     {
                         this.IsNormal = false;
                     }
@@ -261,7 +258,7 @@ internal class CylinderDataSet
     /// </summary>
     internal static CylinderDataSet Read(BinaryReader reader, Version ver)
     {
-        bool flag = reader.ReadBoolean();
+        bool isNormal = reader.ReadBoolean();
         Velbebex.Automotive.TriggerTypes trigger = (Velbebex.Automotive.TriggerTypes)reader.ReadInt32();
         int savedRpm = reader.ReadInt32();
         double savedEngineSpeed = ver >= new Version(3, 1) ? reader.ReadDouble() : 1.0;
@@ -273,7 +270,7 @@ internal class CylinderDataSet
         {
             channels[i] = CylinderChannelHistory.Read(reader);
         }
-        return new CylinderDataSet(channels, flag, trigger, savedRpm, savedEngineSpeed, maxMisfireIndex);
+        return new CylinderDataSet(channels, isNormal, trigger, savedRpm, savedEngineSpeed, maxMisfireIndex);
     }
 
     /// <summary>
@@ -283,8 +280,7 @@ internal class CylinderDataSet
     /// </summary>
     internal void Write(BinaryWriter writer)
     {
-        object errorLock = this._errorLock;
-        lock (errorLock)
+        lock (this._errorLock)
         {
             writer.Write(this.IsNormal);
             writer.Write((int)this.TriggerType);
@@ -292,10 +288,9 @@ internal class CylinderDataSet
             writer.Write(this.engineSpeed);
             writer.Write(_cylinderMaxMisfireIndex);
             writer.Write(this.channelData.Length);
-            CylinderChannelHistory[] array = this.channelData;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < this.channelData.Length; i++)
             {
-                CylinderChannelHistory history = array[i];
+                CylinderChannelHistory history = this.channelData[i];
                 history.Write(writer);
             }
         }
@@ -405,13 +400,13 @@ internal class CylinderDataSet
         internal void Write(BinaryWriter writer)
         {
             writer.Write(this.Count);
-            foreach (int num in this.Times)
+            foreach (int time in this.Times)
             {
-                writer.Write(num);
+                writer.Write(time);
             }
-            foreach (int num2 in this.Misfires)
+            foreach (int misfire in this.Misfires)
             {
-                writer.Write(num2);
+                writer.Write(misfire);
             }
             foreach (CylinderBalance.Cylinder cylinder in this.Cylinders)
             {
