@@ -63,13 +63,13 @@ class AnalysisOptions : BaseStep
 
     /// <summary>
     /// Copies the selector's static count into persistence, then updates the selector's buttons.
-    /// sender must be a CylinderSelector, or temp is null and the call throws.
+    /// sender must be a CylinderSelector, or selector is null and the call throws.
     /// </summary>
     private void CylinderSelector_OnOptionChangeEvent(object sender, EventArgs e)
     {
-        var temp = sender as CylinderSelector;
+        var selector = sender as CylinderSelector;
         CylinderCount = CylinderSelector.CylinderCount;
-        temp.ButtonCylCntUpdate();
+        selector.ButtonCylCntUpdate();
     }
 
     #endregion

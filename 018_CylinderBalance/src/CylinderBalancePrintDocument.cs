@@ -33,30 +33,29 @@ class CylinderBalancePrintDocument : MelnoZaPrintDocument
 	{
 		isLast = false;
 		Graphics g = e.Graphics;
-		SimpleLabel label1 = new SimpleLabel(CylinderBalance.Properties.Resources.PluginTitle, this.HeadingFont);
+		SimpleLabel titleLabel = new SimpleLabel(CylinderBalance.Properties.Resources.PluginTitle, this.HeadingFont);
 		// A missing data set prints as a fail.
-		SimpleLabel label2 = new SimpleLabel(string.Format(CylinderBalance.Properties.Resources.CaptionResult, _dataSet != null && _dataSet.IsNormal ? CylinderBalance.Properties.Resources.MessagePass : CylinderBalance.Properties.Resources.MessageFail), this.HeadingFont);
+		SimpleLabel resultLabel = new SimpleLabel(string.Format(CylinderBalance.Properties.Resources.CaptionResult, _dataSet != null && _dataSet.IsNormal ? CylinderBalance.Properties.Resources.MessagePass : CylinderBalance.Properties.Resources.MessageFail), this.HeadingFont);
 		RootControl rootControl = new RootControl(g, e.ContentBounds);
 		DividingLayout dividingLayout = new DividingLayout(rootControl, Orientation.Vertical, "*,300,*,30", new SimpleControl[4]
 		{
-	label1,
+	titleLabel,
 	null,
-	label2,
+	resultLabel,
 	null
 		});
 		dividingLayout.Size = rootControl.Size;
 		dividingLayout.AutoSizeHeight = true;
-		DividingLayout div = dividingLayout;
 		// Shrinks the layout to its preferred height so the returned rectangle covers only the
 		// printed content.
-		div.Size = new Size(div.Size.Width, div.PreferredHeight);
+		dividingLayout.Size = new Size(dividingLayout.Size.Width, dividingLayout.PreferredHeight);
 		rootControl.Paint();
 		// The graph band begins directly under the first label and spans the full content width.
-		Rectangle rect = new Rectangle(rootControl.Location.X, rootControl.Location.Y + label1.PointToRoot(new Point(0, label1.Size.Height)).Y, rootControl.Size.Width, 300);
+		Rectangle rect = new Rectangle(rootControl.Location.X, rootControl.Location.Y + titleLabel.PointToRoot(new Point(0, titleLabel.Size.Height)).Y, rootControl.Size.Width, 300);
 		// Clipping stops the graph drawing from spilling past its 300-unit band.
 		e.Graphics.Clip = new Region(rect);
 		PaintBarGraph(new PrintPageContentEventArgs(e, rect));
-		return new Rectangle(div.Location, div.Size);
+		return new Rectangle(dividingLayout.Location, dividingLayout.Size);
 	}
 
 	#endregion
@@ -70,8 +69,8 @@ class CylinderBalancePrintDocument : MelnoZaPrintDocument
 			Rectangle contentBounds = e.ContentBounds;
 			// Insets by a twentieth of the width, and half that vertically; a 2000-wide area loses
 			// 100 on each side and 50 top and bottom.
-			int num = e.ContentBounds.Width / 20;
-			contentBounds.Inflate(-num, -num / 2);
+			int inset = e.ContentBounds.Width / 20;
+			contentBounds.Inflate(-inset, -inset / 2);
 			contentBounds.Inflate(-_barGraphView.Margin.Horizontal, -_barGraphView.Margin.Vertical);
 			_barGraphView.Print(e.Graphics, contentBounds);
 		}

@@ -16,14 +16,13 @@ namespace CylinderBalance
 		{
 			get
 			{
-				double num = 0.0;
-				RangeTracker[] array = this.trackers;
-				for (int i = 0; i < array.Length; i++)
+				double max = 0.0;
+				for (int i = 0; i < this.trackers.Length; i++)
 				{
-					RangeTracker tracker = array[i];
-					num = Math.Max(num, tracker.Range.High);
+					RangeTracker tracker = this.trackers[i];
+					max = Math.Max(max, tracker.Range.High);
 				}
-				return num;
+				return max;
 			}
 		}
 
