@@ -463,36 +463,36 @@ internal sealed class CylinderAnalyzer
     private float[] HwaNormalisation(float[] events, byte[] firstOrder)
     {
 
-        int a = 0;
-        byte[] x = ComputeRanks(events);
+        int patternLargestIndex = 0;
+        byte[] ranks = ComputeRanks(events);
 
-        int a2 = 0;
+        int largestIndex = 0;
         for (int i = 0; i < events.Length; i++)
             if (firstOrder[i] == events.Length-1)
             {
-                a = i;
+                patternLargestIndex = i;
             }
 
         for (int i = 0; i < events.Length; i++)
-            if (x[i] == events.Length-1)
+            if (ranks[i] == events.Length-1)
             {
-                a2 = i;
+                largestIndex = i;
             }
 
         for (int i = 0; i < events.Length+1; i++)
         {
             events = PerformCircularRotation(events, 1);
-            x = ComputeRanks(events);
+            ranks = ComputeRanks(events);
 
             for (int j = 0; j < events.Length; j++)
             {
-                if (x[j] == events.Length - 1)
+                if (ranks[j] == events.Length - 1)
                 {
-                    a2 = j;
+                    largestIndex = j;
                 }
             }
 
-            if (a == a2)
+            if (patternLargestIndex == largestIndex)
             {
                 break;
             }
@@ -506,18 +506,18 @@ internal sealed class CylinderAnalyzer
     /// </summary>
     private float[] NormaliseFireOrder(float[] firstOrder)
     {
-        var l = new float[firstOrder.Length - 1];
+        var events = new float[firstOrder.Length - 1];
         for (int k = 0; k < firstOrder.Length - 1; k++)
-            l[k] = firstOrder[k];
+            events[k] = firstOrder[k];
         // The stored pattern is rebuilt whenever the cylinder count changes, so it always has one
         // rank per cylinder.
-        if (Persistence.CylinderPattern.Length != l.Length)
+        if (Persistence.CylinderPattern.Length != events.Length)
         {
-            Persistence.CylinderPattern = ComputeRanks(l);
+            Persistence.CylinderPattern = ComputeRanks(events);
         }
-        l = HwaNormalisation(l, Persistence.CylinderPattern);
-        Array.Resize(ref l, l.Length + 1);
-        return l;
+        events = HwaNormalisation(events, Persistence.CylinderPattern);
+        Array.Resize(ref events, events.Length + 1);
+        return events;
     }
 
     private void CalculateForCrankSensor(CylinderBalanceAnalyzeResult results, CrankSignalToEngSpeedFilter converter, int cylinderCount, int[] fireOrder)
@@ -633,14 +633,14 @@ internal sealed class CylinderAnalyzer
 
     private double GetCorrelationSeed(SignalF es)
     {
-        double r = es.RangeX.Low;
-        double offset = Math.Min(es.RangeX.High, es.RangeX.Low + 2.0);
-        double zeroPadding = AnalysisHelpers.EstimatePeriod(es, r, offset);
+        double start = es.RangeX.Low;
+        double end = Math.Min(es.RangeX.High, es.RangeX.Low + 2.0);
+        double period = AnalysisHelpers.EstimatePeriod(es, start, end);
         // If the estimated period implies over 6000 rpm, it is taken as one firing interval and
         // multiplied up to a full cycle.
-        if ((120/zeroPadding) >6000)
-            zeroPadding *= _cylinderCount;
-        return zeroPadding;
+        if ((120/period) >6000)
+            period *= _cylinderCount;
+        return period;
     }
 
     private void CorrelateEngineSpeedSignal(SignalF es)

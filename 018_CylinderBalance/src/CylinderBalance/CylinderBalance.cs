@@ -2210,7 +2210,7 @@ namespace CylinderBalance
                         {
                             // With letter style, cylinders are labelled from 'A' upward (65 is 'A'
                             // in ASCII); otherwise they are numbered from 1.
-                            string s1 = _resultData.FiringOrderStyle == FiringOrderStyles.Letters
+                            string cylinderLabel = _resultData.FiringOrderStyle == FiringOrderStyles.Letters
                                             ? String.Format(Resources.MessagePartCylinder, (char)(65 + t))
                                             : String.Format(Resources.MessagePartCylinder, (t + 1));
 
@@ -2224,7 +2224,7 @@ namespace CylinderBalance
                                                                 results[t].Cylinder.Average, 0.75,
                                                                 results[t].Cylinder.MisfireFactor,
                                                                 (RangeD)results[t].Cylinder.Variation,
-                                                                s1,
+                                                                cylinderLabel,
                                                                 GetBarGraphColor(results[t].Cylinder.Average),
                                                                 GetMisFireColor(results[t].Cylinder.MisfireFactor),
                                                                 range, results[t].Offset, results[t].Sequence
@@ -2233,7 +2233,7 @@ namespace CylinderBalance
                             else
                             {
                                 this._bargraphView.Data.Add(new BarGraphData(results[t].Cylinder.Average,
-                                                                             (RangeD)results[t].Cylinder.Variation, s1,
+                                                                             (RangeD)results[t].Cylinder.Variation, cylinderLabel,
                                                                              GetBarGraphColor(results[t].Cylinder.Average), range,
                                                                              results[t].Offset, results[t].Sequence));
                             }
@@ -2255,7 +2255,7 @@ namespace CylinderBalance
                         }
                         for (int t = 0; t < results.Length; t++)
                         {
-                            string s1 = _resultData.FiringOrderStyle == FiringOrderStyles.Letters
+                            string cylinderLabel = _resultData.FiringOrderStyle == FiringOrderStyles.Letters
                                             ? String.Format(Resources.MessagePartCylinder, (char)(65 + t))
                                             : String.Format(Resources.MessagePartCylinder, (t + 1));
 
@@ -2265,14 +2265,14 @@ namespace CylinderBalance
                             {
                                 float misFire = results[t].Magnitude;
                                 this._bargraphView.Data.Add(new BarGraphData(results[t].Cylinder.Average, 0.75,
-                                                                             misFire, s1,
+                                                                             misFire, cylinderLabel,
                                                                              GetBarGraphColor(results[t].Cylinder.Average),
                                                                              GetMisFireColor(results[t].Cylinder.MisfireFactor), range,
                                                                              results[t].Offset, results[t].Sequence));
                             }
                             else
                             {
-                                var cur = new BarGraphData(results[t].Cylinder.Average, s1, GetBarGraphColor(results[t].Cylinder.Average),
+                                var cur = new BarGraphData(results[t].Cylinder.Average, cylinderLabel, GetBarGraphColor(results[t].Cylinder.Average),
                                                            range, results[t].Offset, results[t].Sequence);
                                 this._bargraphView.Data.Add(cur);
                                 // The axis grows to fit any bar above the current top. For
