@@ -156,9 +156,8 @@ internal static class CylinderMetrics
 
         for (int i = 0; i < res.CylinderCount; i++)
         {
-            var edge = res.Cylinder[i];
-            var len = edge.Variation.Low + (edge.Variation.Length / 2f);
-            values[i] = len;
+            var cylinder = res.Cylinder[i];
+            values[i] = cylinder.Variation.Low + (cylinder.Variation.Length / 2f);
         }
         return values;
     }
