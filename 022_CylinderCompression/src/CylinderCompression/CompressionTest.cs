@@ -1707,10 +1707,10 @@ namespace CylinderCompression
                 _arguments.CylinderCount = _selectedEngine.CylinderCount;
                 // Clamps the sensor cylinder to the new last index when the preset has fewer
                 // cylinders.
-                int cc = _arguments.CylinderCount - 1;
-                if (_arguments.SensorCylinder > cc)
+                int lastCylinder = _arguments.CylinderCount - 1;
+                if (_arguments.SensorCylinder > lastCylinder)
                 {
-                    _arguments.SensorCylinder = cc;
+                    _arguments.SensorCylinder = lastCylinder;
                 }
                 update = true;
             }

@@ -109,15 +109,15 @@ namespace CylinderCompression.Analyser
 
             double endOfCrank = result.FilteredSignal.RangeX.High;
 			// This matches the band of values from negative infinity to crankingThresholdVoltage
-			var z = new RangeD(double.NegativeInfinity, crankingThresholdVoltage);
+			var belowThreshold = new RangeD(double.NegativeInfinity, crankingThresholdVoltage);
             // Find the biggest block of signal that stays below the cranking threshold voltage
-			RangeD[] fnirs = RangeFinder.InRange(result.FilteredSignal, z);
-            Array.Sort(fnirs, RangeD.Comparisons.ByLengthDescending);
-            if (fnirs.Length > 0)
+			RangeD[] crankingRanges = RangeFinder.InRange(result.FilteredSignal, belowThreshold);
+            Array.Sort(crankingRanges, RangeD.Comparisons.ByLengthDescending);
+            if (crankingRanges.Length > 0)
 			{
 				// First element is longest in range
-				startOfCrank = fnirs[0].Low;
-                endOfCrank = fnirs[0].High;
+				startOfCrank = crankingRanges[0].Low;
+                endOfCrank = crankingRanges[0].High;
 
 				Tracer.WriteLine(TraceLevel.Info, "Analyze: Finding start of cranking.", true);
                 // A crank start within 0.5 s of the steepest voltage fall is moved onto that fall.
@@ -185,46 +185,46 @@ namespace CylinderCompression.Analyser
 				// Calculate the maximum point, this is when the battery recharge starts to kick in
 				Tracer.WriteLine(TraceLevel.Info, "Analyze: Calculating maximum of slow DC", true);
 				var maximums = TurningPoints.FindMaximum(result.SlowBatteryDrop, result.ValidEventsRange.Low, result.ValidEventsRange.High);
-				var t = maximums.X;
-				Tracer.WriteLine(TraceLevel.Info, "Analyze: DC maximum is at {0}", StaticUnits.Time.ToString(t), true);
+				var maximumTime = maximums.X;
+				Tracer.WriteLine(TraceLevel.Info, "Analyze: DC maximum is at {0}", StaticUnits.Time.ToString(maximumTime), true);
 
 				// Calculate the rate of change of the battery recharge
 				Tracer.WriteLine(TraceLevel.Info, "Analyze: Calculating rate of change of slow DC.", true);
-				var d = derivFilter.Run(result.SlowBatteryDrop);
-				result.SlowDVdt = d;
-				var lessThanZeroRange = result.CrankingRange.Intersection(d.RangeX);
-				var averageDvDt = d.Average(lessThanZeroRange);
+				var slowDvdt = derivFilter.Run(result.SlowBatteryDrop);
+				result.SlowDVdt = slowDvdt;
+				var lessThanZeroRange = result.CrankingRange.Intersection(slowDvdt.RangeX);
+				var averageDvDt = slowDvdt.Average(lessThanZeroRange);
 				msg = string.Format("Analyze: Average change of slow DC is {0}/s.", new Voltage(averageDvDt));
 				Tracer.WriteLine(TraceLevel.Info, msg, true);
-				var averageBeforePeak = d.Average(new RangeD(lessThanZeroRange.Low, t));
+				var averageBeforePeak = slowDvdt.Average(new RangeD(lessThanZeroRange.Low, maximumTime));
 				Tracer.WriteLine(TraceLevel.Info, String.Format("Analyze: Average change of slow DC before maximum is {0}/s.", new Voltage(averageBeforePeak)), true);
-				var averageAfterPeak = d.Average(new RangeD(t, lessThanZeroRange.High));
+				var averageAfterPeak = slowDvdt.Average(new RangeD(maximumTime, lessThanZeroRange.High));
 				Tracer.WriteLine(TraceLevel.Info, String.Format("Analyze: Average change of slow DC after maximum is {0}/s.", new Voltage(averageAfterPeak)), true);
 
 				// If there is an increase of more than 1V/s before the maximum, then the measurement has probably been affected
-				if ((averageBeforePeak >= 1) && averageDvDt<=0 && t < result.SlowBatteryDrop.RangeX.High && (result.SlowBatteryDrop.RangeX.High - t > 0.1))    
+				if ((averageBeforePeak >= 1) && averageDvDt<=0 && maximumTime < result.SlowBatteryDrop.RangeX.High && (result.SlowBatteryDrop.RangeX.High - maximumTime > 0.1))    
 				{
-					var epa = RangeFinder.InRange(result.SlowDVdt, new RangeD(double.NegativeInfinity, 1));
-					if (epa.Length > 0)
+					var slowRanges = RangeFinder.InRange(result.SlowDVdt, new RangeD(double.NegativeInfinity, 1));
+					if (slowRanges.Length > 0)
 					{
-						for (int n = 0; n < epa.Length; n++)
+						for (int n = 0; n < slowRanges.Length; n++)
 						{
-							if (epa[n].Includes(t))
+							if (slowRanges[n].Includes(maximumTime))
 							{
-								result.ValidEventsRange.Low = epa[n].Low > result.ValidEventsRange.Low ? epa[n].Low : t;
+								result.ValidEventsRange.Low = slowRanges[n].Low > result.ValidEventsRange.Low ? slowRanges[n].Low : maximumTime;
 								break;
 							}
 						}
 					}
 					else
 					{
-						result.ValidEventsRange.Low = t;	// let's just use the maximum
+						result.ValidEventsRange.Low = maximumTime;	// let's just use the maximum
 					}
 				}
 				else 
 				{
-					var v = new RangeD(double.NegativeInfinity, 1);
-					var slowRanges = RangeFinder.InRange(result.SlowDVdt, v);
+					var slowBand = new RangeD(double.NegativeInfinity, 1);
+					var slowRanges = RangeFinder.InRange(result.SlowDVdt, slowBand);
 					// Set the lower bound to the start of the longest range
 					if (slowRanges.Length > 0)
 					{
@@ -256,16 +256,16 @@ namespace CylinderCompression.Analyser
 			valleySignal.Truncate(result.ValidEventsRange);
 
 
-			PointD[] minimums2 = TurningPoints.FindMaxima(valleySignal, 0.0);
+			PointD[] valleys = TurningPoints.FindMaxima(valleySignal, 0.0);
 			// An empty result makes the index [0] throw here.
-			Tracer.WriteLine(TraceLevel.Info, String.Format("Analyze: Found {0} peaks from {1} to {2}.", minimums2.Length, new Time(minimums2[0].X), new Time(minimums2[minimums2.Length - 1].X)), true);
+			Tracer.WriteLine(TraceLevel.Info, String.Format("Analyze: Found {0} peaks from {1} to {2}.", valleys.Length, new Time(valleys[0].X), new Time(valleys[valleys.Length - 1].X)), true);
 			// The signal is inverted so that the voltage dips at each event become maxima. The
 			// valley times found above are then read from the inverted signal.
 			result.CompressionSignal.Invert();
 			var list = new List<TurningPoint>();
-			for (int n = 0; n < minimums2.Length; n++)
+			for (int n = 0; n < valleys.Length; n++)
 			{
-				double timeOfMin = minimums2[n].X;
+				double timeOfMin = valleys[n].X;
 				TurningPoint e = new TurningPoint(timeOfMin, result.CompressionSignal.GetValue(timeOfMin), TurningPointType.Minimum);
 				list.Add(e);
 			}
@@ -312,19 +312,19 @@ namespace CylinderCompression.Analyser
 
 			for (int n = 0; n < eventData.Length; n++)
 			{
-				int n2 = n + 1;
-				eventData[n].Time = new Time(result.Times[n2]);
+				int timeIndex = n + 1;
+				eventData[n].Time = new Time(result.Times[timeIndex]);
 				// The 0.01 s margin on each side keeps the edges of the peak inside the window cut
 				// from the less filtered signal.
-				var peakStart = list[2 * n2].X - 0.01;
-				var peakEnd = list[2 * n2 + 1].X + 0.01;
-				var tmp = list[2 * n2 + 1].Y - list[2 * n2].Y;
+				var peakStart = list[2 * timeIndex].X - 0.01;
+				var peakEnd = list[2 * timeIndex + 1].X + 0.01;
+				var pairDifference = list[2 * timeIndex + 1].Y - list[2 * timeIndex].Y;
 				// A negative difference between the pair is kept as it is. Otherwise the
 				// peak-to-peak height of the less filtered signal over the same window is used,
 				// which keeps the peak height the 50 Hz filter would otherwise cut.
-				if (tmp < 0)
+				if (pairDifference < 0)
 				{
-					eventData[n].VoltageDiff = new Voltage(tmp);
+					eventData[n].VoltageDiff = new Voltage(pairDifference);
 				}
 				else
 				{
@@ -335,8 +335,8 @@ namespace CylinderCompression.Analyser
 				Tracer.WriteLine(TraceLevel.Info, String.Format("Analyze: eventData[{0}].Time = {1} eventData[{0}].VoltageDiff = {2} ({3},{4})",n,
 					eventData[n].Time,
 					eventData[n].VoltageDiff,
-					new Time(result.TurningPoints[2 * n2 - 1].X), 
-					new Time(result.TurningPoints[2 * n2].X)),
+					new Time(result.TurningPoints[2 * timeIndex - 1].X), 
+					new Time(result.TurningPoints[2 * timeIndex].X)),
 					true);
 			}
 			result.IndicatedCylinderCount = GetIndicatedCylinderCount(eventData);
