@@ -137,60 +137,60 @@ class BatteryTestPrintDocument : MelnoZaPrintDocument
     {
         if (this.signalView != null)
         {
-            SignalView splotch = new SignalView();
-            ISignalViewChannel[] svc = new ISignalViewChannel[this.signalView.Channel.Count];
-            this.signalView.Channel.CopyTo(svc, 0);
-            splotch.ChannelCount = this.signalView.Channel.Count;
+            SignalView printView = new SignalView();
+            ISignalViewChannel[] channels = new ISignalViewChannel[this.signalView.Channel.Count];
+            this.signalView.Channel.CopyTo(channels, 0);
+            printView.ChannelCount = this.signalView.Channel.Count;
 
 
 
 
             // Channels 2 to 5 are used below, so the source view needs at least six channels.
-            for (int i = 0; i < splotch.ChannelCount; i++)
+            for (int i = 0; i < printView.ChannelCount; i++)
             {
-                splotch.Channel[i].Pen = svc[i].Pen;
-                splotch.Channel[i].Visible = svc[i].Visible;
-                splotch.Channel[i].Signal = svc[i].Signal;
-                splotch.Channel[i].RangeY = svc[i].RangeY;
-                splotch.Channel[i].RangeX = svc[i].RangeX;
-                splotch.Channel[i].Text = svc[i].Text;
+                printView.Channel[i].Pen = channels[i].Pen;
+                printView.Channel[i].Visible = channels[i].Visible;
+                printView.Channel[i].Signal = channels[i].Signal;
+                printView.Channel[i].RangeY = channels[i].RangeY;
+                printView.Channel[i].RangeX = channels[i].RangeX;
+                printView.Channel[i].Text = channels[i].Text;
             }
             // Channels 2 and 3 are hidden on the printed graph; they are set back to visible after
             // drawing.
-            splotch.Channel[2].Visible = false;
-            splotch.Channel[3].Visible = false;
+            printView.Channel[2].Visible = false;
+            printView.Channel[3].Visible = false;
             //Remembering old width setting
-            float currentWidth = splotch.Channel[5].Pen.Width;
+            float currentWidth = printView.Channel[5].Pen.Width;
 
             // Channel 4 is drawn with a 1-unit pen and, on monochrome printers, channel 5 with a
             // 4-unit pen, to match the thin and thick legend text.
-            splotch.Channel[4].Pen.Width = 1f;
+            printView.Channel[4].Pen.Width = 1f;
 
             //Making current wider if not a color printer;
             if (!this.DefaultPageSettings.PrinterSettings.SupportsColor)
             {
-                splotch.Channel[5].Pen.Width = 4f;
+                printView.Channel[5].Pen.Width = 4f;
             }
             //For Loop to add new AxesY, if any to signalviews axesY collection
 
             for (int j = 0; j < this.signalView.AxesY.Count - 1; j++)
             {
                 // The last Y axis of the source view is not copied.
-                splotch.AxesY.Add(this.signalView.AxesY[j].Visible, this.signalView.AxesY[j].Position, this.signalView.AxesY[j].Font, this.signalView.AxesY[j].Color, this.signalView.AxesY[j].TextAlign);
-                splotch.AxesY[j].RangeY.High = this.signalView.AxesY[j].RangeY.High;
-                splotch.AxesY[j].RangeY.Low = this.signalView.AxesY[j].RangeY.Low;
+                printView.AxesY.Add(this.signalView.AxesY[j].Visible, this.signalView.AxesY[j].Position, this.signalView.AxesY[j].Font, this.signalView.AxesY[j].Color, this.signalView.AxesY[j].TextAlign);
+                printView.AxesY[j].RangeY.High = this.signalView.AxesY[j].RangeY.High;
+                printView.AxesY[j].RangeY.Low = this.signalView.AxesY[j].RangeY.Low;
             }
 
 
 
             // A fixed 1000 by 250 render is scaled into the target rectangle; the bottom 35 pixels
             // are left out of the drawn area.
-            splotch.Width = 1000;
-            splotch.Height = 250;
+            printView.Width = 1000;
+            printView.Height = 250;
 
-            Bitmap image = new Bitmap(splotch.Width, splotch.Height);
-            Rectangle top = new Rectangle(0, 0, splotch.Width, splotch.Height - 35);
-            splotch.DrawToBitmap(image, top);
+            Bitmap image = new Bitmap(printView.Width, printView.Height);
+            Rectangle top = new Rectangle(0, 0, printView.Width, printView.Height - 35);
+            printView.DrawToBitmap(image, top);
             // White is made transparent so the page background shows through the graph.
             image.MakeTransparent(Color.White);
 
@@ -198,17 +198,17 @@ class BatteryTestPrintDocument : MelnoZaPrintDocument
             g.DrawImage(image, space.X, space.Y, space.Width, space.Height);
 
             //Label
-            string leg = this.DefaultPageSettings.PrinterSettings.SupportsColor ? "Blue Line: Voltage - Red Line: Current" : "Thin Line: Voltage - Thick Line: Current";
-            SizeF textSize = g.MeasureString(leg, System.Drawing.SystemFonts.DefaultFont);
+            string legend = this.DefaultPageSettings.PrinterSettings.SupportsColor ? "Blue Line: Voltage - Red Line: Current" : "Thin Line: Voltage - Thick Line: Current";
+            SizeF textSize = g.MeasureString(legend, System.Drawing.SystemFonts.DefaultFont);
             // The legend is centred under the image and must match the pen widths set above for
             // each printer type.
-            g.DrawString(leg, System.Drawing.SystemFonts.DefaultFont, System.Drawing.Brushes.Black, (space.X + space.Width / 2) - (textSize.Width / 2.0f), space.Y + space.Height);
+            g.DrawString(legend, System.Drawing.SystemFonts.DefaultFont, System.Drawing.Brushes.Black, (space.X + space.Width / 2) - (textSize.Width / 2.0f), space.Y + space.Height);
 
 
             //Resetting old settings back in place. 
-            splotch.Channel[5].Pen.Width = currentWidth;
-            splotch.Channel[2].Visible = true;
-            splotch.Channel[3].Visible = true;
+            printView.Channel[5].Pen.Width = currentWidth;
+            printView.Channel[2].Visible = true;
+            printView.Channel[3].Visible = true;
         }
         return g;
     }

@@ -96,8 +96,8 @@ namespace BatteryTest.Analyser
 			}
 			// Treats the average of the first second as the zero-current offset, so the capture
 			// must begin before cranking does.
-			SignalF tmp = new SignalF(this.BatteryCurrent, 0, 1);
-			float bias = ArrayTools.Average(tmp.Data);
+			SignalF firstSecond = new SignalF(this.BatteryCurrent, 0, 1);
+			float bias = ArrayTools.Average(firstSecond.Data);
 			for (int i = 0; i < this.BatteryCurrent.Data.Length; i++)
 			{
 				this.BatteryCurrent.Data[i] = this.BatteryCurrent.Data[i] - bias;
@@ -112,16 +112,16 @@ namespace BatteryTest.Analyser
 				throw new CheckConnectionsException();
 			}
 			FilterF lowPass = FilterF.LowPass(100, 1 / analyzer.Args.BatteryVoltage.ScaleX);
-			FilterF lowPass2 = FilterF.LowPass(3, 1 / analyzer.Args.BatteryVoltage.ScaleX);
+			FilterF slowLowPass = FilterF.LowPass(3, 1 / analyzer.Args.BatteryVoltage.ScaleX);
 			// Both filters are seeded with the first current sample before each run, so each trace
 			// starts from a preset filter state.
 			lowPass.ClearDelayLine(this.BatteryCurrent.Data[0]);
-			lowPass2.ClearDelayLine(this.BatteryCurrent.Data[0]);
+			slowLowPass.ClearDelayLine(this.BatteryCurrent.Data[0]);
 			this.BatteryVoltageLP = lowPass.Run(this.BatteryVoltage);
 			lowPass.ClearDelayLine(this.BatteryCurrent.Data[0]);
-			lowPass2.ClearDelayLine(this.BatteryCurrent.Data[0]);
+			slowLowPass.ClearDelayLine(this.BatteryCurrent.Data[0]);
 			this.BatteryCurrentLP = lowPass.Run(this.BatteryCurrent);
-			this.BatteryCurrentLLP = lowPass2.Run(this.BatteryCurrent);
+			this.BatteryCurrentLLP = slowLowPass.Run(this.BatteryCurrent);
 		}
 	}
 
@@ -149,16 +149,16 @@ namespace BatteryTest.Analyser
 			{
 				return;
 			}
-			Signal volts2 = new DeriveFilter(0.006).Run(analyzer.Signals.BatteryVoltage);
+			Signal voltageSlope = new DeriveFilter(0.006).Run(analyzer.Signals.BatteryVoltage);
 			this.Start = new Time(TurningPoints.FindMaximum(analyzer.Signals.BatteryCurrentLP, analyzer.Signals.BatteryCurrentLP.RangeX.Low, analyzer.Signals.BatteryCurrentLP.RangeX.High).X);
 			// A current peak in the last 0.5 s leaves too little trace to find a stop, so it is
 			// treated as no cranking.
-			if (this.Start.Value + 0.5 > volts2.RangeX.High)
+			if (this.Start.Value + 0.5 > voltageSlope.RangeX.High)
 			{
 				this.Start = null;
 				throw new NoCrankingTimesException();
 			}
-			this.Stop = new Time(TurningPoints.FindMaximum(volts2, this.Start.Value + 0.1, volts2.RangeX.High).X);
+			this.Stop = new Time(TurningPoints.FindMaximum(voltageSlope, this.Start.Value + 0.1, voltageSlope.RangeX.High).X);
 		}
 	}
 
@@ -360,12 +360,12 @@ namespace BatteryTest.Analyser.ExtendedDrop
 			// positive and the second as ground path, each cut to the cranking window.
 			if (this.ExtraVoltageLP.Length == 2 && this.ExtraVoltageLP[0] != null && this.ExtraVoltageLP[1] != null)
 			{
-				SignalF m3 = this.ExtraVoltageLP[0];
-				SignalF m5 = this.ExtraVoltageLP[1];
+				SignalF starterMotorPositive = this.ExtraVoltageLP[0];
+				SignalF groundPath = this.ExtraVoltageLP[1];
 				this.BatteryVoltageDuringCrankingLP = new SignalF(analyzer.Signals.BatteryVoltageLP, analyzer.CrankingTimes.Start.Value, analyzer.CrankingTimes.Stop.Value);
 				this.BatteryCurrentDuringCrankingLP = new SignalF(analyzer.Signals.BatteryCurrentLP, analyzer.CrankingTimes.Start.Value, analyzer.CrankingTimes.Stop.Value);
-				this.StarterMotorPositiveDuringCranking = new SignalF(m3, analyzer.CrankingTimes.Start.Value, analyzer.CrankingTimes.Stop.Value);
-				this.GroundPathVoltage = new SignalF(m5, analyzer.CrankingTimes.Start.Value, analyzer.CrankingTimes.Stop.Value);
+				this.StarterMotorPositiveDuringCranking = new SignalF(starterMotorPositive, analyzer.CrankingTimes.Start.Value, analyzer.CrankingTimes.Stop.Value);
+				this.GroundPathVoltage = new SignalF(groundPath, analyzer.CrankingTimes.Start.Value, analyzer.CrankingTimes.Stop.Value);
 			}
 		}
 	}

@@ -50,49 +50,49 @@ namespace BatteryTest.Analyser
             List<double> tdcList = new List<double>();
 
             // Starts 10 ms after cranking begins, which skips the first inrush edge of the window.
-            SignalF volts4 = new SignalF(analyzer.Signals.BatteryCurrentLP, analyzer.CrankingTimes.Start.Value + 0.01, analyzer.CrankingTimes.Stop.Value);
-            SignalF volts3 = new SignalF(analyzer.Signals.BatteryVoltageLP, analyzer.CrankingTimes.Start.Value + 0.01, analyzer.CrankingTimes.Stop.Value);
+            SignalF current = new SignalF(analyzer.Signals.BatteryCurrentLP, analyzer.CrankingTimes.Start.Value + 0.01, analyzer.CrankingTimes.Stop.Value);
+            SignalF voltage = new SignalF(analyzer.Signals.BatteryVoltageLP, analyzer.CrankingTimes.Start.Value + 0.01, analyzer.CrankingTimes.Stop.Value);
 
             DiffProduct diffProduct = new DiffProduct(0.03);
-            SignalF lP1 = FilterF.LowPass(20, 1 / volts3.ScaleX).Run(diffProduct.Run(volts3));
+            SignalF voltageProduct = FilterF.LowPass(20, 1 / voltage.ScaleX).Run(diffProduct.Run(voltage));
             // Maxima of both traces go into one sorted list, so each pair of neighbouring times
             // gives one voltage/current operating point.
-            tdcList.AddRange(TurningPoints.FindMaximaX(lP1, 0.001));
+            tdcList.AddRange(TurningPoints.FindMaximaX(voltageProduct, 0.001));
 
-            DiffProduct diffProduct2 = new DiffProduct(0.03);
-            SignalF lP2 = FilterF.LowPass(20, 1 / volts4.ScaleX).Run(diffProduct2.Run(volts4));
-            tdcList.AddRange(TurningPoints.FindMaximaX(lP2, 0.001));
+            DiffProduct currentDiffProduct = new DiffProduct(0.03);
+            SignalF currentProduct = FilterF.LowPass(20, 1 / current.ScaleX).Run(currentDiffProduct.Run(current));
+            tdcList.AddRange(TurningPoints.FindMaximaX(currentProduct, 0.001));
 
             tdcList.Sort();
             TDC = tdcList.ToArray();
 
-            List<float> newFound = new List<float>();
-            List<float> newB = new List<float>();
+            List<float> voltages = new List<float>();
+            List<float> currents = new List<float>();
             for (int i = 0; i < tdcList.Count; i++)
             {
-                newFound.Add(volts3.Data[lP1.ConvertX(tdcList[i])]);
-                newB.Add(volts4.Data[lP2.ConvertX(tdcList[i])]);
+                voltages.Add(voltage.Data[voltageProduct.ConvertX(tdcList[i])]);
+                currents.Add(current.Data[currentProduct.ConvertX(tdcList[i])]);
             }
 
-            List<float> list = new List<float>();
-            for (int i = 0; i < newFound.Count - 1; i++)
+            List<float> crankCurrents = new List<float>();
+            for (int i = 0; i < voltages.Count - 1; i++)
             {
                 // A zero current difference between two points makes the division below return
                 // infinity or NaN.
-                float gradient = newB[i] - newB[i + 1];
-                float gradient2 = (newFound[i] - newFound[i + 1]) / gradient;
+                float currentStep = currents[i] - currents[i + 1];
+                float slope = (voltages[i] - voltages[i + 1]) / currentStep;
                 // Extends the line through two operating points to the 7.5 V level and keeps only
                 // the negative results, whose magnitude is the current at that voltage.
-                float item = (float)((((float)newFound[i]) + (gradient2 * -newB[i]) - 7.5) / gradient2);
+                float item = (float)(((voltages[i]) + (slope * -currents[i]) - 7.5) / slope);
                 if (item < 0f)
                 {
-                    list.Add(item);
+                    crankCurrents.Add(item);
                 }
             }
             // When no pair gives a negative result, the average of an empty list decides Value,
             // and the check below may return with Error still true.
-            float value = -ArrayTools.Average(list.ToArray());
-            this.Value = (int)Math.Round((double)value);
+            float value = -ArrayTools.Average(crankCurrents.ToArray());
+            this.Value = (int)Math.Round(value);
 
             if (this.Value < 0.0)
             {

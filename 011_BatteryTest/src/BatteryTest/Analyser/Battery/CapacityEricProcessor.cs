@@ -110,9 +110,9 @@ namespace BatteryTest.Analyser.Battery
             double denominator = analyzer.BatteryResistance.Value;
             // Current = voltage / resistance, e.g. 3 V / 0.005 Ω = 600 A before temperature
             // compensation.
-            double temp = numerator / denominator;
+            double uncompensatedCca = numerator / denominator;
             // Casting to int drops the fraction, so 612.9 becomes 612.
-            Value = (int)BatteryCompensate.CompensateCca(temp, analyzer.Args.CurrentTemperatureInDegreesCelsius);
+            Value = (int)BatteryCompensate.CompensateCca(uncompensatedCca, analyzer.Args.CurrentTemperatureInDegreesCelsius);
 
             // A negative result returns with Error still true, so no capacity is reported.
             if (Value < 0)

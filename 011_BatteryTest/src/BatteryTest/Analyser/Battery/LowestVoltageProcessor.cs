@@ -60,25 +60,25 @@ namespace BatteryTest.Analyser.Battery
             if (analyzer.CrankingTimes.Start == null)
             {
                 // With no crank start, the trace is cut into 30 equal blocks and the lowest block
-                // average is taken; leftover samples past 30 × t are ignored. A trace shorter than
-                // 30 samples gives t = 0 and a 0/0 average.
+                // average is taken; leftover samples past 30 × blockLength are ignored. A trace shorter than
+                // 30 samples gives blockLength = 0 and a 0/0 average.
                 const int PARTS = 30;
                 int i = 0;
-                int t = (int)Math.Floor(analyzer.Signals.BatteryVoltageLP.Length / (double)PARTS);
-                List<double> util = new List<double>(PARTS);
+                int blockLength = (int)Math.Floor(analyzer.Signals.BatteryVoltageLP.Length / (double)PARTS);
+                List<double> blockAverages = new List<double>(PARTS);
 
                 for(int j = 0; j < PARTS; j++)
 				{
 					double sum = 0;
 
-					for(int k = 0; k < t; k++) {
+					for(int k = 0; k < blockLength; k++) {
 						sum += analyzer.Signals.BatteryVoltageLP.Data[i++];
 					}
 
-                    util.Add(sum / t);
+                    blockAverages.Add(sum / blockLength);
 				}
 
-                Value = ArrayTools.Min(util.ToArray());
+                Value = ArrayTools.Min(blockAverages.ToArray());
             }
             else
                 Value = TurningPoints.FindMinimum(analyzer.Signals.BatteryVoltageLP, analyzer.CrankingTimes.Start.Value - 0.1, analyzer.CrankingTimes.Start.Value + 0.1).Y;
