@@ -6,7 +6,7 @@ using BrivaVik.Signals;
 using StarterTest.Analyser;
 
 /// <summary>
-/// Reads and writes this plugin's own stream. Load must read the fields in exactly the order Save2
+/// Reads and writes this plugin's own stream. Load must read the fields in exactly the order Save
 /// writes them.
 /// </summary>
 internal static class StarterTestSerializer
@@ -68,7 +68,7 @@ internal static class StarterTestSerializer
         return loadFromFileStreamResult;
     }
 
-    public static void Save2(BinaryWriter bw, StarterTestArgs starterTestResults)
+    public static void Save(BinaryWriter bw, StarterTestArgs starterTestResults)
     {
         // Write to file stream
         bw.Write(StarterTestStreamId);

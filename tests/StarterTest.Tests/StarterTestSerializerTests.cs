@@ -19,7 +19,7 @@ namespace StarterTest.Tests
             args.SetSignals(good.voltage, good.current);
             args.EventLog.Add("Analysis Result: OK");
             var stream = new MemoryStream();
-            StarterTestSerializer.Save2(new BinaryWriter(stream), args);
+            StarterTestSerializer.Save(new BinaryWriter(stream), args);
 
             stream.Position = 0;
             var reader = new BinaryReader(stream);

@@ -191,7 +191,7 @@ namespace StarterTest
         public override SavePdDataFileResult SaveToBinaryWriter(BinaryWriter binaryWriter,
             System.Collections.Generic.Dictionary<string, byte[]> filesToEmbed)
         {
-            StarterTestSerializer.Save2(binaryWriter, _starterTestResults);
+            StarterTestSerializer.Save(binaryWriter, _starterTestResults);
             return SavePdDataFileResult.OperationCompleteSuccessfully;
         }
 
