@@ -392,9 +392,9 @@ internal class StrobeDualPlaneBalancer : StrobeBalanceAnalyser, IExtendedBalance
         _strobeWeightCalculator.CalculatePhaseOffsetAndScaledFactor(OriginalImbalance, _roughBalanceStageTwoResultRear,
                                                       _roughBalanceStageTwoTrialAngleRear);
 
-        Vector vec = _strobeWeightCalculator.TransformScaled(OriginalImbalance.Invert());
+        Vector imbalanceVectorRear = _strobeWeightCalculator.TransformScaled(OriginalImbalance.Invert());
 
-        Tracer.WriteLine(TraceLevel.Info, "Imbalance vector Calculated = " + vec, true);
+        Tracer.WriteLine(TraceLevel.Info, "Imbalance vector Calculated = " + imbalanceVectorRear, true);
 
         // The front check uses the flag saved in stage two; the front correction is still applied
         // below either way.
@@ -412,34 +412,34 @@ internal class StrobeDualPlaneBalancer : StrobeBalanceAnalyser, IExtendedBalance
         string removeTrialTextRear = RearWeightPlacement.GetRemoveTrialWeightText();
         RearWeightPlacement.RemoveTrial();
 
-        RearWeightPlacement.SetCalibrationVector(vec);
+        RearWeightPlacement.SetCalibrationVector(imbalanceVectorRear);
 
-        CurrentPhasePoints2[BalancingVectorType.OriginalImbalance] = new BalancingVector(BalancingVectorType.OriginalImbalance, vec.Invert(), true,
+        CurrentPhasePoints2[BalancingVectorType.OriginalImbalance] = new BalancingVector(BalancingVectorType.OriginalImbalance, imbalanceVectorRear.Invert(), true,
                                                                             WeightPlacement.FormatImbalance(
-                                                                                vec.Magnitude));
-        CurrentPhasePoints2[BalancingVectorType.IdealCalibrationWeight] = new BalancingVector(BalancingVectorType.IdealCalibrationWeight, vec, true,
+                                                                                imbalanceVectorRear.Magnitude));
+        CurrentPhasePoints2[BalancingVectorType.IdealCalibrationWeight] = new BalancingVector(BalancingVectorType.IdealCalibrationWeight, imbalanceVectorRear, true,
                                                                                    WeightPlacement.FormatImbalance(
-                                                                                       vec.Magnitude));
+                                                                                       imbalanceVectorRear.Magnitude));
 
 
         // The rear limit checks go through the front WeightPlacement, while the rear text is
         // formatted with RearWeightPlacement.
-        if (WeightPlacement.IsFinalImbalanceTooHigh(vec.Magnitude))
+        if (WeightPlacement.IsFinalImbalanceTooHigh(imbalanceVectorRear.Magnitude))
         {
-            _balanceMessageDisplay.ShowInitialImbalance(WeightPlacement.FormatImbalance(vec.Magnitude));
+            _balanceMessageDisplay.ShowInitialImbalance(WeightPlacement.FormatImbalance(imbalanceVectorRear.Magnitude));
 
             PrintDataAvailable = true;
             return false;
         }
 
-        if (WeightPlacement.IsFinalImbalanceTooLow(vec.Magnitude))
-            _balanceMessageDisplay.ShowNoBalanceRequired(RearWeightPlacement.FormatImbalance(vec.Magnitude),
+        if (WeightPlacement.IsFinalImbalanceTooLow(imbalanceVectorRear.Magnitude))
+            _balanceMessageDisplay.ShowNoBalanceRequired(RearWeightPlacement.FormatImbalance(imbalanceVectorRear.Magnitude),
                                                                        RearWeightPlacement.FormatImbalanceNoScale(
                                                                            Config.InbalanceLowThresh),
                                                                        removeTrialTextRear,
                                                                        RearWeightPlacement.WeightPlacementDescription);
 
-        _balanceMessageDisplay.ShowRemoveWeightsPrompt(removeTrialTextRear, RearWeightPlacement.FormatImbalance(vec.Magnitude), RearWeightPlacement.WeightPlacementDescription);
+        _balanceMessageDisplay.ShowRemoveWeightsPrompt(removeTrialTextRear, RearWeightPlacement.FormatImbalance(imbalanceVectorRear.Magnitude), RearWeightPlacement.WeightPlacementDescription);
 
         return true;
     }

@@ -115,15 +115,15 @@ namespace PropshaftBalancing
         /// Trims each line and drops carriage returns; the result always ends with a trailing
         /// newline, e.g. "A\r\nB" becomes "A" newline "B" newline.
         /// </summary>
-        static string CleanupDescription(string v)
+        static string CleanupDescription(string description)
         {
-            var t = string.Empty;
-            foreach (var line in v.Split('\n'))
+            var cleaned = string.Empty;
+            foreach (var line in description.Split('\n'))
             {
-                t += line.Replace('\r', ' ').Trim() + Environment.NewLine;
+                cleaned += line.Replace('\r', ' ').Trim() + Environment.NewLine;
             }
 
-            return t;
+            return cleaned;
         }
 
         /// <summary>

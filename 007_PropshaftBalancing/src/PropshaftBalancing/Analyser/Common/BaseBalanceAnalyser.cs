@@ -361,9 +361,9 @@ namespace PropshaftBalancing.Analyser.Common
         {
             if (disposing)
             {
-                var tmp = Controller;
+                var controller = Controller;
                 Controller = null;
-                tmp.Dispose();
+                controller.Dispose();
             }
         }
         #endregion Dispose

@@ -207,10 +207,9 @@ namespace PropshaftBalancing.Analyser.NoPhase
 
             float max;
 
-            var x =
+            return
                 Velbebex.SimpleIoC.Current.Resolve<NorleFen.Performance.ILevels>().MaxIndex(offset, length - offset,
                     magnitude.Data, out max);
-            return x;
         }
 
         public override void SetupDevice(Velbebex.Devices.IConverter converter)
@@ -242,12 +241,12 @@ namespace PropshaftBalancing.Analyser.NoPhase
                     // strobe peak must lie below that.
                     var magnitude = ZignalF.Magnitude(vibrationFFT, (int)(100.0 /vibrationFFT.ScaleX));
                     var magnitudeStrobe = ZignalF.Magnitude(strobeFFT, (int)(100.0 / strobeFFT.ScaleX));
-                    var col = GetBinOfInterest(magnitudeStrobe);
+                    var peakBin = GetBinOfInterest(magnitudeStrobe);
 
-                    var mag = magnitude.Data[col];
+                    var peakMagnitude = magnitude.Data[peakBin];
                     // The dB display is referenced to the peak bin, so that bin shows as 0 dB.
-                    FFTSignal = BrivaVik.FFT.ToDecibel(magnitude, (float)magnitude.Data[col]);
-                    return mag;
+                    FFTSignal = BrivaVik.FFT.ToDecibel(magnitude, magnitude.Data[peakBin]);
+                    return peakMagnitude;
                 }
             }
             catch (Exception ex)
@@ -265,15 +264,15 @@ namespace PropshaftBalancing.Analyser.NoPhase
             var iepeCapableDeviceSeries = Controller.Converter as Velbebex.Devices.IDeviceSeriesSupportsIEPE;
             isIEPE = iepeCapableDeviceSeries != null && iepeCapableDeviceSeries.IEPEChannelIndexes.Length > 0;
 
-            var bv = new BalancingValidator(strobe, vibration, isIEPE);
+            var validator = new BalancingValidator(strobe, vibration, isIEPE);
 
             // this value is very approximate as it doesn't account for variable speed during block capture and might be inaccurate at 
             // very low speed. However it serves the purpose of moving the needle on the UI when the value is wrong 
             // and for user feedback for data where results fall between the 5 rpm steps.
-            CurrentRPM = (int)(bv.ApproximateTriggerFrequency() * 60);
-            expectedRPM = (int)(bv.TriggerFrequency() * 60);
+            CurrentRPM = (int)(validator.ApproximateTriggerFrequency() * 60);
+            expectedRPM = (int)(validator.TriggerFrequency() * 60);
 
-            VibrationSignalValid = bv.ValidateAccelerometer();
+            VibrationSignalValid = validator.ValidateAccelerometer();
             // Invalidate runs after validation, which has already read the strobe data.
             strobe.Invalidate();
 
@@ -281,24 +280,24 @@ namespace PropshaftBalancing.Analyser.NoPhase
             // Captures shorter than this length are neither analysed nor collected.
             if (VibrationSignalValid && strobe.RangeX.Length >= 4.15236096)
             {
-                var magnitude1 = Analyse(vibration.Clone(), strobe.Clone());
+                var magnitude = Analyse(vibration.Clone(), strobe.Clone());
 
                 if (shouldShowFinal)
                 {
                     // The scaling factor is 1 until calibration completes, so realtime values are
                     // raw magnitudes before then.
-                    realtimeVector = new BalancingVector(BalancingVectorType.Realtime, ConvertToWeight(magnitude1 * scalingFactor), false, null);
+                    realtimeVector = new BalancingVector(BalancingVectorType.Realtime, ConvertToWeight(magnitude * scalingFactor), false, null);
                 }
 
                 if (Running && WithinRPMRange && CheckRpmIsSteady(strobe))
                 {
                     // A capture is only counted when the run is active, the speed is in range and
                     // steady, and the analysis succeeded.
-                    if (magnitude1 >= 0 && results.Count < Config.NumberOfCaptures)
+                    if (magnitude >= 0 && results.Count < Config.NumberOfCaptures)
                     {
-                        results.Add(magnitude1);
+                        results.Add(magnitude);
 
-                        Console.Out.WriteLine("RPM: {0}, magnitude: {1}", expectedRPM, magnitude1);
+                        Console.Out.WriteLine("RPM: {0}, magnitude: {1}", expectedRPM, magnitude);
                         PercentageComplete = results.Count*100/Config.NumberOfCaptures;
                         if (PercentageComplete >= 100)
                         {

@@ -467,31 +467,31 @@ namespace PropshaftBalancing.Analyser.Strobe
 
             // The correction weight is the inverse of the original imbalance in the calibrated
             // frame.
-            Vector tt = WeightCalculator.TransformScaled(OriginalImbalance.Invert());
-            Tracer.WriteLine(TraceLevel.Info, "Imbalance vector Calculated = " + tt);
+            Vector correctionVector = WeightCalculator.TransformScaled(OriginalImbalance.Invert());
+            Tracer.WriteLine(TraceLevel.Info, "Imbalance vector Calculated = " + correctionVector);
 
             string weightPlacementText = WeightPlacement.GetRemoveTrialWeightText();
 
             WeightPlacement.RemoveTrial();
-            this.WeightPlacement.SetCalibrationVector(tt);
+            this.WeightPlacement.SetCalibrationVector(correctionVector);
 
-            CurrentPhasePoints[BalancingVectorType.OriginalImbalance] = new BalancingVector(BalancingVectorType.OriginalImbalance, tt.Invert(), true, this.WeightPlacement.FormatImbalance(tt.Magnitude));
-            CurrentPhasePoints[BalancingVectorType.IdealCalibrationWeight] = new BalancingVector(BalancingVectorType.IdealCalibrationWeight, tt, true, this.WeightPlacement.FormatImbalance(tt.Magnitude));
+            CurrentPhasePoints[BalancingVectorType.OriginalImbalance] = new BalancingVector(BalancingVectorType.OriginalImbalance, correctionVector.Invert(), true, this.WeightPlacement.FormatImbalance(correctionVector.Magnitude));
+            CurrentPhasePoints[BalancingVectorType.IdealCalibrationWeight] = new BalancingVector(BalancingVectorType.IdealCalibrationWeight, correctionVector, true, this.WeightPlacement.FormatImbalance(correctionVector.Magnitude));
 
             // Too high ends the step with false but still allows printing.
-            if (WeightPlacement.IsFinalImbalanceTooHigh(tt.Magnitude))
+            if (WeightPlacement.IsFinalImbalanceTooHigh(correctionVector.Magnitude))
             {
-                Display.ShowInitialImbalance(this.WeightPlacement.FormatImbalance(tt.Magnitude));
+                Display.ShowInitialImbalance(this.WeightPlacement.FormatImbalance(correctionVector.Magnitude));
                 PrintDataAvailable = true;
                 return false;
             }
 
-            if (WeightPlacement.IsFinalImbalanceTooLow(tt.Magnitude))
+            if (WeightPlacement.IsFinalImbalanceTooLow(correctionVector.Magnitude))
             {
-                Display.ShowNoBalanceRequired(this.WeightPlacement.FormatImbalance(tt.Magnitude), this.WeightPlacement.FormatImbalanceNoScale(this.Config.InbalanceLowThresh), weightPlacementText, WeightPlacement.WeightPlacementDescription);
+                Display.ShowNoBalanceRequired(this.WeightPlacement.FormatImbalance(correctionVector.Magnitude), this.WeightPlacement.FormatImbalanceNoScale(this.Config.InbalanceLowThresh), weightPlacementText, WeightPlacement.WeightPlacementDescription);
             }
 
-            Display.ShowRemoveWeightsPrompt(weightPlacementText, WeightPlacement.FormatImbalance(tt.Magnitude), WeightPlacement.WeightPlacementDescription);
+            Display.ShowRemoveWeightsPrompt(weightPlacementText, WeightPlacement.FormatImbalance(correctionVector.Magnitude), WeightPlacement.WeightPlacementDescription);
 
             return true;
         }
