@@ -939,7 +939,7 @@ internal sealed class CylinderAnalyzer
             siganlAnalysisResult.Exception = new NoiseLevelException(Resources.ExceptionMessageSignalNoisy);
         }
         #endregion
-        FilterFD filter= FilterFD.LowPass(rippleFrequency, 1/(double) x.ScaleX);
+        FilterFD filter= FilterFD.LowPass(rippleFrequency, 1/x.ScaleX);
         filter.ClearDelayLine(x.Data[0]);
         
         SignalF filtered=filter.Run(x);

@@ -61,8 +61,7 @@ namespace PropshaftBalancing.Analyser.Strobe
                 return null;
             }
 
-            Vector result = raw.AddPhaseShift(-PhaseOffset);
-            return result;
+            return raw.AddPhaseShift(-PhaseOffset);
         }
 
         public Vector TransformScaled(Vector raw)
