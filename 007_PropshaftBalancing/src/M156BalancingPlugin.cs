@@ -14,8 +14,8 @@ using PropshaftBalancing.Config.Interfaces;
 internal class M156BalancingPlugin : BaseBalancePlugin
 {
     private bool lastState;
-    public M156BalancingPlugin(MelnoZa.Common.IMelnoZaPluginDescriptor _plugin)
-      : base(_plugin)
+    public M156BalancingPlugin(MelnoZa.Common.IMelnoZaPluginDescriptor descriptor)
+      : base(descriptor)
     {
         VelbebexConnectProbe[] myClamps = new VelbebexConnectProbe[1] { VelbebexConnectProbe.IntelligentProbeMeggerBloc };
         VelbebexConnectProbe[] myVats = new VelbebexConnectProbe[1];
