@@ -314,19 +314,19 @@ internal partial class RealtimeCaptureController
             if (!_Converter.IsDataAvailable)
                 return;
 
-            Signal[] getData = _Converter.GetData();
-            if (getData[1] == null || getData[0] == null)
+            Signal[] signals = _Converter.GetData();
+            if (signals[1] == null || signals[0] == null)
                 return;
 
             if (_CurrentSignal == null)
             {
                 // The buffer is sized for the whole capture after aggregation. Length 0 marks it
                 // empty before streamed blocks are appended.
-                _CurrentSignal = (Signal1)getData[1].CloneEmpty((Int32)(_Converter.TimeBase.Count / _Converter.TimeBase.Aggregation));
+                _CurrentSignal = (Signal1)signals[1].CloneEmpty((Int32)(_Converter.TimeBase.Count / _Converter.TimeBase.Aggregation));
                 _CurrentSignal.Length = 0;
             }
 
-            _CurrentSignal.WriteC(getData[1].Data);
+            _CurrentSignal.WriteC(signals[1].Data);
             _CurrentSignal.UnwrapC();
 
             if (_CurrentSignal.Length > 0)
@@ -342,7 +342,7 @@ internal partial class RealtimeCaptureController
 
             if (_VoltageSignal == null)
             {
-                _VoltageSignal = (Signal1)getData[0].CloneEmpty((Int32)(_Converter.TimeBase.Count / _Converter.TimeBase.Aggregation));
+                _VoltageSignal = (Signal1)signals[0].CloneEmpty((Int32)(_Converter.TimeBase.Count / _Converter.TimeBase.Aggregation));
                 _VoltageSignal.Length = 0;
             }
 
@@ -350,7 +350,7 @@ internal partial class RealtimeCaptureController
             // block.
             _Ui.UpdateSignalView(_VoltageSignal, _CurrentSignal, null);
 
-            _VoltageSignal.WriteC(getData[0].Data);
+            _VoltageSignal.WriteC(signals[0].Data);
             _VoltageSignal.UnwrapC();
 
             if (_VoltageSignal.Length <= 0)
