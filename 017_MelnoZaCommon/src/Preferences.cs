@@ -133,7 +133,7 @@ namespace MelnoZa.Common {
 
 			string pressureUnit = GetValue("unit.pressure", "pa");
 			// Unknown pressure strings fall through to bar. (No option when the pressure units are
-			// hidden values, BUILD.md decision 1.)
+			// held in a resource this source does not include.)
 			if (dal.Contains("unit.pressure"))
 			dal.Option("unit.pressure").Value = pressureUnit == "pa" ? (object)StaticUnits.Pressure :
 				pressureUnit == "psi" ? (object)StaticUnits.PressurePsi : StaticUnits.PressureBar;

@@ -4,7 +4,7 @@ namespace QuavoRix
 {
     /// <summary>
     /// The maker's seeded number sequence. Its one caller (016 VehicleTypeDefinitions) uses it to
-    /// compute the name of a protected resource, a hidden value (BUILD.md decision 1): the
+    /// compute the name of a protected resource, a value held in a resource this source does not include: the
     /// sequence is not in this source, so creating one throws, and that caller treats the
     /// resource as absent.
     /// </summary>

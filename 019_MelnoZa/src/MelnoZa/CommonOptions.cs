@@ -47,7 +47,7 @@ namespace MelnoZa
             commonOptions["unit.temperature"] = new UnitOption(Properties.Resources.Caption_TemperatureUnit, StaticUnits.Temperature);
 
             // pressure unit
-            // The pressure unit's identity is a hidden value (BUILD.md decision 1); without it only
+            // The pressure unit's identity is held in a resource this source does not include; without it only
             // this option is left out.
             try
             {

@@ -133,7 +133,7 @@ namespace MelnoZa
 		}
 
 		/// <summary>
-		/// The pressure units' identities are hidden values (BUILD.md decision 1); without them the
+		/// The pressure units' identities are held in a resource this source does not include; without them the
 		/// pressure combo stays empty and disabled, and the rest of the form works.
 		/// </summary>
 		private void AddPressureUnits()
