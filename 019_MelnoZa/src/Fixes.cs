@@ -12,7 +12,7 @@ using Velbebex.Common;
 /// Applying fix:<A>:<B>
 /// Where <A> and <B> are fixes as above.
 /// </summary>
-internal class ApplyFix2
+internal class ApplyFix
 {
     /// <summary>
     /// The location in memory to apply the fix
@@ -29,7 +29,7 @@ internal class ApplyFix2
     /// </summary>
     /// <param name="AdvisoryFix">Text form of the fix, e.g. 393216,5 </param>
     /// <exception cref="System.FormatException">Thrown if the applying fix is not in the corrected format</exception>
-    internal ApplyFix2(string AdvisoryFix)
+    internal ApplyFix(string AdvisoryFix)
     {
         // The text must hold exactly one comma, so "393216,5" is accepted, while "393216" or
         // "393216,5,1" throws before anything is parsed.
@@ -84,7 +84,7 @@ internal class ApplyFixCollection
     /// <summary>
     /// The storage for the registers to modify
     /// </summary>
-    private List<ApplyFix2> registers;
+    private List<ApplyFix> registers;
 
     /// <summary>
     /// Initialises a new instance of the <see cref="ApplyFixCollection"/> class.
@@ -92,7 +92,7 @@ internal class ApplyFixCollection
     /// <param name="advisoryDescription">The on-screen text.</param>
     public ApplyFixCollection(string advisoryDescription)
     {
-        registers = new List<ApplyFix2>();
+        registers = new List<ApplyFix>();
 
         // For example, "Applying fix:393216,5:393217,187" splits into "Applying fix", "393216,5"
         // and "393217,187".
@@ -104,7 +104,7 @@ internal class ApplyFixCollection
             // loading, so the list can end up empty.
             try
             {
-                registers.Add(new ApplyFix2(fix));
+                registers.Add(new ApplyFix(fix));
             }
             catch(Exception exp)
             {
@@ -118,7 +118,7 @@ internal class ApplyFixCollection
     /// Gets or sets the register fixes to  make
     /// </summary>
     /// <value>The registers to fix.</value>
-    public List<ApplyFix2> Fixes
+    public List<ApplyFix> Fixes
     {
         get { return registers; }
         private set { registers = value; }

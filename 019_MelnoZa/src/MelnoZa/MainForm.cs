@@ -740,7 +740,7 @@ namespace MelnoZa
 					{
 						var configuration = new ApplyFixCollection(fixes);
 
-						foreach (ApplyFix2 fix in configuration.Fixes)
+						foreach (ApplyFix fix in configuration.Fixes)
 						{
 							PS4000.ApplyFix((int) fix.Location, (short) fix.Value);
 						}
