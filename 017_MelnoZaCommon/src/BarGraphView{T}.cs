@@ -441,15 +441,14 @@ namespace MelnoZa.Common
             ShowStats = false;
             SetStyle(ControlStyles.UserPaint | ControlStyles.Opaque | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
             simpleControls = new List<SimpleControl>();
-            SimpleLabel simpleLabel = new SimpleLabel(this)
+            titleLabel = new SimpleLabel(this)
             {
                 Name = Properties.Resources.Caption_BarGraphView_Title,
                 Font = new Font(Font.FontFamily, 10),
                 TextAlign = ContentAlignment.MiddleCenter,
                 AutoSize = true
             };
-            titleLabel = simpleLabel;
-            SimpleLabel simpleLabel2 = new SimpleLabel(this)
+            counterLegendLabel = new SimpleLabel(this)
             {
                 Name = Properties.Resources.Caption_BarGraphView_Title,
                 Font = new Font(Font.FontFamily, 10),
@@ -457,34 +456,30 @@ namespace MelnoZa.Common
                 AutoSize = false
             };
 
-            counterLegendLabel = simpleLabel2;
-            SimpleLabel simpleLabel3 = new SimpleLabel(this)
+            labelX = new SimpleLabel(this)
             {
                 Name = Properties.Resources.Caption_BarGraphView_XLabel,
                 Font = new Font(Font.FontFamily, 8),
                 TextAlign = ContentAlignment.MiddleCenter,
                 AutoSize = true
             };
-            labelX = simpleLabel3;
-            SimpleLabel simpleLabel4 = new SimpleLabel(this)
+            labelY = new SimpleLabel(this)
             {
                 Name = Properties.Resources.Caption_BarGraphView_YLabel,
                 Font = new Font(Font.FontFamily, 8),
                 TextAlign = ContentAlignment.MiddleCenter,
                 AutoSize = true
             };
-            labelY = simpleLabel4;
-            Axis axis = new Axis(this)
+            AccelAxisY = new Axis(this)
             {
                 Name = Properties.Resources.Caption_BarGraphView_AccelYAxis,
                 Font = new Font(Font.FontFamily, 8),
                 Orientation = Axis.AxisOrientation.RightPointing,
                 TextAlign = ContentAlignment.MiddleRight
             };
-            AccelAxisY = axis;
             AccelAxisY.ValuesChanged += Axis_ValuesChanged;
             AccelAxisY.Unit = StaticUnits.Unit;
-            Axis axis2 = new Axis(this)
+            MicAxisY = new Axis(this)
             {
                 Name = Properties.Resources.Caption_BarGraphView_MicYAxis,
                 Font = new Font(Font.FontFamily, 8),
@@ -493,7 +488,6 @@ namespace MelnoZa.Common
                 Unit = StaticUnits.Unit,
                 Visible = false
             };
-            MicAxisY = axis2;
             MicAxisY.ValuesChanged += Axis_ValuesChanged;
             MinimumAxisWidth = 0;
             grid = new Grid { Color = Color.LightGray };
@@ -518,12 +512,12 @@ namespace MelnoZa.Common
         /// The grid's horizontal lines are taken from whichever axis raised the event, so the last
         /// axis to change decides them.
         /// </summary>
-        private void Axis_ValuesChanged(object a, EventArgs b)
+        private void Axis_ValuesChanged(object sender, EventArgs e)
         {
             if (grid != null)
             {
                 grid.Horizontal.Clear();
-                grid.Horizontal.AddRange((a as Axis ?? AccelAxisY).Values);
+                grid.Horizontal.AddRange((sender as Axis ?? AccelAxisY).Values);
             }
         }
 
@@ -642,9 +636,9 @@ namespace MelnoZa.Common
                 return result;
             }
         }
-        Point ISimpleContainer.PointToRoot(Point a)
+        Point ISimpleContainer.PointToRoot(Point p)
         {
-            return a;
+            return p;
         }
 
         void ISimpleContainer.InvalidateLayout()
@@ -652,7 +646,7 @@ namespace MelnoZa.Common
             Invalidate();
         }
 
-        void ISimpleContainer.InvalidateLayout(SimpleControl a)
+        void ISimpleContainer.InvalidateLayout(SimpleControl changedControl)
         {
             Invalidate();
         }
@@ -662,9 +656,9 @@ namespace MelnoZa.Common
             Invalidate();
         }
 
-        void ISimpleContainer.Invalidate(Rectangle a)
+        void ISimpleContainer.Invalidate(Rectangle rectangle)
         {
-            Invalidate(a);
+            Invalidate(rectangle);
         }
 
         Graphics ISimpleContainer.CreateGraphics()
@@ -679,22 +673,22 @@ namespace MelnoZa.Common
         /// </summary>
         public void Print(Graphics g, Rectangle area)
         {
-            Font f = Font;
+            Font oldFont = Font;
             Font = new Font("Arial", Font.Size);
 
-            Font f2 = titleLabel.Font;
+            Font oldTitleFont = titleLabel.Font;
             titleLabel.Font = new Font("Arial", titleLabel.Font.Size);
 
-            Font f3 = labelX.Font;
+            Font oldLabelXFont = labelX.Font;
             labelX.Font = new Font("Arial", labelX.Font.Size);
 
-            Font f4 = labelY.Font;
+            Font oldLabelYFont = labelY.Font;
             labelY.Font = new Font("Arial", labelY.Font.Size);
 
             GraphicsState gs = g.Save();
             g.TranslateTransform(area.X, area.Y);
             Parent.SuspendLayout();
-            Size s = Size;
+            Size oldSize = Size;
             // Resizing the control triggers OnResize and thus layout, so PaintAll sees bounds
             // computed for the print area.
             Size = area.Size;
@@ -704,14 +698,14 @@ namespace MelnoZa.Common
             }
             PaintEventArgs pea = new PaintEventArgs(g, new Rectangle(Point.Empty, Size));
             PaintAll(pea);
-            Size = s;
+            Size = oldSize;
             Parent.ResumeLayout();
             g.Restore(gs);
 
-            Font = f;
-            titleLabel.Font = f2;
-            labelX.Font = f3;
-            labelY.Font = f4;
+            Font = oldFont;
+            titleLabel.Font = oldTitleFont;
+            labelX.Font = oldLabelXFont;
+            labelY.Font = oldLabelYFont;
         }
 
         public void SetCannotProcessDataMessage()
@@ -812,10 +806,9 @@ namespace MelnoZa.Common
 
         protected override void OnFontChanged(EventArgs e)
         {
-            SimpleLabelEx<T>[] labels = DataLabels;
-            foreach (SimpleLabelEx<T> simpleLabelEx in labels)
+            foreach (SimpleLabelEx<T> label in DataLabels)
             {
-                simpleLabelEx.Font = Font;
+                label.Font = Font;
             }
             base.OnFontChanged(e);
         }
@@ -1144,73 +1137,73 @@ namespace MelnoZa.Common
             }
         }
 
-        private void PaintBackground(PaintEventArgs a)
+        private void PaintBackground(PaintEventArgs args)
         {
-            a.Graphics.FillRectangle(backBrush, new Rectangle(0, 0, Width, Height));
+            args.Graphics.FillRectangle(backBrush, new Rectangle(0, 0, Width, Height));
         }
 
 
-        private void PaintPlotBorder(PaintEventArgs a)
+        private void PaintPlotBorder(PaintEventArgs args)
         {
-            a.Graphics.DrawLine(Pens.DarkGray, plotArea.Right - 1, plotArea.Top, plotArea.Right - 1, plotArea.Bottom - 1);
-            a.Graphics.DrawLine(Pens.DarkGray, plotArea.Left + 1, plotArea.Top, plotArea.Right, plotArea.Top);
-            a.Graphics.DrawLine(forePen, plotArea.Left, plotArea.Top, plotArea.Left, plotArea.Bottom);
-            a.Graphics.DrawLine(forePen, plotArea.Left, plotArea.Bottom - 1, plotArea.Right, plotArea.Bottom - 1);
+            args.Graphics.DrawLine(Pens.DarkGray, plotArea.Right - 1, plotArea.Top, plotArea.Right - 1, plotArea.Bottom - 1);
+            args.Graphics.DrawLine(Pens.DarkGray, plotArea.Left + 1, plotArea.Top, plotArea.Right, plotArea.Top);
+            args.Graphics.DrawLine(forePen, plotArea.Left, plotArea.Top, plotArea.Left, plotArea.Bottom);
+            args.Graphics.DrawLine(forePen, plotArea.Left, plotArea.Bottom - 1, plotArea.Right, plotArea.Bottom - 1);
         }
 
-        private void PaintErrorMessage(Graphics a, Rectangle b)
+        private void PaintErrorMessage(Graphics graphics, Rectangle area)
         {
             if (!ErrorOccurred)
             {
                 return;
             }
             string text = ErrorMessage;
-            // The text is anchored to the bottom-right using b.Width but not b.X, so it is placed
+            // The text is anchored to the bottom-right using area.Width but not area.X, so it is placed
             // relative to the control's left edge. The overlay is painted after the text, so the
             // text is drawn under the translucent wash.
-            Point point = new Point((int)((float)b.Width - errorTextDrawable.StringWidth(a, text)) - 1, (int)((float)b.Y + (float)b.Height - errorTextDrawable.StringHeight(a, text)) - 1);
-            errorTextDrawable.Draw(a, point, text);
-            a.FillRectangle(errorOverlayBrush, b);
+            Point point = new Point((int)((float)area.Width - errorTextDrawable.StringWidth(graphics, text)) - 1, (int)((float)area.Y + (float)area.Height - errorTextDrawable.StringHeight(graphics, text)) - 1);
+            errorTextDrawable.Draw(graphics, point, text);
+            graphics.FillRectangle(errorOverlayBrush, area);
         }
 
-        private void PaintMinMaxBar(Graphics a, BarGraphData<T> b, Rectangle c, RangeD d, bool e)
+        private void PaintMinMaxBar(Graphics graphics, BarGraphData<T> data, Rectangle rectangle, RangeD range, bool showLegend)
         {
-            if (b.MinMaxRange == null) return;
-            a.DrawRectangle(new Pen(ForeColor), c);
-            a.FillRectangle(new SolidBrush(Color.FromArgb(128, b.BarColor)), c);
-            if (!e)
+            if (data.MinMaxRange == null) return;
+            graphics.DrawRectangle(new Pen(ForeColor), rectangle);
+            graphics.FillRectangle(new SolidBrush(Color.FromArgb(128, data.BarColor)), rectangle);
+            if (!showLegend)
             {
                 return;
             }
             // The range ends are shown multiplied by 100 and rounded. Example: 0.456 is shown as
             // 46.
-            string a2 = ((int)Math.Round(d.Low * 100.0)).ToString();
-            string text = ((int)Math.Round(d.High * 100.0)).ToString();
-            SizeF sizeF = a.MeasureString(text, minMaxFont);
-            SizeF sizeF2 = a.MeasureString(a2, minMaxFont);
-            Rectangle a3 = new Rectangle(c.X + c.Width, (int)((float)c.Y - sizeF2.Height / 2f), (int)a.MeasureString(text, minMaxFont).Width, (int)a.MeasureString(text, minMaxFont).Height);
-            Rectangle rectangle = new Rectangle(c.X + c.Width, (int)((float)(c.Y + c.Height) - sizeF.Height / 2f), (int)a.MeasureString(a2, minMaxFont).Width, (int)a.MeasureString(a2, minMaxFont).Height);
+            string minText = ((int)Math.Round(range.Low * 100.0)).ToString();
+            string maxText = ((int)Math.Round(range.High * 100.0)).ToString();
+            SizeF maxTextSize = graphics.MeasureString(maxText, minMaxFont);
+            SizeF minTextSize = graphics.MeasureString(minText, minMaxFont);
+            Rectangle maxTextBounds = new Rectangle(rectangle.X + rectangle.Width, (int)(rectangle.Y - minTextSize.Height / 2f), (int)graphics.MeasureString(maxText, minMaxFont).Width, (int)graphics.MeasureString(maxText, minMaxFont).Height);
+            Rectangle minTextBounds = new Rectangle(rectangle.X + rectangle.Width, (int)(rectangle.Y + rectangle.Height - maxTextSize.Height / 2f), (int)graphics.MeasureString(minText, minMaxFont).Width, (int)graphics.MeasureString(minText, minMaxFont).Height);
             // When the max and min labels would overlap, the min label moves to just below the max
             // label.
-            if (a3.IntersectsWith(rectangle))
+            if (maxTextBounds.IntersectsWith(minTextBounds))
             {
-                rectangle = new Rectangle(a3.X, a3.Y + a3.Height, rectangle.Width, rectangle.Height);
+                minTextBounds = new Rectangle(maxTextBounds.X, maxTextBounds.Y + maxTextBounds.Height, minTextBounds.Width, minTextBounds.Height);
             }
-            a.DrawString(text, minMaxFont, minMaxTextBrush, new PointF(a3.X, a3.Y));
+            graphics.DrawString(maxText, minMaxFont, minMaxTextBrush, new PointF(maxTextBounds.X, maxTextBounds.Y));
             // The min label is skipped only when it lies fully inside the max label's box.
-            if (!a3.Contains(rectangle))
+            if (!maxTextBounds.Contains(minTextBounds))
             {
-                a.DrawString(a2, minMaxFont, minMaxTextBrush, new PointF(rectangle.X, rectangle.Y));
+                graphics.DrawString(minText, minMaxFont, minMaxTextBrush, new PointF(minTextBounds.X, minTextBounds.Y));
             }
         }
 
-        private void PaintVariationbar(PaintEventArgs a, BarGraphData<T> b, Rectangle c)
+        private void PaintVariationbar(PaintEventArgs args, BarGraphData<T> data, Rectangle rectangle)
         {
-            Graphics graphics = a.Graphics;
-            if (b.Variation != null)
+            Graphics graphics = args.Graphics;
+            if (data.Variation != null)
             {
-                graphics.DrawRectangle(new Pen(ForeColor), c);
-                graphics.FillRectangle(new SolidBrush(Color.FromArgb(128, Color.Blue)), c);
+                graphics.DrawRectangle(new Pen(ForeColor), rectangle);
+                graphics.FillRectangle(new SolidBrush(Color.FromArgb(128, Color.Blue)), rectangle);
             }
         }
 
@@ -1219,8 +1212,8 @@ namespace MelnoZa.Common
             // This is a luminance-weighted sum in the range 0..255. Example: pure yellow
             // (255,255,0) gives about 236. That is above the threshold of 130, so it gets the
             // low-contrast (dark) text colour.
-            double num = 0.2126 * (double)c.R + 0.7152 * (double)c.G + 0.0722 * (double)c.B;
-            if (num > (double)TextColorContrastThreshold)
+            double luminance = 0.2126 * c.R + 0.7152 * c.G + 0.0722 * c.B;
+            if (luminance > TextColorContrastThreshold)
             {
                 return LowContrastTextColor;
             }
@@ -1228,36 +1221,36 @@ namespace MelnoZa.Common
         }
 
 
-        private void Paint2Bars(PaintEventArgs a, Color b, Rectangle c, bool d, Font e, string f = "")
+        private void Paint2Bars(PaintEventArgs args, Color color, Rectangle rect, bool paintDataCaption, Font displayFont, string text = "")
         {
-            Graphics graphics = a.Graphics;
-            graphics.FillRectangle(new SolidBrush(b), c);
-            graphics.DrawRectangle(new Pen(ForeColor), c);
-            if (!d)
+            Graphics graphics = args.Graphics;
+            graphics.FillRectangle(new SolidBrush(color), rect);
+            graphics.DrawRectangle(new Pen(ForeColor), rect);
+            if (!paintDataCaption)
             {
                 return;
             }
-            SizeF sizeF = graphics.MeasureString(f, e);
-            Color color = GetContrastColor(b);
+            SizeF sizeF = graphics.MeasureString(text, displayFont);
+            Color textColor = GetContrastColor(color);
             PointF location = default(PointF);
-            location.X = (float)c.Left + (float)(c.Width / 2) - sizeF.Width / 2f;
-            if (sizeF.Height > (float)c.Height)
+            location.X = (float)rect.Left + (float)(rect.Width / 2) - sizeF.Width / 2f;
+            if (sizeF.Height > rect.Height)
             {
-                location.Y = (float)c.Top - (sizeF.Height + 1f);
-                color = ForeColor;
+                location.Y = rect.Top - (sizeF.Height + 1f);
+                textColor = ForeColor;
             }
             else
             {
-                location.Y = (float)c.Top + (float)(c.Height / 2) - sizeF.Height / 2f;
+                location.Y = (float)rect.Top + (float)(rect.Height / 2) - sizeF.Height / 2f;
             }
-            graphics.DrawString(f, e, new SolidBrush(color), location);
+            graphics.DrawString(text, displayFont, new SolidBrush(textColor), location);
         }
 
         /// <summary>
         /// Any change to the acceleration range, including changes made by the range setters, turns
         /// auto scaling off and repaints.
         /// </summary>
-        private void AccelAxisY_RangeChanged(object a, EventArgs b)
+        private void AccelAxisY_RangeChanged(object sender, EventArgs e)
         {
             autoScale = false;
             Invalidate();
