@@ -24,7 +24,7 @@ namespace MelnoZa.Common
         /// <summary>
         /// Only meaningful when ImportSupported is true.
         /// </summary>
-        void Import(Signal[] l);
+        void Import(Signal[] signals);
         RawFileSupport ImportRawFileData(string filename);
         Signal[] ExportSignal();
         /// <summary>

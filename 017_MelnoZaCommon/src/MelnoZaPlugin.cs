@@ -221,7 +221,7 @@ namespace MelnoZa.Common
         {
         }
 
-        public virtual void Import(Signal[] l)
+        public virtual void Import(Signal[] signals)
         {
             throw new NotSupportedException();
         }

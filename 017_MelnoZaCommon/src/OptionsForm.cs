@@ -117,12 +117,12 @@ namespace MelnoZa.Common {
 		/// Rows are indexed by position, so labels and Options share the index row; this holds only
 		/// because GetNextRow returns 0, 1, 2... in step with i.
 		/// </summary>
-		private void CreateTable(Option[] a) {
+		private void CreateTable(Option[] options) {
 			try {
 				SuspendLayout();
 
 				Options = new List<Option>();
-				Options.AddRange(a);
+				Options.AddRange(options);
 
 				labels = new Label[Options.Count];
 

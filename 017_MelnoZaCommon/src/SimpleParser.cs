@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 namespace MelnoZa.Common {
 	public class SimpleParser {
-		private readonly Dictionary<string, string> d;
+		private readonly Dictionary<string, string> replacements;
 
-		public SimpleParser(Dictionary<string, string> d) {
-			this.d = d;
+		public SimpleParser(Dictionary<string, string> replacements) {
+			this.replacements = replacements;
 		}
 
 		/// <summary>
@@ -15,8 +15,8 @@ namespace MelnoZa.Common {
 		/// </summary>
 		public string Parse(string str) {
 			var s = (string)str.Clone();
-			foreach (var key in d.Keys) {
-				s = s.Replace(key, d[key]);
+			foreach (var key in replacements.Keys) {
+				s = s.Replace(key, replacements[key]);
 			}
 			return s;
 		}
