@@ -81,16 +81,16 @@ public static class HostOS
 	{
 		var result = default(string);
 		try {
-			Process dummyCarrier = new Process();
-			dummyCarrier.StartInfo.FileName = "sw_vers";
-			dummyCarrier.StartInfo.Arguments = "";
-			dummyCarrier.StartInfo.UseShellExecute = false;
-			dummyCarrier.StartInfo.RedirectStandardOutput = true;
-			dummyCarrier.Start();
-			dummyCarrier.WaitForExit();
+			Process process = new Process();
+			process.StartInfo.FileName = "sw_vers";
+			process.StartInfo.Arguments = "";
+			process.StartInfo.UseShellExecute = false;
+			process.StartInfo.RedirectStandardOutput = true;
+			process.Start();
+			process.WaitForExit();
 
-			if (dummyCarrier.ExitCode == 0) {
-				result = dummyCarrier.StandardOutput.ReadToEnd();
+			if (process.ExitCode == 0) {
+				result = process.StandardOutput.ReadToEnd();
 				result = result.Replace('\n', ' ');
 				result = result.Replace("ProductName:\t", "");
 				result = result.Replace("ProductVersion:\t", " ");
