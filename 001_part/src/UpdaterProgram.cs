@@ -14,7 +14,7 @@ static class UpdaterProgram
 	static void Main(string[] args)
 	{
 		using (UpdateLogWriter trace = new UpdateLogWriter()) {
-			List<string> updaterd = new List<string>();
+			List<string> updaters = new List<string>();
 			string restart = string.Empty;
 			bool elevateUAC = false;
 			try {
@@ -22,7 +22,7 @@ static class UpdaterProgram
 				foreach (string arg in args) {
 					trace.WriteLogLine("    " + arg);
 					if (arg.StartsWith("/update")) {
-						updaterd.Add(arg.Split(new string[] { "/update" }, StringSplitOptions.RemoveEmptyEntries)[0]);
+						updaters.Add(arg.Split(new string[] { "/update" }, StringSplitOptions.RemoveEmptyEntries)[0]);
 					}
 					if (arg.StartsWith("/restart")) {
 						restart = arg.Split(new string[] { "/restart" }, StringSplitOptions.RemoveEmptyEntries)[0];
@@ -34,7 +34,7 @@ static class UpdaterProgram
 				if (elevateUAC) {
 					trace.WriteLogLine("Elevating");
 
-					if (LaunchElevate(updaterd, trace)) {
+					if (LaunchElevate(updaters, trace)) {
 						Restarting(restart, trace);
 					}
 
@@ -45,7 +45,7 @@ static class UpdaterProgram
 					trace.WriteLogLine("Showing UI");
 					Application.EnableVisualStyles();
 					Application.SetCompatibleTextRenderingDefault(false);
-					Application.Run(new InstallProgressForm(updaterd, trace));
+					Application.Run(new InstallProgressForm(updaters, trace));
 				} finally {
 					Restarting(restart, trace);
 				}
@@ -57,10 +57,10 @@ static class UpdaterProgram
 	}
 
 
-	private static bool LaunchElevate(IEnumerable<string> updaterd, UpdateLogWriter trace)
+	private static bool LaunchElevate(IEnumerable<string> updaters, UpdateLogWriter trace)
 	{
 		string manyUpdaters = string.Empty;
-		foreach (string updater in updaterd) {
+		foreach (string updater in updaters) {
 			manyUpdaters += string.Format("/update\"{0}\" ", updater.Replace("\"", string.Empty));
 		}
 
