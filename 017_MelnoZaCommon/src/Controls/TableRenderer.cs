@@ -105,13 +105,13 @@ namespace MelnoZa.Common.Controls
 
         public SizeF SizeF(int fromRow, int toRow)
         {
-            var temp = new SizeF();
-            foreach (var f in ColumnSizes(fromRow, toRow))
+            var size = new SizeF();
+            foreach (var columnSize in ColumnSizes(fromRow, toRow))
             {
-                temp.Width += f.Width;
-                temp.Height = Math.Max(temp.Height, f.Height);
+                size.Width += columnSize.Width;
+                size.Height = Math.Max(size.Height, columnSize.Height);
             }
-            return temp;
+            return size;
         }
 
         public SizeF SizeF()
@@ -198,13 +198,13 @@ namespace MelnoZa.Common.Controls
 
         private static void DrawAlignedText(Graphics g, string text, Brush brush, Font font, float width, PointF location, HorizontalAlignment alignment)
         {
-            int l;
+            int length;
             // Shortens the text by one character per pass with an ellipsis before the last four;
             // very narrow widths can run this on text of fewer than four characters.
             while (text.Length > 0 && g.MeasureString(text, font).Width > width)
             {
-                l = text.Length;
-                text = l > 4 ? text.Insert(l - 4, "...").Remove(l - 1) : text.Remove(l - 1);
+                length = text.Length;
+                text = length > 4 ? text.Insert(length - 4, "...").Remove(length - 1) : text.Remove(length - 1);
             }
             if (alignment != HorizontalAlignment.Left)
             {
@@ -229,28 +229,28 @@ namespace MelnoZa.Common.Controls
             {
                 return Array.Empty<SizeF>();
             }
-            var ar = new ArrayList();
+            var sizes = new ArrayList();
             var g = drawingContext;
             for (var i = 0; i < data.Columns.Count; i++)
             {
-                var temp = showHeader ? g.MeasureString(data.Columns[i].Caption, titleFont) : System.Drawing.SizeF.Empty;
+                var columnSize = showHeader ? g.MeasureString(data.Columns[i].Caption, titleFont) : System.Drawing.SizeF.Empty;
                 for (var r = fromRow; r <= toRow; r++)
                 {
-                    var s2 = g.MeasureString(data.Rows[r][i].ToString(), cellFont);
-                    temp.Height += s2.Height;
-                    temp.Width = Math.Max(temp.Width, s2.Width);
+                    var cellSize = g.MeasureString(data.Rows[r][i].ToString(), cellFont);
+                    columnSize.Height += cellSize.Height;
+                    columnSize.Width = Math.Max(columnSize.Width, cellSize.Width);
                     // With a limit set, cells wider than the limit are truncated on drawing
                     // instead of widening the column.
                     if (columnLimit > 0)
                     {
-                        temp.Width = Math.Min(temp.Width, columnLimit);
+                        columnSize.Width = Math.Min(columnSize.Width, columnLimit);
                     }
                 }
                 //margin
-                temp.Width = temp.Width + g.MeasureString(" ", cellFont).Width;
-                ar.Add(temp);
+                columnSize.Width = columnSize.Width + g.MeasureString(" ", cellFont).Width;
+                sizes.Add(columnSize);
             }
-            return (SizeF[])ar.ToArray(typeof(SizeF));
+            return (SizeF[])sizes.ToArray(typeof(SizeF));
         }
     }
 }
