@@ -2499,14 +2499,14 @@ namespace MelnoZa
 				{
 					Cursor = Cursors.WaitCursor;
 					Application.DoEvents();
-					string file2 = SaveFileDialog.FileName;
-					if (file2.Substring(file2.LastIndexOf('.') + 1).Equals("signal", StringComparison.InvariantCultureIgnoreCase))
+					string file = SaveFileDialog.FileName;
+					if (file.Substring(file.LastIndexOf('.') + 1).Equals("signal", StringComparison.InvariantCultureIgnoreCase))
 					{
-						Signal.Save(file2, currentPlugin.Signal);
+						Signal.Save(file, currentPlugin.Signal);
 					}
 					else
 					{
-						SignalExport.ToDelimitedTextFile(file2, '\t', new[] { (BrivaVik.Signals.Signal1) currentPlugin.Signal });
+						SignalExport.ToDelimitedTextFile(file, '\t', new[] { (BrivaVik.Signals.Signal1) currentPlugin.Signal });
 					}
 				}
 				if (!isStatusLabelForMessagesSet)
