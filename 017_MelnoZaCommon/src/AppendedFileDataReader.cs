@@ -47,10 +47,10 @@ namespace MelnoZa.Common
         /// </summary>
         public static string GetMd5HashFromStream(Stream stream)
         {
-            var temp = new AppendedFileDataReader(stream);
-            if (temp.StreamIsInAppendedDataFormat)
+            var reader = new AppendedFileDataReader(stream);
+            if (reader.StreamIsInAppendedDataFormat)
             {
-                return temp.Md5Hash;
+                return reader.Md5Hash;
             }
             else
             {

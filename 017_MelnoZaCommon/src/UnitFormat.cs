@@ -84,8 +84,7 @@ namespace MelnoZa.Common
         {
             // With n = 3 and a value of 2.5 this gives 7.5. A negative or zero n is passed through
             // unchanged.
-            var tmp = Value(value) * n;
-            return String(value.Base.Create(tmp));
+            return String(value.Base.Create(Value(value) * n));
         }
     }
 }

@@ -154,15 +154,15 @@ namespace MelnoZa.Common.Controls
             for ( int i = 0; i < Items.Count; i++ )
             {
                 dropDownTableLayoutPanel.RowStyles.Add( new RowStyle( SizeType.AutoSize ) );
-                var temp = new Button
+                var button = new Button
                 {
                     Margin = Padding.Empty,
                     Dock = DockStyle.Fill,
                     Size = this.Size,
                     Text = Items[ i ].ToString()
                 };
-                temp.Click += new EventHandler( OnDropDownButtonClick );
-                dropDownTableLayoutPanel.Controls.Add( temp, 0, i );
+                button.Click += new EventHandler( OnDropDownButtonClick );
+                dropDownTableLayoutPanel.Controls.Add( button, 0, i );
             }
 
             dropDownToolStrip.Width = this.Width;

@@ -1013,12 +1013,12 @@ namespace Velbebex.Common
 			/// </summary>
 			public static Make[] StartsWith(string str)
 			{
-				string temp = str.ToLower();
+				string prefix = str.ToLower();
 				List<Make> list = new List<Make>();
 
 				for (int x = 0; x < _makes.Count; x++)
 				{
-					if (_makes[x].Name.ToLower().StartsWith(temp) == true)
+					if (_makes[x].Name.ToLower().StartsWith(prefix) == true)
 					{
 						list.Add(new Make(x));
 					}
@@ -1274,12 +1274,12 @@ namespace Velbebex.Common
 				if (str == string.Empty)
 					return ToArray();
 
-				string temp = str.ToLower();
+				string prefix = str.ToLower();
 				List<Model> list = new List<Model>();
 
 				for (int x = 0; x < _makes[_make].Models.Count; x++)
 				{
-					if (_makes[_make].Models[x].Name.ToLower().StartsWith(temp) == true)
+					if (_makes[_make].Models[x].Name.ToLower().StartsWith(prefix) == true)
 					{
 						list.Add(new Model(_make, x));
 					}
@@ -1521,12 +1521,12 @@ namespace Velbebex.Common
                 if (str == string.Empty)
                     return ToArray();
 
-                string temp = str.ToLower();
+                string prefix = str.ToLower();
                 List<Model> list = new List<Model>();
 
                 for (int x = 0; x < _makes[_make].Models.Count; x++)
                 {
-                    if (_makes[_make].Models[x].Name.ToLower().StartsWith(temp) == true)
+                    if (_makes[_make].Models[x].Name.ToLower().StartsWith(prefix) == true)
                     {
                         list.Add(new Model(_make, x));
                     }
