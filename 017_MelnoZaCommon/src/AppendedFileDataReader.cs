@@ -166,8 +166,7 @@ namespace MelnoZa.Common
             var embedFileData = GetEmbeddedFileData(filename, retainInMemoryAfterReading: true);
 
             // check success of read and exit if failed
-            bool filesDataIsNotNull = embedFileData != null;
-            return filesDataIsNotNull;
+            return embedFileData != null;
         }
 
         /// <summary>

@@ -139,8 +139,7 @@ namespace MelnoZa.Common.Audio
                     return ReadAudioData(alignedStream);
                 }
             }
-            INAudioData emptyData = new NullNAudioData();
-            return emptyData;
+            return new NullNAudioData();
         }
 
         /// <summary>
