@@ -74,7 +74,7 @@ namespace MelnoZa.Common.Controls {
             get {
                 var result = base.CreateParams;
                 // The popup is shown without taking activation from the window that opened it.
-                result.ExStyle |= 0x08000000; // Turn on WS_EX_NOACTIVATE
+                result.ExStyle |= NativeMethods.WS_EX_NOACTIVATE;
                 return result;
             }
         }
@@ -225,7 +225,7 @@ namespace MelnoZa.Common.Controls {
                 }
             }
             // Only the low 20 bits are passed on as animation flags.
-            dwFlags |= (NativeMethods.AnimationFlags)((int)effectivePopupAnimation & 0xfffff);
+            dwFlags |= (NativeMethods.AnimationFlags)((int)effectivePopupAnimation & (int)NativeMethods.AnimationFlags.Mask);
             NativeMethods.AnimateWindow(this, animationDuration, dwFlags);
         }
 
