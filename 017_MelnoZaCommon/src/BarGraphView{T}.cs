@@ -850,7 +850,7 @@ namespace MelnoZa.Common
 
             // Every item gets an equal cell. The bar fills 70% of it and stays centred. Example: a
             // width of 600 with 4 items gives a cell of 150, a bar of 105 and a strip of 10.
-            float cellSize = (float)area.Width / (float)Data.Count;
+            float cellSize = (float)area.Width / Data.Count;
             int barSize = (int)(cellSize * 0.7);
             int barWidth = (int)(barSize * 0.1);
             bool displayDataCaption = valuesVisible;
@@ -1161,7 +1161,7 @@ namespace MelnoZa.Common
             // The text is anchored to the bottom-right using area.Width but not area.X, so it is placed
             // relative to the control's left edge. The overlay is painted after the text, so the
             // text is drawn under the translucent wash.
-            Point point = new Point((int)((float)area.Width - errorTextDrawable.StringWidth(graphics, text)) - 1, (int)((float)area.Y + (float)area.Height - errorTextDrawable.StringHeight(graphics, text)) - 1);
+            Point point = new Point((int)(area.Width - errorTextDrawable.StringWidth(graphics, text)) - 1, (int)((float)area.Y + area.Height - errorTextDrawable.StringHeight(graphics, text)) - 1);
             errorTextDrawable.Draw(graphics, point, text);
             graphics.FillRectangle(errorOverlayBrush, area);
         }
@@ -1233,7 +1233,7 @@ namespace MelnoZa.Common
             SizeF sizeF = graphics.MeasureString(text, displayFont);
             Color textColor = GetContrastColor(color);
             PointF location = default(PointF);
-            location.X = (float)rect.Left + (float)(rect.Width / 2) - sizeF.Width / 2f;
+            location.X = (float)rect.Left + rect.Width / 2 - sizeF.Width / 2f;
             if (sizeF.Height > rect.Height)
             {
                 location.Y = rect.Top - (sizeF.Height + 1f);
@@ -1241,7 +1241,7 @@ namespace MelnoZa.Common
             }
             else
             {
-                location.Y = (float)rect.Top + (float)(rect.Height / 2) - sizeF.Height / 2f;
+                location.Y = (float)rect.Top + rect.Height / 2 - sizeF.Height / 2f;
             }
             graphics.DrawString(text, displayFont, new SolidBrush(textColor), location);
         }
