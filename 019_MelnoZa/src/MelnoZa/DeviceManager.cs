@@ -151,7 +151,7 @@ namespace MelnoZa
                     return 100;
                 }
 
-                return (int)Math.Round((double)progress / (double)count);
+                return (int)Math.Round((double)progress / count);
             }
         }
 
