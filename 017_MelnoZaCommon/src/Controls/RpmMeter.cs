@@ -65,15 +65,15 @@ namespace MelnoZa.Common.Controls
                 {
                     g.Clear(BackColor);
                     // The value is truncated toward zero, so 1999.9 shows as 1999.
-                    string stp = double.IsNaN(Rpm) ? ErrorMessage : String.Format("{0} " + DisplayUnit, (int)Rpm);
-                    SizeF sz = g.MeasureString(stp, Font);
+                    string text = double.IsNaN(Rpm) ? ErrorMessage : String.Format("{0} " + DisplayUnit, (int)Rpm);
+                    SizeF sz = g.MeasureString(text, Font);
 
                     // Centres the text; when it is wider than the control x goes negative and the
                     // text is clipped on both sides.
                     int x = (int)((Width / 2f) - (sz.Width / 2));
                     int y = (int)((Height / 2f) - (sz.Height / 2));
                     using (SolidBrush b = new SolidBrush(ForeColor))
-                        g.DrawString(stp, Font, b, x, y);
+                        g.DrawString(text, Font, b, x, y);
                 }
 
                 e.Graphics.DrawImage(
