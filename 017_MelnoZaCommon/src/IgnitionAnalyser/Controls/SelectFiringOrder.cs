@@ -26,7 +26,7 @@ namespace IgnitionAnalyser.Controls
         /// Indexed by cylinder count; null marks a count with no standard list, for which the
         /// pop-up offers only the Custom entry.
         /// </summary>
-        private readonly static FiringOrder[][] fo = {
+        private readonly static FiringOrder[][] ordersByCylinderCount = {
             null, null, null, threeCylList, fourCylList, fiveCylList, sixCylList,
             null, eightCylList, null, tenCylList, null, twelveCylList
         };
@@ -53,11 +53,11 @@ namespace IgnitionAnalyser.Controls
             {
                 while (true)
                 {
-                    EventHandler x = firingOrderChanged;
-                    EventHandler b = x;
-                    b += value;
-                    EventHandler c = System.Threading.Interlocked.CompareExchange(ref firingOrderChanged, b, x);
-                    if (c == x)
+                    EventHandler original = firingOrderChanged;
+                    EventHandler updated = original;
+                    updated += value;
+                    EventHandler found = System.Threading.Interlocked.CompareExchange(ref firingOrderChanged, updated, original);
+                    if (found == original)
                     {
                         break;
                     }
@@ -67,11 +67,11 @@ namespace IgnitionAnalyser.Controls
             {
                 while (true)
                 {
-                    EventHandler x = firingOrderChanged;
-                    EventHandler b = x;
-                    b -= value;
-                    EventHandler c = System.Threading.Interlocked.CompareExchange(ref firingOrderChanged, b, x);
-                    if (c == x)
+                    EventHandler original = firingOrderChanged;
+                    EventHandler updated = original;
+                    updated -= value;
+                    EventHandler found = System.Threading.Interlocked.CompareExchange(ref firingOrderChanged, updated, original);
+                    if (found == original)
                     {
                         break;
                     }
@@ -92,7 +92,7 @@ namespace IgnitionAnalyser.Controls
                 if (cylCount != value)
                 {
                     cylCount = value;
-                    FiringOrder = fo[cylCount][0];
+                    FiringOrder = ordersByCylinderCount[cylCount][0];
                 }
             }
         }
@@ -131,8 +131,8 @@ namespace IgnitionAnalyser.Controls
             p.Y += Height;
             // The pop-up is positioned from the point just below the button; the form then shifts
             // itself up by its own height.
-            SelectFiringOrderForm sfof = new SelectFiringOrderForm(this, p, this.Size, fo[cylCount] ?? new FiringOrder[0], firingOrder);
-            sfof.Show();
+            SelectFiringOrderForm form = new SelectFiringOrderForm(this, p, this.Size, ordersByCylinderCount[cylCount] ?? new FiringOrder[0], firingOrder);
+            form.Show();
         }
 
         protected virtual void OnFiringOrderChanged(object sender, EventArgs args)
@@ -172,7 +172,7 @@ internal class SelectFiringOrderForm : Form
 
     private System.ComponentModel.IContainer components;
 
-    private bool hilite = true;
+    private bool closeOnDeactivate = true;
 
     public SelectFiringOrderForm(IgnitionAnalyser.Controls.SelectFiringOrder parent, drawingAssembly.Point pos, drawingAssembly.Size size, Velbebex.Automotive.FiringOrder[] firingOrders, Velbebex.Automotive.FiringOrder deviceFiringOrder)
 	{
@@ -235,12 +235,12 @@ internal class SelectFiringOrderForm : Form
     }
 
     /// <summary>
-    /// While the custom dialog is open, hilite is false so losing focus to that dialog does not
+    /// While the custom dialog is open, closeOnDeactivate is false so losing focus to that dialog does not
     /// close this pop-up underneath it.
     /// </summary>
     protected override void OnDeactivate(EventArgs e)
     {
-        if (hilite)
+        if (closeOnDeactivate)
             Close();
         
     }
@@ -253,15 +253,15 @@ internal class SelectFiringOrderForm : Form
 
     private void customButton_Click(object sender, EventArgs e)
     {
-        hilite = false;
-        CustomFiringOrderForm x = new CustomFiringOrderForm(owner.CylinderCount, customFiringOrder);
-        if (x.ShowDialog(owner) == DialogResult.OK)
+        closeOnDeactivate = false;
+        CustomFiringOrderForm customForm = new CustomFiringOrderForm(owner.CylinderCount, customFiringOrder);
+        if (customForm.ShowDialog(owner) == DialogResult.OK)
         {
             // The custom result is remembered, so reopening the custom dialog from this same
             // pop-up starts from it.
-            owner.FiringOrder = customFiringOrder = x.FiringOrder;
+            owner.FiringOrder = customFiringOrder = customForm.FiringOrder;
         }
-        hilite = true;
+        closeOnDeactivate = true;
         Close();
     }
 
