@@ -975,12 +975,11 @@ namespace MelnoZa.Common
                         if (Data[i].Variation.Low < variationMin[i])
                             variationMin[i] = Data[i].Variation.Low;
 
-                        int posx2 = posx;
                         int posy2 = (int)Math.Round(area.Bottom - (variationMax[i] - currentAxis.Range.Low) * area.Height / currentAxis.Range.Length);
                         int posy3 = (int)Math.Round(area.Bottom - (variationMin[i] - currentAxis.Range.Low) * area.Height / currentAxis.Range.Length);
                         // The variation strip runs along the bar's left edge at a tenth of
                         // barSize. The min/max strip below uses the right edge.
-                        PaintVariationbar(args, Data[i], new Rectangle(posx2, posy2, barWidth, posy3 - posy2 - 1));
+                        PaintVariationbar(args, Data[i], new Rectangle(posx, posy2, barWidth, posy3 - posy2 - 1));
                     }
                     else
                     {
