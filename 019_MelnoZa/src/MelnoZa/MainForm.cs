@@ -845,19 +845,19 @@ namespace MelnoZa
 			// Flush is needed because the BinaryWriter buffers, and the appended data must start
 			// after everything already written.
 			bw.Flush();
-			var adfw = new AppendedFileDataWriter(stream);
+			var writer = new AppendedFileDataWriter(stream);
 
 			foreach (var blob in blobs)
 			{
 				using (var statsStream = new MemoryStream(blob.Value))
 				{
-					adfw.AppendFile(blob.Key, statsStream);
+					writer.AppendFile(blob.Key, statsStream);
 				}
 			}
 
 			// Appending must not overwrite existing bytes, because the plug-in data written
 			// earlier shares the same stream.
-			adfw.FinishWriting(FinishWritingOptions.DoNotOverwriteExistingData);
+			writer.FinishWriting(FinishWritingOptions.DoNotOverwriteExistingData);
         }
 
         private static void SaveCommonOptions(BinaryWriter writer)
