@@ -89,7 +89,7 @@ namespace GarraRio.Wpf.Controls
             var customExpressionError = new EngineeringValidationRule();
             var validationSource = new BindableValue();
             customExpressionError.Source = validationSource;
-            var engineeringNumberConverterDelegated = new EngineeringNumberToStringConverter2(() => SignificantFigures);
+            var engineeringNumberConverterDelegated = new EngineeringNumberToStringWithDigitsConverter(() => SignificantFigures);
 
             // Existing bindings are cleared first so that repeated calls from Loaded and
             // DataContextChanged rebind the same targets instead of stacking extra bindings.

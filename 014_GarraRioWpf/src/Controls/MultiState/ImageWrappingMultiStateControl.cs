@@ -138,9 +138,9 @@ namespace GarraRio.Wpf.Controls.MultiState {
                 };
                 BindingOperations.SetBinding( button, SelectedButton.IsSelectedProperty, selectedBinding );
                 // The icon state is worked out from four values on the button that hosts the icon;
-                // ThemedIconStateConverter2 reads them in this order.
+                // MultiStateButtonIconStateConverter reads them in this order.
                 var multiBinding1 = new MultiBinding {
-                    Converter = new ThemedIconStateConverter2()
+                    Converter = new MultiStateButtonIconStateConverter()
                 };
                 var binding1 = new Binding {
                     RelativeSource = new RelativeSource( RelativeSourceMode.FindAncestor,

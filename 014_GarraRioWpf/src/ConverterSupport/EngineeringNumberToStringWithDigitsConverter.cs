@@ -11,7 +11,7 @@ namespace ConverterSupport
     /// A value converter for converting an engineering number to a string with a supplied number
     /// of digits.
     /// </summary>
-    internal sealed partial class EngineeringNumberToStringConverter2 : IValueConverter
+    internal sealed partial class EngineeringNumberToStringWithDigitsConverter : IValueConverter
     {
         #region Fields
         /// <summary>
@@ -28,7 +28,7 @@ namespace ConverterSupport
         /// The provider is called on every Convert, so the digit count can change without creating
         /// a new converter.
         /// </summary>
-        public EngineeringNumberToStringConverter2(Func<int> digitsProvider)
+        public EngineeringNumberToStringWithDigitsConverter(Func<int> digitsProvider)
         {
             this.digitsProvider = digitsProvider;
         }

@@ -8,7 +8,7 @@ namespace ConverterSupport {
     /// Converts a value from <see cref="Velbebex.ViewModels.Measurements.MeasurementLozengeStyle" /> to a <see cref="string" />
     /// that can be used to lookup a localized resource.
     /// </summary>
-    internal sealed class LozengeStyleToTitleIdConverter2 : IValueConverter {
+    internal sealed class LozengeStyleToTitleIdConverter : IValueConverter {
         #region IValueConverter Members
 
         /// <summary>

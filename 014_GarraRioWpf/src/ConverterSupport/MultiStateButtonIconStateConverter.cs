@@ -7,7 +7,7 @@ namespace ConverterSupport {
     /// <summary>
     /// Turns four button flags into one icon state; ConvertBack is not supported.
     /// </summary>
-    internal sealed class ThemedIconStateConverter2 : IMultiValueConverter {
+    internal sealed class MultiStateButtonIconStateConverter : IMultiValueConverter {
         public object Convert(
             object[] values,
             Type targetType,

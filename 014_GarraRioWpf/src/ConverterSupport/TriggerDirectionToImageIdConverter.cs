@@ -9,7 +9,7 @@ namespace ConverterSupport
     /// Delegates mapping a trigger direction to an image id; one-way only, so bind it with OneWay
     /// mode.
     /// </summary>
-    internal sealed class TriggerDirectionToImageIdConverter2 : IValueConverter
+    internal sealed class TriggerDirectionToImageIdConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
