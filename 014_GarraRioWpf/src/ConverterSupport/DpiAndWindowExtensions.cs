@@ -119,12 +119,12 @@ namespace ConverterSupport
 		{
 			// Index -20 (GWL_EXSTYLE) is the extended-style slot that the WS_EX_* flags belong
 			// to; GetWindowFlags reads back the same slot.
-			NativeWindowMethods2.SetWindowLongWithErrorCheck(WindowZOrderExtensions.GetWindowHandle(window), -20, (IntPtr)((int)value));
+			NativeWindowStateMethods.SetWindowLongWithErrorCheck(WindowZOrderExtensions.GetWindowHandle(window), -20, (IntPtr)((int)value));
 		}
 
 		internal static WindowFlags GetWindowFlags(this Window window)
 		{
-			return (WindowFlags)((int)NativeWindowMethods2.GetWindowLong(WindowZOrderExtensions.GetWindowHandle(window), -20));
+			return (WindowFlags)((int)NativeWindowStateMethods.GetWindowLong(WindowZOrderExtensions.GetWindowHandle(window), -20));
 		}
 
 		internal static ShowCommand GetShowCommand(this Window window)
@@ -132,7 +132,7 @@ namespace ConverterSupport
 			WindowPlacement placement = default(WindowPlacement);
 			IntPtr handle = WindowZOrderExtensions.GetWindowHandle(window);
 
-			NativeWindowMethods2.GetWindowPlacementOrThrow(new HandleRef(window, handle), ref placement);
+			NativeWindowStateMethods.GetWindowPlacementOrThrow(new HandleRef(window, handle), ref placement);
 			return (ShowCommand)placement.showCmd;
 		}
 
@@ -146,7 +146,7 @@ namespace ConverterSupport
 			IntPtr handle = WindowZOrderExtensions.GetWindowHandle(window);
 			// The native result reports the window's visibility before the call, not whether the
 			// new state was applied.
-			return NativeWindowMethods2.ShowWindow(new HandleRef(window, handle), command) ? WindowShowResult.WasVisible : WindowShowResult.WasHidden;
+			return NativeWindowStateMethods.ShowWindow(new HandleRef(window, handle), command) ? WindowShowResult.WasVisible : WindowShowResult.WasHidden;
 		}
 
 		public static Point GetWindowPositionOnScreen(this Window window)
@@ -186,7 +186,7 @@ namespace ConverterSupport
 		}
 	}
 
-	internal sealed class NativeWindowMethods2
+	internal sealed class NativeWindowStateMethods
 	{
 		[DllImport("user32.dll", EntryPoint = "GetWindowLong")]
 		public static extern IntPtr GetWindowLong(IntPtr hWnd, int nIndex);
@@ -206,18 +206,18 @@ namespace ConverterSupport
 			IntPtr result;
 			// The last error is cleared first because a zero result can also be a valid previous
 			// value; only zero with a nonzero error is treated as a failure.
-			NativeWindowMethods2.SetLastError(0);
+			NativeWindowStateMethods.SetLastError(0);
 			// On 32-bit processes SetWindowLongPtr is not exported by user32, so the 32-bit entry
 			// point is called with the value narrowed to int.
 			if (IntPtr.Size == 4)
 			{
-				int value = NativeWindowMethods2.SetWindowLong32(hWnd, nIndex, NativeWindowMethods2.IntPtrToInt32(dwNewLong));
+				int value = NativeWindowStateMethods.SetWindowLong32(hWnd, nIndex, NativeWindowStateMethods.IntPtrToInt32(dwNewLong));
 				result = new IntPtr(value);
 				error = Marshal.GetLastWin32Error();
 			}
 			else
 			{
-				result = NativeWindowMethods2.SetWindowLongPtr(hWnd, nIndex, dwNewLong);
+				result = NativeWindowStateMethods.SetWindowLongPtr(hWnd, nIndex, dwNewLong);
 				error = Marshal.GetLastWin32Error();
 			}
 			if (result == IntPtr.Zero && error != 0)
@@ -238,7 +238,7 @@ namespace ConverterSupport
 		[SecuritySafeCritical]
 		public static void GetWindowPlacementOrThrow(HandleRef handle, ref WindowPlacement placement)
 		{
-			if (!NativeWindowMethods2.GetWindowPlacement(handle, ref placement))
+			if (!NativeWindowStateMethods.GetWindowPlacement(handle, ref placement))
 			{
 				throw new Win32Exception(StringVault.GetString(59918));
 			}
