@@ -89,9 +89,9 @@ internal sealed partial class AwgGraphView : UserControl
     {
         // Sizes are rounded up to whole device pixels, so the image covers the view. For example,
         // a width of 100.2 at scale 1.25 becomes 126.
-        double num = global::System.Math.Ceiling(width * viewModel.ScaleFactorX);
-        double num2 = global::System.Math.Ceiling(height * viewModel.ScaleFactorY);
-        viewModel.Size = new global::Velbebex.Common.Types.Drawing.Size((int)num, (int)num2);
+        double deviceWidth = global::System.Math.Ceiling(width * viewModel.ScaleFactorX);
+        double deviceHeight = global::System.Math.Ceiling(height * viewModel.ScaleFactorY);
+        viewModel.Size = new global::Velbebex.Common.Types.Drawing.Size((int)deviceWidth, (int)deviceHeight);
     }
 
     private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs args)

@@ -19,12 +19,12 @@ namespace GarraRio.Wpf.Controls
             // Wrong count gives boxed int 0, not a double.
             if (values.Length != 5)
                 return (object) 0;
-            bool valueOrDefault = (values[0] as bool?).GetValueOrDefault();
-            bool? nullable = values[1] as bool?;
-            double? num1 = values[2] as double?;
-            double? num2 = values[3] as double?;
+            bool firstFlag = (values[0] as bool?).GetValueOrDefault();
+            bool? secondFlag = values[1] as bool?;
+            double? normalHeight = values[2] as double?;
+            double? collapsedHeight = values[3] as double?;
             // Collapsed height only when both flags are true; a missing height becomes 0.
-            return !valueOrDefault || !nullable.GetValueOrDefault() ? (object) num1.GetValueOrDefault() : (object) num2.GetValueOrDefault();
+            return !firstFlag || !secondFlag.GetValueOrDefault() ? (object) normalHeight.GetValueOrDefault() : (object) collapsedHeight.GetValueOrDefault();
         }
 
         public object[] ConvertBack(

@@ -19,12 +19,12 @@ namespace GarraRio.Wpf.Controls
             // Wrong count gives boxed int 0, not a double.
             if (values.Length != 5)
                 return (object) 0;
-            bool valueOrDefault = (values[0] as bool?).GetValueOrDefault();
-            bool? nullable = values[1] as bool?;
-            double? num1 = values[2] as double?;
-            double? num2 = values[3] as double?;
+            bool firstFlag = (values[0] as bool?).GetValueOrDefault();
+            bool? secondFlag = values[1] as bool?;
+            double? normalWidth = values[2] as double?;
+            double? collapsedWidth = values[3] as double?;
             // Collapsed width only when both flags are true; a missing width becomes 0.
-            return !valueOrDefault || !nullable.GetValueOrDefault() ? (object) num1.GetValueOrDefault() : (object) num2.GetValueOrDefault();
+            return !firstFlag || !secondFlag.GetValueOrDefault() ? (object) normalWidth.GetValueOrDefault() : (object) collapsedWidth.GetValueOrDefault();
         }
 
         public object[] ConvertBack(

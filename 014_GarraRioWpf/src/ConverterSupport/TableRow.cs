@@ -7,9 +7,9 @@ namespace ConverterSupport
 {
     sealed class TableRow : INotifyPropertyChanged
     {
-        public TableRow(int a)
+        public TableRow(int rowIndex)
         {
-            rowIndex = a;
+            this.rowIndex = rowIndex;
         }
 
         /// <summary>
@@ -25,22 +25,22 @@ namespace ConverterSupport
                 do
                 {
                     current = propertyChangedEventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(current, value);
-                    propertyChangedEventHandler = Interlocked.CompareExchange(ref propertyChanged, value2, current);
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(current, value);
+                    propertyChangedEventHandler = Interlocked.CompareExchange(ref propertyChanged, combined, current);
                 }
                 while (propertyChangedEventHandler != current);
             }
             remove
             {
                 PropertyChangedEventHandler propertyChangedEventHandler = propertyChanged;
-                PropertyChangedEventHandler propertyChangedEventHandler2;
+                PropertyChangedEventHandler current;
                 do
                 {
-                    propertyChangedEventHandler2 = propertyChangedEventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
-                    propertyChangedEventHandler = Interlocked.CompareExchange(ref propertyChanged, value2, propertyChangedEventHandler2);
+                    current = propertyChangedEventHandler;
+                    PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(current, value);
+                    propertyChangedEventHandler = Interlocked.CompareExchange(ref propertyChanged, remaining, current);
                 }
-                while (propertyChangedEventHandler != propertyChangedEventHandler2);
+                while (propertyChangedEventHandler != current);
             }
         }
 

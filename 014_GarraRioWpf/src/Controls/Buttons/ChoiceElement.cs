@@ -11,8 +11,8 @@ namespace GarraRio.Wpf.Controls.Buttons
 {
     internal sealed class ChoiceElementButton : MultiStateButton
     {
-        public ChoiceElementButton(int maxSelection)
-            : base(maxSelection)
+        public ChoiceElementButton(int index)
+            : base(index)
         { }
 
         public ChoiceElementButton()

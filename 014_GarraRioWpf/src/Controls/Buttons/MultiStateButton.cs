@@ -20,9 +20,9 @@ namespace GarraRio.Wpf.Controls.Buttons
             ((Expression<Func<MultiStateButton, object>>) (o => o.Index))
             .GetPropertyNameFromTypedExpression(), typeof(int), typeof(SelectedButton));
 
-        public MultiStateButton( int i)
+        public MultiStateButton( int index)
         {
-            Index = i;
+            Index = index;
         }
 
         /// <summary>

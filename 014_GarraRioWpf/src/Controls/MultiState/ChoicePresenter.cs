@@ -47,10 +47,10 @@ namespace GarraRio.Wpf.Controls.MultiState {
         /// the selected item's container marked selected again.
         /// </summary>
         private void EnsureSelectionCorrectness( object sender, NotifyCollectionChangedEventArgs args ) {
-            var flag1 = args.Action != NotifyCollectionChangedAction.Add;
-            var flag2 = !Equals( SelectedItem, Items.CurrentItem );
+            var isNotAdd = args.Action != NotifyCollectionChangedAction.Add;
+            var selectionDiffers = !Equals( SelectedItem, Items.CurrentItem );
 
-            if( flag1 || !flag2 ) {
+            if( isNotAdd || !selectionDiffers ) {
                 return;
             }
 

@@ -57,20 +57,20 @@ namespace GarraRio.Wpf.Controls.MultiState
 				return;
 			_subscription.Clear();
 			ClearItems();
-			int num = 0;
+			int index = 0;
 			foreach (SynchronizedChoiceItemViewModelBase item in _itemsSourceCache)
 			{
 				// Buttons from the second row on are one pixel shorter: with Columns 3 and
 				// ButtonHeight 30, items 0–2 get 30 and the rest get 29.
-				double num2 = ((num < Columns) ? 0 : (-1));
+				double heightAdjustment = ((index < Columns) ? 0 : (-1));
 				// Any item's IsEnabled change recomputes GroupEnabled.
 				_subscription.Add(
 					item.AttachMethodUp(() => item.IsEnabled,
 						_ => SetGroupEnabled()));
-				double num3 = ButtonHeight + num2;
-				ChoiceElementButton choiceElementButton = new ChoiceElementButton(num++)
+				double height = ButtonHeight + heightAdjustment;
+				ChoiceElementButton choiceElementButton = new ChoiceElementButton(index++)
 				{
-					Height = num3,
+					Height = height,
 					Style = _itemButtonStyle,
 					DataContext = item
 				};

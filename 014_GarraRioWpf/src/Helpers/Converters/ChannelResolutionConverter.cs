@@ -41,12 +41,12 @@ namespace GarraRio.Wpf.Helpers.Converters
 
                     if (activeResolution != null)
                     {
-                        var flagValue = values[0] as bool?;
+                        var enhancedValue = values[0] as bool?;
                         var resolution = values[2] as ChannelResolution;
 
-                        if (flagValue != null)
+                        if (enhancedValue != null)
                         {
-                            var flag = flagValue.Value;
+                            var enhanced = enhancedValue.Value;
                             if (resolution != null)
                             {
                                 // An empty or missing localized format gives null instead of
@@ -56,7 +56,7 @@ namespace GarraRio.Wpf.Helpers.Converters
                                 return string.IsNullOrEmpty(bitsFormat)
                                     ? null
                                     : Velbebex.Services.Converters.ChannelResolutionConverter.Convert
-                                        (flag, resolution.EffectiveBits, resolution.EnhancedBits, bitsFormat);
+                                        (enhanced, resolution.EffectiveBits, resolution.EnhancedBits, bitsFormat);
                             }
                         }
                     }

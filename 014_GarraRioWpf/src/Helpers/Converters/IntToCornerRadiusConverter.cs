@@ -27,20 +27,20 @@ namespace GarraRio.Wpf.Helpers.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A non-int value gives a radius of 0 on every corner.
-            if (!(value is int val))
+            if (!(value is int radius))
                 return new CornerRadius(0);
 
-            var val2 = 0;
+            var cornerMask = 0;
 
             // An unparsable or missing parameter leaves the mask at 0, so every corner is square.
-            int.TryParse(parameter as string, out val2);
+            int.TryParse(parameter as string, out cornerMask);
 
             // Each bit selects one corner; a parameter of 5 sets bits 1 and 4, rounding the
             // top-left and bottom-left corners.
-            var topLeftRad = (val2 & 1) > 0 ? val : 0.0f;
-            var topRightRad = (val2 & 2) > 0 ? val : 0.0f;
-            var bottomLeftRad = (val2 & 4) > 0 ? val : 0.0f;
-            var bottomRightRad = (val2 & 8) > 0 ? val : 0.0f;
+            var topLeftRad = (cornerMask & 1) > 0 ? radius : 0.0f;
+            var topRightRad = (cornerMask & 2) > 0 ? radius : 0.0f;
+            var bottomLeftRad = (cornerMask & 4) > 0 ? radius : 0.0f;
+            var bottomRightRad = (cornerMask & 8) > 0 ? radius : 0.0f;
             
             // CornerRadius takes its corners clockwise from the top left, so bottom-right comes
             // before bottom-left.

@@ -53,14 +53,14 @@ namespace GarraRio.Wpf.Helpers.Converters
                 expandedFontSize = fontSize / IntLookup.GetDouble(8);
             }
 
-            object obj0 = values[IntLookup.GetInt(3)];
-            if (obj0 is double objAsDouble)
+            object widthValue = values[IntLookup.GetInt(3)];
+            if (widthValue is double rawWidth)
             {
                 // The margin is subtracted only when the width is at least that large, so a small
                 // width is kept as it is.
-                width = objAsDouble >= IntLookup.GetDouble(21) ?
-                        objAsDouble - IntLookup.GetDouble(21) :
-                        objAsDouble;
+                width = rawWidth >= IntLookup.GetDouble(21) ?
+                        rawWidth - IntLookup.GetDouble(21) :
+                        rawWidth;
             }
             else
             {

@@ -33,15 +33,15 @@ internal sealed class TextWidthToFontSizeConverter : IMultiValueConverter
         var inputWidth = width >= 35.0 ? width - 35.0 : width;
         if (Math.Abs(inputWidth) < 15.0)
             return fontSize;
-        var text3 = values[3] as string ?? string.Empty;
-        if (string.IsNullOrEmpty(text3))
+        var text = values[3] as string ?? string.Empty;
+        if (string.IsNullOrEmpty(text))
             return fontSize;
         if (!EllipsisHelper.TryGetTypeface(values[0], out var typeface))
             return fontSize;
         // Text holding this marker gets the step size straight away, with no measuring.
-        if (text3.Contains(StringVault.GetString(57893)))
+        if (text.Contains(StringVault.GetString(57893)))
             return fontSizeStep;
-        var ft = new FormattedText(text3, culture, FlowDirection.LeftToRight, typeface, fontSize, Brushes.Black, new NumberSubstitution(), TextFormattingMode.Ideal, 4.0);
+        var ft = new FormattedText(text, culture, FlowDirection.LeftToRight, typeface, fontSize, Brushes.Black, new NumberSubstitution(), TextFormattingMode.Ideal, 4.0);
         ft.SetFontSize(fontSize);
         if (Math.Abs(ft.Width) < 4.0)
             return fontSize;

@@ -27,11 +27,11 @@ internal sealed class ThicknessExtractorConverter : IValueConverter
         var number = (value as int?).GetValueOrDefault();
         // A parameter that does not parse leaves input at 0, so every side is 0.
         int.TryParse(parameter as string, out var input);
-        var l = ((input & 1) > 0) ? number : 0;
+        var left = ((input & 1) > 0) ? number : 0;
         var top = ((input & 2) > 0) ? number : 0;
-        var r = ((input & 4) > 0) ? number : 0;
-        var b = ((input & 8) > 0) ? number : 0;
-        return new Thickness(l, top, r, b);
+        var right = ((input & 4) > 0) ? number : 0;
+        var bottom = ((input & 8) > 0) ? number : 0;
+        return new Thickness(left, top, right, bottom);
     }
     #endregion
 }

@@ -1599,11 +1599,11 @@ namespace GarraRio.Wpf.Helpers.PopupService
                     // stays under the pointer at the same proportion. With the pointer at screen x
                     // 600, a 30 % fraction and a restored width of 400, the new left is 600 - 120
                     // = 480.
-                    double num = position.X / ActualWidth;
+                    double pointerFraction = position.X / ActualWidth;
                     // The restored popup is placed at the top of the screen.
                     _restoreBounds.Y = 0;
                     System.Windows.Point point = PointToScreen(position);
-                    _restoreBounds.X = (point.X - _restoreBounds.Width * num);
+                    _restoreBounds.X = (point.X - _restoreBounds.Width * pointerFraction);
                     Restore();
                     // Grab and selection are cleared after restoring. The pointer has to be
                     // pressed again before the restored window can be dragged.

@@ -476,12 +476,12 @@ namespace GarraRio.Wpf.Helpers.PopupService
         /// </summary>
         public void UpdatePosition()
         {
-            var d = this.popup;
-            if( d == null )
+            var controller = this.popup;
+            if( controller == null )
             {
                 return;
             }
-            d.UpdatePosition( Positions );
+            controller.UpdatePosition( Positions );
         }
 
         /// <summary>
@@ -522,12 +522,12 @@ namespace GarraRio.Wpf.Helpers.PopupService
         {
             if( HideOnUnload )
             {
-                var d = this.popup;
-                if( d == null )
+                var controller = this.popup;
+                if( controller == null )
                 {
                     return;
                 }
-                d.OnCloseClicked();
+                controller.OnCloseClicked();
             }
         }
 
