@@ -176,14 +176,14 @@ namespace GarraRio.Wpf.Controls
 		#region Dependency Property reaction methods
 
 
-		private static void ReactToItemsSourcePropertyChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToItemsSourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToItemsSourcePropertyChanged(a);
+				(d as AutoCompleteListBox).ReactToItemsSourcePropertyChanged(e);
 			}	
 		}
-		private void ReactToItemsSourcePropertyChanged(DependencyPropertyChangedEventArgs a)
+		private void ReactToItemsSourcePropertyChanged(DependencyPropertyChangedEventArgs e)
 		{
 			// AllowFilter is switched off while the source is swapped and then switched back on.
 			// Through ReactToAllowFilterChanged, FilteredCombo therefore gets false and then true
@@ -191,29 +191,29 @@ namespace GarraRio.Wpf.Controls
 			if (AllowFilter)
 			{
 				AllowFilter = false;
-				FilteredCombo.ItemsSource = (System.Collections.IEnumerable)a.NewValue;
+				FilteredCombo.ItemsSource = (System.Collections.IEnumerable)e.NewValue;
 				AllowFilter = true;
 			}
 			else
 			{
-				FilteredCombo.ItemsSource = (System.Collections.IEnumerable)a.NewValue;
+				FilteredCombo.ItemsSource = (System.Collections.IEnumerable)e.NewValue;
 			}
 		}
 
 
-		private static void OnSelectedItemChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
 
-				(i as AutoCompleteListBox).OnSelectedItemChanged(a);
+				(d as AutoCompleteListBox).OnSelectedItemChanged(e);
 			}
 		}
-		private void OnSelectedItemChanged(DependencyPropertyChangedEventArgs a)
+		private void OnSelectedItemChanged(DependencyPropertyChangedEventArgs e)
 		{
 			// A null selection resets everything to the empty state: the filter text, the Clear
 			// button, the caption (ValueWhenNull), the list selection and the scroll position.
-			if (a.NewValue == null)
+			if (e.NewValue == null)
 			{
 				FilterString = string.Empty;
 				ClearBtn.IsEnabled = false;
@@ -232,10 +232,10 @@ namespace GarraRio.Wpf.Controls
 			}
 			else
 			{
-				var di = (AutoCompleteListBoxListItem)a.NewValue;
-				NotComboPopupTextEntryBox.Text = di.Name;
-				NotComboListView.SelectedItem = di;
-				PopupButtonHidden.Content = di.Name;
+				var selectedItem = (AutoCompleteListBoxListItem)e.NewValue;
+				NotComboPopupTextEntryBox.Text = selectedItem.Name;
+				NotComboListView.SelectedItem = selectedItem;
+				PopupButtonHidden.Content = selectedItem.Name;
 				// In the non-null case the caption and the list selection follow the item's Name,
 				// not ValueWhenNull.
 				return;
@@ -243,41 +243,41 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private static void ReactToValueWhenNullChange(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToValueWhenNullChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToValueWhenNullChange(a);
+				(d as AutoCompleteListBox).ReactToValueWhenNullChange(e);
 			}
 		}
-		private void ReactToValueWhenNullChange(DependencyPropertyChangedEventArgs a)
+		private void ReactToValueWhenNullChange(DependencyPropertyChangedEventArgs e)
 		{
-			if (a.NewValue != null)
+			if (e.NewValue != null)
 			{
 				// The placeholder is written only while nothing is selected, so a changed
 				// ValueWhenNull never overwrites the name of a selected item.
 				if(SelectedItem == null)
 				{
-					PopupButtonHidden.Content = (string) a.NewValue;
+					PopupButtonHidden.Content = (string) e.NewValue;
 				}
 				
 			}
 		}
 
 
-		private static void ReactToShowAddButtonChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToShowAddButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToShowAddButtonChanged(a);
+				(d as AutoCompleteListBox).ReactToShowAddButtonChanged(e);
 			}
 		}
-		private void ReactToShowAddButtonChanged(DependencyPropertyChangedEventArgs a)
+		private void ReactToShowAddButtonChanged(DependencyPropertyChangedEventArgs e)
 		{
 
-			if (a.NewValue != null)
+			if (e.NewValue != null)
 			{
-				if ((bool)a.NewValue)
+				if ((bool)e.NewValue)
 				{
 					AddNewButton.Visibility = Visibility.Visible;
 				}
@@ -290,18 +290,18 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private static void ReactToShowDeleteButtonChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToShowDeleteButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToShowDeleteButtonChanged(a);
+				(d as AutoCompleteListBox).ReactToShowDeleteButtonChanged(e);
 			}
 		}
-		private void ReactToShowDeleteButtonChanged(DependencyPropertyChangedEventArgs a)
+		private void ReactToShowDeleteButtonChanged(DependencyPropertyChangedEventArgs e)
 		{
-			if (a.NewValue != null)
+			if (e.NewValue != null)
 			{
-				if ((bool)a.NewValue)
+				if ((bool)e.NewValue)
 				{
 					DeleteButton.Visibility= Visibility.Visible;
 				}
@@ -314,18 +314,18 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private static void ReactToAllowFilterChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToAllowFilterChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToAllowFilterChanged(a);
+				(d as AutoCompleteListBox).ReactToAllowFilterChanged(e);
 			}
 		}
-		private void ReactToAllowFilterChanged(DependencyPropertyChangedEventArgs a)
+		private void ReactToAllowFilterChanged(DependencyPropertyChangedEventArgs e)
 		{
-			if (a.NewValue != null)
+			if (e.NewValue != null)
 			{
-				if ((bool)a.NewValue)
+				if ((bool)e.NewValue)
 				{
 					FilteredCombo.AllowFilter = true;
 				}
@@ -338,35 +338,35 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private static void ReactToAllowSortingChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToAllowSortingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToAllowSortingChanged(a);
+				(d as AutoCompleteListBox).ReactToAllowSortingChanged(e);
 			}
 		}
-		private void ReactToAllowSortingChanged(DependencyPropertyChangedEventArgs a)
+		private void ReactToAllowSortingChanged(DependencyPropertyChangedEventArgs e)
 		{
-			FilteredCombo.AllowSorting = (bool)a.NewValue;
+			FilteredCombo.AllowSorting = (bool)e.NewValue;
 		}
 
 
-		private static void ReactToSimpleListChange(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToSimpleListChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToSimpleListChange(a);
+				(d as AutoCompleteListBox).ReactToSimpleListChange(e);
 			}
 		}
 		/// <summary>
 		/// Only true is acted on. Once hidden, the filter box, the Add, Delete and Clear buttons
 		/// stay collapsed if SimpleList is later set back to false.
 		/// </summary>
-		private void ReactToSimpleListChange(DependencyPropertyChangedEventArgs a)
+		private void ReactToSimpleListChange(DependencyPropertyChangedEventArgs e)
 		{
-			if (a.NewValue != null)
+			if (e.NewValue != null)
 			{
-				if ((bool)a.NewValue)
+				if ((bool)e.NewValue)
 				{
 					// Filtering is turned off because the filter text box is hidden and cannot be
 					// cleared by the user.
@@ -381,18 +381,18 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private static void ReactToFilterStringChanged(DependencyObject i, DependencyPropertyChangedEventArgs a)
+		private static void ReactToFilterStringChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if (i is AutoCompleteListBox)
+			if (d is AutoCompleteListBox)
 			{
-				(i as AutoCompleteListBox).ReactToFilterStringChanged(a);
+				(d as AutoCompleteListBox).ReactToFilterStringChanged(e);
 			}
 		}
-		private void ReactToFilterStringChanged(DependencyPropertyChangedEventArgs a)
+		private void ReactToFilterStringChanged(DependencyPropertyChangedEventArgs e)
 		{
-			if (a.NewValue != null)
+			if (e.NewValue != null)
 			{
-				NotComboPopupTextEntryBox.Text =(string) a.NewValue;
+				NotComboPopupTextEntryBox.Text =(string) e.NewValue;
 			}
 		}
 
@@ -467,12 +467,12 @@ namespace GarraRio.Wpf.Controls
 			}
 		}
 
-		private void TextEntryBoxKeyUp(object i, KeyEventArgs a)
+		private void TextEntryBoxKeyUp(object sender, KeyEventArgs e)
 		{
 			// Enter is marked handled so it does not reach the popup or the owner window.
-			if (a.Key == Key.Enter)
+			if (e.Key == Key.Enter)
 			{
-				a.Handled = true;
+				e.Handled = true;
 
 				// Enter picks an entry only when the filter has narrowed the list to exactly one
 				// item. With zero or several matches nothing happens.
@@ -485,7 +485,7 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private void PopupOpened(object i, EventArgs a)
+		private void PopupOpened(object sender, EventArgs e)
 		{
 			if (SelectedItem != null && NotComboListView.SelectedItem == null)
 			{
@@ -535,7 +535,7 @@ namespace GarraRio.Wpf.Controls
 		}
 
 
-		private void PopupListBoxMouseDoubleClick(object i, MouseButtonEventArgs a)
+		private void PopupListBoxMouseDoubleClick(object sender, MouseButtonEventArgs e)
 		{
 			NotComboPopupTextEntryBox.SelectAll();
 		}
@@ -546,23 +546,23 @@ namespace GarraRio.Wpf.Controls
 		/// new text. FilterString is then set to the same text, and its callback writes that same
 		/// value back into the box.
 		/// </summary>
-		private void PopupListBoxTextChanged(object i, TextChangedEventArgs a)
+		private void PopupListBoxTextChanged(object sender, TextChangedEventArgs e)
 		{
-			var t = i as TextBox;
-			if (t != null)
+			var textBox = sender as TextBox;
+			if (textBox != null)
 			{
-				FilteredCombo.Text = t.Text;
+				FilteredCombo.Text = textBox.Text;
 				FilteredCombo.RefreshFilter();
 				FilterString = NotComboPopupTextEntryBox.Text;
 			}
 		}
 
 
-		private void PopupListBoxSelectionChanged(object i, RoutedEventArgs a)
+		private void PopupListBoxSelectionChanged(object sender, RoutedEventArgs e)
 		{
 
-			var l = i as ListView;
-			var selectedListBoxListItem = (l != null ? l.SelectedItem : null) as AutoCompleteListBoxListItem;
+			var listView = sender as ListView;
+			var selectedListBoxListItem = (listView != null ? listView.SelectedItem : null) as AutoCompleteListBoxListItem;
 
 
 			if (selectedListBoxListItem != null)
@@ -572,7 +572,7 @@ namespace GarraRio.Wpf.Controls
 				NotComboPopupTextEntryBox.Text = selectedListBoxListItem != null ? selectedListBoxListItem.Name : null;
 
 				PopupButtonHidden.Content = NotComboPopupTextEntryBox.Text;
-				SelectedItem = l.SelectedItem as AutoCompleteListBoxListItem;
+				SelectedItem = listView.SelectedItem as AutoCompleteListBoxListItem;
 
 				if (MakeSureSelectionChangedDoesNotDoAnything) return;
 
@@ -586,7 +586,7 @@ namespace GarraRio.Wpf.Controls
 		/// "foo". A duplicate adds nothing and changes no selection. Any other item is copied into
 		/// a new list, and the new entry is appended and marked as owned by the user.
 		/// </summary>
-		private void AddNewItemClick(object i, RoutedEventArgs a)
+		private void AddNewItemClick(object sender, RoutedEventArgs e)
 		{	
 			List<AutoCompleteListBoxListItem> items = new List<AutoCompleteListBoxListItem>();
 
@@ -638,7 +638,7 @@ namespace GarraRio.Wpf.Controls
 		/// also resets FilterString, the caption and the list. Scrolling back to the top is skipped
 		/// when the list is empty.
 		/// </summary>
-		private void ClearFilteredComboBoxClick(object i, RoutedEventArgs a)
+		private void ClearFilteredComboBoxClick(object sender, RoutedEventArgs e)
 		{
 
 			NotComboPopupTextEntryBox.Text = string.Empty;

@@ -841,9 +841,9 @@ namespace GarraRio.Wpf.Controls
         /// <summary>
         /// Culture names from the merged stream bypass this filter and also trigger a refresh.
         /// </summary>
-        private bool IsExpressionBinding(string v) => v.Equals(_bindingProperty);
+        private bool IsExpressionBinding(string propertyName) => propertyName.Equals(_bindingProperty);
 
-        private void OnExpressionBindingTargetUpdated(string v)
+        private void OnExpressionBindingTargetUpdated(string propertyName)
         {
             BindingExpression bindingExpression = BindingOperations.GetBindingExpression(DisplayBox, TextBlock.TextProperty);
             if (bindingExpression != null && bindingExpression.Status != BindingStatus.Detached)
@@ -854,10 +854,10 @@ namespace GarraRio.Wpf.Controls
             InvalidateValues();
         }
 
-        private void OnPropertyErrorsChanged(string v)
+        private void OnPropertyErrorsChanged(string propertyName)
         {
             // Only error changes on the bound value property affect the error border.
-            if (_bindingProperty.Equals(v))
+            if (_bindingProperty.Equals(propertyName))
             {
                 InvalidateValues();
             }

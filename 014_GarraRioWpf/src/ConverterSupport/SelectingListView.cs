@@ -10,16 +10,16 @@ namespace ConverterSupport
     /// </summary>
     internal sealed class SelectingListView : ListView
     {
-        protected override void OnMouseUp(MouseButtonEventArgs a)
+        protected override void OnMouseUp(MouseButtonEventArgs e)
         {
             // Every mouse-up is marked handled, including those for other buttons, so no default
             // handling runs.
-            a.Handled = true;
+            e.Handled = true;
 
-            if (a.ChangedButton != MouseButton.Left) return;
+            if (e.ChangedButton != MouseButton.Left) return;
             
             // The Items check skips containers whose content is not an item of this list.
-            if (ContainerFromElement((Visual)a.OriginalSource) is ListBoxItem listBoxItem && Items.Contains(listBoxItem.Content))
+            if (ContainerFromElement((Visual)e.OriginalSource) is ListBoxItem listBoxItem && Items.Contains(listBoxItem.Content))
             {
                 SelectedItem = listBoxItem.Content;
             }
@@ -29,11 +29,11 @@ namespace ConverterSupport
         /// Swallowing presses on items stops the default selection on mouse down, so selection only
         /// happens on release.
         /// </summary>
-        protected override void OnPreviewMouseDown(MouseButtonEventArgs a)
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
-            if (a.OriginalSource is Visual visual && ContainerFromElement(visual) is ListBoxItem)
+            if (e.OriginalSource is Visual visual && ContainerFromElement(visual) is ListBoxItem)
             {
-                a.Handled = true;
+                e.Handled = true;
             }
         }
     }

@@ -64,22 +64,22 @@ namespace ConverterSupport
         }
 
         /// <summary>Shows the view of the given view model as popup.</summary>
-        /// <param name="a">The current popup data context.</param>
-        /// <param name="b">The current popup settings.</param>
-        /// <param name="c">How other popups keep aligned to this one.</param>
-        public override void ShowPopup(ViewModelBase a, IPopupSettings b, PopupRelation c = default(PopupRelation))
+        /// <param name="viewModel">The current popup data context.</param>
+        /// <param name="settings">The current popup settings.</param>
+        /// <param name="relation">How other popups keep aligned to this one.</param>
+        public override void ShowPopup(ViewModelBase viewModel, IPopupSettings settings, PopupRelation relation = default(PopupRelation))
         {
             // Don't create the same popup window twice
-            if (!((ConcurrentDictionary<Type, object>)OpenPopups).TryAdd(a.GetType(), null))
+            if (!((ConcurrentDictionary<Type, object>)OpenPopups).TryAdd(viewModel.GetType(), null))
             {
                 return;
             }
 
             // The default relation is replaced by top right.
-            if (c == default(PopupRelation)) c = PopupRelation.UseTopRight;
+            if (relation == default(PopupRelation)) relation = PopupRelation.UseTopRight;
 
             // Setup the local settings to position the popup relative to the main view
-            var localSettings = new DependencyPropertyPopupSettings(b)
+            var localSettings = new DependencyPropertyPopupSettings(settings)
             {
                 Positions = new List<IPopupPosition>
                 {
@@ -88,8 +88,8 @@ namespace ConverterSupport
                     {
                         // The same relation on both sides aligns the same corner of popup and main
                         // view.
-                        ParentRelation = c,
-                        ChildRelation = c
+                        ParentRelation = relation,
+                        ChildRelation = relation
                     }
                 }
             };
@@ -101,23 +101,23 @@ namespace ConverterSupport
                 _synchronizer.InvokeOnMainThread(() =>
                 {
                     // Create the popup view
-                    var view = _viewLocator.CreateView(a.GetType(), new object[] { a });
+                    var view = _viewLocator.CreateView(viewModel.GetType(), new object[] { viewModel });
                     // Without a view nothing is shown and the reserved OpenPopups entry is
                     // removed again, so a later call can try again.
                     if (view == null)
                     {
                         object removed;
-                        ((ConcurrentDictionary<Type, object>)OpenPopups).TryRemove(a.GetType(), out removed);
+                        ((ConcurrentDictionary<Type, object>)OpenPopups).TryRemove(viewModel.GetType(), out removed);
                         return;
                     }
 
-                    ((ConcurrentDictionary<Type, object>)OpenPopups).TryUpdate(a.GetType(), view, null);
+                    ((ConcurrentDictionary<Type, object>)OpenPopups).TryUpdate(viewModel.GetType(), view, null);
                     var controller = new PopupWindowController(localSettings, () => view, () => null, () => null);
                     // Removing the entry on close lets the same view model type be shown again.
                     controller.ClosedOrDismissed += () =>
                     {
                         object current;
-                        ((ConcurrentDictionary<Type, object>)OpenPopups).TryRemove(a.GetType(), out current);
+                        ((ConcurrentDictionary<Type, object>)OpenPopups).TryRemove(viewModel.GetType(), out current);
                     };
                     controller.ParentClick();
                 });
@@ -125,19 +125,19 @@ namespace ConverterSupport
         }
 
         /// <summary>Clips the popup bounds to fit on screen.</summary>
-        /// <param name="a">The current popup settings.</param>
-        /// <param name="b">The current location.</param>
-        /// <param name="c">The current window.</param>
-        static void ApplySize(IPopupSettings a, ref Point b, PopupWindow c)
+        /// <param name="settings">The current popup settings.</param>
+        /// <param name="location">The current location.</param>
+        /// <param name="window">The current window.</param>
+        static void ApplySize(IPopupSettings settings, ref Point location, PopupWindow window)
         {
             // With neither flag set, size and position stay untouched.
-            if (!(a.ReduceWidthToFitScreen || a.ReduceHeightToFitScreen))
+            if (!(settings.ReduceWidthToFitScreen || settings.ReduceHeightToFitScreen))
             {
                 return;
             }
 
             var screens = ScreenEnumerator.GetScreens();
-            var popupbounds = new System.Drawing.Rectangle(b.X, b.Y, (int)c.Width, (int)c.Height);
+            var popupbounds = new System.Drawing.Rectangle(location.X, location.Y, (int)window.Width, (int)window.Height);
             // A popup rectangle on no screen gives null, and then nothing is clipped.
             var screen = screens.GetScreenForRect(popupbounds);
 
@@ -149,37 +149,37 @@ namespace ConverterSupport
             var bounds = screen.WorkingArea;
 
             // Test x-pos and width
-            if (a.ReduceWidthToFitScreen)
+            if (settings.ReduceWidthToFitScreen)
             {
                 // Reducing width always moves x to the working area's left edge, even when the
                 // popup fits.
-                b.X = bounds.Left;
+                location.X = bounds.Left;
 
                 // If the item does not fit, clip the width
-                if (c.Width > bounds.Width)
+                if (window.Width > bounds.Width)
                 {
                     // For example, a popup 2000 wide on a working area 1920 wide becomes 1920
                     // wide.
-                    c.Width = bounds.Width;
+                    window.Width = bounds.Width;
                 }
             }
 
             // If the height does not fit, clip the height and adjust the y-pos
-            if (!a.ReduceHeightToFitScreen || c.Height <= bounds.Height)
+            if (!settings.ReduceHeightToFitScreen || window.Height <= bounds.Height)
             {
                 // The height is clipped, and y moved to the top, only when it exceeds the working
                 // area.
                 return;
             }
 
-            b.Y = bounds.Top;
-            c.Height = bounds.Height;
+            location.Y = bounds.Top;
+            window.Height = bounds.Height;
         }
 
         /// <summary>Returns a new instance of a <see cref="IPopupWindow" />.</summary>
         /// <param name="a">The current popup body.</param>
-        /// <param name="b">The current popup window settings.</param>
-        public override IPopupWindow ShowPopupWindow(object a, IPopupSettings b)
+        /// <param name="settings">The current popup window settings.</param>
+        public override IPopupWindow ShowPopupWindow(object a, IPopupSettings settings)
         {
             // Search parent owner window
             var body = a as FrameworkElement;
@@ -192,7 +192,7 @@ namespace ConverterSupport
             // The body may have no window, in which case the main window becomes the owner.
             var parent = Window.GetWindow(body);
 
-            var popUpWindow = new PopupWindow(b)
+            var popUpWindow = new PopupWindow(settings)
             {
                 Owner = parent ?? _mainWindow,
                 Background =
@@ -225,10 +225,10 @@ namespace ConverterSupport
                 }
 
                 // Use parent width
-                if (b.UseParentWidth)
+                if (settings.UseParentWidth)
                 {
                     // Equal width, MinWidth and MaxWidth fix the width to the parent's width.
-                    popUpWindow.Width = GetParentWidth(b);
+                    popUpWindow.Width = GetParentWidth(settings);
                     popUpWindow.MaxWidth = popUpWindow.Width;
                     popUpWindow.MinWidth = popUpWindow.Width;
                 }
@@ -257,8 +257,8 @@ namespace ConverterSupport
                 var transformationMatrixOwner = WindowPlacementHelper.DetermineTransformationMatrix(popUpWindow.Owner);
 
                 // Determine location of host body
-                var position = base.ComputeNewPopupPosition(b,
-                                                            new PopupWindow(b)
+                var position = base.ComputeNewPopupPosition(settings,
+                                                            new PopupWindow(settings)
                                                             {
                                                                 Width = popUpWindow.Width * transformationMatrixPopUp.M11 / transformationMatrixOwner.M11,
                                                                 Height = popUpWindow.Height * transformationMatrixPopUp.M22 / transformationMatrixOwner.M22
@@ -270,7 +270,7 @@ namespace ConverterSupport
                 // Keep the point within the display bounds
                 point = popUpWindow.ClampToDisplayBounds(point, null);
 
-                ApplySize(b, ref point, popUpWindow);
+                ApplySize(settings, ref point, popUpWindow);
 
                 // Hold the point
                 var location = popUpWindow.ScreenToWindowPoint(point);
@@ -325,11 +325,11 @@ namespace ConverterSupport
         }
 
         /// <summary>Pops the popup down.</summary>
-        /// <param name="a">The current popup.</param>
-        public override void PopDown(IPopupWindow a)
+        /// <param name="popup">The current popup.</param>
+        public override void PopDown(IPopupWindow popup)
         {
             // Other IPopupWindow implementations are ignored.
-            var popupWindow = a as PopupWindow;
+            var popupWindow = popup as PopupWindow;
             if (popupWindow == null)
             {
                 return;
@@ -358,13 +358,13 @@ namespace ConverterSupport
         }
 
         /// <summary>Returns the current popup.</summary>
-        /// <param name="a">The current <see cref="PopupIdentifiers" />.</param>
-        public PopupWindow FindWindow(PopupIdentifiers a) { return Application.Current.Windows.OfType<PopupWindow>().FirstOrDefault(b => b.Identifiers == a); }
+        /// <param name="identifiers">The current <see cref="PopupIdentifiers" />.</param>
+        public PopupWindow FindWindow(PopupIdentifiers identifiers) { return Application.Current.Windows.OfType<PopupWindow>().FirstOrDefault(window => window.Identifiers == identifiers); }
 
         /// <summary>Handler, raised when the main window moved.</summary>
-        /// <param name="a">The current event source.</param>
-        /// <param name="b">The current <see cref="EventArgs" />.</param>
-        void LocationChanged(object a, EventArgs b)
+        /// <param name="sender">The current event source.</param>
+        /// <param name="e">The current <see cref="EventArgs" />.</param>
+        void LocationChanged(object sender, EventArgs e)
         {
             // Determine window (unrotated)
             var current = WindowPlacementHelper.GetVisualBounds(_mainWindow);
@@ -392,9 +392,9 @@ namespace ConverterSupport
         }
 
         /// <summary>Handler, raised when the main window resized.</summary>
-        /// <param name="a">The current event source.</param>
-        /// <param name="b">The current <see cref="SizeChangedEventArgs" />.</param>
-        void MainWindowSizeChanged(object a, SizeChangedEventArgs b)
+        /// <param name="sender">The current event source.</param>
+        /// <param name="e">The current <see cref="SizeChangedEventArgs" />.</param>
+        void MainWindowSizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Remember the bounds if none are known yet
             if (_lastWindowLocation.Width == 0 || _lastWindowLocation.Height == 0)
@@ -406,30 +406,30 @@ namespace ConverterSupport
         }
 
         /// <summary>Restores the popup's parent.</summary>
-        /// <param name="a">the current popup.</param>
-        void _reParent(PopupWindow a)
+        /// <param name="popupWindow">the current popup.</param>
+        void _reParent(PopupWindow popupWindow)
         {
-            if (a == null)
+            if (popupWindow == null)
             {
                 return;
             }
 
             // Remove the element from its parent
-            var body = a.Body;
+            var body = popupWindow.Body;
             DetachFromParent(body);
             // The body goes back only when a non-null parent was recorded. The entry is then
             // removed, so a popup is restored to its container at most once.
-            if (_windowParents.ContainsKey(a.Guid) && _windowParents[a.Guid] != null && body != null)
+            if (_windowParents.ContainsKey(popupWindow.Guid) && _windowParents[popupWindow.Guid] != null && body != null)
             {
-                AttachToParent(_windowParents[a.Guid], body);
-                _windowParents.Remove(a.Guid);
+                AttachToParent(_windowParents[popupWindow.Guid], body);
+                _windowParents.Remove(popupWindow.Guid);
             }
         }
 
         /// <summary>Closes the hidden popup windows when the main window is activated.</summary>
-        /// <param name="a">The current event source.</param>
-        /// <param name="b">The current <see cref="EventArgs" />.</param>
-        void MainWindowActivated(object a, EventArgs b)
+        /// <param name="sender">The current event source.</param>
+        /// <param name="e">The current <see cref="EventArgs" />.</param>
+        void MainWindowActivated(object sender, EventArgs e)
         {
             // Close all hidden popups
             if (_hiddenWindows.Count <= 0)
@@ -447,57 +447,57 @@ namespace ConverterSupport
         }
 
         /// <summary>Removes an element from its parent.</summary>
-        /// <param name="a">The current element.</param>
-        internal static void DetachFromParent(FrameworkElement a)
+        /// <param name="element">The current element.</param>
+        internal static void DetachFromParent(FrameworkElement element)
         {
             // An element without a parent needs no detaching.
-            if (a?.Parent == null)
+            if (element?.Parent == null)
             {
                 return;
             }
 
             // Remove current from parent
-            var contentControlParent = a.Parent as ContentControl;
+            var contentControlParent = element.Parent as ContentControl;
             if (contentControlParent != null)
             {
                 // Content is cleared only if it is this element, so other content is kept.
-                if (object.Equals(contentControlParent.Content, a))
+                if (object.Equals(contentControlParent.Content, element))
                 {
                     contentControlParent.Content = null;
                 }
                 return;
             }
-            var panelParent = a.Parent as Panel;
+            var panelParent = element.Parent as Panel;
             if (panelParent != null)
             {
-                if (panelParent.Children.Contains(a))
+                if (panelParent.Children.Contains(element))
                 {
-                    panelParent.Children.Remove(a);
+                    panelParent.Children.Remove(element);
                 }
                 return;
             }
-            var itemsControlParent = a.Parent as ItemsControl;
+            var itemsControlParent = element.Parent as ItemsControl;
             if (itemsControlParent != null)
             {
-                if (itemsControlParent.Items.Contains(a))
+                if (itemsControlParent.Items.Contains(element))
                 {
-                    itemsControlParent.Items.Remove(a);
+                    itemsControlParent.Items.Remove(element);
                 }
                 return;
             }
-            var contentPresenterParent = a.Parent as ContentPresenter;
+            var contentPresenterParent = element.Parent as ContentPresenter;
             if (contentPresenterParent != null)
             {
-                if (object.Equals(contentPresenterParent.Content, a))
+                if (object.Equals(contentPresenterParent.Content, element))
                 {
                     contentPresenterParent.Content = null;
                 }
                 return;
             }
-            var decoratorParent = a.Parent as Decorator;
+            var decoratorParent = element.Parent as Decorator;
             if (decoratorParent != null)
             {
-                if (object.Equals(decoratorParent.Child, a))
+                if (object.Equals(decoratorParent.Child, element))
                 {
                     decoratorParent.Child = null;
                 }
@@ -510,53 +510,53 @@ namespace ConverterSupport
         }
 
         /// <summary>Adds an element to its parent.</summary>
-        /// <param name="a">The current parent.</param>
-        /// <param name="b">The current element.</param>
-        internal static void AttachToParent(object a, FrameworkElement b)
+        /// <param name="parent">The current parent.</param>
+        /// <param name="element">The current element.</param>
+        internal static void AttachToParent(object parent, FrameworkElement element)
         {
             // Add current to parent
-            var contentControlParent = a as ContentControl;
+            var contentControlParent = parent as ContentControl;
             if (contentControlParent != null)
             {
-                if (!object.Equals(contentControlParent.Content, b))
+                if (!object.Equals(contentControlParent.Content, element))
                 {
-                    contentControlParent.Content = b;
+                    contentControlParent.Content = element;
                 }
                 return;
             }
-            var panelParent = a as Panel;
+            var panelParent = parent as Panel;
             if (panelParent != null)
             {
-                if (!panelParent.Children.Contains(b))
+                if (!panelParent.Children.Contains(element))
                 {
-                    panelParent.Children.Add(b);
+                    panelParent.Children.Add(element);
                 }
                 return;
             }
-            var itemsControlParent = a as ItemsControl;
+            var itemsControlParent = parent as ItemsControl;
             if (itemsControlParent != null)
             {
-                if (!itemsControlParent.Items.Contains(b))
+                if (!itemsControlParent.Items.Contains(element))
                 {
-                    itemsControlParent.Items.Add(b);
+                    itemsControlParent.Items.Add(element);
                 }
                 return;
             }
-            var contentPresenterParent = a as ContentPresenter;
+            var contentPresenterParent = parent as ContentPresenter;
             if (contentPresenterParent != null)
             {
-                if (!object.Equals(contentPresenterParent.Content, b))
+                if (!object.Equals(contentPresenterParent.Content, element))
                 {
-                    contentPresenterParent.Content = b;
+                    contentPresenterParent.Content = element;
                 }
                 return;
             }
-            var decoratorParent = a as Decorator;
+            var decoratorParent = parent as Decorator;
             if (decoratorParent != null)
             {
-                if (!object.Equals(decoratorParent.Child, b))
+                if (!object.Equals(decoratorParent.Child, element))
                 {
-                    decoratorParent.Child = b;
+                    decoratorParent.Child = element;
                 }
                 return;
             }
@@ -566,15 +566,15 @@ namespace ConverterSupport
         }
 
         /// <summary>Transforms a <see cref="Point" /> using a <see cref="Matrix" />.</summary>
-        /// <param name="a">The current <see cref="Point" /> to transform.</param>
-        /// <param name="b">The current <see cref="Matrix" />.</param>
-        static Point _transform(Point a, Matrix b)
+        /// <param name="point">The current <see cref="Point" /> to transform.</param>
+        /// <param name="matrix">The current <see cref="Matrix" />.</param>
+        static Point _transform(Point point, Matrix matrix)
         {
             // Transforms the point from one coordinate system to the other
-            var point = b.Transform(new System.Windows.Point(a.X, a.Y));
+            var transformed = matrix.Transform(new System.Windows.Point(point.X, point.Y));
 
             // Hold the point
-            return new Point((int)point.X, (int)point.Y);
+            return new Point((int)transformed.X, (int)transformed.Y);
         }
     }
 }
