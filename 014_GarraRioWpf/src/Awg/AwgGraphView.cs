@@ -111,8 +111,8 @@ internal sealed partial class AwgGraphView : UserControl
 
     private void UpdateMousePosition(Point point)
     {
-        global::Velbebex.Common.Types.Drawing.Point point2 = ToDevicePoint(point);
-        viewModel.MousePosition = point2;
+        global::Velbebex.Common.Types.Drawing.Point devicePoint = ToDevicePoint(point);
+        viewModel.MousePosition = devicePoint;
     }
 
     private global::Velbebex.Common.Types.Drawing.Point ToDevicePoint(Point point)
@@ -182,8 +182,8 @@ internal sealed partial class AwgGraphView : UserControl
         // Mouse capture is released so that a capture taken by a promoted mouse-down does not hold
         // on to the input.
         Mouse.Capture(null);
-        global::Velbebex.Common.Types.Drawing.Point point2 = ToDevicePoint(point);
-        viewModel.TouchDown.Execute(point2);
+        global::Velbebex.Common.Types.Drawing.Point devicePoint = ToDevicePoint(point);
+        viewModel.TouchDown.Execute(devicePoint);
     }
 
     private void GridStylusMove(object sender, StylusEventArgs args)

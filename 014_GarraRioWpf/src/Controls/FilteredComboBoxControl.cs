@@ -114,8 +114,8 @@ namespace GarraRio.Wpf.Controls
             }
             // Detach from the old default view so a replaced source no longer calls this control's
             // filter.
-            if (oldValue != null && CollectionViewSource.GetDefaultView((object) oldValue) is ICollectionView defaultView1)
-                defaultView1.Filter -= new Predicate<object>(this.FilterItem);
+            if (oldValue != null && CollectionViewSource.GetDefaultView((object) oldValue) is ICollectionView oldDefaultView)
+                oldDefaultView.Filter -= new Predicate<object>(this.FilterItem);
             base.OnItemsSourceChanged(oldValue, newValue);
         }
 

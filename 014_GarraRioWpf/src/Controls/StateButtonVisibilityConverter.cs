@@ -19,9 +19,9 @@ namespace GarraRio.Wpf.Controls
             // Wrong count hides the button; non-bool entries count as false.
             if (values.Length != 2)
                 return (object) Visibility.Collapsed;
-            bool valueOrDefault1 = (values[0] as bool?).GetValueOrDefault();
-            bool valueOrDefault2 = (values[1] as bool?).GetValueOrDefault();
-            return (object) (!valueOrDefault1 || valueOrDefault2 ? Visibility.Collapsed : Visibility.Visible);
+            bool firstValue = (values[0] as bool?).GetValueOrDefault();
+            bool secondValue = (values[1] as bool?).GetValueOrDefault();
+            return (object) (!firstValue || secondValue ? Visibility.Collapsed : Visibility.Visible);
         }
 
         public object[] ConvertBack(

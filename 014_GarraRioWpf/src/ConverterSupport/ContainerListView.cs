@@ -30,14 +30,14 @@ internal sealed class ContainerListView : ListView
         base.OnItemsSourceChanged(oldValue, newValue);
         // Detach from the previous source first, so a replaced collection stops raising events
         // into this view and no longer holds a reference to it.
-        if (oldValue is INotifyCollectionChanged notifyCollectionChanged)
+        if (oldValue is INotifyCollectionChanged oldCollection)
         {
-            notifyCollectionChanged.CollectionChanged -= OnItemsCollectionChanged;
+            oldCollection.CollectionChanged -= OnItemsCollectionChanged;
         }
 
-        if (newValue is INotifyCollectionChanged notifyCollectionChanged2)
+        if (newValue is INotifyCollectionChanged newCollection)
         {
-            notifyCollectionChanged2.CollectionChanged += OnItemsCollectionChanged;
+            newCollection.CollectionChanged += OnItemsCollectionChanged;
         }
     }
 

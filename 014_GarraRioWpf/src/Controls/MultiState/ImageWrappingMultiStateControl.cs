@@ -139,7 +139,7 @@ namespace GarraRio.Wpf.Controls.MultiState {
                 BindingOperations.SetBinding( button, SelectedButton.IsSelectedProperty, selectedBinding );
                 // The icon state is worked out from four values on the button that hosts the icon;
                 // MultiStateButtonIconStateConverter reads them in this order.
-                var multiBinding1 = new MultiBinding {
+                var iconStateBinding = new MultiBinding {
                     Converter = new MultiStateButtonIconStateConverter()
                 };
                 var binding1 = new Binding {
@@ -162,13 +162,13 @@ namespace GarraRio.Wpf.Controls.MultiState {
                         typeof( MultiStateButton ), 1 ),
                     Path = new PropertyPath( StringVault.GetString( 55664 ), Array.Empty<object>() )
                 };
-                multiBinding1.Bindings.Add( binding1 );
-                multiBinding1.Bindings.Add( binding2 );
-                multiBinding1.Bindings.Add( binding3 );
-                multiBinding1.Bindings.Add( binding4 );
+                iconStateBinding.Bindings.Add( binding1 );
+                iconStateBinding.Bindings.Add( binding2 );
+                iconStateBinding.Bindings.Add( binding3 );
+                iconStateBinding.Bindings.Add( binding4 );
                 // This binding sets the icon state from its button, on top of the state given when
                 // the icon was created.
-                BindingOperations.SetBinding( newIcon, ThemedImageBase.CurrentStateProperty, multiBinding1 );
+                BindingOperations.SetBinding( newIcon, ThemedImageBase.CurrentStateProperty, iconStateBinding );
                 // Captures this loop's value, so each button sets its own value.
                 button.Click += ( sender, args ) => SelectedItem = item;
                 AddChild( button );
