@@ -18,13 +18,13 @@ namespace GarraRio.Wpf.Controls
         {
             // Wrong count gives boxed int 0, not a double.
             if (values.Length != 5)
-                return (object) 0;
+                return 0;
             bool firstFlag = (values[0] as bool?).GetValueOrDefault();
             bool? secondFlag = values[1] as bool?;
             double? normalHeight = values[2] as double?;
             double? collapsedHeight = values[3] as double?;
             // Collapsed height only when both flags are true; a missing height becomes 0.
-            return !firstFlag || !secondFlag.GetValueOrDefault() ? (object) normalHeight.GetValueOrDefault() : (object) collapsedHeight.GetValueOrDefault();
+            return !firstFlag || !secondFlag.GetValueOrDefault() ? normalHeight.GetValueOrDefault() : collapsedHeight.GetValueOrDefault();
         }
 
         public object[] ConvertBack(

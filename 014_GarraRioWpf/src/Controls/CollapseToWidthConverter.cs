@@ -18,13 +18,13 @@ namespace GarraRio.Wpf.Controls
         {
             // Wrong count gives boxed int 0, not a double.
             if (values.Length != 5)
-                return (object) 0;
+                return 0;
             bool firstFlag = (values[0] as bool?).GetValueOrDefault();
             bool? secondFlag = values[1] as bool?;
             double? normalWidth = values[2] as double?;
             double? collapsedWidth = values[3] as double?;
             // Collapsed width only when both flags are true; a missing width becomes 0.
-            return !firstFlag || !secondFlag.GetValueOrDefault() ? (object) normalWidth.GetValueOrDefault() : (object) collapsedWidth.GetValueOrDefault();
+            return !firstFlag || !secondFlag.GetValueOrDefault() ? normalWidth.GetValueOrDefault() : collapsedWidth.GetValueOrDefault();
         }
 
         public object[] ConvertBack(

@@ -18,12 +18,12 @@ namespace GarraRio.Wpf.Controls
     /// </summary>
     internal sealed class FilteredComboBoxControl : ComboBox
     {
-        public  static readonly DependencyProperty AllowFilterProperty = DependencyProperty.Register(((Expression<Func<FilteredComboBoxControl, object?>>)(obj => (object) obj.AllowFilter)).GetPropertyNameFromTypedExpression(), typeof (bool), typeof (FilteredComboBoxControl), new PropertyMetadata((object) true));
+        public  static readonly DependencyProperty AllowFilterProperty = DependencyProperty.Register(((Expression<Func<FilteredComboBoxControl, object?>>)(obj => (object) obj.AllowFilter)).GetPropertyNameFromTypedExpression(), typeof (bool), typeof (FilteredComboBoxControl), new PropertyMetadata(true));
         /// <summary>
         /// Changing sorting updates the comparer and refreshes the view so the new order shows at
         /// once.
         /// </summary>
-        public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(((Expression<Func<FilteredComboBoxControl, object?>>)(obj => (object) obj.AllowSorting)).GetPropertyNameFromTypedExpression(), typeof (bool), typeof (FilteredComboBoxControl), new PropertyMetadata((object) true, (PropertyChangedCallback) ((a, b) =>
+        public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(((Expression<Func<FilteredComboBoxControl, object?>>)(obj => (object) obj.AllowSorting)).GetPropertyNameFromTypedExpression(), typeof (bool), typeof (FilteredComboBoxControl), new PropertyMetadata(true, (PropertyChangedCallback) ((a, b) =>
         {
             if (a is not FilteredComboBoxControl boxControl)
                 return;
@@ -41,7 +41,7 @@ namespace GarraRio.Wpf.Controls
 
         private void OnLoadedAttachFilter(object sender, RoutedEventArgs e)
         {
-            if (this.ItemsSource == null || !(CollectionViewSource.GetDefaultView((object) this.ItemsSource) is ICollectionView view))
+            if (this.ItemsSource == null || !(CollectionViewSource.GetDefaultView(this.ItemsSource) is ICollectionView view))
                 return;
             view.Filter -= new Predicate<object>(this.FilterItem);
             view.Filter += new Predicate<object>(this.FilterItem);
@@ -49,7 +49,7 @@ namespace GarraRio.Wpf.Controls
 
         private void OnUnloadedDetachFilter(object sender, RoutedEventArgs e)
         {
-            if (this.ItemsSource != null && CollectionViewSource.GetDefaultView((object) this.ItemsSource) is ICollectionView view)
+            if (this.ItemsSource != null && CollectionViewSource.GetDefaultView(this.ItemsSource) is ICollectionView view)
                 view.Filter -= new Predicate<object>(this.FilterItem);
         }
 
@@ -58,7 +58,7 @@ namespace GarraRio.Wpf.Controls
         public bool AllowFilter
         {
             get => (bool) this.GetValue(FilteredComboBoxControl.AllowFilterProperty);
-            set => this.SetValue(FilteredComboBoxControl.AllowFilterProperty, (object) value);
+            set => this.SetValue(FilteredComboBoxControl.AllowFilterProperty, value);
         }
 
         private void OnAllowSortingChanged(DependencyPropertyChangedEventArgs _)
@@ -71,13 +71,13 @@ namespace GarraRio.Wpf.Controls
         public bool AllowSorting
         {
             get => (bool) this.GetValue(FilteredComboBoxControl.AllowSortingProperty);
-            set => this.SetValue(FilteredComboBoxControl.AllowSortingProperty, (object) value);
+            set => this.SetValue(FilteredComboBoxControl.AllowSortingProperty, value);
         }
 
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            if (!(this.Template.FindName("PART_Popup", (FrameworkElement) this) is Popup popup))
+            if (!(this.Template.FindName("PART_Popup", this) is Popup popup))
                 return;
             // Custom placement lets the popup align its right edge with the control's right edge.
             popup.Placement = PlacementMode.Custom;
@@ -103,18 +103,18 @@ namespace GarraRio.Wpf.Controls
         {
             if (newValue != null)
             {
-                ICollectionView defaultView = CollectionViewSource.GetDefaultView((object) newValue);
+                ICollectionView defaultView = CollectionViewSource.GetDefaultView(newValue);
                 // The filter and comparer hook only the default view, so any other view over the
                 // same source stays unfiltered.
                 defaultView.Filter += new Predicate<object>(this.FilterItem);
                 // Seed the comparer with the current text so the first sort matches what is typed.
                 this._comparer.Filter = this.Text;
                 if (defaultView is ListCollectionView listCollectionView)
-                    listCollectionView.CustomSort = (IComparer) this._comparer;
+                    listCollectionView.CustomSort = this._comparer;
             }
             // Detach from the old default view so a replaced source no longer calls this control's
             // filter.
-            if (oldValue != null && CollectionViewSource.GetDefaultView((object) oldValue) is ICollectionView oldDefaultView)
+            if (oldValue != null && CollectionViewSource.GetDefaultView(oldValue) is ICollectionView oldDefaultView)
                 oldDefaultView.Filter -= new Predicate<object>(this.FilterItem);
             base.OnItemsSourceChanged(oldValue, newValue);
         }
@@ -171,7 +171,7 @@ namespace GarraRio.Wpf.Controls
                 this.Text = text;
                 // Drop a selection that no longer matches the typed text, then restore the text
                 // that clearing it may replace.
-                if (this.SelectedIndex != -1 && this.Text != ((object) this.Items[this.SelectedIndex]).ToString())
+                if (this.SelectedIndex != -1 && this.Text != this.Items[this.SelectedIndex].ToString())
                 {
                     this.SelectedIndex = -1;
                     this.Text = text;
@@ -196,7 +196,7 @@ namespace GarraRio.Wpf.Controls
             // wins.
             for (int index = 0; index < this.Items.Count; ++index)
             {
-                if (this.Text.ToLowerInvariant().Trim().Equals(((object) this.Items[index]).ToString()!.ToLowerInvariant().Trim()))
+                if (this.Text.ToLowerInvariant().Trim().Equals(this.Items[index].ToString()!.ToLowerInvariant().Trim()))
                     this.SelectedIndex = index;
             }
             base.OnKeyUp(e);
@@ -227,7 +227,7 @@ namespace GarraRio.Wpf.Controls
                 return false;
             // Empty text keeps every item; otherwise case-insensitive substring match, and null
             // items are always hidden.
-            return this.Text.Length == 0 || ((object) obj).ToString()!.ToLower().Contains(this.Text.ToLower());
+            return this.Text.Length == 0 || obj.ToString()!.ToLower().Contains(this.Text.ToLower());
         }
     }
 }

@@ -1239,7 +1239,7 @@ namespace GarraRio.Wpf.Controls
 
 				// Vertical floor is TopMargin minus 20, never below 0; e.g. TopMargin 50 lets the
 				// top edge rise to 30, TopMargin 10 gives a floor of 0.
-				top = Math.Max((double)Math.Max(this.TopMargin - 20, 0), Math.Round(y));
+				top = Math.Max(Math.Max(this.TopMargin - 20, 0), Math.Round(y));
 			}
 
 			// These remembered positions take priority over the passed value in ConstrainedMargin

@@ -17,8 +17,8 @@ namespace GarraRio.Wpf.Controls
             CultureInfo culture)
         {
             if (value is not bool flag || !flag)
-                return (object) Visibility.Visible;
-            return (object) Visibility.Collapsed;
+                return Visibility.Visible;
+            return Visibility.Collapsed;
         }
 
         public object ConvertBack(
@@ -29,8 +29,8 @@ namespace GarraRio.Wpf.Controls
         {
             // Both Hidden and Collapsed map back to true.
             if (value is Visibility)
-                return (object)((Visibility) value > Visibility.Visible);
-            return (object) false;
+                return (Visibility) value > Visibility.Visible;
+            return false;
         }
     }
 }

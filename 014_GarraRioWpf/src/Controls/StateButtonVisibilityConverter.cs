@@ -18,10 +18,10 @@ namespace GarraRio.Wpf.Controls
         {
             // Wrong count hides the button; non-bool entries count as false.
             if (values.Length != 2)
-                return (object) Visibility.Collapsed;
+                return Visibility.Collapsed;
             bool firstValue = (values[0] as bool?).GetValueOrDefault();
             bool secondValue = (values[1] as bool?).GetValueOrDefault();
-            return (object) (!firstValue || secondValue ? Visibility.Collapsed : Visibility.Visible);
+            return !firstValue || secondValue ? Visibility.Collapsed : Visibility.Visible;
         }
 
         public object[] ConvertBack(

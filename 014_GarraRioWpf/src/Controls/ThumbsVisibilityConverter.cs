@@ -17,9 +17,9 @@ namespace GarraRio.Wpf.Controls
             CultureInfo culture)
         {
             if (values is not { Length: 2 } || values[0] is not bool first || values[1] is not bool second)
-                return (object) Visibility.Collapsed;
+                return Visibility.Collapsed;
             // Visible only when the first flag is true and the second false.
-            return (object) (first && !second ? Visibility.Visible : Visibility.Collapsed);
+            return first && !second ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object[] ConvertBack(

@@ -15,7 +15,7 @@ namespace ConverterSupport
         {
             get
             {
-                return (object)GetValue(BindableValue.ValueProperty);
+                return GetValue(BindableValue.ValueProperty);
             }
             set
             {

@@ -161,7 +161,7 @@ namespace ConverterSupport
 			// A nonzero value for system metric 48 means more than one monitor, so the work area
 			// is read from the window's own monitor; with one monitor the system-wide work area
 			// from SystemParametersInfo is used instead.
-			bool useSystemWorkArea = (uint)NativeMethods.GetSystemMetrics(48) == 0;
+			bool useSystemWorkArea = NativeMethods.GetSystemMetrics(48) == 0;
 			if (useSystemWorkArea)
 			{
 				NativeMethods.NativeRect rect = default;
@@ -182,7 +182,7 @@ namespace ConverterSupport
 			// A maximized window extends 8 pixels past each edge of the work area, so its origin
 			// is reported 8 pixels up and left of the work area, e.g. a work area at (0,0) gives
 			// (-8,-8).
-			return new Point((double)(workArea.X - 8), (double)(workArea.Y - 8));
+			return new Point(workArea.X - 8, workArea.Y - 8);
 		}
 	}
 

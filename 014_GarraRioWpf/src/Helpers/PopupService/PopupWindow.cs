@@ -186,7 +186,7 @@ namespace GarraRio.Wpf.Helpers.PopupService
                 typeof(bool),
                 typeof(PopupWindow),
                 new FrameworkPropertyMetadata(
-                    (object)false,
+                    false,
                     FrameworkPropertyMetadataOptions.AffectsParentMeasure,
                     OnIsMinimizedChanged));
 
