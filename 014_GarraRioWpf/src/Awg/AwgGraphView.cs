@@ -111,8 +111,7 @@ internal sealed partial class AwgGraphView : UserControl
 
     private void UpdateMousePosition(Point point)
     {
-        global::Velbebex.Common.Types.Drawing.Point devicePoint = ToDevicePoint(point);
-        viewModel.MousePosition = devicePoint;
+        viewModel.MousePosition = ToDevicePoint(point);
     }
 
     private global::Velbebex.Common.Types.Drawing.Point ToDevicePoint(Point point)
@@ -182,8 +181,7 @@ internal sealed partial class AwgGraphView : UserControl
         // Mouse capture is released so that a capture taken by a promoted mouse-down does not hold
         // on to the input.
         Mouse.Capture(null);
-        global::Velbebex.Common.Types.Drawing.Point devicePoint = ToDevicePoint(point);
-        viewModel.TouchDown.Execute(devicePoint);
+        viewModel.TouchDown.Execute(ToDevicePoint(point));
     }
 
     private void GridStylusMove(object sender, StylusEventArgs args)

@@ -26,8 +26,7 @@ namespace ConverterSupport
 			// into pixels to match the screen position.
 			WindowPlacementHelper.GetPixelSize(window, window.ActualWidth, window.ActualHeight, out width, out height);
 
-			Rectangle bounds = new Rectangle(x, y, width, height);
-			return bounds;
+			return new Rectangle(x, y, width, height);
 		}
 	}
 }

@@ -84,8 +84,7 @@ namespace ConverterSupport
             Func<int, int, int, int> bytesPerSecond = (ch, sr, bps) => (ch * sr * bps) / BitsPerByte;
             // Duration in ms, rounded up: 2 channels at 44100 Hz and 16 bits give 176400 bytes per
             // second, so 352800 data bytes give 2000 ms.
-            var milliseconds = (int)Math.Ceiling((double)size / (double)bytesPerSecond(channels, sampleRate, bitsPerSample) * 1_000.0);
-            return milliseconds;
+            return (int)Math.Ceiling((double)size / (double)bytesPerSecond(channels, sampleRate, bitsPerSample) * 1_000.0);
         }
 
         private static int Id(byte[] sound, string name)

@@ -61,8 +61,7 @@ namespace ConverterSupport
             // Copies the delegate first so a handler removed on another thread between the null
             // check and the call cannot cause a null invocation.
             PropertyChangedEventHandler propertyChangedEventHandler = propertyChanged;
-            bool flag = propertyChangedEventHandler == null;
-            if (!flag)
+            if (propertyChangedEventHandler != null)
             {
                 propertyChangedEventHandler(this, new PropertyChangedEventArgs(RowIndexPropertyName));
             }

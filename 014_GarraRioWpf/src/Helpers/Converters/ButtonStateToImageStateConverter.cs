@@ -20,33 +20,29 @@ namespace GarraRio.Wpf.Helpers.Converters
             if (values.Length < 5)
             { return defaultState; }
 
-            var value1 = values[1];
-            var boolValue1 = value1 as bool?;
-            if (boolValue1 == null)
+            var isEnabled = values[1] as bool?;
+            if (isEnabled == null)
             { return defaultState; }
-            var value0 = values[0];
-            var boolValue0 = value0 as bool?;
-            if (boolValue0 == null)
+            var isPressed = values[0] as bool?;
+            if (isPressed == null)
             { return defaultState; }
-            var value2 = values[2];
-            var boolValue2 = value2 as bool?;
-            if (boolValue2 == null)
+            var isHighlighted = values[2] as bool?;
+            if (isHighlighted == null)
             { return defaultState; }
-            var value3 = values[3];
-            var boolValue3 = value3 as bool?;
-            if (boolValue3 == null)
+            var isSelected = values[3] as bool?;
+            if (isSelected == null)
             { return defaultState; }
 
             // Priority order: not enabled (values[1]) beats highlighted (values[2]), then selected
             // (values[3]), then pressed (values[0]). For example enabled, highlighted and pressed
             // all true gives Highlighted.
-            if (boolValue1 == false)
+            if (isEnabled == false)
             { return ThemedIconState.Disabled; }
-            else if (boolValue2 == true)
+            else if (isHighlighted == true)
             { return ThemedIconState.Highlighted; }
-            else if (boolValue3 == true)
+            else if (isSelected == true)
             { return ThemedIconState.Selected; }
-            else if (boolValue0 == true)
+            else if (isPressed == true)
             { return ThemedIconState.Pressed; }
             else
             { return ThemedIconState.Enabled; }

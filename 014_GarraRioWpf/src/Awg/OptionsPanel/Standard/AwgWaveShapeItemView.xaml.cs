@@ -28,8 +28,7 @@ namespace GarraRio.Wpf.Awg.OptionsPanel.Standard
             {
                 // The enum name goes into the key as is, so renaming a member breaks the lookup of
                 // its icon; for example a member named Sine gives "PathGeometry-Sine".
-                string resourceId = string.Format("PathGeometry-{0}",awgWaveShapeType);
-                return resourceId;
+                return string.Format("PathGeometry-{0}",awgWaveShapeType);
             }
 
             // Any other value, including null, passes through unchanged.
