@@ -23,11 +23,11 @@ namespace GarraRio.Wpf.Controls
         /// Changing sorting updates the comparer and refreshes the view so the new order shows at
         /// once.
         /// </summary>
-        public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(((Expression<Func<FilteredComboBoxControl, object?>>)(obj => (object) obj.AllowSorting)).GetPropertyNameFromTypedExpression(), typeof (bool), typeof (FilteredComboBoxControl), new PropertyMetadata(true, (PropertyChangedCallback) ((a, b) =>
+        public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(((Expression<Func<FilteredComboBoxControl, object?>>)(obj => (object) obj.AllowSorting)).GetPropertyNameFromTypedExpression(), typeof (bool), typeof (FilteredComboBoxControl), new PropertyMetadata(true, (PropertyChangedCallback) ((d, e) =>
         {
-            if (a is not FilteredComboBoxControl boxControl)
+            if (d is not FilteredComboBoxControl boxControl)
                 return;
-            boxControl.OnAllowSortingChanged(b);
+            boxControl.OnAllowSortingChanged(e);
         })));
         private string _checkTextValidity = string.Empty;
         private string _checkTextFocusOut = string.Empty;
@@ -61,10 +61,10 @@ namespace GarraRio.Wpf.Controls
             set => this.SetValue(FilteredComboBoxControl.AllowFilterProperty, value);
         }
 
-        private void OnAllowSortingChanged(DependencyPropertyChangedEventArgs _)
+        private void OnAllowSortingChanged(DependencyPropertyChangedEventArgs e)
         {
             // The new value is boxed bool because the property is registered with type bool.
-            this._comparer.SortingEnabled = (bool) _.NewValue;
+            this._comparer.SortingEnabled = (bool) e.NewValue;
             this.RefreshFilter();
         }
 

@@ -84,10 +84,10 @@ namespace GarraRio.Wpf.Controls
 		/// captured here is the one invoked, so reassigning the property adds a second handler and
 		/// both old and new commands keep firing.
 		/// </summary>
-		public static readonly DependencyProperty TabChangedCommandProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<OptionsPanelTabItem>(c => c.TabChangedCommand), typeof(ICommand), typeof(OptionsPanelTabItem), new PropertyMetadata((a, b) =>
+		public static readonly DependencyProperty TabChangedCommandProperty = DependencyProperty.Register(ExpressionExtensions.GetPropertyNameFromTypedExpression<OptionsPanelTabItem>(c => c.TabChangedCommand), typeof(ICommand), typeof(OptionsPanelTabItem), new PropertyMetadata((d, args) =>
 		{
 			// The type pattern with an empty property pattern also rejects null.
-			if (a is OptionsPanelTabItem { } tabItem && b.NewValue is ICommand command)
+			if (d is OptionsPanelTabItem { } tabItem && args.NewValue is ICommand command)
 			{
 				// Watching IsSelected through a property descriptor avoids overriding selection
 				// handling; the handler is removed when this item unloads and added again when it
@@ -95,7 +95,7 @@ namespace GarraRio.Wpf.Controls
 				var descriptor = DependencyPropertyDescriptor
 					.FromProperty(TabItem.IsSelectedProperty, typeof(OptionsPanelTabItem));
 				EventHandler handler = null;
-				descriptor.AddValueChanged(a, handler = (sender, _) =>
+				descriptor.AddValueChanged(d, handler = (sender, _) =>
 					{
 						if (sender is OptionsPanelTabItem { } item)
 						{
@@ -111,10 +111,10 @@ namespace GarraRio.Wpf.Controls
 					});
 				tabItem.Loaded += (s, e) =>
 				{
-					descriptor.RemoveValueChanged(a, handler);
-					descriptor.AddValueChanged(a, handler);
+					descriptor.RemoveValueChanged(d, handler);
+					descriptor.AddValueChanged(d, handler);
 				};
-				tabItem.Unloaded += (s, e) => descriptor.RemoveValueChanged(a, handler);
+				tabItem.Unloaded += (s, e) => descriptor.RemoveValueChanged(d, handler);
 			}
 		}));
 
