@@ -12,7 +12,7 @@ using GarraRio.Wpf.Helpers.Definitions;
 namespace GarraRio.Wpf.ChannelOptions
 {
 	/// <summary>
-	/// Interaction logic for ChannelLabelsViewportMember.xaml
+	/// Interaction logic for ChannelLabelsViewportMemberView.xaml
 	/// </summary>
 	internal sealed partial class ChannelLabelsViewportMemberView : UserControl
 	{
