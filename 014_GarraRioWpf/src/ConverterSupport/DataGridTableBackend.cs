@@ -344,17 +344,17 @@ namespace ConverterSupport
                     {
                         // Throws if a removed column was not added through UpdateColumnsInternal,
                         // since every grid column is expected to have a notifier.
-                        var tcb = _columns[dataGridColumn];
+                        var enabledNotifier = _columns[dataGridColumn];
                         _columns.Remove(dataGridColumn);
-                        tcb.Dispose();
+                        enabledNotifier.Dispose();
                     }
                     break;
                 // Columns.Clear raises Reset without the old items, so all notifiers are disposed
                 // from the dictionary instead.
                 case NotifyCollectionChangedAction.Reset:
                     // Detach all available columns from updates to make sure we don't leak
-                    foreach (var dataGridColumn in _columns.Values)
-                        dataGridColumn.Dispose();
+                    foreach (var enabledNotifier in _columns.Values)
+                        enabledNotifier.Dispose();
                     _columns.Clear();
                     break;
             }

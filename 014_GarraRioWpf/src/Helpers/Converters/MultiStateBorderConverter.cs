@@ -27,14 +27,14 @@ namespace GarraRio.Wpf.Helpers.Converters
 
             var columns = wrapping.Columns;
             // An optional third int overrides the control's own column count.
-            if (values.Length > 2 && values[2] is int tmpInt)
-                columns = tmpInt;
-            var nie = new GridCell(button.Index, wrapping.ChildrenCount, columns, true);
+            if (values.Length > 2 && values[2] is int columnsOverride)
+                columns = columnsOverride;
+            var cell = new GridCell(button.Index, wrapping.ChildrenCount, columns, true);
 
             // Right and bottom edges are drawn only for cells that have a previous cell or start a
             // column; the others rely on a neighbour's edge.
-            Int32 right = nie.HasPreviousCell ? 1 : 0;
-            Int32 bottom = nie.IsColumnStart ? 1 : 0;
+            Int32 right = cell.HasPreviousCell ? 1 : 0;
+            Int32 bottom = cell.IsColumnStart ? 1 : 0;
 
             return new Thickness(1, bottom, right, 1);
         }

@@ -25,8 +25,8 @@ namespace GarraRio.Wpf.Helpers.Converters
             // Defaults to 3 columns here, unlike the border converter which reads the control's
             // own column count.
             var columns = 3;
-            if (values.Length > 2 && values[2] is int tmpInt)
-                columns = tmpInt;
+            if (values.Length > 2 && values[2] is int columnsOverride)
+                columns = columnsOverride;
 
             // Position comes from the first descendant ItemsControl, so the button must be one of
             // its items; a missing ItemsControl would throw on the next line.
@@ -34,14 +34,14 @@ namespace GarraRio.Wpf.Helpers.Converters
             var index = items.Items.IndexOf(button);
             var count = items.Items.Count;
 
-            var nie = new GridCell(index, count, columns, true);
+            var cell = new GridCell(index, count, columns, true);
 
             // Each corner is rounded only when both of its two GridCell flags hold; otherwise it
             // is 0.
-            Double topLeft = !nie.IsRowStart || !nie.IsColumnStart ? 0 : CornerRadii.CornerRadiusNormal;
-            Double topRight = !nie.IsColumnStart || !nie.HasPreviousCell ? 0 : CornerRadii.CornerRadiusNormal;
-            Double bottomRight = !nie.HasPreviousCell || !nie.HasNextCell ? 0 : CornerRadii.CornerRadiusNormal;
-            Double bottomLeft = !nie.HasNextCell || !nie.IsRowStart ? 0 : CornerRadii.CornerRadiusNormal;
+            Double topLeft = !cell.IsRowStart || !cell.IsColumnStart ? 0 : CornerRadii.CornerRadiusNormal;
+            Double topRight = !cell.IsColumnStart || !cell.HasPreviousCell ? 0 : CornerRadii.CornerRadiusNormal;
+            Double bottomRight = !cell.HasPreviousCell || !cell.HasNextCell ? 0 : CornerRadii.CornerRadiusNormal;
+            Double bottomLeft = !cell.HasNextCell || !cell.IsRowStart ? 0 : CornerRadii.CornerRadiusNormal;
 
             return new CornerRadius(topLeft, topRight, bottomRight, bottomLeft);
         }
