@@ -18,21 +18,20 @@ namespace GarraRio.Wpf.Helpers.Converters
 
             // Any value is formatted; when the value is null the
             // format string itself is shown.
-            var val = value;
             var format = parameter as string;
 
-            if (val == null && format == null)
+            if (value == null && format == null)
                 return string.Empty;
 
-            if (val == null)
+            if (value == null)
                 return format;
 
             if (format == null)
-                return val;
+                return value;
                 
             // The format is applied to the value, so numeric specifiers such as F3 take effect
             // on it.
-            return string.Format(format, val);
+            return string.Format(format, value);
         }
 
         /// <inheritdoc />
