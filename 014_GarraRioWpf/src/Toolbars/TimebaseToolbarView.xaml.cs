@@ -22,7 +22,7 @@ internal sealed partial class TimebaseToolbarView : UserControl
         {
             // Assumes a TimebaseToolbarViewModel is the data context; otherwise viewModel is null
             // here.
-            this.viewModel.ShowPanel.Execute((object)null);
+            this.viewModel.ShowPanel.Execute(null);
             isUpDownButtonClick = false;
             // Marks the release as handled so inner elements do not also react to it.
             eventArgs.Handled = true;

@@ -40,7 +40,7 @@ namespace GarraRio.Wpf.Triggers {
                 return false;
             this.popupWindow =
                 TriggerTypeOptionView.popupService.ShowPopupWindow(
-                    (object)this.PopupContent,
+                    this.PopupContent,
                     new global::ConverterSupport.DependencyPropertyPopupSettings()
                     {
                         // Shown popped out with no title bar and no pop-in option, so it acts as a
@@ -50,8 +50,8 @@ namespace GarraRio.Wpf.Triggers {
                         ShowInitiallyAsPoppedOut = true,
                         Positions = new global::System.Collections.Generic.List<global::Velbebex.Services.PopupService.IPopupPosition>()
                         {
-                            (global::Velbebex.Services.PopupService.IPopupPosition) new global::Velbebex.Services.PopupService.PopupPosition(
-                                (global::Velbebex.Services.PopupService.IPopupParent)new global::ConverterSupport.PopupParent(this.ChangeTypeButton),
+                            new global::Velbebex.Services.PopupService.PopupPosition(
+                                new global::ConverterSupport.PopupParent(this.ChangeTypeButton),
                                 0)
                             {
                                 // Places the top middle of the popup at the bottom middle of the
@@ -78,12 +78,12 @@ namespace GarraRio.Wpf.Triggers {
             // Only Escape and Tab close the popup; other keys pass through.
             switch (e.Key) {
                 case global::System.Windows.Input.Key.Escape: {
-                        this.OnClosePopupRequest(sender, (global::System.EventArgs)e);
+                        this.OnClosePopupRequest(sender, e);
                         break;
                     }
 
                 case global::System.Windows.Input.Key.Tab: {
-                        this.OnClosePopupRequest(sender, (global::System.EventArgs)e);
+                        this.OnClosePopupRequest(sender, e);
                         break;
                     }
             }
@@ -102,9 +102,9 @@ namespace GarraRio.Wpf.Triggers {
             this.popupWindow.KeyDown -= new global::System.Windows.Input.KeyEventHandler(OnKeyDown);
             // PopDown is skipped when the window has already closed by itself.
             if (!this.popupWindow.IsClosed)
-                TriggerTypeOptionView.popupService.PopDown((global::Velbebex.Services.PopupService.IPopupWindow)this.popupWindow);
+                TriggerTypeOptionView.popupService.PopDown(this.popupWindow);
             // Cleared last so the next button press can open a new popup.
-            this.popupWindow = (global::GarraRio.Wpf.Helpers.PopupService.PopupWindow)null;
+            this.popupWindow = null;
         }
 
         private void OnChangeTypeButtonMouseLeftButtonDown(object sender, global::System.Windows.Input.MouseButtonEventArgs e) => e.Handled = this.ShowPopup();

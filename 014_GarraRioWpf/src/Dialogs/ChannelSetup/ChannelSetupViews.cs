@@ -46,7 +46,7 @@ namespace GarraRio.Wpf.Dialogs.ChannelSetup
 			this.Unloaded += OnUnloaded;
 			// Disposal may be signalled off the UI thread, so closing is marshalled to the main
 			// scheduler.
-			disposables.Add(((Velbebex.MVVM.Base.Disposable)viewModel).WhenDisposing.ObserveOn(synchronizer.MainScheduler).Subscribe(OnModelDisposing));
+			disposables.Add(viewModel.WhenDisposing.ObserveOn(synchronizer.MainScheduler).Subscribe(OnModelDisposing));
 			YesButton.Focus();
 		}
 

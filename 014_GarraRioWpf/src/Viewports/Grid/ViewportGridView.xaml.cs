@@ -123,7 +123,7 @@ namespace GarraRio.Wpf.Viewports.Grid
 
         private void ObserveViewModelDisposing()
         {
-            ((Velbebex.MVVM.Base.Disposable)this.viewModel).WhenDisposing
+            this.viewModel.WhenDisposing
                 .ObserveOn(CurrentThreadScheduler.MainScheduler)
                 .Subscribe(this.OnViewModelDisposing);
         }
