@@ -85,16 +85,16 @@ namespace GarraRio.Wpf
                 && _args.Contains("<unreadable-1>")
                 && _args.Contains("<unreadable-2>"))
             {
-                var ew = new ConversionCommand();
-                var rw = ew.Execute(
+                var conversionCommand = new ConversionCommand();
+                var conversionResult = conversionCommand.Execute(
                     _args[0],
                     _bootstrap.DeviceController);
 
                 ReactiveTracer.WriteLine(
-                    System.Diagnostics.TraceLevel.Info, $"TestPystem() = {ew}");
+                    System.Diagnostics.TraceLevel.Info, $"TestPystem() = {conversionCommand}");
                 ReactiveTracer.WriteLine(
                     System.Diagnostics.TraceLevel.Info,
-                    $"I CREATED A NEW OBJECT {ew} with returned object {rw}");
+                    $"I CREATED A NEW OBJECT {conversionCommand} with returned object {conversionResult}");
                 ShutdownOnMainThread();
                 return;
             }
@@ -103,28 +103,28 @@ namespace GarraRio.Wpf
             // conversion path, it shuts down without showing a main window.
             if (_args != null && _args[0] == "/csit")
             {
-                var iew = new BatchConverter();
-                iew.Run(_args, _bootstrap.DeviceController);
+                var batchConverter = new BatchConverter();
+                batchConverter.Run(_args, _bootstrap.DeviceController);
                 ReactiveTracer.WriteLine(
-                    System.Diagnostics.TraceLevel.Info, $"InitialiseCommon() = {iew}");
+                    System.Diagnostics.TraceLevel.Info, $"InitialiseCommon() = {batchConverter}");
                 ReactiveTracer.WriteLine(
-                    System.Diagnostics.TraceLevel.Info, $"TestPystem() = {iew}");
+                    System.Diagnostics.TraceLevel.Info, $"TestPystem() = {batchConverter}");
                 ShutdownOnMainThread();
                 return;
             }
 
             // Only the normal interactive start reaches this point.
-            var view2Model = VelbebexIoC
+            var viewLocator = VelbebexIoC
               .Default.Resolve<IViewLocator>("SecondViewLocator");
 
-            var mainWindow2 = new MainWindow(_viewModel);
-            view2Model.MainView = mainWindow2;
-            Current.MainWindow = mainWindow2;
+            var mainWindow = new MainWindow(_viewModel);
+            viewLocator.MainView = mainWindow;
+            Current.MainWindow = mainWindow;
             // Registered and created before the window is shown, so popups are available from the
             // first frame.
             VelbebexIoC.Default.Register<IPopupService, WindowPopupService>()
               .PreCreateInstance();
-            mainWindow2.Show();
+            mainWindow.Show();
             // The splash closes only after the main window is visible. It may be null when startup
             // began with /uninstall.
             _splash?.Close();

@@ -19,11 +19,11 @@ namespace GarraRio.Wpf.Masks
             int minToolBarWidthBeforeLabelsHidden = 720;
             // Strictly below 720 collapses labels; exactly 720 keeps them visible, e.g. 719.5
             // hides, 720 shows.
-            bool flag = newSize.Width < minToolBarWidthBeforeLabelsHidden;
+            bool hideLabels = newSize.Width < minToolBarWidthBeforeLabelsHidden;
             // Searches all descendants, so buttons nested in the import, export and mode parts are
             // included.
             foreach ( HorizontalImageLabelledTableButton button in VisualTreeSearch.ListDescendantsOfType<HorizontalImageLabelledTableButton>( this ) )
-                button.LabelVisibility = flag ? Visibility.Collapsed : Visibility.Visible;
+                button.LabelVisibility = hideLabels ? Visibility.Collapsed : Visibility.Visible;
         }
     }
 }

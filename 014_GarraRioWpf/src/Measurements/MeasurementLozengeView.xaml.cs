@@ -65,7 +65,7 @@ internal partial class MeasurementLozengeView : ListViewItem
 
         void Set()
         {
-            if (sender is not FrameworkElement st)
+            if (sender is not FrameworkElement innerGrid)
             {
                 return;
             }
@@ -77,7 +77,7 @@ internal partial class MeasurementLozengeView : ListViewItem
                 return;
             }
 
-            st.MinWidth = e.NewSize.Width;
+            innerGrid.MinWidth = e.NewSize.Width;
         }
 
         Set();

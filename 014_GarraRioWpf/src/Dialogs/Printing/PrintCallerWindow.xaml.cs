@@ -565,24 +565,24 @@ namespace GarraRio.Wpf.Dialogs.Printing
 					return;
 				}
 				var hdevmode = tcs.Task.Result;
-				var pDevModeInput1 = GlobalLock(hdevmode);
+				var devModeInput = GlobalLock(hdevmode);
 
 				// Calling DocumentProperties with mode 0 and no output buffer returns the buffer
 				// size needed. The second call fills a buffer of that size and shows the driver
 				// dialog.
-				nint num = DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, IntPtr.Zero, pDevModeInput1, 0);
-				nint intPtr = Marshal.AllocHGlobal(num);
+				nint devModeSize = DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, IntPtr.Zero, devModeInput, 0);
+				nint devModeOutput = Marshal.AllocHGlobal(devModeSize);
 
-				DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, intPtr, pDevModeInput1, 14);
+				DocumentProperties(windowsHandle, IntPtr.Zero, _printerSettings.PrinterName, devModeOutput, devModeInput, 14);
 
 				GlobalUnlock(hdevmode);
 				// The edited DEVMODE is applied both to the printer settings and to their default
 				// page settings, before the buffers are freed. The orientation is then read back
 				// from it.
-				_printerSettings.SetHdevmode(intPtr);
-				_printerSettings.DefaultPageSettings.SetHdevmode(intPtr);
+				_printerSettings.SetHdevmode(devModeOutput);
+				_printerSettings.DefaultPageSettings.SetHdevmode(devModeOutput);
 				GlobalFree(hdevmode);
-				Marshal.FreeHGlobal(intPtr);
+				Marshal.FreeHGlobal(devModeOutput);
 			}
 			SetPaperOrientation(_printerSettings.DefaultPageSettings.Landscape);
 			_dialogOpen = false;

@@ -344,9 +344,9 @@ namespace GarraRio.Wpf.Graph.Annotations {
 			RepositionButtons ();
 		}
 
-		private double GetMiddleOfTextBox (double a) => a - AdjustToMiddleOfTextBox ();
+		private double GetMiddleOfTextBox (double x) => x - AdjustToMiddleOfTextBox ();
 
-		private double GetBoundedSize (double a) => a + AdjustToMiddleOfTextBox ();
+		private double GetBoundedSize (double x) => x + AdjustToMiddleOfTextBox ();
 
 		/// <summary>
 		/// The adjustment depends on which column holds the delete icon, because the text box
@@ -358,9 +358,9 @@ namespace GarraRio.Wpf.Graph.Annotations {
 			return IntLookup.bqw (29);
 		}
 		
-		private double GetMiddleOfArrow (double a) => a - AdjustToMiddleOfArrowButton ();
+		private double GetMiddleOfArrow (double y) => y - AdjustToMiddleOfArrowButton ();
 
-		private double GetBoundedHeight (double a) => a + AdjustToMiddleOfArrowButton ();
+		private double GetBoundedHeight (double y) => y + AdjustToMiddleOfArrowButton ();
 
 		/// <summary>
 		/// Likewise, this depends on whether the arrow row is above or below the text.
@@ -528,8 +528,8 @@ namespace GarraRio.Wpf.Graph.Annotations {
 		/// <summary>
 		/// Offset drives the control's Margin, so only the left and top values position it.
 		/// </summary>
-		private void OnCurrentXChanged (double a) {
-			Offset = new Thickness (a, CurrentY, 0, 0);
+		private void OnCurrentXChanged (double x) {
+			Offset = new Thickness (x, CurrentY, 0, 0);
 		}
 
 		private static void OnDesiredYChanged (DependencyObject d, DependencyPropertyChangedEventArgs e) {
@@ -540,8 +540,8 @@ namespace GarraRio.Wpf.Graph.Annotations {
 			annotationView.OnCurrentYChanged (value);
 		}
 
-		private void OnCurrentYChanged (double a) {
-			Offset = new Thickness (CurrentX, a, 0, 0);
+		private void OnCurrentYChanged (double y) {
+			Offset = new Thickness (CurrentX, y, 0, 0);
 		}
 
 		/// <summary>

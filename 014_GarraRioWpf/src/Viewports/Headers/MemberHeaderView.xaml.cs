@@ -462,9 +462,9 @@ namespace GarraRio.Wpf.Viewports.Headers
             // MoveWindow adds, so the two cancel out.
             if (_updateGrabOffset)
             {
-                var gl = DropPosition;
+                var dropPosition = DropPosition;
 
-                _grabOffset = new Point(gl.X, gl.Y + 3 + SystemParameters.WindowCaptionHeight);
+                _grabOffset = new Point(dropPosition.X, dropPosition.Y + 3 + SystemParameters.WindowCaptionHeight);
 
                 _updateGrabOffset = false;
             }

@@ -33,28 +33,28 @@ internal sealed partial class DataSourceToggleControl
         // comes from the property itself rather than a literal; renaming a property keeps the two
         // in step, but the "get_" string passed to GetMethod must be renamed too or GetMethod
         // returns null and the type fails to initialise.
-        ParameterExpression p1 = Expression.Parameter(typeof(DataSourceToggleControl));
+        ParameterExpression toggleItemsControl = Expression.Parameter(typeof(DataSourceToggleControl));
 
-        MemberExpression e1 = Expression.Property(p1, typeof(DataSourceToggleControl).GetMethod("get_ToggleItems"));
+        MemberExpression toggleItemsGetter = Expression.Property(toggleItemsControl, typeof(DataSourceToggleControl).GetMethod("get_ToggleItems"));
 
         // No default metadata is given, so ToggleItems starts as null, and the getter then returns
         // null.
-        ToggleItemsProperty = DependencyProperty.Register(Velbebex.MVVM.Extensions.ExpressionExtensions.GetPropertyNameFromTypedExpression<DataSourceToggleControl>(Expression.Lambda<Func<DataSourceToggleControl, object>>(e1, p1)), typeof(ObservableCollection<DataSourceToggleItemViewModel>), typeof(DataSourceToggleControl));
-        var p2 = Expression.Parameter(typeof(DataSourceToggleControl));
+        ToggleItemsProperty = DependencyProperty.Register(Velbebex.MVVM.Extensions.ExpressionExtensions.GetPropertyNameFromTypedExpression<DataSourceToggleControl>(Expression.Lambda<Func<DataSourceToggleControl, object>>(toggleItemsGetter, toggleItemsControl)), typeof(ObservableCollection<DataSourceToggleItemViewModel>), typeof(DataSourceToggleControl));
+        var columnsControl = Expression.Parameter(typeof(DataSourceToggleControl));
 
-        MemberExpression e2 = Expression.Property(p2, typeof(DataSourceToggleControl).GetMethod("get_Columns"));
+        MemberExpression columnsGetter = Expression.Property(columnsControl, typeof(DataSourceToggleControl).GetMethod("get_Columns"));
 
         // Columns is an int, so it must be boxed to object for the Func<DataSourceToggleControl,
         // object> lambda; ToggleItems and Title are reference types and need no conversion.
-        var uc2 = Expression.Convert(e2, typeof(object));
+        var boxedColumnsGetter = Expression.Convert(columnsGetter, typeof(object));
         // Defaults to 5 columns when markup or a binding sets nothing.
-        ColumnsProperty = DependencyProperty.Register(Velbebex.MVVM.Extensions.ExpressionExtensions.GetPropertyNameFromTypedExpression<DataSourceToggleControl>(Expression.Lambda<Func<DataSourceToggleControl, object>>(uc2, p2)), typeof(int), typeof(DataSourceToggleControl), new PropertyMetadata(5));
-        ParameterExpression p3 = Expression.Parameter(typeof(DataSourceToggleControl));
+        ColumnsProperty = DependencyProperty.Register(Velbebex.MVVM.Extensions.ExpressionExtensions.GetPropertyNameFromTypedExpression<DataSourceToggleControl>(Expression.Lambda<Func<DataSourceToggleControl, object>>(boxedColumnsGetter, columnsControl)), typeof(int), typeof(DataSourceToggleControl), new PropertyMetadata(5));
+        ParameterExpression titleControl = Expression.Parameter(typeof(DataSourceToggleControl));
 
-        MemberExpression e3 = Expression.Property(p3, typeof(DataSourceToggleControl).GetMethod("get_Title"));
+        MemberExpression titleGetter = Expression.Property(titleControl, typeof(DataSourceToggleControl).GetMethod("get_Title"));
 
         // No default metadata is given, so Title starts as null.
-        TitleProperty = DependencyProperty.Register(Velbebex.MVVM.Extensions.ExpressionExtensions.GetPropertyNameFromTypedExpression<DataSourceToggleControl>(Expression.Lambda<Func<DataSourceToggleControl, object>>(e3, p3)), typeof(string), typeof(DataSourceToggleControl));
+        TitleProperty = DependencyProperty.Register(Velbebex.MVVM.Extensions.ExpressionExtensions.GetPropertyNameFromTypedExpression<DataSourceToggleControl>(Expression.Lambda<Func<DataSourceToggleControl, object>>(titleGetter, titleControl)), typeof(string), typeof(DataSourceToggleControl));
     }
 
     /// <summary>
