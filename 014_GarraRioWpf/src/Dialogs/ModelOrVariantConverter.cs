@@ -23,10 +23,8 @@ namespace GarraRio.Wpf.Dialogs
                 // explicit Missing state moves the result over to the variant.
                 var state = DeviceInstanceState.Sampling;
 
-                object obj = values[2];
-                if (obj is DeviceInstanceState)
+                if (values[2] is DeviceInstanceState deviceInstanceState)
                 {
-                    var deviceInstanceState = (DeviceInstanceState)obj;
                     state = deviceInstanceState;
                 }
 

@@ -410,8 +410,7 @@ namespace GarraRio.Wpf.Dialogs.Printing
 				var drawAreaY = drawAreaYUnits / dpiY;
 				var drawAreaWidth = drawAreaWidthUnits / dpiX;
 				var drawAreaHeight = drawAreaHeightUnits / dpiY;
-				var drawArea = new DoubleRect(drawAreaX, drawAreaY, drawAreaWidth, drawAreaHeight);
-				return drawArea;
+				return new DoubleRect(drawAreaX, drawAreaY, drawAreaWidth, drawAreaHeight);
 			}
 		}
 
@@ -425,8 +424,7 @@ namespace GarraRio.Wpf.Dialogs.Printing
 			var drawAreaY = printableArea.OriginHeight / 2.0;
 			var drawAreaWidth = printableArea.ExtentWidth / 2.0;
 			var drawAreaHeight = printableArea.ExtentHeight / 2.0;
-			var drawArea = new DoubleRect(drawAreaX, drawAreaY, drawAreaWidth, drawAreaHeight);
-			return drawArea;
+			return new DoubleRect(drawAreaX, drawAreaY, drawAreaWidth, drawAreaHeight);
 		}
 
 		/// <summary>
