@@ -152,8 +152,6 @@ namespace GarraRio.Wpf.Graph
     /// </summary>
     private int CountOfWrapsForLozenges()
     {
-      Size size1;
-
       if ( _layoutRootLeft == null || _layoutRootLeft.Children.Count <= 0 || MeasurementLozengeViewControls.ActualWidth <= 0 )
       {
         return 0;
@@ -167,16 +165,13 @@ namespace GarraRio.Wpf.Graph
       switch ( style )
       {
         case ValueLozengeStyle.Compact:
-          size1 = _compactMeasurementLozengeSize;
-          width = size1.Width;
+          width = _compactMeasurementLozengeSize.Width;
           break;
         case ValueLozengeStyle.Detailed :
-          size1 = _detailedMeasurementLozengeSize;
-          width = size1.Width;
+          width = _detailedMeasurementLozengeSize.Width;
           break;
         case ValueLozengeStyle.Extended :
-          size1 = _measurementLozengeSize;
-          width = size1.Width;
+          width = _measurementLozengeSize.Width;
           break;
         default:
           width = 24.0;
