@@ -24,8 +24,8 @@ namespace GarraRio.Wpf.WaveformNavigator
     {
         #region Fields
 
-        private double left;
-        private double scale;
+        private double pixelWidth;
+        private double pixelHeight;
         private double thumbnailHeight;
         private double thumbnailWidth;
         private System.IDisposable scaleDisposable;
@@ -103,21 +103,21 @@ namespace GarraRio.Wpf.WaveformNavigator
             var XDpi = PresentationSource.FromVisual(this)?.CompositionTarget?.TransformToDevice.M11 ?? 1;
             var YDpi = PresentationSource.FromVisual(this)?.CompositionTarget?.TransformToDevice.M22 ?? 1;
 
-            var newL = thumbnailWidth * XDpi;
-            var newB = thumbnailHeight * YDpi;
+            var newPixelWidth = thumbnailWidth * XDpi;
+            var newPixelHeight = thumbnailHeight * YDpi;
 
             // Skips setting the view model size when neither dimension moved by 0.001 or more, so
             // resize and DPI events that change nothing raise no update.
-            if (Math.Abs(newL - left) < 0.001 &&
-                Math.Abs(newB - scale) < 0.001)
+            if (Math.Abs(newPixelWidth - pixelWidth) < 0.001 &&
+                Math.Abs(newPixelHeight - pixelHeight) < 0.001)
                 return;
 
-            scale = newB;
-            left = newL;
+            pixelHeight = newPixelHeight;
+            pixelWidth = newPixelWidth;
 
             // Floored so the view model never asks for more whole pixels than fit, e.g. 150.7
             // becomes 150.
-            viewModel.Size = new Velbebex.Common.Types.Drawing.Size((int)Math.Floor(left), (int)Math.Floor(scale));
+            viewModel.Size = new Velbebex.Common.Types.Drawing.Size((int)Math.Floor(pixelWidth), (int)Math.Floor(pixelHeight));
         }
 
 

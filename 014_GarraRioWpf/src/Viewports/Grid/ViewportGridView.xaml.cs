@@ -219,23 +219,23 @@ namespace GarraRio.Wpf.Viewports.Grid
         private void RemoveSplitters(IEnumerable items)
         {
             var vms = items?.OfType<ViewportGridSplitterViewModel>().ToArray();
-            var multis = this.Children.OfType<ViewportGridSplitterView>().ToArray();
+            var splitterViews = this.Children.OfType<ViewportGridSplitterView>().ToArray();
 
-            if (null != vms && vms.Length > 0 && multis.Length > 0)
+            if (null != vms && vms.Length > 0 && splitterViews.Length > 0)
             {
                 // The arrays are snapshots, so removing children while looping does not disturb
                 // the iteration.
-                for (int i = multis.Length - 1; i >= 0; i--)
+                for (int i = splitterViews.Length - 1; i >= 0; i--)
                 {
-                    var multi = multis[i];
-                    var viewModel = multi.DataContext as ViewportGridSplitterViewModel;
+                    var splitterView = splitterViews[i];
+                    var viewModel = splitterView.DataContext as ViewportGridSplitterViewModel;
 
                     if (null != viewModel && vms.Contains(viewModel))
                     {
-                        this.Children.Remove(multi);
+                        this.Children.Remove(splitterView);
                         // Detaching the handler stops a removed divider from still driving layout
                         // here.
-                        multi.SplitterMoved -= this.OnSplitterMoved;
+                        splitterView.SplitterMoved -= this.OnSplitterMoved;
                     }
                 }
             }
@@ -252,15 +252,15 @@ namespace GarraRio.Wpf.Viewports.Grid
 
             foreach (var viewModel in vms)
             {
-                var multi
+                var splitterView
                     = new ViewportGridSplitterView()
                     {
                         DataContext = viewModel
                     };
 
-                this.Children.Add(multi);
+                this.Children.Add(splitterView);
 
-                multi.SplitterMoved += this.OnSplitterMoved;
+                splitterView.SplitterMoved += this.OnSplitterMoved;
             }
         }
 
