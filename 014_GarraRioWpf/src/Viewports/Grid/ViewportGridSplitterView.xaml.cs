@@ -43,7 +43,7 @@ internal sealed partial class ViewportGridSplitterView
     private double _lowerLimit;
     private bool _isSplitterUpdating;
     private TouchDevice? _touchDevice;
-    private Point? _previousPosition2; //only used when the slider is touched not dragged
+    private Point? _previousTouchPosition; //only used when the slider is touched not dragged
     private bool _ticking;
     private double _minimumUpperValue;
     private double _maximumLowerValue;
@@ -262,9 +262,9 @@ internal sealed partial class ViewportGridSplitterView
         e.Handled = true;
 
         _touchDevice = e.TouchDevice;
-        var y = _touchDevice.GetTouchPoint(uiElement).Position;
+        var touchPosition = _touchDevice.GetTouchPoint(uiElement).Position;
 
-        SplitterMouseStartManipulation(y);
+        SplitterMouseStartManipulation(touchPosition);
 
         _touchDevice.Updated     += OnTouchMoved;
         _touchDevice.Deactivated += OnTouchDeactivated;
@@ -286,12 +286,12 @@ internal sealed partial class ViewportGridSplitterView
         var currentPosition = _touchDevice.GetTouchPoint(canvas).Position;
         // Updated can fire without motion; repeated positions are skipped so no duplicate ratio is
         // set.
-        if (currentPosition.Equals(_previousPosition2))
+        if (currentPosition.Equals(_previousTouchPosition))
         {
             return;
         }
 
-        _previousPosition2 = currentPosition;
+        _previousTouchPosition = currentPosition;
         SplitterMouseUpdateManipulation(currentPosition);
     }
 
