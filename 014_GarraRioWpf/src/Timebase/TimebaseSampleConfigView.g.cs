@@ -135,7 +135,7 @@ namespace GarraRio.Wpf.Timebase {
             case 7:
             
             #line 100 "..\..\..\..\Main\Timebase\Configuration\TimebaseSampleConfigView.xaml"
-            ((System.Windows.Controls.UserControl)(target)).PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.ScrollViewer_PreviewMouseLeftButtonDown);
+            ((System.Windows.Controls.UserControl)(target)).PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.MaxSamplesUserControlMouseLeftButtonDown);
             
             #line default
             #line hidden
@@ -152,7 +152,7 @@ namespace GarraRio.Wpf.Timebase {
             case 11:
             
             #line 119 "..\..\..\..\Main\Timebase\Configuration\TimebaseSampleConfigView.xaml"
-            ((System.Windows.Controls.UserControl)(target)).PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.ScrollViewer_PreviewMouseLeftButtonDown_2);
+            ((System.Windows.Controls.UserControl)(target)).PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.SampleRateUserControlMouseLeftButtonDown);
             
             #line default
             #line hidden

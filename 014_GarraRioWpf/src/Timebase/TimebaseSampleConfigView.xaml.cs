@@ -14,7 +14,7 @@ internal sealed partial class TimebaseSampleConfigView
 	/// Handling the tunnelling preview click stops it from reaching the controls inside when the
 	/// max-samples calculator pop-up opens.
 	/// </summary>
-	private void ScrollViewer_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+	private void MaxSamplesUserControlMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 	{
 		e.Handled = MaxSamplesCalculator.ShowPopup();
 	}
@@ -22,7 +22,7 @@ internal sealed partial class TimebaseSampleConfigView
 	/// <summary>
 	/// Same as above, for the sample-rate calculator.
 	/// </summary>
-	private void ScrollViewer_PreviewMouseLeftButtonDown_2(object sender, MouseButtonEventArgs e)
+	private void SampleRateUserControlMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 	{
 		e.Handled = SampleRateCalculator.ShowPopup();
 	}
