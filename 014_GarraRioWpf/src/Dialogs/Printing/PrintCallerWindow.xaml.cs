@@ -604,7 +604,7 @@ namespace GarraRio.Wpf.Dialogs.Printing
 				foreach (var vm in _viewModel.PrintOut)
 				{
 					var vw = new PrintOutView(vm);
-					var page1 = new FixedPage
+					var page = new FixedPage
 					{
 						ContentBox = vw.ContentSize,
 						BleedBox = vw.ContentSize,
@@ -617,16 +617,16 @@ namespace GarraRio.Wpf.Dialogs.Printing
 
 					// The page itself has no GridWidth or GridHeight property, so these bindings
 					// do not resolve against the page.
-					var boundWidthBinding = new Binding("GridWidth") { Source = page1 };
+					var boundWidthBinding = new Binding("GridWidth") { Source = page };
 					grid.SetBinding(FrameworkElement.WidthProperty, boundWidthBinding);
 
-					var boundHeightBinding = new Binding("GridHeight") { Source = page1 };
+					var boundHeightBinding = new Binding("GridHeight") { Source = page };
 					grid.SetBinding(FrameworkElement.HeightProperty, boundHeightBinding);
 
-					page1.Children.Add(grid);
+					page.Children.Add(grid);
 
 					var pageContent = new PageContent();
-					((IAddChild)pageContent).AddChild(page1);
+					((IAddChild)pageContent).AddChild(page);
 					PreviewDocument.Pages.Add(pageContent);
 
 					Viewer.FitToHeight();
