@@ -83,9 +83,9 @@ namespace GarraRio.Wpf.OptionsPanel
             SetValue(PanelPositionProperty, optionPanel.PanelsPosition);
         }
 
-        private void OnPanelsPositionChanged(PanelPosition obj)
+        private void OnPanelsPositionChanged(PanelPosition position)
         {
-            SetValue(PanelPositionProperty, obj);
+            SetValue(PanelPositionProperty, position);
         }
     } 
 }

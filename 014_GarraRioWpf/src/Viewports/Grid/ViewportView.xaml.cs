@@ -388,21 +388,21 @@ namespace GarraRio.Wpf.Viewports.Grid
         /// <summary>
         /// Reacts to a <see cref="ViewsMoveEvent"/>. The object being moved may or may not be a <see cref="HeaderElement"/>.
         /// </summary>
-        /// <param name="obj">The move event.</param>
-        private void OnMoved(ViewsMoveEvent obj)
+        /// <param name="moveEvent">The move event.</param>
+        private void OnMoved(ViewsMoveEvent moveEvent)
         {
-            this.Overlay.UpdateDockTarget(obj.Location, obj.MovedObject as HeaderElement, obj.MovedWindow as Window);
+            this.Overlay.UpdateDockTarget(moveEvent.Location, moveEvent.MovedObject as HeaderElement, moveEvent.MovedWindow as Window);
         }
 
         /// <summary>
         /// Reacts to a <see cref="ViewsDropEvent"/>, may or may not have been performed over a <see cref="HeaderElement"/>.
         /// </summary>
-        /// <param name="obj">The drop that was just received.</param>
-        private void OnDrop(ViewsDropEvent obj)
+        /// <param name="dropEvent">The drop that was just received.</param>
+        private void OnDrop(ViewsDropEvent dropEvent)
         {
             // The overlay follows the drag while active and commits the side chosen once the drag is over.
             this.Overlay.IsOverlayActive = false;
-            this.Overlay.UpdateOverlayState(obj.ToBeDocked as HeaderElement);
+            this.Overlay.UpdateOverlayState(dropEvent.ToBeDocked as HeaderElement);
             this.Overlay.IsOverlayActive = true;
         }
 
