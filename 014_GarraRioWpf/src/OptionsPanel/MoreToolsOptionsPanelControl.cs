@@ -17,7 +17,7 @@ internal class MoreToolsOptionsPanelControl : OptionPanelControl
     /// The SourceItems dependency property.
     /// </summary>
     public static readonly DependencyProperty SourceItemsProperty =
-    DependencyProperty.Register(((Expression<Func<MoreToolsOptionsPanelControl, object>>)(x => x.SourceItems)).GetPropertyNameFromTypedExpression(), typeof(ObservableCollection<MoreToolsGroupViewModel>), typeof(MoreToolsOptionsPanelControl), new PropertyMetadata(OnISourceItemsChanged));
+    DependencyProperty.Register(((Expression<Func<MoreToolsOptionsPanelControl, object>>)(x => x.SourceItems)).GetPropertyNameFromTypedExpression(), typeof(ObservableCollection<MoreToolsGroupViewModel>), typeof(MoreToolsOptionsPanelControl), new PropertyMetadata(OnSourceItemsChanged));
 
     /// <summary>
     /// Gets or sets the collection of tool groups shown by the panel.
@@ -39,7 +39,7 @@ internal class MoreToolsOptionsPanelControl : OptionPanelControl
     /// A null value or a value of another type is ignored, so clearing SourceItems never reaches
     /// the virtual handler.
     /// </summary>
-    private static void OnISourceItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    private static void OnSourceItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is MoreToolsOptionsPanelControl control)
         {
@@ -47,7 +47,7 @@ internal class MoreToolsOptionsPanelControl : OptionPanelControl
             {
                 // Passes only non-null collections to the instance handler, which derived panels
                 // override to rebuild their content.
-                control.OnISourceItemsChanged(collection);
+                control.OnSourceItemsChanged(collection);
             }
         }
     }
@@ -56,7 +56,7 @@ internal class MoreToolsOptionsPanelControl : OptionPanelControl
     /// On Items Source Changed
     /// </summary>
     /// <param name="items">the new items</param>
-    protected virtual void OnISourceItemsChanged(ObservableCollection<MoreToolsGroupViewModel> items)
+    protected virtual void OnSourceItemsChanged(ObservableCollection<MoreToolsGroupViewModel> items)
     {
     }
 }

@@ -42,18 +42,18 @@ namespace GarraRio.Wpf.OptionsPanel
         /// Reorders the groups so that a two-column, row-by-row layout reads down the first column
         /// and then down the second. Null input leaves the current arrangement unchanged.
         /// </summary>
-        protected override void OnISourceItemsChanged(ObservableCollection<MoreToolsGroupViewModel> items)
+        protected override void OnSourceItemsChanged(ObservableCollection<MoreToolsGroupViewModel> items)
         {
             if (items == null) return;
 
-            var newltems = new List<MoreToolsGroupViewModel>();
+            var newItems = new List<MoreToolsGroupViewModel>();
             // This is the size of the first column, rounded up so that an odd count puts the extra
             // group on the left. For example, 5 items give 3.
             var columns = (int)Math.Ceiling(items.Count / 2.0);
 
             for (var i = 0; i < columns; i++)
             {
-                newltems.Add(items[i]);
+                newItems.Add(items[i]);
             }
 
             // Second-column items go at every odd index, interleaving with the first column. For
@@ -62,13 +62,13 @@ namespace GarraRio.Wpf.OptionsPanel
 
             for (var i = columns; i < items.Count; i++)
             {
-                if (p < newltems.Count)
+                if (p < newItems.Count)
                 {
-                    newltems.Insert(p, items[i]);
+                    newItems.Insert(p, items[i]);
                 }
                 else
                 {
-                    newltems.Add(items[i]);
+                    newItems.Add(items[i]);
                 }
 
                 p = p + 2;
@@ -76,7 +76,7 @@ namespace GarraRio.Wpf.OptionsPanel
 
             // A new collection is set each time, so bindings see a property change rather than
             // per-item notifications.
-            SetValue(ArrangedItemsPropertyKey, new ObservableCollection<MoreToolsGroupViewModel>(newltems));
+            SetValue(ArrangedItemsPropertyKey, new ObservableCollection<MoreToolsGroupViewModel>(newItems));
         }
     }
 }
