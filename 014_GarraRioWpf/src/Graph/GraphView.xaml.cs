@@ -385,10 +385,10 @@ namespace GarraRio.Wpf.Graph
 
         private Rect GetVisualBounds(FrameworkElement visual)
         {
-            var d = visual.TransformToAncestor(GraphCanvas);
-            var p1 = d.Transform(new Point(0, 0));
-            var p2 = d.Transform(new Point(visual.ActualWidth, visual.ActualHeight));
-            return new Rect(p1, p2);
+            var toCanvas = visual.TransformToAncestor(GraphCanvas);
+            var topLeft = toCanvas.Transform(new Point(0, 0));
+            var bottomRight = toCanvas.Transform(new Point(visual.ActualWidth, visual.ActualHeight));
+            return new Rect(topLeft, bottomRight);
         }
 
         private static MouseButtons GetMouseButton(MouseButtonEventArgs e)

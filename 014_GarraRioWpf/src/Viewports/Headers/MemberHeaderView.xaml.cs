@@ -471,9 +471,9 @@ namespace GarraRio.Wpf.Viewports.Headers
 
             var offsetY = position.Y - _grabOffset.Y;
 
-            double lefts = position.X - _grabOffset.X;
+            double offsetX = position.X - _grabOffset.X;
 
-            MoveWindow(draggedWindow, lefts, offsetY);
+            MoveWindow(draggedWindow, offsetX, offsetY);
 
             _eventPublisher.Publish(new ViewsMoveEvent((int)position.X, (int)position.Y, this, draggedWindow));
         }
