@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace GarraRio.Wpf.OptionsPanel
 {
     /// <summary>
-    /// Interaction logic for SignalGenOptionsPanelView.xaml
+    /// Interaction logic for SignalGeneratorOptionsPanelView.xaml
     /// </summary>
     internal sealed partial class SignalGeneratorOptionsPanelView : OptionPanelControl
     {

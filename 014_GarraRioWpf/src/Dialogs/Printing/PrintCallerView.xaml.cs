@@ -33,7 +33,7 @@ using SizeF = Velbebex.Common.Types.Drawing.SizeF;
 namespace GarraRio.Wpf.Dialogs.Printing
 {
 	/// <summary>
-	/// Interaction logic for PrintCallerWindow.xaml
+	/// Interaction logic for PrintCallerView.xaml
 	/// </summary>
 	internal sealed partial class PrintCallerView : UserControl, IDisposable
 	{
