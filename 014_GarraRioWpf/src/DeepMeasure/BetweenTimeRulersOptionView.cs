@@ -8,7 +8,7 @@ using System.Windows.Media.Animation;
 namespace GarraRio.Wpf.DeepMeasure
 {
 	/// <summary>
-	/// Interaction logic for BetweenTimeRulersView.xaml
+	/// Interaction logic for BetweenTimeRulersOptionView.xaml
 	/// </summary>
 	internal sealed partial class BetweenTimeRulersOptionView : UserControl, IComponentConnector
 	{
