@@ -4,7 +4,7 @@ namespace Velbebex.Common
 {
     /// <summary>
     /// The password of the encrypted resources (vehicle-type definitions, OEM diagnostic tool settings).
-    /// It is a hidden value (BUILD.md decision 1): held in a resource this source does not include.
+    /// It is a hidden value, held in a resource this source does not include.
     /// </summary>
     public static class EncryptedResourcePasswordGenerator
     {
