@@ -268,7 +268,7 @@ internal class FrequencyOrderTrace : FrequencyTrackerPanel2
                     // Propshaft and wheel sources follow road speed and are marked only on the
                     // road-speed chart. Every other source is marked only on the engine-speed
                     // chart.
-                    if(vil is PropshaftVibration2 || vil is WheelVibration)
+                    if(vil is PropshaftVibration || vil is WheelVibration)
                     {
                         if(_displayRoadSpeedOrderChart == false)
                             continue;

@@ -326,7 +326,7 @@ internal class PowertrainEditorView
             }
 
             // PropshaftVibration
-            if ( vibration is PropshaftVibration2 )
+            if ( vibration is PropshaftVibration )
             {
                 // Propshaft orders must be strictly below 3, so order 3 itself is disabled, unlike
                 // for wheels.

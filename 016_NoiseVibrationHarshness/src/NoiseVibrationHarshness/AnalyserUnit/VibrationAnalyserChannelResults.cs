@@ -112,7 +112,7 @@ namespace NoiseVibrationHarshness.AnalyserUnit
                         {
                             maxVibrationOrder = (int) Math.Max(maxVibrationOrder, vibration.Order);
                         }
-                        if (vibration is PropshaftVibration2)
+                        if (vibration is PropshaftVibration)
                         {
                             maxAccelerationFreq = (int) Math.Max(maxAccelerationFreq, vibration.Order);
                         }
@@ -124,7 +124,7 @@ namespace NoiseVibrationHarshness.AnalyserUnit
                     // the nearest whole number by adding 0.5.
                     if (maxAccelerationFreq > 1)
                     {
-                        var accelFreq = PropshaftVibration2.CalculatePropshaftFrequency(VibrationController, 1000, 1, maxAccelerationFreq);
+                        var accelFreq = PropshaftVibration.CalculatePropshaftFrequency(VibrationController, 1000, 1, maxAccelerationFreq);
                         var wFreq = WheelVibration.CalculateWheelFrequency(VibrationController, 1000, 1, 1);
                         maxVibrationOrder = Math.Max(maxVibrationOrder, (int)(0.5+accelFreq/wFreq));
                     }

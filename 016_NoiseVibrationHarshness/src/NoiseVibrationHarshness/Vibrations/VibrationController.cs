@@ -69,7 +69,7 @@ namespace NoiseVibrationHarshness.Vibrations
             vibrations.Add(new EngineSpeedVibration(3.5f, this));
 
 			for(var i = 1; i < 5; i++)
-                vibrations.Add(new PropshaftVibration2(i, this));
+                vibrations.Add(new PropshaftVibration(i, this));
 
 			vibrations.Add(new WaterPumpPulleyVibration(this));
 			vibrations.Add(new AlternatorPulleyVibration(this));

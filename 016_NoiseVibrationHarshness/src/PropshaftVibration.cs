@@ -7,12 +7,12 @@ using MelnoZa.Common.Properties;
 /// <summary>
 /// Propshaft frequency is derived from order-1 wheel frequency times the differential ratio.
 /// </summary>
-internal class PropshaftVibration2 : Vibration
+internal class PropshaftVibration : Vibration
 {
 	private readonly WheelVibration _wheel;
 	private const string ApplicableToUrl = "5-3-nvh-drivetrain.html";
 
-	public PropshaftVibration2(float order, VibrationController vibrationController)
+	public PropshaftVibration(float order, VibrationController vibrationController)
 		: base(order, vibrationController)
 	{
 		_wheel = new WheelVibration(1, vibrationController);
