@@ -74,7 +74,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     private FrequencyOrderTrace _rpmOrderGraph;
     private FrequencyOrderTrace _roadSpeedGraph;
     private FrequencySpectrogramControl _spectrogramGraph;
-    private TimeDomainGraph2 timeDomainGraph;
+    private TimeDomainGraph timeDomainGraph;
     private Label _debugLabel;
     private ContextMenuStrip _contextMenu;
     private ToolStripMenuItem autoScaleToolStripMenuItem;
@@ -872,7 +872,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     {
         // The PID and time-domain scale items apply only when the time-domain graph is the current
         // view.
-        var tdg = CurrentView as TimeDomainGraph2;
+        var tdg = CurrentView as TimeDomainGraph;
         pidsMenuItem.Enabled =
             displayPidConfigurationMenuItem.Visible =
             scaleToFitMenuItem.Visible =
@@ -1180,7 +1180,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
         _rpmOrderGraph = new FrequencyOrderTrace(false);
         _roadSpeedGraph = new FrequencyOrderTrace(true);
         _spectrogramGraph = new FrequencySpectrogramControl();
-        timeDomainGraph = new TimeDomainGraph2();
+        timeDomainGraph = new TimeDomainGraph();
         _diagramGraph = new DiagramTab();
         _panelButtons.SuspendLayout();
         flowLayoutPanel2.SuspendLayout();

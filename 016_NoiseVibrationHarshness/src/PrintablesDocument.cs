@@ -142,7 +142,7 @@ class PrintablesDocument : MelnoZaPrintDocument
             }
 
             //time domain graph
-            if (print is TimeDomainGraph2 control)
+            if (print is TimeDomainGraph control)
             {
                 // Replaces the TitleHeight set above, so a report height grown earlier in this
                 // pass is not kept here.
@@ -220,7 +220,7 @@ class PrintablesDocument : MelnoZaPrintDocument
             printRectangle = area;
 
             // Adds 20 below a time domain graph so the next item does not touch it.
-            if (print is TimeDomainGraph2)
+            if (print is TimeDomainGraph)
             {
                 printRectangle = new Rectangle(printRectangle.X, printRectangle.Y, printRectangle.Width, printRectangle.Height + 20);
             }

@@ -26,7 +26,7 @@ using BrivaVik.Signals;
 using BrivaVik.Units;
 using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 
-internal class TimeDomainGraph2 : FrequencyTrackerPanel2, ITimeDomainGraph
+internal class TimeDomainGraph : FrequencyTrackerPanel2, ITimeDomainGraph
 {
     private static readonly RangeD gForceFullRange = new RangeD(-0.5, 0.5);
 
@@ -68,7 +68,7 @@ internal class TimeDomainGraph2 : FrequencyTrackerPanel2, ITimeDomainGraph
 
     private Panel scrollPanel;
 
-    public TimeDomainGraph2()
+    public TimeDomainGraph()
     {
         graphSize = new Size(668, 100);
         minimumYAxisWidth = 75;
