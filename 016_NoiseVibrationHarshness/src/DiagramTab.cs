@@ -14,7 +14,7 @@ using NoiseVibrationHarshness.VibrationSettings;
 /// table is clicked. It hosts the diagram view models (<see cref="DiagramPanelViewModel"/>,
 /// <see cref="DiagramViewModel"/>) and the <see cref="VibrationTablePanel"/>.
 /// </summary>
-internal class DiagramTab : FrequencyTrackerPanel2
+internal class DiagramTab : SimpleFrequencyTrackerPanel
 {
     private readonly DiagramViewModel _diagramViewModel;
     private readonly DiagramPanelViewModel _viewModel;

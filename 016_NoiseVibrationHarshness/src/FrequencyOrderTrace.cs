@@ -20,7 +20,7 @@ using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 using NVH =
     NoiseVibrationHarshness.AnalyserUnit.VibrationAnalyserResultsHelpers;
 
-internal class FrequencyOrderTrace : FrequencyTrackerPanel2
+internal class FrequencyOrderTrace : SimpleFrequencyTrackerPanel
 {
     // A 1000 rpm value producing the correct evaluation in the vibration to be in order 1.
     private const int FIXED_MOTOR_REV = 1000;

@@ -16,7 +16,7 @@ using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 /// <summary>
 /// An item holding the graph and controls for the Frequency Tracker graph.
 /// </summary>
-internal class FrequencyTrackerItem : FrequencyTrackerPanel2
+internal class FrequencyTrackerItem : SimpleFrequencyTrackerPanel
 {
 	#region Constants
 

@@ -20,7 +20,7 @@ using Resources = NoiseVibrationHarshness.Properties.Resources;
 using ToolTip = MelnoZa.Common.Controls.ToolTip.ToolTip;
 using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 
-internal class SimpleVibrationReportControl : FrequencyTrackerPanel2
+internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 {
 	/// <summary>
 	/// This is the fixed row count of the unknown vibrations table.

@@ -26,7 +26,7 @@ using BrivaVik.Signals;
 using BrivaVik.Units;
 using NoiseVibrationHarshness.Gui.FrequencyTracker.Controls;
 
-internal class TimeDomainGraph : FrequencyTrackerPanel2, ITimeDomainGraph
+internal class TimeDomainGraph : SimpleFrequencyTrackerPanel, ITimeDomainGraph
 {
     private static readonly RangeD gForceFullRange = new RangeD(-0.5, 0.5);
 

@@ -10,7 +10,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
     /// <summary>
     /// Simplified tracker panel for frequency specific analysis.
     /// </summary>
-    internal abstract class FrequencyTrackerPanel2 : TrackerItemBase
+    internal abstract class SimpleFrequencyTrackerPanel : TrackerItemBase
     {
         private Request _lastRequest;
         private VibrationAnalyserAllChannelResults _lastResult;
@@ -26,7 +26,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
         /// <summary>
         /// Ctor.
         /// </summary>
-        protected FrequencyTrackerPanel2()
+        protected SimpleFrequencyTrackerPanel()
         {
             InitializeComponent();
             // needed if not shown within frm ...
@@ -243,7 +243,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrequencyTrackerPanel2));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SimpleFrequencyTrackerPanel));
             this.SuspendLayout();
             // 
             // SimpleFrequencyTrackerPanel
