@@ -29,7 +29,7 @@ namespace NoiseVibrationHarshness
     {
         private readonly ChannelOptions channelOptions;
 
-        private readonly SignalView2 signalView;
+        private readonly FrequencyTrackerUserInterface signalView;
         private readonly SignalHistoryPlayback playback;
         private readonly IVibrationSettings vibrationSettings;
         private ISignalHistory signalHistory;
@@ -39,7 +39,7 @@ namespace NoiseVibrationHarshness
         /// This chains to the settings-only constructor first, so the playback object exists before
         /// the SignalHistory setter below hands the new history to it.
         /// </summary>
-        internal InterfaceManager( ChannelOptions aChannelOptions, SignalView2 aSignalView,
+        internal InterfaceManager( ChannelOptions aChannelOptions, FrequencyTrackerUserInterface aSignalView,
             IVibrationSettings aVibrationSettings ) : this( aVibrationSettings )
         {
             channelOptions = aChannelOptions;

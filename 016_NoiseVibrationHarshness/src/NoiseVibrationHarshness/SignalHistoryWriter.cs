@@ -28,7 +28,7 @@ namespace NoiseVibrationHarshness
             _name = name;
         }
 
-        public void Save(ISignalHistorySavable signalHistory, SignalView2 signalView, IPowertrain powertrain, int currentGear,
+        public void Save(ISignalHistorySavable signalHistory, FrequencyTrackerUserInterface signalView, IPowertrain powertrain, int currentGear,
             string settingsXml, Dictionary<string, byte[]> filesToEmbed)
         {
             _writer.Write(_name);

@@ -163,7 +163,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
 
     private IContainer _componentContainer;
 
-    private SignalView2 _signalView;
+    private FrequencyTrackerUserInterface _signalView;
     private TabControl _tabControl;
     private TabPage _tabPageAnalyze;
     private TabPage _tabPageSetup;
@@ -2932,7 +2932,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     private void BuildImpl()
     {
         _componentContainer = new Container();
-        _signalView = new SignalView2(InvokeSelectedRegionSaveFile);
+        _signalView = new FrequencyTrackerUserInterface(InvokeSelectedRegionSaveFile);
         _tabControl = new TabControl();
         _tabPageSetup = new TabPage();
         _tabPageVehicleInformation = new TabPage();

@@ -29,7 +29,7 @@ using BrivaVik.Ranges;
 using BrivaVik.Signals;
 using BrivaVik.Units;
 
-internal partial class SignalView2 : UserControl, ITachControllerListener
+internal partial class FrequencyTrackerUserInterface : UserControl, ITachControllerListener
 {
 	public const string GraphViewsElement = "GraphViews";
 
@@ -275,7 +275,7 @@ internal partial class SignalView2 : UserControl, ITachControllerListener
 		_signalControlToolbar.SetGearDisplay(gear);
 	}
 
-	public SignalView2(Action<Func<ISignalHistorySavable>> getSignalSaver)
+	public FrequencyTrackerUserInterface(Action<Func<ISignalHistorySavable>> getSignalSaver)
 	{
 		InitializeComponent(getSignalSaver);
 		_timeSignalUserControl.ContextMenuToggled += OnContextMenuToggled;

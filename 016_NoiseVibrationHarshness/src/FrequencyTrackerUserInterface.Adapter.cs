@@ -9,7 +9,7 @@ using Velbebex;
 /// The members <see cref="NoiseVibrationHarshness.VibrationAnalyser"/> calls that the reworked view has no
 /// counterpart for, written over the panels it holds.
 /// </summary>
-internal partial class SignalView2
+internal partial class FrequencyTrackerUserInterface
 {
 	/// <summary>The engine order (RPM) graph, for printing.</summary>
 	internal IPrintable RevCountFrequencyTrackerPage => _freqTrackerPanel.RpmOrderGraph;
