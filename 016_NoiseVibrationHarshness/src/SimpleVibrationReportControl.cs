@@ -29,7 +29,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 
 
 	[Flags]
-	private enum DisplayMode2
+	private enum DisplayMode
 	{
 		None = 0,
 		UnknownOnly = 1,
@@ -37,7 +37,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		Both = 3
 	}
 
-	private struct VibrationRow2
+	private struct VibrationRow
 	{
 		public VibrationResultSet ResultSet;
 		public Color Color;
@@ -48,7 +48,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		public bool IsMic;
 	}
 
-	private DisplayMode2 _state;
+	private DisplayMode _state;
 	private bool _barGraphEnabled;
 	private RangeD _barGraphAcceleration;
 	private RangeD _barGraphMicrophone;
@@ -74,7 +74,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		_barGraphUnknownVibration.Text = Resources.UnknownVibrations;
 		_barGraphKnownVibration.Text = Resources.KnownVibrations;
 		_barGraphUnknownVibration.MathColor = Color.LightBlue;
-		_state = DisplayMode2.None;
+		_state = DisplayMode.None;
 		MakeListView(_listViewKnownVibration);
 		_barGraphKnownVibration.Title.Text = Resources.RelativeVibrationIndicesText;
 		_barGraphKnownVibration.DisplaySimpleTitles = true;
@@ -135,8 +135,8 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		{
 			// The known bit is cleared first and then set again only if the value is true, so the
 			// unknown bit is left untouched.
-			_state &= ~DisplayMode2.KnownOnly;
-			_state |= value ? DisplayMode2.KnownOnly : DisplayMode2.None;
+			_state &= ~DisplayMode.KnownOnly;
+			_state |= value ? DisplayMode.KnownOnly : DisplayMode.None;
 			ApplyDisplayMode();
 		}
 	}
@@ -148,8 +148,8 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		{
 			// The unknown bit is cleared first and then set again only if the value is true, so
 			// the known bit is left untouched.
-			_state &= ~DisplayMode2.UnknownOnly;
-			_state |= value ? DisplayMode2.UnknownOnly : DisplayMode2.None;
+			_state &= ~DisplayMode.UnknownOnly;
+			_state |= value ? DisplayMode.UnknownOnly : DisplayMode.None;
 			ApplyDisplayMode();
 		}
 	}
@@ -160,18 +160,18 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 
 	public void ApplyDisplayMode()
 	{
-		_barGraphKnownVibration.Enabled = _state == DisplayMode2.Both || _state == DisplayMode2.KnownOnly;
-		_barGraphUnknownVibration.Enabled = _state == DisplayMode2.Both || _state == DisplayMode2.UnknownOnly;
+		_barGraphKnownVibration.Enabled = _state == DisplayMode.Both || _state == DisplayMode.KnownOnly;
+		_barGraphUnknownVibration.Enabled = _state == DisplayMode.Both || _state == DisplayMode.UnknownOnly;
 		// Both layouts are hidden when nothing is enabled, in addition to their columns
 		// collapsing.
-		_topTableLayout.Visible = _bottomTableLayout.Visible = _state != DisplayMode2.None;
+		_topTableLayout.Visible = _bottomTableLayout.Visible = _state != DisplayMode.None;
 
 		// The four flag combinations cover every value the setters can produce.
 		switch (_state)
 		{
 			default:
 				return;
-			case DisplayMode2.None:
+			case DisplayMode.None:
 
 				// Collapse both columns
 				_topTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Absolute, 000F);
@@ -180,7 +180,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 				_bottomTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Absolute, 000F);
 				_bottomTableLayout.ColumnStyles[1] = new ColumnStyle(SizeType.Absolute, 000F);
 				break;
-			case DisplayMode2.KnownOnly:
+			case DisplayMode.KnownOnly:
 
 				// Give the whole width to the left column
 				_topTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Percent, 100F);
@@ -189,7 +189,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 				_bottomTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Percent, 100F);
 				_bottomTableLayout.ColumnStyles[1] = new ColumnStyle(SizeType.Absolute, 000F);
 				break;
-			case DisplayMode2.UnknownOnly:
+			case DisplayMode.UnknownOnly:
 
 				// Give the whole width to the right column
 				_topTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Absolute, 000F);
@@ -198,7 +198,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 				_bottomTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Absolute, 000F);
 				_bottomTableLayout.ColumnStyles[1] = new ColumnStyle(SizeType.Percent, 100F);
 				break;
-			case DisplayMode2.Both:
+			case DisplayMode.Both:
 
 				// Split the width 50% each between both columns
 				_topTableLayout.ColumnStyles[0] = new ColumnStyle(SizeType.Percent, 50F);
@@ -289,10 +289,10 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		HandleAllChannelResults(results);
 	}
 
-	private static IEnumerable<IGrouping<Vibration, VibrationRow2>> CreateImpulse(IEnumerable<IVibrationAnalyserAllChannelResults> set, bool known)
+	private static IEnumerable<IGrouping<Vibration, VibrationRow>> CreateImpulse(IEnumerable<IVibrationAnalyserAllChannelResults> set, bool known)
 	{
 		return set.NotNull()
-			.SelectMany(results => results.ReportResults.Where(result => result.ID.Known == known).Select(result => new VibrationRow2
+			.SelectMany(results => results.ReportResults.Where(result => result.ID.Known == known).Select(result => new VibrationRow
 			{
 				ResultSet = result,
 				Color = RandomColors.GetColor(results.ChannelIndex),
@@ -319,7 +319,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		}
 	}
 
-	private static void PrintListView(IGrouping<Vibration, VibrationRow2> vibrations, PrintableListView listView, BarGraphView<Vibration> barGraph,
+	private static void PrintListView(IGrouping<Vibration, VibrationRow> vibrations, PrintableListView listView, BarGraphView<Vibration> barGraph,
 		IVibrationAnalyserAllChannelResults fftResult, int row)
 	{
 		IEnumerable<ColumnHeader> currentHeaders = listView.Columns.Cast<ColumnHeader>();
@@ -337,7 +337,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 			}
 			
 			// Add new channels
-			foreach (VibrationRow2 data in vibrations)
+			foreach (VibrationRow data in vibrations)
 			{
 				// Duplicate channel names get only one column.
 				if (currentHeaders.Select(header => header.Text).Contains(data.Name) == false)
@@ -375,7 +375,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 			}
 		}
 
-		VibrationRow2 vibrationI = vibrations.First();
+		VibrationRow vibrationI = vibrations.First();
 
 		// Groups past the table's fixed item count still get bars but no table row.
 		if (row < listView.Items.Count)
@@ -386,9 +386,9 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 				FrequencyUnitConverter.HzToRpm(vibrationI.ResultSet.Freq, fftResult.FrequencyUnit),
 				fftResult.FrequencyUnit.Symbol));
 
-			foreach (VibrationRow2 result in vibrations)
+			foreach (VibrationRow result in vibrations)
 			{
-				VibrationRow2 data = result;
+				VibrationRow data = result;
 				UnitBase unit = data.IsMic ? barGraph.MicUnit : barGraph.AccelUnit;
 				// Tiny values are filtered only for the linear g unit, picked by reference
 				// identity with its singleton.
@@ -433,11 +433,11 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		}
 	}
 
-	private static void PrintGraph(IEnumerable<VibrationRow2> results, BarGraphView<Vibration> graph, int group)
+	private static void PrintGraph(IEnumerable<VibrationRow> results, BarGraphView<Vibration> graph, int group)
 	{
-		foreach (VibrationRow2 result in results)
+		foreach (VibrationRow result in results)
 		{
-			VibrationRow2 data = result;
+			VibrationRow data = result;
 			// Unlike the table, the graph filters only acceleration bars, and only when the
 			// acceleration unit is g.
 			bool shouldFilter = data.IsMic == false && ReferenceEquals(graph.AccelUnit, GForceBase.Instance);
@@ -485,10 +485,10 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 		}
 	} // CalculateMaxValues
 
-	private static void PrintStuff(IEnumerable<IGrouping<Vibration, VibrationRow2>> data, BarGraphView<Vibration> graph, PrintableListView listView, IVibrationAnalyserAllChannelResults fftResults)
+	private static void PrintStuff(IEnumerable<IGrouping<Vibration, VibrationRow>> data, BarGraphView<Vibration> graph, PrintableListView listView, IVibrationAnalyserAllChannelResults fftResults)
 	{
 		int group = 0;
-		foreach (IGrouping<Vibration, VibrationRow2> grouping in data)
+		foreach (IGrouping<Vibration, VibrationRow> grouping in data)
 		{
 			PrintGraph(grouping, graph, group);
 			// The group counter is used as both the bar group number and the table row index.
@@ -565,7 +565,7 @@ internal class SimpleVibrationReportControl : SimpleFrequencyTrackerPanel
 			return;
 		}
 
-		IGrouping<Vibration, VibrationRow2>[] known = CreateImpulse(array, true).ToArray();
+		IGrouping<Vibration, VibrationRow>[] known = CreateImpulse(array, true).ToArray();
 		int newRows = known.Length;
 		// The known table has one row per known vibration. The unknown table always has
 		// TextBoxSize rows.
