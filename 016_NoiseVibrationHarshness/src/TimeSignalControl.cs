@@ -128,12 +128,12 @@ internal class TimeSignalControl : UserControl, IPrintable
         // Channels 0 and 1 are accelerometer and mic, each on its own left axis. Channels 2 and 3
         // are road speed and rpm, on right axes whose index matches the channel index.
         signalView.ChannelCount = 4;
-        double num = GraphScales.GetYAxisThresholdValueForSignalHistory(null);
+        double threshold = GraphScales.GetYAxisThresholdValueForSignalHistory(null);
         signalView.AxesY.Add(true, LeftRightAlignment.Left, pen.Color);
         signalView.Channel[0].AxisYIndex = 0;
         signalView.Channel[0].Visible = true;
         signalView.Channel[0].AutoScaleY = false;
-        signalView.Channel[0].RangeY = new RangeD(0.0 - num, num);
+        signalView.Channel[0].RangeY = new RangeD(0.0 - threshold, threshold);
         signalView.Channel[0].Pen = pen;
         pen = new Pen(RandomColors.GetColor(1).Lerp(Color.Black, 0.75f));
         signalView.AxesY.Add(true, LeftRightAlignment.Left, pen.Color);
@@ -193,9 +193,9 @@ internal class TimeSignalControl : UserControl, IPrintable
         double high = signalView.Channel.First((ISignalViewChannel x) => x.Signal != null).Signal.RangeX.High;
         // The scrolled length is capped at the span of the data. For example, with data from 0 to
         // 30 and a length of 50, the start is 0 and the length is 30.
-        double num = Math.Min(length, high - low);
+        double scrollLength = Math.Min(length, high - low);
         scrollStart = Math.Max(low, high - length);
-        interfaceManager.ScrollData(scrollStart, num);
+        interfaceManager.ScrollData(scrollStart, scrollLength);
     }
 
     public void AddMarker(NoiseVibrationHarshness.SignalHistory.SignalMark mark)
@@ -461,14 +461,14 @@ internal class TimeSignalControl : UserControl, IPrintable
         menu.SelectedMarker = FindMarkerAt(point);
         // The marker-related items are enabled only when there is data and the click is at or
         // before the end of the recorded signal.
-        bool flag = channel.Signal.RangeX.Length > 0.0 && channel.Signal.RangeX.High >= menu.ClickPoint.X;
+        bool clickWithinData = channel.Signal.RangeX.Length > 0.0 && channel.Signal.RangeX.High >= menu.ClickPoint.X;
         // Export needs a stopped capture, an active selection and data overlapping the selection.
-        bool flag2 = !interfaceManager.Capturing && interfaceManager.CurrentSelection != null && channel.Signal.RangeX.Intersects(selection);
+        bool exportEnabled = !interfaceManager.Capturing && interfaceManager.CurrentSelection != null && channel.Signal.RangeX.Intersects(selection);
         bool visible = signalView.AxesY[1].Visible;
-        menu.SaveInProgressChanged(flag);
-        menu.SetExportEnabled(flag2, visible);
+        menu.SaveInProgressChanged(clickWithinData);
+        menu.SetExportEnabled(exportEnabled, visible);
         menu.RebuildChannelMenu();
-        if (flag && menu.SelectedMarker != null)
+        if (clickWithinData && menu.SelectedMarker != null)
         {
             menu.InitialDirectoryProvider(true);
         }
@@ -552,35 +552,35 @@ internal class TimeSignalControl : UserControl, IPrintable
         Point location = e.Location;
         if (mouseDownPos != location)
         {
-            double num = view.XAxis.ScreenToSignalX(location.X);
-            double num2 = view.XAxis.ScreenToSignalX(mouseDownPos.X);
+            double currentX = view.XAxis.ScreenToSignalX(location.X);
+            double mouseDownX = view.XAxis.ScreenToSignalX(mouseDownPos.X);
             if (draggingSelection)
             {
                 // Moving the whole window shifts both ends by the same mouse offset, so the
                 // selection keeps the length it had when the drag began.
-                selection.Low = num - num2 + dragStartRange.Low;
-                selection.High = num - num2 + dragStartRange.High;
+                selection.Low = currentX - mouseDownX + dragStartRange.Low;
+                selection.High = currentX - mouseDownX + dragStartRange.High;
             }
             else if (draggingLowEdge)
             {
                 // Dragging the low edge keeps the far (high) edge fixed. Min and Max let the edge
                 // cross over it, so the range stays ordered instead of getting a negative length.
-                selection.Low = Math.Min(dragStartRange.High, num);
-                selection.High = Math.Max(dragStartRange.High, num);
+                selection.Low = Math.Min(dragStartRange.High, currentX);
+                selection.High = Math.Max(dragStartRange.High, currentX);
             }
             else if (draggingHighEdge)
             {
                 // Dragging the high edge keeps the low edge fixed, with the same ordering rule so
                 // the edges can cross.
-                selection.Low = Math.Min(dragStartRange.Low, num);
-                selection.High = Math.Max(dragStartRange.Low, num);
+                selection.Low = Math.Min(dragStartRange.Low, currentX);
+                selection.High = Math.Max(dragStartRange.Low, currentX);
             }
             else
             {
                 // A press outside the window and its edge bands draws a new selection from the
                 // press point to the current point, in either direction.
-                selection.Low = Math.Min(num2, num);
-                selection.High = Math.Max(num2, num);
+                selection.Low = Math.Min(mouseDownX, currentX);
+                selection.High = Math.Max(mouseDownX, currentX);
             }
             // If the low end goes past either end of the axis, it is clamped to that end and the
             // length reset to the length at drag start. The high end is only clamped on mouse up.
@@ -600,7 +600,7 @@ internal class TimeSignalControl : UserControl, IPrintable
 
     private void UpdateCursor(MouseEventArgs e)
     {
-        double num = signalView.XAxis.ScreenToSignalX(e.X);
+        double mouseX = signalView.XAxis.ScreenToSignalX(e.X);
         if (dragStartRange != null)
         {
             if (draggingSelection)
@@ -620,7 +620,7 @@ internal class TimeSignalControl : UserControl, IPrintable
         {
             Cursor = Cursors.Default;
         }
-        else if (num > selection.Low && num < selection.High)
+        else if (mouseX > selection.Low && mouseX < selection.High)
         {
             Cursor = VelbebexCursors.HandOpen;
         }
@@ -655,19 +655,19 @@ internal class TimeSignalControl : UserControl, IPrintable
                     // time.
                     if (rpmSignal != null && !rpmSignal.RangeX.Excludes(x))
                     {
-                        int num = ((rpmSignal.DataLength != 0) ? (int)rpmSignal.GetY(x) : 0);
-                        int num2 = 0;
+                        int rpm = ((rpmSignal.DataLength != 0) ? (int)rpmSignal.GetY(x) : 0);
+                        int roadSpeed = 0;
                         int gearNumber = 0;
                         XYSignalD roadSpeedSignal = interfaceManager.SignalHistory.RoadSpeedSignal;
                         if (roadSpeedSignal != null && roadSpeedSignal.DataLength != 0 && roadSpeedSignal.RangeX.Includes(x))
                         {
-                            num2 = (int)interfaceManager.SignalHistory.RoadSpeedSignal.GetY(x);
+                            roadSpeed = (int)interfaceManager.SignalHistory.RoadSpeedSignal.GetY(x);
                         }
                         if (interfaceManager.SignalHistory.GearSignal != null)
                         {
                             gearNumber = interfaceManager.SignalHistory.GearAt(x);
                         }
-                        PlaybackMarkerClicked(num, num2, gearNumber, Cursor.Position);
+                        PlaybackMarkerClicked(rpm, roadSpeed, gearNumber, Cursor.Position);
                         RefreshSelection();
                         return;
                     }
@@ -676,14 +676,14 @@ internal class TimeSignalControl : UserControl, IPrintable
             else
             {
                 dragStartRange = new RangeD(selection);
-                int num3 = signalView.XAxis.SignalToScreenX(selection.Low);
-                int num4 = signalView.XAxis.SignalToScreenX(selection.High);
+                int lowEdgeX = signalView.XAxis.SignalToScreenX(selection.Low);
+                int highEdgeX = signalView.XAxis.SignalToScreenX(selection.High);
                 // The three tests are exclusive: inside the window moves it, and the
                 // EdgeTolerance-wide bands (10 px) just outside each edge resize it. A press
                 // exactly on an edge pixel sets none of them and starts a new selection.
-                draggingSelection = e.X > num3 && e.X < num4;
-                draggingLowEdge = e.X > num3 - 10 && e.X < num3;
-                draggingHighEdge = e.X < num4 + 10 && e.X > num4;
+                draggingSelection = e.X > lowEdgeX && e.X < highEdgeX;
+                draggingLowEdge = e.X > lowEdgeX - 10 && e.X < lowEdgeX;
+                draggingHighEdge = e.X < highEdgeX + 10 && e.X > highEdgeX;
                 UpdateCursor(e);
             }
         }
