@@ -624,7 +624,7 @@ internal class TimeSignalControl : UserControl, IPrintable
         {
             Cursor = VelbebexCursors.HandOpen;
         }
-        else if (e.X > signalView.XAxis.SignalToScreenX(selection.Low) - 10 && e.X < signalView.XAxis.SignalToScreenX(selection.High) + 10)
+        else if (e.X > signalView.XAxis.SignalToScreenX(selection.Low) - EdgeTolerance && e.X < signalView.XAxis.SignalToScreenX(selection.High) + EdgeTolerance)
         {
             Cursor = Cursors.VSplit;
         }
@@ -682,8 +682,8 @@ internal class TimeSignalControl : UserControl, IPrintable
                 // EdgeTolerance-wide bands (10 px) just outside each edge resize it. A press
                 // exactly on an edge pixel sets none of them and starts a new selection.
                 draggingSelection = e.X > lowEdgeX && e.X < highEdgeX;
-                draggingLowEdge = e.X > lowEdgeX - 10 && e.X < lowEdgeX;
-                draggingHighEdge = e.X < highEdgeX + 10 && e.X > highEdgeX;
+                draggingLowEdge = e.X > lowEdgeX - EdgeTolerance && e.X < lowEdgeX;
+                draggingHighEdge = e.X < highEdgeX + EdgeTolerance && e.X > highEdgeX;
                 UpdateCursor(e);
             }
         }
