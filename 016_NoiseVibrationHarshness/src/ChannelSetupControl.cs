@@ -285,7 +285,7 @@ internal partial class ChannelSetupControl : UserControl
                 // The cast truncates any fraction; for example 2.7 becomes 2, and the up-down is
                 // set back to 2.
                 channelsRequired = ( int )_nudNoOfBoxes.Value;
-                if ( ( decimal )channelsRequired != _nudNoOfBoxes.Value )
+                if ( channelsRequired != _nudNoOfBoxes.Value )
                 {
                     _nudNoOfBoxes.SetValue( channelsRequired ); // So we get the right data back
                 }
@@ -307,7 +307,7 @@ internal partial class ChannelSetupControl : UserControl
         var expectedBoxes = ( int )_nudNoOfBoxes.Value;
         // A fractional value is truncated and written back so the display matches the count in
         // use, for example 3.5 becomes 3.
-        if ( ( decimal )expectedBoxes != _nudNoOfBoxes.Value )
+        if ( expectedBoxes != _nudNoOfBoxes.Value )
         {
             _nudNoOfBoxes.SetValue( expectedBoxes ); // So that we are showing the updated value
         }

@@ -241,7 +241,7 @@ internal class FrequencyOrderTrace : SimpleFrequencyTrackerPanel
                     _fftLineGraphUpper.SetData(fftChannelFilled, item.ChannelIndex, item.UnitBase);
                     // The x range is overwritten on every channel, so the last non-null channel
                     // sets the axis.
-                    _fftLineGraphUpper.RangeX = (RangeD)fftChannelFilled.RangeX.Clone();
+                    _fftLineGraphUpper.RangeX = fftChannelFilled.RangeX.Clone();
                 }
             }
 

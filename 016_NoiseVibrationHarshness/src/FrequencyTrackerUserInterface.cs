@@ -525,7 +525,7 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 			roadSpeedBase = new RoadSpeedMph(0.0);
 		}
 		val2.Value = roadSpeedBase;
-		_signalControlToolbar.UpdateDisplayedRoadSpeedUnits(((Unit)roadSpeedBase).Base);
+		_signalControlToolbar.UpdateDisplayedRoadSpeedUnits(roadSpeedBase.Base);
 	}
 
 	private void ViewChannelInfoClick(object sender, EventArgs e)
@@ -620,7 +620,7 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 		{
 			range = new RangeD(args.Time, args.Time + args.Duration);
 		}
-		IEnumerable<AggregateArray> enumerable = ((IEnumerable<AggregateArray>)_interfaceManager.SignalHistory.AggregatedSignals).NotNull();
+		IEnumerable<AggregateArray> enumerable = _interfaceManager.SignalHistory.AggregatedSignals.NotNull();
 		Signal val = null;
 		if (enumerable != null)
 		{
@@ -634,7 +634,7 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 		// The saved window must lie inside the first signal's X range; otherwise playback jumps to
 		// the end. E.g. a signal covering 0–60 with a saved time of 55 and duration of 10 gives
 		// 55–65, which is not included.
-		if (range == null || !((Range)val.RangeX).Includes((IRange)range))
+		if (range == null || !val.RangeX.Includes(range))
 		{
 			_interfaceManager.FastForward();
 			return;
@@ -644,7 +644,7 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 
 	private void LoadSignals(BinaryReader reader, IVibrationSettings newSettings, bool repeat, AppendedFileDataReader appendedFileReader)
 	{
-		UnitBase parentUnit = ((Unit)(object)Velbebex.SimpleIoC.Current.Resolve<ICommonOptions>().Option("unit.roadspeed").Value).Base;
+		UnitBase parentUnit = ((Unit)Velbebex.SimpleIoC.Current.Resolve<ICommonOptions>().Option("unit.roadspeed").Value).Base;
 		// The repeat form reads an Int32 count and then that many V2 histories; the single form
 		// reads exactly one history with no count.
 		if (repeat)

@@ -95,7 +95,7 @@ internal class PrintableListView : ListView, IPrintable
                 var renderer = new TableRenderer(graphics, table, cellFont, headerFont);
                 // Each column is capped at a third of the print width. Integer division applies
                 // first, so a width of 500 gives 166.
-                renderer.SetLimitedColumnWidth((float) (bounds.Width / 3));
+                renderer.SetLimitedColumnWidth(bounds.Width / 3);
                 if (headerAlignment == HorizontalAlignment.Center)
                 {
                     // Centring example: a left edge of 50 and a width of 400 give a centre of 250.

@@ -93,7 +93,7 @@ internal class TachSelectionStage : MelnoZa.Common.WizardSteps.BaseStepNoHelp, I
                     if (eventuallySubsequentStep is VehicleTypeOrCategoryStage) return;
 
                     var rpmPulseCountStep =
-                        new VehicleTypeOrCategoryStage((VehicleCategory)wizard.SupportedVehicleTypes,
+                        new VehicleTypeOrCategoryStage(wizard.SupportedVehicleTypes,
                             _tachSelector.SelectedVehicleCommunicationInterface);
 
                     // Each inserted step needs a fresh name because the wizard finds steps by

@@ -695,7 +695,7 @@ internal class TimeDomainGraph : SimpleFrequencyTrackerPanel, ITimeDomainGraph
     private static bool HasSignal(IChannelAxisView view)
     {
         SignalViewGearChange gearChangeView = view as SignalViewGearChange;
-        if (gearChangeView != null && ((IReadonlyCollection<ISignalViewChannel>)gearChangeView.Channel).Count > 0)
+        if (gearChangeView != null && gearChangeView.Channel.Count > 0)
         {
             return gearChangeView.Channel[0].Signal != null;
         }
@@ -787,7 +787,7 @@ internal class TimeDomainGraph : SimpleFrequencyTrackerPanel, ITimeDomainGraph
             return;
         }
         ObdiiTimeDomainSubGraph pidGraph = graph as ObdiiTimeDomainSubGraph;
-        if (pidGraph != null && ((IReadonlyCollection<ISignalViewChannel>)pidGraph.Channel).Count > 0)
+        if (pidGraph != null && pidGraph.Channel.Count > 0)
         {
             XYSignalD signal = pidGraph.Channel[0].Signal as XYSignalD;
             if (signal != null && signal.Data != null)

@@ -210,7 +210,7 @@ internal class TimeSignalControl : UserControl, IPrintable
 
     public void RemoveMarker(NoiseVibrationHarshness.SignalHistory.SignalMark mark)
     {
-        foreach (NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker item in signalView.Marker.OfType<NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker>().Where((NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker x) => x.SignalMark.Equals((object)mark)).ToArray())
+        foreach (NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker item in signalView.Marker.OfType<NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker>().Where((NoiseVibrationHarshness.Gui.TimeSignal.SignalViewMarkers.SignalTimeMarker x) => x.SignalMark.Equals(mark)).ToArray())
         {
             signalView.Marker.Remove(item);
         }

@@ -252,7 +252,7 @@ class VibrationAnalyserCache : IDisposable
         {
             // Keeps only chunks whose start lies inside the current signal range; ToList avoids
             // changing the dictionary while it is being enumerated.
-            foreach (var area in _cachedSpectrumResults.Keys.Where(r => !((Range)range).Includes(r.Low)).ToList())
+            foreach (var area in _cachedSpectrumResults.Keys.Where(r => !range.Includes(r.Low)).ToList())
             {
                 _cachedSpectrumResults.Remove(area);
             }

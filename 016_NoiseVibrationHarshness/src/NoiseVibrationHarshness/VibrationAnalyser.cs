@@ -691,7 +691,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     {
         // A missing or blank preference counts as true. Only the exact text "false", in any case
         // and with spaces trimmed, turns the warning off.
-        get => !(Preferences.GetValue("plugins.nvh.showchangingsettingsclearsdatatwarnings__dnsad", (string)null) ?? string.Empty).Trim().Equals("false", StringComparison.InvariantCultureIgnoreCase);
+        get => !(Preferences.GetValue("plugins.nvh.showchangingsettingsclearsdatatwarnings__dnsad", null) ?? string.Empty).Trim().Equals("false", StringComparison.InvariantCultureIgnoreCase);
 
         set => Preferences ["plugins.nvh.showchangingsettingsclearsdatatwarnings__dnsad"] = value ? "true" : "false";
     }
@@ -700,7 +700,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     {
         // Same rule as the warning above: anything other than "false" means the confirmation is
         // shown.
-        get => !(Preferences.GetValue("plugins.nvh.showconfirmationdialogwhenresettingcapture__dnsad", (string)null) ?? string.Empty).Trim().Equals("false", StringComparison.InvariantCultureIgnoreCase);
+        get => !(Preferences.GetValue("plugins.nvh.showconfirmationdialogwhenresettingcapture__dnsad", null) ?? string.Empty).Trim().Equals("false", StringComparison.InvariantCultureIgnoreCase);
 
         set => Preferences ["plugins.nvh.showconfirmationdialogwhenresettingcapture__dnsad"] = value ? "true" : "false";
     }
@@ -1809,8 +1809,8 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
     {
         // The drawing ranges are taken from the largest RPM and road-speed values in the current
         // history.
-        ActiveVibrationController.RpmRange = (float)((Signal)InterfaceManager.SignalHistory.RpmSignal).RangeY.High;
-        ActiveVibrationController.RoadSpeedRangeUpperBound = (float)((Signal)InterfaceManager.SignalHistory.RoadSpeedSignal).RangeY.High;
+        ActiveVibrationController.RpmRange = (float)InterfaceManager.SignalHistory.RpmSignal.RangeY.High;
+        ActiveVibrationController.RoadSpeedRangeUpperBound = (float)InterfaceManager.SignalHistory.RoadSpeedSignal.RangeY.High;
 
         _tabControl.SelectTab(_tabPageAnalyze);
         UpdateGui();

@@ -215,7 +215,7 @@ namespace NoiseVibrationHarshness.DeviceConfig
 
             // The sample interval must fall within the converter's rate limits, otherwise setup
             // fails before any capture starts.
-            if (!((Range)captureControl.Converter.TimeBase.RateLimits).Includes(sampleInterval))
+            if (!captureControl.Converter.TimeBase.RateLimits.Includes(sampleInterval))
             {
                 throw new DeviceSetupException(
                     string.Format(

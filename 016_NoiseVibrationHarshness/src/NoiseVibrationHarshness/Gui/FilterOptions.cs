@@ -256,9 +256,7 @@ namespace NoiseVibrationHarshness.Gui
 
             if (hardwareConfig != null)
             {
-                // The cast to decimal assumes the sensor value fits decimal's range.
-                _lowFrequencyThreshold.Maximum = _highFrequencyThreshold.Maximum = (decimal)
-                                                     hardwareConfig.MaxSensorFrequencyResponse;
+                _lowFrequencyThreshold.Maximum = _highFrequencyThreshold.Maximum = hardwareConfig.MaxSensorFrequencyResponse;
             }
         }
 

@@ -116,7 +116,7 @@ namespace NoiseVibrationHarshness.SignalHistory
         ///     A history of the given signals with the given RPM points (loaded from a file), at the default aggregation rate.
         /// </summary>
         internal SignalHistory(Signal[] signal, int signalMarkerCount, List<PointD> rpm, IVibrationSettings vibrationSettings, ITachController tachController, UnitBase roadSpeedUnits) :
-            this(signal, signalMarkerCount, vibrationSettings, tachController, roadSpeedUnits, (int?)null)
+            this(signal, signalMarkerCount, vibrationSettings, tachController, roadSpeedUnits, null)
         {
             _rpm = rpm;
         }

@@ -541,7 +541,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
          {
             using (FileStream stream = File.Open(filepath, FileMode.Open))
             {
-               using (BinaryReader reader = new BinaryReader((System.IO.Stream)stream))
+               using (BinaryReader reader = new BinaryReader(stream))
                {
                   try
                   {

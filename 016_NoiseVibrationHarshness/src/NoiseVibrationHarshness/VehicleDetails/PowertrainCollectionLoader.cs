@@ -128,7 +128,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
         private static string SaveToTmpFile(byte[] data)
         {
             string tempFileName = Path.GetTempFileName();
-            using (BinaryWriter binaryWriter = new BinaryWriter((Stream)File.Open(tempFileName, FileMode.Create)))
+            using (BinaryWriter binaryWriter = new BinaryWriter(File.Open(tempFileName, FileMode.Create)))
                 binaryWriter.Write(data);
             return tempFileName;
         }
@@ -170,7 +170,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
                 // The sheet name must match the workbook tab exactly, including the trailing $.
                 OleDbCommand selectCommand = new OleDbCommand(query + " [NVH model database$]", connection);
                 OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter();
-                oleDbDataAdapter.SelectCommand = (OleDbCommand)selectCommand;
+                oleDbDataAdapter.SelectCommand = selectCommand;
                 DataSet dataSet = new DataSet();
                 oleDbDataAdapter.Fill(dataSet);
                 return dataSet;
@@ -178,7 +178,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
             catch (OleDbException ex)
             {
                 Tracer.WriteLine(System.Diagnostics.TraceLevel.Info, "NVHDatabase::Load Failed db exception", true);
-                Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "NVHDatabase::Load Failed, OleDbException thrown.", (Exception)ex, true);
+                Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "NVHDatabase::Load Failed, OleDbException thrown.", ex, true);
             }
             finally
             {
@@ -226,7 +226,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
             }
             catch (ExcelDataReader.Exceptions.ExcelReaderException ex)
             {
-                Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "NVHDatabase::Load Failed, workbook unreadable.", (Exception)ex, true);
+                Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "NVHDatabase::Load Failed, workbook unreadable.", ex, true);
             }
             return null;
         }
@@ -287,13 +287,13 @@ namespace NoiseVibrationHarshness.VehicleDetails
                     // lookup.
                     Tire a = row[firstTireIndex] is string s1 ? Tire.Create(s1, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup);
                     Tire b = row[secondTireIndex] is string s2 ? Tire.Create(s2, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup);
-                    IPowertrain powertrainEntry = new Powertrain(new Model(model, str1, style), new Engine(str2, result1, result, engineConfiguration), (ITransmission)new Transmission(array1, array2, measuredModel1, transmissionGearType), a, b);
+                    IPowertrain powertrainEntry = new Powertrain(new Model(model, str1, style), new Engine(str2, result1, result, engineConfiguration), new Transmission(array1, array2, measuredModel1, transmissionGearType), a, b);
                     if (IsPowertainEntryValid(powertrainEntry))
                     {
                         powertrainList.Add(powertrainEntry);
                         continue;
                     }
-                    Tracer.WriteLine(System.Diagnostics.TraceLevel.Info, string.Format("Rejecting powertrain entry, is has no gear ratios {0}", (object)powertrainEntry), true);
+                    Tracer.WriteLine(System.Diagnostics.TraceLevel.Info, string.Format("Rejecting powertrain entry, is has no gear ratios {0}", powertrainEntry), true);
                     // One message box per rejected user row, so several bad rows show several
                     // boxes.
                     if (displayTable)

@@ -554,7 +554,7 @@ namespace NoiseVibrationHarshness.VibrationSettings
                 case AccelerationUnitType.DbG:
                     // Decibels of g are used only outside the time domain; time-domain traces stay
                     // in linear g.
-                    resultingUnits = forTimeDomain ? (SIUnitBase)GForceBase.Instance : GForceDecibelBase.Instance;
+                    resultingUnits = forTimeDomain ? GForceBase.Instance : GForceDecibelBase.Instance;
                     break;
                 case AccelerationUnitType.Ms2:
                     resultingUnits = SiAccelerationBase.Instance;

@@ -795,7 +795,7 @@ namespace NoiseVibrationHarshness.Gui.ChannelSetup
             // absent.
             var pulsesPerRevolution = XmlHelper.ReadNode(rootNode, "PPM", MINIMUM_TACH_VALUE);
 
-            var staticRpm = XmlHelper.ReadNode(rootNode, "StaticRpm", (int)DEFAULT_STATIC_RPM);
+            var staticRpm = XmlHelper.ReadNode(rootNode, "StaticRpm", DEFAULT_STATIC_RPM);
 
             var tachLoadedSuccessfully = false;
             // If any setter throws, for example a static RPM above 16000, the error is traced and

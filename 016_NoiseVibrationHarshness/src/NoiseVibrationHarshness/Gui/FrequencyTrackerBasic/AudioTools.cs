@@ -271,7 +271,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTrackerBasic
 
             // For example, 10 samples reduced from 3 Hz to 2 Hz give ceil(10 * 2 / 3) = 7 outputs,
             // each covering 1.5 source samples.
-            int outputLength = (int)Math.Ceiling((double)sourceSamples.Length * incrementalSourceInterval);
+            int outputLength = (int)Math.Ceiling(sourceSamples.Length * incrementalSourceInterval);
             var outputSamples = new float[outputLength];
 
             for (int i = 0; i < outputLength; i++)

@@ -354,7 +354,7 @@ namespace NoiseVibrationHarshness.Gui.FunctionGenerator
             int indexOfVibrationToSelect = -1;
             for (int index = 0; index < this.vibrationComboBox.Items.Count; index++)
             {
-                if ((object)((VibrationComboBoxItem)this.vibrationComboBox.Items[index]).Vibration == (object)vibrationToSelect)
+                if (((VibrationComboBoxItem)this.vibrationComboBox.Items[index]).Vibration == vibrationToSelect)
                 {
                     indexOfVibrationToSelect = index;
                     break;

@@ -1064,8 +1064,8 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
                     {
                         // The moving corner is clamped to the outer plot area, so the marquee
                         // never extends past the plot.
-                        _zoomRectangle.Width = (int) Math.Min(Math.Max((float) e.X, _plotAreas.OuterPlotArea.Left), _plotAreas.OuterPlotArea.Right) - _zoomRectangle.X;
-                        _zoomRectangle.Height = (int) Math.Min(Math.Max((float) e.Y, _plotAreas.OuterPlotArea.Top), _plotAreas.OuterPlotArea.Bottom) - _zoomRectangle.Y;
+                        _zoomRectangle.Width = (int) Math.Min(Math.Max(e.X, _plotAreas.OuterPlotArea.Left), _plotAreas.OuterPlotArea.Right) - _zoomRectangle.X;
+                        _zoomRectangle.Height = (int) Math.Min(Math.Max(e.Y, _plotAreas.OuterPlotArea.Top), _plotAreas.OuterPlotArea.Bottom) - _zoomRectangle.Y;
                     }
                 }
                 else if (_rotateUpDown)
@@ -1172,8 +1172,8 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
                 }
                 else if (_zoomButtonClick)
                 {
-                    _zoomRectangle.X = (int) Math.Min(Math.Max((float) e.X, _plotAreas.OuterPlotArea.Left), _plotAreas.OuterPlotArea.Right);
-                    _zoomRectangle.Y = (int) Math.Min(Math.Max((float) e.Y, _plotAreas.OuterPlotArea.Top), _plotAreas.OuterPlotArea.Bottom);
+                    _zoomRectangle.X = (int) Math.Min(Math.Max(e.X, _plotAreas.OuterPlotArea.Left), _plotAreas.OuterPlotArea.Right);
+                    _zoomRectangle.Y = (int) Math.Min(Math.Max(e.Y, _plotAreas.OuterPlotArea.Top), _plotAreas.OuterPlotArea.Bottom);
                     UpdateAllowed = false;
                 }
                 else if (clickedInsideHandle != null)
@@ -1673,7 +1673,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
 
         private int GetStartIndex(FftLineGraphChannel channel)
         {
-            if (!((Range)channel.Data.RangeX).Includes(RangeX.Low))
+            if (!channel.Data.RangeX.Includes(RangeX.Low))
             {
                 return 0;
             }

@@ -364,12 +364,12 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
             // marker lies inside the signal's X range. Acceleration channels sort first because
             // OrderBy puts false before true.
             string textLabel = string.Join(Environment.NewLine, yChannels.Where(c => c != null && c.YAxisUnits != null && c.Data != null && c.Active)
-                .OrderBy(c => !AccelerationUnitConverter.IsAcceleration((UnitBase)c.YAxisUnits))
-                .Where(c => ((Signal)c.Data).RangeX.Includes(baseUnitValue))
-                .Select(c => Tuple.Create(c, c.Data.Data[((Signal)c.Data).ConvertX(baseUnitValue)]))
+                .OrderBy(c => !AccelerationUnitConverter.IsAcceleration(c.YAxisUnits))
+                .Where(c => c.Data.RangeX.Includes(baseUnitValue))
+                .Select(c => Tuple.Create(c, c.Data.Data[c.Data.ConvertX(baseUnitValue)]))
                 .GroupBy(cv => cv.Item1.YAxisUnits.GetType())
                 .Select(g => g.ElementAtMax(cv => cv.Item2))
-                .Select(cv => NumericFormatter.FormatValue(((UnitBase)cv.Item1.YAxisUnits).Create(cv.Item2))));
+                .Select(cv => NumericFormatter.FormatValue(cv.Item1.YAxisUnits.Create(cv.Item2))));
 
             // The first label line is the marker's own X value, and the per-unit levels follow
             // beneath it.
