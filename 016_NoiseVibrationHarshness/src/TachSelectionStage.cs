@@ -59,8 +59,7 @@ internal class TachSelectionStage : MelnoZa.Common.WizardSteps.BaseStepNoHelp, I
     {
         get
         {
-            ITachController retVal = CurrentVehicleWizard?.GetTachController();
-            return retVal;
+            return CurrentVehicleWizard?.GetTachController();
         }
     }
 

@@ -220,8 +220,7 @@ class VibrationAnalyserCache : IDisposable
             channelResult.ReEvaluateUnknownsByFrequency(sortedFrequencies);
         }
 
-        var results = new VibrationAnalyserAllChannelResults(channelResultsArray, originalInterimSignals, _settings);
-        return results;
+        return new VibrationAnalyserAllChannelResults(channelResultsArray, originalInterimSignals, _settings);
     }
 
     /// <summary>

@@ -291,8 +291,7 @@ namespace NoiseVibrationHarshness
         /// <returns>If the index is out of range, string.Empty; otherwise, the pulley name.</returns>
         public string GetPulleyName(int index)
         {
-            string name = this.GetCustomPulley(index)?.Name ?? string.Empty;
-            return name;
+            return this.GetCustomPulley(index)?.Name ?? string.Empty;
         }
 
         /// <summary>
@@ -302,8 +301,7 @@ namespace NoiseVibrationHarshness
         /// <returns>If the index is out of range, string.Empty; otherwise, the pulley short name.</returns>
         public string GetPulleyShortName(int index)
         {
-            string name = this.GetCustomPulley(index)?.ShortName ?? string.Empty;
-            return name;
+            return this.GetCustomPulley(index)?.ShortName ?? string.Empty;
         }
 
         /// <summary>

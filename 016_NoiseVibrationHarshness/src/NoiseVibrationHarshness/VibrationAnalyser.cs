@@ -454,8 +454,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             var mnuHelpContents =
                 new ToolStripMenuItem(Resources.OptionsMenuShowHelp, null, OnMnuHelpContentsClick) { ShortcutKeyDisplayString = "F1" };
 
-            var mnuiHelpItems = new[] { mnuHelpContents };
-            return mnuiHelpItems;
+            return new[] { mnuHelpContents };
         }
     }
 

@@ -27,8 +27,7 @@ namespace NoiseVibrationHarshness
                 Enum.TryParse(FeaturesLookup.GetInstance().GetFeature("OemType"), out OemType productType);
                 // CAT products get no filename suffix; every other OEM type appends
                 // "_VibrationAnalyser".
-                var result = (productType == OemType.CAT) ? string.Empty : "_VibrationAnalyser";
-                return result; 
+                return (productType == OemType.CAT) ? string.Empty : "_VibrationAnalyser";
 			}
 		}
         

@@ -155,8 +155,7 @@ namespace NoiseVibrationHarshness.Gui.TimeSignal
 		/// </summary>
 		private int ChannelNumberToIndex(int channelNumber)
 		{
-			var index = VibrationSettings.ChannelConfig.GetChannelIndex(channelNumber.ToString()[0]);
-			return index;
+			return VibrationSettings.ChannelConfig.GetChannelIndex(channelNumber.ToString()[0]);
 		}
 
 		/// <summary>

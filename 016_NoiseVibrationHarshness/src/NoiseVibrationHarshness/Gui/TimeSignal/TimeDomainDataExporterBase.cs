@@ -59,8 +59,7 @@ namespace NoiseVibrationHarshness.Gui.TimeSignal
 		{
 			// Uses local time, so the date part follows the machine's clock and time zone.
 			var now = DateTime.Now;
-			var saveDate = now.ToString("yyMMdd");
-			return saveDate;
+			return now.ToString("yyMMdd");
 		}
 
 		/// <summary>
@@ -98,8 +97,7 @@ namespace NoiseVibrationHarshness.Gui.TimeSignal
 					.Select(Path.GetFileName)
 					.ToArray();
 			}
-			var nextValidFilename = GetNextValidFilename(currentFilenames, FileExtension);
-			return nextValidFilename;
+			return GetNextValidFilename(currentFilenames, FileExtension);
 		}
 
 		public abstract string FileExtension { get; }

@@ -56,8 +56,7 @@ namespace NoiseVibrationHarshness.Vibrations.EngineSpeed
                 }
                 else
                 {
-                    var vibrationFormat = VibrationManager.Current.VibrationDescriptions["Default"];
-                    return vibrationFormat;
+                    return VibrationManager.Current.VibrationDescriptions["Default"];
                 }
             }
             else

@@ -107,8 +107,7 @@ namespace NoiseVibrationHarshness.Vibrations.EngineSpeed
             if (!dictionary.ContainsKey(lang))
                 lang = "en-US";
 
-            var data = dictionary[lang];
-            return data;
+            return dictionary[lang];
         }
     }
 }

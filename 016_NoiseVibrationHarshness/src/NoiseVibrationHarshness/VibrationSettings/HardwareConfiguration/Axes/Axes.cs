@@ -110,8 +110,7 @@ namespace NoiseVibrationHarshness.VibrationSettings.HardwareConfiguration.Axes
         public static Interface CreateInterface(Interface aInterface, SensorInput aSensorInput, AxesCreator axesCreator)
         {
             // Axes from the creator replace those copied from the source interface.
-            var interfaceCreated = new Interface(aInterface) { Axes = axesCreator.CreateAxes(aInterface, aSensorInput) };
-            return interfaceCreated;
+            return new Interface(aInterface) { Axes = axesCreator.CreateAxes(aInterface, aSensorInput) };
         }
 
         public override int GetHashCode()
