@@ -510,10 +510,10 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
         return new List<NVHBox>();
     }
 
-    private void sensorSelectionStage_SensorSelected(int yourId, SensorInput sensorSelection)
+    private void sensorSelectionStage_SensorSelected(int boxIndex, SensorInput sensorSelection)
     {
-        // yourId indexes NvhBoxConfigurations directly. An id outside its range throws.
-        vibrationSettings.NvhHardwareConfiguration.NvhBoxConfigurations[yourId].Sensor = sensorSelection;
+        // boxIndex indexes NvhBoxConfigurations directly. An index outside its range throws.
+        vibrationSettings.NvhHardwareConfiguration.NvhBoxConfigurations[boxIndex].Sensor = sensorSelection;
     }
 
     private void squareWaveRpmStage_RpmValueChanged(double obj) { LevelChangedEvent?.Invoke(obj); }
