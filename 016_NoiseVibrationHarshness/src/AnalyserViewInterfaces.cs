@@ -34,8 +34,8 @@ internal interface IAnalyserViewPage : IPrintable, IUsageStatsTrackable
 	/// accepted requests.
 	/// </summary>
 	bool RequestData(RangeD range
-		, float crestFactor
-		, bool normalise
+		, float scanTime
+		, bool skipIfNotAvailable
 		, NoiseVibrationHarshness.VibrationAnalyser.RequestDataDelegate processingCompleteHandler
 		);
 	void Start();
@@ -55,8 +55,8 @@ internal interface IAnalyserRangeControl
 
 	void ResetView();
 	bool RequestData(RangeD range
-		, float crestFactor
-		, bool normalise
+		, float scanTime
+		, bool skipIfNotAvailable
 		, NoiseVibrationHarshness.VibrationAnalyser.RequestDataDelegate processingCompleteHandler
 		);
 	/// <summary>

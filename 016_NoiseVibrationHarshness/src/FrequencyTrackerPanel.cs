@@ -62,9 +62,9 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     private RangeD horizontalRange;
     private InterfaceManager interfaceManager;
     private DisplayMode toggleDisplayMode;
-    private bool lastLargeGraphSize;
+    private bool lastSkipIfNotAvailable;
     private VibrationAnalyser.RequestDataDelegate lastRequestData;
-    private float lastTrueRpm;
+    private float lastScanTime;
     private IVibrationSettings vibrationSettings;
     private IContainer components;
     private Panel _panelButtons;
@@ -398,14 +398,14 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     /// <summary>
     ///     Stores the request and passes it on to the graph view that is currently selected.
     /// </summary>
-    public bool RequestData(RangeD symmetricalRange, float trueRpm, bool largeGraphSize, VibrationAnalyser.RequestDataDelegate must)
+    public bool RequestData(RangeD range, float scanTime, bool skipIfNotAvailable, VibrationAnalyser.RequestDataDelegate requestFunction)
     {
         // The arguments are stored so RepeatLastRequest can send the same request again after a
         // view or mode change. Only the checked graph receives the request.
-        horizontalRange = symmetricalRange;
-        lastLargeGraphSize = largeGraphSize;
-        lastTrueRpm = trueRpm;
-        lastRequestData = must;
+        horizontalRange = range;
+        lastSkipIfNotAvailable = skipIfNotAvailable;
+        lastScanTime = scanTime;
+        lastRequestData = requestFunction;
         foreach (Control control in graphTypeSelectionButtonsLayoutPanel.Controls)
         {
             if (control is RadioButton button)
@@ -414,7 +414,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
                 {
                     if (control.Tag is IAnalyserViewPage page)
                     {
-                        return page.RequestData(horizontalRange, trueRpm, lastLargeGraphSize, lastRequestData);
+                        return page.RequestData(horizontalRange, scanTime, lastSkipIfNotAvailable, lastRequestData);
                     }
                 }
             }
@@ -487,19 +487,19 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
                 continue;
             }
 
-            if (!(graph is IAnalyserViewPage page) || !page.TryGetRanges(out var must, out var am))
+            if (!(graph is IAnalyserViewPage page) || !page.TryGetRanges(out var viewRange, out var vibrationRange))
             {
                 break;
             }
 
-            if ((must != null) && (must.Length > 0))
+            if ((viewRange != null) && (viewRange.Length > 0))
             {
-                ViewRange = must;
+                ViewRange = viewRange;
             }
 
-            if ((am != null) && (am.Length > 0))
+            if ((vibrationRange != null) && (vibrationRange.Length > 0))
             {
-                VibrationRange = am;
+                VibrationRange = vibrationRange;
             }
 
             // Off the UI thread the refresh is posted with BeginInvoke, which needs a created
@@ -627,9 +627,9 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
         LastDirectory = directory;
     }
 
-    public void UpdateReferenceWaveformsUnits(SIUnitBase ro, SIUnitBase rp)
+    public void UpdateReferenceWaveformsUnits(SIUnitBase yUnitBase, SIUnitBase xUnitBase)
     {
-        _frequencyGraph.UpdateReferenceWaveformsUnits(ro, rp);
+        _frequencyGraph.UpdateReferenceWaveformsUnits(yUnitBase, xUnitBase);
     }
 
     /// <summary>
@@ -857,9 +857,9 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
 
     #region EventTriggers
 
-    private void OnShowAllVibrationsChanged(bool co)
+    private void OnShowAllVibrationsChanged(bool enabled)
     {
-        _barGraph.KnownEnabled = co;
+        _barGraph.KnownEnabled = enabled;
     }
 
 
@@ -985,7 +985,7 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     {
         if (horizontalRange != null)
         {
-            RequestData(horizontalRange, lastTrueRpm, lastLargeGraphSize, lastRequestData);
+            RequestData(horizontalRange, lastScanTime, lastSkipIfNotAvailable, lastRequestData);
         }
     }
 

@@ -233,9 +233,9 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 	/// <summary>
 	/// The time signal is refreshed whatever the panel returns.
 	/// </summary>
-	public bool RequestData(RangeD seekRange, float maxRefreshRateSeconds, bool zoomingEnabled, VibrationAnalyser.RequestDataDelegate requestFunction)
+	public bool RequestData(RangeD seekRange, float scanTime, bool skipIfNotAvailable, VibrationAnalyser.RequestDataDelegate requestFunction)
 	{
-		bool flag = _freqTrackerPanel.RequestData(seekRange, maxRefreshRateSeconds, zoomingEnabled, requestFunction);
+		bool flag = _freqTrackerPanel.RequestData(seekRange, scanTime, skipIfNotAvailable, requestFunction);
 		UpdateTimeSignal();
 		return flag;
 	}

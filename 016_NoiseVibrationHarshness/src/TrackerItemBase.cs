@@ -46,7 +46,7 @@ internal abstract class TrackerItemBase : UserControl, IAnalyserViewPage, IPrint
 	/// <summary>
 	/// Update the data displayed in the frequency tracker.
 	/// </summary>
-	public abstract bool RequestData(RangeD range, float aDivM, bool reCalc, RequestDataDelegate requestVibrationData);
+	public abstract bool RequestData(RangeD range, float scanTime, bool skipIfNotAvailable, RequestDataDelegate requestVibrationData);
 
 	/// <summary>
 	/// Display the data displayed in the frequency tracker.
