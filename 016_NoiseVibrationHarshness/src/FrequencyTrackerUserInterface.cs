@@ -235,9 +235,9 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 	/// </summary>
 	public bool RequestData(RangeD seekRange, float scanTime, bool skipIfNotAvailable, VibrationAnalyser.RequestDataDelegate requestFunction)
 	{
-		bool flag = _freqTrackerPanel.RequestData(seekRange, scanTime, skipIfNotAvailable, requestFunction);
+		bool requested = _freqTrackerPanel.RequestData(seekRange, scanTime, skipIfNotAvailable, requestFunction);
 		UpdateTimeSignal();
-		return flag;
+		return requested;
 	}
 
 	public void UpdateTimeSignal()
@@ -513,10 +513,10 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 	{
 		// Any value that is not mph switches to kph's opposite, mph, so only an mph value becomes
 		// kph. The zero-speed instances serve only to carry the unit.
-		ICommonOptions val = Velbebex.SimpleIoC.Current.Resolve<ICommonOptions>();
-		Option val2 = val.Option("unit.roadspeed");
+		ICommonOptions commonOptions = Velbebex.SimpleIoC.Current.Resolve<ICommonOptions>();
+		Option roadSpeedOption = commonOptions.Option("unit.roadspeed");
 		RoadSpeedBase roadSpeedBase;
-		if (val2.Value is RoadSpeedMph)
+		if (roadSpeedOption.Value is RoadSpeedMph)
 		{
 			roadSpeedBase = new RoadSpeedKph(0.0);
 		}
@@ -524,7 +524,7 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 		{
 			roadSpeedBase = new RoadSpeedMph(0.0);
 		}
-		val2.Value = roadSpeedBase;
+		roadSpeedOption.Value = roadSpeedBase;
 		_signalControlToolbar.UpdateDisplayedRoadSpeedUnits(roadSpeedBase.Base);
 	}
 
@@ -620,21 +620,21 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 		{
 			range = new RangeD(args.Time, args.Time + args.Duration);
 		}
-		IEnumerable<AggregateArray> enumerable = _interfaceManager.SignalHistory.AggregatedSignals.NotNull();
-		Signal val = null;
-		if (enumerable != null)
+		IEnumerable<AggregateArray> aggregates = _interfaceManager.SignalHistory.AggregatedSignals.NotNull();
+		Signal firstSignal = null;
+		if (aggregates != null)
 		{
-			val = enumerable.Select((AggregateArray a) => a.Signal).NotNull().FirstOrDefault();
+			firstSignal = aggregates.Select((AggregateArray a) => a.Signal).NotNull().FirstOrDefault();
 		}
 		// With no loaded signal the playback position is left as it is.
-		if (val == null)
+		if (firstSignal == null)
 		{
 			return;
 		}
 		// The saved window must lie inside the first signal's X range; otherwise playback jumps to
 		// the end. E.g. a signal covering 0–60 with a saved time of 55 and duration of 10 gives
 		// 55–65, which is not included.
-		if (range == null || !val.RangeX.Includes(range))
+		if (range == null || !firstSignal.RangeX.Includes(range))
 		{
 			_interfaceManager.FastForward();
 			return;
@@ -649,8 +649,8 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 		// reads exactly one history with no count.
 		if (repeat)
 		{
-			int num = reader.ReadInt32();
-			for (int i = 0; i < num; i++)
+			int count = reader.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				SignalHistory.LoadV2(reader, newSettings, _tachController, parentUnit, appendedFileReader);
 			}
@@ -679,18 +679,18 @@ internal partial class FrequencyTrackerUserInterface : UserControl, ITachControl
 		}
 		// Both doubles are always read when present, even if XML supplies the ranges, to keep the
 		// stream aligned.
-		double num = reader.ReadDouble();
-		double num2 = reader.ReadDouble();
+		double low = reader.ReadDouble();
+		double high = reader.ReadDouble();
 		if (!nvhFileVersion.DisplayRangesAddedToXML)
 		{
 			// A negative bound clears the graphs instead of applying the range.
-			if (num < 0.0 || num2 < 0.0)
+			if (low < 0.0 || high < 0.0)
 			{
 				_freqTrackerPanel.ClearAllGraphs();
 			}
 			else
 			{
-				SetDisplayRange(new RangeD(num, num2));
+				SetDisplayRange(new RangeD(low, high));
 			}
 		}
 	}
