@@ -237,35 +237,35 @@ namespace NoiseVibrationHarshness.VehicleDetails
             if (ds == null)
                 return Array.Empty<IPowertrain>();
             List<IPowertrain> powertrainList = new List<IPowertrain>();
-            string engineVersion = string.Empty;
-            string version = string.Empty;
+            string previousModel = string.Empty;
+            string previousVersion = string.Empty;
             DataTable powertrainsTable = ds.Tables[0];
             // The first three data rows after the header are skipped; rows start at index 3.
-            for (int index1 = 3; index1 < powertrainsTable.Rows.Count; ++index1)
+            for (int rowIndex = 3; rowIndex < powertrainsTable.Rows.Count; ++rowIndex)
             {
-                DataRow row = powertrainsTable.Rows[index1];
+                DataRow row = powertrainsTable.Rows[rowIndex];
                 // A row with an empty engine cell is skipped entirely.
                 if (!(row[ENGINE_Start_Index] is DBNull))
                 {
                     // A blank (merged) model or version cell takes the value from the row above.
-                    string model = row[MODEL_Start_Index] as string ?? engineVersion;
-                    string str1 = row[VERSION_Start_Index] as string ?? version;
-                    engineVersion = model;
-                    version = str1;
+                    string model = row[MODEL_Start_Index] as string ?? previousModel;
+                    string version = row[VERSION_Start_Index] as string ?? previousVersion;
+                    previousModel = model;
+                    previousVersion = version;
                     string style = row[STYLE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
                     string measuredModel1 = row[measuredModel1_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
-                    string s = row[TRANSTYPE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
-                    string str2 = row[ENGINE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
-                    string str3 = row[ENGINECONFIG_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
-                    int result;
+                    string transType = row[TRANSTYPE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
+                    string engineCode = row[ENGINE_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
+                    string engineConfigText = row[ENGINECONFIG_Start_Index] as string ?? Resources.NvhDatabaseUnknown;
+                    int cylinders;
                     // The cylinder count is the digits after the first character: two digits for a
                     // three-character value, else one. "V8" gives 8, "I12" gives 12, "I123" reads
                     // only "1". Anything unparsable gives 1.
-                    if (str3 == string.Empty || str3.Length < 2 || !int.TryParse(str3.Substring(1, str3.Length == 3 ? 2 : 1), out result))
-                        result = 1;
+                    if (engineConfigText == string.Empty || engineConfigText.Length < 2 || !int.TryParse(engineConfigText.Substring(1, engineConfigText.Length == 3 ? 2 : 1), out cylinders))
+                        cylinders = 1;
                     // Only a leading "v" or "V" yields a V engine; every other prefix, including
                     // the unknown placeholder, is Inline.
-                    EngineConfiguration engineConfiguration = str3 == string.Empty ? EngineConfiguration.Stright : (str3.Substring(0, 1).Equals("v", StringComparison.CurrentCultureIgnoreCase) ? EngineConfiguration.VConfiguration : EngineConfiguration.Stright);
+                    EngineConfiguration engineConfiguration = engineConfigText == string.Empty ? EngineConfiguration.Stright : (engineConfigText.Substring(0, 1).Equals("v", StringComparison.CurrentCultureIgnoreCase) ? EngineConfiguration.VConfiguration : EngineConfiguration.Stright);
                     List<double> gr = new List<double>();
                     for(int i = firstGearRatioIndex; i < finalDriveRatio1Index; i++)
                     {
@@ -274,20 +274,20 @@ namespace NoiseVibrationHarshness.VehicleDetails
                         if (row[i] is double mVal)
                             gr.Add(mVal);
                     }
-                    double[] array1 = gr.ToArray();
+                    double[] gearRatios = gr.ToArray();
                     // The four final drive slots are always present, using 0.0 for non-numeric
                     // cells.
-                    double[] array2 = new double[4] { row[finalDriveRatio1Index] is double grg1 ? grg1 : 0.0, row[finalDriveRatio2Index] is double grg2? grg2 : 0.0, row[finalDriveRatio3Index] is double grg3? grg3 : 0.0, row[finalDriveRatio4Index] is double grg4? grg4: 0.0 };
-                    EngineType result1;
+                    double[] endGearRatios = new double[4] { row[finalDriveRatio1Index] is double grg1 ? grg1 : 0.0, row[finalDriveRatio2Index] is double grg2? grg2 : 0.0, row[finalDriveRatio3Index] is double grg3? grg3 : 0.0, row[finalDriveRatio4Index] is double grg4? grg4: 0.0 };
+                    EngineType engineType;
                     // Engine type text must match an EngineType name; otherwise Petrol is assumed.
-                    if (!(row[ENGINETYPE_Start_Index] is string engineType6) || !Enum.TryParse(engineType6, out result1))
-                        result1 = EngineType.Petrol;
-                    TransmissionGearType transmissionGearType = GetTransmissionGearType(s);
+                    if (!(row[ENGINETYPE_Start_Index] is string engineTypeText) || !Enum.TryParse(engineTypeText, out engineType))
+                        engineType = EngineType.Petrol;
+                    TransmissionGearType transmissionGearType = GetTransmissionGearType(transType);
                     // A missing tire cell still produces a Tire built only from the correction
                     // lookup.
-                    Tire a = row[firstTireIndex] is string s1 ? Tire.Create(s1, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup);
-                    Tire b = row[secondTireIndex] is string s2 ? Tire.Create(s2, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup);
-                    IPowertrain powertrainEntry = new Powertrain(new Model(model, str1, style), new Engine(str2, result1, result, engineConfiguration), new Transmission(array1, array2, measuredModel1, transmissionGearType), a, b);
+                    Tire frontTire = row[firstTireIndex] is string frontTireText ? Tire.Create(frontTireText, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup);
+                    Tire rearTire = row[secondTireIndex] is string rearTireText ? Tire.Create(rearTireText, tireCorrectionFactorsLookup) : new Tire(tireCorrectionFactorsLookup);
+                    IPowertrain powertrainEntry = new Powertrain(new Model(model, version, style), new Engine(engineCode, engineType, cylinders, engineConfiguration), new Transmission(gearRatios, endGearRatios, measuredModel1, transmissionGearType), frontTire, rearTire);
                     if (IsPowertainEntryValid(powertrainEntry))
                     {
                         powertrainList.Add(powertrainEntry);
