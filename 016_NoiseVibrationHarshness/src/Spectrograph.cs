@@ -919,19 +919,19 @@ internal partial class Spectrograph: UserControl, IPrintable
         if (leftSideIsForTime && timeLabelLocationForBarGraph < minimumRightLabelX)
         {
             List<Tuple<RectangleF, Color, Boolean>> tuple2Rectangles = barRectangles.Where(x => !x.Item3).ToList();
-            List<Tuple<RectangleF, Color, Boolean>> list3 = barRectangles.ToList();
-            list3.Clear();
+            List<Tuple<RectangleF, Color, Boolean>> shiftedRectangles = barRectangles.ToList();
+            shiftedRectangles.Clear();
 
             foreach (Tuple<RectangleF, Color, Boolean> tuple2Rectangle in tuple2Rectangles)
             {
                 Single d = minimumRightLabelX - tuple2Rectangle.Item1.X;
                 RectangleF rectangleF = new RectangleF(new PointF(tuple2Rectangle.Item1.X + d, tuple2Rectangle.Item1.Y), tuple2Rectangle.Item1.Size);
 
-                list3.Add(new Tuple<RectangleF, Color, Boolean>(rectangleF, tuple2Rectangle.Item2, tuple2Rectangle.Item3));
+                shiftedRectangles.Add(new Tuple<RectangleF, Color, Boolean>(rectangleF, tuple2Rectangle.Item2, tuple2Rectangle.Item3));
             }
 
             barRectangles.RemoveAll(x => !x.Item3);
-            barRectangles.AddRange(list3);
+            barRectangles.AddRange(shiftedRectangles);
             timeLabelLocationForBarGraph = minimumRightLabelX;
         }
 

@@ -149,7 +149,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
 		public Powertrain(TireCorrectionFactorsLookup tireCorrectionFactorsLookup)
 		{
 			// Five gear ratios of 1.0 give a neutral placeholder transmission.
-			double[] array = new double[5]
+			double[] gearRatios = new double[5]
 			{
 				1.0,
 				1.0,
@@ -157,7 +157,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
 				1.0,
 				1.0
 			};
-			double[] array2 = new double[4]
+			double[] endGearRatios = new double[4]
 			{
 				1.0,
 				1.0,
@@ -167,7 +167,7 @@ namespace NoiseVibrationHarshness.VehicleDetails
 			model = new Model();
 			engine = new Engine(EngineType.Diesel, 4, EngineConfiguration.Stright);
 			// Clones so the placeholder transmission never shares the local arrays.
-			transmission = new Transmission((double[])array.Clone(), (double[])array2.Clone(), "NullTransmissionCodeType", TransmissionGearType.Manual);
+			transmission = new Transmission((double[])gearRatios.Clone(), (double[])endGearRatios.Clone(), "NullTransmissionCodeType", TransmissionGearType.Manual);
 			frontTire = new Tire(tireCorrectionFactorsLookup);
 			rearTire = new Tire(tireCorrectionFactorsLookup);
 			SubscribeToChanges();

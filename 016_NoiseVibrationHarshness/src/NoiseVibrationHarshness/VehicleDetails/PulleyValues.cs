@@ -302,20 +302,20 @@ namespace NoiseVibrationHarshness.VehicleDetails
             CustomPulleys.UpdatePullyParametersXmlNode(xmlNode);
         }
 
-        private static PulleyValuesMeasurementType GetPulleyValuesMeasuerementType(BinaryReader a)
+        private static PulleyValuesMeasurementType GetPulleyValuesMeasuerementType(BinaryReader reader)
         {
-            byte num = a.ReadByte();
+            byte value = reader.ReadByte();
             // Any byte above 1 is treated as Diameter instead of becoming an undefined enum value.
-            if (num > 1)
+            if (value > 1)
                 return PulleyValuesMeasurementType.Diameter;
-            return (PulleyValuesMeasurementType)num;
+            return (PulleyValuesMeasurementType)value;
         }
 
-        private static PulleyValuesMeasurementType GetPulleyValuesMeasuerementType(PulleyValuesMeasurementType a)
+        private static PulleyValuesMeasurementType GetPulleyValuesMeasuerementType(PulleyValuesMeasurementType measurementType)
         {
             if (VibrationAnalyser.UseAdvancedPowertrainEditor)
-                a = PulleyValuesMeasurementType.Diameter;
-            return a;
+                measurementType = PulleyValuesMeasurementType.Diameter;
+            return measurementType;
         }
 
         private static PulleyValuesMeasurementType GetPulleyValuesMeasurementType(XmlNode a)
