@@ -130,18 +130,18 @@ internal class TimeSignalControl : UserControl, IPrintable
         signalView.ChannelCount = 4;
         double threshold = GraphScales.GetYAxisThresholdValueForSignalHistory(null);
         signalView.AxesY.Add(true, LeftRightAlignment.Left, pen.Color);
-        signalView.Channel[0].AxisYIndex = 0;
-        signalView.Channel[0].Visible = true;
-        signalView.Channel[0].AutoScaleY = false;
-        signalView.Channel[0].RangeY = new RangeD(0.0 - threshold, threshold);
-        signalView.Channel[0].Pen = pen;
+        signalView.Channel[AccelerometerChannelIndex].AxisYIndex = 0;
+        signalView.Channel[AccelerometerChannelIndex].Visible = true;
+        signalView.Channel[AccelerometerChannelIndex].AutoScaleY = false;
+        signalView.Channel[AccelerometerChannelIndex].RangeY = new RangeD(0.0 - threshold, threshold);
+        signalView.Channel[AccelerometerChannelIndex].Pen = pen;
         pen = new Pen(RandomColors.GetColor(1).Lerp(Color.Black, 0.75f));
         signalView.AxesY.Add(true, LeftRightAlignment.Left, pen.Color);
-        signalView.Channel[1].AxisYIndex = 1;
-        signalView.Channel[1].Visible = true;
-        signalView.Channel[1].AutoScaleY = false;
-        signalView.Channel[1].RangeY = new RangeD(0.0, 0.004);
-        signalView.Channel[1].Pen = pen;
+        signalView.Channel[MicChannelIndex].AxisYIndex = 1;
+        signalView.Channel[MicChannelIndex].Visible = true;
+        signalView.Channel[MicChannelIndex].AutoScaleY = false;
+        signalView.Channel[MicChannelIndex].RangeY = new RangeD(0.0, 0.004);
+        signalView.Channel[MicChannelIndex].Pen = pen;
         signalView.AutoScale = true;
         // These two axes have to be added after the two left axes, so that axes 2 and 3 line up
         // with channels 2 and 3.
@@ -153,12 +153,12 @@ internal class TimeSignalControl : UserControl, IPrintable
         signalView.Channel[2].AutoScale = true;
         signalView.Channel[2].Text = Resources.RoadSpeedLabel;
         signalView.Channel[2].Pen = Pens.Red;
-        signalView.Channel[3].AxisYIndex = 3;
-        signalView.Channel[3].RangeY = new RangeD(0.0, 20000.0);
-        signalView.Channel[3].Visible = true;
-        signalView.Channel[3].AutoScale = true;
-        signalView.Channel[3].Text = Resources.RpmText;
-        signalView.Channel[3].Pen = Pens.Blue;
+        signalView.Channel[RpmChannelIndex].AxisYIndex = 3;
+        signalView.Channel[RpmChannelIndex].RangeY = new RangeD(0.0, 20000.0);
+        signalView.Channel[RpmChannelIndex].Visible = true;
+        signalView.Channel[RpmChannelIndex].AutoScale = true;
+        signalView.Channel[RpmChannelIndex].Text = Resources.RpmText;
+        signalView.Channel[RpmChannelIndex].Pen = Pens.Blue;
     }
 
     public void RefreshSignals()
@@ -166,12 +166,12 @@ internal class TimeSignalControl : UserControl, IPrintable
         ISignalHistory signalHistory = interfaceManager.SignalHistory;
         Signal aggregatedAccelerometerSignal = signalHistory.AggregatedAccelerometerSignal;
         Signal aggregatedMicSignal = signalHistory.AggregatedMicSignal;
-        ConfigureSignalChannel(0, aggregatedAccelerometerSignal, GraphScales.GetYAxisThresholdValueForSignalHistory(aggregatedAccelerometerSignal?.UnitY));
-        ConfigureSignalChannel(1, aggregatedMicSignal, GraphScales.GetYAxisThresholdValueForSignalHistory(aggregatedMicSignal?.UnitY));
-        signalView.Channel[3].RangeY = new RangeD(0.0, vibrationController.RpmRange);
+        ConfigureSignalChannel(AccelerometerChannelIndex, aggregatedAccelerometerSignal, GraphScales.GetYAxisThresholdValueForSignalHistory(aggregatedAccelerometerSignal?.UnitY));
+        ConfigureSignalChannel(MicChannelIndex, aggregatedMicSignal, GraphScales.GetYAxisThresholdValueForSignalHistory(aggregatedMicSignal?.UnitY));
+        signalView.Channel[RpmChannelIndex].RangeY = new RangeD(0.0, vibrationController.RpmRange);
         signalView.Channel[2].RangeY = new RangeD(0.0, vibrationController.RoadSpeedRangeUpperBound);
         signalView.Channel[2].Signal = signalHistory.RoadSpeedSignal;
-        signalView.Channel[3].Signal = signalHistory.RpmSignal;
+        signalView.Channel[RpmChannelIndex].Signal = signalHistory.RpmSignal;
         signalView.UpdateGearChange(signalHistory.GearSignal);
         if (interfaceManager.SignalHistory.Range != null)
         {
@@ -362,7 +362,7 @@ internal class TimeSignalControl : UserControl, IPrintable
     {
         if (vibrationController != null)
         {
-            signalView.Channel[3].RangeY = new RangeD(0.0, vibrationController.RpmRange);
+            signalView.Channel[RpmChannelIndex].RangeY = new RangeD(0.0, vibrationController.RpmRange);
         }
         interfaceManager.ClearCurrentSelection();
         signalView.Clear();

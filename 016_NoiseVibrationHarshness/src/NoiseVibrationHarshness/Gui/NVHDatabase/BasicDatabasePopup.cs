@@ -120,11 +120,11 @@ namespace NoiseVibrationHarshness.Gui.NVHDatabase
             switch (transmissionType)
             {
                 case Vibrations.TransmissionGearType.Automatic:
-                    gearCountNumericUpDown.Value = 5;
+                    gearCountNumericUpDown.Value = InitialGearCount;
                     gearCountNumericUpDown.Enabled = true;
                     break;
                 case Vibrations.TransmissionGearType.Manual:
-                    gearCountNumericUpDown.Value = 5;
+                    gearCountNumericUpDown.Value = InitialGearCount;
                     gearCountNumericUpDown.Enabled = true;
                     break;
                 case Vibrations.TransmissionGearType.CVT:

@@ -44,7 +44,7 @@ namespace NoiseVibrationHarshness.Gui.Wizards.Stages
         {
             // The buffer length sets both how many samples complete a run and the divisor in
             // GetCalibratedValue.
-            this.signals = new double[100];
+            this.signals = new double[AvgCount];
             this.sampleCount = 0;
             this.state = OnOffState.Off;
             this.captureController = controller;

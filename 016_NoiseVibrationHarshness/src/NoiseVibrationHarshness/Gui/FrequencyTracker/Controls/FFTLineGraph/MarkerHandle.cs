@@ -68,9 +68,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
             }
             else
             {
-                // The width and height here repeat HandleSize, so they must change together with
-                // it.
-                return new RectangleF((float)(pt.Value.X - HandleSize / 2), (float)(pt.Value.Y - HandleSize / 2), 6, 6);
+                return new RectangleF((float)(pt.Value.X - HandleSize / 2), (float)(pt.Value.Y - HandleSize / 2), HandleSize, HandleSize);
             }
         }
 
