@@ -77,8 +77,8 @@ internal class AtfxFileExporter : FileExportSupport
     public AtfxFileExporter( VibrationAnalyser a )
     {
         this.va = a;
-        var cb = new FileExportFormat( NoiseVibrationHarshness.Properties.Resources.AtfxFile, "atfx" );
-        SupportedExportFormats.Add( cb );
+        var exportFormat = new FileExportFormat( NoiseVibrationHarshness.Properties.Resources.AtfxFile, "atfx" );
+        SupportedExportFormats.Add( exportFormat );
     }
 
     /// <summary>
@@ -108,7 +108,7 @@ internal class AtfxFileExporter : FileExportSupport
     /// <param name="aShowSaveFileDialog">True if you wish for an export file save dialog to be shown, if not then false.</param>
     public void WriteAtfx( string aExportFileName, string aBinaryFileName, bool aShowSaveFileDialog )
     {
-        var ba = new AtfxExporter( aShowSaveFileDialog, va, va.InterfaceManager, va.VibrationSettings, aExportFileName, aBinaryFileName );
-        ba.ExportAtfx();
+        var exporter = new AtfxExporter( aShowSaveFileDialog, va, va.InterfaceManager, va.VibrationSettings, aExportFileName, aBinaryFileName );
+        exporter.ExportAtfx();
     }
 }

@@ -37,7 +37,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     private readonly List<ITachInputSelector> wizardSteps;
 
     private readonly Func<TachInputTypes> getInitialTachInputTypeFromConfiguration;
-    private readonly VibrationAnalyser vibrationAnalyserThing;
+    private readonly VibrationAnalyser vibrationAnalyser;
     private readonly VehicleTypes vehicleTypes;
 
     private ConverterCheckStep converterCheckStep;
@@ -66,7 +66,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
         this.vibrationSettings = args.VibrationSettings;
         this.powertrainEditor = args.PowertrainEditor;
         this.getInitialTachInputTypeFromConfiguration = args.TachInputSource;
-        this.vibrationAnalyserThing = args.VibrationAnalyser;
+        this.vibrationAnalyser = args.VibrationAnalyser;
         this.vehicleTypes = args.VehicleTypes;
     }
     
@@ -382,7 +382,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     private void onlyVibrationSensorEnabled(bool enabled)
     {
         var sensorSetup = vibrationSettings.NvhHardwareConfiguration.SensorSetup;
-        var tachinput = vibrationAnalyserThing.ChannelOptionsPanel.TachSelector.GetSelectedRpmInput();
+        var tachinput = vibrationAnalyser.ChannelOptionsPanel.TachSelector.GetSelectedRpmInput();
         updateConfiguration(sensorSetup, tachinput, enabled);
     }
 
@@ -502,7 +502,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     /// </summary>
     private List<NVHBox> getNvhBoxes()
     {
-        var nvhBox = ControlSearching.FindChildControlOfType<NVHBoxContainer>(this.vibrationAnalyserThing, ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited);
+        var nvhBox = ControlSearching.FindChildControlOfType<NVHBoxContainer>(this.vibrationAnalyser, ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited);
         if (nvhBox != null)
         {
             return ControlSearching.FindChildControlsOfType<NVHBox>(nvhBox, ControlSearching.SearchDepth.Recursive, ControlSearching.TypeMatching.Inherited, null);
