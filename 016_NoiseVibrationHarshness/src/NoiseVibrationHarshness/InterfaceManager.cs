@@ -427,7 +427,7 @@ namespace NoiseVibrationHarshness
         /// Removes the gear samples within the given range.
         /// </summary>
         /// <param name="range">The range of Seconds to remove.</param>
-        internal void RemoveGearSamples2( RangeD range )
+        internal void RemoveGearSamples( RangeD range )
         {
             var current = (SignalHistoryData)SignalHistory;
             current.RemoveGearSamples( range );

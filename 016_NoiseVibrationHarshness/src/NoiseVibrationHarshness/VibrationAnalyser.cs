@@ -1636,7 +1636,7 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
                 InterfaceManager.EditSelectedRoadSpeed(es.RoadSpeed, _signalView.FrequencyTrackerPageOne.SelectedRange);
             }
 
-            InterfaceManager.RemoveGearSamples2(_signalView.FrequencyTrackerPageOne.SelectedRange);
+            InterfaceManager.RemoveGearSamples(_signalView.FrequencyTrackerPageOne.SelectedRange);
             _vibrationAnalyserCache.ClearCache();
             RequestViewDataForSelection(_vibrationSettings.AdvancedOptions);
         }
@@ -2463,9 +2463,9 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             using SoundPlayer player = new(soundStream);
             player.Play();
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            Tracer.WriteLine(System.Diagnostics.TraceLevel.Info, "Error reading GearChange{0}", ex2.Message);
+            Tracer.WriteLine(System.Diagnostics.TraceLevel.Info, "Error reading GearChange{0}", ex.Message);
         }
     }
 
@@ -2697,9 +2697,9 @@ public partial class VibrationAnalyser : MelnoZaPlugin, IVibrationAnalyserPlugin
             SaveVibrationSettingsSeparateFromSavablePdDataFile(writer, FileSavingDestination.SavingToCustomSettingsFile, postSaveMethod);
             writer.WriteEndDocument();
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "Exception Creating XMLWriter", ex2);
+            Tracer.WriteException(System.Diagnostics.TraceLevel.Error, "Exception Creating XMLWriter", ex);
         }
     }
 
