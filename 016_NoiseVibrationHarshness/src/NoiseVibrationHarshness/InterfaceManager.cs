@@ -381,46 +381,46 @@ namespace NoiseVibrationHarshness
         /// <param name="index">index</param>
         public ChannelSummary GetChannelSummary( int index )
         {
-            var cs = new ChannelSummary();
-            var ah = new System.ComponentModel.ComponentResourceManager( typeof( NVHBox ) );
-            var ci = vibrationSettings.NvhHardwareConfiguration;
+            var summary = new ChannelSummary();
+            var nvhBoxResources = new System.ComponentModel.ComponentResourceManager( typeof( NVHBox ) );
+            var hardwareConfiguration = vibrationSettings.NvhHardwareConfiguration;
 
             // This looks up the channel letter index from the first character of the 1-based box
             // number, for example index 0 gives '1'.
-            var ck = vibrationSettings.ChannelConfig.GetChannelIndex( ( index + 1 ).ToString()[ 0 ] );
-            // There are at most four channel letters; ck and axis positions index into this array.
-            var cl = new[] { "A", "B", "C", "D" };
+            var channelLetterIndex = vibrationSettings.ChannelConfig.GetChannelIndex( ( index + 1 ).ToString()[ 0 ] );
+            // There are at most four channel letters; channelLetterIndex and axis positions index into this array.
+            var channelLetters = new[] { "A", "B", "C", "D" };
 
-            var cq = ci.NvhBoxConfigurations[ index ];
+            var boxConfiguration = hardwareConfiguration.NvhBoxConfigurations[ index ];
             // A three-axis box before this one takes up two extra channel letters, so this box's
             // letter is shifted by two.
             if( index > 0 )
             {
-                if( ci.NvhBoxConfigurations[ index - 1 ].NvhBoxMode == ThreeAxis )
+                if( hardwareConfiguration.NvhBoxConfigurations[ index - 1 ].NvhBoxMode == ThreeAxis )
                 {
-                    ck += 2;
+                    channelLetterIndex += 2;
                 }
             }
 
-            var ar = cq.Interface;
-            var cs1 = cq.Sensor;
+            var sensorInterface = boxConfiguration.Interface;
+            var sensor = boxConfiguration.Sensor;
 
-            var ch = cq.NvhBoxMode == ThreeAxis;
+            var isThreeAxis = boxConfiguration.NvhBoxMode == ThreeAxis;
             // Orientation is only shown for single-axis boxes that are not microphones.
-            cs.DisplayOrientation = !ch && !cs1.IsMicrophone;
+            summary.DisplayOrientation = !isThreeAxis && !sensor.IsMicrophone;
 
             // A three-axis box lists the letters of its enabled axes, for example "A, C". Other
             // boxes show their single letter.
-            var co = AppResources.GetString( "Channel_String", false, false ) + ( ch ? CreateAxesList( ar.Axes, cl ) : cl[ ck ] ) + ": " +
-                     cq.Sensor.Name;
-            cs.ChannelInfo = co;
+            var channelInfo = AppResources.GetString( "Channel_String", false, false ) + ( isThreeAxis ? CreateAxesList( sensorInterface.Axes, channelLetters ) : channelLetters[ channelLetterIndex ] ) + ": " +
+                     boxConfiguration.Sensor.Name;
+            summary.ChannelInfo = channelInfo;
 
-            var cx = SensorOrientationItem.CreateItem( cq.Sensor.SensorOrientation );
-            cs.Orientation = string.Format( global::MelnoZa.Common.Properties.Resources.NVHBox_UpdateOrientation_Orientation___0_, cx.Text );
-            cs.Location = ah.GetString( "lblLocation.Text" ) + ": " + cq.VoltageRange.Text;
-            cs.Notes = ah.GetString( "lblNotes.Text" ) + " " + cq.Sensor.Notes;
+            var orientationItem = SensorOrientationItem.CreateItem( boxConfiguration.Sensor.SensorOrientation );
+            summary.Orientation = string.Format( global::MelnoZa.Common.Properties.Resources.NVHBox_UpdateOrientation_Orientation___0_, orientationItem.Text );
+            summary.Location = nvhBoxResources.GetString( "lblLocation.Text" ) + ": " + boxConfiguration.VoltageRange.Text;
+            summary.Notes = nvhBoxResources.GetString( "lblNotes.Text" ) + " " + boxConfiguration.Sensor.Notes;
 
-            return cs;
+            return summary;
         }
 
         /// <summary>
