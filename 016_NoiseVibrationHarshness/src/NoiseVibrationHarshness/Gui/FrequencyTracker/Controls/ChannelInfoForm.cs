@@ -13,7 +13,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
 	{
 		#region Private Instance Parameters
 
-		private readonly InterfaceManager _aic;
+		private readonly InterfaceManager _interfaceManager;
 
 		private int _page;
 
@@ -46,7 +46,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
 		/// </summary>
 		public int ChannelCount
 		{
-			get { return _aic.ChannelCount; }
+			get { return _interfaceManager.ChannelCount; }
 		}
 
 		#endregion //Public Instance Properties
@@ -54,9 +54,9 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		internal ChannelInfoForm(InterfaceManager inf)
+		internal ChannelInfoForm(InterfaceManager interfaceManager)
 		{
-			_aic = inf;
+			_interfaceManager = interfaceManager;
 			InitializeComponent();
 			// The scrollbar is switched off while AutoScroll is false so it stays hidden once
 			// AutoScroll is turned back on; only vertical scrolling remains.
@@ -78,15 +78,15 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
 			int y = area.Y;
 			// With two or more channels the page is split into two columns of half width each; a
 			// single channel uses the full width.
-			int w = _aic.ChannelCount > 1 ? area.Width / 2 : area.Width;
+			int w = _interfaceManager.ChannelCount > 1 ? area.Width / 2 : area.Width;
 			// Notes height: with more than two channels each of the two rows gets half the area
 			// less three title lines of 32 each and a margin, e.g. height 1000 gives (1000 - 96 -
 			// 16) / 2 = 444.
-			int height = _aic.ChannelCount > 2 ? ((area.Height - (3 * (2 * h)) - 16) / 2) : (area.Height - (3 * h) - 10);
-			for (int i = 0; i < _aic.ChannelCount; i++)
+			int height = _interfaceManager.ChannelCount > 2 ? ((area.Height - (3 * (2 * h)) - 16) / 2) : (area.Height - (3 * h) - 10);
+			for (int i = 0; i < _interfaceManager.ChannelCount; i++)
 			{
 				// Get the details
-				var cs = _aic.GetChannelSummary(i);
+				var cs = _interfaceManager.GetChannelSummary(i);
 
 				// Write Channel info
 				g.DrawString(cs.ChannelInfo, f, Brushes.Black, x, y);
@@ -130,7 +130,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
 
 			// Items are added or removed until the container holds exactly one per channel; zero
 			// channels empties it.
-			int channelsRequired = (_aic.ChannelCount);
+			int channelsRequired = (_interfaceManager.ChannelCount);
 			// add channel summaries as needed
 			while (c.Count < channelsRequired)
 				c.Add(new ChannelInfoItem(), 0, c.Count);
@@ -145,7 +145,7 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls
 				// Controls that are not channel items are skipped rather than failing the cast.
 				if (ci == null) continue;
 
-				var ch = _aic.GetChannelSummary(i);
+				var ch = _interfaceManager.GetChannelSummary(i);
 				ci.SetSummary(ch);
 			}
 
