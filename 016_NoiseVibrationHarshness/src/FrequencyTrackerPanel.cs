@@ -606,10 +606,10 @@ internal partial class FrequencyTrackerPanel : UserControl, IAnalyserRangeContro
     {
         // The time-domain node is optional. The other three elements are passed on even when they
         // are missing, so SelectSingleNode may hand null to them.
-        var node3 = node.SelectSingleNode("TimeDomainView");
-        if (node3 != null)
+        var timeDomainNode = node.SelectSingleNode("TimeDomainView");
+        if (timeDomainNode != null)
         {
-            timeDomainGraph.ReadXml(node3, mustApplyChanges, mustApplyChanges);
+            timeDomainGraph.ReadXml(timeDomainNode, mustApplyChanges, mustApplyChanges);
         }
 
         _frequencyGraph.LoadXml(node.SelectSingleNode(FrequencyElement));

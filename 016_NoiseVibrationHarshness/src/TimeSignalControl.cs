@@ -305,8 +305,8 @@ internal class TimeSignalControl : UserControl, IPrintable
             }
             if (signalHistory.RoadSpeedSignal.RangeX.Includes(low))
             {
-                int index2 = signalHistory.RoadSpeedSignal.ConvertX(low) + 1;
-                playbackMarker.Value = (uint)signalHistory.RoadSpeedSignal.Data[index2].Y;
+                int roadSpeedIndex = signalHistory.RoadSpeedSignal.ConvertX(low) + 1;
+                playbackMarker.Value = (uint)signalHistory.RoadSpeedSignal.Data[roadSpeedIndex].Y;
             }
             else if (low < signalHistory.RoadSpeedSignal.RangeX.Low)
             {

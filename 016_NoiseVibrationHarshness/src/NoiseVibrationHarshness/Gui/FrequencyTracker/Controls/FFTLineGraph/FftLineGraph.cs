@@ -1410,13 +1410,13 @@ namespace NoiseVibrationHarshness.Gui.FrequencyTracker.Controls.FFTLineGraph
             string yText = NumericFormatter.FormatValue(unit.Create(current));
             SizeF labelSize = graphics.MeasureString(yText, font);
             double y = positionY - labelSize.Height / 2f;
-            var current1 = new RectangleF(left, (float)y, labelSize.Width, labelSize.Height);
+            var labelBounds = new RectangleF(left, (float)y, labelSize.Width, labelSize.Height);
             // Labels that would overlap one already drawn are skipped, and only drawn labels count
             // toward the returned width.
-            if (!previousBounds.Any(p => current1.IntersectsWith(p)))
+            if (!previousBounds.Any(p => labelBounds.IntersectsWith(p)))
             {
-                graphics.DrawString(yText, font, brush, current1.Location);
-                previousBounds.Add(current1);
+                graphics.DrawString(yText, font, brush, labelBounds.Location);
+                previousBounds.Add(labelBounds);
                 maxWidth = Math.Max(maxWidth, labelSize.Width);
             }
             return maxWidth;
