@@ -253,7 +253,7 @@ namespace Compression.Deflate
             /// <summary>
             /// Close the stream.
             /// </summary>
-            void System.IDisposable.Dispose()
+            protected override void Dispose(bool disposing)
             {
                 if (this.isOpen)
                 {
@@ -270,7 +270,7 @@ namespace Compression.Deflate
 
                     this.isOpen = false;
                 }
-                this.Dispose();
+                base.Dispose(disposing);
             }
         }
 
