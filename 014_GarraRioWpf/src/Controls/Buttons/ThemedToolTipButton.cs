@@ -264,9 +264,9 @@ namespace GarraRio.Wpf.Controls.Buttons
                 // not close it.
                 if (!contextHelpPopup.IsMouseOver)
                 {
-                    popupJustClosed = true;
                     touchReported = false;
                     contextHelpPopup.IsOpen = false;
+                    popupJustClosed = true;
                 }
             }
         }
@@ -369,9 +369,9 @@ namespace GarraRio.Wpf.Controls.Buttons
             {
                 if (contextHelpPopup.IsOpen)
                 {
-                    popupJustClosed = true;
                     touchReported = false;
                     contextHelpPopup.IsOpen = false;
+                    popupJustClosed = true;
                 }
             }
         }
