@@ -107,9 +107,7 @@ namespace GarraRio.Wpf.Controls
         /// <param name="e">The event information</param>
         private void DigitalTriggerEntryItemEntry_Unloaded(object sender, RoutedEventArgs e)
         {
-            Loaded -= DigitalTriggerEntryItemEntry_Loaded;
-            Unloaded -= DigitalTriggerEntryItemEntry_Unloaded;
-            // Unloaded detaches the Loaded and Unloaded handlers as well as the paste filter.
+            // Unloaded detaches only the paste filter; Loaded attaches it again.
             DataObject.RemovePastingHandler(this, OnClipboardPaste);
         }
 
