@@ -79,11 +79,8 @@ internal sealed partial class DoubleUpDownGroup : ContentControl
 
     private void OnUnloaded(object sender, RoutedEventArgs e)
     {
-        // Both handlers detach on the first unload, so if the control is later reloaded (for
-        // example when a tab is shown again) no repeat services are created and no
-        // CanExecuteChanged subscriptions are made again.
-        Loaded -= OnLoaded;
-        Unloaded -= OnUnloaded;
+        // Both handlers stay attached, so when the control is loaded again (for example when a
+        // tab is shown again) OnLoaded creates new repeat services and subscribes again.
 
         // Mirrors the guard in OnLoaded: with no DataContext nothing was subscribed, so there is
         // nothing to release. If the DataContext was cleared before unloading, though, earlier
