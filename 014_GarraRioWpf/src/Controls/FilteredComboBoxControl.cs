@@ -44,7 +44,7 @@ namespace GarraRio.Wpf.Controls
             if (this.ItemsSource == null || !(CollectionViewSource.GetDefaultView(this.ItemsSource) is ICollectionView view))
                 return;
             view.Filter -= new Predicate<object>(this.FilterItem);
-            view.Filter += new Predicate<object>(this.FilterItem);
+            view.Filter = new Predicate<object>(this.FilterItem);
         }
 
         private void OnUnloadedDetachFilter(object sender, RoutedEventArgs e)
@@ -105,8 +105,9 @@ namespace GarraRio.Wpf.Controls
             {
                 ICollectionView defaultView = CollectionViewSource.GetDefaultView(newValue);
                 // The filter and comparer hook only the default view, so any other view over the
-                // same source stays unfiltered.
-                defaultView.Filter += new Predicate<object>(this.FilterItem);
+                // same source stays unfiltered. The default view is shared with every other
+                // control over the same source, so the filter is set, not added to theirs.
+                defaultView.Filter = new Predicate<object>(this.FilterItem);
                 // Seed the comparer with the current text so the first sort matches what is typed.
                 this._comparer.Filter = this.Text;
                 if (defaultView is ListCollectionView listCollectionView)
@@ -210,7 +211,17 @@ namespace GarraRio.Wpf.Controls
             if (this.ItemsSource == null)
                 return;
             this._comparer.Filter = this.Text;
-            (CollectionViewSource.GetDefaultView(this.ItemsSource) as ListCollectionView)?.Refresh();
+            // Another control over the same source may have set its own filter and comparer on
+            // the shared default view, so this control's are put back. The deferral makes that one
+            // refresh, run when it ends, as a second one could filter by text the first rewrote.
+            if (CollectionViewSource.GetDefaultView(this.ItemsSource) is ListCollectionView view)
+            {
+                using (view.DeferRefresh())
+                {
+                    view.Filter = new Predicate<object>(this.FilterItem);
+                    view.CustomSort = this._comparer;
+                }
+            }
         }
 
         private void ClearFilter()
