@@ -24,13 +24,12 @@ namespace GarraRio.Wpf.Controls.MultiState {
         public static readonly DependencyProperty IconWidthProperty;
         public static readonly DependencyProperty IconStateProperty;
         /// <summary>
-        /// Static, so the icons of every instance of this control are held in one shared list.
+        /// The icons of this instance's buttons; each instance holds its own list.
         /// </summary>
-        private static readonly IList<ThemedImage> images;
+        private readonly IList<ThemedImage> images = new List<ThemedImage>();
         private static readonly Dimensions dimensions;
 
         static ImageWrappingMultiStateControl() {
-            images = new List<ThemedImage>();
             dimensions = new Dimensions();
             SelectedItemProperty = DependencyProperty.Register(
                 ExpressionExtensions.GetPropertyNameFromTypedExpression<ImageWrappingMultiStateControl>(
@@ -88,13 +87,12 @@ namespace GarraRio.Wpf.Controls.MultiState {
         }
 
         /// <summary>
-        /// Applies the new state to every icon in the shared list, including icons owned by other
-        /// instances.
+        /// Applies the new state to every icon of the instance whose IconState changed.
         /// </summary>
         private static void OnIconPropertyChanged( DependencyObject sender, DependencyPropertyChangedEventArgs args ) {
-            if( !( args.NewValue is ThemedIconState newValue ) )
+            if( !( sender is ImageWrappingMultiStateControl control ) || !( args.NewValue is ThemedIconState newValue ) )
                 return;
-            using( var enumerator = images.GetEnumerator() ) {
+            using( var enumerator = control.images.GetEnumerator() ) {
                 while( enumerator.MoveNext() ) {
                     enumerator.Current.SetCurrentValue( ThemedImageBase.CurrentStateProperty, newValue );
                 }
@@ -102,8 +100,7 @@ namespace GarraRio.Wpf.Controls.MultiState {
         }
 
         /// <summary>
-        /// Rebuilds every button from scratch; force is ignored. Clearing the shared icon list also
-        /// drops icons created by other instances.
+        /// Rebuilds every button from scratch; force is ignored.
         /// </summary>
         public override void RefreshState( bool force = true ) {
             ClearItems();
