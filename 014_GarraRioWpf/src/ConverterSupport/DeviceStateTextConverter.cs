@@ -21,7 +21,7 @@ System.Globalization.CultureInfo culture)
             // A non-null value that is not a DeviceInstanceState makes this cast throw.
             switch ((DeviceInstanceState)value)
             {
-                // Unconfigured and Starting share the "Ready" text with Sampling.
+                // Unconfigured and Starting share the "Ready" text with Closed and Configuring.
                 case DeviceInstanceState.Unconfigured:
                 case DeviceInstanceState.Starting:
                     t = "Ready";
@@ -31,14 +31,14 @@ System.Globalization.CultureInfo culture)
                     t = "Updating Firmware...";
                     break;
 
-                // Closed and Configuring both show "Capturing...".
+                // Closed and Configuring both show "Ready".
                 case DeviceInstanceState.Closed:
                 case DeviceInstanceState.Configuring:
-                    t = "Capturing...";
+                    t = "Ready";
                     break;
 
                 case DeviceInstanceState.Sampling:
-                    t = "Ready";
+                    t = "Capturing...";
                     break;
 
                 case DeviceInstanceState.Faulting:
