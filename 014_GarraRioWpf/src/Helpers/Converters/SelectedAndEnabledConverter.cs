@@ -36,16 +36,16 @@ namespace GarraRio.Wpf.Helpers.Converters
             SolidColorBrush disabledColour = values[IntLookup.GetInt(5)] as SolidColorBrush ??
                                              new SolidColorBrush(Colors.Transparent);
 
-            // Selected and enabled gives the normal colour. Selected but disabled gives the
-            // highlight colour. Unselected always gives the disabled colour, whether or not it is
-            // enabled.
+            // Selected and enabled gives the highlight colour. Enabled but unselected gives the
+            // normal colour. Disabled always gives the disabled colour, whether or not it is
+            // selected.
             if (enabled && selected)
             {
-                return normalColour;
-            }
-            else if (selected)
-            {
                 return higlightedColour;
+            }
+            else if (enabled)
+            {
+                return normalColour;
             }
             else
             {
