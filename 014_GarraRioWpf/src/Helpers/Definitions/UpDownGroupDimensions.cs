@@ -128,9 +128,9 @@ namespace GarraRio.Wpf.Helpers.Definitions
 
         public static DependencyProperty VirtualLozengeInternalMarginProperty = VirtualLozengeInternalMarginKey.DependencyProperty;
 
-        public int VirtualLozengeInternalMargin
+        public Thickness VirtualLozengeInternalMargin
         {
-            get { return (int)(GetValue(VirtualLozengeInternalMarginProperty)); }
+            get { return (Thickness)(GetValue(VirtualLozengeInternalMarginProperty)); }
         }
 
         #endregion
