@@ -7,9 +7,9 @@ namespace GarraRio.Wpf.MoreTools.ToolsPanel
 		public AutoSetupToolsPanelView()
 		{
 			InitializeComponent();
-			// Reuses the setup wizard label key; set only after InitializeComponent assigns
-			// AutoSetup.
-			AutoSetup.LabelResourceId = "ToolbarButtonState.CK24A_SetupWizard";
+			// The auto setup label key, as the favourites toolbar's button has; set only after
+			// InitializeComponent assigns AutoSetup.
+			AutoSetup.LabelResourceId = "ToolsPanelAutoSetupToolLabel";
 		}
 	}
 }
