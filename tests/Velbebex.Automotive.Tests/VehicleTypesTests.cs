@@ -110,6 +110,28 @@ namespace Velbebex.Automotive.Tests
             Assert.Equal(2, configuration.AcceptedMessages.Count);
         }
 
+        [Theory]
+        [InlineData("UDS")]
+        [InlineData("OBD II")]
+        public void ConnectionWithoutFunctionalAddressConvertsWithTheStandardBroadcast(string protocol)
+        {
+            string definitions = @"<VehicleTypes><VehicleType><Name>Car</Name><Connection>
+  <Type>PassThru</Type><Name>CAN</Name><CanIdSize>11 bit</CanIdSize>
+  <ConnectionProtocol>ISO 15765</ConnectionProtocol><BaudRate>500000</BaudRate>
+  <Protocol><Type>" + protocol + @"</Type></Protocol>
+</Connection></VehicleType></VehicleTypes>";
+            VehicleTypes types;
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(definitions)))
+            {
+                types = VehicleTypes.Load(stream, null, "en-US");
+            }
+            var connection = (PassThruConnection)Assert.Single(types.VehicleTypes).Connections[0];
+
+            var configuration = Assert.Single(connection.ConvertToAdvancedConfiguration().GetIndividualIso15765ConfigurationsForEachSupportedBaudRate());
+
+            Assert.Equal(new CanAddress(CanIdSize.ElevenBit, 0x7DF), configuration.Configuration.DefaultBroadcastAddress);
+        }
+
         [Fact]
         public void LanguageVariantReplacesTheDefaultText()
         {
