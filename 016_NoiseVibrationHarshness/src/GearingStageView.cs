@@ -44,13 +44,14 @@ internal class GearingStageView : BaseStepNoHelp, ITachInputChangedListener, ITa
 	{
 		InitializeComponent();
 
+		// The gear count maximum set in the designer is overwritten here with the analyser's
+		// supported maximum, before the model's gear count is bound.
+		numericUpDownGearCount.Maximum = VibrationAnalyser.MaximumNumberOfGearsSupported;
+
 		Model = viewModel;
 
 		_gearLabel.Font = _ratioLabel.Font = label36.Font;
 
-		// The gear count maximum set in the designer is overwritten here with the analyser's
-		// supported maximum.
-		numericUpDownGearCount.Maximum = VibrationAnalyser.MaximumNumberOfGearsSupported;
 		gearRatioEditor.MinimumGearRatioValue = 0.0M;
 		gearRatioEditor.MaximumGearRatioValue = 20;
 

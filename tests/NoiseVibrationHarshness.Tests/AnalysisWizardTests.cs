@@ -61,6 +61,21 @@ namespace NoiseVibrationHarshness.Tests
             }), result);
         }
 
+        /// <summary>
+        /// The gearing step shows a gearbox of more gears than the designer's eight, within the
+        /// supported maximum.
+        /// </summary>
+        [Fact]
+        public void GearingStepShowsAGearCountAboveEight()
+        {
+            var settings = new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures());
+            var powertrain = new Powertrain(settings.TireCorrectionFactorLookup);
+            while (powertrain.Transmission.GearRatios.Count < 10)
+                powertrain.Transmission.GearRatios.Add(1.0);
+            using (var view = new GearingStageView(new GearboxViewModel(powertrain, settings)))
+                Assert.Equal(10, All(view).OfType<NumericUpDown>().Single(c => c.Name == "numericUpDownGearCount").Value);
+        }
+
         /// <summary>The scope stand-in's test-only call: gives the open unit the NVH licence.</summary>
         [DllImport("ps4000a")]
         private static extern uint StandIn_SetNvhLicence(Velbebex.Drivers.DriverHandle handle, short licensed);
