@@ -143,5 +143,20 @@ namespace NoiseVibrationHarshness.Tests
                 lock (frames) Assert.Equal(delivered, frames.Count);
             }
         }
+
+        [Fact]
+        public void CaptureControlReturnsFromStartAndStopWithNoConverterAndStartsNoConverterSetLater()
+        {
+            var converter = new AccelerometerConverter();
+            using (var capture = new CaptureControl(null))
+            {
+                Assert.True(System.Threading.Tasks.Task.Run(() => { capture.Start(); capture.Stop(); }).Wait(5000));
+
+                // The start asked for with no converter is not carried over to one set later.
+                capture.Converter = converter;
+                Thread.Sleep(200);
+                Assert.Equal(0, converter.Starts);
+            }
+        }
     }
 }

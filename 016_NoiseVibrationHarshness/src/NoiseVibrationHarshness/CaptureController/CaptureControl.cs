@@ -202,8 +202,7 @@ namespace NoiseVibrationHarshness.CaptureController
             }
 
             Tracer.WriteLine(TraceLevel.Info, $"CaptureControl::Finished SetMode: {mode}");
-            // This blocks until the capture thread runs an iteration with a converter. With no
-            // converter the event is never set, so the call waits indefinitely.
+            // This blocks until the capture thread has run its next iteration.
             this.modeChangedEvent.WaitOne();
 
             Tracer.WriteLine(TraceLevel.Info, $"CaptureControl::_modeChangedEvent.WaitOne()");
@@ -227,8 +226,11 @@ namespace NoiseVibrationHarshness.CaptureController
                     if (this.converter == null)
                     {
                         // With no converter, a null frame is sent every 50 ms so that the analysis
-                        // can show that no data is available.
+                        // can show that no data is available. A requested change cannot be applied,
+                        // so it is dropped and a caller waiting in SetMode is released.
                         this.newDataReady?.Invoke(null);
+                        this.requestedMode = this.captureMode;
+                        this.modeChangedEvent.Set();
                     }
                     else
                     {
