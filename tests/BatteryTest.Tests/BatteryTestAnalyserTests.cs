@@ -94,6 +94,23 @@ namespace BatteryTest.Tests
 		}
 
 		[Fact]
+		public void CompletionIsRaisedOnceWithTheAnalyserForAFinishedOrAStoppedRun()
+		{
+			foreach (BatteryTestArgs args in new[] { Crank.Args(), Crank.Args(seconds: 4) })
+			{
+				var analyser = new BatteryTestAnalyser();
+				var results = new System.Collections.Concurrent.ConcurrentQueue<object>();
+				var first = new ManualResetEventSlim();
+				analyser.RunWorkerCompleted += (s, e) => { results.Enqueue(e.Error ?? e.Result); first.Set(); };
+				analyser.RunWorkerAsync(args);
+				Assert.True(first.Wait(TimeSpan.FromMinutes(2)), "analysis did not complete");
+				Thread.Sleep(1000);
+
+				Assert.Same(analyser, Assert.Single(results));
+			}
+		}
+
+		[Fact]
 		public void TooShortCaptureStopsWithNotEnoughData()
 		{
 			BatteryTestAnalyser result = Analyse(Crank.Args(seconds: 4));

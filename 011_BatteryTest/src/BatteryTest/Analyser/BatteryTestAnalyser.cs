@@ -351,17 +351,17 @@ namespace BatteryTest.Analyser
                     // later step that reads them can also fail.
                     if (!(e is UserException) || e is UserStopException)
                     {
-                        // Completion is raised directly, with a null result and cancelled set to
-                        // false. A caller can tell a stopped run from a finished one only by
-                        // checking Errors.
-                        OnRunWorkerCompleted(new RunWorkerCompletedEventArgs(this, null, false));
+                        // The worker raises completion with this analyser as the result and
+                        // cancelled set to false. A caller can tell a stopped run from a finished
+                        // one only by checking Errors.
+                        doWorkEventArgs.Result = this;
                         return;
                     }
                 }
 #pragma warning restore S2139 // Add logging to this catch clause.
             }
 
-            OnRunWorkerCompleted(new RunWorkerCompletedEventArgs(this, null, false));
+            doWorkEventArgs.Result = this;
         }
     }
 }
