@@ -84,8 +84,8 @@ namespace PropshaftBalancing.Analyser.Common
 
         #region Ini
         /// <summary>
-        /// The controller is created last but one, and its setter starts it at once, so data can
-        /// arrive before the constructor has finished; the fields it relies on are set first.
+        /// The controller is created last, and its setter starts it at once, so data can arrive
+        /// before the constructor has finished; the fields it relies on are set first.
         /// </summary>
         protected BaseBalanceAnalyser(Action<Action> synchronousInvoker, IBalanceUIControl balanceUI, IBalanceConfig config, IWeightPlacement weightPlacement)
         {
@@ -99,14 +99,11 @@ namespace PropshaftBalancing.Analyser.Common
 
             RefreshMethods = new List<Action> { DefaultRefresh };
             CurrentPhasePoints = new Dictionary<BalancingVectorType, BalancingVector>();
+            _yolo = new SquareWaveDetector();
 
             // Passing a non-null controller to the setter subscribes to its events and starts it
             // straight away.
             Controller = new BalanceDeviceController(SetupDevice, converter => Licensing.CheckLicence(balanceUI, converter, "propshaft balancing", FeaturesLookup.GetInstance()));
-
-            // Assigned after the controller has started, so a strobe check on early data could see
-            // this field still null.
-            _yolo = new SquareWaveDetector();
         }
         #endregion Ini
 
