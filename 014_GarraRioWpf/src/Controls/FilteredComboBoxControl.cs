@@ -43,7 +43,6 @@ namespace GarraRio.Wpf.Controls
         {
             if (this.ItemsSource == null || !(CollectionViewSource.GetDefaultView(this.ItemsSource) is ICollectionView view))
                 return;
-            view.Filter -= new Predicate<object>(this.FilterItem);
             view.Filter = new Predicate<object>(this.FilterItem);
         }
 
