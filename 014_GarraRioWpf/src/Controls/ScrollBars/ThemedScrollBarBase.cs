@@ -116,14 +116,17 @@ namespace GarraRio.Wpf.Controls.ScrollBars
 
 		/// <summary>
 		/// Reattaches the CanExecuteChanged handlers that HandleUnloaded removed, so a control that
-		/// is loaded again tracks its commands again.
+		/// is loaded again tracks its commands again. Each handler is removed first, so a command
+		/// set before the first load (which subscribed already) is not subscribed twice.
 		/// </summary>
 		private void HandleLoaded(object sender, RoutedEventArgs e)
 		{
 			if (upCommand is not null) {
+				upCommand.CanExecuteChanged -= HandleUpCanExecuteChanged;
 				upCommand.CanExecuteChanged += HandleUpCanExecuteChanged;
 			}
 			if (downCommand is not null) {
+				downCommand.CanExecuteChanged -= HandleDownCanExecuteChanged;
 				downCommand.CanExecuteChanged += HandleDownCanExecuteChanged;
 			}
 		}
