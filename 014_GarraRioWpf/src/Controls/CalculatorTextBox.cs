@@ -393,9 +393,10 @@ namespace GarraRio.Wpf.Controls
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             ViewModelBase viewModelBase = e.NewValue as ViewModelBase;
-            // Old subscriptions are torn down only when one view model replaces another. Clearing
-            // _isBound lets SetBindings rebind to the new context.
-            if (_dataContext != null)
+            // Old subscriptions are torn down when a view model arrives while an earlier one is still
+            // bound, also after a null context in between. Clearing _isBound lets SetBindings rebind
+            // to the new context.
+            if (_isBound)
             {
                 if (viewModelBase != null)
                 {
