@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using Velbebex.Automotive.Iso22900;
 using Velbebex.Automotive.Iso22900.Data;
@@ -43,6 +44,18 @@ namespace VehicleCommunication.Tests
                     }
                 }
             }
+        }
+
+        [Fact]
+        public void LongerPatternAfterTheMask_LeavesNoMaskOfTheOldSize()
+        {
+            var response = new ExpectedResponseData();
+            response.PatternData = new byte[] { 0x41 };
+            response.MaskData = new byte[] { 0xFF };
+            response.PatternData = new byte[] { 0x41, 0x0C, 0x1A };
+            // The one-byte mask no longer fits: it is not read as three bytes.
+            Assert.Throws<ArgumentNullException>(() => response.MaskData);
+            response.Dispose();
         }
     }
 }

@@ -66,8 +66,12 @@ namespace Velbebex.Automotive.Iso22900 {
 					Marshal.FreeHGlobal(this.patternData);
 				}
 				this.patternData = value.ToPtr(0);
-				// Changing the pattern length leaves any existing mask at the old size, so the
-				// mask should be set again afterwards.
+				// Changing the pattern length frees any existing mask, which no longer fits, so the
+				// mask must be set again afterwards.
+				if (this.maskData != IntPtr.Zero && value.Length != this.respMatchHexLength) {
+					Marshal.FreeHGlobal(this.maskData);
+					this.maskData = IntPtr.Zero;
+				}
 				this.respMatchHexLength = (uint)value.Length;
 			}
 		}
