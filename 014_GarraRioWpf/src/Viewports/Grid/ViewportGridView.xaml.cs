@@ -118,12 +118,12 @@ namespace GarraRio.Wpf.Viewports.Grid
 
             this.viewModel.VerticalSplitters.CollectionChanged += this.OnSplittersChanged;
 
-            this.disposables.Add(Disposable.Create(this.ObserveViewModelDisposing));
+            this.disposables.Add(this.ObserveViewModelDisposing());
         }
 
-        private void ObserveViewModelDisposing()
+        private IDisposable ObserveViewModelDisposing()
         {
-            this.viewModel.WhenDisposing
+            return this.viewModel.WhenDisposing
                 .ObserveOn(CurrentThreadScheduler.MainScheduler)
                 .Subscribe(this.OnViewModelDisposing);
         }
