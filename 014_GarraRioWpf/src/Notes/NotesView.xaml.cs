@@ -106,9 +106,9 @@ namespace GarraRio.Wpf.Notes
             _minimumPosition = BoundTextMeasurement(
                 minimumText);
 
-            // Six times the height of one line break is added on top of the clamped text height.
+            // The height of one line break is added on top of the clamped text height.
             _textHeightAdjustment = BoundTextMeasurement(
-                Environment.NewLine) * 12 / 2;
+                Environment.NewLine);
 
             // Three line breaks give the three-line ceiling for the text height.
             string maximumText = GetMaximumText();
@@ -142,7 +142,7 @@ namespace GarraRio.Wpf.Notes
             Thickness padding = NotesText.Padding;
 
             // Clamp to the two-to-three line range, then add the adjustment. With a line height of
-            // 16, the range is 32 to 48 and the adjustment is 96.
+            // 16, the range is 32 to 48 and the adjustment is 16.
             textHeight = Math.Max(
                 Math.Min(_maximumPosition, textHeight),
                 _minimumPosition) + _textHeightAdjustment;
