@@ -465,9 +465,9 @@ namespace Compression.Deflate
                     // write out an empty stored block.
                     this.bitWriter.WriteBits(StoredBlockType, BlockTypeBits);
                     // An empty stored block aligns to a byte and writes a 16-bit length of 0,
-                    // which is not xored with StoredLengthMask.
+                    // xored with StoredLengthMask like every stored block's length.
                     this.bitWriter.AlignToByte();
-                    this.bitWriter.WriteBits(0, 16);
+                    this.bitWriter.WriteBits((ushort)(0 ^ StoredLengthMask), 16);
                 }
                 else
                 {
