@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using BrivaVik.Signals;
 using MelnoZa.Common.Capture;
@@ -55,6 +57,22 @@ namespace MelnoZa.Common.Tests
 
             controller.EndThread();
             start.Join();
+        }
+
+        [Fact]
+        public void TimeSignalLoops_SaveWhileAChannelHasNoDataYet_WritesItAsAnEmptySignal()
+        {
+            var loops = new TimeSignalLoops(2, 1.0, 2.0);
+            loops.Append(0, new SignalS(4, 0.1, 1.0, new short[] { 1, 2, 3, 4 }));
+            var stream = new MemoryStream();
+            loops.Save(new BinaryWriter(stream));
+
+            var emptyLoop = new MemoryStream();
+            var writer = new BinaryWriter(emptyLoop);
+            writer.Write(2.0);
+            new SignalS().Save(writer);
+            byte[] saved = stream.ToArray();
+            Assert.Equal(emptyLoop.ToArray(), saved.Skip(saved.Length - (int)emptyLoop.Length));
         }
     }
 }

@@ -99,6 +99,12 @@ namespace MelnoZa.Common.Capture
             public void Save(BinaryWriter bw)
             {
                 bw.Write(_timeToStore);
+                // A loop that has had nothing appended is written as an empty signal.
+                if (TSL == null)
+                {
+                    new SignalS().Save(bw);
+                    return;
+                }
                 // Unwrap first so the saved data is in time order, then truncate to the range that
                 // actually holds data.
                 TSL.UnwrapC();
@@ -108,7 +114,6 @@ namespace MelnoZa.Common.Capture
                 TSL.Length = TSL.Data.Length;
                 TSL.Truncate(realRange);
 
-                // Throws when nothing has been appended, since TSL is still null.
                 TSL.Invalidate();
                 TSL.Save(bw);
             }
