@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using MelnoZa.Common.Interfaces;
 using MelnoZa.Common.Options;
 using Velbebex;
+using Velbebex.Common;
 using Xunit;
 
 namespace MelnoZa.Common.Tests
@@ -87,6 +88,16 @@ namespace MelnoZa.Common.Tests
 
                 Assert.Equal(DayOfWeek.Friday, day.Value);
             }
+        }
+
+        [Fact]
+        public void ModelOption_TakesAModelNameWithinTheMakeItsMakeOptionAlreadyHolds()
+        {
+            VehicleLibrary.Make make = VehicleLibrary.Makes.Create("Optionmake");
+            var model = new CarModelOption(new CarMakeOption(make)) { Value = "Optionmodel" };
+
+            Assert.Equal("Optionmake", ((VehicleLibrary.Model)model.Value).Make.Name);
+            Assert.Equal("Optionmodel", ((VehicleLibrary.Model)model.Value).Name);
         }
 
         private static IEnumerable<Control> Descendants(Control control) =>

@@ -42,7 +42,10 @@ namespace MelnoZa.Common.Options
 
 					//hook new handler
 					if(m_carMakeOption != null)
+					{
 						m_carMakeOption.Changed += updateMakeDelegate;
+						m_make = m_carMakeOption.Value as Make;
+					}
 				}
 			}
 		}
