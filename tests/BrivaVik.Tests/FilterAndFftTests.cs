@@ -125,6 +125,25 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Fft_FinalizerOfATransformWhoseConstructorThrew_DoesNotThrow()
+		{
+			// A length of 1000 makes the constructor throw before pSpec is set; the runtime still
+			// finalizes that object, and an exception there ends the process.
+			foreach (Type type in new[] { typeof(RDFTD), typeof(RDFTF) })
+			{
+				object halfBuilt = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+				try
+				{
+					type.GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(halfBuilt, null);
+				}
+				finally
+				{
+					GC.SuppressFinalize(halfBuilt);
+				}
+			}
+		}
+
+		[Fact]
 		public void ToDecibel_IsZeroAtTheReference()
 		{
 			var s = new SignalF(new float[] { 1, 10, 0.1f, 2 });

@@ -73,13 +73,13 @@ namespace BrivaVik
 
         /// <summary>
         /// The disposed flag makes a second Dispose or a later finalizer run a no-op, so pSpec is
-        /// released only once.
+        /// released only once; pSpec is null when the constructor threw.
         /// </summary>
         private void TearDown(bool disposing)
         {
             if (disposed) return;
             disposed = true;
-            pSpec.Dispose();
+            pSpec?.Dispose();
         }
         #endregion
 
@@ -539,7 +539,7 @@ namespace BrivaVik
         {
             if (disposed) return;
             disposed = true;
-            pSpec.Dispose();
+            pSpec?.Dispose();
         }
 
         /// <summary>
