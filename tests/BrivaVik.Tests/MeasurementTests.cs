@@ -92,6 +92,17 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void TurningPoints_FindMaximumOfRanges_GivesTheLargestHighBound()
+		{
+			var ranges = new System.Collections.Generic.List<IRange<int>> { new Range<int>(1, 5), new Range<int>(-3, 9), new Range<int>(2, 4) };
+
+			TurningPoints.FindMaximum(ranges, out int max, out int index);
+
+			Assert.Equal(9, max);
+			Assert.Equal(1, index);
+		}
+
+		[Fact]
 		public void PulseWidth_MeasuresTheHighTimeOfEachCompleteCycle()
 		{
 			// Period 20 ms, high for 5 ms.

@@ -180,9 +180,9 @@ namespace BrivaVik.Measurements
         }
         public static void FindMaximum<T>(IList<Ranges.IRange<T>> a, out T min, out int i) where T : IComparable, IComparable<T>, IEquatable<T>
         {
-            // This generic overload forwards to FindMinimum, so it returns the smallest Low value
-            // even though it is named FindMaximum.
-            FindMinimum(a, 0, a.Count - 1, out min, out i);
+            // As for RangeS[], only High is compared: the out parameter named min carries the
+            // largest upper bound, and ties keep the first index.
+            FindMaximum(a.Select(r => r.High).ToArray(), out min, out i);
         }
         public static void FindMaximum<T>(T[] a, out T max, out int i) where T : System.IComparable
         {
