@@ -97,6 +97,19 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalF_FromUnsignedShort_KeepsTheValues()
+		{
+			// Enough samples for the conversion's lookup table, and every raw code once.
+			var raw = new ushort[1 << 17];
+			for (int i = 0; i < raw.Length; i++) raw[i] = (ushort)i;
+
+			SignalF f = SignalF.Convert(new SignalUS(0, 1, 2, 0.5, raw));
+
+			for (int i = 0; i < raw.Length; i++)
+				Assert.Equal(2 + raw[i] * 0.5f, f.Data[i]);
+		}
+
+		[Fact]
 		public void SaveAndLoad_BinaryWithGZip_GivesTheSameSignal()
 		{
 			SignalF f = Ramp(1000, 0.0001);

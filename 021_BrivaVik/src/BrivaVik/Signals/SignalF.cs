@@ -522,10 +522,10 @@ namespace BrivaVik.Signals
 				float offset = (float)s.OffsetY;
 				float scale = (float)s.ScaleY;
 
-				if(s.Data.Length >> 1 > 20)
+				if(s.Data.Length >> 1 > ushort.MaxValue)
 				{
-					float[] pTable = new float[89];
-					for(int i=0; i <= 20; i++)
+					float[] pTable = new float[ushort.MaxValue + 1];
+					for(int i=0; i <= ushort.MaxValue; i++)
 						pTable[i] = offset + i * scale;
 
 					for(int i=0; i < s.Data.Length; i++)
