@@ -110,6 +110,17 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalS_FromUnsignedShort_KeepsTheValues()
+		{
+			var raw = new ushort[] { 0, 20, 0x8000, 65535 };
+
+			SignalS s = SignalS.Convert(new SignalUS(0, 1, 2, 0.5, raw));
+
+			for (int i = 0; i < raw.Length; i++)
+				Assert.Equal(2 + raw[i] * 0.5, s.OffsetY + s.Data[i] * s.ScaleY, 9);
+		}
+
+		[Fact]
 		public void SaveAndLoad_BinaryWithGZip_GivesTheSameSignal()
 		{
 			SignalF f = Ramp(1000, 0.0001);

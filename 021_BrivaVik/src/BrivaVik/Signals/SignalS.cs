@@ -264,9 +264,9 @@ namespace BrivaVik.Signals
 		public SignalS (SignalUS s) : base(s)
 		{
 			// Unsigned samples are shifted down by 0x8000 to fit a short, and the Y offset is
-			// lowered by the same amount in signal units, so each converted value is unchanged.
+			// raised by the same amount in signal units, so each converted value is unchanged.
 			// For example, raw 0x8000 becomes 0 and still maps to the original value.
-			y.Offset -= 0x8000 * y.Scale;
+			y.Offset += 0x8000 * y.Scale;
             dataArray = data = new short[s.Data.Length];
 			for (int i = 0; i < s.Data.Length; i++)
                 data[i] = (short)(s.Data[i] - 0x8000);
