@@ -121,6 +121,15 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Signal2F_CloneAndCloneEmpty_GiveSignal2F()
+		{
+			var s = new Signal2F(2, 3, 0.5, 0.25, new float[,] { { 1, 2, 3 }, { 4, 5, 6 } });
+
+			Assert.Equal(6f, s.Clone().Data[1, 2]);
+			Assert.Equal(0.25, s.CloneEmpty().ScaleY);
+		}
+
+		[Fact]
 		public void SaveAndLoad_BinaryWithGZip_GivesTheSameSignal()
 		{
 			SignalF f = Ramp(1000, 0.0001);

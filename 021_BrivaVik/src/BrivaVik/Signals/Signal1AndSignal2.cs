@@ -645,12 +645,12 @@ namespace BrivaVik.Signals
       } 
       get {return data;}
     }
-    public Signal2D Clone()
-    { return (Signal2D)clone();
+    public Signal2F Clone()
+    { return (Signal2F)clone();
     }
     ///<summary>Clones this, Copies everything except its data, and returns the new instance</summary>
-    public Signal2D CloneEmpty()
-    { return (Signal2D)cloneEmpty();
+    public Signal2F CloneEmpty()
+    { return (Signal2F)cloneEmpty();
     }
     #endregion
     #region Public Methods
