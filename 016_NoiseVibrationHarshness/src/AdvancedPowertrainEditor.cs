@@ -66,17 +66,17 @@ internal class AdvancedPowertrainEditor : UserControl, IPowertrainEditorHost, IP
             }
             _viewModel = value;
             bindingSource.DataSource = value;
-            // Mono drops the DataMember that the designer gives each chained source while the root
-            // initialises; naming them again once the view model is in place keeps the lists bound.
-            bindingSourceMakes.DataMember = "Makes";
-            bindingSourceModels.DataMember = "Models";
-            bindingSourceVehicleCodes.DataMember = "ModelCodes";
-            bindingSourceEngineCodes.DataMember = "EngineCodes";
-            transmissionCodesBindingSource.DataMember = "TransmissionCodes";
 
             // Update the error provider object for the controls
             if (value!=null)
             {
+                // Mono drops the DataMember that the designer gives each chained source while the root
+                // initialises; naming them again once the view model is in place keeps the lists bound.
+                bindingSourceMakes.DataMember = "Makes";
+                bindingSourceModels.DataMember = "Models";
+                bindingSourceVehicleCodes.DataMember = "ModelCodes";
+                bindingSourceEngineCodes.DataMember = "EngineCodes";
+                transmissionCodesBindingSource.DataMember = "TransmissionCodes";
                 _frontTyreSelectionTextBox.TyreCorrectionFactorsLookup = ViewModel.TireCorrectionFactors;
                 _rearTyreSelectionTextBox.TyreCorrectionFactorsLookup = ViewModel.TireCorrectionFactors;
 
@@ -1434,7 +1434,8 @@ internal class AdvancedPowertrainEditor : UserControl, IPowertrainEditorHost, IP
     private void OnDisposed(object sender, EventArgs e)
     {
         // Detaches from the view model so it does not keep raising into a disposed control.
-        _viewModel.PropertyChanged -= ViewModelPropertyChanged;
+        if (_viewModel != null)
+            _viewModel.PropertyChanged -= ViewModelPropertyChanged;
     }
 
     #region IPowertrainEditor Wrappers

@@ -22,6 +22,13 @@ namespace NoiseVibrationHarshness.Tests
             Assert.Equal(new[] { "VConfiguration", "6", "RearWheelDrive", "3.73", "1.05", "1.03" }, DataEntryProgram.Run("powertrain-editor"));
         }
 
+        [Fact]
+        public void AdvancedEditorWithoutAViewModelDisposes()
+        {
+            // The view model setter takes null; disposing the editor then must not throw.
+            new AdvancedPowertrainEditor((VehicleSelectionViewModel)null).Dispose();
+        }
+
         internal static string[] EditSaveAndReadBack()
         {
             var settings = new Settings(new AftermarketFeatures());
