@@ -157,6 +157,7 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
         }
 
         UnRegisterForConverterNotification();
+        vibrationSettings.RemoveConfigurationListener(this.OnConfigurationChanged);
     }
 
     private void RaiseFinished()
@@ -281,9 +282,10 @@ internal class CalibrationWizard : BaseWizard, IConverterListener
 
         if (disposing)
         {
-            // The converter listener is removed here as well as in OnClosed, so it is also
-            // detached when the form is disposed without being closed.
+            // The converter and configuration listeners are removed here as well as in OnClosed,
+            // so they are also detached when the form is disposed without being closed.
             UnRegisterForConverterNotification();
+            vibrationSettings.RemoveConfigurationListener(this.OnConfigurationChanged);
         }
 
         base.Dispose(disposing);

@@ -51,5 +51,28 @@ namespace NoiseVibrationHarshness.Tests
                 Assert.Equal(0.5, settings.NvhHardwareConfiguration.NvhBoxConfigurations.Single().CalibrationValue, 6);
             }
         }
+
+        [Fact]
+        public void AClosedWizardNoLongerListensToConfigurationChanges()
+        {
+            AnalysisServices.Register();
+            var settings = new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures())
+            {
+                Converter = new Mock4000A(4, OemType.Png)
+            };
+            settings.NvhHardwareConfiguration.SetDefaultConfiguration();
+            // Shown modal, as the analyser's Calibrate menu shows it; closing does not dispose it.
+            using (var capture = new CaptureControl(null))
+            using (var wizard = new CalibrationWizard(settings, capture))
+            {
+                wizard.Shown += (sender, e) => wizard.Close();
+                wizard.ShowDialog();
+
+                var listeners = (System.Action)typeof(NoiseVibrationHarshness.VibrationSettings.VibrationSettings)
+                    .GetField("NotifyConfigurationChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .GetValue(settings);
+                Assert.DoesNotContain(listeners?.GetInvocationList() ?? new System.Delegate[0], d => d.Target == wizard);
+            }
+        }
     }
 }
