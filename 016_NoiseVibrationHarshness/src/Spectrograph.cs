@@ -422,52 +422,61 @@ internal partial class Spectrograph: UserControl, IPrintable
     {
         if (panStartPoint != Point.Empty)
         {
-            //pan horizontal
-            sizeToReset = Math.Min(1.5f, Math.Max(-0.5f, savedHorizontalTimeRatio + (4 * (panStartPoint.X - a.X) / (Single)barSize.Width)));
-            minMaxPlotCache.Clear();
-            RefreshImageDelayed();
+            lock (outerSync)
+            {
+                //pan horizontal
+                sizeToReset = Math.Min(1.5f, Math.Max(-0.5f, savedHorizontalTimeRatio + (4 * (panStartPoint.X - a.X) / (Single)barSize.Width)));
+                minMaxPlotCache.Clear();
+                RefreshImageDelayed();
+            }
         }
         else if (verticalZoomPoint != Point.Empty) //zoom vertical
         {
-            if (horizonZoomPoint.Y != a.Y && a.Y < zoomHorizontalZoneBounds.Bottom && !isSelectedOrderVertical)
+            lock (outerSync)
             {
-                RangeD oldRange = LeftAxisRange * savedZoom;
-                // The zoom scales by the ratio of the start and current distances above the zone
-                // bottom. Dragging a point from 100 px above to 50 px above doubles the zoom. When
-                // a.Y equals the bottom, the guard a.Y < Bottom prevents a division by zero.
-                horizontalZoom = savedZoom * (verticalZoomPoint.Y - zoomHorizontalZoneBounds.Bottom) / (a.Y - zoomHorizontalZoneBounds.Bottom);
-                // Zooming in is refused once the previously shown top would drop to the low
-                // threshold or below. Zooming out is always allowed.
-                if (savedZoom < horizontalZoom || oldRange.High > GraphScales.GetFftGraphLowThreshold(unitBaseSpectrumTime))
+                if (horizonZoomPoint.Y != a.Y && a.Y < zoomHorizontalZoneBounds.Bottom && !isSelectedOrderVertical)
                 {
-                    minMaxPlotCache.Clear();
-                    RefreshImageDelayed();
+                    RangeD oldRange = LeftAxisRange * savedZoom;
+                    // The zoom scales by the ratio of the start and current distances above the zone
+                    // bottom. Dragging a point from 100 px above to 50 px above doubles the zoom. When
+                    // a.Y equals the bottom, the guard a.Y < Bottom prevents a division by zero.
+                    horizontalZoom = savedZoom * (verticalZoomPoint.Y - zoomHorizontalZoneBounds.Bottom) / (a.Y - zoomHorizontalZoneBounds.Bottom);
+                    // Zooming in is refused once the previously shown top would drop to the low
+                    // threshold or below. Zooming out is always allowed.
+                    if (savedZoom < horizontalZoom || oldRange.High > GraphScales.GetFftGraphLowThreshold(unitBaseSpectrumTime))
+                    {
+                        minMaxPlotCache.Clear();
+                        RefreshImageDelayed();
+                    }
+                    else
+                        horizontalZoom = savedZoom;
                 }
-                else
-                    horizontalZoom = savedZoom;
-            }
-            else if (horizonZoomPoint.Y != a.Y && a.Y < zoomVerticalZoneBounds.Bottom && isSelectedOrderVertical)
-            {
-                RangeD oldRange = RightAxisRange * savedZoom;
-                orderZoom = savedZoom * (verticalZoomPoint.Y - zoomVerticalZoneBounds.Bottom) / (a.Y - zoomVerticalZoneBounds.Bottom);
-                if (savedZoom < orderZoom || oldRange.High > GraphScales.GetFftGraphLowThreshold(unitBaseSpectrumOrder))
+                else if (horizonZoomPoint.Y != a.Y && a.Y < zoomVerticalZoneBounds.Bottom && isSelectedOrderVertical)
                 {
-                    minMaxPlotCache.Clear();
-                    RefreshImageDelayed();
+                    RangeD oldRange = RightAxisRange * savedZoom;
+                    orderZoom = savedZoom * (verticalZoomPoint.Y - zoomVerticalZoneBounds.Bottom) / (a.Y - zoomVerticalZoneBounds.Bottom);
+                    if (savedZoom < orderZoom || oldRange.High > GraphScales.GetFftGraphLowThreshold(unitBaseSpectrumOrder))
+                    {
+                        minMaxPlotCache.Clear();
+                        RefreshImageDelayed();
+                    }
+                    else
+                        orderZoom = savedZoom;
                 }
-                else
-                    orderZoom = savedZoom;
             }
         }
         else if (horizonZoomPoint != Point.Empty) //zoom horizontal
         {
-            if (horizonZoomPoint.X != a.X && a.X > panZoneBounds.Left)
+            lock (outerSync)
             {
-                verticalZoom = savedZoom * (horizonZoomPoint.X - panZoneBounds.Left) / (a.X - panZoneBounds.Left);
-                // The bottom axis uses the same [0.1, 1] clamp as VisibleFrequencyRange.
-                verticalZoom = Math.Min(1, Math.Max(0.1f, verticalZoom));
-                minMaxPlotCache.Clear();
-                RefreshImageDelayed();
+                if (horizonZoomPoint.X != a.X && a.X > panZoneBounds.Left)
+                {
+                    verticalZoom = savedZoom * (horizonZoomPoint.X - panZoneBounds.Left) / (a.X - panZoneBounds.Left);
+                    // The bottom axis uses the same [0.1, 1] clamp as VisibleFrequencyRange.
+                    verticalZoom = Math.Min(1, Math.Max(0.1f, verticalZoom));
+                    minMaxPlotCache.Clear();
+                    RefreshImageDelayed();
+                }
             }
         }
         else
@@ -1007,8 +1016,8 @@ internal partial class Spectrograph: UserControl, IPrintable
     {
         if (IsHandleCreated)
         {
-            // When another redraw holds the lock, this one is dropped instead of waiting, so
-            // dragging never blocks the UI thread.
+            // OnMouseMove already holds outerSync while it changes the zoom, pan and cache, so
+            // the lock is taken again at once; a redraw on another thread makes the drag wait.
             if (Monitor.TryEnter(outerSync))
             {
                 try
