@@ -22,7 +22,8 @@ partial class VehicleSelectionViewModel
         SelectedMake = _powertrain.Model.Make;
         SelectedModel = _powertrain.Model.Name;
         // Engine and transmission codes are not restored here; after the model code cascade they
-        // hold the first listed codes, which may differ from the current powertrain.
+        // hold the first listed codes until TransmissionChanged, raised once the engine and
+        // transmission are copied too, selects the current powertrain's own.
         SelectedModelCode = _powertrain.Model.Code;
     }
 
@@ -61,6 +62,19 @@ partial class VehicleSelectionViewModel
     {
         OnPropertyChanged(nameof(TransmissionDriveType));
         OnPropertyChanged(nameof(RoadSpeedWarningVisible));
+
+        // Only codes listed for the selected model code are selected (the lists are empty during the
+        // constructor's first sync). The engine code's cascade may load its first transmission's
+        // powertrain, so the transmission code is read before it.
+        string transmissionCode = _powertrain.Transmission.Code;
+        if (_engineCodes.Contains(_powertrain.Engine.Code))
+        {
+            SelectedEngineCode = _powertrain.Engine.Code;
+        }
+        if (_transmissionCodes.Contains(transmissionCode))
+        {
+            SelectedTransmissionCode = transmissionCode;
+        }
 
         TransferRatio = _powertrain.Transmission.TransferRatio;
         DifferentialRatio = _powertrain.Transmission.DifferentialRatio;

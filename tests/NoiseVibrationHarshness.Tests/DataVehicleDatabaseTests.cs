@@ -46,6 +46,32 @@ namespace NoiseVibrationHarshness.Tests
         }
 
         /// <summary>
+        /// A variant chosen at the wizard's vehicle step (an engine other than the first listed for the model
+        /// code) shows in the vehicle editor's engine and transmission selections, and the powertrain keeps it.
+        /// </summary>
+        [Fact]
+        public void AnEngineChosenAtTheWizardsVehicleStepShowsInTheVehicleEditor()
+        {
+            AnalysisServices.Register();
+            var lookup = new TireCorrectionFactorsLookup(1.03);
+            var database = new PowertrainCollection();
+            foreach (var (engine, gearbox) in new[] { ("M9DA", "B6"), ("T1DA", "MTX75") })
+                database.Add(new Powertrain(new Model("Ford", "Focus", "C346"), new Engine(engine, EngineType.Diesel, 4, EngineConfiguration.Stright),
+                    new Transmission(new[] { 3.73, 2.05, 1.36, 1.03, 0.82 }, new[] { 3.82, 0, 0, 0 }, gearbox, TransmissionGearType.Manual),
+                    Tire.Create("205/55R16", lookup), Tire.Create("205/55R16", lookup)));
+            // The editor writes tyre sizes into the saved user database.
+            database.SaveXml();
+            var powertrain = new Powertrain(lookup);
+            powertrain.CopyFrom(database[0]);
+            var editor = new VehicleSelectionViewModel(database, powertrain, new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures()));
+
+            editor.VehicleInformation.SelectedEngineCode = "T1DA";
+
+            Assert.Equal(new[] { "T1DA", "MTX75" }, new[] { editor.SelectedEngineCode, editor.SelectedTransmissionCode });
+            Assert.Equal(new[] { "T1DA", "MTX75" }, new[] { powertrain.Engine.Code, powertrain.Transmission.Code });
+        }
+
+        /// <summary>
         /// First start: with no SpecialUserDatabase.xml the collection is built from the spreadsheets (the master
         /// resource and the user's NVHdatabase_UserV2.xls; neither is present here, so the loader's
         /// file-not-found path gives none) plus the default powertrain, and saved for the next start.
