@@ -20,6 +20,9 @@ namespace NoiseVibrationHarshness.Tests
                 case "powertrain-editor":
                     result = DataPowertrainEditorTests.EditSaveAndReadBack();
                     break;
+                case "powertrain-editor-select":
+                    result = DataPowertrainEditorTests.SelectPowertrain();
+                    break;
                 case "xls-database":
                     result = DataVehicleDatabaseTests.LoadUserSpreadsheet();
                     break;

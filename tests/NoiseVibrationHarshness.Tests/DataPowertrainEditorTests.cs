@@ -29,6 +29,30 @@ namespace NoiseVibrationHarshness.Tests
             new AdvancedPowertrainEditor((VehicleSelectionViewModel)null).Dispose();
         }
 
+        /// <summary>
+        /// A V8 chosen for the powertrain being edited (SelectPowertrain) keeps its eight cylinders, though the
+        /// editor's count before (the default four) is not offered for a V engine.
+        /// </summary>
+        [Fact]
+        public void APowertrainChosenForTheEditorKeepsItsCylinderCount()
+        {
+            Assert.Equal(new[] { "VConfiguration 8", "8" }, DataEntryProgram.Run("powertrain-editor-select"));
+        }
+
+        internal static string[] SelectPowertrain()
+        {
+            var settings = new Settings(new AftermarketFeatures());
+            var powertrain = new Powertrain(settings.TireCorrectionFactorLookup);
+            var editor = new PowertrainEditorViewModel(powertrain, settings);
+            var v8 = new Powertrain(settings.TireCorrectionFactorLookup);
+            v8.Engine.CylinderCount = 8;
+            v8.Engine.Configuration = EngineConfiguration.VConfiguration;
+
+            editor.CopyPowertrain(v8);
+
+            return new[] { powertrain.Engine.Configuration + " " + powertrain.Engine.CylinderCount, editor.EngineEditor.SelectedCylinderCount.ToString() };
+        }
+
         internal static string[] EditSaveAndReadBack()
         {
             var settings = new Settings(new AftermarketFeatures());

@@ -81,9 +81,11 @@ namespace NoiseVibrationHarshness.ViewModels.PowertrainEditor
 
         private void OnEngineChanged(object? sender, EventArgs e)
         {
+            // The count is taken first, so the configuration's fallback to the first offered count
+            // does not overwrite the engine's own.
+            SelectedCylinderCount = engine.CylinderCount;
             SelectedEngineConfiguration = engine.Configuration;
             SelectedEnginePosition = engine.Position;
-            SelectedCylinderCount = engine.CylinderCount;
         }
         private void UpdateCylinderCounts()
         {
