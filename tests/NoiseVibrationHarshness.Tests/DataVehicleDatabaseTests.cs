@@ -46,11 +46,13 @@ namespace NoiseVibrationHarshness.Tests
         }
 
         /// <summary>
-        /// A variant chosen at the wizard's vehicle step (an engine other than the first listed for the model
-        /// code) shows in the vehicle editor's engine and transmission selections, and the powertrain keeps it.
+        /// A variant chosen at the wizard's vehicle step or in the vehicle editor (an engine other than the first
+        /// listed for the model code) shows in the other's engine and transmission selections, and the powertrain keeps it.
         /// </summary>
-        [Fact]
-        public void AnEngineChosenAtTheWizardsVehicleStepShowsInTheVehicleEditor()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AnEngineChosenAtOneVehicleSelectionShowsInTheOther(bool atTheWizardsVehicleStep)
         {
             AnalysisServices.Register();
             var lookup = new TireCorrectionFactorsLookup(1.03);
@@ -65,9 +67,13 @@ namespace NoiseVibrationHarshness.Tests
             powertrain.CopyFrom(database[0]);
             var editor = new VehicleSelectionViewModel(database, powertrain, new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures()));
 
-            editor.VehicleInformation.SelectedEngineCode = "T1DA";
+            if (atTheWizardsVehicleStep)
+                editor.VehicleInformation.SelectedEngineCode = "T1DA";
+            else
+                editor.SelectedEngineCode = "T1DA";
 
             Assert.Equal(new[] { "T1DA", "MTX75" }, new[] { editor.SelectedEngineCode, editor.SelectedTransmissionCode });
+            Assert.Equal(new[] { "T1DA", "MTX75" }, new[] { editor.VehicleInformation.SelectedEngineCode, editor.VehicleInformation.SelectedTransmissionCode });
             Assert.Equal(new[] { "T1DA", "MTX75" }, new[] { powertrain.Engine.Code, powertrain.Transmission.Code });
         }
 

@@ -262,6 +262,17 @@ public partial class VehicleInformationStageViewModel : ObservableObject
     private void OnTransmissionChanged(object? sender, System.EventArgs args)
     {
         OnPropertyChanged(nameof(TransmissionDriveType));
+        // As in the vehicle editor: the powertrain's own codes are selected where listed, the
+        // transmission code read first, since the engine code's cascade may load another powertrain.
+        string transmissionCode = powertrain.Transmission.Code;
+        if (engineCodes.Contains(powertrain.Engine.Code))
+        {
+            SelectedEngineCode = powertrain.Engine.Code;
+        }
+        if (transmissionCodes.Contains(transmissionCode))
+        {
+            SelectedTransmissionCode = transmissionCode;
+        }
     }
 
     /// <summary>
