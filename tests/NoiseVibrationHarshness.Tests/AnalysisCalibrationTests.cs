@@ -18,8 +18,7 @@ namespace NoiseVibrationHarshness.Tests
                 .Concat(parent.Controls.Cast<Control>().Select(c => Find(c, nameOrText)).Where(b => b != null))
                 .FirstOrDefault();
 
-        [Fact]
-        public void TwoSteadyAxisLevelsGiveTheCalibrationValueAndAFlippedRepeatIsRefused()
+        private static NoiseVibrationHarshness.VibrationSettings.VibrationSettings NewSettings()
         {
             AnalysisServices.Register();
             var settings = new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures())
@@ -27,6 +26,13 @@ namespace NoiseVibrationHarshness.Tests
                 Converter = new Mock4000A(4, OemType.Png)
             };
             settings.NvhHardwareConfiguration.SetDefaultConfiguration();
+            return settings;
+        }
+
+        [Fact]
+        public void TwoSteadyAxisLevelsGiveTheCalibrationValueAndAFlippedRepeatIsRefused()
+        {
+            var settings = NewSettings();
             using (var capture = new CaptureControl(null))
             using (var wizard = new CalibrationWizard(settings, capture))
             {
@@ -55,12 +61,7 @@ namespace NoiseVibrationHarshness.Tests
         [Fact]
         public void AClosedWizardNoLongerListensToConfigurationChanges()
         {
-            AnalysisServices.Register();
-            var settings = new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures())
-            {
-                Converter = new Mock4000A(4, OemType.Png)
-            };
-            settings.NvhHardwareConfiguration.SetDefaultConfiguration();
+            var settings = NewSettings();
             // Shown modal, as the analyser's Calibrate menu shows it; closing does not dispose it.
             using (var capture = new CaptureControl(null))
             using (var wizard = new CalibrationWizard(settings, capture))
