@@ -43,6 +43,8 @@ namespace GarraRio.Wpf.Controls.ScrollBars
 		{
 			var sb = (ThemedScrollBarBase)sender;
 			sb._minimum = (double)e.NewValue;
+			// Value is clamped into the new range, which also refreshes its mirror field.
+			sb.CoerceValue(ValueProperty);
 			// Changing the range can change whether up or down may run, so both buttons' enabled
 			// state is refreshed here.
 			UpdateChildButtonCanExecuteProps(sb);
@@ -63,6 +65,7 @@ namespace GarraRio.Wpf.Controls.ScrollBars
 		{
 			var sb = (ThemedScrollBarBase)sender;
 			sb._maximum = (double)e.NewValue;
+			sb.CoerceValue(ValueProperty);
 			UpdateChildButtonCanExecuteProps(sb);
 		}
 		public double Maximum
