@@ -83,6 +83,19 @@ namespace GarraRio.Wpf.Viewports.Grid
             // next view model, which Dispose would not.
             this.disposables.Clear();
 
+            // The previous view model's handlers are detached and its dividers and panes removed,
+            // so they neither drive nor mix with the new layout.
+            if (e.OldValue is ViewportGridViewModel oldViewModel)
+            {
+                oldViewModel.Viewports.CollectionChanged -= this.OnViewportsChanged;
+
+                oldViewModel.VerticalSplitters.CollectionChanged -= this.OnSplittersChanged;
+                oldViewModel.HorizontalSplitters.CollectionChanged -= this.OnSplittersChanged;
+
+                this.RemoveSplitters(this.GetSplitters().Select(x => x.DataContext).ToArray());
+                this.RemoveViewports(this.Children.OfType<ViewportView>().Select(x => x.DataContext).ToArray());
+            }
+
             if (null != sender)
             {
                 var viewModel = e.NewValue as ViewportGridViewModel;
