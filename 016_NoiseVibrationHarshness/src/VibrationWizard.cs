@@ -56,6 +56,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     private ITachController tachController;
     private RangeD sensorRange;
     private VehicleType vehicleType;
+    private bool exited;
 
     /// <summary>
     /// The parameterless constructor runs first, so InitializeComponent and the step list are ready
@@ -258,6 +259,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
 
     private void VibrationWizard_VibrationWizardLoadSteps(object sender, EventArgs e)
     {
+        this.exited = false;
         converterCheckStep = new ConverterCheckStep();
         converterCheckStep.SetConverterPresent(converter != null);
 
@@ -563,7 +565,7 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
 
     /// <summary>
     /// Only the converter check step exits with success set to true. The summary step finishing,
-    /// and closing the form, both report false.
+    /// and closing the form without either, both report false.
     /// </summary>
     private void converterCheckStep_Finished()
     {
@@ -576,12 +578,18 @@ internal partial class VibrationWizard : BaseWizard, IVehicleTypeHolder
     }
 
     /// <summary>
-    /// This can run more than once, for example when Finished is followed by OnClosed. Each call
-    /// repeats the cleanup and raises WizardClosed again. It assumes the steps were loaded, because
-    /// psConnectStep and diagnosticConnectStage are dereferenced without checks.
+    /// Runs once per loading of the steps: when Finished is followed by OnClosed, the close
+    /// neither repeats the cleanup nor raises WizardClosed again. It assumes the steps were loaded,
+    /// because psConnectStep and diagnosticConnectStage are dereferenced without checks.
     /// </summary>
     private void OnWizardExited(bool success)
     {
+        if (this.exited)
+        {
+            return;
+        }
+        this.exited = true;
+
         powertrainEditor.DisposeWizardStages();
         tachController.RemoveVciCommunicationHandlerChangedListener(diagnosticConnectStage);
 

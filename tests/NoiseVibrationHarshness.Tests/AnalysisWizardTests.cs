@@ -76,6 +76,54 @@ namespace NoiseVibrationHarshness.Tests
                 Assert.Equal(10, All(view).OfType<NumericUpDown>().Single(c => c.Name == "numericUpDownGearCount").Value);
         }
 
+        /// <summary>
+        /// Finish at the summary step ends the wizard and closes its form: WizardClosed is raised
+        /// once, not again by the close.
+        /// </summary>
+        [Fact]
+        public void FinishAtTheSummaryStepRaisesWizardClosedOnce()
+        {
+            AnalysisServices.Register();
+            var settings = new NoiseVibrationHarshness.VibrationSettings.VibrationSettings(new AftermarketFeatures());
+            settings.NvhHardwareConfiguration.SetDefaultConfiguration();
+            var powertrain = new Powertrain(settings.TireCorrectionFactorLookup);
+            var editor = new NoStagesEditor();
+            using (var wizard = new VibrationWizard(new WizardArguments
+            {
+                VibrationSettings = settings,
+                PowertrainEditor = editor,
+                TachInputSource = () => TachInputTypes.Static,
+                VehicleTypes = NoiseVibrationHarshness.VehicleTypeDefinitions.VehicleTypesDefinitions,
+            }))
+            {
+                wizard.SetTachController(new TachController(powertrain, editor, settings));
+                // The wizard opens at its last step, the summary.
+                wizard.LoadSteps += (sender, e) => wizard.FirstStepName = "CompletedStage";
+                var results = new List<bool>();
+                wizard.WizardClosed += results.Add;
+                wizard.Show();
+
+                Assert.Equal("CompletedStage", wizard.GetCurrentStep().Name);
+                All(wizard).OfType<Button>().First(b => b.Text == "Finish").PerformClick();
+
+                Assert.Equal(new[] { false }, results);
+            }
+        }
+
+        /// <summary>A powertrain editor that adds no stages to the wizard.</summary>
+        private sealed class NoStagesEditor : IPowertrainEditor
+        {
+            public string Name { get; set; }
+            public bool Enabled { get; set; }
+            public void SelectPowertrain(IPowertrain car) { }
+            public IEnumerable<TSWizards.BaseStep> GetWizardStages(Action<NoiseVibrationHarshness.Gui.NVHTab> moveToTab, ITachController controller) => new TSWizards.BaseStep[0];
+            public void LoadXml(System.Xml.XmlNode rootNode) { }
+            public void SaveXml(System.Xml.XmlWriter writer) { }
+            public void DisposeWizardStages() { }
+            public void SetVciCommunicationsHandler(Velbebex.Automotive.OBD.VciCommunicationHandler diagnosticDeviceDecoder) { }
+            public void VciStateMachineStateChanged(Velbebex.Automotive.OBD.VciStateMachineState stateMachineState) { }
+        }
+
         /// <summary>The scope stand-in's test-only call: gives the open unit the NVH licence.</summary>
         [DllImport("ps4000a")]
         private static extern uint StandIn_SetNvhLicence(Velbebex.Drivers.DriverHandle handle, short licensed);
