@@ -219,10 +219,11 @@ namespace GarraRio.Wpf.Viewports.Grid
                     this.AddSplitters(e.NewItems);
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                // For a Reset, OldItems is null, and RemoveSplitters treats null as nothing to
-                // remove.
+                // For a Reset, OldItems is null, so every divider whose view model has left both
+                // collections is removed.
                 case NotifyCollectionChangedAction.Reset:
-                    this.RemoveSplitters(e.OldItems);
+                    this.RemoveSplitters(e.OldItems ?? this.GetSplitters().Select(x => x.DataContext)
+                        .Except(this.viewModel.HorizontalSplitters.Concat(this.viewModel.VerticalSplitters)).ToArray());
                     break;
             }
 
@@ -404,8 +405,11 @@ namespace GarraRio.Wpf.Viewports.Grid
                     this.AddViewports(e.NewItems);
                     break;
                 case NotifyCollectionChangedAction.Remove:
+                // For a Reset, OldItems is null, so every pane whose view model has left the
+                // collection is removed.
                 case NotifyCollectionChangedAction.Reset:
-                    this.RemoveViewports(e.OldItems);
+                    this.RemoveViewports(e.OldItems ?? this.Children.OfType<ViewportView>().Select(x => x.DataContext)
+                        .Except(this.viewModel.Viewports).ToArray());
                     break;
             }
             this.UpdateViewportSizes();
