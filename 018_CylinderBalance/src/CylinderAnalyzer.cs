@@ -748,7 +748,8 @@ internal sealed class CylinderAnalyzer
 
     /// <summary>
     /// Each trigger starts one cycle; pairs step by two indices, minimum then maximum, and take absolute
-    /// differences. Any error stops processing and leaves the remaining cycles zero.
+    /// differences. A trigger outside the turning points is passed on to the caller; any other error
+    /// stops processing and leaves the remaining cycles zero.
     /// </summary>
     private double[][] SeparateCylinderContributions(int cycleCount,TurningPoint[] turningPointsClassified, double[] triggers)
     {
@@ -780,6 +781,7 @@ internal sealed class CylinderAnalyzer
         catch (ExceptionTimeTriggerMismatch ex)
         {
             Tracer.WriteException(TraceLevel.Error, "Error:",ex, true);
+            throw;
         }
         catch (Exception ex)
         {
@@ -828,6 +830,7 @@ internal sealed class CylinderAnalyzer
         catch (ExceptionTimeTriggerMismatch ex)
         {
             Tracer.WriteException(TraceLevel.Error, "Error:Signal And trigger don't match",ex, true);
+            throw;
         }
         catch (Exception ex)
         {

@@ -40,6 +40,25 @@ namespace CylinderBalance.Tests
         }
 
         [Fact]
+        public void TriggerBeforeTheEngineSpeedFailsTheAnalysis()
+        {
+            // An inductive clamp spark once per revolution at 800 rpm, the first 1 ms into the
+            // capture, before the engine speed's first turning point.
+            var ripple = AlternatorRipple.Generate(800, new[] { 1.0, 1.0, 0.3, 1.0 }, 5, 0.5);
+            var sparks = new short[ripple.Length];
+            for (double t = 0.001; t < ripple.Length * AlternatorRipple.SampleInterval; t += 60.0 / 800)
+            {
+                sparks[(int)(t / AlternatorRipple.SampleInterval)] = 30000;
+            }
+            var trigger = new SignalS(sparks.Length, AlternatorRipple.SampleInterval, 1.0 / 32767, sparks);
+
+            var analyzer = new CylinderAnalyzer(InputSignal.BatteryAcRipple, 4);
+
+            Assert.Throws<ExceptionTimeTriggerMismatch>(() =>
+                analyzer.Analyze(new CylinderBalanceAnalyzeArgs(ripple, trigger, TriggerTypes.InductiveClamp, 4, null)));
+        }
+
+        [Fact]
         public void CrankSensorEngineSpeedIsInRpm()
         {
             // A 60-2 crank wheel at 1200 rpm sampled at 100 kS/s: one sine per tooth, flat over
