@@ -245,8 +245,7 @@ namespace Velbebex.Devices {
     }
 
     /// <summary>
-    /// Only channels A and B are counted, so on four-channel units the per-channel memory split
-    /// ignores C and D.
+    /// Counts channels C and D too on four-channel units, as they share the memory.
     /// </summary>
     private int EnabledChannelCount {
       get {
@@ -255,6 +254,12 @@ namespace Velbebex.Devices {
           count++;
         }
         if (channels[1].enabled) {
+          count++;
+        }
+        if (channels.Length > 2 && channels[2].enabled) {
+          count++;
+        }
+        if (channels.Length > 3 && channels[3].enabled) {
           count++;
         }
         return count;
