@@ -274,6 +274,26 @@ namespace BrivaVik.Tests
 			}
 		}
 
+		[Fact]
+		public void DelimitedTextExport_TwoSignals_PutsOneHeaderCellOverEachDataCell()
+		{
+			var a = new SignalS(new short[] { 1, 2 }) { ScaleX = 1, Text = "a" };
+			var b = new SignalS(new short[] { 3, 4 }) { ScaleX = 1, Text = "b" };
+			string file = Path.GetTempFileName();
+			try
+			{
+				SignalExport.ToDelimitedTextFile(file, '\t', a, b);
+				string[] lines = File.ReadAllLines(file);
+
+				Assert.Equal(new[] { "\"time\"", "\"a\"", "\"time\"", "\"b\"" }, lines[0].Split('\t'));
+				Assert.Equal(new[] { "0", "1", "0", "3" }, lines[1].Split('\t'));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		private static double[] Parse(string line)
 		{
 			string[] parts = line.Split(',');

@@ -261,13 +261,12 @@ namespace BrivaVik.Signals
 			try
 			{
 				sw = File.CreateText ( filename );
-				// Each signal takes three header cells (text, "time", text) but two data cells per
-				// row, so headers and data do not line up column for column.
-				string params1 = "\"" + s[0].Text + "\"" + delimitor + "\"time\"" + delimitor + "\"" + s[0].Text + "\"";
+				// Each signal takes two header cells ("time", text), one above each of its two
+				// data cells per row.
+				string params1 = "\"time\"" + delimitor + "\"" + s[0].Text + "\"";
 				for ( int j = 1; j < s.Length; ++j )
 				{
 					params1 = params1 + delimitor +
-						"\"" + s[j].Text + "\"" + delimitor +
 						"\"time\"" + delimitor + "\"" + s[j].Text + "\"";
 				}
 				sw.WriteLine ( params1 );
