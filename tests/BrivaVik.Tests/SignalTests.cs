@@ -87,6 +87,20 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Resample_ToTheSameCount_GivesACopy()
+		{
+			var s = new SignalS(new short[] { 3, -7, 5 }) { ScaleX = 0.5, ScaleY = 0.1, OffsetY = 1 };
+			var b = new SignalB(3, 1, 1, new byte[] { 3, 200, 5 });
+			var f = new SignalF(new float[] { 3, -7, 5 });
+
+			SignalS rs = s.Resample(3);
+			Assert.Equal(s.Data, rs.Data);
+			Assert.Equal(s.GetValue(1), rs.GetValue(1));
+			Assert.Equal(b.Data, b.Resample(3).Data);
+			Assert.Equal(f.Data, f.Resample(3).Data);
+		}
+
+		[Fact]
 		public void SlidingAverage_AveragesTheWholeWindowAroundEachSample()
 		{
 			float[] a = { 1, 2, 3, 4, 5, 6 };

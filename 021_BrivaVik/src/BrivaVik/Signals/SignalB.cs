@@ -1195,7 +1195,7 @@ namespace BrivaVik.Signals
         /// <summary>
         /// Returns a new signal with numSamples points and the same scales. Shrinking averages
         /// windows of about spread samples around each output point. Growing interpolates linearly
-        /// between neighbouring samples. An equal count returns a zero-filled signal.
+        /// between neighbouring samples. An equal count returns a copy.
         /// </summary>
         public SignalB Resample(int numSamples)
 
@@ -1266,6 +1266,8 @@ namespace BrivaVik.Signals
                 }
 
             }
+
+            else return Clone();
 
 
 

@@ -1078,6 +1078,7 @@ namespace BrivaVik.Signals
 					}
 				}
 			}
+			else return Clone();
 
 			return s;
 		}

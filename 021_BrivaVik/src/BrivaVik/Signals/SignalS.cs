@@ -826,9 +826,9 @@ namespace BrivaVik.Signals
 
             SignalS r = new SignalS(numSamples, x.Scale, y.Scale);
 
-			// With an equal count, the result has the scales but its samples are all zero.
+			// With an equal count, the result is a copy of this signal.
 			if (numSamples == data.Length)
-				return r;
+				return Clone();
 			if (numSamples < data.Length) 
 			{
 				float k = data.Length / (float) numSamples;
