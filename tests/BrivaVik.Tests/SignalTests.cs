@@ -60,7 +60,7 @@ namespace BrivaVik.Tests
 			Assert.Equal(2.0, byTime.OffsetX);
 			Assert.Equal(0.5, byTime.ScaleX);
 			Assert.Same(StaticUnits.Time, byTime.UnitX);
-			Assert.Throws<ArgumentOutOfRangeException>(() => new SignalF(a, 2, 10));
+			Assert.Throws<ArgumentOutOfRangeException>(() => new SignalF(a, 2, 11));
 
 			// Any signal type: converted to float, then cut by X position.
 			Signal scope = new SignalS(new short[] { 0, 10, 20, 30, 40 }) { ScaleX = 1, ScaleY = 0.5 };
@@ -68,6 +68,14 @@ namespace BrivaVik.Tests
 			Assert.Equal(new float[] { 5, 10 }, fromShort.Data);
 			Assert.Equal(7.5, fromShort.Average(new RangeD(1.0, 2.0)), 6);
 			Assert.Equal(new RangeD(5, 10), fromShort.Range(new RangeD(1.0, 2.0)));
+		}
+
+		[Fact]
+		public void SubSignal_ByIndexToTheEnd_KeepsTheLastSample()
+		{
+			SignalF a = Ramp(10, 0.5);
+
+			Assert.Equal(new float[] { 7, 8, 9 }, new SignalF(a, 7, 10).Data);
 		}
 
 		[Fact]

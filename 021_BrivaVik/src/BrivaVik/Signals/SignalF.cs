@@ -621,8 +621,8 @@ namespace BrivaVik.Signals
 				throw new System.ArgumentNullException("s");
 			if(start < 0)
 				throw new System.ArgumentOutOfRangeException("start", "start must be greater than 0");;
-			if(end >= s.data.Length)
-				throw new System.ArgumentOutOfRangeException("end", "end exceeds the last index of the data array, which is " + (s.data.Length - 1).ToString());
+			if(end > s.data.Length)
+				throw new System.ArgumentOutOfRangeException("end", "end exceeds the length of the data array, which is " + s.data.Length.ToString());
 			
 			x.Offset = s.x.Offset;
 			x.Scale = s.x.Scale;
