@@ -143,6 +143,16 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalB_FromShort_KeepsTheValuesToTheTopByte()
+		{
+			var s = new SignalS(new short[] { -1000, 0, 1000, 32767 }) { ScaleY = 0.5, OffsetY = 3 };
+
+			var b = new SignalB(s);
+
+			Assert.Equal(new[] { 3 - 512.0, 3, 3 + 384, 3 + 16256 }, Enumerable.Range(0, 4).Select(b.GetValue));
+		}
+
+		[Fact]
 		public void Signal2F_CloneAndCloneEmpty_GiveSignal2F()
 		{
 			var s = new Signal2F(2, 3, 0.5, 0.25, new float[,] { { 1, 2, 3 }, { 4, 5, 6 } });

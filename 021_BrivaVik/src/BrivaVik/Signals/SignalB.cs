@@ -385,21 +385,24 @@ namespace BrivaVik.Signals
 
 
         /// <summary>
-        /// Maps the SignalS sample range onto bytes by adding 127 to each raw sample, and moves the
-        /// Y offset down by 127 scale steps so the physical values stay the same. For example, raw
-        /// -127 is stored as 0, and raw 0 is stored as 127.
+        /// Keeps only the top 8 bits of each 16-bit sample, so the Y scale is multiplied by 2^8
+        /// (256), and adds 128 to map them onto bytes, moving the Y offset down by 128 of the new
+        /// scale steps so the physical values stay the same. For example, raw -32768 is stored as
+        /// 0, and raw 0 is stored as 128.
         /// </summary>
         public SignalB(SignalS s) : base(s)
 
         {
 
-            y.Offset = s.OffsetY - 127 * s.ScaleY;
+            y.Scale = s.ScaleY * 256;
+
+            y.Offset = s.OffsetY - 128 * y.Scale;
 
             dataArray = data = new byte[s.Data.Length];
 
             for (int i = 0; i < s.Data.Length; i += 1)
 
-                data[i] = (byte)(s.Data[i] + 127);
+                data[i] = (byte)((s.Data[i] >> 8) + 128);
 
             updated = false;
 
