@@ -153,6 +153,16 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalB_FromInt_KeepsNegativeValues()
+		{
+			var s = new SignalI(new[] { -0x01000000, 0, 0x7F000000 }) { ScaleY = 1.0 / 0x01000000 };
+
+			var b = new SignalB(s);
+
+			Assert.Equal(new[] { -1.0, 0, 127 }, Enumerable.Range(0, 3).Select(b.GetValue));
+		}
+
+		[Fact]
 		public void Signal2F_CloneAndCloneEmpty_GiveSignal2F()
 		{
 			var s = new Signal2F(2, 3, 0.5, 0.25, new float[,] { { 1, 2, 3 }, { 4, 5, 6 } });

@@ -438,7 +438,8 @@ namespace BrivaVik.Signals
 
         /// <summary>
         /// Keeps only the top 8 bits of each 32-bit sample, so the Y scale is multiplied by 2^24
-        /// (16777216) to keep the physical units. For example, raw 0x7F000000 is stored as 127.
+        /// (16777216) to keep the physical units, and adds 128 as for SignalS, moving the Y offset
+        /// down by 128 of the new scale steps. For example, raw 0x7F000000 is stored as 255.
         /// </summary>
         public SignalB(SignalI s) : base(s)
 
@@ -446,11 +447,13 @@ namespace BrivaVik.Signals
 
             y.Scale = s.ScaleY * 16777216;
 
+            y.Offset = s.OffsetY - 128 * y.Scale;
+
             dataArray = data = new byte[s.Data.Length];
 
             for (int i = 0; i < s.Data.Length; i += 1)
 
-                data[i] = (byte)(s.Data[i] >> 24);
+                data[i] = (byte)((s.Data[i] >> 24) + 128);
 
             updated = false;
 
