@@ -110,6 +110,18 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void DoubleFft_InverseOfTheForwardSpectrum_KeepsTheSampleSpacing()
+		{
+			var s = new SignalF(Tone(64, 0.001, 125, 1.0)) { ScaleX = 0.001 };
+
+			ZignalD spectrum = ZignalD.Convert(new RDFTF(64).Forward(s));
+			SignalD back = new RDFTD(64).Inverse(spectrum);
+
+			Assert.Equal(64, back.Data.Length);
+			Assert.Equal(0.001, back.ScaleX, 12);
+		}
+
+		[Fact]
 		public void DoubleFft_AndNearestPowerOfTwo()
 		{
 			var d = new SignalD(Tone(512, 0.002, 62.5, 1.0).Select(v => (double)v).ToArray()) { ScaleX = 0.002, UnitX = StaticUnits.Time };

@@ -165,8 +165,8 @@ namespace BrivaVik
             pSpec.Inverse(addr, outs.Data);
             pinned.Free();
             // Example: for N = 1024, s.Data.Length is 514, so ScaleX becomes 0.5 / (s.ScaleX *
-            // 514). Unlike Run, this divides by the complex length, not by N/2.
-            outs.ScaleX = 0.5 / (s.ScaleX * s.Data.Length);
+            // 512). As in Run, this divides by N/2, so the sample spacing round-trips.
+            outs.ScaleX = 0.5 / (s.ScaleX * (s.Data.Length - 2));
             return outs;
         }
 
