@@ -122,6 +122,19 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SlidingFft_WindowLongerThanItsNearestPowerOfTwo_ShowsTheTone()
+		{
+			// A 0.3 s window at 1 kHz holds 300 samples, whose nearest power of two is 256.
+			var s = new SignalF(Tone(2000, 0.001, 125, 1.0)) { ScaleX = 0.001, UnitX = StaticUnits.Time };
+
+			Signal2F rows = new SlidingRDFTF(WindowTypes.Hann, 0.3, 0.1).Run(s, StaticUnits.Frequency);
+
+			int peak = Enumerable.Range(0, rows.Data.GetLength(1)).OrderByDescending(j => rows.Data[10, j]).First();
+			Assert.Equal(20, rows.Data.GetLength(0));
+			Assert.Equal(125.0, peak * rows.ScaleY, 6);
+		}
+
+		[Fact]
 		public void DoubleFft_AndNearestPowerOfTwo()
 		{
 			var d = new SignalD(Tone(512, 0.002, 62.5, 1.0).Select(v => (double)v).ToArray()) { ScaleX = 0.002, UnitX = StaticUnits.Time };

@@ -263,9 +263,10 @@ namespace BrivaVik
         {
             #region sample lengths
             // idealLength samples are copied per window. The transform length is a power of two
-            // near it, and the rest of the buffer is left as it is or zero-filled.
+            // near it but no shorter, and the rest of the buffer is left as it is or zero-filled.
             int idealLength = (int)(windowLength / s.ScaleX);
             int length = FFT.GetNearestPow2(idealLength);
+            if (length < idealLength) length <<= 1;
             #endregion
             #region data step
             // If windowShift is less than one sample, dataStep is 0 and the division on the next
@@ -403,9 +404,10 @@ namespace BrivaVik
         {
             #region sample lengths
             // Example: windowLength 1 s at ScaleX 0.001 gives idealLength 1000, which the
-            // power-of-two helper turns into the transform length.
+            // power-of-two helper turns into the transform length, doubled if it falls short.
             int idealLength = (int)(windowLength / s.ScaleX);
             int length = FFT.GetNearestPow2(idealLength);
+            if (length < idealLength) length <<= 1;
             #endregion
             #region data step
             int dataStep = (int)(windowShift / s.ScaleX);
