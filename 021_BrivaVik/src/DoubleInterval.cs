@@ -114,8 +114,8 @@ public partial struct DoubleInterval : IInterval {
             highEnd = convertToType(str[str.Length - 1]);
             str = str.Substring(1, str.Length - 2);
             var text = str.Split(',');
-            double num = double.Parse(text[0]);
-            double num2 = double.Parse(text[1]);
+            double num = double.Parse(text[0], System.Globalization.CultureInfo.InvariantCulture);
+            double num2 = double.Parse(text[1], System.Globalization.CultureInfo.InvariantCulture);
             low = num;
             high = num2;
         } catch (System.Exception) {
@@ -338,10 +338,10 @@ public partial struct DoubleInterval : IInterval {
     /// Always prints square brackets, so the text parses back as closed at both ends.
     /// </summary>
     public override string ToString() {
-        return '[' + low.ToString() + ',' + high.ToString() + ']';
+        return '[' + low.ToString(System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(System.Globalization.CultureInfo.InvariantCulture) + ']';
     }
 
     public string ToString(string format) {
-        return '[' + low.ToString(format) + ',' + high.ToString(format) + ']';
+        return '[' + low.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ']';
     }
 }
