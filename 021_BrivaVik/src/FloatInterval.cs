@@ -106,8 +106,8 @@ public partial struct FloatInterval : IInterval {
             highEnd = convertToType(str[str.Length - 1]);
             str = str.Substring(1, str.Length - 2);
             var text = str.Split(',');
-            float num = float.Parse(text[0]);
-            float num2 = float.Parse(text[1]);
+            float num = float.Parse(text[0], System.Globalization.CultureInfo.InvariantCulture);
+            float num2 = float.Parse(text[1], System.Globalization.CultureInfo.InvariantCulture);
             low = num;
             high = num2;
         } catch (System.Exception) {
@@ -325,10 +325,10 @@ public partial struct FloatInterval : IInterval {
     /// Always prints square brackets, so the text parses back as closed at both ends.
     /// </summary>
     public override string ToString() {
-        return '[' + low.ToString() + ',' + high.ToString() + ']';
+        return '[' + low.ToString(System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(System.Globalization.CultureInfo.InvariantCulture) + ']';
     }
 
     public string ToString(string format) {
-        return '[' + low.ToString(format) + ',' + high.ToString(format) + ']';
+        return '[' + low.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ']';
     }
 }

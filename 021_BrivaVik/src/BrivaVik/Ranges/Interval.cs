@@ -215,9 +215,9 @@ namespace BrivaVik.Ranges
 				maxType = getIntervalType(str[str.Length - 1]);
 				str = str.Substring(1, str.Length - 2);
 				string[] parts = str.Split(new char[1] { ',' });
-				// Numbers are parsed as double; parsing follows the current culture.
-				low = double.Parse(parts[0]);
-				high = double.Parse(parts[1]);
+				// Numbers are parsed as double in the invariant culture, as ToString writes them.
+				low = double.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+				high = double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
 				return;
 			}
 			catch (Exception)
@@ -362,12 +362,12 @@ namespace BrivaVik.Ranges
 		{
 			// Always prints square brackets whatever the endpoint types, so the output does not
 			// preserve open ends through the string constructor.
-			return '[' + low.ToString() + ',' + high.ToString() + ']';
+			return '[' + low.ToString(System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(System.Globalization.CultureInfo.InvariantCulture) + ']';
 		}
 
 		public string ToString(string format)
 		{
-			return '[' + low.ToString(format) + ',' + high.ToString(format) + ']';
+			return '[' + low.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ']';
 		}
 
 		double IRange.Low
@@ -718,8 +718,8 @@ namespace BrivaVik.Ranges
 				maxType = getIntervalType(str[str.Length - 1]);
 				str = str.Substring(1, str.Length - 2);
 				string[] parts = str.Split(new char[1] { ',' });
-				low = float.Parse(parts[0]);
-				high = float.Parse(parts[1]);
+				low = float.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+				high = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
 				return;
 			}
 			catch (Exception)
@@ -846,12 +846,12 @@ namespace BrivaVik.Ranges
 
 		public override string ToString()
 		{
-			return '[' + low.ToString() + ',' + high.ToString() + ']';
+			return '[' + low.ToString(System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(System.Globalization.CultureInfo.InvariantCulture) + ']';
 		}
 
 		public string ToString(string format)
 		{
-			return '[' + low.ToString(format) + ',' + high.ToString(format) + ']';
+			return '[' + low.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ',' + high.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + ']';
 		}
 
 		double IRange.Low
