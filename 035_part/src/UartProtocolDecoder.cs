@@ -123,9 +123,9 @@ public class UartProtocolDecoder : BaseProtocolPlugin
             packetFields.Add(new ProtocolPacketField("Start Bit", 1));
             // The data field is 8 bits wide. Bit order comes from BusBitOrder, which is LSB first.
             packetFields.Add(new ProtocolPacketField("Data bytes", 8, null, false, true, null, null, null, null, true, showInAdvancedSettings: "SerialDecoding.Tag_DataBits"));
-            // Parity is declared with zero bits. CheckForParity uses this width to decide whether
-            // a missing parity field is an error.
-            packetFields.Add(new ProtocolPacketField("Parity Bits", 0, showInAdvancedSettings: "SerialDecoding.Tag_ParityBits"));
+            // Parity takes one bit when a parity type is chosen and none otherwise. CheckForParity
+            // uses this width to decide whether a missing parity field is an error.
+            packetFields.Add(new ProtocolPacketField("Parity Bits", _uartParity == UARTParityType.None ? 0 : 1, showInAdvancedSettings: "SerialDecoding.Tag_ParityBits"));
             packetFields.Add(new ProtocolPacketField("Stop Bits", 1, showInAdvancedSettings: "SerialDecoding.Tag_StopBits"));
 
             return packetFields;
@@ -292,8 +292,8 @@ public class UartProtocolDecoder : BaseProtocolPlugin
         if (_uartParity != UARTParityType.None && !bytes.ContainsKey("Parity Bits") || (bytes.ContainsKey("Parity Bits") && string.IsNullOrEmpty(bytes["Parity Bits"].Changed)))
         {
             // The missing-parity error is raised only when the packet definition gives the parity
-            // field a nonzero width. With the 0-bit width set in GetPacketFields, control falls
-            // through to the counting below.
+            // field a nonzero width. With parity None GetPacketFields sets a 0-bit width, and
+            // control falls through to the counting below.
             if (GetFieldFromPacket("Data", "Parity Bits").BitCount > 0)
             {
                 return "Error: Partiy Bit not found";

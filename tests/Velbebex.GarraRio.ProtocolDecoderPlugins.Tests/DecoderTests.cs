@@ -93,6 +93,17 @@ namespace Velbebex.GarraRio.ProtocolDecoderPlugins.Tests
             Assert.Equal(new[] { "", "Error: Even Parity", "Error: In Stop Bit" }, packets.Select(p => p.Error));
         }
 
+        [Fact]
+        public void Uart_ChosenParityDecodesItsParityBit()
+        {
+            // Even parity chosen, the parity bits' width left as the plug-in gives it.
+            var packets = Uart(3.3, 0, UartFrame(0x41, "0"), UartFrame(0x43, "1")).Decode(new UartProtocolDecoder(), "Parity=Even");
+
+            Assert.Equal(new[] { "0x41", "0x43" }, packets.Select(p => p.Values["Data bytes"]));
+            Assert.Equal(new[] { "", "" }, packets.Select(p => p.Error));
+            Assert.Equal(new[] { "0", "1" }, packets.Select(p => p.Values["Parity Bits"]));
+        }
+
         // ---------- LIN ----------
 
         static Wave LinWave(params string[] frames)
