@@ -14,8 +14,9 @@ namespace RP1210
     public class Rp1210Library : IRp1210Library, IDisposable
     {
         /// <summary>
-        /// Static, so one loaded handle is shared by every instance. Once any instance opens,
-        /// IsOpen is true for all of them, and a second OpenLibrary on any instance throws.
+        /// Static, so one loaded handle is shared by every instance. Once any instance opens, a
+        /// second OpenLibrary on any instance throws; IsOpen is true only for the instance that
+        /// opened it, as only that one holds the delegates.
         /// </summary>
         private static IntPtr library = IntPtr.Zero;
 
@@ -56,7 +57,7 @@ namespace RP1210
 
         public bool IsOpen
         {
-            get { return library != IntPtr.Zero; }
+            get { return library != IntPtr.Zero && this.ownsLibrary; }
         }
 
         public string LibraryFilename
@@ -69,7 +70,7 @@ namespace RP1210
         {
             this.ThrowIfDisposed();
 
-            if (this.IsOpen)
+            if (library != IntPtr.Zero)
             {
                 throw new LibraryAlreadyOpenException("Rp1210Library is already open.");
             }
