@@ -283,10 +283,11 @@ namespace Velbebex.Automotive.Iso22900
             }
             finally
             {
-                // Both pointers go through PDUDestroyItem, including modulePtr, which was built on
-                // this side by ToPtr. If destroying resultPtr throws, modulePtr is not destroyed.
+                // The driver's result goes back through PDUDestroyItem; modulePtr was built on this
+                // side by ToPtr and is freed here. If destroying resultPtr throws, modulePtr is not
+                // freed.
                 DestroyItem(resultPtr);
-                DestroyItem(modulePtr);
+                Marshal.FreeHGlobal(modulePtr);
             }
         }
 
