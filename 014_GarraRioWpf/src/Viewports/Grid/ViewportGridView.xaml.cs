@@ -148,7 +148,7 @@ namespace GarraRio.Wpf.Viewports.Grid
             this.viewModel.VerticalSplitters.CollectionChanged -= this.OnSplittersChanged;
             this.viewModel.HorizontalSplitters.CollectionChanged -= this.OnSplittersChanged;
 
-            this.disposables.Dispose();
+            this.disposables.Clear();
         }
 
         /// <summary>

@@ -416,9 +416,9 @@ namespace GarraRio.Wpf.Viewports.Grid
             this.Overlay.DockRequested -= this.OnDockRequested;
             this.Overlay.Hovered -= this.OnHovered;
 
-            // CompositeDisposable cannot be reused after Dispose. Anything added to it later is
-            // disposed at once, so a view model attached after this point keeps no subscriptions.
-            this.compositeDisposable.Dispose();
+            // Clear disposes the subscriptions but leaves the container usable for a view model
+            // attached later, which Dispose would not.
+            this.compositeDisposable.Clear();
         }
 
         /// <summary>
