@@ -276,6 +276,8 @@ namespace GarraRio.Wpf.Viewports.Grid
 
                 splitterView.SplitterMoved += this.OnSplitterMoved;
             }
+
+            this.UpdateSplitters();
         }
 
         private void UpdateSplitters()
