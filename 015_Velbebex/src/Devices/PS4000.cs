@@ -165,6 +165,8 @@ namespace Velbebex.Devices
     #region Read-only
     private readonly Drivers.PS4000.Ps4000BlockReady dataReadyHandler;
     private readonly Drivers.PS4000.Ps4000StreamingReady dataStreamingReadyHandler;
+    // Set by the streaming callback, so a read after GetValuesAsync waits for its data.
+    private readonly AutoResetEvent streamingDelivered = new AutoResetEvent( false );
     #endregion
     #region HW Driver Enable Feature Magic Numbers
     private const UInt32 VelbebexEEProgramming = 0xB89DF041;
@@ -739,7 +741,8 @@ namespace Velbebex.Devices
         }
         try {
           lock( DriverLock ) {
-            CheckDriverStatus(
+            streamingDelivered.Reset();
+            driverStatus = CheckDriverStatus(
               Drivers.PS4000.GetValuesAsync(
                 this.handle,
                 0,	// start address
@@ -760,6 +763,9 @@ namespace Velbebex.Devices
         catch( Exception e ) {
           HandleException( e );
         }
+        // The driver delivers the fetched values through the callback; wait for it outside the lock.
+        if( driverStatus==StandardDriverStatusCode.VELBEBEX_OK )
+          streamingDelivered.WaitOne();
       }
 
       Double intervalSeconds = ( 1.0/timeBase.Rate )*(Int32)samplesPerChannel;
@@ -1033,6 +1039,7 @@ namespace Velbebex.Devices
           }
         }
       }
+      streamingDelivered.Set();
       OnDataReady( this, EventArgs.Empty );
     }
     private void OnCaptureModeChanged()

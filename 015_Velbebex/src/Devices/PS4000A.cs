@@ -311,6 +311,8 @@ namespace Velbebex.Devices
 		private bool blockCompleted;
 		private Velbebex.Drivers.PS4000A.Ps4000aBlockReady blockReady;
 		private Velbebex.Drivers.PS4000A.Ps4000aStreamingReady streamingReady;
+		// Set by the streaming callback, so a read after GetValuesAsync waits for its data.
+		private readonly AutoResetEvent streamingDelivered = new AutoResetEvent(false);
 		#endregion
 
 		#region Probes
@@ -1035,7 +1037,8 @@ namespace Velbebex.Devices
 			{
 				lock (DriverLock)
 				{
-					CheckDriverStatus(Velbebex.Drivers.PS4000A.GetValuesAsync(this.handle, 0U, timingSamples, overView, mode, memorySegment, streamingReady , IntPtr.Zero));
+					streamingDelivered.Reset();
+					status = CheckDriverStatus(Velbebex.Drivers.PS4000A.GetValuesAsync(this.handle, 0U, timingSamples, overView, mode, memorySegment, streamingReady , IntPtr.Zero));
 					CheckDriverStatus(Velbebex.Drivers.PS4000A.GetTriggerTimeOffset64(this.handle, out timeIndisposedMs, out timeUnits, memorySegment));
 				}
 			}
@@ -1043,6 +1046,8 @@ namespace Velbebex.Devices
 			{
 				OptimiseExceptions(error);
 			}
+			// The driver delivers the fetched values through the callback; wait for it outside the lock.
+			if (status == StandardDriverStatusCode.VELBEBEX_OK) streamingDelivered.WaitOne();
 		}
 		#endregion
 
@@ -1454,6 +1459,8 @@ namespace Velbebex.Devices
 				}
 			}
 		}
+
+		streamingDelivered.Set();
 
 		// Notify listeners
 		OnDataReady(this, EventArgs.Empty);
