@@ -163,6 +163,14 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalS_FromInt_KeepsLargeValuesToTheTop16Bits()
+		{
+			var s = new SignalI(new[] { -0x40000000, 0, 0x7FFF0000 }) { ScaleY = 1.0 / 0x10000 };
+
+			Assert.Equal(new[] { -16384.0, 0, 32767 }, Enumerable.Range(0, 3).Select(new SignalS(s).GetValue));
+		}
+
+		[Fact]
 		public void Signal2F_CloneAndCloneEmpty_GiveSignal2F()
 		{
 			var s = new Signal2F(2, 3, 0.5, 0.25, new float[,] { { 1, 2, 3 }, { 4, 5, 6 } });

@@ -278,12 +278,12 @@ namespace BrivaVik.Signals
 		/// <param name="s">has not be initialized.</param>
         public SignalS(SignalI s) : base(s)
 		{
-            // The 32-bit samples are shifted right by 7 bits and the Y scale multiplied by 128 to
-            // compensate; the lowest 7 bits are lost.
-            y.Scale = s.ScaleY * 128;
+            // The 32-bit samples are shifted right by 16 bits and the Y scale multiplied by 65536
+            // to compensate, so only the top 16 bits are kept; the lowest 16 bits are lost.
+            y.Scale = s.ScaleY * 65536;
             dataArray = data = new short[s.Data.Length];
 			for (int i = 0; i < s.Data.Length; i++)
-                data[i] = (short)(s.Data[i] >> 7);
+                data[i] = (short)(s.Data[i] >> 16);
             updated = false;
 		}
 
