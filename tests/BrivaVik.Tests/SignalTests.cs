@@ -171,6 +171,16 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalSB_CastFromByteAndUnsignedShort_KeepsTheValues()
+		{
+			var b = (SignalSB)new SignalB(0, 1, 3, 0.5, new byte[] { 0, 128, 255 });
+			var us = (SignalSB)new SignalUS(0, 1, 2, 0.5, new ushort[] { 0, 0x8000, 0xFF00 });
+
+			Assert.Equal(new[] { 3.0, 67, 130.5 }, Enumerable.Range(0, 3).Select(b.GetValue));
+			Assert.Equal(new[] { 2.0, 16386, 32642 }, Enumerable.Range(0, 3).Select(us.GetValue));
+		}
+
+		[Fact]
 		public void Signal2F_CloneAndCloneEmpty_GiveSignal2F()
 		{
 			var s = new Signal2F(2, 3, 0.5, 0.25, new float[,] { { 1, 2, 3 }, { 4, 5, 6 } });

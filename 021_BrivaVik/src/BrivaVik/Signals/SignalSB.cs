@@ -46,7 +46,9 @@ namespace BrivaVik.Signals
 		{
 			if (s == null) throw new ArgumentNullException("Signal argument is null");
 			if (s is SignalSB) return new SignalSB(s as SignalSB);
+			if (s is SignalB) return new SignalSB(s as SignalB);
 			if (s is SignalS) return new SignalSB(s as SignalS);
+			if (s is SignalUS) return new SignalSB(new SignalS(s as SignalUS));
 			if (s is SignalI) return new SignalSB(s as SignalI);
 			if (s is SignalF) return new SignalSB(s as SignalF);
 			if (s is SignalD) return new SignalSB(s as SignalD);
@@ -113,6 +115,18 @@ namespace BrivaVik.Signals
 				// range is marked stale.
 				updated = false;
 			}
+		}
+		public SignalSB(SignalB s) : base(s)
+		{
+			// Each byte is moved down by 128 onto an sbyte, and the Y offset raised by 128 scale
+			// steps so the physical values stay the same. For example, raw 0 is stored as -128.
+			y.Offset = s.OffsetY + 128 * s.ScaleY;
+			dataArray = data = new sbyte[s.Data.Length];
+			for (int i = 0; i < s.Data.Length; ++i)
+			{
+				data[i] = (sbyte)(s.Data[i] - 128);
+			}
+			updated = false;
 		}
 		public SignalSB(SignalS s) : base(s)
 		{
