@@ -181,6 +181,16 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void SignalUS_CastFromSignedByteAndByte_KeepsTheValues()
+		{
+			var sb = (SignalUS)new SignalSB(0, 1, 3, 0.5, new sbyte[] { -128, 0, 127 });
+			var b = (SignalUS)new SignalB(0, 1, 3, 0.5, new byte[] { 0, 128, 255 });
+
+			Assert.Equal(new[] { -61.0, 3, 66.5 }, Enumerable.Range(0, 3).Select(sb.GetValue));
+			Assert.Equal(new[] { 3.0, 67, 130.5 }, Enumerable.Range(0, 3).Select(b.GetValue));
+		}
+
+		[Fact]
 		public void Signal2F_CloneAndCloneEmpty_GiveSignal2F()
 		{
 			var s = new Signal2F(2, 3, 0.5, 0.25, new float[,] { { 1, 2, 3 }, { 4, 5, 6 } });

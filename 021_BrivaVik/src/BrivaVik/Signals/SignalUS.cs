@@ -102,8 +102,7 @@ namespace BrivaVik.Signals
 		}
 
         	/// <summary>
-        	/// SignalSB and SignalB go to Convert, which has no branch for either type and throws
-        	/// for them.
+        	/// SignalSB and SignalB are converted through SignalS, which holds their samples exactly.
         	/// </summary>
         	public static explicit operator SignalUS(SignalSB s)
             	{
@@ -136,6 +135,7 @@ namespace BrivaVik.Signals
         	public static SignalUS Convert(Signal s)
             	{
                 	if (s == null) throw new ArgumentNullException("s");
+			if (s is SignalSB || s is SignalB) return new SignalUS(SignalS.Convert(s));
 			if (s is SignalS) return new SignalUS((SignalS)s);
 			// The same instance is returned, not a copy, so changes to the result also change the
 			// argument.
