@@ -411,7 +411,7 @@ namespace BrivaVik.Signals
         /// Index of the new Signal's first point from the source.
         /// </param>
         /// <param name="end">
-        /// Index of the new Signal's last point from the original.
+        /// Index just past the new Signal's last point in the original (exclusive).
         /// </param>
         public SignalI(SignalI s, int start, int end)
             : this()
