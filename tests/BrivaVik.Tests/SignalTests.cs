@@ -143,6 +143,18 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Concatenate_ShortSignalsWithDifferentYOffsets_KeepsEachValue()
+		{
+			MelnoZa.Bootstrap.RegisterTypes();
+			var a = new SignalS(new short[] { 100, 200 }) { ScaleX = 1, ScaleY = 0.01 };
+			var b = new SignalS(new short[] { 100, 200 }) { ScaleX = 1, ScaleY = 0.01, OffsetY = 1 };
+
+			SignalS c = SignalS.Concatenate(a, b);
+
+			Assert.Equal(new[] { 1.0, 2.0, 2.0, 3.0 }, Enumerable.Range(0, 4).Select(i => Math.Round(c.GetValue(i), 3)));
+		}
+
+		[Fact]
 		public void SignalB_FromShort_KeepsTheValuesToTheTopByte()
 		{
 			var s = new SignalS(new short[] { -1000, 0, 1000, 32767 }) { ScaleY = 0.5, OffsetY = 3 };

@@ -151,7 +151,7 @@ namespace BrivaVik.Signals
         }
 		/// <summary>
 		/// Smart concatenation
-		/// If scales are the same, the signals are concatenated directly.
+		/// If scales and Y offsets are the same, the signals are concatenated directly.
 		/// Otherwise they are concatenated as SignalD and converted back.
 		/// </summary>
         public static SignalS Concatenate (params SignalS[] l)
@@ -164,15 +164,15 @@ namespace BrivaVik.Signals
 			bool sameScale = true;
             for (var i = 1; i < l.Length; i++)
             {
-                // Any X or Y scale mismatch sends the whole list through the SignalD path; Y
-                // offsets are not compared here.
+                // Any X or Y scale or Y offset mismatch sends the whole list through the SignalD
+                // path.
                 if (l[i - 1].x.Scale != l[i].x.Scale)
                 {
                     sameScale = false;
                     break;
                 }
 
-                if (l[i - 1].y.Scale != l[i].y.Scale) 
+                if (l[i - 1].y.Scale != l[i].y.Scale || l[i - 1].y.Offset != l[i].y.Offset) 
                 {
                     sameScale = false;
                     break;
