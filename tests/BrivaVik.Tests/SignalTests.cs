@@ -155,6 +155,18 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Concatenate_ByteSignalsWithDifferentYScales_KeepsEachValue()
+		{
+			MelnoZa.Bootstrap.RegisterTypes();
+			var a = new SignalB(0, 1, 0, 1, new byte[] { 10, 20 });
+			var b = new SignalB(0, 1, 0, 2, new byte[] { 10, 20 });
+
+			SignalB c = SignalB.Concatenate(a, b);
+
+			Assert.Equal(new[] { 10.0, 20.0, 20.0, 40.0 }, Enumerable.Range(0, 4).Select(i => Math.Round(c.GetValue(i))));
+		}
+
+		[Fact]
 		public void SignalB_FromShort_KeepsTheValuesToTheTopByte()
 		{
 			var s = new SignalS(new short[] { -1000, 0, 1000, 32767 }) { ScaleY = 0.5, OffsetY = 3 };

@@ -287,10 +287,9 @@ namespace BrivaVik.Signals
 
         /// <summary>
         /// Joins the signals in the order given. A single signal is returned as is, not copied. If
-        /// every neighbouring pair has the same X and Y scale, the join goes through SignalD and is
+        /// every neighbouring pair has the same X and Y scale and Y offset, the signals are
+        /// appended one by one with Concatenate. Otherwise the join goes through SignalD and is
         /// converted back to SignalB, so the Y scale is worked out again from the joined range.
-        /// Otherwise the signals are appended one by one with Concatenate, which throws if the
-        /// scales differ.
         /// </summary>
         public static SignalB Concatenate(params SignalB[] l)
 
@@ -312,11 +311,11 @@ namespace BrivaVik.Signals
 
                 if (l[i - 1].x.Scale != l[i].x.Scale) { incompat = true; break; }
 
-                if (l[i - 1].y.Scale != l[i].y.Scale) { incompat = true; break; }
+                if (l[i - 1].y.Scale != l[i].y.Scale || l[i - 1].y.Offset != l[i].y.Offset) { incompat = true; break; }
 
             }
 
-            if (incompat)
+            if (!incompat)
 
             {
 
