@@ -167,6 +167,22 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Add_SignalsWithYOffsets_SumsTheValues()
+		{
+			MelnoZa.Bootstrap.RegisterTypes();
+			var a = new SignalS(new short[] { 100, 200 }) { ScaleY = 0.01, OffsetY = 1 };
+			var b = new SignalS(new short[] { 10, 20 }) { ScaleY = 0.01, OffsetY = 2 };
+			Assert.Equal(new RangeD(2, 3), a.RangeY);
+
+			SignalS sum = a + b;
+
+			Assert.Equal(new[] { 4.1, 5.2 }, Enumerable.Range(0, 2).Select(i => Math.Round(sum.GetValue(i), 6)));
+			Assert.Equal(new RangeD(4.1, 5.2), new RangeD(Math.Round(sum.RangeY.Low, 6), Math.Round(sum.RangeY.High, 6)));
+			Assert.Equal(5.0, (new SignalI(new[] { 1 }) { OffsetY = 1 } + new SignalI(new[] { 2 }) { OffsetY = 1 }).GetValue(0));
+			Assert.Equal(5.0, (new SignalUS(0, 1, 1, 1, new ushort[] { 1 }) + new SignalUS(0, 1, 2, 1, new ushort[] { 1 })).GetValue(0));
+		}
+
+		[Fact]
 		public void SignalB_FromShort_KeepsTheValuesToTheTopByte()
 		{
 			var s = new SignalS(new short[] { -1000, 0, 1000, 32767 }) { ScaleY = 0.5, OffsetY = 3 };

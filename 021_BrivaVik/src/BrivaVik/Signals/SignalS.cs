@@ -771,8 +771,8 @@ namespace BrivaVik.Signals
 		/// <param name="s">signal to add.</param>
         public void Add(SignalS s)
 		{
-			// Samples are added raw, so only the Y scales must match; offsets are not combined.
-			if (y.Scale == s.y.Scale) ArrayTools.AddI (data, s.data);
+			// Samples are added raw, so only the Y scales must match; the offsets are summed.
+			if (y.Scale == s.y.Scale) { ArrayTools.AddI (data, s.data); y.Offset += s.y.Offset; updated = false; }
 			else throw new NotImplementedException ();
 		}
 

@@ -762,11 +762,12 @@ namespace BrivaVik.Signals
         	}
         	/// <summary>
         	/// Raw codes are combined directly, which is correct only when both signals share the
-        	/// same y scale and offset; the cached range is marked stale.
+        	/// same y scale; the offsets are summed and the cached range is marked stale.
         	/// </summary>
         	public void Add(SignalUS s)
         	{
 			ArrayTools.AddI(data, s.data);
+			y.Offset += s.y.Offset;
 			updated = false;
 		}
         	public override void Add(double offset)
