@@ -183,6 +183,21 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Subtract_SignalsWithYOffsets_SubtractsTheValues()
+		{
+			var a = new SignalS(new short[] { 100, 200 }) { ScaleY = 0.01, OffsetY = 1 };
+			var b = new SignalS(new short[] { 10, 20 }) { ScaleY = 0.01, OffsetY = 2 };
+
+			SignalS diff = a - b;
+
+			Assert.Equal(new[] { -0.1, 0.8 }, Enumerable.Range(0, 2).Select(i => Math.Round(diff.GetValue(i), 6)));
+			Assert.Throws<NotImplementedException>(() => a - new SignalS(new short[] { 10, 20 }) { ScaleY = 0.02 });
+			Assert.Equal(3.0, (new SignalI(new[] { 5 }) { OffsetY = 1 } - new SignalI(new[] { 2 }) { OffsetY = 1 }).GetValue(0));
+			Assert.Equal(2.0, (new SignalUS(0, 1, 1, 1, new ushort[] { 5 }) - new SignalUS(0, 1, 2, 1, new ushort[] { 2 })).GetValue(0));
+			Assert.Throws<ArgumentException>(() => new SignalUS(0, 1, 0, 1, new ushort[] { 5 }) - new SignalUS(0, 1, 0, 2, new ushort[] { 2 }));
+		}
+
+		[Fact]
 		public void SignalB_FromShort_KeepsTheValuesToTheTopByte()
 		{
 			var s = new SignalS(new short[] { -1000, 0, 1000, 32767 }) { ScaleY = 0.5, OffsetY = 3 };

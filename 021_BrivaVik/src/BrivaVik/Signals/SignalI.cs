@@ -868,6 +868,7 @@ namespace BrivaVik.Signals
                 throw new ArgumentException(Strings.GetValue(4690), Strings.GetValue(4717));
 
             ArrayTools.SubtractI(data, s.data);
+            y.Offset -= s.y.Offset;
             updated = false;
         }
 

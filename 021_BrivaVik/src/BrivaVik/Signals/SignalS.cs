@@ -792,7 +792,9 @@ namespace BrivaVik.Signals
 		/// <param name="s">signal to subtract.</param>
         public void Subtract(SignalS s) 
 		{
-			ArrayTools.SubtractI (data, s.data);
+			// As for Add, samples are subtracted raw, so the Y scales must match; the offsets are subtracted.
+			if (y.Scale == s.y.Scale) { ArrayTools.SubtractI (data, s.data); y.Offset -= s.y.Offset; updated = false; }
+			else throw new NotImplementedException ();
 		}
 
 		/// <summary>

@@ -776,7 +776,12 @@ namespace BrivaVik.Signals
 		}
         	public void Subtract(SignalUS s)
         	{
+			if (s.y.Scale != y.Scale)
+			{
+                		throw new ArgumentException("Signals must have equal scales !!!", "s");
+			}
 			ArrayTools.SubtractI(data, s.data);
+			y.Offset -= s.y.Offset;
 			updated = false;
 		}
 		
