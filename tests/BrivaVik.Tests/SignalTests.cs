@@ -380,6 +380,33 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Draw_ZoomedRangeWithMoreSamplesThanPixels_DrawsOnlyTheVisibleSamples()
+		{
+			MelnoZa.Bootstrap.RegisterTypes();
+			// 0 for the first half, 100 for the second; the view shows the second half only.
+			var data = new short[1000];
+			for (int i = 500; i < data.Length; i++) data[i] = 100;
+			Signal1[] signals =
+			{
+				new SignalS(data) { ScaleX = 1 },
+				new SignalB(0, 1, 0, 1, data.Select(v => (byte)v).ToArray()),
+				new SignalSB(0, 1, 0, 1, data.Select(v => (sbyte)v).ToArray()),
+				new SignalF(data.Select(v => (float)v).ToArray()) { ScaleX = 1 },
+			};
+			var canvas = new Rectangle(0, 0, 100, 100);
+			foreach (Signal1 s in signals)
+				foreach (DrawingMethods method in new[] { DrawingMethods.MinMax, DrawingMethods.Average })
+					using (var bmp = new Bitmap(100, 100))
+					using (var g = Graphics.FromImage(bmp))
+					{
+						s.Draw(g, canvas, new RangeD(500, 999), new RangeD(-10, 110), canvas, Pens.Black, method);
+						// Every column shows 100 (near the top), none shows 0 (near the bottom).
+						Assert.True(Enumerable.Range(0, 50).Any(y => bmp.GetPixel(10, y).A > 0), s.GetType().Name + " " + method);
+						Assert.False(Enumerable.Range(50, 50).Any(y => bmp.GetPixel(10, y).A > 0), s.GetType().Name + " " + method);
+					}
+		}
+
+		[Fact]
 		public void DelimitedTextExport_SeparatesTimeAndValue()
 		{
 			// The program's text export: one signal, tab separated.

@@ -976,7 +976,10 @@ namespace BrivaVik.Signals
 
             {
 
-                float spread = (float)this.data.Length / (float)canvas.Width;
+                // spread is counted over the visible X range, from the sample at the canvas' left
+                // edge.
+                float spread = (float)(rangeX.Length / x.Scale / canvas.Width);
+                float first = (float)((rangeX.Low - x.Offset) / x.Scale);
 
                 int prevA, dataA, prevB, dataB;
 
@@ -988,15 +991,15 @@ namespace BrivaVik.Signals
 
                     case DrawingMethods.MinMax:
 
-                        dataA = Math.Min((int)(Math.Max(0, clip.Left - canvas.Left) * spread), (this.data.Length - 1));
+                        dataA = Math.Min(Math.Max(0, (int)(first + Math.Max(0, clipX.Low - canvas.Left) * spread)), (this.data.Length - 1));
 
-                        for (int i = Math.Max(0, clip.Left - canvas.Left); i <= clip.Right; i += 1)
+                        for (int i = Math.Max(0, clipX.Low - canvas.Left); i <= clipX.High - canvas.Left; i += 1)
 
                         {
 
                             prevA = dataA;
 
-                            dataA = Math.Min((int)((i + 1) * spread), (this.data.Length - 1));
+                            dataA = Math.Min(Math.Max(0, (int)(first + (i + 1) * spread)), (this.data.Length - 1));
 
                             RangeD range = scaleOffset + ArrayTools.Range(this.data, prevA, dataA) * scale;
 
@@ -1024,9 +1027,9 @@ namespace BrivaVik.Signals
 
                     case DrawingMethods.Average:
 
-                        dataA = (int)(spread / 2f);
+                        dataA = Math.Min(Math.Max(0, (int)(first + spread / 2f)), (this.data.Length - 1));
 
-                        dataB = (int)(scaleOffset + ArrayTools.Average(this.data, 0, dataA) * scale);
+                        dataB = (int)(scaleOffset + ArrayTools.Average(this.data, Math.Min(Math.Max(0, (int)first), dataA), dataA) * scale);
 
                         for (int i = 1; i <= canvas.Width; i += 1)
 
@@ -1034,7 +1037,7 @@ namespace BrivaVik.Signals
 
                             prevA = Math.Min(dataA, (this.data.Length - 1));
 
-                            dataA = Math.Min((int)((i + 0.5f) * spread), (this.data.Length - 1));
+                            dataA = Math.Min(Math.Max(0, (int)(first + (i + 0.5f) * spread)), (this.data.Length - 1));
 
 
 

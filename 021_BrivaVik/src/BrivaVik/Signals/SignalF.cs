@@ -874,6 +874,7 @@ namespace BrivaVik.Signals
 
 			if(!pixels.Intersects(clipX))
 				return;
+			clipX = pixels.Intersection(clipX);
 
 			if(!rangeY.Intersects(RangeY))
 				return;
@@ -888,17 +889,20 @@ namespace BrivaVik.Signals
 
 			if(data.Length > canvas.Width)
 			{
-				float samplesPerPixel = (float)data.Length / (float)canvas.Width;
+				// Samples of the visible X range per pixel, counted from the sample at the canvas' left
+				// edge.
+				float samplesPerPixel = (float)(rangeX.Length / x.Scale / canvas.Width);
+				float first = (float)((rangeX.Low - x.Offset) / x.Scale);
 				RangeI limitsY = new RangeI(canvas.Top, canvas.Bottom);
 
 				if(method == DrawingMethods.MinMax)
 				{
-					int end = Math.Min((int)(Math.Max(0, clip.Left) * samplesPerPixel), data.Length - 1);
+					int end = Math.Min(Math.Max(0, (int)(first + Math.Max(0, clipX.Low - canvas.Left) * samplesPerPixel)), data.Length - 1);
 
-					for(int p = Math.Max(0, clip.Left); p <= clip.Right; p++)
+					for(int p = Math.Max(0, clipX.Low - canvas.Left); p <= clipX.High - canvas.Left; p++)
 					{
 						int start = end;
-						end = Math.Min((int)((p + 1) * samplesPerPixel), data.Length - 1);
+						end = Math.Min(Math.Max(0, (int)(first + (p + 1) * samplesPerPixel)), data.Length - 1);
 
 						RangeF r = offsetY + ArrayTools.Range(data, start, end) * scaleY;
 						int top = limitsY.Limit((int)r.Low);
@@ -914,13 +918,13 @@ namespace BrivaVik.Signals
 
 				if(method == DrawingMethods.Average)
 				{
-					int end = (int)(samplesPerPixel / 2f);
-					int curY = (int)(offsetY + ArrayTools.Average(data, 0, end) * scaleY);
+					int end = Math.Min(Math.Max(0, (int)(first + samplesPerPixel / 2f)), data.Length - 1);
+					int curY = (int)(offsetY + ArrayTools.Average(data, Math.Min(Math.Max(0, (int)first), end), end) * scaleY);
 
 					for(int p = 1; p <= canvas.Width; p++)
 					{
 						int start = Math.Min(end, data.Length - 1);
-						end = Math.Min((int)((p + 0.5f) * samplesPerPixel), data.Length - 1);
+						end = Math.Min(Math.Max(0, (int)(first + (p + 0.5f) * samplesPerPixel)), data.Length - 1);
 
 						int prevY = curY;
 						curY = (int)(offsetY + ArrayTools.Average(data, start, end) * scaleY);

@@ -631,8 +631,10 @@ namespace BrivaVik.Signals
 			if (data.Length > canvas.Width) // number of samples > number of pixels
 			{
 				
-				// factor
-				float k = data.Length / (float) canvas.Width;
+				// factor: samples of the visible X range per pixel, counted from the sample at the
+				// canvas' left edge
+				float k = (float)(rangeX.Length / x.Scale / canvas.Width);
+				float first = (float)((rangeX.Low - x.Offset) / x.Scale);
 				
 				// max o min
 				int ns0, ns1, ni = 0, nip, nfp, nfi;
@@ -640,13 +642,13 @@ namespace BrivaVik.Signals
 				#region MaxMin drawing
 				if (drawType == DrawingMethods.MinMax)
 				{
-                    nfi = (int)(Math.Max(0, clip.Left - canvas.Left) * k);
-                    nfi = Math.Min(nfi, data.Length - 1);
-                    for (int p = Math.Max(0, clip.Left - canvas.Left); p <= clip.Right; p++) 
+                    nfi = (int)(first + Math.Max(0, clipH.Low - canvas.Left) * k);
+                    nfi = Math.Min(Math.Max(0, nfi), data.Length - 1);
+                    for (int p = Math.Max(0, clipH.Low - canvas.Left); p <= clipH.High - canvas.Left; p++) 
 					{
                         ni = nfi;
-                        nfi = (int)((p + 1) * k);
-                        nfi = Math.Min(nfi, data.Length - 1);
+                        nfi = (int)(first + (p + 1) * k);
+                        nfi = Math.Min(Math.Max(0, nfi), data.Length - 1);
                         RangeD vr = k3 + ArrayTools.Range(data, ni, nfi) * k2;
 						nip = (int) vr.Low;
 						nfp = (int) vr.High;
@@ -665,14 +667,14 @@ namespace BrivaVik.Signals
 				{
 					// The first average covers half a pixel's samples; later windows are centred
 					// by the 1.5 offset.
-					nfi = (int) (k / 2);
-                    nfp = (int)(k3 + ArrayTools.Average(data, 0, nfi) * k2);
+					nfi = Math.Min(Math.Max(0, (int) (first + k / 2)), data.Length - 1);
+                    nfp = (int)(k3 + ArrayTools.Average(data, Math.Min(Math.Max(0, (int) first), nfi), nfi) * k2);
 					
                     for (int p = 1; p <= canvas.Width; p++)
                     {
                         ni = Math.Min(nfi, data.Length - 1);
-						nfi = (int) ((p + 1.5) * k);
-                        nfi = Math.Min(nfi, data.Length - 1);
+						nfi = (int) (first + (p + 1.5) * k);
+                        nfi = Math.Min(Math.Max(0, nfi), data.Length - 1);
 						ns0 = nfp;
                         nfp = (int)(k3 + ArrayTools.Average(data, ni, nfi) * k2);
                         g.DrawLine(pen, canvas.Left + p - 1, ns0, canvas.Left + p, nfp);

@@ -387,17 +387,19 @@ namespace BrivaVik.Signals
 			// example, 1000 samples on a 200-pixel canvas gives 5 samples per column.
 			if ( data.Length > canvas.Width )
 			{
-				float incr = (float)data.Length / (float)canvas.Width;
+				// incr is counted over the visible X range, from the sample at the canvas' left edge.
+				float incr = (float)(rangeX.Length / x.Scale / canvas.Width);
+				float first = (float)((rangeX.Low - x.Offset) / x.Scale);
 
 				// Each column is drawn as a vertical line spanning the min to max of its samples,
 				// so short spikes stay visible.
 				if (drawType == DrawingMethods.Method1)
 				{
-					int nres = Math.Min((int)(Math.Max(0, clip.Left - canvas.Left) * incr), data.Length - 1);
-					for (int i = Math.Max(0, clip.Left - canvas.Left); i <= clip.Right; ++i)
+					int nres = Math.Min(Math.Max(0, (int)(first + Math.Max(0, clippedcanvasrange.Low - canvas.Left) * incr)), data.Length - 1);
+					for (int i = Math.Max(0, clippedcanvasrange.Low - canvas.Left); i <= clippedcanvasrange.High - canvas.Left; ++i)
 					{
 						int actualres = nres;
-						nres = Math.Min((int)((i + 1) * incr), data.Length - 1);
+						nres = Math.Min(Math.Max(0, (int)(first + (i + 1) * incr)), data.Length - 1);
 						RangeD rd = (screenOffset + ArrayTools.Range(data, actualres, nres) * screenScale);
 						int c1 = (int)rd.Low;
 						int c2 = (int)rd.High;
@@ -411,12 +413,12 @@ namespace BrivaVik.Signals
 				{
 					// Each column's samples are averaged over a window centred on that column, and
 					// neighbouring averages are joined with lines.
-					int nres = (int)(incr / 2F);
-					int yPixel = (int)(screenOffset + ArrayTools.Average(data, 0, nres) * screenScale);
+					int nres = Math.Min(Math.Max(0, (int)(first + incr / 2F)), data.Length - 1);
+					int yPixel = (int)(screenOffset + ArrayTools.Average(data, Math.Min(Math.Max(0, (int)first), nres), nres) * screenScale);
 					for (int i = 1; i <= canvas.Width; ++i)
 					{
 						int actualres = Math.Min(nres, data.Length - 1);
-						nres = Math.Min((int)((i + 0.5F) * incr), data.Length - 1);
+						nres = Math.Min(Math.Max(0, (int)(first + (i + 0.5F) * incr)), data.Length - 1);
 						int lastYPixel = yPixel;
 						yPixel = (int)(screenOffset + ArrayTools.Average(data, actualres, nres) * screenScale);
 						g.DrawLine(pen, canvas.Left + i - 1, lastYPixel, canvas.Left + i, yPixel);
