@@ -95,6 +95,20 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
+		public void Resample_ShortAndByteSignalsToFewerSamples_AveragesAroundEachPoint()
+		{
+			MelnoZa.Bootstrap.RegisterTypes();
+			var s = new SignalS(Enumerable.Range(0, 100).Select(i => (short)i).ToArray()) { ScaleX = 1, OffsetX = 5, ScaleY = 0.5, OffsetY = 1 };
+			var b = new SignalB(5, 1, 1, 0.5, Enumerable.Range(0, 100).Select(i => (byte)i).ToArray());
+
+			foreach (Signal1 r in new Signal1[] { s.Resample(10), b.Resample(10) })
+			{
+				Assert.Equal(10, r.Length);
+				Assert.Equal(50, r is SignalS ? ((SignalS)r).Data[5] : ((SignalB)r).Data[5]);
+			}
+		}
+
+		[Fact]
 		public void Resample_ToTheSameCount_GivesACopy()
 		{
 			var s = new SignalS(new short[] { 3, -7, 5 }) { ScaleX = 0.5, ScaleY = 0.1, OffsetY = 1 };

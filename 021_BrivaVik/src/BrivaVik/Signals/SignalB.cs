@@ -1231,7 +1231,7 @@ namespace BrivaVik.Signals
 
                     {
 
-                        sample.data[i] = ArrayTools.Average(data, (int)((i - 0.5f) * spread), (int)((i + 0.5f) * spread));
+                        sample.data[i] = ArrayTools.Average(data, Math.Max(0, (int)((i - 0.5f) * spread)), Math.Min(data.Length - 1, (int)((i + 0.5f) * spread)));
 
                         sample.max = Math.Max(sample.max, sample.data[i]);
 

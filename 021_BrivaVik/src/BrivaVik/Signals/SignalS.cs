@@ -836,14 +836,14 @@ namespace BrivaVik.Signals
 			if (numSamples < data.Length) 
 			{
 				float k = data.Length / (float) numSamples;
-                // The result is set from windows of about three input samples around each output
-                // sample.
+                // The result is set from windows of three output sample spacings around each output
+                // sample, cut at the ends of the data.
                 r.data[0] = ArrayTools.Average(data, 0, (int)(k / 2));
 
 				r.min = r.max = r.data[0];
 				for (int i=0; i<numSamples; i++)
 				{
-                    r.data[i] = ArrayTools.Average(data, (int)((i - 1.5) * k), (int)((i + 1.5) * k));
+                    r.data[i] = ArrayTools.Average(data, Math.Max(0, (int)((i - 1.5) * k)), Math.Min(data.Length - 1, (int)((i + 1.5) * k)));
 
                     r.max = Math.Max(r.max, r.data[i]);
                     r.min = Math.Min(r.min, r.data[i]);
