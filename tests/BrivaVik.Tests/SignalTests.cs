@@ -95,7 +95,7 @@ namespace BrivaVik.Tests
 		}
 
 		[Fact]
-		public void Resample_ShortAndByteSignalsToFewerSamples_AveragesAroundEachPoint()
+		public void Resample_ShortAndByteSignalsToFewerSamples_AveragesOverTheSameAxis()
 		{
 			MelnoZa.Bootstrap.RegisterTypes();
 			var s = new SignalS(Enumerable.Range(0, 100).Select(i => (short)i).ToArray()) { ScaleX = 1, OffsetX = 5, ScaleY = 0.5, OffsetY = 1 };
@@ -105,6 +105,10 @@ namespace BrivaVik.Tests
 			{
 				Assert.Equal(10, r.Length);
 				Assert.Equal(50, r is SignalS ? ((SignalS)r).Data[5] : ((SignalB)r).Data[5]);
+				// The same X span and the same values.
+				Assert.Equal(10, r.ScaleX);
+				Assert.Equal(5, r.OffsetX);
+				Assert.Equal(26, r.GetValue(5));
 			}
 		}
 

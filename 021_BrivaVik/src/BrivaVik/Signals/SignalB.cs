@@ -1201,9 +1201,9 @@ namespace BrivaVik.Signals
 
 
         /// <summary>
-        /// Returns a new signal with numSamples points and the same scales. Shrinking averages
-        /// windows of about spread samples around each output point. Growing interpolates linearly
-        /// between neighbouring samples. An equal count returns a copy.
+        /// Returns a new signal with numSamples points over the same X span, with the same Y scale
+        /// and offset. Shrinking averages windows of about spread samples around each output point.
+        /// Growing interpolates linearly between neighbouring samples. An equal count returns a copy.
         /// </summary>
         public SignalB Resample(int numSamples)
 
@@ -1211,7 +1211,9 @@ namespace BrivaVik.Signals
 
             if (numSamples < 1) throw new ArgumentOutOfRangeException();
 
-            SignalB sample = new SignalB(numSamples, x.Scale, y.Scale);
+            SignalB sample = new SignalB(numSamples, x.Scale * data.Length / numSamples, y.Scale);
+            sample.x.Offset = x.Offset;
+            sample.y.Offset = y.Offset;
 
             if (numSamples != data.Length)
 

@@ -828,7 +828,9 @@ namespace BrivaVik.Signals
 			if (numSamples < 1)
 				throw new ArgumentOutOfRangeException ();
 
-            SignalS r = new SignalS(numSamples, x.Scale, y.Scale);
+            SignalS r = new SignalS(numSamples, x.Scale * data.Length / numSamples, y.Scale);
+            r.x.Offset = x.Offset;
+            r.y.Offset = y.Offset;
 
 			// With an equal count, the result is a copy of this signal.
 			if (numSamples == data.Length)
